@@ -1,0 +1,741 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading.Tasks;
+using System.Transactions;
+using ElvoTor.Actions.Base;
+using ElvoTor.Actions.Interfaces;
+using ElvoTor.CLIQApi.Interfaces;
+using ElvoTor.CLIQApi.ReportsModel;
+using ElvoTor.CLIQApi.Types;
+using ElvoTor.CLIQApi.Utils;
+using ElvoTor.CLIQApi.Utils.CLIQAPITelegraAudit;
+using ElvoTor.Collections;
+using ElvoTor.Context;
+using ElvoTor.DataModel;
+using ElvoTor.DataModel.SubModel.Accesses;
+using ElvoTor.DataModel.SubModel.AuditTrails;
+using ElvoTor.DataModel.SubModel.ControllersConfigurations;
+using ElvoTor.DataModel.SubModel.Options;
+using ElvoTor.DataModel.SubModel.Schedules;
+using ElvoTor.DataModel.SubModel.Validities;
+using ElvoTor.DataModel.SubModel.Versions;
+using ElvoTor.DataModel.SubModel.VirtualNetworkModules;
+using ElvoTor.Dialogs;
+using ElvoTor.Messages.Controllers;
+using ElvoTor.Messages.Controllers.Versions;
+using ElvoTor.Messages.Jobs;
+using ElvoTor.Messages.Lockchart;
+using ElvoTor.Messages.Main;
+using ElvoTor.Messages.Schedules;
+using ElvoTor.Messages.StatusBars;
+using ElvoTor.RemoteController.DataModel;
+using ElvoTor.RemoteController.DataModel.ControllerFirmwareVersions;
+using ElvoTor.RemoteController.DataModel.JobAuditTrails;
+using ElvoTor.RestUtils;
+using ElvoTor.Services.DataModel;
+using ElvoTor.Services.Dialogs;
+using ElvoTor.Converters;
+using ElvoTor.Constants;
+using ElvoTor.States;
+using ElvoTor.Services.Interfaces;
+using ElvoTor.RemoteController;
+using ElvoTor.RestUtils.Types;
+using ElvoTor.Strings;
+using ElvoTor.Types.AccessSchedules;
+using ElvoTor.Types.Accesses;
+using ElvoTor.Types.AuditEvents;
+using ElvoTor.Types.Colors;
+using ElvoTor.Types.ControllerConfiguration;
+using ElvoTor.Types.Controllers;
+using ElvoTor.Types.ElectronicKeyItems;
+using ElvoTor.Types.Enum;
+using ElvoTor.Types.EuCompliances;
+using ElvoTor.Types.ExportImportElectronicKeys;
+using ElvoTor.Types.ExportImportUsers;
+using ElvoTor.Types.FilterTypes;
+using ElvoTor.Types.Flags;
+using ElvoTor.Types.FolderTypes;
+using ElvoTor.Types.Igcs;
+using ElvoTor.Types.ImportCsv;
+using ElvoTor.Types.IMobilePhones;
+using ElvoTor.Types.Jobs;
+using ElvoTor.Types.LockchartItems;
+using ElvoTor.Types.Log;
+using ElvoTor.Types.MessageBoxTypes;
+using ElvoTor.Types.ModifyReasons;
+using ElvoTor.Types.Output;
+using ElvoTor.Types.Permissions;
+using ElvoTor.Types.ReasonInputTypes;
+using ElvoTor.Types.Records;
+using ElvoTor.Types.RemoteControllers;
+using ElvoTor.Types.Report;
+using ElvoTor.Types.RestUtils;
+using ElvoTor.Types.Schedules;
+using ElvoTor.Types.Systems;
+using ElvoTor.Types.Users;
+using ElvoTor.Types.Validities;
+using ElvoTor.UIModel;
+using ElvoTor.UIModel.ComponentsModel;
+using ElvoTor.UIModel.ComponentsModels;
+using ElvoTor.UIModel.ComponentsModels.ModifyReasonDialogComponentsModels;
+using ElvoTor.UIModel.Controllers;
+using ElvoTor.UIModel.ControllersView;
+using ElvoTor.UIModel.Dialogs.ControllerDialogs;
+using ElvoTor.UIModel.Lockchart;
+using ElvoTor.UIModel.LockchartView;
+using ElvoTor.UIModel.MainView;
+using ElvoTor.UIModel.MobilePhonesView;
+using ElvoTor.UIModel.IxrorixSolutionsClassAndMethods;
+using ElvoTor.UIModel.RightColumnView;
+using ElvoTor.UIModel.StatusBarsModel;
+using ElvoTor.UIModel.StatusBarsView;
+using ElvoTor.UIModel.UsersView;
+using ElvoTor.UIModel.ViewModel;
+using ElvoTor.UIModel.ViewModel.ComponentsViewModels;
+using ElvoTor.UIModel.WindowModel;
+using ElvoTor.UIModel.WindowModel.Items;
+using ElvoTor.UIModel.WindowModel.WindowManagerItems;
+using ElvoTor.UIModel.WindowsModel;
+using ElvoTor.UIModel.WindowsServices.Dialogs.ControllerDialogs;
+using ElvoTor.UIModel.WindowsView.Dialogs.ControllerDialogs;
+using ElvoTor.Utils;
+using ElvoTor.Utils.ControllersGenerator;
+using ElvoTor.Utils.DependencyInjection;
+using ElvoTor.Utils.Files;
+using ElvoTor.Utils.Hexadecimal;
+using ElvoTor.Utils.KeySchedules;
+using ElvoTor.Utils.ModelSpecific.AdvancedDoor;
+using ElvoTor.Utils.ModelSpecific.Advisor;
+using ElvoTor.Utils.ModelSpecific.Bridge;
+using ElvoTor.Utils.ModelSpecific.Connect;
+using ElvoTor.Utils.ModelSpecific.Link;
+using ElvoTor.Utils.Names;
+using ElvoTor.Utils.OtherStates;
+using ElvoTor.Utils.PreferesMethod;
+using ElvoTor.Utils.Security;
+using ElvoTor.Utils.Threads;
+using ElvoTor.Engine;
+using ElvoTor.Utils.ExceptionManagment;
+using ElvoTor.Utils.Logger;
+using ElvoTor.Databases.Context;
+using ElvoTor.Resources;
+using ElvoTor.Types.DBContext;
+using ElvoTor.Databases;
+using ElvoTor.Types.Essentials;
+using ElvoTor.Types.RemotePDConfiguration;
+using ElvoTor.Types.RemotePDs;
+using ElvoTor.Types.RemotePDCurrentTimes;
+using ElvoTor.Types.RemotePDSettings;
+using ElvoTor.Types.SystemWakeup;
+using ElvoTor.Types.RemotePDAuditTrail;
+using ElvoTor.Types.RemotePDOthers;
+using ElvoTor.DataModel.SubModel.AuditTrails.Raws;
+using ElvoTor.RemoteController.DataModel.ConfigurationVersion;
+using ElvoTor.Types.RemotePDATData;
+using ElvoTor.Types.RemotePDCompatibility.CLIQ;
+using ElvoTor.Types.Lockchart;
+using ElvoTor.Types.RemotePDRevisions;
+using ElvoTor.Types.RemotePDProximities;
+using ElvoTor.Utils.Files.RTF;
+using ElvoTor.Types.Pseudo;
+using ElvoTor.Services;
+using ElvoTor.Utils.Systems.NGram;
+using ElvoTor.Types.CLIQOneInternal;
+using ElvoTor.UIModel.CLIQOneInternalView;
+using ElvoTor.Types.StatusBars;
+using ElvoTor.CLIQApi.ReportsModel.ComponentsModel;
+using ElvoTor.Types.CommandAuthorizer;
+using ElvoTor.Utils.CLIQAPIAuthorizationHelper;
+using ElvoTor.Types.Lockchart.LOAL;
+using ElvoTor.Types.Lockchart.LOWLEVELLOAL;
+using ElvoTor.Threads;
+using ElvoTor.Sqlite;
+using ElvoTor.UIModel.LockchartView.LOWLEVELLOAL;
+using ElvoTor.Types.ElectronicKeys;
+using ElvoTor.DataModel.SubModel.LevelBasedAccesses;
+using ElvoTor.UIModel.LockchartView.ViewToDranWorkingArea;
+using ElvoTor.Types.BuildingLocks;
+using ElvoTor.UIModel.UsersView.ExportImportDialogs;
+using ElvoTor.Distribution.Component;
+using ElvoTor.UIModel.LockchartView.ChangeDynamicKeySettingsDialogs;
+using ElvoTor.Utils.WakeUpPeriodCalculator;
+using ElvoTor.UIModel.CLIQOneInternalView.CLIQOneInternalCylindersView;
+using ElvoTor.UIModel.PimarySpecificView;
+using ElvoTor.Collections.ObservableConcurrent;
+using ElvoTor.Utils.ModelSpecific.Advisor.Mirerel;
+using ElvoTor.UIModel.WindowsView.Dialogs.MainDialogs.InputDialogs;
+using ElvoTor.Server.Components;
+using ElvoTor.Distribution;
+using ElvoTor.UIModel.CrashReportView.DataContext;
+using ElvoTor.Utils.Server.Cloud.AWS;
+using ElvoTor.Utils.ModelSpecific.Advisor.Jupiter;
+using ElvoTor.Types.DynamicKeys.SafeSchedule;
+using ElvoTor.Collections.Safely;
+using ElvoTor.Databases.Services;
+using ElvoTor.Types.DynamicKeys;
+using ElvoTor.Types.CLIQOneInternalTemplates;
+using ElvoTor.Messages.CLIQOneInternalComponents;
+using ElvoTor.Actions.UtilsFunctions;
+using ElvoTor.Collections.Safely.SafelyPropertyChanged;
+using ElvoTor.Threads.Agent;
+using ElvoTor.Types.CLIQOneInternalAuditTrail;
+using ElvoTor.View.Dialogs.AddPrintJobDialogs;
+using ElvoTor.View.AccessRights.Contracts;
+using ElvoTor.View.Administration;
+using ElvoTor.View.Administration.ElectronicKeys;
+using ElvoTor.View.AccessRights.Dialogs;
+using ElvoTor.View.Dialogs.Base;
+using ElvoTor.View.Dialogs.JobDialogs;
+using ElvoTor.View.Dialogs.LcmDialogs;
+using ElvoTor.View.Dialogs.LevelBasedAccessesDialogs;
+using ElvoTor.View.Dialogs.LockRoomDialogs;
+using ElvoTor.View.Dialogs.VirtualNetworkModulesDialogs;
+using ElvoTor.View.Ixrorix.ElectronicKeys;
+using ElvoTor.View.Ixrorix.LocksLite;
+using ElvoTor.View.Ixrorix.Scheduling;
+using ElvoTor.View.Ixrorix.Setup;
+using ElvoTor.View.Ixrorix.Setup.Preferences;
+using ElvoTor.View.Ixrorix.Systems;
+using ElvoTor.View.Ixrorix.Systems.RemotePowerDevices;
+using ElvoTor.View.Ixrorix.Users;
+using ElvoTor.View.Ixrorix.Users.Passwords;
+using ElvoTor.View.Ixrorix.Windows;
+using ElvoTor.View.Ixrorix.Windows.Contracts;
+using ElvoTor.View.Ixrorix.Windows.Dialogs;
+using ElvoTor.View.UserControls.Ixrorix.MainData;
+using ElvoTor.Server.Utils;
+using ElvoTor.Collections.ConcurrentRingBuffer;
+using ElvoTor.Databases.Models;
+using ElvoTor.Databases.Models.Schedules;
+using ElvoTor.Databases.Models.Validities;
+using ElvoTor.Databases.Pools;
+using ElvoTor.Databases.Sql;
+using ElvoTor.Distribution.Builders;
+using ElvoTor.Distribution.Context;
+using ElvoTor.Distribution.Events;
+using ElvoTor.Distribution.Utils;
+using ElvoTor.Server;
+using ElvoTor.Server.Context;
+using ElvoTor.Server.Utils.Websocket;
+using ElvoTor.Services.Distribution;
+using ElvoTor.Services.Server;
+using ElvoTor.UIModel.AccessRightsView;
+using ElvoTor.UIModel.ControllersView.DialogViews;
+using ElvoTor.UIModel.CrashReportView;
+using ElvoTor.UIModel.CrashReportView.ComponentsModel;
+using ElvoTor.UIModel.Dialogs.Base;
+using ElvoTor.UIModel.EventsView;
+using ElvoTor.UIModel.JobsManagerView;
+using ElvoTor.UIModel.JobsViewView;
+using ElvoTor.UIModel.LockchartView.LcmDialogs;
+using ElvoTor.UIModel.LockchartView.LevelBasedAccessesDialogs;
+using ElvoTor.UIModel.LockchartView.ViewToDranWorkingArea.ChildDialogs.PublicOuterRingAndCylinderAuthorizations;
+using ElvoTor.UIModel.PeformancesView;
+using ElvoTor.UIModel.PimarySpecificView.PimaryDialogs;
+using ElvoTor.UIModel.PimarySpecificView.PimaryWindows;
+using ElvoTor.UIModel.PrintJobView;
+using ElvoTor.UIModel.RealtimeViewView;
+using ElvoTor.UIModel.ReportsView;
+using ElvoTor.UIModel.ServerView;
+using ElvoTor.UIModel.SystemsView;
+using ElvoTor.UIModel.TaskManagerView;
+using ElvoTor.UIModel.TaskView;
+using ElvoTor.UIModel.VirtualNetworkModulesView;
+using ElvoTor.UIModel.WindowModel.HoverItems;
+using ElvoTor.UIModel.WindowModel.ItemGroups;
+using ElvoTor.UIModel.WindowsServices;
+using ElvoTor.UIModel.WindowsServices.Dialogs.RightColumnDialogs;
+using ElvoTor.UIModel.WindowsView;
+using ElvoTor.UIModel.WindowsView.Dialogs;
+using ElvoTor.UIModel.WindowsView.Dialogs.ControllerDialogs.FirmwareDialogs;
+using ElvoTor.UIModel.WindowsView.Dialogs.HelpUsDialogs;
+using ElvoTor.UIModel.WindowsView.Dialogs.MainDialogs;
+using ElvoTor.UIModel.WindowsView.Dialogs.MainDialogs.CryptingDialogs;
+using ElvoTor.UIModel.WindowsView.Dialogs.MainDialogs.LoginDialogs;
+using ElvoTor.UIModel.WindowsView.Dialogs.MainDialogs.PasswordDialogs;
+using ElvoTor.UIModel.WindowsView.Dialogs.MainDialogs.SystemDialogs;
+using ElvoTor.UIModel.WindowsView.Dialogs.MainDialogs.Systems;
+using ElvoTor.UIModel.WindowsView.Dialogs.MainDialogs.Users;
+using ElvoTor.UIModel.WindowsView.Dialogs.MobilePhonesDialogs;
+using ElvoTor.UIModel.WindowsView.Dialogs.ReportHostDialogs;
+using ElvoTor.UIModel.WindowsView.Dialogs.ReportsDialogs;
+using ElvoTor.Utils.Csv;
+using ElvoTor.Utils.ModelSpecific.CSM;
+using ElvoTor.Utils.ModelSpecific.LSM;
+using ElvoTor.Utils.Server;
+using ElvoTor.Utils.UI;
+using ElvoTor.Utils.Generic;
+using ElvoTor.Utils.Input;
+
+namespace ElvoTor.Actions {
+    public partial class ControllerActions : ActionsBase, IControllerActions {
+        /// <summary>
+        /// Always returns true. On a failed status read, the controller's network interfaces are
+        /// cleared instead of refreshed.
+        /// </summary>
+        private async Task<Boolean> ProcessControllerStatusAsync(RestResult<ControllerStatus> statusResult, Controller controller) {
+            if (statusResult.Status == ResultStatus.Success) {
+                ControllerStatus status = statusResult.Value;
+                RemoteControllerMessage remoteControllerMessage = ServiceLocator.Current.GetService<IAppService>().GetRemoteControllerMessage(status, controller.State);
+                await this.GetControllerNetworkInterfaces(controller);
+                // Not awaited: the host and version-file update runs in the background while this
+                // method returns.
+                Task t = this.UpdateControllerHostsAndVersionFileAsync(status.Hostname, status.FirmwareVersion, status.HardwareVersion);
+            } else {
+                controller.NetworkInterfaces = null;
+            }
+            return true;
+        }
+        private async Task<Boolean> RefreshControllerStatusAsync() {
+            RestResult<ControllerStatus> statusResult = await this.GetStatusInformation();
+            UpdateAndSendRemoteControllerAppMessage(statusResult.Status);
+            if (statusResult.Status == ResultStatus.Success) {
+                ControllerStatus status = statusResult.Value;
+                // Not awaited, as in ProcessControllerStatusAsync.
+                Task t0 = this.UpdateControllerHostsAndVersionFileAsync(status.Hostname, status.FirmwareVersion, status.HardwareVersion);
+            }
+            return true;
+        }
+        /// <summary>
+        /// The status read must succeed before a lock is requested. Any failed step returns null,
+        /// and the status of each step is sent to the app message before checking it.
+        /// </summary>
+        private async Task<LockControllerResult> RequestControllerLockAsync(Byte magicKey, String systemSID) {
+            RestResult<ControllerStatus> statusResult = await this.GetStatusInformation();
+            UpdateAndSendRemoteControllerAppMessage(statusResult.Status);
+            if (statusResult.Status != ResultStatus.Success) {
+                return null;
+            }
+            LockControllerRequest lockRequest = new LockControllerRequest();
+            lockRequest.MagicKey = magicKey;
+            lockRequest.SystemSID = systemSID;
+            RestResult<LockControllerResult> lockResult = await this.LockController(lockRequest);
+            UpdateAndSendRemoteControllerAppMessage(lockResult.Status);
+            if (lockResult.Status == ResultStatus.Success) {
+                return lockResult.Value;
+            }
+            return null;
+        }
+        /// <summary>
+        /// Runs on a worker thread. If the current controller is not found, nothing is changed or
+        /// written.
+        /// </summary>
+        private async Task UpdateControllerHostsAndVersionFileAsync(String hostname, Int32 firmwareVersion, Int32 hardwareVersion) {
+            await Task.Run(() => {
+                Controller controller = ServiceLocator.Current.GetService<IControllersService>().GetControllerByID(ProgramContext.Current.Controller.CurrentControllerID);
+                if (controller == null) {
+                    return;
+                }
+                ControllerHost firstHost = null;
+                // The first two hosts are handled, if present. The second host passes true where
+                // the first passes false.
+                if (controller.CurrentController.Hosts.HasItemOnIndex(0)) {
+                    firstHost = controller.CurrentController.Hosts[0];
+                }
+                ControllerHost secondHost = null;
+                if (controller.CurrentController.Hosts.HasItemOnIndex(1)) {
+                    secondHost = controller.CurrentController.Hosts[1];
+                }
+                // With no general options, the tamper/groundless value passed on is 0.
+                Nullable<Byte> tamperAndGroundlessFault = null;
+                if (controller.CurrentController.GeneralOptions != null) {
+                    tamperAndGroundlessFault = controller.CurrentController.GeneralOptions.TamperAndGroundlessFault;
+                }
+                if (firstHost != null) {
+                    // Network settings are reset to defaults only for a host that is not enabled
+                    // yet. Hosts that are already enabled keep their mask, router and DNS values.
+                    if (firstHost.Enabled != ControllerHostState.Enabled) {
+                        firstHost.Enabled = ControllerHostState.Enabled;
+                        firstHost.EthernetPortID = 1;
+                        firstHost.IpAddress = hostname;
+                        firstHost.SubnetMask = "255.255.255.0";
+                        firstHost.DefaultRouter = String.Empty;
+                        firstHost.PrimaryDNS = String.Empty;
+                        firstHost.SecondaryDNS = String.Empty;
+                    }
+                    // Set after the reset block, so the stored address is always the current
+                    // context hostname, whatever was assigned above.
+                    firstHost.IpAddress = ProgramContext.Current.Controller.Hostname;
+                    this.cbb92d1f36d93f4474d351c9e911361b6(firstHost, tamperAndGroundlessFault.GetValueOrDefault(), false);
+                    this.cbb92d1f36d93f4474d351c9e911361b6(firstHost, false);
+                    this.c194db5b5141c629b702e5518262e2ccb(firstHost);
+                }
+                if (secondHost != null) {
+                    if (secondHost.Enabled != ControllerHostState.Enabled) {
+                        secondHost.Enabled = ControllerHostState.Enabled;
+                        secondHost.EthernetPortID = 1;
+                        secondHost.IpAddress = hostname;
+                        secondHost.SubnetMask = "255.255.255.0";
+                        secondHost.DefaultRouter = String.Empty;
+                        secondHost.PrimaryDNS = String.Empty;
+                        secondHost.SecondaryDNS = String.Empty;
+                    }
+                    secondHost.IpAddress = ProgramContext.Current.Controller.Hostname;
+                    this.cbb92d1f36d93f4474d351c9e911361b6(secondHost, tamperAndGroundlessFault.GetValueOrDefault(), true);
+                    this.cbb92d1f36d93f4474d351c9e911361b6(secondHost, true);
+                    this.c194db5b5141c629b702e5518262e2ccb(secondHost);
+                }
+                Version hardwareVersionValue = new Version(hardwareVersion.ToString(InvariantCulture.Culture));
+                ControllerVersionFile versionFile = ControllerVersionFile.GenerateControllerVersionFile(controller, hardwareVersionValue);
+                // The version file goes to the user's temporary directory under the configured
+                // name. The message announcing it is sent only after the file has been saved.
+                String versionFilePath = Path.Combine(ProgramContext.Current.UserTemporaryDirectory, Properties.Settings.Default.ControllerVersionFilenameTemplate);
+                versionFile.SaveToFile(versionFilePath);
+                MessageManager.Send(new SetControllerVersionFileMessage(versionFile, versionFilePath));
+            });
+        }
+        /// <summary>
+        /// Always returns true. The outcome is shown only through the app message.
+        /// </summary>
+        private async Task<Boolean> SynchronizeControllerTimeAsync() {
+            RestResult<TelegraStatus> timeResult = await SetControllerTime();
+            UpdateAndSendRemoteControllerAppMessage(timeResult.Status);
+            return true;
+        }
+        /// <summary>
+        /// Does nothing when there is no pending request. Otherwise the job is marked Synchronizing
+        /// whatever status SetTelegra returned.
+        /// </summary>
+        private async Task<Boolean> SendPendingTelegraAsync(ObservableCollection<Job> jobs, Boolean forceSend) {
+            SetTelegraRequest telegraRequest = null;
+            Job telegraJob = null;
+            Tuple<SetTelegraRequest,
+            Job> requestAndJob = await this.c87ef0c561ad17d5f5f027c6bc26375d5(jobs);
+            if (requestAndJob != null) {
+                telegraRequest = requestAndJob.Item1;
+                telegraJob = requestAndJob.Item2;
+            }
+            if (telegraRequest != null) {
+                RestResult<SetTelegraResult> telegraResult = await SetTelegra(telegraRequest, ServiceLocator.Current.GetService<IControllersService>().GetControllerByID(ProgramContext.Current.Controller.CurrentControllerID));
+                UpdateAndSendRemoteControllerAppMessage(telegraResult.Status);
+                telegraJob.State = JobState.Synchronizing;
+            }
+            return true;
+        }
+        /// <summary>
+        /// Turns a dynamic key's pending access states into fixed ones and drops its pending access
+        /// jobs. Both changes happen in one transaction: if anything throws, Complete is not
+        /// reached, the scope rolls back, and the method returns false. The status message is sent
+        /// only after a successful commit.
+        /// </summary>
+        private Boolean CommitDynamicKeyAccessChanges(ElectronicKey electronicKey) {
+            try {
+                IDynamicKeyJobsService dynamicKeyJobsService = ServiceLocator.Current.GetService<IDynamicKeyJobsService>();
+                IElectronicKeysService electronicKeysService = ServiceLocator.Current.GetService<IElectronicKeysService>();
+                using (TransactionScope transactionScope = DatabaseManager.GenerateTransactionScope()) {
+                    dynamicKeyJobsService.DeleteAccessesJobsByDynamicKey(electronicKey.IDSystem, electronicKey.ID);
+                    ICylindersService cylindersService = ServiceLocator.Current.GetService<ICylindersService>();
+                    IAccessesService accessesService = ServiceLocator.Current.GetService<IAccessesService>();
+                    Accesses accesses = accessesService.GetAccessesByID(electronicKey.IDSystem, AccessesKeyType.ElectronicKey, electronicKey.ID);
+                    ObservableCollection<Cylinder> cylinders = cylindersService.GetCylindersBySystem(electronicKey.IDSystem);
+                    Int32 cylinderCount = cylinders.Count;
+                    for (Int32 cylinderIndex = 0; cylinderIndex < cylinderCount; cylinderIndex ++) {
+                        Cylinder cylinder = cylinders[cylinderIndex];
+                        AccessTypes accessTypes = accesses.GetAccess(cylinder.AccessesIndex);
+                        for (Int32 side = 1; side <= 2; side ++) {
+                            AccessType accessType = accessTypes.A;
+                            if (side == 2) {
+                                accessType = accessTypes.B;
+                            }
+                            // Only the first half of the pair changes: Plus becomes ON and Minus
+                            // becomes OFF, and the second half is kept. For example, Minus_Plus
+                            // becomes OFF_Plus. Values that already start with ON or OFF fall
+                            // through unchanged.
+                            switch (accessType) {
+                                case AccessType.Plus_ON:
+                                accessType = AccessType.ON_ON;
+                                break;
+                                case AccessType.Plus_OFF:
+                                accessType = AccessType.ON_OFF;
+                                break;
+                                case AccessType.Plus_Plus:
+                                accessType = AccessType.ON_Plus;
+                                break;
+                                case AccessType.Plus_Minus:
+                                accessType = AccessType.ON_Minus;
+                                break;
+                                case AccessType.Minus_ON:
+                                accessType = AccessType.OFF_ON;
+                                break;
+                                case AccessType.Minus_OFF:
+                                accessType = AccessType.OFF_OFF;
+                                break;
+                                case AccessType.Minus_Plus:
+                                accessType = AccessType.OFF_Plus;
+                                break;
+                                case AccessType.Minus_Minus:
+                                accessType = AccessType.OFF_Minus;
+                                break;
+                            }
+                            if (side == 1) {
+                                accessTypes.A = accessType;
+                            } else {
+                                accessTypes.B = accessType;
+                            }
+                            accesses.SetAccess(cylinder.AccessesIndex, accessTypes);
+                        }
+                        // The same accesses object collects every cylinder's change, and it is
+                        // written again after each cylinder. The last write holds all of them.
+                        accessesService.UpdateAccesses(accesses);
+                    }
+                    transactionScope.Complete();
+                }
+                MessageManager.Send(new DynamicKeyJobElementStatusChangedMessage(electronicKey));
+                return true;
+            } catch {
+                return false;
+            }
+        }
+        /// <summary>
+        /// Any device type other than wall or mobile maps to Unknown.
+        /// </summary>
+        private CLIQAPIFCode GetFCodeForRemotePDType(RemotePDType remotePDType) {
+            switch (remotePDType) {
+                case RemotePDType.WallPD:
+                return CLIQAPIFCode.WallPD;
+                case RemotePDType.MobilePD:
+                return CLIQAPIFCode.MobilePD;
+            }
+            return CLIQAPIFCode.Unknown;
+        }
+        /// <summary>
+        /// Comparison for sorting: remote-device jobs sort after other jobs. Two jobs of the same
+        /// kind compare equal, so their relative order depends on the sort algorithm.
+        /// </summary>
+        private Int32 CompareJobsByRemotePDSupport(Job firstJob, Job secondJob) {
+            Boolean firstSupported = this.IsRemotePDJob(firstJob);
+            Boolean secondSupported = this.IsRemotePDJob(secondJob);
+            if (firstSupported && secondSupported || !firstSupported && !secondSupported) {
+                return 0;
+            } else if (firstSupported == true && secondSupported == false) {
+                return 1;
+            }
+            return -1;
+        }
+        /// <summary>
+        /// Must accept the same type/reason pairs that GenerateJobCommands turns into commands.
+        /// </summary>
+        private Boolean IsRemotePDJob(Job job) {
+            if (job.Type == JobType.Authorizations) {
+                if (job.Reason == JobReason.SetCylinderPermissions) {
+                    return true;
+                }
+            }
+            if (job.Type == JobType.Validity) {
+                if (job.Reason == JobReason.UpdateValidity) {
+                    return true;
+                }
+            }
+            if (job.Type == JobType.Schedule) {
+                if (job.Reason == JobReason.UpdateSchedule) {
+                    return true;
+                }
+            }
+            if (job.Type == JobType.AuditTrail) {
+                if (job.Reason == JobReason.ReadAuditTrail) {
+                    return true;
+                }
+            }
+            return false;
+        }
+        private Boolean ContainsRemotePDJob(List<Job> jobs) {
+            Int32 jobCount = jobs.Count;
+            for (Int32 jobIndex = 0; jobIndex < jobCount; jobIndex ++) {
+                if (this.IsRemotePDJob(jobs[jobIndex])) {
+                    return true;
+                }
+            }
+            return false;
+        }
+        /// <summary>
+        /// Turns one job into its command bytes for a remote programming device. Only four
+        /// type/reason pairs produce commands: authorizations with SetCylinderPermissions, validity
+        /// with UpdateValidity, schedule with UpdateSchedule, and audit trail with ReadAuditTrail.
+        /// Any other pair returns null, so callers must handle null. The pairs match IsRemotePDJob
+        /// and must be kept in step with it. sequenceNumber is passed by ref and continues across
+        /// jobs: every generated command uses the current value and then advances it by one.
+        /// </summary>
+        private List<Byte[]> GenerateJobCommands(Job job, DateTime commandTime, ProtectedBytes systemSID, ref Int32 sequenceNumber) {
+            switch (job.Type) {
+                case JobType.Authorizations:
+                if (job.Reason == JobReason.SetCylinderPermissions) {
+                    return this.GenerateAuthorizationCommands(job, commandTime, systemSID, ref sequenceNumber);
+                }
+                break;
+                case JobType.Validity:
+                if (job.Reason == JobReason.UpdateValidity) {
+                    return this.GenerateValidityCommands(job, commandTime, systemSID, ref sequenceNumber);
+                }
+                break;
+                case JobType.Schedule:
+                if (job.Reason == JobReason.UpdateSchedule) {
+                    return this.GenerateScheduleCommands(job, commandTime, systemSID, ref sequenceNumber);
+                }
+                break;
+                case JobType.AuditTrail:
+                if (job.Reason == JobReason.ReadAuditTrail) {
+                    return this.GenerateAuditTrailCommands(job, commandTime, systemSID, ref sequenceNumber);
+                }
+                break;
+            }
+            return null;
+        }
+        private List<Byte[]> GenerateAuthorizationCommands(Job job, DateTime commandTime, ProtectedBytes systemSID, ref Int32 sequenceNumber) {
+            ICLIQAPI cliqApi = ServiceLocator.Current.GetService<ICLIQAPI>();
+            List<Byte[]> commands = new List<Byte[]>();
+            // The delete command is always first in the batch, so the list is rebuilt from empty
+            // rather than merged with what the key already holds. It uses one sequence number even
+            // when the generated list has no entries.
+            Byte[] deleteLOALCommand = CLIQAPIRemotePDCommandGenerator.GenerateDeleteLOALCommand(commandTime, systemSID, sequenceNumber);
+            commands.Add(deleteLOALCommand);
+            sequenceNumber ++;
+            ILockchartActions lockchartActions = ServiceLocator.Current.GetService<ILockchartActions>();
+            List<LOALListItem> firstExtraList = new List<LOALListItem>();
+            List<LOALListItem> secondExtraList = new List<LOALListItem>();
+            ObservableCollection<LOALListItem> loalList = lockchartActions.GenerateDynamicKeyLOALList(job.ElectronicKey, ref firstExtraList, ref secondExtraList);
+            Int32 loalCount = loalList.Count;
+            for (Int32 loalIndex = 0; loalIndex < loalCount; loalIndex ++) {
+                // Group, UID and group SID all follow the entry's cylinder side: side B uses the B
+                // values, and any other side uses the A values. The three must come from the same
+                // side, or the add command would pair one side's group with the other side's
+                // identity.
+                Int32 cliqGroup = loalList[loalIndex].Cylinder.CLIQGroupA;
+                if (loalList[loalIndex].CylinderSide == LockchartAccessSide.B) {
+                    cliqGroup = loalList[loalIndex].Cylinder.CLIQGroupB;
+                }
+                Int32 cliqUID = loalList[loalIndex].Cylinder.CLIQUIDA;
+                if (loalList[loalIndex].CylinderSide == LockchartAccessSide.B) {
+                    cliqUID = loalList[loalIndex].Cylinder.CLIQUIDB;
+                }
+                ProtectedBytes groupSID = null;
+                if (loalList[loalIndex].CylinderSide == LockchartAccessSide.B) {
+                    groupSID = cliqApi.Groups.GetGroupSID(ProgramContext.Current.System.CurrentSystem.ID, CLIQAPIFCode.NormalLock, loalList[loalIndex].Cylinder.CLIQGroupB, -1, CLIQAPIPDPort.SystemKey);
+                } else {
+                    groupSID = cliqApi.Groups.GetGroupSID(ProgramContext.Current.System.CurrentSystem.ID, CLIQAPIFCode.NormalLock, loalList[loalIndex].Cylinder.CLIQGroupA, -1, CLIQAPIPDPort.SystemKey);
+                }
+                // One add command per list entry, each with its own sequence number. Example:
+                // starting at 10 with three entries gives delete=10, adds=11,12,13, and the caller
+                // continues from 14.
+                Byte[] addCylinderCommand = CLIQAPIRemotePDCommandGenerator.GenerateAddCylToLOALCommand(commandTime, systemSID, sequenceNumber, cliqGroup, cliqUID, groupSID);
+                commands.Add(addCylinderCommand);
+                sequenceNumber ++;
+            }
+            return commands;
+        }
+        private List<Byte[]> GenerateValidityCommands(Job job, DateTime commandTime, ProtectedBytes systemSID, ref Int32 sequenceNumber) {
+            ICLIQAPI cliqApi = ServiceLocator.Current.GetService<ICLIQAPI>();
+            List<Byte[]> commands = new List<Byte[]>();
+            ElectronicKey electronicKey = job.ElectronicKey;
+            Byte[] validityCommand = CLIQAPIRemotePDCommandGenerator.GenerateSetKeyValidityCommand(commandTime, systemSID, sequenceNumber, electronicKey.ValidityMode, electronicKey.ValidityFrom, electronicKey.ValidityTo);
+            commands.Add(validityCommand);
+            sequenceNumber ++;
+            return commands;
+        }
+        private List<Byte[]> GenerateScheduleCommands(Job job, DateTime commandTime, ProtectedBytes systemSID, ref Int32 sequenceNumber) {
+            ICLIQAPI cliqApi = ServiceLocator.Current.GetService<ICLIQAPI>();
+            List<Byte[]> commands = new List<Byte[]>();
+            ElectronicKey electronicKey = job.ElectronicKey;
+            KeyScheduleMode scheduleMode = job.ElectronicKey.ScheduleMode;
+            KeyAdvancedSchedule advancedSchedule = null;
+            KeyStandardSchedule standardSchedule = null;
+            // A standard schedule is sent as an advanced schedule when the key's ASIC and firmware
+            // versions support that. Otherwise it goes out as a single standard-schedule command.
+            // Any other mode casts ScheduleData straight to an advanced schedule, so the stored
+            // data must match the mode or the cast throws.
+            if (scheduleMode == KeyScheduleMode.Standard) {
+                CLIQFirmwareUtils firmwareUtils = new CLIQFirmwareUtils();
+                Boolean supportsAdvancedSchedule = firmwareUtils.SupportsAdvancedSchedule(electronicKey.ASICVersion, electronicKey.FirmwareVersion);
+                KeyStandardSchedule keyStandardSchedule = (KeyStandardSchedule) (electronicKey.ScheduleData);
+                if (supportsAdvancedSchedule) {
+                    advancedSchedule = new KeyScheduleUtils().SimulateKeyStandardScheduleForKeyAdvancedSchedule(keyStandardSchedule);
+                } else {
+                    standardSchedule = (KeyStandardSchedule) (electronicKey.ScheduleData);
+                }
+            } else {
+                advancedSchedule = (KeyAdvancedSchedule) (electronicKey.ScheduleData);
+            }
+            if (advancedSchedule != null) {
+                Int32 slotCount = advancedSchedule.Slots.Count;
+                Int32 writtenSlots = 0;
+                for (Int32 slotIndex = 0; slotIndex < slotCount; slotIndex ++) {
+                    writtenSlots ++;
+                    KeyAdvancedScheduleSlot slot = advancedSchedule.Slots[slotIndex];
+                    // Slot numbers on the wire start at 1, while list indexes start at 0. The cast
+                    // to Byte keeps only the low eight bits, so numbers above 255 wrap around.
+                    Byte[] slotCommand = CLIQAPIRemotePDCommandGenerator.GenerateSetKeyAdvancedScheduleSlotCommand(commandTime, systemSID, sequenceNumber, slot, (Byte) (slotIndex + 1));
+                    commands.Add(slotCommand);
+                    sequenceNumber ++;
+                }
+                KeyScheduleUtils keyScheduleUtils = new KeyScheduleUtils();
+                Int32 scheduleMaxSize = electronicKey.ScheduleMaxSize;
+                // Slots from the schedule's end up to ScheduleMaxSize are written as null slots,
+                // so older entries left on the key are overwritten. Example: 3 slots with a
+                // maximum of 8 gives slots 1–3 from the schedule and 4–8 null, eight commands in
+                // all. When the slot count is at or above the maximum, no padding is added.
+                for (Int32 emptySlotIndex = slotCount; emptySlotIndex < scheduleMaxSize; emptySlotIndex ++) {
+                    writtenSlots ++;
+                    KeyAdvancedScheduleSlot nullSlot = keyScheduleUtils.CreateNullKeyAdvancedScheduleSlot();
+                    Byte[] nullSlotCommand = CLIQAPIRemotePDCommandGenerator.GenerateSetKeyAdvancedScheduleSlotCommand(commandTime, systemSID, sequenceNumber, nullSlot, (Byte) (emptySlotIndex + 1));
+                    commands.Add(nullSlotCommand);
+                    sequenceNumber ++;
+                }
+            } else {
+                Byte[] standardScheduleCommand = CLIQAPIRemotePDCommandGenerator.GenerateSetKeyStandardScheduleCommand(commandTime, systemSID, sequenceNumber, standardSchedule);
+                commands.Add(standardScheduleCommand);
+                sequenceNumber ++;
+            }
+            return commands;
+        }
+        private List<Byte[]> GenerateAuditTrailCommands(Job job, DateTime commandTime, ProtectedBytes systemSID, ref Int32 sequenceNumber) {
+            ICLIQAPI cliqApi = ServiceLocator.Current.GetService<ICLIQAPI>();
+            List<Byte[]> commands = new List<Byte[]>();
+            ElectronicKey electronicKey = job.ElectronicKey;
+            JobExtraDataAuditTrailFilter auditTrailFilter = new JobExtraDataAuditTrailFilter();
+            auditTrailFilter.Deserialize(job.ExtraData);
+            // Only the number of last events is taken from the job's extra data. The filter is
+            // deserialized from ExtraData first, so that data must hold a serialized audit-trail
+            // filter.
+            Byte[] readAuditTrailCommand = CLIQAPIRemotePDCommandGenerator.GenerateReadAuditTrailCommand(commandTime, systemSID, sequenceNumber, auditTrailFilter.NumberOfLastEvents);
+            commands.Add(readAuditTrailCommand);
+            sequenceNumber ++;
+            return commands;
+        }
+        /// <summary>
+        /// Builds the ASCII payload: the header, each command, then the footer, each as hex text
+        /// followed by the command separator, including the last one. A null header or footer is
+        /// left out. A null or empty command list adds nothing, so the payload may hold only the
+        /// header and footer, or be empty.
+        /// </summary>
+        private Byte[] BuildCommandPayload(Byte[] headerCommand, List<Byte[]> commands, Byte[] footerCommand) {
+            HexadecimalUtils hexadecimalUtils = new HexadecimalUtils();
+            StringBuilder payloadBuilder = new StringBuilder();
+            if (headerCommand != null) {
+                String headerHex = hexadecimalUtils.ByteArrayToHexadecimal(headerCommand);
+                payloadBuilder.Append(headerHex);
+                payloadBuilder.Append(Definitions.CommandSeparator);
+            }
+            Int32 commandCount = 0;
+            if (commands != null) {
+                commandCount = commands.Count;
+            }
+            if (commandCount > 0) {
+                for (Int32 commandIndex = 0; commandIndex < commandCount; commandIndex ++) {
+                    String commandHex = hexadecimalUtils.ByteArrayToHexadecimal(commands[commandIndex]);
+                    payloadBuilder.Append(commandHex);
+                    payloadBuilder.Append(Definitions.CommandSeparator);
+                }
+            }
+            if (footerCommand != null) {
+                String footerHex = hexadecimalUtils.ByteArrayToHexadecimal(footerCommand);
+                payloadBuilder.Append(footerHex);
+                payloadBuilder.Append(Definitions.CommandSeparator);
+            }
+            String payload = payloadBuilder.ToString();
+            return System.Text.Encoding.ASCII.GetBytes(payload);
+        }
+    }
+}

@@ -1,0 +1,367 @@
+using ElvoTor.Actions.Base;
+using ElvoTor.Actions.Interfaces;
+using ElvoTor.Common;
+using ElvoTor.Context;
+using ElvoTor.DataModel;
+using ElvoTor.DataModel.Lists.CylinderList;
+using ElvoTor.Managers.BackwardsStorage.DataModel;
+using ElvoTor.Managers.BackwardsStorage.Interfaces;
+using ElvoTor.Managers.BackwardsStorage.Types;
+using ElvoTor.Services.Interfaces;
+using ElvoTor.Transceivers.Interfaces;
+using ElvoTor.Types.Lockchart;
+using ElvoTor.UIModel;
+using ElvoTor.UIModel.ViewProgressTasks;
+using ElvoTor.Utils;
+using DependencyInjection = ElvoTor.Utils.DependencyInjection;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Transactions;
+
+#nullable disable
+namespace ElvoTor.Actions
+{
+  public partial class CylinderActions : ActionsBase, ICylinderActions, IActionsBase, IDisposable
+  {
+    /// <summary>
+    /// Gives every cylinder group and cylinder of a system a gapless position order from 1, with
+    /// each group directly followed by its own cylinders and ungrouped cylinders taking their own
+    /// slots. When oto is true, the IDSystem argument is used and no progress view or dialog is
+    /// shown.
+    /// </summary>
+    private void MakeCylinderPositions(bool oto, int IDSystem)
+    {
+      int num = 0;
+      if (ProgramContext.Current.System.CurrentSystem != null)
+        num = ProgramContext.Current.System.CurrentSystem.ID;
+      if (oto)
+        num = IDSystem;
+      IProgressViewActions service1 = DependencyInjection.ServiceLocator.Current.GetService<IProgressViewActions>();
+      try
+      {
+        ICylindersService service2 = DependencyInjection.ServiceLocator.Current.GetService<ICylindersService>();
+        ICylinderGroupsService service3 = DependencyInjection.ServiceLocator.Current.GetService<ICylinderGroupsService>();
+        using (TransactionScope scope = DatabaseManager.GenerateTransactionScope())
+        {
+          List<CylinderListItemAdapter> cylinderListItemAdapterList1 = DependencyInjection.ServiceLocator.Current.GetService<ICylinderListService>().GetFullCylinderListBySystem(num);
+          List<CylinderListItemAdapter> list = cylinderListItemAdapterList1.OrderBy<CylinderListItemAdapter, int>((Func<CylinderListItemAdapter, int>) (x => x.Position)).ToList<CylinderListItemAdapter>();
+          // The first pass first moves every item above the current highest position, so that
+          // writing new numbers never collides with one still held. For example, if the highest
+          // position is 40, the items become 41, 42, 43 and so on, in list order.
+          int num1 = list.Count > 0 ? list[list.Count - 1].Position : 0;
+          int num2 = 1;
+          foreach (CylinderListItemAdapter cylinderListItemAdapter in cylinderListItemAdapterList1)
+          {
+            if (cylinderListItemAdapter is CylinderListItemCylinderGroupAdapter)
+            {
+              CylinderGroup underlyingCylinderGroup = (cylinderListItemAdapter as CylinderListItemCylinderGroupAdapter).UnderlyingCylinderGroup;
+              underlyingCylinderGroup.Position = num1 + num2;
+              DependencyInjection.ServiceLocator.Current.GetService<ICylinderGroupsTransceiver>().UpdateCylinderGroup(underlyingCylinderGroup);
+              ++num2;
+            }
+            else if (cylinderListItemAdapter is CylinderListItemCylinderGroupedAdapter)
+            {
+              Cylinder underlyingCylinder = (cylinderListItemAdapter as CylinderListItemCylinderGroupedAdapter).UnderlyingCylinder;
+              underlyingCylinder.Position = num1 + num2;
+              DependencyInjection.ServiceLocator.Current.GetService<ICylindersTransceiver>().UpdateCylinder(underlyingCylinder);
+              ++num2;
+            }
+            else
+            {
+              Cylinder cylinder = (cylinderListItemAdapter as CylinderListItemCylinderAdapter).UnderlyingCylinder;
+              cylinder.Position = num1 + num2;
+              // A cylinder keeps its group link only when that group, or its own grouped entry, is
+              // present in this system's list. Otherwise the link is cleared, so the second pass
+              // renumbers it as an ungrouped cylinder.
+              if (cylinder.IDCylinderGroup != 0 && cylinderListItemAdapterList1.Find((Predicate<CylinderListItemAdapter>) (x =>
+              {
+                if (x.UniqueID == "CylinderGroup_" + cylinder.IDCylinderGroup.ToString())
+                  return true;
+                return x.UniqueID == "CylinderGrouped_" + cylinder.ID.ToString();
+              })) == null)
+                cylinder.IDCylinderGroup = 0;
+              DependencyInjection.ServiceLocator.Current.GetService<ICylindersTransceiver>().UpdateCylinder(cylinder);
+              ++num2;
+            }
+          }
+          // Resets so that the second read sees the positions and group links that were just
+          // written, not cached ones.
+          service3.Reset(num, true);
+          service2.Reset(num, true);
+          CylinderListItemAdapter cylinderListItemAdapter1;
+          // The second pass writes the final numbers. A group takes the next number and its
+          // cylinders, ordered by their shifted positions, follow it. For example, if a group gets
+          // 5 and holds three cylinders, they get 6, 7 and 8, and the next item gets 9.
+          List<CylinderListItemAdapter> cylinderListItemAdapterList2 = DependencyInjection.ServiceLocator.Current.GetService<ICylinderListService>().GetFullCylinderListBySystem(num);
+          int num3 = 1;
+          foreach (CylinderListItemAdapter cylinderListItemAdapter2 in cylinderListItemAdapterList2)
+          {
+            cylinderListItemAdapter1 = cylinderListItemAdapter2;
+            if (cylinderListItemAdapter1 is CylinderListItemCylinderGroupAdapter)
+            {
+              cylinderListItemAdapter1 = cylinderListItemAdapter2;
+              CylinderGroup underlyingCylinderGroup = (cylinderListItemAdapter1 as CylinderListItemCylinderGroupAdapter).UnderlyingCylinderGroup;
+              List<Cylinder> list = service2.GetCylindersByCylinderGroup(underlyingCylinderGroup).OrderBy<Cylinder, int>((Func<Cylinder, int>) (x => x.Position)).ToList<Cylinder>();
+              underlyingCylinderGroup.Position = num3;
+              // Keeps the group's stored count equal to the cylinders actually found under it.
+              underlyingCylinderGroup.CylinderQty = list.Count;
+              DependencyInjection.ServiceLocator.Current.GetService<ICylinderGroupsTransceiver>().UpdateCylinderGroup(underlyingCylinderGroup);
+              ++num3;
+              for (int index = 0; index < list.Count; ++index)
+              {
+                list[index].Position = num3;
+                DependencyInjection.ServiceLocator.Current.GetService<ICylindersTransceiver>().UpdateCylinder(list[index]);
+                ++num3;
+              }
+            }
+            else if (cylinderListItemAdapter1 is CylinderListItemCylinderAdapter)
+            {
+              cylinderListItemAdapter1 = cylinderListItemAdapter2;
+              Cylinder underlyingCylinder = (cylinderListItemAdapter1 as CylinderListItemCylinderAdapter).UnderlyingCylinder;
+              underlyingCylinder.Position = num3;
+              // A grouped cylinder was already numbered under its group, so it is neither written
+              // here nor counted. Only cylinders with no group advance the counter.
+              if (underlyingCylinder.IDCylinderGroup == 0)
+              {
+                DependencyInjection.ServiceLocator.Current.GetService<ICylindersTransceiver>().UpdateCylinder(underlyingCylinder);
+                ++num3;
+              }
+            }
+          }
+          // Both passes are committed together. If anything throws before this, no position change
+          // is kept.
+          scope.Complete();
+        }
+        // Resets again after the commit so later readers see the committed order.
+        service3.Reset(num, false);
+        service2.Reset(num, true);
+        if (!oto)
+        {
+          service1.CloseViewProgress(ViewProgressTaskIDs.RemakingCylinderPositions);
+          MessageDialogManager.ShowInformation(LanguageManager[1389569]);
+        }
+      }
+      catch (Exception ex)
+      {
+        LogManager.LogException(ex);
+        if (!oto)
+          service1.ThrowProgressException(ViewProgressTaskIDs.RemakingCylinderPositions, ex);
+      }
+    }
+
+    /// <summary>
+    /// Restores each cylinder's external ID from the system's backup document. An XML document
+    /// carries no such data, so the method only reports success. When oto is true, the dialogs and
+    /// the progress view are skipped.
+    /// </summary>
+    private void ReplaceExternalIDsCross(bool oto)
+    {
+      IProgressViewActions service1 = DependencyInjection.ServiceLocator.Current.GetService<IProgressViewActions>();
+      IBackwardsStorageManager service2 = DependencyInjection.ServiceLocator.Current.GetService<IBackwardsStorageManager>();
+      ICylindersService service3 = DependencyInjection.ServiceLocator.Current.GetService<ICylindersService>();
+      ICylindersTransceiver service4 = DependencyInjection.ServiceLocator.Current.GetService<ICylindersTransceiver>();
+      List<string> list1 = new List<string>();
+      try
+      {
+        BackwardsStorageDocument documentInDatabase = service2.GetDocumentInDatabase(ProgramContext.Current.System.CurrentSystem.ID, null);
+        if (documentInDatabase.DocumentType == BackwardsStorageDocumentType.XML)
+        {
+          if (!oto)
+          {
+            service1.CloseViewProgress(ViewProgressTaskIDs.FixingCylinderExternalIDs);
+            MessageDialogManager.ShowInformation(LanguageManager[1389656]);
+          }
+        }
+        else
+        {
+          List<Cylinder> list2 = service3.GetCylindersBySystem(ProgramContext.Current.System.CurrentSystem.ID).ToList<Cylinder>();
+          List<string> stringList1 = new List<string>();
+          List<string> stringList2 = new List<string>();
+          List<string> stringList3 = new List<string>();
+          List<string> stringList4 = new List<string>();
+          List<string> stringList5 = new List<string>();
+          List<string> stringList6 = new List<string>();
+          // Fields come from the current document when no later document exists or the later one
+          // is XML. Otherwise they come from the later document.
+          if (documentInDatabase.IsLastDocumentEmpty() || documentInDatabase.LastDocumentType == BackwardsStorageDocumentType.XML)
+          {
+            stringList1 = documentInDatabase.GetItemsField<string>("BarCode");
+            stringList3 = documentInDatabase.GetItemsField<string>("CylinderIDInSoftware");
+            stringList4 = documentInDatabase.GetItemsField<string>("Position");
+            stringList5 = documentInDatabase.GetItemsField<string>("ExternalID");
+            if (documentInDatabase.DocumentType == BackwardsStorageDocumentType.ELS)
+              stringList2 = documentInDatabase.GetItemsField<string>("IDCenter");
+            if (documentInDatabase.DocumentType == BackwardsStorageDocumentType.A2B)
+            {
+              stringList2 = documentInDatabase.GetItemsField<string>("IDCenter");
+              stringList6 = documentInDatabase.GetItemsField<string>("IDMasterKeyDefinition");
+            }
+          }
+          else
+          {
+            stringList1 = documentInDatabase.LastGetItemsField<string>("BarCode");
+            stringList3 = documentInDatabase.LastGetItemsField<string>("CylinderIDInSoftware");
+            stringList4 = documentInDatabase.LastGetItemsField<string>("Position");
+            stringList5 = documentInDatabase.LastGetItemsField<string>("ExternalID");
+            if (documentInDatabase.LastDocumentType == BackwardsStorageDocumentType.ELS)
+              stringList2 = documentInDatabase.LastGetItemsField<string>("IDCenter");
+            if (documentInDatabase.LastDocumentType == BackwardsStorageDocumentType.A2B)
+            {
+              stringList2 = documentInDatabase.LastGetItemsField<string>("IDCenter");
+              stringList6 = documentInDatabase.GetItemsField<string>("IDMasterKeyDefinition");
+            }
+          }
+          Cylinder cylinder = new Cylinder();
+          bool flag = false;
+          // The flag is true when every row has a barcode. An empty list also counts as true, and
+          // then the loop does nothing.
+          if (stringList1.FindAll((Predicate<string>) (x => x != "")).Count<string>() == stringList1.Count)
+            flag = true;
+          for (int index = 0; index < stringList1.Count; ++index)
+          {
+            if (flag)
+            {
+              // A column is used to match a row only when this row has a value in it and the whole
+              // column holds at most one non-empty value. A row that cannot be matched this way is
+              // skipped.
+              if (stringList3[index] != "" && stringList3.Where<string>((Func<string, bool>) (x => x != "")).Count<string>() <= 1)
+              {
+                // Find returns null when nothing matches. In that case the row changes nothing.
+                cylinder = list2.Find((Predicate<Cylinder>) (x => x.SystemKeyNb == stringList3[index]));
+              }
+              else
+              {
+                if (!(stringList4[index] != "") || stringList4.Where<string>((Func<string, bool>) (x => x != "")).Count<string>() > 1)
+                  continue;
+                cylinder = list2.Find((Predicate<Cylinder>) (x => x.Position.ToString() == stringList4[index]));
+              }
+            }
+            else if (stringList1[index] != "" && stringList1.Where<string>((Func<string, bool>) (x => x != "")).Count<string>() <= 1)
+              cylinder = list2.Find((Predicate<Cylinder>) (x => x.BarCode == stringList1[index]));
+            else if (stringList4[index] != "" && stringList4.Where<string>((Func<string, bool>) (x => x != "")).Count<string>() <= 1)
+            {
+              cylinder = list2.Find((Predicate<Cylinder>) (x => x.Position.ToString() == stringList4[index]));
+            }
+            else
+            {
+              if (!(stringList5[index] != "") || stringList5.Where<string>((Func<string, bool>) (x => x != "")).Count<string>() > 1)
+                continue;
+              cylinder = list2.Find((Predicate<Cylinder>) (x => x.ExternalID == stringList5[index]));
+            }
+            if (cylinder != null)
+            {
+              // The list collects the IDCenter of every matched row so far, which gives the
+              // running count of repeats used for the suffix.
+              list1.Add(stringList2[index]);
+              if (stringList6.Count > 0 && stringList6[index] != null)
+              {
+                // A master key definition other than "-1" adds a zero-based occurrence suffix. For
+                // example, the third matched row with IDCenter "C7" gets "C7_2". A row with "-1",
+                // or with no master key definition, keeps the bare IDCenter.
+                if (!stringList6[index].Equals("-1"))
+                  cylinder.IDExternal = stringList2[index] + "_" + (list1.FindAll((Predicate<string>) (y => y == stringList2[index])).Count - 1).ToString();
+                else
+                  cylinder.IDExternal = stringList2[index];
+              }
+              else
+                cylinder.IDExternal = stringList2[index];
+              service4.UpdateCylinderExternalID(cylinder);
+            }
+          }
+          if (!oto)
+          {
+            service1.CloseViewProgress(ViewProgressTaskIDs.FixingCylinderExternalIDs);
+            MessageDialogManager.ShowInformation(LanguageManager[1389656]);
+          }
+        }
+      }
+      catch (Exception ex)
+      {
+        LogManager.LogException(ex);
+        if (!oto)
+          service1.ThrowProgressException(ViewProgressTaskIDs.FixingCylinderExternalIDs, ex);
+      }
+    }
+    /// <summary>
+    /// Returns whether the key may change accesses on this cylinder for the given side. A master
+    /// key is always allowed. The message is shown only when the check fails and ignorepopup is
+    /// false.
+    /// </summary>
+    private bool CheckCKeyAccess(CKey ckey, Cylinder cylinder, LockchartAccessSide kpChangeAccesses, bool ignorepopup)
+    {
+      if (ckey.Type == ElvoTor.Types.CKeys.CKeyType.Master)
+        return true;
+      if (ProgramContext.Current.Authentication.CKeyAccesses.GetAccess(cylinder.AccessesIndex, kpChangeAccesses) == ElvoTor.Types.Accesses.AccessType.CKeyOFF)
+      {
+        if (!ignorepopup)
+          MessageDialogManager.ShowInformation(LanguageManager[75357]);
+        return false;
+      }
+      return true;
+    }
+    /// <summary>
+    /// Checks whether the lists stored in cylinder fit into doorCylinder. The current size of the
+    /// allowed-key list (LOAK) must not exceed the door cylinder's maximum, and the current size of
+    /// the unwanted-key list (LOUK) must not exceed cylinder's own maximum. A type not handled
+    /// below is always treated as compatible.
+    /// </summary>
+    private bool isCompatible(Cylinder cylinder, Cylinder doorCylinder)
+    {
+      // An EE cylinder has lists on both sides, so side A is checked against side A and side B
+      // against side B.
+      if (cylinder.Type == ElvoTor.Types.Cylinders.CylinderType.EE)
+      {
+        if (cylinder.ListSizesA.LOAKCurrentSize > doorCylinder.ListSizesA.LOAKMaxSize)
+          return false;
+        if (cylinder.ListSizesA.LOUKCurrentSize > cylinder.ListSizesA.LOUKMaxSize)
+          return false;
+        if (cylinder.ListSizesB.LOAKCurrentSize > doorCylinder.ListSizesB.LOAKMaxSize)
+          return false;
+        if (cylinder.ListSizesB.LOUKCurrentSize > cylinder.ListSizesB.LOUKMaxSize)
+          return false;
+      }
+      else
+      {
+        switch (cylinder.Type)
+        {
+          case ElvoTor.Types.Cylinders.CylinderType.EM:
+          case ElvoTor.Types.Cylinders.CylinderType.E_:
+            // Both cylinders keep their list on side A, so the comparison stays on side A.
+            // Otherwise this cylinder's side A list is checked against side B limits.
+            if (doorCylinder.Type == ElvoTor.Types.Cylinders.CylinderType.EM || doorCylinder.Type == ElvoTor.Types.Cylinders.CylinderType.E_)
+            {
+              if (cylinder.ListSizesA.LOAKCurrentSize > doorCylinder.ListSizesA.LOAKMaxSize)
+                return false;
+              if (cylinder.ListSizesA.LOUKCurrentSize > cylinder.ListSizesA.LOUKMaxSize)
+                return false;
+              break;
+            }
+            if (cylinder.ListSizesA.LOAKCurrentSize > doorCylinder.ListSizesB.LOAKMaxSize)
+              return false;
+            if (cylinder.ListSizesA.LOUKCurrentSize > cylinder.ListSizesB.LOUKMaxSize)
+              return false;
+            break;
+          case ElvoTor.Types.Cylinders.CylinderType.ME:
+          case ElvoTor.Types.Cylinders.CylinderType._E:
+            // Both cylinders keep their list on side B, so the comparison stays on side B.
+            // Otherwise this cylinder's side B list is checked against side A limits.
+            if (doorCylinder.Type == ElvoTor.Types.Cylinders.CylinderType._E || doorCylinder.Type == ElvoTor.Types.Cylinders.CylinderType.ME)
+            {
+              if (cylinder.ListSizesB.LOAKCurrentSize > doorCylinder.ListSizesB.LOAKMaxSize)
+                return false;
+              if (cylinder.ListSizesB.LOUKCurrentSize > cylinder.ListSizesB.LOUKMaxSize)
+                return false;
+              break;
+            }
+            if (cylinder.ListSizesB.LOAKCurrentSize > doorCylinder.ListSizesA.LOAKMaxSize)
+              return false;
+            if (cylinder.ListSizesB.LOUKCurrentSize > cylinder.ListSizesA.LOUKMaxSize)
+              return false;
+            break;
+        }
+      }
+      return true;
+    }
+  }
+}

@@ -1,0 +1,441 @@
+using ElvoTor.Actions.Base;
+using ElvoTor.Actions.Interfaces;
+using ElvoTor.Commands.Updates;
+using ElvoTor.CLIQApi.Interfaces;
+using ElvoTor.CLIQApi.Parts.DataModel.Commands;
+using ElvoTor.CLIQApi.Types;
+using ElvoTor.CLIQApi.Utils;
+using ElvoTor.Context;
+using ElvoTor.DataModel;
+using ElvoTor.DataModel.Lists.KeyList;
+using ElvoTor.DataModel.SubModel.Schedules;
+using ElvoTor.Managers.License.Interfaces;
+using ElvoTor.Services.Interfaces;
+using ElvoTor.Types.HandOutIn;
+using ElvoTor.Types.Jobs;
+using ElvoTor.Types.Keys;
+using ElvoTor.Types.Schedules;
+using ElvoTor.UIModel.ViewProgressTasks;
+using ElvoTor.Utils.BusinessLogic;
+using ElvoTor.Utils.Cache;
+using ElvoTor.Utils.Dialogs;
+using ElvoTor.Utils.Dialogs.Button;
+using ElvoTor.Parameters.KeyBrokenLost;
+using ElvoTor.Utils.DependencyInjection;
+using ElvoTor.Utils.KeySchedules;
+using System;
+using System.Collections.ObjectModel;
+using System.Threading.Tasks;
+using System.Transactions;
+
+namespace ElvoTor.Actions
+{
+    /// <summary>
+    /// Actions for the electronic key model.
+    /// </summary>
+    public partial class ElectronicKeyActions : ActionsBase, IElectronicKeyActions
+    {
+		/// <summary>
+		/// Sets an electronic key in the database as borken. Updates the electronic key when connected electronic updatable.
+		/// </summary>
+		/// <param name="borkenKey">Borken key.</param>
+		/// <param name="borkenElectronicKey">Borken electronic key.</param>
+		/// <param name="forceKeyToBroken">If set to <c>true</c> force key to broken.</param>
+		/// <param name="forceElectronicKeyToBroken">If set to <c>true</c> électronique key is force to be borken.</param>
+		/// <param name="updateSchedule">If set to <c>true</c> electronic key schedule gets updated.</param>
+		/// <param name="handoutKey">If set to <c>true</c> a new handout is created.</param>
+		/// <param name="brokenNotesParameter">Broken notes parameter.</param>
+		/// <param name="issueNewElectronicKey">If set to <c>true</c> issue new electronic key.</param>
+		private void SetElectronicKeyAsBroken(ElectronicKey borkenKey, ElectronicKey borkenElectronicKey, bool forceKeyToBroken, bool forceElectronicKeyToBroken, bool updateSchedule, bool handoutKey, BrokenLostNotesParameter brokenNotesParameter, bool issueNewElectronicKey)
+		{
+			// Any exception inside the scope ends the transaction without Complete, so every
+			// database change made here is rolled back, but values already written to the physical
+			// key are not undone.
+			try
+			{
+				// The status history entry, the key update, the handout and the job reassignment
+				// all share this one transaction.
+				using (TransactionScope scope = DatabaseManager.GenerateTransactionScope())
+				{
+					cc99b4a0b09aa911801104db3929fd3f9.SetProgressViewText(ViewProgressTaskIDs.SetElectronicKeyAsBroken, LanguageManager[LLK.ACTIONS_ELECTRONICKEYACTIONS_SETELECTRONICKEYASBROKEN_TASK_SETTINGKEYASBROKEN], string.Empty);
+					// Set key as broken.
+					IStatusChangedActions statusChangedActions = ServiceLocator.Current.GetService<IStatusChangedActions>();
+					// The status change is recorded before the key's own Status is set, and both
+					// are persisted together by the following update.
+					statusChangedActions.AddStatusChange(borkenKey, DateTime.Now, KeyStatus.Broken, brokenNotesParameter.Notes);
+					borkenKey.Status = KeyStatus.Broken;
+					IElectronicKeysService electronicKeysService = ServiceLocator.Current.GetService<IElectronicKeysService>();
+					electronicKeysService.UpdateElectronicKey(borkenKey);
+					bool dbUpdated = false;
+
+					// Sync the handout of the borken electronic key to the new borken key
+					if (borkenElectronicKey != null)
+					{
+						// The handout is synced whenever a replacement key is given, even if
+						// nothing is written to the replacement key.
+						SyncKeyAndElectronicKeyHandOut(borkenKey, borkenElectronicKey);
+					}
+
+					// When a key can be updated, update to borken.
+					if (borkenElectronicKey != null && issueNewElectronicKey && forceElectronicKeyToBroken)
+					{
+						cc99b4a0b09aa911801104db3929fd3f9.SetProgressViewText(ViewProgressTaskIDs.SetElectronicKeyAsBroken, LanguageManager[LLK.ACTIONS_ELECTRONICKEYACTIONS_SETELECTRONICKEYASBROKEN_TASK_UPDATINGELECTRONICKEY], string.Empty);
+
+						// Aquire key.
+						IAuthenticationActions authenticationActions = ServiceLocator.Current.GetService<IAuthenticationActions>();
+						// The system key must authenticate first; indirect authentication of the
+						// key on the key port depends on it. A result other than Authenticated
+						// aborts the whole operation.
+						CLIQAPICKeyAuthenticationResult keyAuthentication = authenticationActions.AuthenticateCurrentCKey(CLIQAPIPDPort.SystemKey);
+						if (keyAuthentication != CLIQAPICKeyAuthenticationResult.Authenticated)
+						{
+							throw new Exception(LLK.ACTIONS_GENEROHANDOUTACTIONS_CREATEHANDOUT_COMMUNICATION_FAILED);
+						}
+						CLIQAPIIndirectAuthenticationResult indirectAuthentication = authenticationActions.AuthenticateIndirect(CLIQAPIPDPort.Key, true);
+						if (indirectAuthentication != CLIQAPIIndirectAuthenticationResult.Authenticated)
+						{
+							throw new Exception(LLK.ACTIONS_GENEROHANDOUTACTIONS_CREATEHANDOUT_COMMUNICATION_FAILED);
+						}
+
+						//check previous electronicKey for Firmware version
+						IFirmwareActions firmwareActions = ServiceLocator.Current.GetService<IFirmwareActions>();
+						// This runs before the list sizes and the schedule support are read
+						// further down, which depend on the firmware version stored for this key.
+						firmwareActions.UpdateFirmwareVersionIfNeeded(borkenElectronicKey);
+
+						// Standardvalidity für den EZK.
+						borkenElectronicKey.ValidityMode = borkenKey.ValidityMode;
+						borkenElectronicKey.ValidityFrom = borkenKey.ValidityFrom;
+						borkenElectronicKey.ValidityTo = borkenKey.ValidityTo;
+						// The flag is set before writing to the key, so if the write throws, the
+						// database update is skipped along with the rest of the transaction.
+						dbUpdated = true;
+						ICLIQAPI api = ServiceLocator.Current.GetService<ICLIQAPI>();
+						api.Time.SetKeyValidity(CLIQAPIPDPort.Key, borkenElectronicKey.ValidityMode, borkenElectronicKey.ValidityFrom, borkenElectronicKey.ValidityTo);
+					}
+
+					//update Schedules on electronicKey
+					if (borkenElectronicKey != null && issueNewElectronicKey && (updateSchedule || forceElectronicKeyToBroken))
+					{
+						// Authentication is repeated here because this block can run without the
+						// validity block above, namely when only updateSchedule is set.
+						bool changedSchedule = true;
+						CLIQFirmwareUtils utils = new CLIQFirmwareUtils();
+
+						// Aquire key.
+						IAuthenticationActions authenticationActions = ServiceLocator.Current.GetService<IAuthenticationActions>();
+						CLIQAPICKeyAuthenticationResult keyAuthentication = authenticationActions.AuthenticateCurrentCKey(CLIQAPIPDPort.SystemKey);
+						if (keyAuthentication != CLIQAPICKeyAuthenticationResult.Authenticated)
+						{
+							throw new Exception(LLK.ACTIONS_GENEROHANDOUTACTIONS_CREATEHANDOUT_COMMUNICATION_FAILED);
+						}
+						CLIQAPIIndirectAuthenticationResult indirectAuthentication = authenticationActions.AuthenticateIndirect(CLIQAPIPDPort.Key, true);
+						if (indirectAuthentication != CLIQAPIIndirectAuthenticationResult.Authenticated)
+						{
+							throw new Exception(LLK.ACTIONS_GENEROHANDOUTACTIONS_CREATEHANDOUT_COMMUNICATION_FAILED);
+						}
+
+						if (updateSchedule)
+						{
+							cc99b4a0b09aa911801104db3929fd3f9.SetProgressViewText(ViewProgressTaskIDs.SetElectronicKeyAsBroken, LanguageManager[LLK.ACTIONS_ELECTRONICKEYACTIONS_SETELECTRONICKEYASBROKEN_TASK_UPDATINGSCHEDULEELECTRONICKEY], string.Empty);
+							// When the schedules cannot be cloned, the user is informed and the
+							// schedule part is skipped, but the rest of the broken-key handling
+							// still goes on.
+							if (!utils.CanCloneSchedules(borkenKey, borkenElectronicKey))
+							{
+								MessageDialogManager.ShowInformation(LanguageManager[LLK.ACTIONS_ELECTRONICKEYACTIONS_SCHEDULEDIFFERENTNOTSETTOEZK]);
+								changedSchedule = false;
+							}
+
+							if (changedSchedule)
+							{
+								borkenElectronicKey.UseSchedule = borkenKey.UseSchedule;
+								borkenElectronicKey.ScheduleMode = borkenKey.ScheduleMode;
+								// Only the Standard and Advanced modes can be cloned; any other
+								// mode throws and rolls back the whole operation.
+								switch (borkenKey.ScheduleMode)
+								{
+									case KeyScheduleMode.Standard:
+										KeyStandardSchedule keyStandardSchedule = (KeyStandardSchedule)borkenKey.ScheduleData;
+										borkenElectronicKey.ScheduleData = keyStandardSchedule.CloneEntity();
+										break;
+									case KeyScheduleMode.Advanced:
+										KeyAdvancedSchedule keyAdvancedSchedule = (KeyAdvancedSchedule)borkenKey.ScheduleData;
+										borkenElectronicKey.ScheduleData = keyAdvancedSchedule.CloneEntity();
+										break;
+									default:
+										throw new Exception(LLK.ACTIONS_ELECTRONICKEYACTIONS_CANNOTRETRIEVEFROMELECTRONICKEY);
+								}
+								dbUpdated = true;
+							}
+						}
+						else
+						{
+							//when key as dynamic or gencomfort and has validity mode different than never, the key schedule is not neccessary, so we can just create a full access schedule
+							if (borkenElectronicKey.DeviceType != KeyDeviceType.NormalKey && borkenKey.ValidityMode != KeyValidityMode.Never)
+							{
+								borkenElectronicKey.UseSchedule = false;
+								borkenElectronicKey.ScheduleMode = KeyScheduleMode.Standard;
+
+								KeyScheduleUtils keyScheduleUtils = new KeyScheduleUtils();
+								borkenElectronicKey.ScheduleData = keyScheduleUtils.CreateFullAccessStandardSchedule();
+								dbUpdated = true;
+							}
+							else
+							{
+								changedSchedule = false;
+							}
+						}
+
+						ICLIQAPI api = ServiceLocator.Current.GetService<ICLIQAPI>();
+						// The sizes are read from the key itself, so the maximum slot count used
+						// below reflects the firmware that is actually on the key.
+						CLIQAPIReadKeyListSizes keyListSizes = api.Information.ReadKeyListSizes(CLIQAPIPDPort.Key);
+						if (keyListSizes == null)
+						{
+							throw new Exception(LLK.ACTIONS_ELECTRONICKEYACTIONS_SETELECTRONICKEYASBROKEN_COMMUNICATION_FAILED);
+						}
+						if (borkenElectronicKey.LOALMaxSize != keyListSizes.LOALMaxSize || borkenElectronicKey.ScheduleMaxSize != keyListSizes.ScheduleMaxSize || borkenElectronicKey.LOTMaxSize != keyListSizes.LOTMaxSize)
+						{
+							//the electronicKey has different limit for loal, schedule and lot  because its firmware has been updated. update the read values to the database
+							borkenElectronicKey.LOALMaxSize = keyListSizes.LOALMaxSize;
+							borkenElectronicKey.ScheduleMaxSize = keyListSizes.ScheduleMaxSize;
+							borkenElectronicKey.LOTMaxSize = keyListSizes.LOTMaxSize;
+						}
+
+						int writtenSchedules = 0;
+						KeyAdvancedSchedule advancedSchedule = null;
+						KeyStandardSchedule standardSchedule = null;
+						if (changedSchedule)
+						{
+							// Because standard and advanced schedules are handled differently
+							// we need to check which schedule mode the electronic key has.
+							if (borkenElectronicKey.ScheduleMode == KeyScheduleMode.Advanced)
+							{
+								advancedSchedule = (KeyAdvancedSchedule)borkenElectronicKey.ScheduleData;
+							}
+							if (borkenElectronicKey.ScheduleMode == KeyScheduleMode.Standard)
+							{
+								// A standard schedule is converted into advanced slots when the
+								// key's ASIC and firmware support them, so such keys always
+								// receive slot writes.
+								bool supportsAdvancedSchedule = utils.SupportsAdvancedSchedule(borkenElectronicKey.ASICVersion, borkenElectronicKey.FirmwareVersion);
+								KeyStandardSchedule keyStandardSchedule = (KeyStandardSchedule)borkenElectronicKey.ScheduleData;
+								if (supportsAdvancedSchedule)
+								{
+									advancedSchedule = new KeyScheduleUtils().SimulateKeyStandardScheduleForKeyAdvancedSchedule(keyStandardSchedule);
+								}
+								else
+								{
+									standardSchedule = keyStandardSchedule;
+								}
+							}
+
+							// The standard schedules can be finally created.
+							if (advancedSchedule != null)
+							{
+								// Slots on the key are numbered from 1. For example, 3 slots are
+								// written to slots 1, 2 and 3.
+								writtenSchedules = advancedSchedule.Slots.Count;
+								for (int slot = 0; slot < writtenSchedules; slot++)
+								{
+									api.Time.SetKeyAdvancedScheduleSlot(CLIQAPIPDPort.Key, advancedSchedule.Slots[slot], (byte)(slot + 1));
+								}
+							}
+							else
+							{
+								api.Time.SetKeyStandardSchedule(CLIQAPIPDPort.Key, standardSchedule);
+							}
+						}
+
+						// Create dummy schedules up to max-Size if needed
+						if (changedSchedule && advancedSchedule != null)
+						{
+							int keyScheduleMaxSlot = keyListSizes.ScheduleMaxSize;
+							if (keyScheduleMaxSlot != borkenElectronicKey.ScheduleMaxSize)
+							{
+								borkenElectronicKey.ScheduleMaxSize = keyScheduleMaxSlot;
+							}
+							// The remaining slots are filled with null slots so that no old
+							// entries stay active. For example, with 3 written slots and a maximum
+							// of 10, slots 4 to 10 are cleared.
+							for (int slot = writtenSchedules; slot < keyScheduleMaxSlot; slot++)
+							{
+								KeyAdvancedScheduleSlot nullSlot = new KeyScheduleUtils().CreateNullKeyAdvancedScheduleSlot();
+								api.Time.SetKeyAdvancedScheduleSlot(CLIQAPIPDPort.Key, nullSlot, (byte)(slot + 1));
+							}
+						}
+					}
+
+					// Create handout.
+					if (handoutKey)
+					{
+						HandOut handOut = new HandOut();
+						handOut.IDSystem = ProgramContext.Current.System.CurrentSystem.ID;
+						handOut.CreationDateTime = DateTime.Now;
+						handOut.KeyType = HandOutKeyType.ElectronicKey;
+						// The handout dereferences borkenElectronicKey and borkenKey.HandOut
+						// without a null check, so handoutKey requires both to be present.
+						handOut.IDKey = borkenElectronicKey.ID;
+						handOut.PersonType = borkenKey.HandOut.PersonType;
+						handOut.IDPerson = borkenKey.HandOut.IDPerson;
+						handOut.HandOutDateTime = DateTime.Now;
+						handOut.HandInDateTime = borkenKey.HandOut.HandInDateTime;
+						handOut.HandOutText = borkenKey.HandOut.HandOutText;
+						IHandOutActions handOutActions = ServiceLocator.Current.GetService<IHandOutActions>();
+						// The handout is sent with the schedule and validity as they now stand on
+						// the replacement key, after the changes made above.
+						bool sent = handOutActions.HandOutElectronicKey(handOut, borkenElectronicKey.ScheduleMode, borkenElectronicKey.ScheduleData, borkenElectronicKey.ValidityMode, borkenElectronicKey.ValidityFrom, borkenElectronicKey.ValidityTo, suppressProgress: false, showErrorDialog: true);
+					}
+
+					if (borkenElectronicKey != null)
+					{
+						if (borkenElectronicKey.DeviceType == KeyDeviceType.DynamicKey)
+						{
+							if (issueNewElectronicKey)
+							{
+								// Dynamic keys: when a replacement is issued, the jobs are
+								// validated against the new carrier. Otherwise only the status of
+								// the incomplete jobs is reassigned.
+								JobCarrierValidationAndStatusAssignment(borkenKey, borkenElectronicKey, ViewProgressTaskIDs.SetElectronicKeyAsBroken);
+							}
+							else
+							{
+								AssignNewKeyStatusToIncompleteDynamicKeyJobsByElectronicKeyBrokenLost(borkenKey, borkenElectronicKey);
+							}
+						}
+					}
+
+					// Update electronic key.
+					if (dbUpdated)
+					{
+						// The replacement key is saved only if some of its fields changed. The
+						// broken key was already saved earlier.
+						electronicKeysService.UpdateElectronicKey(borkenElectronicKey);
+					}
+
+					scope.Complete();
+				}
+
+				return;
+			}
+			catch (Exception ex)
+			{
+                // The error dialog is shown before the progress exception is raised. The progress
+                // view is closed both here and again in finally.
+                MessageDialogManager.ShowError(LanguageManager[LLK.ACTIONS_ELECTRONICKEYACTIONS_NOTBROKEN]);
+                cc99b4a0b09aa911801104db3929fd3f9.ThrowProgressException(ViewProgressTaskIDs.SetElectronicKeyAsBroken, ex);
+                cc99b4a0b09aa911801104db3929fd3f9.CloseViewProgress(ViewProgressTaskIDs.SetElectronicKeyAsBroken);
+				return;
+			}
+			finally
+			{
+				cc99b4a0b09aa911801104db3929fd3f9.CloseViewProgress(ViewProgressTaskIDs.SetElectronicKeyAsBroken);
+			}
+		}
+
+		/// <summary>
+		/// Copies the data of an electronic key (source) to another (destination).
+		/// </summary>
+		/// <param name="sourceElectronicKey">Source electronic key.</param>
+		/// <param name="destinationElectronicKey">Destination electronic key.</param>
+		/// <param name="assignDynamicKeyJobs">Assigns the incomplete jobs to a dynamic destination key.</param>
+		/// <param name="syncHandOut">Syncs the handout of the source key to the destination key.</param>
+		/// <param name="copyLocked">Copies locked flag.</param>
+		/// <param name="copyMacbroken">Copies macbroken flag.</param>
+		/// <param name="writeToKey">If set to <c>true</c> the data is written to the connected key, otherwise it is sent remotely when licensed.</param>
+		private void CopyElectronicKeyToElectronicKey(ElectronicKey sourceElectronicKey, ElectronicKey destinationElectronicKey, bool assignDynamicKeyJobs, bool syncHandOut, bool copyLocked, bool copyMacbroken, bool writeToKey)
+		{
+			IElectronicKeysService electronicKeyService = ServiceLocator.Current.GetService<IElectronicKeysService>();
+			try
+			{
+				cc99b4a0b09aa911801104db3929fd3f9.SetProgressViewText(ViewProgressTaskIDs.CopyElectronicKey, LanguageManager[LLK.ACTIONS_ELECTRONICKEYACTIONS_TASK_RETREIVINGKEYDATA], string.Empty);
+				// The whole copy runs in one transaction. Writes to the key happen inside it and
+				// are not rolled back if a later step fails.
+				using (TransactionScope scope = DatabaseManager.GenerateTransactionScope())
+				{
+					// Sync the handout of the source electronic key to the destination key
+					if (syncHandOut)
+					{
+						SyncKeyAndElectronicKeyHandOut(sourceElectronicKey, destinationElectronicKey);
+					}
+
+					// Locked.
+					if (copyLocked)
+					{
+						// When writeToKey is false and there is no remote license, the locked flag
+						// is copied neither to the key nor remotely.
+						if (writeToKey)
+						{
+							CopyElectronicKeyLockedToElectronicKey(sourceElectronicKey, destinationElectronicKey);
+						}
+						else if (ServiceLocator.Current.GetService<ICLIQLicenseManager>().IsRemoteLicensed())
+						{
+							CopyElectronicKeyLockedToElectronicKeyRemote(sourceElectronicKey, destinationElectronicKey);
+						}
+					}
+
+					// Schedules.
+					if (copyMacbroken || copyLocked)
+					{
+						if (writeToKey)
+						{
+							CopyElectronicKeyMacBrokenAndScheduleToElectronicKey(sourceElectronicKey, destinationElectronicKey, copyMacbroken);
+						}
+						else if (ServiceLocator.Current.GetService<ICLIQLicenseManager>().IsRemoteLicensed())
+						{
+							CopyElectronicKeyMacBrokenAndScheduleToElectronicKeyRemote(sourceElectronicKey, destinationElectronicKey, copyMacbroken);
+						}
+					}
+
+					// When destination key is dynamic, assign new electronic key to incomplete jobs.
+					if (destinationElectronicKey.DeviceType == KeyDeviceType.DynamicKey && assignDynamicKeyJobs)
+					{
+						if (writeToKey)
+						{
+							JobCarrierValidationAndStatusAssignment(sourceElectronicKey, destinationElectronicKey, ViewProgressTaskIDs.CopyElectronicKey);
+						}
+						else
+						{
+							AssignNewKeyStatusToIncompleteDynamicKeyJobsByElectronicKeyBrokenLost(sourceElectronicKey, destinationElectronicKey);
+						}
+					}
+
+					// Write to db.
+					UpdateElectronicKeyCommand updateElectronicKeyCommand = new UpdateElectronicKeyCommand();
+					// The destination is always saved, even when none of the copy options applied.
+					updateElectronicKeyCommand.Execute(destinationElectronicKey);
+
+
+					if (!writeToKey)
+					{
+						if (ServiceLocator.Current.GetService<ICLIQLicenseManager>().IsRemoteLicensed())
+						{
+							IDynamicKeyJobsService _dynamicKeyJobsService = ServiceLocator.Current.GetService<IDynamicKeyJobsService>();
+							IControllerActions _controllerActions = ServiceLocator.Current.GetService<IControllerActions>();
+
+							ObservableCollection<Job> jobsNotInController = _dynamicKeyJobsService.GetKeyJobsNotInControllerByKey(destinationElectronicKey, true);
+							// The send task is not awaited, so its result and any failure do not
+							// affect this transaction, and it may still be running after Complete.
+							Task<bool> taskSendJobsToController = _controllerActions.SendJobsToControllerAsync(jobsNotInController, false);
+						}
+					}
+
+					scope.Complete();
+				}
+
+				return;
+			}
+			catch (Exception ex)
+			{
+				cc99b4a0b09aa911801104db3929fd3f9.ThrowProgressException(ViewProgressTaskIDs.CopyElectronicKey, ex);
+				cc99b4a0b09aa911801104db3929fd3f9.CloseViewProgress(ViewProgressTaskIDs.CopyElectronicKey);
+				return;
+			}
+			finally
+			{
+				cc99b4a0b09aa911801104db3929fd3f9.CloseViewProgress(ViewProgressTaskIDs.CopyElectronicKey);
+			}
+		}
+	}
+}

@@ -1,0 +1,20 @@
+using ElvoTor.DataModel;
+
+namespace ElvoTor.Actions.Interfaces
+{
+    /// <summary>
+    /// Hand-in of keys by staff; silent suppresses prompts.
+    /// </summary>
+    public interface IHandInActions
+    {
+        bool HandInCKey(HandIn handIn, bool silent);
+        bool HandInMechanicalKey(HandIn handIn, bool silent);
+        /// <summary>
+        /// accessesCleaned states whether the key's accesses were already removed.
+        /// </summary>
+        bool HandInElectronicKey(HandIn handIn,bool accessesCleaned, bool silent);
+        void ShowSelectHandInCKeyList();
+        void ShowSelectHandInKeyList();
+        void ShowSelectHandInTextTemplateList();
+    }
+}

@@ -1,0 +1,79 @@
+using System;
+using ElvoTor.CLIQ.CLIQObjects;
+using ElvoTor.CLIQApi.CLIQAPICommands.Base;
+using ElvoTor.CLIQApi.Exceptions.QueryAndResponse;
+using ElvoTor.CLIQApi.Types;
+using ElvoTor.CLIQApi.Utils;
+using ElvoTor.CLIQApi.Managers;
+using ElvoTor.Utils.Security;
+
+namespace ElvoTor.CLIQApi.CLIQAPICommands.AuditTrails
+{
+    /// <summary>
+    /// Reads one audit-trail event by number; with a session key the request is encrypted and the
+    /// reply decrypted.
+    /// </summary>
+    public class CLIQAPIReadAuditTrailCommand : CLIQAPICommand
+    {
+        public CLIQAPIReadAuditTrailCommand(ushort auditNumber, ProtectedBytes sessionKeyA3)
+        {
+            AuditNumber = auditNumber;
+            SessionKeyA3 = sessionKeyA3;
+        }
+
+        public ProtectedBytes SessionKeyA3 { get; set; }
+
+        public ushort AuditNumber { get; set; }
+
+        public CLIQAPIAuditTrailEventInformation Send(CLIQAPIPDPort pdPort)
+        {
+            CLIQAPIQueryCommand cliqAPIQueryCommand = PrepareCommand(pdPort);
+
+            LogManager.LogCommand(StringResources.CliqAPIRequestAuditTrailsQueryCommand, false);
+            LogManager.LogCommand(cliqAPIQueryCommand.ToString());
+            CLIQAPIResponseCommand cliqAPIResponse = cliqAPIQueryCommand.Send();
+            LogManager.LogCommand(cliqAPIResponse.ToString());
+            // Decryption has to happen before the result is checked, since the result and data are
+            // unreadable while still encrypted.
+            if (SessionKeyA3 != null)
+            {
+                cliqAPIResponse.Decrypt(SessionKeyA3);
+            }
+
+            cliqAPIResponse.Result.ThrowException();
+
+            // The event record is exactly 12 bytes: code, group word, UID word, two time words,
+            // then command and result bytes.
+            cliqAPIResponse.CheckDataLength(12);
+            var clock = new CLIQDateTime();
+            var cliqAPIAuditTrailEventInformation = new CLIQAPIAuditTrailEventInformation();
+            try
+            {
+                cliqAPIAuditTrailEventInformation.FCode = (CLIQAPIFCode)cliqAPIResponse.DTA[0];
+                cliqAPIAuditTrailEventInformation.Group = GetWordFromData(cliqAPIResponse.DTA, 1);
+                cliqAPIAuditTrailEventInformation.UID = GetWordFromData(cliqAPIResponse.DTA, 3);
+                // Only the low 14 bits of this word are passed to the date conversion; the top two
+                // bits are masked off, e.g. 0xC123 becomes 0x0123.
+                ushort wordFromData = (ushort)(GetWordFromData(cliqAPIResponse.DTA, 7) & 0b00111111_11111111);
+                cliqAPIAuditTrailEventInformation.DateTime = clock.CLIQDateTimeToDateTime(GetWordFromData(cliqAPIResponse.DTA, 5), wordFromData);
+                cliqAPIAuditTrailEventInformation.Command = cliqAPIResponse.DTA[10];
+                cliqAPIAuditTrailEventInformation.CommandResult = cliqAPIResponse.DTA[11];
+                return cliqAPIAuditTrailEventInformation;
+            }
+            catch (Exception ex)
+            {
+                LogManager.LogException(ex);
+                throw new CLIQAPIQueryAndResponseResponseDataCannotBeParsedException(ex);
+            }
+        }
+
+        private CLIQAPIQueryCommand PrepareCommand(CLIQAPIPDPort cliqAPIPDPort)
+        {
+            ClearData();
+            AddWordToData(AuditNumber);
+            // The second word is always zero in this request.
+            AddWordToData(0);
+            return new CLIQAPIQueryCommand(cliqAPIPDPort, 0b00110111, CommandData, SessionKeyA3);
+        }
+    }
+}

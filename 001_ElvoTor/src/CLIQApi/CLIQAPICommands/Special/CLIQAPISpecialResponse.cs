@@ -1,0 +1,62 @@
+using ElvoTor.CLIQApi.Exceptions.ParsingAndHandling;
+
+namespace ElvoTor.CLIQApi.CLIQAPICommands.Special;
+
+/// <summary>
+/// Represents a special response for the CLIQAPI.
+/// </summary>
+public class CLIQAPISpecialResponse
+{
+    #region Properties
+
+    /// <summary>
+    /// The special command key, actually ? instead of !
+    /// </summary>
+    public byte KEY { get; set; }
+
+    /// <summary>
+    /// The special address
+    /// </summary>
+    public byte ADR { get; set; }
+
+    /// <summary>
+    /// The special source
+    /// </summary>
+    public byte SRC { get; set; }
+    
+    /// <summary>
+    /// The special result
+    /// </summary>
+    public byte ACK { get; set; }
+
+    /// <summary>
+    /// The special data length
+    /// </summary>
+    public byte SLN { get; set; }
+
+    /// <summary>
+    /// The special data
+    /// </summary>
+    public byte[] DTA { get; set; }
+
+    /// <summary>
+    /// The checksum
+    /// </summary>
+    public byte CKS { get; set; }
+
+    #endregion
+
+    #region Ctor
+
+    /// <summary>
+    /// Constructor of the special response class
+    /// </summary>
+    public CLIQAPISpecialResponse()
+    {
+        // DTA starts as an empty array rather than null, so a response with no data can still be
+        // read for its length.
+        DTA = new byte[0];
+    }
+
+    #endregion
+}

@@ -1,0 +1,22 @@
+using ElvoTor.Managers.Views.Commands.Base;
+using ElvoTor.Views.General;
+
+namespace ElvoTor.Commands
+{
+    /// <summary>
+    /// Opens the About window as a dialog. The returned view is not used further.
+    /// </summary>
+    public class ShowAboutCommand : CmdBase
+    {
+        #region Constructors
+        public ShowAboutCommand()
+        {
+            this._CanExecuteMethod = (arg) => { return true; };
+            this._ExecuteMethod = (arg) =>
+            {
+                ViewAbout dialog = ViewManager.ShowViewDialog<ViewAbout>(1326896);
+            };
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,77 @@
+using ElvoTor.FileFormats.Backup.DataParts.Base;
+
+namespace ElvoTor.FileFormats.Backup.DataParts.Sections {    
+    /// <summary>
+    /// One key line as stored in the backup file, copied from the database model and written back
+    /// into a target system.
+    /// </summary>
+    public class MBSectionKeyLine : MBDataPart {
+        public MBSectionKeyLine() {
+            IDSystem = 0;
+            ID = 0;
+            IDExternal = StringResources.UnknownName;
+            Name = "";
+            Marking = "";
+            AltMarking = "";
+            MechanicalKeyQty = 0;
+            KeyGroupQty = 0;
+            Notes = "";
+            CreationMode = 0;
+            Status = 0;
+            LinePosition = 0;
+        }
+        #region Properties
+        public int IDSystem { get; set; }
+        public int ID { get; set; }
+        public string IDExternal { get; set; }
+        public string Name { get; set; }
+        public string Marking { get; set; }
+        public string AltMarking { get; set; }
+        /// <summary>
+        /// These counts are copied from the file, but restoring electronic keys recounts them from
+        /// the restored mechanical keys and groups.
+        /// </summary>
+        public int MechanicalKeyQty { get; set; }
+        public int KeyGroupQty { get; set; }
+        public string Notes { get; set; }
+        public byte CreationMode { get; set; }
+        public byte Status { get; set; }
+        public int LinePosition { get; set; }
+        #endregion
+        public void GetData( MBContext context, DataModel.KeyLine keyLine ) {
+            IDSystem = keyLine.IDSystem;
+            ID = keyLine.ID;
+            IDExternal = keyLine.IDExternal;
+            Name = keyLine.Name;
+            Marking = keyLine.Marking;
+            AltMarking = keyLine.AltMarking;
+            MechanicalKeyQty = keyLine.MechanicalKeyQty;
+            KeyGroupQty = keyLine.KeyGroupQty;
+            Notes = keyLine.Notes;
+            CreationMode = (byte) keyLine.CreationMode;
+            Status = (byte) keyLine.Status;
+            LinePosition = keyLine.LinePosition;
+        }
+        /// <summary>
+        /// The stored IDSystem is replaced by idSystem; ID is kept so mechanical keys and groups
+        /// that name this line by IDKeyLine still match it.
+        /// </summary>
+        public void SaveData( MBContext context, int idSystem ) {
+            DataModel.KeyLine keyLine = new DataModel.KeyLine();
+            keyLine.IDSystem = idSystem;
+            keyLine.ID = ID;
+            keyLine.IDExternal = IDExternal;
+            keyLine.Name = Name;
+            keyLine.Marking = Marking;
+            keyLine.AltMarking = AltMarking;
+            keyLine.MechanicalKeyQty = MechanicalKeyQty;
+            keyLine.KeyGroupQty = KeyGroupQty;
+            keyLine.Notes = Notes;
+            keyLine.CreationMode = (Types.Keys.KeyCreationMode) CreationMode;
+            keyLine.Status = (Types.Keys.KeyStatus) Status;
+            keyLine.LinePosition = LinePosition;
+
+            KeyLinesTransceiver.CreateKeyLine( keyLine );
+        }
+    }
+}

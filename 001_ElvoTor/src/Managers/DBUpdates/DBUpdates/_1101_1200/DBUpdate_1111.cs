@@ -1,0 +1,49 @@
+using ElvoTor.Managers.DBUpdates.DataModel.Base;
+using ElvoTor.Managers.DBUpdates.Utils;
+using ElvoTor.Managers.Database.Interfaces;
+using ElvoTor.Utils.DependencyInjection;
+
+namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
+{
+    /// <summary>
+    /// DBUpdate to modify procedure update key group to add group position
+    /// </summary>
+    [DBUpdateInformation(1111, "Change procedure update key group to add group position")]
+    public class DBUpdate_1111 : DBUpdateBase
+    {
+        #region CONSTRUCTORS
+
+        /// <summary>
+        /// Constructeur de la classe
+        /// </summary>
+        public DBUpdate_1111()
+        {
+        }
+        #endregion
+
+        #region METHODS
+
+        /// <summary>
+        /// Méthode pour exécution de la mise à jour de la base de données
+        /// </summary>
+        /// <param name="connection">Connection à la base de données</param>
+        public override void Execute(IDatabaseConnection connection)
+        {
+            // If update 1073 is already recorded, the procedure already has this definition, so
+            // the step does nothing.
+            int updateId = 1073;
+
+            if (ServiceLocator.Current.GetService<IDatabaseManager>().IsDBUpdateApplied(updateId, connection))
+                return;
+
+            // Every column is overwritten, so passing NULL for Position clears it. The procedure
+            // returns the key group id even when no row matched.
+            connection.CreateQuery("ALTER PROCEDURE [cylinders].[UpdateKeyGroup] (@KeyGroupId int, @PID nvarchar(50), @Position nvarchar(50), @DocumentId int, @ExternalPidNumber nvarchar(50)) " +
+                                   "AS BEGIN UPDATE [cylinders].[KeyGroups] SET [PID] = @PID, [ExternalNumber] = @ExternalPidNumber, [DocumentId] = @DocumentId, [Position] = @Position " +
+                                   "WHERE [KeyGroupId] = @KeyGroupId SELECT @KeyGroupId AS Id END")
+                      .Execute();
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,21 @@
+using ElvoTor.Managers.Database.Interfaces;
+using ElvoTor.Managers.DBUpdates.DataModel.Base;
+using ElvoTor.Managers.DBUpdates.Utils;
+
+namespace ElvoTor.Managers.DBUpdates.DBUpdates._2001_2100
+{
+    [DBUpdateInformation(2028, "Change Stored Procedure [controllers].[CreateController] to support UseCustomIP field")]
+    public class DBUpdate_2028 : DBUpdateBase
+    {
+        public DBUpdate_2028()
+        {
+        }
+
+        public override void Execute(IDatabaseConnection connection)
+        {
+            // Runs after 2027 because the rewritten CreateController procedure references the
+            // UseCustomIP column that step adds.
+            connection.CreateQuery(SqlQueries.Queries.dbupdate_stored_procedures_2028).Execute();
+        }
+    }
+}

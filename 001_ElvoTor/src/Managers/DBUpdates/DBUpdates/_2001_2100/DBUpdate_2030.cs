@@ -1,0 +1,21 @@
+using ElvoTor.Managers.Database.Interfaces;
+using ElvoTor.Managers.DBUpdates.DataModel.Base;
+using ElvoTor.Managers.DBUpdates.Utils;
+
+namespace ElvoTor.Managers.DBUpdates.DBUpdates._2001_2100
+{
+    [DBUpdateInformation(2030, "Add new field LastRemoteUpdate to the ElectronicKeys")]
+    public class DBUpdate_2030 : DBUpdateBase
+    {
+        public DBUpdate_2030()
+        {
+        }
+
+        public override void Execute(IDatabaseConnection connection)
+        {
+            // Adds the LastRemoteUpdate column; steps 2031 and 2032 rewrite procedures that
+            // reference it, so this runs first.
+            connection.CreateQuery(SqlQueries.Queries.dbupdate_electronicKeys_2030).Execute();
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using ElvoTor.Managers.Database.Interfaces;
+using ElvoTor.Managers.DBUpdates.DataModel.Base;
+using ElvoTor.Managers.DBUpdates.Utils;
+
+namespace ElvoTor.Managers.DBUpdates.DBUpdates._2001_2100
+{
+    [DBUpdateInformation(2036, "Add RemoteListShowAll in userConfiguration table")]
+    public class DBUpdate_2036 : DBUpdateBase
+    {
+        public DBUpdate_2036()
+        {
+        }
+
+        public override void Execute(IDatabaseConnection connection)
+        {
+            // Adds RemoteListShowAll; steps 2037 and 2038 rewrite procedures referencing it, so
+            // this step must precede both.
+            connection.CreateQuery(SqlQueries.Queries.dbupdate_userConfiguration_2036).Execute();
+        }
+    }
+}

@@ -1,0 +1,24 @@
+using ElvoTor.Managers.DBUpdates.DataModel.Base;
+using ElvoTor.Managers.DBUpdates.Utils;
+using ElvoTor.Managers.Database.Interfaces;
+
+namespace ElvoTor.Managers.DBUpdates.DBUpdates._401_500
+{
+    /// <summary>
+    /// Replaces [DeleteOverduePersonNotification] so that it takes IDSystem into account, which
+    /// needs the column that update 438 adds.
+    /// </summary>
+    [DBUpdateInformation(_id: 443, _description: "Change stored procedure [overduePersonsNotifications].[DeleteOverduePersonNotification] to handle IDSystem")]
+    public class DBUpdate_443 : DBUpdateBase
+    {
+        public DBUpdate_443()
+        {
+
+        }
+
+        public override void Execute(IDatabaseConnection connection)
+        {
+            connection.CreateQuery(Resources.LocalDatabase.Updates._401_450.DBUpdate_443).Execute();
+        }
+    }
+}

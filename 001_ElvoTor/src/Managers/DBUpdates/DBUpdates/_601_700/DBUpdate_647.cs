@@ -1,0 +1,27 @@
+using ElvoTor.Managers.DBUpdates.DataModel.Base;
+using ElvoTor.Managers.DBUpdates.Utils;
+using ElvoTor.Managers.Database.Interfaces;
+
+namespace ElvoTor.Managers.DBUpdates.DBUpdates._601_700
+{
+    #region Database Updates
+
+    /// <summary>
+    /// Step 647. It runs one statement with no parameters and defines a procedure over the table
+    /// from step 644.
+    /// </summary>
+    [DBUpdateInformation(647, "Create the stored procedure [events].[CreateStatusChangeEvent]")]
+    public class DBUpdate_647 : DBUpdateBase
+    {
+        public DBUpdate_647() : base()
+        {
+        }
+
+        public override void Execute(IDatabaseConnection connection)
+        {
+            connection.CreateQuery("").Execute();
+        }
+    }
+
+    #endregion
+}

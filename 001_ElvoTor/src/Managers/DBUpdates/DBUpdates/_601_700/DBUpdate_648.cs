@@ -1,0 +1,26 @@
+using ElvoTor.Managers.DBUpdates.DataModel.Base;
+using ElvoTor.Managers.DBUpdates.Utils;
+using ElvoTor.Managers.Database.Interfaces;
+
+namespace ElvoTor.Managers.DBUpdates.DBUpdates._601_700
+{
+    #region Database Updates
+
+    /// <summary>
+    /// Step 648. It runs one statement with no parameters; step 651 later replaces this procedure.
+    /// </summary>
+    [DBUpdateInformation(648, "Create the stored procedure [events].[DeleteStatusChangeEventsByElement]")]
+    public class DBUpdate_648 : DBUpdateBase
+    {
+        public DBUpdate_648() : base()
+        {
+        }
+
+        public override void Execute(IDatabaseConnection connection)
+        {
+            connection.CreateQuery("").Execute();
+        }
+    }
+
+    #endregion
+}

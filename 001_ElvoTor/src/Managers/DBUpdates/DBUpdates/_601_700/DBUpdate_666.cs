@@ -1,0 +1,22 @@
+using ElvoTor.Managers.Database.Interfaces;
+using ElvoTor.Managers.DBUpdates.DataModel.Base;
+using ElvoTor.Managers.DBUpdates.Utils;
+
+namespace ElvoTor.Managers.DBUpdates.DBUpdates._601_700
+{
+    /// <summary>
+    /// Creates a procedure that works on EventsAccessChange, so it must run after table creation in
+    /// 662.
+    /// </summary>
+    [DBUpdateInformation(666, "Create the stored procedure [events].[GetAccessChangeEventsBySystem]")]
+    public class DBUpdate_666 : DBUpdateBase
+    {
+        public DBUpdate_666() { }
+
+        public override void Execute(IDatabaseConnection connection)
+        {
+            // The returned count is ignored; any failure surfaces as an exception from Execute.
+            int added = connection.CreateQuery("DBQueries.UpdateDB.Update666.query").Execute();
+        }
+    }
+}

@@ -1,0 +1,23 @@
+using ElvoTor.Managers.Database.Interfaces;
+using ElvoTor.Managers.DBUpdates.DataModel.Base;
+using ElvoTor.Managers.DBUpdates.Utils;
+
+namespace ElvoTor.Managers.DBUpdates.DBUpdates._701_800
+{
+    /// <summary>
+    /// Runs one stored script that changes IDExternal in KeyGroups to VarChar(36); the returned row
+    /// count is not checked.
+    /// </summary>
+    [DBUpdateInformation(734, "Change IDExternal field to VarChar(36) in KeyGroups")]
+    public class DBUpdate_734 : DBUpdateBase
+    {
+        public DBUpdate_734() { }
+
+        public override void Execute(IDatabaseConnection connection)
+        {
+            // Any failure in the script surfaces as an exception from Execute; nothing here
+            // catches it.
+            int added = connection.CreateQuery("DBQueries.UpdateDB.Update734.query").Execute();
+        }
+    }
+}

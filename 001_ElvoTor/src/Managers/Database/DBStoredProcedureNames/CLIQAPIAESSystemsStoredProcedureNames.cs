@@ -1,0 +1,47 @@
+#region Using directives
+
+using ElvoTor.Managers.Database.DBStoredProcedureNames.Base;
+
+#endregion
+
+namespace ElvoTor.Managers.Database.DBStoredProcedureNames
+{
+  /// <summary>
+  /// Holds the system procedure names. Each is the schema text followed directly by the
+  /// "dbo."-qualified procedure name.
+  /// </summary>
+  public class CLIQAPIAESSystemsStoredProcedureNames: StoredProcedureNamesBase
+  {
+    #region Constructors
+
+    /// <summary>
+    /// The schema goes to the base class as given.
+    /// </summary>
+    public CLIQAPIAESSystemsStoredProcedureNames(string schema): base(schema)
+    {
+    }
+    #endregion
+
+    #region Properties
+
+    public string GetSystem =>
+      Schema + $@"dbo.getSystem";
+
+    public string CreateSystem =>
+      Schema + $@"dbo.createSystem";
+
+    public string UpdateSystem =>
+      Schema + $@"dbo.updateSystem";
+
+    public string DeleteSystem =>
+      Schema + $@"dbo.deleteSystem";
+
+    /// <summary>
+    /// Resolves a system ID from an MKS value. It is separate from the plain get above.
+    /// </summary>
+    public string GetIDSystemByMKS =>
+      Schema + $@"dbo.getIDSystemByMKS";
+
+    #endregion
+  }
+}

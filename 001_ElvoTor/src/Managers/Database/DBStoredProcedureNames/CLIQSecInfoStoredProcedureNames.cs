@@ -1,0 +1,19 @@
+using ElvoTor.Managers.Database.DBStoredProcedureNames.Base;
+
+namespace ElvoTor.Managers.Database.DBStoredProcedureNames
+{
+    /// <summary>
+    /// Procedure names for the CLIQ security info record of a system. It supports get, create,
+    /// update and delete, all scoped by system except create and update.
+    /// </summary>
+    public class CLIQSecInfoStoredProcedureNames : StoredProcedureNamesBase
+	{
+		public CLIQSecInfoStoredProcedureNames(string schema) : base(schema)
+		{ }
+
+		public string GetInfoBySystem => Schema + "Get_CLIQ_SecInfo_BySystem";
+        public string CreateInfo => Schema + "Create_CLIQ_SecInfo";
+        public string UpdateInfo => Schema + "Update_CLIQ_SecInfo";
+		public string DeleteInfoBySystem => Schema + "Delete_CLIQ_SecInfo_BySystem";
+    }
+}

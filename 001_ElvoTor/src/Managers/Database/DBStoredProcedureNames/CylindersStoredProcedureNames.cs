@@ -1,0 +1,62 @@
+#region Using directives
+
+using ElvoTor.Managers.Database.DBStoredProcedureNames.Base;
+
+
+#endregion
+
+namespace ElvoTor.Managers.Database.DBStoredProcedureNames
+{
+  /// <summary>
+  /// Holds the cylinder procedure names. Each is the schema text joined directly onto "dbo." and
+  /// the procedure name.
+  /// </summary>
+  public class CylindersStoredProcedureNames: StoredProcedureNamesBase
+  {
+    #region Constructors
+
+    /// <summary>
+    /// The schema goes to the base class as given.
+    /// </summary>
+    public CylindersStoredProcedureNames(string schema): base(schema)
+    {
+    }
+
+    #endregion
+
+    #region Properties
+
+    public string GetCylindersBySystem =>
+      Schema + $@"dbo.getCylindersBySystem";
+
+    public string CreateCylinder =>
+      Schema + $@"dbo.createCylinder";
+
+    public string UpdateCylinder =>
+      Schema + $@"dbo.updateCylinder";
+
+    /// <summary>
+    /// Updating only the external ID has its own procedure, separate from the full update above.
+    /// </summary>
+    public string UpdateCylinderExternalID =>
+      Schema + $@"dbo.updateCylinderExternalID";
+
+    public string DeleteCylindersBySystem =>
+      Schema + $@"dbo.deleteCylindersBySystem";
+
+    public string DeleteCylinder =>
+      Schema + $@"dbo.deleteCylinder";
+
+    /// <summary>
+    /// Moving cylinders has two procedures, a forward one and an inversed one. Callers must pick
+    /// the direction they need.
+    /// </summary>
+    public string MoveCylinders =>
+      Schema + $@"dbo.moveCylinders";
+
+    public string MoveCylindersInversed =>
+      Schema + $@"dbo.moveCylindersInversed";
+
+    #endregion
+  }
+}

@@ -1,0 +1,49 @@
+#region Using directives
+
+using ElvoTor.Managers.Database.DBStoredProcedureNames.Base;
+
+
+#endregion
+
+namespace ElvoTor.Managers.Database.DBStoredProcedureNames
+{
+  /// <summary>
+  /// Holds the person procedure names. Each is the schema text immediately followed by the
+  /// "dbo."-qualified procedure name.
+  /// </summary>
+  public class PersonsStoredProcedureNames: StoredProcedureNamesBase
+  {
+    #region Constructors
+
+    /// <summary>
+    /// The schema is passed through to the base class unchanged.
+    /// </summary>
+    public PersonsStoredProcedureNames(string schema): base(schema)
+    {
+    }
+
+    #endregion
+
+    #region Properties
+
+    public string GetPersonsBySystem =>
+      Schema + $@"dbo.getPersonsBySystem";
+
+    public string CreatePerson =>
+      Schema + $@"dbo.createPerson";
+
+    public string UpdatePerson =>
+      Schema + $@"dbo.updatePerson";
+
+    /// <summary>
+    /// Deletes one person by ID. The per-system delete below removes them all.
+    /// </summary>
+    public string DeletePersonByID =>
+      Schema + $@"dbo.deletePersonByID";
+
+    public string DeletePersonsBySystem =>
+      Schema + $@"dbo.deletePersonsBySystem";
+
+    #endregion
+  }
+}

@@ -1,0 +1,19 @@
+using ElvoTor.Managers.Database.DBStoredProcedureNames.Base;
+
+namespace ElvoTor.Managers.Database.DBStoredProcedureNames
+{
+	/// <summary>
+	/// Procedure names for remote PDs. These support get, create and update, but deletion happens
+	/// only per system.
+	/// </summary>
+	public class RemotePDsStoredProcedureNames : StoredProcedureNamesBase
+	{
+		public RemotePDsStoredProcedureNames(string schema) : base(schema)
+		{ }
+
+		public string GetRemotePDsBySystem => Schema + "Get_RemotePDs_BySystem";
+        public string CreateRemotePD => Schema + "Create_RemotePD";
+		public string UpdateRemotePD => Schema + "Update_RemotePD";
+        public string DeleteRemotePDsBySystem => Schema + "Delete_RemotePDs_BySystem";
+    }
+}

@@ -1,0 +1,141 @@
+namespace ElvoTor.Managers.Database.DBStoredProcedureNames;
+
+/// <summary>
+/// Single access point for every stored-procedure name group. Each group is created once, when this
+/// class is first touched, from the value of Config.Schema at that moment; a later change to
+/// Config.Schema does not reach groups already built.
+/// </summary>
+public static class StoredProcedureNames
+{
+    /// <summary>
+    /// The private setters keep callers outside this class from swapping a group; every property is
+    /// assigned only by its initializer.
+    /// </summary>
+    public static CountersStoredProcedureNames Counters { get; private set; } =
+        new(Config.Schema);
+
+    public static SystemsStoredProcedureNames Systems { get; private set; } =
+        new(Config.Schema);
+
+    public static SystemCountersStoredProcedureNames SystemCounters { get; private set; } =
+        new(Config.Schema);
+
+    public static CKeysStoredProcedureNames CKeys { get; private set; } =
+        new(Config.Schema);
+
+    public static CylindersStoredProcedureNames Cylinders { get; private set; } =
+        new(Config.Schema);
+
+    public static CylinderGroupsStoredProcedureNames CylinderGroups { get; private set; } =
+        new(Config.Schema);
+
+    public static CLIQCylinderGroupsStoredProcedureNames CLIQCylinderGroups { get; private set; } =
+        new(Config.Schema);
+
+    public static KeyLinesStoredProcedureNames KeyLines { get; private set; } =
+        new(Config.Schema);
+
+    public static MechanicalKeysStoredProcedureNames MechanicalKeys { get; private set; } =
+        new(Config.Schema);
+
+    public static KeyGroupsStoredProcedureNames KeyGroups { get; private set; } =
+        new(Config.Schema);
+
+    public static ElectronicKeysStoredProcedureNames ElectronicKeys { get; private set; } =
+        new(Config.Schema);
+
+    public static UsersStoredProcedureNames Users { get; private set; } =
+        new(Config.Schema);
+
+    public static ColumnsStoredProcedureNames Columns { get; private set; } =
+        new(Config.Schema);
+
+    public static ConfigurationStoredProcedureNames Configuration { get; private set; } =
+        new(Config.Schema);
+
+    public static UserConfigurationStoredProcedureNames UserConfiguration { get; private set; } =
+        new(Config.Schema);
+
+    public static BackwardsStorageStoredProcedureNames BackwardsStorage { get; private set; } =
+        new(Config.Schema);
+
+    /// <summary>
+    /// Unlike every other group, this one is built without Config.Schema, so its names do not take
+    /// the configured schema prefix.
+    /// </summary>
+    public static CLIQAPIStoredProcedureNames CLIQAPI { get; private set; } =
+        new();
+
+    public static PersonsStoredProcedureNames Persons { get; private set; } =
+        new(Config.Schema);
+
+    public static HandOutInTextTemplatesStoredProcedureNames HandOutInTextTemplates { get; private set; } =
+        new(Config.Schema);
+
+    public static HandOutsStoredProcedureNames HandOuts { get; private set; } =
+        new(Config.Schema);
+
+    public static HandInsStoredProcedureNames HandIns { get; private set; } =
+        new(Config.Schema);
+
+    public static AccessesStoredProcedureNames Accesses { get; private set; } =
+        new(Config.Schema);
+
+    public static OverdueKeysNotificationsStoredProcedureNames OverdueKeysNotifications { get; private set; } =
+        new(Config.Schema);
+
+    public static OverdueEmployeesNotificationsStoredProcedureNames OverdueEmployeesNotifications { get; private set; } =
+        new(Config.Schema);
+
+    public static OverdueVisitorsNotificationsStoredProcedureNames OverdueVisitorsNotifications { get; private set; } =
+        new(Config.Schema);
+
+    public static BackupReminderNotificationsStoredProcedureNames BackupReminderNotifications { get; private set; } =
+        new(Config.Schema);
+
+    public static JobsStoredProcedureNames Jobs { get; private set; } =
+        new(Config.Schema);
+
+    public static CKeyTasksStoredProcedureNames CKeyTasks { get; private set; } =
+        new(Config.Schema);
+
+    public static AuditTrailCylindersStoredProcedureNames AuditTrailCylinders { get; private set; } =
+        new(Config.Schema);
+
+    public static AuditTrailKeysStoredProcedureNames AuditTrailKeys { get; private set; } =
+        new(Config.Schema);
+
+    public static CLIQSecInfoStoredProcedureNames CLIQSecInfo { get; private set; } =
+        new(Config.Schema);
+
+    public static ScheduleTemplatesStoredProcedureNames ScheduleTemplates { get; private set; } =
+        new(Config.Schema);
+
+    public static EventsStoredProcedureNames Events { get; private set; } =
+        new(Config.Schema);
+
+    public static RemotePDsStoredProcedureNames RemotePDs { get; private set; } =
+        new(Config.Schema);
+
+    public static EncryptedFirmwaresStoredProcedureNames EncryptedFirmwares { get; private set; } =
+        new(Config.Schema);
+
+    public static ControllersStoredProcedureNames Controllers { get; private set; } =
+        new(Config.Schema);
+
+    /// <summary>
+    /// Firmware upgrade sessions and their items are separate groups, each built from the same
+    /// schema value as the rest.
+    /// </summary>
+    public static CylinderFirmwareUpgradeSessionsStoredProcedureNames CylinderFirmwareUpgradeSessions { get; private set; } =
+        new(Config.Schema);
+
+    public static CylinderFirmwareUpgradeSessionItemsStoredProcedureNames CylinderFirmwareUpgradeSessionItems { get; private set; } =
+        new(Config.Schema);
+
+    public static ControllerTaskReceivedNotificationsStoredProcedureNames ControllerTaskReceivedNotifications { get; private set; } =
+        new(Config.Schema);
+
+    public static RevalidatedKeysNotificationsStoredProcedureNames RevalidatedKeysNotifications { get; private set; } =
+        new(Config.Schema);
+}

@@ -1,0 +1,22 @@
+using ElvoTor.DataModel;
+
+namespace ElvoTor.Managers.Logs.Generators.CustomIdentity
+{
+    /// <summary>
+    /// Builds the readable identity text for a user.
+    /// </summary>
+    public class UserCustomIDGenerator
+    {
+        public UserCustomIDGenerator()
+        {
+
+        }
+
+        public string GenerateCustomIdentity(User user)
+        {
+            // For example, "<User label>: admin".
+            string result = Resources.User + ": " + user.Name;
+            return result;
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using System;
+using ElvoTor.Managers.Logs.LogBusinessDataModel;
+using ElvoTor.Managers.Logs.LogBusinessMessages.Base;
+using ElvoTor.Managers.Logs.Types;
+
+namespace ElvoTor.Managers.Logs.LogBusinessMessages.Backups
+{
+    /// <summary>
+    /// Log message for a full backup. It covers the whole installation, so no entity ID is set.
+    /// </summary>
+    public class LogBusinessDoFullBackupMessage : LogBusinessBaseMessage
+    {
+        public LogBusinessDoFullBackupMessage(LogBusinessUserInformation userInfo, string methodName)
+        {
+            UserInformation = userInfo;
+            MethodName = methodName;
+            EntityType = LogBusinessEntityType.Installation;
+            Action = LogBusinessAction.DoFullBackup;
+        }
+    }
+}

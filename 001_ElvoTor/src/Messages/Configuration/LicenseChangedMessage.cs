@@ -1,0 +1,14 @@
+using ElvoTor.Managers.Messages.DataModel;
+
+namespace ElvoTor.Messages.Configuration
+{
+    public class LicenseChangedMessage : MessageBase
+    {
+        /// <summary>
+        /// Carries no payload; receivers must reload licence data themselves.
+        /// </summary>
+        public LicenseChangedMessage() : base()
+        {
+        }
+    }
+}

@@ -1,0 +1,20 @@
+using ElvoTor.Managers.Parameters.DataModel;
+
+namespace ElvoTor.Parameters.Cards
+{
+    /// <summary>
+    /// Passes one untyped element to the new employee card screen.
+    /// </summary>
+    public class ShowNewEmployeeCardParameter : ParameterBase
+    {
+        public ShowNewEmployeeCardParameter(object element)
+        {
+            Element = element;
+        }
+
+        /// <summary>
+        /// Untyped and not checked for null; the receiver casts it.
+        /// </summary>
+        public object Element { get; internal set; }
+    }
+}

@@ -1,0 +1,16 @@
+using ElvoTor.Managers.Parameters.DataModel;
+
+namespace ElvoTor.Parameters.KeyBrokenLost;
+
+/// <summary>
+/// Carries the notes entered for a broken or lost key; null or empty is accepted.
+/// </summary>
+public class BrokenLostNotesParameter : ParameterBase
+{
+    public BrokenLostNotesParameter(string notes)
+    {
+        Notes = notes;
+    }
+
+    public string Notes { get; internal set; }
+}

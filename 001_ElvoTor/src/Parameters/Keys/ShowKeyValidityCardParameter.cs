@@ -1,0 +1,18 @@
+using ElvoTor.DataModel.Lists.KeyList;
+using ElvoTor.Managers.Parameters.DataModel;
+
+namespace ElvoTor.Parameters.Keys;
+
+/// <summary>
+/// Carries the selected key list row for the validity card; the adapter is stored as given, null
+/// included.
+/// </summary>
+public class ShowKeyValidityCardParameter : ParameterBase
+{
+    public ShowKeyValidityCardParameter(KeyListItemElectronicKeyAdapter keyListItemElectronicKeyAdapter)
+    {
+        KeyListItemElectronicKeyAdapter = keyListItemElectronicKeyAdapter;
+    }
+
+    public KeyListItemElectronicKeyAdapter KeyListItemElectronicKeyAdapter { get; internal set; }
+}

@@ -1,0 +1,23 @@
+using ElvoTor.DataModel;
+using ElvoTor.Managers.Parameters.DataModel;
+
+namespace ElvoTor.Parameters.Users
+{
+    /// <summary>
+    /// Names the user whose rights are to be set. Code within the assembly may swap in another
+    /// user.
+    /// </summary>
+    public class ShowSetUserRightsParameter : ParameterBase
+    {
+        public ShowSetUserRightsParameter(User user)
+        {
+            User = user;
+        }
+
+        #region Properties
+
+        public User User { get; internal set; }
+
+        #endregion
+    }
+}

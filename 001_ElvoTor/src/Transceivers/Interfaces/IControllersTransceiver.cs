@@ -1,0 +1,18 @@
+using ElvoTor.DataModel;
+
+namespace ElvoTor.Transceivers.Interfaces
+{
+	/// <summary>
+	/// Reads a single Controller per system.
+	/// </summary>
+	public interface IControllersTransceiver
+	{
+		Controller GetControllerBySystem(int idSystem);
+
+		void CreateController(Controller controller);
+
+		void UpdateController(Controller controller);
+
+		void DeleteControllersBySystem(int idSystem);
+	}
+}

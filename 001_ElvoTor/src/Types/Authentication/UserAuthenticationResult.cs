@@ -1,0 +1,15 @@
+namespace ElvoTor.Types.Authentication
+{
+    /// <summary>
+    /// Outcome of a login attempt.
+    /// </summary>
+    public enum UserAuthenticationResult
+    {
+        None,
+
+        UsernameOrPasswordNotValid,
+        Authenticated,
+        Canceled,
+        Support
+    }
+}

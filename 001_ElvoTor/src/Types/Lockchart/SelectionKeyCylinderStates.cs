@@ -1,0 +1,11 @@
+namespace ElvoTor.Types.Lockchart
+{
+    public enum SelectionKeyCylinderStates
+    {
+        /// <summary>
+        /// AllElements is zero, so it is the default.
+        /// </summary>
+        AllElements     = 0,
+        ActiveElements  = 1
+    }
+}

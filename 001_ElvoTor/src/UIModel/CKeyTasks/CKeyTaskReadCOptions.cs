@@ -1,0 +1,21 @@
+using ElvoTor.CLIQApi.Types;
+
+namespace ElvoTor.UIModel.CKeyTasks
+{
+    /// <summary>
+    /// Job data for reading the C-options of one cylinder, identified by its F-code, group and UID.
+    /// </summary>
+    public class CKeyTaskReadCOptions : CKeyTaskData
+    {
+        public CKeyTaskReadCOptions(CLIQAPIFCode cylinderFCode, int cylinderGroup, int cylinderUID)
+        {
+            CylinderFCode = cylinderFCode;
+            CylinderGroup = cylinderGroup;
+            CylinderUID = cylinderUID;
+        }
+
+        public CLIQAPIFCode CylinderFCode { get; private set; }
+        public int CylinderGroup { get; private set; }
+        public int CylinderUID { get; private set; }
+    }
+}

@@ -1,0 +1,36 @@
+using Telerik.Windows.Controls.GridView;
+using ElvoTor.Utils.DependencyInjection;
+using ElvoTor.Managers.Languages.Interfaces;
+
+namespace ElvoTor.UIModel.Columns.ColumnGenerators.Base
+{
+	/// <summary>
+	/// Shared base for the column generators. It gives subclasses lazy access to the language
+	/// manager used for column headers.
+	/// </summary>
+	public class ColumnGeneratorBase
+	{
+		/// <summary>
+		/// Resolved from the ServiceLocator on first access and cached afterwards. This lets
+		/// generators be constructed before the service is registered.
+		/// </summary>
+		protected ILanguageManager LanguageManager
+		{
+			get
+			{
+				if (languageManager == null)
+				{
+					this.languageManager = ServiceLocator.Current.GetService<ILanguageManager>();
+				}
+
+				return this.languageManager;
+			}
+		}
+		private ILanguageManager languageManager;
+
+		public ColumnGeneratorBase()
+		{
+		
+		}
+	}
+}

@@ -1,0 +1,16 @@
+namespace ElvoTor.Utils.Jobs.JobRemovers
+{
+    /// <summary>
+    /// Reading an audit trail stores no pending change, so only the job is deleted and the cylinder
+    /// status refreshed.
+    /// </summary>
+    public class JobRemoverReadAuditTrail : JobRemoverBase
+    {
+        public void RemoveJob(ElvoTor.DataModel.Job job)
+        {
+            ElvoTor.DataModel.Cylinder cylinder = job.Cylinder;
+            CylinderJobsService.DeleteJob(job);
+            ResetCylinderJobStatusIfNeeded(cylinder);
+        }
+    }
+}

@@ -1,0 +1,105 @@
+using System;
+using System.Globalization;
+using System.Windows.Data;
+using ElvoTor.DataModel;
+using ElvoTor.DataModel.Lists.KeyList;
+using ElvoTor.Managers.Languages.Interfaces;
+using ElvoTor.Types.Keys;
+using ElvoTor.Utils.DateAndTimes;
+using ElvoTor.Utils.DependencyInjection;
+
+namespace ElvoTor.ValueConverters.DateAndTime {
+
+    /// <summary>
+    /// Shows the due-back date for a key only while it is handed out; every other status, and
+    /// unknown types, give an empty string.
+    /// </summary>
+    public class KeyListHandInDateTimeToStringConverter : IValueConverter {
+
+        static ILanguageManager LanguageManager {
+            get {
+                if (languageManager == null) languageManager = ServiceLocator.Current.GetService<ILanguageManager>();
+                return languageManager;
+            }
+        } static ILanguageManager languageManager;
+
+        public KeyListHandInDateTimeToStringConverter() : base() {
+
+        }
+
+        /// <summary>
+        /// The four branches are independent type tests; an object matching none falls through to
+        /// the empty string.
+        /// </summary>
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture) {
+            if (value == null) return "";
+            if (value is KeyListItemMechanicalKeyAdapter) { KeyListItemMechanicalKeyAdapter i = (KeyListItemMechanicalKeyAdapter) value;
+                if (i.Status == KeyStatus.HandedOut) {
+                    DateTime dt = i.HandInDateTime;
+                    // DateTime.MinValue marks a hand-out with no due date and is shown as "not
+                    // available" rather than as a year-1 date.
+                    if (i.HandInDateTime == DateTime.MinValue) return LanguageManager["Labels_NotAvailable"];
+                    return new DateAndTimeUtils().PrintDateAndTime(i.HandInDateTime);
+                }
+            }
+            if (value is KeyListItemElectronicKeyAdapter) { KeyListItemElectronicKeyAdapter i = (KeyListItemElectronicKeyAdapter) value;
+                if (i.Status == KeyStatus.HandedOut) {
+                    DateTime dt = i.HandInDateTime;
+                    if (i.HandInDateTime == DateTime.MinValue) return LanguageManager["Labels_NotAvailable"];
+                    return new DateAndTimeUtils().PrintDateAndTime(i.HandInDateTime);
+                }
+            }
+            // Domain keys keep the date under HandOut, so that object is dereferenced here while
+            // the key is handed out.
+            if (value is ElectronicKey) { ElectronicKey i = (ElectronicKey) value;
+                if (i.Status == KeyStatus.HandedOut) {
+                    DateTime dt = i.HandOut.HandInDateTime;
+                    if (i.HandOut.HandInDateTime == DateTime.MinValue) return LanguageManager["Labels_NotAvailable"];
+                    return new DateAndTimeUtils().PrintDateAndTime(i.HandOut.HandInDateTime);
+                }
+            }
+            if (value is MechanicalKey) { MechanicalKey i = (MechanicalKey) value;
+                if (i.Status == KeyStatus.HandedOut) {
+                    DateTime dt = i.HandOut.HandInDateTime;
+                    if (i.HandOut.HandInDateTime == DateTime.MinValue) return LanguageManager["Labels_NotAvailable"];
+                    return new DateAndTimeUtils().PrintDateAndTime(i.HandOut.HandInDateTime);
+                }
+            }
+            return "";
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) {
+            throw new NotImplementedException();
+        }
+    }
+
+    /// <summary>
+    /// Formats a bare due-back date; MinValue means no date was set.
+    /// </summary>
+    public class KeyHandInDateTimeToStringConverter : IValueConverter {
+
+        static ILanguageManager LanguageManager {
+            get {
+                if (languageManager == null) languageManager = ServiceLocator.Current.GetService<ILanguageManager>();
+                return languageManager;
+            }
+        } static ILanguageManager languageManager;
+
+        public KeyHandInDateTimeToStringConverter() : base() {
+
+        }
+
+        public object Convert(object value, Type targetType, object parameter, CultureInfo culture) {
+            // A nullable DateTime arrives boxed as DateTime or as null, so both cases are covered
+            // by this check.
+            if (value == null || value.GetType() != typeof(DateTime)) return "";
+            DateTime dt = (DateTime) value;
+            if (dt == DateTime.MinValue) return LanguageManager["Labels_NotAvailable"];
+            return new DateAndTimeUtils().PrintDateAndTime(dt);
+        }
+
+        public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture) {
+            throw new NotImplementedException();
+        }
+    }
+}

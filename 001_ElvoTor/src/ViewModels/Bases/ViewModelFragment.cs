@@ -1,0 +1,104 @@
+using ElvoTor.UIModel;
+using ElvoTor.Utils;
+using System;
+using ElvoTor.Config;
+using ElvoTor.Context;
+using ElvoTor.Data;
+using ElvoTor.Data.Entities.DynamicUI;
+using ElvoTor.Data.Entities.CLIQUI;
+using System.Windows;
+using System.Windows.Input;
+using static ElvoTor.UIModel.DynamicUIMenuTitle;
+using Telerik.Windows.Controls.RibbonView;
+using ElvoTor.DynamicUI;
+using Telerik.Windows.Data;
+using Dapper;
+using ElvoTor.Utils.BarcodeFormat;
+using ElvoTor.Languages;
+using ElvoTor.Utils.Commands;
+using ElvoTor.MessagingSystem;
+using Telerik.Windows.Controls.GridView;
+using ElvoTor.Fragments;
+using ElvoTor.ViewModels.UIData;
+using ElvoTor.UIModel.Columns;
+using ElvoTor.Common.Enums;
+using ElvoTor.Common.DynamicUIMenu;
+using ElvoTor.Common.DataModels.TCNUsers;
+using ElvoTor.Windows;
+using ElvoTor.Common;
+using ElvoTor.Enums;
+using ElvoTor.Context.Telemetry;
+using static Telerik.Data.Core.ColumnIndex;
+using ElvoTor.Common.Enums.Automation;
+using static ElvoTor.ProgramData.ViewModel.ManageKeysViewModel;
+using ElvoTor.Data.Entities.CLIQ.Devices;
+using ElvoTor.Common.Config.DSRConfig;
+using ElvoTor.Utils.DependencyInjection;
+using ElvoTor.Data.Entities.CLIQ;
+using ElvoTor.Commands;
+using Caldefen.Common;
+using ElvoTor.MessagingSystem.Messages.Systems;
+using ElvoTor.Extensions;
+using ElvoTor.Actions;
+using ElvoTor.Controller.Coding.CLIQ.Authentication;
+using static ElvoTor.UIModel.DynamicUILibraryTitle;
+using ElvoTor.Common.DynamicUILibrary;
+
+namespace ElvoTor.ViewModels.Bases
+{
+    /// <summary>
+    /// Base class for all view models.
+    /// </summary>
+    public class ViewModelFragment : ViewModelBase, IDisposable
+    {
+        /// <summary>
+        /// Settable so derived view models can swap in their own menu command.
+        /// </summary>
+        private ICommand _changeMenuCmd;
+        public ICommand ChangeMenuCommand
+        {
+            get { return _changeMenuCmd; }
+            set { _changeMenuCmd = value; }
+        }
+        /// <summary>
+        /// Initializes a new instance of the <see cref="ViewModelFragment"/> class.
+        /// </summary>
+        public ViewModelFragment()
+        {
+            // Both constructors create the same two commands, so every screen can bind to them
+            // whichever path built it.
+            this.ChangeMenuCommand = new ChangeMenuCommand();
+            this.AuthenticateSystemKeyCommand = new AuthenticateSystemKeyCommand();
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="ViewModelFragment"/> class with a dialogID.
+        /// </summary>
+        /// <param name="dialogID">Dialog ID.</param>
+        public ViewModelFragment(string dialogID) : base(dialogID)
+        {
+            this.ChangeMenuCommand = new ChangeMenuCommand();
+            this.AuthenticateSystemKeyCommand = new AuthenticateSystemKeyCommand();
+        }
+
+        /// <inheritdoc/>
+        public virtual bool TransitionAllowed()
+        {
+            return true;
+        }
+
+        /// <inheritdoc/>
+        public virtual void Refresh()
+        {
+        }
+
+        /// <summary>
+        /// Copy and paste is off for every column unless a derived screen enables it for a given
+        /// field.
+        /// </summary>
+        public virtual bool CanCopyPaste(Columns field)
+        {
+            return false;
+        }
+    }
+}

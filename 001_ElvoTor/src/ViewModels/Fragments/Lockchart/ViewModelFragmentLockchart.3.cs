@@ -1,0 +1,455 @@
+using ElvoTor.Context;
+using ElvoTor.CustomControls.Interfaces;
+using ElvoTor.DataModel;
+using ElvoTor.DataModel.Lists.CylinderList;
+using ElvoTor.DataModel.Lists.KeyList;
+using ElvoTor.Messages.Cylinders;
+using ElvoTor.Messages.CylinderGroups;
+using ElvoTor.Messages.List;
+using ElvoTor.Messages.Lockchart;
+using ElvoTor.Services.Interfaces;
+using ElvoTor.Types.Cylinders;
+using ElvoTor.Types.Jobs;
+using ElvoTor.Types.Keys;
+using ElvoTor.Types.Lockchart;
+using ElvoTor.UIModel.Columns;
+using ElvoTor.ViewModels.Bases;
+using ElvoTor.Utils.Search;
+using System.Collections.ObjectModel;
+using System.Linq;
+using ElvoTor.Messages.Columns;
+
+namespace ElvoTor.ViewModels.Fragments.Lockchart
+{
+    public partial class ViewModelFragmentLockchart : ViewModelSearchableLockchart<KeyListItemAdapter, CylinderListItemAdapter>
+    {
+        #region Handlers
+
+        /// <summary>
+        /// This method will handle the message for specific key
+        /// </summary>
+        /// <param name="message"></param>
+        private void OnUpdateKeyForLockchart(KeyScannedLockchartMessage message)
+        {
+            // The pending flag is read and cleared before the search, so it applies to this scan
+            // only; a scan that finds no key still consumes it.
+            bool editModePending = c04f025c2b5c0da2e733d67500ae42c6f;
+            c04f025c2b5c0da2e733d67500ae42c6f = false;
+            bool result = KeyListLockchartService.SearchScannedKey(message.ElectronicKey);
+            if (cb91b394aea93e4cea94338ccff222b02 == true)
+                c77aa77e1c09715a402eb2b68d68245fb = 0;
+            if (result == true)
+            {
+                // The scanned key becomes the key being edited only when the search found it. A
+                // dynamic key waiting for a job keeps its pending state as
+                // CurrentDynamicKeyPending.
+                ProgramContext.Current.Lockchart.KeyBeingEdited = message.ElectronicKey;
+                if (message.ElectronicKey.DeviceType == KeyDeviceType.DynamicKey)
+                {
+                    if (message.ElectronicKey.JobElementStatus == JobElementStatus.DynamicKeyPending)
+                    {
+                        ProgramContext.Current.Lockchart.KeyBeingEdited.JobElementStatus = JobElementStatus.CurrentDynamicKeyPending;
+                    }
+                    else
+                    {
+                        ProgramContext.Current.Lockchart.KeyBeingEdited.JobElementStatus = JobElementStatus.CurrentKey;
+                    }
+                    // Blinking starts only if edit mode was pending before this scan. The
+                    // dynamic-key edit mode itself is set on every dynamic key scan.
+                    if (editModePending)
+                        EnableEditMode();
+                    ProgramContext.Current.Lockchart.LockchartEditMode = LockchartEditMode.DynamicKeys;
+                    EditModeKeys = true;
+                    Changed(() => EditModeKeys);
+                    Changed(() => BlinkingEditMode);
+                }
+                else
+                {
+                    ProgramContext.Current.Lockchart.KeyBeingEdited.JobElementStatus = JobElementStatus.CurrentKey;
+                }
+                // The chart is repainted so that the new current key status becomes visible.
+                MessageManager.Send(new RefreshLockchartRequestMessage());
+            }
+
+        }
+
+        private void EnableEditMode()
+        {
+            BlinkingEditMode = true;
+            // The timer is started alongside the blinking flag.
+            c54c87156a22824da7f8dde81012b384d.Start();
+            Changed(() => BlinkingEditMode);
+        }
+
+        /// <summary>
+        /// This method will handle the message for CylinderGroupCreatedMessage
+        /// </summary>
+        /// <param name="message"></param>
+        private void OnCylinderGroupCreated(CylinderGroupCreatedMessage message)
+        {
+            // Each cylinder or group change returns the list to normal data mode before the
+            // service modifies it, and ends with a full list rebuild so the chart and the
+            // selection match the service data.
+            CylinderListLockchartService.SetDataMode(c9c2e7cab44dfb8ad53f02f48f009f548, CylinderListDataMode.Normal);
+            CylinderListItemCylinderGroupAdapter CylinderGroup = new CylinderListItemCylinderGroupAdapter(message.CylinderGroup);
+            CylinderListLockchartService.CreateCylinderGroup(CylinderGroup);
+            OnRefreshCylinderListForLockchartMesage(new RefreshCylinderListLockchartMessage());
+        }
+        /// <summary>
+        /// This method will handle the message for CylinderGroupUpdatedMessage
+        /// </summary>
+        /// <param name="message"></param>
+        private void OnCylinderGroupUpdated(CylinderGroupUpdatedMessage message)
+        {
+            CylinderListLockchartService.SetDataMode(c9c2e7cab44dfb8ad53f02f48f009f548, CylinderListDataMode.Normal);
+            CylinderListItemCylinderGroupAdapter CylinderGroup = new CylinderListItemCylinderGroupAdapter(message.CylinderGroup);
+            CylinderListLockchartService.UpdateCylinderGroup(CylinderGroup);
+            OnRefreshCylinderListForLockchartMesage(new RefreshCylinderListLockchartMessage());
+        }
+        /// <summary>
+        /// This method will handle the message for CylinderGroupDeletedMessage
+        /// </summary>
+        /// <param name="message"></param>
+        private void OnCylinderGroupDeleted(CylinderGroupDeletedMessage message)
+        {
+            CylinderListLockchartService.SetDataMode(c9c2e7cab44dfb8ad53f02f48f009f548, CylinderListDataMode.Normal);
+            CylinderListLockchartService.DeleteCylinderGroup(message.CylinderGroup);
+            OnRefreshCylinderListForLockchartMesage(new RefreshCylinderListLockchartMessage());
+        }
+
+        /// <summary>
+        /// This method will handle the message for CylinderUpdatedMessage
+        /// </summary>
+        /// <param name="message"></param>
+        private void OnCylinderUpdated(CylinderUpdatedMessage message)
+        {
+            // This flag is set by OnCylinderUpdatedForLockchart, which already rebuilt the list,
+            // so the next CylinderUpdatedMessage is swallowed once and the flag is reset.
+            if (cab0884f1ef864e991d81eb9498659fed)
+            {
+                cab0884f1ef864e991d81eb9498659fed = false;
+                return;
+            }
+            CylinderListItemCylinderAdapter newSelectedItem = new CylinderListItemCylinderAdapter(new Cylinder());
+            // A nonzero group ID selects the grouped adapter. Both branches set the item type to
+            // CylinderGrouped.
+            if (message.Cylinder.IDCylinderGroup != 0)
+            {
+                newSelectedItem = new CylinderListItemCylinderGroupedAdapter(message.Cylinder);
+                newSelectedItem.ID.ItemType = CylinderListItemType.CylinderGrouped;
+
+            }
+            else
+            {
+                newSelectedItem = new CylinderListItemCylinderAdapter(message.Cylinder);
+                newSelectedItem.ID.ItemType = CylinderListItemType.CylinderGrouped;
+            }
+
+            // A system ID of 0 means the message carries no usable cylinder, so nothing is
+            // changed.
+            if (newSelectedItem.IDSystem == 0) return;
+            CylinderListLockchartService.SetDataMode(c9c2e7cab44dfb8ad53f02f48f009f548, CylinderListDataMode.Normal);
+            ObservableCollection<KeyListItemAdapter> keyList = new();
+            UpdateRepresentationSearchFilter(false);
+            // The cylinder list sits on the horizontal axis when the chart is not flipped and on
+            // the vertical axis when it is, so each branch swaps which collection holds cylinders
+            // and which holds keys.
+            if (c8d2dec20c00a02203be0399e59fbcead.Flipped == false)
+            {
+                var cylindersList = new ObservableCollection<CylinderListItemAdapter>();
+                for (int i = 0; i < cd388179998ecf94a284332683417c332.Count; i++)
+                    cylindersList.Add(cd388179998ecf94a284332683417c332[i] as CylinderListItemAdapter);
+                if (cylindersList.FirstOrDefault(x => x.ID.ID == newSelectedItem.ID.ID) == null)
+                    return;
+                // The new adapter replaces the existing entry at the same index, so list order and
+                // length stay unchanged before the search is re-run. The lookup cannot miss here
+                // because of the check above.
+                cylindersList[cylindersList.IndexOf(cylindersList.FirstOrDefault(d => d.ID.ID == newSelectedItem.ID.ID && newSelectedItem.Type != CylinderListItemTypeType.G))] = newSelectedItem;
+                cd388179998ecf94a284332683417c332 = new ObservableCollection<object>(cylindersList);
+                KeyListItemAdapter selectedKey = (KeyListItemAdapter)SelectedVerticalItem;
+
+                // Re-running the search rebuilds the item collections, so the lists are copied
+                // again afterwards instead of reusing the ones built before the search.
+                SearchButtonCommand.Execute(null);
+                cylindersList.Clear();
+                for (int i = 0; i < cd388179998ecf94a284332683417c332.Count; i++)
+                    cylindersList.Add(cd388179998ecf94a284332683417c332[i] as CylinderListItemAdapter);
+                for (int i = 0; i < c04bec9ba26690552d8516bfc25586fdf.Count; i++)
+                    keyList.Add(c04bec9ba26690552d8516bfc25586fdf[i] as KeyListItemAdapter);
+                // Focus moves to the cylinder's group when that group is in the rebuilt list;
+                // otherwise it moves to the first item.
+                if (cylindersList.FirstOrDefault(d => d.ID.ID == message.Cylinder.IDCylinderGroup) != null)
+                    c3c11a755b3350316ccc425a5d2b888fe = cylindersList.FirstOrDefault(d => d.ID.ID == message.Cylinder.IDCylinderGroup);
+                else
+                    c3c11a755b3350316ccc425a5d2b888fe = cd388179998ecf94a284332683417c332[0];
+
+                // The key selected before the search is found again by ID. With no prior selection
+                // the first key is used, which throws if the key list is empty.
+                if (selectedKey != null)
+                    c41ced6843a9c686733d67efccef33b4d = keyList.FirstOrDefault(d => d.ID == selectedKey.ElectronicKey.ID);
+                else
+                    c41ced6843a9c686733d67efccef33b4d = keyList[0];
+
+                Changed(() => VerticalItems);
+                Changed(() => HorizontalItems);
+                Changed(() => SelectedHorizontalItem);
+            }
+            else
+            {
+                var cylindersList = new ObservableCollection<CylinderListItemAdapter>();
+                for (int i = 0; i < c04bec9ba26690552d8516bfc25586fdf.Count; i++)
+                    cylindersList.Add(c04bec9ba26690552d8516bfc25586fdf[i] as CylinderListItemAdapter);
+                if (cylindersList.FirstOrDefault(x => x.ID.ID == newSelectedItem.ID.ID) == null)
+                    return;
+                cylindersList[cylindersList.IndexOf(cylindersList.FirstOrDefault(d => d.ID.ID == newSelectedItem.ID.ID && newSelectedItem.Type != CylinderListItemTypeType.G))] = newSelectedItem;
+                c04bec9ba26690552d8516bfc25586fdf = new ObservableCollection<object>(cylindersList);
+                KeyListItemAdapter selectedKey = (KeyListItemAdapter)SelectedHorizontalItem;
+                SearchButtonCommand.Execute(null);
+                cylindersList.Clear();
+                for (int i = 0; i < c04bec9ba26690552d8516bfc25586fdf.Count; i++)
+                    cylindersList.Add(c04bec9ba26690552d8516bfc25586fdf[i] as CylinderListItemAdapter);
+                for (int i = 0; i < cd388179998ecf94a284332683417c332.Count; i++)
+                    keyList.Add(cd388179998ecf94a284332683417c332[i] as KeyListItemAdapter);
+                if (cylindersList.FirstOrDefault(d => d.ID.ID == message.Cylinder.IDCylinderGroup) != null)
+                    c41ced6843a9c686733d67efccef33b4d = cylindersList.FirstOrDefault(d => d.ID.ID == message.Cylinder.IDCylinderGroup);
+                else
+                    c41ced6843a9c686733d67efccef33b4d = c04bec9ba26690552d8516bfc25586fdf[0];
+                if (selectedKey != null)
+                    c3c11a755b3350316ccc425a5d2b888fe = keyList.FirstOrDefault(d => d.ID == selectedKey.ElectronicKey.ID);
+                else
+                    c3c11a755b3350316ccc425a5d2b888fe = keyList[0];
+                Changed(() => HorizontalItems);
+                Changed(() => VerticalItems);
+                Changed(() => SelectedVerticalItem);
+            }
+
+        }
+
+        /// <summary>
+        /// This method will handle the message for CylinderUpdatedForLockchartMessage
+        /// </summary>
+        /// <param name="message"></param>
+        private void OnCylinderUpdatedForLockchart(CylinderUpdatedForLockchartMessage message)
+        {
+            // This marks the follow-up CylinderUpdatedMessage as already handled, so
+            // OnCylinderUpdated skips it instead of patching the list a second time.
+            this.cab0884f1ef864e991d81eb9498659fed = true;
+            CylinderListLockchartService.SetDataMode(c9c2e7cab44dfb8ad53f02f48f009f548, CylinderListDataMode.Normal);
+            CylinderListItemType type = CylinderListItemType.Cylinder;
+            // A nonzero old group ID means the cylinder was grouped before the change, so the
+            // update uses the grouped item type.
+            if (message.IDOldCylinderGroup != 0)
+            {
+                type = CylinderListItemType.CylinderGrouped;
+            }
+            // The list is reset for the cylinder's system before the entity and the group
+            // membership are updated, so both updates work on fresh data.
+            CylinderListLockchartService.Reset(message.Cylinder.IDSystem, true);
+            CylinderListLockchartService.UpdateEntity(new CylinderListItemCylinderAdapter(message.Cylinder), type, message.IDOldCylinderGroup);
+            CylinderListLockchartService.UpdateCylinderFromCylinderGroup(message.IDOldCylinderGroup, message.IDNewCylinderGroup);
+            OnRefreshCylinderListForLockchartMesage(new RefreshCylinderListLockchartMessage());
+        }
+
+        private void OnCylinderCreated(CylinderCreatedMessage message)
+        {
+            CylinderListLockchartService.SetDataMode(c9c2e7cab44dfb8ad53f02f48f009f548, CylinderListDataMode.Normal);
+            var cylinder = new CylinderListItemCylinderAdapter(message.Cylinder);
+            CylinderListLockchartService.CreateCylinder(cylinder);
+            OnRefreshCylinderListForLockchartMesage(new RefreshCylinderListLockchartMessage());
+        }
+
+        private void OnCylinderDeleted(CylinderDeletedMessage message)
+        {
+            CylinderListLockchartService.SetDataMode(c9c2e7cab44dfb8ad53f02f48f009f548, CylinderListDataMode.Normal);
+            CylinderListLockchartService.DeleteCylinder(message.Cylinder);
+            OnRefreshCylinderListForLockchartMesage(new RefreshCylinderListLockchartMessage());
+
+        }
+
+
+        private void OnMultipleCylinderCreated(MultipleCylinderCreatedMessage message)
+        {
+            CylinderListLockchartService.SetDataMode(c9c2e7cab44dfb8ad53f02f48f009f548, CylinderListDataMode.Normal);
+            var cylinder = CylinderListLockchartService.CreateMultipleCylinder(message.Cylinders);
+            // A grouped result means a group row already shown in the chart must be refreshed.
+            // Only the first group row with a matching ID and type G is updated.
+            if (cylinder is CylinderListItemCylinderGroupedAdapter)
+            {
+                // When flipped, cylinders and groups are in the vertical items; otherwise they are
+                // in the horizontal items.
+                if (LockchartController.Flipped)
+                {
+                    foreach (var item in VerticalItems)
+                    {
+                        if (((CylinderListItemAdapter)item).ID.ID == cylinder.UnderlyingCylinder.IDCylinderGroup
+                           && ((CylinderListItemAdapter)item).Type == CylinderListItemTypeType.G)
+                        {
+                            CylinderListLockchartService.UpdateCylinderGroup((CylinderListItemCylinderGroupAdapter)item);
+                            break;
+                        }
+                    }
+                }
+                else
+                {
+                    foreach (var item in HorizontalItems)
+                    {
+                        if (((CylinderListItemAdapter)item).ID.ID == cylinder.UnderlyingCylinder.IDCylinderGroup
+                            && ((CylinderListItemAdapter)item).Type == CylinderListItemTypeType.G)
+                        {
+                            CylinderListLockchartService.UpdateCylinderGroup((CylinderListItemCylinderGroupAdapter)item);
+                            break;
+                        }
+                    }
+                }
+            }
+            OnRefreshCylinderListForLockchartMesage(new RefreshCylinderListLockchartMessage());
+
+        }
+
+        /// <summary>
+        /// This method will handle the message for refreshing the cylinder list of the lockchart
+        /// </summary>
+        /// <param name="message"></param>
+        private void OnRefreshCylinderListForLockchartMesage(RefreshCylinderListLockchartMessage message)
+        {
+            this.c9250cd9e5b7706751ffff5bc90cb5e69 = true;
+            this.cdb49ed2abea4926cceaea527081e95f0 = true;
+            int index = 0;
+            int iDCylinderGroupIsInList = -1;
+            c5285e5967c39c827a1c129868135ab90 = message.IDCylGroup;
+            cba9a9a2b14d51ed64de0f8145a6d54e3 = message.Closed;
+            // The cylinder list is reloaded for the current system with the active state and
+            // structure filters before the visible collection is rebuilt.
+            c9c2e7cab44dfb8ad53f02f48f009f548 = CylinderListLockchartService.GetCylinderListBySystem(ProgramContext.Current.System.CurrentSystem.ID, SelectedFilterStates, true, SelectedFilterStructure);
+
+            if (c8d2dec20c00a02203be0399e59fbcead.Flipped == false)
+            {
+                // The position of the current selection is taken before the collection is
+                // replaced, so focus can stay near the same row. IndexOf returns -1 when the item
+                // is no longer present.
+                index = cd388179998ecf94a284332683417c332.IndexOf(c3c11a755b3350316ccc425a5d2b888fe);
+
+                cd388179998ecf94a284332683417c332 = new ObservableCollection<object>();
+                for (int i = 0; i < c9c2e7cab44dfb8ad53f02f48f009f548.Count; i++)
+                {
+                    cd388179998ecf94a284332683417c332.Add(c9c2e7cab44dfb8ad53f02f48f009f548[i]);
+                    // The requested group is recorded only when its row has the CylinderGroup item
+                    // type, so a plain cylinder with the same ID is not picked.
+                    if (message.IDCylGroup != 0)
+                    {
+                        if (c9c2e7cab44dfb8ad53f02f48f009f548[i].ID.ID == message.IDCylGroup)
+                        {
+                            if (c9c2e7cab44dfb8ad53f02f48f009f548[i].ID.ItemType == CylinderListItemType.CylinderGroup)
+                                iDCylinderGroupIsInList = i;
+                        }
+                    }
+                }
+
+                if (cd388179998ecf94a284332683417c332.Count > 0)
+                {
+                    // The old index is clamped into range. For example, if the index was 7 and
+                    // only 5 rows remain, it becomes 4, and -1 becomes 0.
+                    if (index > 0)
+                    {
+                        if (index >= cd388179998ecf94a284332683417c332.Count)
+                            index = cd388179998ecf94a284332683417c332.Count - 1;
+                    }
+                    if (index < 0) index = 0;
+                }
+                // A requested group found in the list overrides the old position.
+                if (iDCylinderGroupIsInList != -1) index = iDCylinderGroupIsInList;
+
+
+
+
+                c99fcba782d201815ad8567dc0147d90f = index;
+                SearchContext2.SetSourceData(c9c2e7cab44dfb8ad53f02f48f009f548);
+                // The flag set at the start is cleared only after the search source is replaced
+                // and before the selection is assigned.
+                c9250cd9e5b7706751ffff5bc90cb5e69 = false;
+                // This throws when the filtered list is empty, because index stays 0 on an empty
+                // collection.
+                c3c11a755b3350316ccc425a5d2b888fe = cd388179998ecf94a284332683417c332[index];
+
+                Changed(() => HorizontalItems);
+            }
+            else
+            {
+                // This is the same rebuild as above, applied to the vertical axis when the chart
+                // is flipped.
+                index = c04bec9ba26690552d8516bfc25586fdf.IndexOf(c41ced6843a9c686733d67efccef33b4d);
+
+                c04bec9ba26690552d8516bfc25586fdf = new ObservableCollection<object>();
+                for (int i = 0; i < c9c2e7cab44dfb8ad53f02f48f009f548.Count; i++)
+                {
+                    c04bec9ba26690552d8516bfc25586fdf.Add(c9c2e7cab44dfb8ad53f02f48f009f548[i]);
+                    if (message.IDCylGroup != 0)
+                    {
+                        if (c9c2e7cab44dfb8ad53f02f48f009f548[i].ID.ID == message.IDCylGroup)
+                        {
+                            if (c9c2e7cab44dfb8ad53f02f48f009f548[i].ID.ItemType == CylinderListItemType.CylinderGroup)
+                                iDCylinderGroupIsInList = i;
+                        }
+                    }
+                }
+
+                if (c04bec9ba26690552d8516bfc25586fdf.Count > 0)
+                {
+                    if (index > 0)
+                    {
+                        if (index >= c04bec9ba26690552d8516bfc25586fdf.Count)
+                            index = c04bec9ba26690552d8516bfc25586fdf.Count - 1;
+                    }
+                    if (index < 0) index = 0;
+                }
+                if (iDCylinderGroupIsInList != -1) index = iDCylinderGroupIsInList;
+
+
+
+
+                c99fcba782d201815ad8567dc0147d90f = index;
+                SearchContext2.SetSourceData(c9c2e7cab44dfb8ad53f02f48f009f548);
+                c9250cd9e5b7706751ffff5bc90cb5e69 = false;
+                // Like the horizontal case, this fails if the filtered list is empty.
+                c41ced6843a9c686733d67efccef33b4d = c04bec9ba26690552d8516bfc25586fdf[index];
+                Changed(() => VerticalItems);
+            }
+
+            // The search is reset after every rebuild so that results never point into the
+            // replaced collection.
+            OnResetSearch(new ResetSearchEventArgs<CylinderListItemAdapter>());
+        }
+
+        /// <summary>
+        /// This method will handle the message for refreshing lockchart report range
+        /// </summary>
+        /// <param name="message"></param>
+        private void OnReportRangeChangedMessage(ReportRangeChangedMessage message)
+        {
+            LockchartController.SetReportRange(message.FirstHorizontalItem, message.LastHorizontalItem, message.FirstVerticalItem, message.LastVerticalItem);
+        }
+
+        private void OnColumnsChanged(ColumnsChangedMessage message)
+        {
+            // Only column changes for the lockchart cylinder or key sections cause a refresh.
+            if (message.ColumnsDataModel.Collection != ColumnsSection.LockchartCylinders && message.ColumnsDataModel.Collection != ColumnsSection.LockchartKeys) return;
+            RefreshListColumns();
+
+        }
+
+        private void OnRefreshLockchartMessage(RefreshLockchartRequestMessage message)
+        {
+            // The controller may not exist yet when a refresh is requested, so the repaint is
+            // skipped in that case.
+            if (LockchartController != null)
+                LockchartController.Repaint();
+        }
+
+        private void OnFocusToLockchartRequest(FocusToLockchartRequestMessage message)
+        {
+            LockchartController.GiveFocusToLockchartAccesses();
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,393 @@
+using ElvoTor.Messages.Cylinders;
+using ElvoTor.Messages.CylinderGroups;
+using ElvoTor.Messages.Columns;
+using ElvoTor.Messages.KeyLines;
+using ElvoTor.Messages.List;
+using ElvoTor.Messages.Lockchart;
+using ElvoTor.Types;
+using ElvoTor.Types.Jobs;
+using System.Threading.Tasks;
+using ElvoTor.Services.Interfaces;
+using ElvoTor.Communication.ServerModels.Dispatching.LockchartCloning;
+using ElvoTor.Communication.SaaSModels.Dispatching.LockchartCloning.HTTPPost;
+using ElvoTor.Helpers.Delegates;
+using ElvoTor.ViewModels.Bases;
+using Telerik.Windows.Controls;
+using Telerik.Windows.Controls.GridView;
+using ElvoTor.Types.Lockchart;
+using ElvoTor.Types.Keys;
+using Telerik.Windows.Documents.Fixed.Model;
+using Telerik.Reporting;
+using Telerik.Reporting.Processing;
+using Image = System.Windows.Controls.Image;
+using ElvoTor.Misc;
+using ElvoTor.Types.Support;
+using ElvoTor.Misc.Authentication;
+using ElvoTor.Settings.ColumnSettings;
+using ElvoTor.DataModel.Lists;
+using ElvoTor.Helpers.ServiceHelper;
+using ElvoTor.CustomControls.Lockchart;
+using ElvoTor.CustomControls.ListColumns;
+using ElvoTor.Helpers;
+using System.Windows;
+using ElvoTor.CustomControls.Interfaces;
+using System.Collections.ObjectModel;
+using ElvoTor.Misc.WatchDog;
+using ElvoTor.Settings.KeyPrograming;
+using System.Xml.Serialization;
+using ElvoTor.Services.Delegates;
+using Telerik.Windows.Controls.Navigation;
+using System.Linq;
+using TaskStatus = ElvoTor.Types.Jobs.TaskStatus;
+using ElvoTor.DataModel.Lists.KeyList;
+using ElvoTor.DataModel.Lists.CylinderList;
+using ElvoTor.CustomControls.Report;
+using ElvoTor.Settings.Login;
+using ElvoTor.Types.Lockcharts;
+using ElvoTor.Messages.KeyJobElements.Dynamic;
+using ElvoTor.Helpers.InputCapturer;
+using ElvoTor.Messages.Support;
+using ElvoTor.Messages.List.CylinderList;
+using ElvoTor.Messages.Jobs;
+using System.ComponentModel.DataAnnotations;
+using ElvoTor.Messages;
+using ElvoTor.Messages.Windows;
+
+namespace ElvoTor.ViewModels.Fragments.Lockchart
+{
+    public partial class ViewModelFragmentLockchart : ViewModelSearchableLockchart<KeyListItemAdapter,
+        CylinderListItemAdapter>
+    {
+        #region Methods
+
+        /// <summary>
+        /// Each Unsubscribe here pairs with a subscription using the same handler. A handler left
+        /// out of this list keeps receiving messages after listening is stopped.
+        /// </summary>
+        private void UnsubscribeFromMessages()
+        {
+            MessageManager.Unsubscribe<RefreshListLockchartMessage>(ce8e9e296bebb5165fcd1a0a9089063a4);
+            MessageManager.Unsubscribe<ColumnsChangedMessage>(c066d2a95712232bef27acfdc1fd29ac2);
+            MessageManager.Unsubscribe<KeyScannedLockchartMessage>(c073afa5e4a88606330c85cdd56eb9228);
+            MessageManager.Unsubscribe<RefreshLockchartRequestMessage>(cdab11004f79c0d9f9c0bfcab2bf068ab);
+            MessageManager.Unsubscribe<FocusToLockchartRequestMessage>(ceda8bb0d1445592e4c0e73f76760ee44);
+            MessageManager.Unsubscribe<RefreshCylinderListLockchartMessage>(ca8847cb7af6fea9c659e8085672be96f);
+            MessageManager.Unsubscribe<KeyLineCreatedMessage>(OnKeyLineCreated);
+            MessageManager.Unsubscribe<KeyLineDeletedMessage>(OnKeyLineDeleted);
+            MessageManager.Unsubscribe<KeyLineUpdatedMessage>(OnKeyLineUpdated);
+            MessageManager.Unsubscribe<KeyGroupUpdatedMessage>(OnKeyGroupUpdated);
+            MessageManager.Unsubscribe<ElectronicKeyUpdatedMessage>(OnElectronicKeyUpdated);
+            MessageManager.Unsubscribe<MechanicalKeyDeletedMessage>(OnMechanicalKeyDeleted);
+            MessageManager.Unsubscribe<MechanicalKeyCreatedMessage>(OnMechanicalKeyCreated);
+            MessageManager.Unsubscribe<MechanicalKeyUpdatedMessage>(OnMechanicalKeyUpdated);
+            MessageManager.Unsubscribe<MechanicalKeyUpdatedForLockchartMessage>(OnMechanicalKeyUpdatedForLockchart);
+            MessageManager.Unsubscribe<MultipleMechanicalKeyCreatedMessage>(OnMultipleMechanicalKeyCreated);
+            MessageManager.Unsubscribe<CylinderUpdatedMessage>(c0a1cacf4d32c9450e9977277d9f848ea);
+            MessageManager.Unsubscribe<CylinderCreatedMessage>(cc96e6e2b96ca48dadf317c287327be8e);
+            MessageManager.Unsubscribe<CylinderDeletedMessage>(c6f1fad925caed239c13915f5f8875413);
+            MessageManager.Unsubscribe<MultipleCylinderCreatedMessage>(c3a41df409a56efcf17cc058db2680264);
+            MessageManager.Unsubscribe<CylinderGroupCreatedMessage>(cdb0638307d818bf3c04f7f8883567500);
+            MessageManager.Unsubscribe<CylinderUpdatedForLockchartMessage>(cb5b9910faf3fd669c4ef6ccf0b86378f);
+            MessageManager.Unsubscribe<CylinderGroupDeletedMessage>(c10a37b53abc7ba3ce5cda5b504d55ece);
+            MessageManager.Unsubscribe<CylinderGroupUpdatedMessage>(cd3194db0dd9fe7a667d244d623bf42b8);
+            MessageManager.Unsubscribe<MainWindowSizeChangedMessage>(ccc803ed84a6883b2caf79c8f8f1a752e);
+            MessageManager.Unsubscribe<DynamicKeyJobElementStatusChangedMessage>(OnDynamicKeyJobElementStatusChanged);
+            MessageManager.Unsubscribe<PauseLockchartKeyDetectorRequestMessage>(OnPauseLockchartKeyDetectorRequest);
+            MessageManager.Unsubscribe<ResumeLockchartKeyDetectorRequestMessage>(OnResumeLockchartKeyDetectorRequest);
+            MessageManager.Unsubscribe<KeyDetectedInKeyListMessage>(OnKeyDetectedInKeyList);
+            MessageManager.Unsubscribe<RefreshJobNotificationsMessage>(c4e5ed8f6147c1f66a4dd8426bdf3d494);
+            MessageManager.Unsubscribe<CylinderMovedInListMessage>(OnMovedInList);
+            MessageManager.Unsubscribe<KeyGroupMovedInListMessage>(OnMovedInList);
+            MessageManager.Unsubscribe<ProgrammingKeyMessage>(OnProgrammingKey);
+            MessageManager.Unsubscribe<ReportRangeChangedMessage>(c20fd6878a0ad11c34cc23c90ad7e6a37);
+        }
+
+        private void OnPauseLockchartKeyDetectorRequest(PauseLockchartKeyDetectorRequestMessage message)
+        {
+            this.c06d4329707052e752ceeb2155eeeb2fa();
+        }
+
+        private void OnResumeLockchartKeyDetectorRequest(ResumeLockchartKeyDetectorRequestMessage message)
+        {
+            this.ca4db02fac430aa23820db7a0527e3d4f();
+        }
+
+        private void OnKeyDetectedInKeyList(KeyDetectedInKeyListMessage message)
+        {
+            this.cdf00af7a9f5a6c1ada58f823ff4ba1b4(message.Key);
+        }
+
+		#region ReactionToEmergedKeys
+
+        /// <summary>
+        /// Every entity handler resets this counter to 0 and puts the key list back into Normal
+        /// data mode before calling the service. This way the change is applied to and refreshed in
+        /// the unfiltered mode.
+        /// </summary>
+        private void OnKeyLineCreated(KeyLineCreatedMessage message)
+        {
+            this.c77aa77e1c09715a402eb2b68d68245fb = 0;
+			KeyListLockchartService.SetDataMode(this.c751bd073dd4d8598a63efaa7af543bda, KeyListDataMode.Normal);
+
+            KeyListItemKeyLineAdapter keyLine = new KeyListItemKeyLineAdapter(message.KeyLine);
+            KeyListLockchartService.CreateKeyLine(keyLine);
+
+            // A RefreshListLockchartMessage without arguments asks for a general refresh. The
+            // update handlers pass the ID and item type instead, so the refresh can target that
+            // one entity.
+            this.ce8e9e296bebb5165fcd1a0a9089063a4(new RefreshListLockchartMessage());
+		}
+
+        private void OnKeyLineDeleted(KeyLineDeletedMessage message)
+        {
+            this.c77aa77e1c09715a402eb2b68d68245fb = 0;
+			KeyListLockchartService.SetDataMode(this.c751bd073dd4d8598a63efaa7af543bda, KeyListDataMode.Normal);
+            KeyListLockchartService.DeleteKeyLine(message.KeyLine);
+
+            // On deletions this call runs before the refresh, so its effect is in place when the
+            // list is rebuilt.
+            this.cede7164c0e43b874097c43ba07f2a82d(true);
+            this.ce8e9e296bebb5165fcd1a0a9089063a4(new RefreshListLockchartMessage());
+		}
+
+        private void OnKeyLineUpdated(KeyLineUpdatedMessage message)
+        {
+            this.c77aa77e1c09715a402eb2b68d68245fb = 0;
+			KeyListLockchartService.SetDataMode(this.c751bd073dd4d8598a63efaa7af543bda, KeyListDataMode.Normal);
+
+            KeyListItemKeyLineAdapter updatedKeyLine = new KeyListItemKeyLineAdapter(message.KeyLine);
+
+            KeyListLockchartService.UpdateEntity(updatedKeyLine, KeyListItemType.KeyLine);
+
+            this.ce8e9e296bebb5165fcd1a0a9089063a4(new RefreshListLockchartMessage(updatedKeyLine.ID.ID, KeyListItemType.KeyLine, false, null));
+        }
+
+        private void OnMechanicalKeyCreated(MechanicalKeyCreatedMessage message)
+        {
+            this.c77aa77e1c09715a402eb2b68d68245fb = 0;
+			KeyListLockchartService.SetDataMode(this.c751bd073dd4d8598a63efaa7af543bda, KeyListDataMode.Normal);
+
+            KeyListItemMechanicalKeyAdapter mechanicalKey = new KeyListItemMechanicalKeyAdapter(message.MechanicalKey);
+
+            KeyListLockchartService.CreateMechanicalKey(mechanicalKey);
+            this.ce8e9e296bebb5165fcd1a0a9089063a4(new RefreshListLockchartMessage());
+        }
+
+        private void OnMechanicalKeyDeleted(MechanicalKeyDeletedMessage message)
+        {
+            this.c77aa77e1c09715a402eb2b68d68245fb = 0;
+			KeyListLockchartService.SetDataMode(this.c751bd073dd4d8598a63efaa7af543bda, KeyListDataMode.Normal);
+
+            KeyListLockchartService.DeleteMechanicalKey(message.MechanicalKey);
+
+            this.cede7164c0e43b874097c43ba07f2a82d(true);
+            this.ce8e9e296bebb5165fcd1a0a9089063a4(new RefreshListLockchartMessage());
+        }
+
+        /// <summary>
+        /// A plain update that arrives while the flag set by OnMechanicalKeyUpdatedForLockchart is
+        /// still true is swallowed once and the flag is cleared. So exactly one plain update after
+        /// a lockchart-specific update is ignored, and the next one is handled normally.
+        /// </summary>
+        private void OnMechanicalKeyUpdated(MechanicalKeyUpdatedMessage message)
+        {
+            if (this.c83aab1b552e37346331b9de85c408b04)
+            {
+                this.c83aab1b552e37346331b9de85c408b04 = false;
+                return;
+            }
+
+            this.c77aa77e1c09715a402eb2b68d68245fb = 0;
+			KeyListLockchartService.SetDataMode(this.c751bd073dd4d8598a63efaa7af543bda, KeyListDataMode.Normal);
+
+            KeyListItemMechanicalKeyAdapter mechanicalKey = new KeyListItemMechanicalKeyAdapter(message.MechanicalKey);
+            KeyListLockchartService.UpdateEntity(mechanicalKey, KeyListItemType.MechanicalKey);
+            this.ce8e9e296bebb5165fcd1a0a9089063a4(new RefreshListLockchartMessage());
+
+            // A second adapter is built for the selection call instead of reusing the one given to
+            // UpdateEntity.
+            KeyListItemMechanicalKeyAdapter selectedKey = new KeyListItemMechanicalKeyAdapter(message.MechanicalKey);
+            this.c81c32683b025b5a8808e46a6739e183a(selectedKey);
+        }
+
+        private void OnMechanicalKeyUpdatedForLockchart(MechanicalKeyUpdatedForLockchartMessage message)
+        {
+            // Setting this flag makes the next MechanicalKeyUpdatedMessage return early. This
+            // handler already applied the entity change and the key line move, so that later
+            // message would repeat the work.
+            this.c83aab1b552e37346331b9de85c408b04 = true;
+            this.c77aa77e1c09715a402eb2b68d68245fb = 0;
+			KeyListLockchartService.SetDataMode(this.c751bd073dd4d8598a63efaa7af543bda, KeyListDataMode.Normal);
+            KeyListLockchartService.UpdateEntity(new KeyListItemMechanicalKeyAdapter(message.MechanicalKey), KeyListItemType.MechanicalKey);
+            // The key line move runs after UpdateEntity, so the entity already carries its new
+            // data when it is re-parented from the old key line to the new one.
+            KeyListLockchartService.UpdateMechanicalKeyFromKeyLine(message.IDOldKeyLine, message.IDNewKeyLine);
+            this.ce8e9e296bebb5165fcd1a0a9089063a4(new RefreshListLockchartMessage());
+        }
+
+        private void OnMultipleMechanicalKeyCreated(MultipleMechanicalKeyCreatedMessage message)
+        {
+            this.c77aa77e1c09715a402eb2b68d68245fb = 0;
+			KeyListLockchartService.SetDataMode(this.c751bd073dd4d8598a63efaa7af543bda, KeyListDataMode.Normal);
+
+            // Only the last key in the list is passed to the service; the rest of the list is not
+            // used here. The index is Count - 1, so an empty list throws
+            // ArgumentOutOfRangeException before any refresh is sent.
+            KeyListLockchartService.CreateMechanicalKey(new KeyListItemMechanicalKeyAdapter(message.MechanicalKeys[message.MechanicalKeys.Count - 1]));
+
+            this.ce8e9e296bebb5165fcd1a0a9089063a4(new RefreshListLockchartMessage());
+        }
+
+        /// <summary>
+        /// The flag in the message is stored first, whichever branch follows. The key axis is
+        /// vertical unless the lockchart is flipped, so the remembered or restored item is read
+        /// from or written to that axis.
+        /// </summary>
+        private void OnProgrammingKey(ProgrammingKeyMessage message)
+        {
+            this.c21fdee059fdaeb156f67a195d0a308d0 = message.ProgrammingKey;
+
+            if (message.ProgrammingKey)
+            {
+                // The direct cast throws InvalidCastException if the selected item on the key axis
+                // is not a KeyListItemAdapter. A null selection is stored as null.
+                if (!this.LockchartController.Flipped)
+                    this.c46ee75ffcf2ac64e8c2595f93e5657d7 = (KeyListItemAdapter)this.SelectedVerticalItem;
+                else
+                    this.c46ee75ffcf2ac64e8c2595f93e5657d7 = (KeyListItemAdapter)this.SelectedHorizontalItem;
+            }
+            else
+            {
+                if (!this.LockchartController.Flipped)
+                {
+                    // The key items are rebuilt during a refresh, so selection is restored by
+                    // searching the current items with the predicate. List.Find returns null when
+                    // nothing matches, and that clears the selection.
+                    this.SelectedVerticalItem = this.c04bec9ba26690552d8516bfc25586fdf.OfType<KeyListItemAdapter>().ToList().Find(c74f06e45df80590b93dd98c39ea495db);
+                }
+                else
+                {
+                    this.SelectedHorizontalItem = this.cd388179998ecf94a284332683417c332.OfType<KeyListItemAdapter>().ToList().Find(c9ec84ed6394ef9871f7e16b9a0d4823b);
+                }
+            }
+        }
+		#endregion ReactionToEmergedKeys
+		
+
+        #region ReactionToListsChanges
+
+        /// <summary>
+        /// Cylinders lie on the horizontal axis unless the lockchart is flipped; the key group
+        /// overload below uses the opposite axis. A new collection is assigned instead of the old
+        /// one being changed in place, so the change notification is needed for the view to rebind.
+        /// </summary>
+        private void OnMovedInList(CylinderMovedInListMessage message)
+        {
+            int count;
+
+            if (!this.LockchartController.Flipped)
+            {
+                this.cd388179998ecf94a284332683417c332 = new ObservableCollection<object>();
+
+                // The copy keeps the current order of the source list, which is the order after
+                // the move.
+                for (count = 0; count < this.c9c2e7cab44dfb8ad53f02f48f009f548.Count; count++)
+                    this.cd388179998ecf94a284332683417c332.Add(this.c9c2e7cab44dfb8ad53f02f48f009f548[count]);
+
+                this.Changed(nameof(this.HorizontalItemsSource));
+            }
+            else
+            {
+                this.c04bec9ba26690552d8516bfc25586fdf = new ObservableCollection<object>();
+
+                for (count = 0; count < this.c9c2e7cab44dfb8ad53f02f48f009f548.Count; count++)
+                    this.c04bec9ba26690552d8516bfc25586fdf.Add(this.c9c2e7cab44dfb8ad53f02f48f009f548[count]);
+
+                this.Changed(nameof(this.VerticalItemsSource));
+            }
+        }
+
+        /// <summary>
+        /// This shares its name with the cylinder overload. The message type chooses the overload,
+        /// both on subscribe and on UnsubscribeFromMessages.
+        /// </summary>
+        private void OnMovedInList(KeyGroupMovedInListMessage message)
+        {
+            int count;
+
+            LogManager.LogTechnical("1");
+
+            if (this.LockchartController.Flipped)
+            {
+                this.cd388179998ecf94a284332683417c332 = new ObservableCollection<object>();
+
+                for (count = 0; count < this.c751bd073dd4d8598a63efaa7af543bda.Count; count++)
+                    this.cd388179998ecf94a284332683417c332.Add(this.c751bd073dd4d8598a63efaa7af543bda[count]);
+
+                this.Changed(nameof(this.HorizontalItemsSource));
+            }
+            else
+            {
+                this.c04bec9ba26690552d8516bfc25586fdf = new ObservableCollection<object>();
+
+                for (count = 0; count < this.c751bd073dd4d8598a63efaa7af543bda.Count; count++)
+                    this.c04bec9ba26690552d8516bfc25586fdf.Add(this.c751bd073dd4d8598a63efaa7af543bda[count]);
+
+                this.Changed(nameof(this.VerticalItemsSource));
+            }
+
+            LogManager.LogTechnical("2");
+        }
+
+        private void OnDynamicKeyJobElementStatusChanged(DynamicKeyJobElementStatusChangedMessage message)
+        {
+            // Both properties are raised because a job status change can affect the key columns on
+            // either axis, depending on Flipped.
+            this.Changed(nameof(this.VerticalKeyColumns));
+            this.Changed(nameof(this.HorizontalKeyColumns));
+        }
+		#endregion ReactionToListsChanges
+
+		#region EntitiesChanges
+
+        private void OnKeyGroupUpdated(KeyGroupUpdatedMessage message)
+        {
+            this.c77aa77e1c09715a402eb2b68d68245fb = 0;
+			KeyListLockchartService.SetDataMode(this.c751bd073dd4d8598a63efaa7af543bda, KeyListDataMode.Normal);
+
+            KeyListItemKeyGroupAdapter updatedKeyGroup = new KeyListItemKeyGroupAdapter(message.KeyGroup);
+            KeyListLockchartService.UpdateEntity(updatedKeyGroup, KeyListItemType.KeyGroup);
+
+            // The group is selected after the targeted refresh, so the selection refers to the
+            // refreshed data.
+            this.ce8e9e296bebb5165fcd1a0a9089063a4(new RefreshListLockchartMessage(updatedKeyGroup.ID.ID, KeyListItemType.KeyGroup, false, null));
+
+            this.c81c32683b025b5a8808e46a6739e183a(updatedKeyGroup);
+        }
+
+        private void OnElectronicKeyUpdated(ElectronicKeyUpdatedMessage message)
+        {
+            this.c77aa77e1c09715a402eb2b68d68245fb = 0;
+            // This flag stays true from here until the last line of the method. If any step
+            // between throws, it is left true.
+            this.c94d68907b029477cbd7596ef29c81da6 = true;
+			KeyListLockchartService.SetDataMode(this.c751bd073dd4d8598a63efaa7af543bda, KeyListDataMode.Normal);
+
+            KeyListItemElectronicKeyAdapter updatedElectronicKey = new KeyListItemElectronicKeyAdapter(message.ElectronicKey);
+
+            KeyListLockchartService.UpdateEntity(updatedElectronicKey, KeyListItemType.ElectronicKey);
+            // The returned task is not awaited. Its work may still be running when the refresh
+            // message and the selection below are processed.
+            Task task = this.c608b26840641c7f21dae721a3b36ae93(true);
+
+            this.ce8e9e296bebb5165fcd1a0a9089063a4(new RefreshListLockchartMessage(updatedElectronicKey.ID.ID, KeyListItemType.ElectronicKey, false, null));
+
+            this.c81c32683b025b5a8808e46a6739e183a(updatedElectronicKey);
+
+            this.c94d68907b029477cbd7596ef29c81da6 = false;
+        }
+		#endregion EntitiesChanges
+		
+        #endregion
+    }
+}

@@ -1,0 +1,535 @@
+namespace ElvoTor.ViewModels.Fragments.Lockchart {
+    using System;
+    using System.Windows;
+    using System.Collections.ObjectModel;
+    using ElvoTor.ViewModels.Bases;
+    
+    
+    public partial class ViewModelFragmentLockchart : ViewModelSearchableLockchart<ElvoTor.DataModel.Lists.KeyList.KeyListItemAdapter, ElvoTor.DataModel.Lists.CylinderList.CylinderListItemAdapter> {
+        
+        /// <summary>
+        /// Pauses key polling while the key is programmed, so neither poll timer reads the key
+        /// during the work. The finally block turns polling back on on every path, including the
+        /// early returns and any exception.
+        /// </summary>
+        private void ExecuteProgramKey(object parameter) {
+            
+            ViewModelFragmentLockchart.ce25781680ab58fc81a09dbe6f0a977c9 context = new ViewModelFragmentLockchart.ce25781680ab58fc81a09dbe6f0a977c9();
+            
+            context.cb50ef4aab5a3a14f6769e2202fc8f45f = this;
+            try {
+                PauseKeyDetection();
+                if (!c2aee2e2a28b187800a3f622359563d16(parameter)) {
+                    return;
+                }
+                // Takes the remote path when remote licensing is on and either no key is being
+                // edited, or the edited key has no pending Authorizations jobs for the current
+                // system. The remote path sends queued jobs to the controller and returns before
+                // the local hand-out below runs.
+                if ((((ElvoTor.Context.ProgramContext.Current.Lockchart.KeyBeingEdited == null) 
+                            && (RemoteLicensed == true)) 
+                            || ((ElvoTor.Context.ProgramContext.Current.Lockchart.KeyBeingEdited != null) 
+                            && (ElvoTor.Utils.DependencyInjection.ServiceLocator.Current.GetService<ElvoTor.Services.Interfaces.IDynamicKeyJobsService>().AreTherePendingJobsForDynamicKey(ElvoTor.Context.ProgramContext.Current.System.CurrentSystem.ID, ElvoTor.Context.ProgramContext.Current.Lockchart.KeyBeingEdited.ID, new ElvoTor.Types.Jobs.JobType[] { ElvoTor.Types.Jobs.JobType.Authorizations }) == false) 
+                            && (RemoteLicensed == true)))) {
+                    System.Collections.ObjectModel.ObservableCollection<ElvoTor.DataModel.Job> jobs = ElvoTor.Utils.DependencyInjection.ServiceLocator.Current.GetService<ElvoTor.Services.Interfaces.IDynamicKeyJobsService>().GetKeyJobsNotInControllerBySystem(ElvoTor.Context.ProgramContext.Current.System.CurrentSystem.ID);
+                    // The send task is started but not awaited, so the information dialog below
+                    // comes up while the send may still be running. Its result is never read here.
+                    System.Threading.Tasks.Task<bool> sendTask = ElvoTor.Utils.DependencyInjection.ServiceLocator.Current.GetService<ElvoTor.Actions.Interfaces.IControllerActions>().SendJobsToControllerAsync(jobs, false);
+                    cafeda183dada93b988a01587cc14c084();
+                    MessageDialogManager.ShowInformation(LanguageManager[A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(44122)]);
+                    return;
+                }
+                // Captures the key being edited into the closure context before the progress view
+                // opens. The status checks after the progress view go through this captured
+                // reference, not the shared context value.
+                context.ca0441f5670ee983b9bf4faf043ad4600 = ElvoTor.Context.ProgramContext.Current.Lockchart.KeyBeingEdited;
+                ElvoTor.Utils.DependencyInjection.ServiceLocator.Current.GetService<ElvoTor.Actions.Interfaces.IProgressViewActions>().ShowProgressView(ElvoTor.UIModel.ViewProgressTasks.ViewProgressTaskIDs.ProgramKeyHandOut, LanguageManager[A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(40996)], false, LanguageManager[A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(44179)], new System.Action(context.c13b15e3ef66b6405f5a74f235cb2f179), true);
+                // A key marked CurrentDynamicKeyPending is reset to None and saved first. It then
+                // gets a display-only status: CurrentKey if it is still the key being edited,
+                // otherwise None.
+                if ((context.ca0441f5670ee983b9bf4faf043ad4600.JobElementStatus == ElvoTor.Types.Jobs.JobElementStatus.CurrentDynamicKeyPending)) {
+                    context.ca0441f5670ee983b9bf4faf043ad4600.JobElementStatus = ElvoTor.Types.Jobs.JobElementStatus.None;
+                    ElvoTor.Utils.DependencyInjection.ServiceLocator.Current.GetService<ElvoTor.Services.Interfaces.IElectronicKeysService>().UpdateElectronicKey(context.ca0441f5670ee983b9bf4faf043ad4600);
+                    // The key being edited may have changed or been cleared while the progress
+                    // view ran. That is why it is compared again by ID with the captured key
+                    // instead of being assumed unchanged.
+                    if ((ElvoTor.Context.ProgramContext.Current.Lockchart.KeyBeingEdited != null)) {
+                        if ((ElvoTor.Context.ProgramContext.Current.Lockchart.KeyBeingEdited.ID == context.ca0441f5670ee983b9bf4faf043ad4600.ID)) {
+                            context.ca0441f5670ee983b9bf4faf043ad4600.JobElementStatus = ElvoTor.Types.Jobs.JobElementStatus.CurrentKey;
+                        }
+                        else {
+                            context.ca0441f5670ee983b9bf4faf043ad4600.JobElementStatus = ElvoTor.Types.Jobs.JobElementStatus.None;
+                        }
+                    }
+                    else {
+                        context.ca0441f5670ee983b9bf4faf043ad4600.JobElementStatus = ElvoTor.Types.Jobs.JobElementStatus.None;
+                    }
+                    // Sent after the final status is set, so listeners see CurrentKey or None and
+                    // never the pending value.
+                    MessageManager.Send<ElvoTor.Messages.Lockchart.DynamicKeyJobElementStatusChangedMessage>(new ElvoTor.Messages.Lockchart.DynamicKeyJobElementStatusChangedMessage(context.ca0441f5670ee983b9bf4faf043ad4600));
+                }
+                cafeda183dada93b988a01587cc14c084();
+            }
+            finally {
+                ResumeKeyDetection();
+            }
+        }
+        
+        /// <summary>
+        /// When the chart is flipped, the axes are swapped, so the vertical card shows the selected
+        /// horizontal item. ExecuteShowHorizontalItemCard mirrors this.
+        /// </summary>
+        private void ExecuteShowVerticalItemCard(object parameter) {
+            try {
+                PauseKeyDetection();
+                if ((LockchartController.Flipped == true)) {
+                    new ElvoTor.Commands.ShowCardCommand().Execute(this.SelectedHorizontalItem);
+                    return;
+                }
+                new ElvoTor.Commands.ShowCardCommand().Execute(this.SelectedVerticalItem);
+            }
+            finally {
+                ResumeKeyDetection();
+            }
+        }
+        
+        private void ExecuteShowHorizontalItemCard(object parameter) {
+            try {
+                PauseKeyDetection();
+                if ((LockchartController.Flipped == true)) {
+                    new ElvoTor.Commands.ShowCardCommand().Execute(this.SelectedVerticalItem);
+                    return;
+                }
+                new ElvoTor.Commands.ShowCardCommand().Execute(this.SelectedHorizontalItem);
+            }
+            finally {
+                ResumeKeyDetection();
+            }
+        }
+        
+        private void ExecuteEditKeys(object parameter) {
+            this.EditModeKeys = true;
+            ElvoTor.Context.ProgramContext.Current.Lockchart.LockchartEditMode = ElvoTor.Types.Lockchart.LockchartEditMode.DynamicKeys;
+        }
+        
+        /// <summary>
+        /// Loops until a key identity is read or the user stops. The port setup and the CKey check
+        /// are repeated on every retry, and if either fails, false is returned with no dialog.
+        /// </summary>
+        private bool ScanDynamicKey() {
+            
+            ElvoTor.Actions.Interfaces.ILocalPDActions localPDActions = ElvoTor.Utils.DependencyInjection.ServiceLocator.Current.GetService<ElvoTor.Actions.Interfaces.ILocalPDActions>();
+            ElvoTor.CLIQApi.Parts.DataModel.Commands.CLIQAPIElementIdentity identity;
+            while (true) {
+                if ((localPDActions.SetupLocalPDComunication(false) == false)) {
+                    return false;
+                }
+                if ((CLIQAPIActions.CheckIfCKeyInserted(ElvoTor.CLIQApi.Types.CLIQAPIPDPort.SystemKey, ElvoTor.Context.ProgramContext.Current.Authentication.AuthenticatedCKey) == false)) {
+                    return false;
+                }
+                identity = CLIQAPIActions.GetElementIdentity(ElvoTor.CLIQApi.Types.CLIQAPIPDPort.Key);
+                if ((identity != null)) {
+                    break;
+                }
+                ElvoTor.Managers.MessageDialogs.Types.MessageDialogButtonType answer = MessageDialogManager.ShowInformation_Cancel_Retry(LanguageManager[A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(44224)]);
+                if ((answer != ElvoTor.Managers.MessageDialogs.Types.MessageDialogButtonType.Retry)) {
+                    return false;
+                }
+            }
+            // After reading, the key is rejected if its company code, system number or FCode does
+            // not match, or if it is not found in the current system. Each rejection shows its own
+            // message and returns false.
+            ElvoTor.Services.Interfaces.IConfigurationService configurationService = ElvoTor.Utils.DependencyInjection.ServiceLocator.Current.GetService<ElvoTor.Services.Interfaces.IConfigurationService>();
+            if (((int)identity.AACompany != (int)configurationService.Configuration.AACode.Value)) {
+                MessageDialogManager.ShowInformation(LanguageManager[A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(44293)]);
+                return false;
+            }
+            if ((identity.MKS != ElvoTor.Context.ProgramContext.Current.System.CurrentSystem.SystemNumber)) {
+                MessageDialogManager.ShowInformation(LanguageManager[A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(44418)]);
+                return false;
+            }
+            if ((identity.FCode != ElvoTor.CLIQApi.Types.CLIQAPIFCode.DynamicKey)) {
+                MessageDialogManager.ShowInformation(LanguageManager[A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(44509)]);
+                return false;
+            }
+            ElvoTor.DataModel.ElectronicKey electronicKey = ElvoTor.Utils.DependencyInjection.ServiceLocator.Current.GetService<ElvoTor.Services.Interfaces.IElectronicKeysService>().GetElectronicKeyByCLIQOIdentity(ElvoTor.Context.ProgramContext.Current.System.CurrentSystem.ID, identity.Group, identity.UID);
+            if ((electronicKey == null)) {
+                MessageDialogManager.ShowInformation(LanguageManager[A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(44590)]);
+                return false;
+            }
+            // The scanned-key message is sent only after every check has passed.
+            MessageManager.Process<ElvoTor.Messages.List.KeyScannedLockchartMessage>(new ElvoTor.Messages.List.KeyScannedLockchartMessage(electronicKey));
+            return true;
+        }
+        
+        /// <summary>
+        /// Commands that use this are disabled until the cylinder list data has loaded.
+        /// </summary>
+        private bool CanExecuteWhenDataLoaded(object parameter) {
+            if ((CylinderListLockchartService.DataLoaded == false)) {
+                return false;
+            }
+            return true;
+        }
+        
+        private void ExecuteEditCylinders(object parameter) {
+            ElvoTor.Context.ProgramContext.Current.Lockchart.LockchartEditMode = ElvoTor.Types.Lockchart.LockchartEditMode.Cylinders;
+            this.EditModeCylinders = true;
+        }
+        
+        private void ExecuteSelectKeyBeingEdited(object parameter) {
+            if ((ElvoTor.Context.ProgramContext.Current.Lockchart.KeyBeingEdited == null)) {
+                return;
+            }
+            c98176152d531ba4da7c0d56059bb2810(null, ElvoTor.Context.ProgramContext.Current.Lockchart.KeyBeingEdited);
+        }
+        
+        /// <summary>
+        /// Saves the flipped state right away so it persists across sessions. Then it raises change
+        /// notifications for the properties that depend on orientation.
+        /// </summary>
+        private void ExecuteFlip(object parameter) {
+            LockchartController.Flip();
+            UserConfigurationService.UserConfiguration.Lockchart.Flipped = LockchartController.Flipped;
+            UserConfigurationService.UpdateUserConfiguration(ElvoTor.Context.ProgramContext.Current.System.CurrentSystem.ID, ElvoTor.Context.ProgramContext.Current.Authentication.AuthenticatedUser.ID, UserConfigurationService.UserConfiguration);
+            Changed(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(42661));
+            Changed(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(42688));
+            Changed(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(42578));
+            Changed(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(42609));
+            LockchartController.GiveFocusToLockchartAccesses();
+        }
+        
+        private void ExecuteShowListSettings(object parameter) {
+            try {
+                PauseKeyDetection();
+                if (this.IsFirstEntityActive()) {
+                    LockchartActions.ShowListSettings(ElvoTor.UIModel.Columns.ColumnsSection.LockchartKeys, this.GetSearchFieldsAffected());
+                }
+                else {
+                    LockchartActions.ShowListSettings(ElvoTor.UIModel.Columns.ColumnsSection.LockchartCylinders, this.GetSearchFieldsAffected());
+                }
+                this.ClearTextButtonCommand.Execute(false);
+            }
+            finally {
+                ResumeKeyDetection();
+                LockchartController.GiveFocusToLockchartAccesses();
+            }
+        }
+        
+        private void ExecuteSaveSplitters(object parameter) {
+            UserConfigurationService.UserConfiguration.Lockchart.SplitterLeft = SplitterLeft;
+            UserConfigurationService.UserConfiguration.Lockchart.SplitterTop = SplitterTop;
+            UserConfigurationService.UpdateUserConfiguration(ElvoTor.Context.ProgramContext.Current.System.CurrentSystem.ID, ElvoTor.Context.ProgramContext.Current.Authentication.AuthenticatedUser.ID, UserConfigurationService.UserConfiguration);
+        }
+        
+        private void ExecuteExpandHeaderLegend(object parameter) {
+            HeaderLegendExpanded = true;
+            UserConfigurationService.UserConfiguration.Lockchart.HeaderExpanded = HeaderLegendExpanded;
+            UserConfigurationService.UpdateUserConfiguration(ElvoTor.Context.ProgramContext.Current.System.CurrentSystem.ID, ElvoTor.Context.ProgramContext.Current.Authentication.AuthenticatedUser.ID, UserConfigurationService.UserConfiguration);
+        }
+        
+        private void ExecuteCollapseHeaderLegend(object parameter) {
+            HeaderLegendExpanded = false;
+            UserConfigurationService.UserConfiguration.Lockchart.HeaderExpanded = HeaderLegendExpanded;
+            UserConfigurationService.UpdateUserConfiguration(ElvoTor.Context.ProgramContext.Current.System.CurrentSystem.ID, ElvoTor.Context.ProgramContext.Current.Authentication.AuthenticatedUser.ID, UserConfigurationService.UserConfiguration);
+        }
+        
+        private void ExecuteUpdateVerticalColumns(object parameter) {
+            ColumnsActions.UpdateColumns(VerticalColumns, ElvoTor.Context.ProgramContext.Current.System.CurrentSystem.ID, ElvoTor.Context.ProgramContext.Current.Authentication.AuthenticatedUser.ID);
+        }
+        
+        private void ExecuteUpdateHorizontalColumns(object parameter) {
+            ColumnsActions.UpdateColumns(HorizontalColumns, ElvoTor.Context.ProgramContext.Current.System.CurrentSystem.ID, ElvoTor.Context.ProgramContext.Current.Authentication.AuthenticatedUser.ID);
+        }
+        
+        private void ExecuteShowJobList(object parameter) {
+            // Returns without doing anything while this flag is set.
+            if (cd3a91ebcf177c97410f1f52482ffd4d8) {
+                return;
+            }
+            // Without the edit right for the job list, the list is shown in User login mode. The
+            // finally block always restores the start login mode, even if ShowJobList throws.
+            if ((ElvoTor.Utils.DependencyInjection.ServiceLocator.Current.GetService<ElvoTor.Actions.Interfaces.IUserRightsActions>().CheckEditUserRight(ElvoTor.Types.UserRights.UserRightItemType.JobList, false) == false)) {
+                ElvoTor.Context.ProgramContext.Current.LoginMode = ElvoTor.Types.Login.LoginMode.User;
+            }
+            try {
+                PauseKeyDetection();
+                LockchartActions.ShowJobList();
+            }
+            finally {
+                ResumeKeyDetection();
+                ElvoTor.Context.ProgramContext.Current.LoginMode = ElvoTor.Utils.DependencyInjection.ServiceLocator.Current.GetService<ElvoTor.Actions.Interfaces.IAuthenticationActions>().GetStartLoginMode();
+                LockchartController.GiveFocusToLockchartAccesses();
+            }
+        }
+        
+        private void ExecuteShowReportSettings(object parameter) {
+            try {
+                PauseKeyDetection();
+                int firstVerticalPos = c8d2dec20c00a02203be0399e59fbcead.FirstVerticalItemYPos;
+                int lastVerticalPos = c8d2dec20c00a02203be0399e59fbcead.LastVerticalItemYPos;
+                int firstHorizontalPos = c8d2dec20c00a02203be0399e59fbcead.FirstHorizontalItemXPos;
+                int lastHorizontalPos = c8d2dec20c00a02203be0399e59fbcead.LastHorizontalItemXPos;
+                object selectedHorizontalItem = c8d2dec20c00a02203be0399e59fbcead.SelectedLockchartHorizontalItem;
+                object selectedVerticalItem = c8d2dec20c00a02203be0399e59fbcead.SelectedLockchartVerticalItem;
+                System.Collections.ObjectModel.ObservableCollection<object> horizontalItems = c8d2dec20c00a02203be0399e59fbcead.HorizontalItems;
+                System.Collections.ObjectModel.ObservableCollection<object> verticalItems = c8d2dec20c00a02203be0399e59fbcead.VerticalItems;
+                // Once this flag is set, which happens after the first report, the positions are
+                // passed shifted down by one. For example, rows 3 to 5 are sent as 2 to 4. The
+                // selection is saved before the dialog and restored afterwards.
+                if (c3f14c395d148379940234738019ff5e9) {
+                    ParameterManager.AddParameter(new ElvoTor.Parameters.Lockchart.LockchartReportSelectionParameter((firstVerticalPos - 1), (firstHorizontalPos - 1), (lastVerticalPos - 1), (lastHorizontalPos - 1), horizontalItems, verticalItems));
+                }
+                else {
+                    ParameterManager.AddParameter(new ElvoTor.Parameters.Lockchart.LockchartReportSelectionParameter(firstVerticalPos, firstHorizontalPos, lastVerticalPos, lastHorizontalPos, horizontalItems, verticalItems));
+                }
+                LockchartActions.ShowReportSettings();
+                this.c3f14c395d148379940234738019ff5e9 = true;
+                LockchartController.SelectedLockchartHorizontalItem = selectedHorizontalItem;
+                LockchartController.SelectedLockchartVerticalItem = selectedVerticalItem;
+                LockchartController.ClearSelection();
+            }
+            finally {
+                ResumeKeyDetection();
+                LockchartController.GiveFocusToLockchartAccesses();
+            }
+        }
+        
+        /// <summary>
+        /// In read-only mode only Support logins may go on. The return still passes through the
+        /// finally block, which calls ResumeKeyDetection even though polling was never paused.
+        /// </summary>
+        private void ExecuteAutoFill(object parameter) {
+            try {
+                if (ElvoTor.Context.ProgramContext.Current.IsReadOnlyMode) {
+                    if ((ElvoTor.Context.ProgramContext.Current.LoginMode != ElvoTor.Types.Login.LoginMode.Support)) {
+                        MessageDialogManager.ShowReadOnlyMode();
+                        return;
+                    }
+                }
+                int firstVerticalPos = c8d2dec20c00a02203be0399e59fbcead.FirstVerticalItemYPos;
+                int lastVerticalPos = c8d2dec20c00a02203be0399e59fbcead.LastVerticalItemYPos;
+                int firstHorizontalPos = c8d2dec20c00a02203be0399e59fbcead.FirstHorizontalItemXPos;
+                int lastHorizontalPos = c8d2dec20c00a02203be0399e59fbcead.LastHorizontalItemXPos;
+                // A single-cell selection, where first equals last on both axes, is refused before
+                // polling is paused.
+                if ((firstHorizontalPos == lastHorizontalPos) 
+                            && (firstVerticalPos == lastVerticalPos)) {
+                    MessageDialogManager.ShowInformation(LanguageManager[A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(44691)]);
+                    return;
+                }
+                PauseKeyDetection();
+                System.Collections.ObjectModel.ObservableCollection<object> horizontalItems = c8d2dec20c00a02203be0399e59fbcead.HorizontalItems;
+                System.Collections.ObjectModel.ObservableCollection<object> verticalItems = c8d2dec20c00a02203be0399e59fbcead.VerticalItems;
+                // Same one-based-to-shifted handling as in the report. Note that this parameter
+                // takes the horizontal position first, unlike the report parameter, which takes
+                // the vertical position first.
+                if (cb4e7f6145bc86bac20ad2901483d6cd7) {
+                    ParameterManager.AddParameter(new ElvoTor.Parameters.Lockchart.LockchartAutoFillAccessesParameter((firstHorizontalPos - 1), (firstVerticalPos - 1), (lastHorizontalPos - 1), (lastVerticalPos - 1), horizontalItems, verticalItems, EditModeKeys, c8d2dec20c00a02203be0399e59fbcead.Flipped));
+                }
+                else {
+                    ParameterManager.AddParameter(new ElvoTor.Parameters.Lockchart.LockchartAutoFillAccessesParameter(firstHorizontalPos, firstVerticalPos, lastHorizontalPos, lastVerticalPos, horizontalItems, verticalItems, EditModeKeys, c8d2dec20c00a02203be0399e59fbcead.Flipped));
+                }
+                ElvoTor.Views.Lockchart.ViewLockchartAutoFill autoFillView = ViewManager.ShowViewDialog<ElvoTor.Views.Lockchart.ViewLockchartAutoFill>(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(44760));
+            }
+            finally {
+                ResumeKeyDetection();
+                LockchartController.GiveFocusToLockchartAccesses();
+            }
+        }
+        
+        private void ExecuteToggleTopButtons(object parameter) {
+            TopButtonsVisible = (TopButtonsVisible == false);
+        }
+        
+        private void ExecuteFilter(object parameter) {
+            c709c4bf4e29930009bbc630b696a2db6();
+        }
+        
+        /// <summary>
+        /// Resets the filter target to All before running the same filter routine that
+        /// ExecuteFilter uses.
+        /// </summary>
+        private void ExecuteClearFilter(object parameter) {
+            SelectedFilterTarget = ElvoTor.Types.Lockchart.SelectionKeyCylinderType.All;
+            c709c4bf4e29930009bbc630b696a2db6();
+        }
+        
+        /// <summary>
+        /// Both timers are one-shot at 1000 ms. Each elapsed handler re-arms its own timer, so the
+        /// time between polls is 1 s plus the time the handler takes.
+        /// </summary>
+        private void InitializeTimers() {
+            ce8a2e839afe58505247c54cafedda727 = new System.Timers.Timer();
+            ce8a2e839afe58505247c54cafedda727.Interval = 1000D;
+            ce8a2e839afe58505247c54cafedda727.AutoReset = false;
+            ce8a2e839afe58505247c54cafedda727.Elapsed += new System.Timers.ElapsedEventHandler(this.KeyTimerElapsed);
+            c10931e4b4745775d5b40c6a67eae57fd = new System.Timers.Timer();
+            c10931e4b4745775d5b40c6a67eae57fd.Interval = 1000D;
+            c10931e4b4745775d5b40c6a67eae57fd.AutoReset = false;
+            c10931e4b4745775d5b40c6a67eae57fd.Elapsed += new System.Timers.ElapsedEventHandler(this.SystemKeyTimerElapsed);
+        }
+        
+        private void SystemKeyTimerElapsed(object sender, System.Timers.ElapsedEventArgs e) {
+            try {
+                if ((KeyDetector.DetectCKeySynchronous().Status != ElvoTor.Types.Keys.KeyDetectorStatus.KeyInserted)) {
+                    return;
+                }
+                // Only a CKey reported as KeyInserted leads to the UI call. Every other status
+                // returns quietly, and the timer is re-armed in finally.
+                System.Windows.Application.Current.Dispatcher.Invoke(new System.Action(ViewModelFragmentLockchart.q.ca29accff51fb901095fb9a8c90cc9cbf.c882bfe834ff2ac33317587641f42550b));
+            }
+            finally {
+                // The timers use AutoReset = false, so they fire once per Start. Re-arming only
+                // when not paused means a tick that was already running during PauseKeyDetection
+                // does not restart polling. It also means at most one elapsed handler runs at a
+                // time per timer.
+                if (((cec107f51734667120bc9900d778d6acb == false) 
+                            && (c10931e4b4745775d5b40c6a67eae57fd != null))) {
+                    c10931e4b4745775d5b40c6a67eae57fd.Start();
+                }
+            }
+        }
+        
+        /// <summary>
+        /// Polls the key port about once a second on a thread-pool thread. All UI work goes through
+        /// Dispatcher.Invoke. The last status seen is kept so each transition is handled only once;
+        /// repeats of the same status return early.
+        /// </summary>
+        private void KeyTimerElapsed(object sender, System.Timers.ElapsedEventArgs e) {
+            
+            ViewModelFragmentLockchart.cf3f58ed25726daa91fb28aa198d3cb0d context = new ViewModelFragmentLockchart.cf3f58ed25726daa91fb28aa198d3cb0d();
+            
+            context.cb50ef4aab5a3a14f6769e2202fc8f45f = this;
+            try {
+                // Skips polling while a dynamic key is being programmed automatically, so that the
+                // detector does not compete for the port. The check is repeated after detection
+                // because the flag can be set while DetectSynchronous is blocking.
+                if (ElvoTor.Context.ProgramContext.Current.Lockchart.ProgrammingDynamicKeyAutomatically) {
+                    return;
+                }
+                context.c5b1c365cfa1cc9465c9abdb8ecc30cc8 = KeyDetector.DetectSynchronous();
+                switch (context.c5b1c365cfa1cc9465c9abdb8ecc30cc8.Status) {
+                    case ElvoTor.Types.Keys.KeyDetectorStatus.KeyInserted:
+                        if (ElvoTor.Context.ProgramContext.Current.Lockchart.ProgrammingDynamicKeyAutomatically) {
+                            return;
+                        }
+                        // Stops the insertion work from running again on every tick while the same
+                        // key stays in.
+                        if ((c06bcf05d8a9382e1067cc7d0fea5c925 == ElvoTor.Types.Keys.KeyDetectorStatus.KeyInserted)) {
+                            return;
+                        }
+                        c06bcf05d8a9382e1067cc7d0fea5c925 = ElvoTor.Types.Keys.KeyDetectorStatus.KeyInserted;
+                        if ((c4823bef791bd402f22f03f392ac823cf == false)) {
+                            cddbc8971aae15bacd4dcdb98c3e6bd27(context.c5b1c365cfa1cc9465c9abdb8ecc30cc8.CurrentKey);
+                        }
+                        System.Windows.Application.Current.Dispatcher.Invoke(new System.Action(context.c7ac989734a3289411d24067806a543c2));
+                        // This flag is set by a change, removal, not-detected or not-valid event.
+                        // A first insertion with the flag still false stops after the UI refresh
+                        // and skips the step that follows.
+                        if ((c3e326557c0b51782f6246b1ad9124647 == false)) {
+                            return;
+                        }
+                        if (ElvoTor.Context.ProgramContext.Current.IsReadOnlyMode) {
+                            return;
+                        }
+                        c87f540613032d6e128fb39d4a7fed011();
+                        System.Windows.Application.Current.Dispatcher.Invoke(new System.Action(context.c471da1a2fe5190d3afe78252acbdc0c3));
+                        break;
+                    // A direct swap from one key to another. The previous key is handled first,
+                    // then the new key, so both sides of the change are seen.
+                    case ElvoTor.Types.Keys.KeyDetectorStatus.KeyChanged:
+                        if ((c06bcf05d8a9382e1067cc7d0fea5c925 == ElvoTor.Types.Keys.KeyDetectorStatus.KeyChanged)) {
+                            return;
+                        }
+                        c06bcf05d8a9382e1067cc7d0fea5c925 = ElvoTor.Types.Keys.KeyDetectorStatus.KeyChanged;
+                        this.c3e326557c0b51782f6246b1ad9124647 = true;
+                        cdf00af7a9f5a6c1ada58f823ff4ba1b4(context.c5b1c365cfa1cc9465c9abdb8ecc30cc8.PreviousKey);
+                        if ((c4823bef791bd402f22f03f392ac823cf == false)) {
+                            cddbc8971aae15bacd4dcdb98c3e6bd27(context.c5b1c365cfa1cc9465c9abdb8ecc30cc8.CurrentKey);
+                        }
+                        System.Windows.Application.Current.Dispatcher.Invoke(new System.Action(context.c3628575d44d0fcafd73c52e3e1c28843));
+                        if (ElvoTor.Context.ProgramContext.Current.IsReadOnlyMode) {
+                            return;
+                        }
+                        c87f540613032d6e128fb39d4a7fed011();
+                        System.Windows.Application.Current.Dispatcher.Invoke(new System.Action(context.c9b969f21f7853e696d386f295f07c0ed));
+                        break;
+                    case ElvoTor.Types.Keys.KeyDetectorStatus.KeyRemoved:
+                        if ((c06bcf05d8a9382e1067cc7d0fea5c925 == ElvoTor.Types.Keys.KeyDetectorStatus.KeyRemoved)) {
+                            return;
+                        }
+                        c3e326557c0b51782f6246b1ad9124647 = true;
+                        this.c4823bef791bd402f22f03f392ac823cf = false;
+                        c06bcf05d8a9382e1067cc7d0fea5c925 = ElvoTor.Types.Keys.KeyDetectorStatus.KeyRemoved;
+                        cdf00af7a9f5a6c1ada58f823ff4ba1b4(context.c5b1c365cfa1cc9465c9abdb8ecc30cc8.PreviousKey);
+                        System.Windows.Application.Current.Dispatcher.Invoke(new System.Action(ceaf1939e33ccae8766a2a16360d2793f));
+                        break;
+                    case ElvoTor.Types.Keys.KeyDetectorStatus.KeyNotDetected:
+                        this.c3e326557c0b51782f6246b1ad9124647 = true;
+                        // The flag is set before the duplicate check, so it is raised even on
+                        // repeated not-detected ticks.
+                        if ((c06bcf05d8a9382e1067cc7d0fea5c925 == ElvoTor.Types.Keys.KeyDetectorStatus.KeyNotDetected)) {
+                            return;
+                        }
+                        this.c4823bef791bd402f22f03f392ac823cf = false;
+                        c06bcf05d8a9382e1067cc7d0fea5c925 = ElvoTor.Types.Keys.KeyDetectorStatus.KeyNotDetected;
+                        cdf00af7a9f5a6c1ada58f823ff4ba1b4(context.c5b1c365cfa1cc9465c9abdb8ecc30cc8.PreviousKey);
+                        System.Windows.Application.Current.Dispatcher.Invoke(new System.Action(cafeda183dada93b988a01587cc14c084));
+                        break;
+                    case ElvoTor.Types.Keys.KeyDetectorStatus.KeyNotValid:
+                        this.c3e326557c0b51782f6246b1ad9124647 = true;
+                        if ((c06bcf05d8a9382e1067cc7d0fea5c925 == ElvoTor.Types.Keys.KeyDetectorStatus.KeyNotValid)) {
+                            return;
+                        }
+                        c06bcf05d8a9382e1067cc7d0fea5c925 = ElvoTor.Types.Keys.KeyDetectorStatus.KeyNotValid;
+                        cdf00af7a9f5a6c1ada58f823ff4ba1b4(context.c5b1c365cfa1cc9465c9abdb8ecc30cc8.PreviousKey);
+                        System.Windows.Application.Current.Dispatcher.Invoke(new System.Action(cafeda183dada93b988a01587cc14c084));
+                        break;
+                    // KeyNotChanged only records the status. Overwriting the last status lets a
+                    // later KeyInserted, KeyRemoved or similar event be handled again.
+                    case ElvoTor.Types.Keys.KeyDetectorStatus.KeyNotChanged:
+                        c06bcf05d8a9382e1067cc7d0fea5c925 = ElvoTor.Types.Keys.KeyDetectorStatus.KeyNotChanged;
+                        break;
+                }
+            }
+            finally {
+                if (((cec107f51734667120bc9900d778d6acb == false) 
+                            && (ce8a2e839afe58505247c54cafedda727 != null))) {
+                    ce8a2e839afe58505247c54cafedda727.Start();
+                }
+            }
+        }
+        
+        /// <summary>
+        /// Raises the pause flag before disabling the timers. A handler that is finishing then sees
+        /// the flag in its finally block and does not call Start again.
+        /// </summary>
+        private void PauseKeyDetection() {
+            this.cec107f51734667120bc9900d778d6acb = true;
+            if ((ce8a2e839afe58505247c54cafedda727 != null)) {
+                ce8a2e839afe58505247c54cafedda727.Enabled = false;
+            }
+            if ((c10931e4b4745775d5b40c6a67eae57fd != null)) {
+                c10931e4b4745775d5b40c6a67eae57fd.Enabled = false;
+            }
+        }
+        
+        /// <summary>
+        /// Clears the flag and re-enables both timers. Setting Enabled = true is the same as Start,
+        /// so polling resumes about 1000 ms later.
+        /// </summary>
+        private void ResumeKeyDetection() {
+            this.cec107f51734667120bc9900d778d6acb = false;
+            if ((ce8a2e839afe58505247c54cafedda727 != null)) {
+                ce8a2e839afe58505247c54cafedda727.Enabled = true;
+            }
+            if ((c10931e4b4745775d5b40c6a67eae57fd != null)) {
+                c10931e4b4745775d5b40c6a67eae57fd.Enabled = true;
+            }
+        }
+        
+        private void NoOperation() {
+        }
+    }
+}
