@@ -1,5 +1,5 @@
 using System;
-using ElvoTor.Services.RoutePlan.DataModel;
+using ElvoTor.Managers.Messages.DataModel;
 
 namespace ElvoTor.Context.IPCMessages.MessageTypes
 {
