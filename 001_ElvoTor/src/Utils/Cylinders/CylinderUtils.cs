@@ -25,8 +25,8 @@ namespace ElvoTor.Utils.Cylinders
                 case CylinderType.EM:
                 case CylinderType.ME:
                 case CylinderType.EE:
-                case CylinderType.ES:
-                case CylinderType.SE:
+                case CylinderType.E_:
+                case CylinderType._E:
                     {
                         return true;
                     }
@@ -50,8 +50,8 @@ namespace ElvoTor.Utils.Cylinders
                         {
                             case CylinderType.EM:
                             case CylinderType.EE:
-                            case CylinderType.ES:
-                            case CylinderType.SE:
+                            case CylinderType.E_:
+                            case CylinderType._E:
                                 { 
                                     return true;
                                 }
@@ -65,8 +65,8 @@ namespace ElvoTor.Utils.Cylinders
                         {
                             case CylinderType.ME:
                             case CylinderType.EE:
-                            case CylinderType.ES:
-                            case CylinderType.SE:
+                            case CylinderType.E_:
+                            case CylinderType._E:
                                 {
                                     return true;
                                 }
@@ -78,8 +78,8 @@ namespace ElvoTor.Utils.Cylinders
                         switch (cylinder.Type)
                         {
                             case CylinderType.EE:
-                            case CylinderType.ES:
-                            case CylinderType.SE:
+                            case CylinderType.E_:
+                            case CylinderType._E:
                                 {
                                     return true;
                                 }
@@ -97,10 +97,10 @@ namespace ElvoTor.Utils.Cylinders
         {
             switch (cylinder.Type)
             {
-                case CylinderType.ES:
-                case CylinderType.SE:
-                case CylinderType.MS:
-                case CylinderType.SM:
+                case CylinderType.E_:
+                case CylinderType._E:
+                case CylinderType.M_:
+                case CylinderType._M:
                     {
                         return true;
                     }
@@ -117,8 +117,8 @@ namespace ElvoTor.Utils.Cylinders
             {
                 case CylinderType.EM:
                 case CylinderType.ME:
-                case CylinderType.ES:
-                case CylinderType.SE:
+                case CylinderType.E_:
+                case CylinderType._E:
                     {
                         return true;
                     }
@@ -145,8 +145,8 @@ namespace ElvoTor.Utils.Cylinders
             switch (cylinder.Type)
             {
                 case CylinderType.MM:
-                case CylinderType.MS:
-                case CylinderType.SM:
+                case CylinderType.M_:
+                case CylinderType._M:
                     {
                         return true;
                     }

@@ -172,7 +172,7 @@ namespace ElvoTor.Utils.Lockchart
             }
 
             // Check Job Status
-            if (ProgramContext.Current.Lockchart.LockchartEditMode == LockchartEditMode.Cylinder)
+            if (ProgramContext.Current.Lockchart.LockchartEditMode == LockchartEditMode.Cylinders)
             {
                 // While the cylinder has a pending job, cylinder edit mode refuses new changes so
                 // they cannot pile onto that job.
@@ -226,7 +226,7 @@ namespace ElvoTor.Utils.Lockchart
                     }
                 }
 
-                if (ProgramContext.Current.Lockchart.LockchartEditMode == LockchartEditMode.Cylinder)
+                if (ProgramContext.Current.Lockchart.LockchartEditMode == LockchartEditMode.Cylinders)
                 {
                     return new LockchartAccessesElectronicKeyForCylinderEditModeTransition()
                         .Transition(cylinder, electronicKey, accessSide, false);
@@ -254,7 +254,7 @@ namespace ElvoTor.Utils.Lockchart
 
                 // Key groups can only be edited in cylinder edit mode; in other modes the method
                 // returns false.
-                if (ProgramContext.Current.Lockchart.LockchartEditMode == LockchartEditMode.Cylinder)
+                if (ProgramContext.Current.Lockchart.LockchartEditMode == LockchartEditMode.Cylinders)
                 {
                     return new LockchartAccessesKeyGroupForCylinderEditModeTransition()
                         .Transition(cylinder, keyGroup, accessSide, false);
