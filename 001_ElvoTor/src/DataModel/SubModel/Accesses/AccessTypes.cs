@@ -1,0 +1,57 @@
+using ElvoTor.Types.Accesses;
+
+namespace ElvoTor.DataModel.SubModel.Accesses
+{
+    /// <summary>
+    /// The access of one key on one lock index: side A and side B. A value type, so a copy read
+    /// with GetAccess can be changed and written back with SetAccess. A single access uses side A
+    /// only (B is None).
+    /// </summary>
+    public struct AccessTypes
+    {
+        public AccessTypes(AccessType a, AccessType b)
+        {
+            A = a;
+            B = b;
+        }
+
+        public AccessType A { get; set; }
+
+        public AccessType B { get; set; }
+
+        public static AccessTypes Get(AccessType a)
+        {
+            return new AccessTypes(a, AccessType.None);
+        }
+
+        public static AccessTypes Get(AccessType a, AccessType b)
+        {
+            return new AccessTypes(a, b);
+        }
+
+        public static AccessTypes GetEmpty()
+        {
+            return new AccessTypes(AccessType.None, AccessType.None);
+        }
+
+        public static bool operator ==(AccessTypes x, AccessTypes y)
+        {
+            return x.A == y.A && x.B == y.B;
+        }
+
+        public static bool operator !=(AccessTypes x, AccessTypes y)
+        {
+            return !(x == y);
+        }
+
+        public override bool Equals(object obj)
+        {
+            return obj is AccessTypes other && this == other;
+        }
+
+        public override int GetHashCode()
+        {
+            return ((int)A << 8) | (int)B;
+        }
+    }
+}

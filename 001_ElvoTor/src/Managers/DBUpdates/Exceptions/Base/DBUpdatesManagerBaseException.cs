@@ -1,0 +1,17 @@
+using System;
+using ElvoTor.Utils.Exceptions;
+
+namespace ElvoTor.Managers.DBUpdates.Exceptions.Base
+{
+    /// <summary>
+    /// Base exception for all DB updates manager related custom exceptions
+    /// </summary>
+    public class DBUpdatesManagerBaseException : CustomException
+    {
+        public DBUpdatesManagerBaseException() : base("", null) { }
+
+        public DBUpdatesManagerBaseException(Exception innerException) : base("", innerException) { }
+
+        public DBUpdatesManagerBaseException(string message, Exception innerException) : base(message, innerException) { }
+    }
+}
