@@ -4,8 +4,6 @@ using ElvoTor.DataModel.Validators;
 using ElvoTor.DataModel.Validators.DataModel;
 using ElvoTor.DataModel.Base;
 using Newtonsoft.Json;
-using ElvoTor.Helper;
-using ElvoTor.DataModel.ModelHelper;
 using System.Windows;
 using System.Runtime.CompilerServices;
 using System.Linq.Expressions;

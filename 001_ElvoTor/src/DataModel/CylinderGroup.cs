@@ -1,5 +1,4 @@
 using System;
-using ElvoTor.DataModel.SubModel.CylinderGroups;
 using ElvoTor.DataModel.Validators.DataModel;
 using ElvoTor.DataModel.Base;
 using ElvoTor.DataModel.Validators;

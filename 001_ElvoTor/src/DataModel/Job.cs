@@ -1,16 +1,13 @@
 using System;
 using ElvoTor.Utils.DependencyInjection;
-using ElvoTor.Core.Kernel;
 using ElvoTor.DataModel.Base;
 using ElvoTor.Managers.Messages.Interfaces;
 using ElvoTor.Messages;
-using ElvoTor.Messages.Connection;
 using ElvoTor.Messages.Jobs;
 using ElvoTor.Types.Configuration;
 using ElvoTor.Types.Jobs;
 using ElvoTor.Types.Lockchart;
 using ElvoTor.Utils.LazyFinders;
-using ElvoTor.Utils.Profiles;
 using ElvoTor.Messages.Notifications;
 
 namespace ElvoTor.DataModel

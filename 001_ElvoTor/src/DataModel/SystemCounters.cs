@@ -1,4 +1,3 @@
-using ElvoTor.Data;
 using ElvoTor.Utils.Base;
 
 namespace ElvoTor.DataModel

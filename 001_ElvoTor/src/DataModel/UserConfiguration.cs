@@ -1,4 +1,3 @@
-using ElvoTor.DataModel.SubModel.UserConfiguration;
 
 namespace ElvoTor.DataModel
 {

@@ -1,6 +1,5 @@
 using System;
 using ElvoTor.DataModel.Base;
-using ElvoTor.DataModel.SystemN;
 using ElvoTor.Types.Cylinders;
 using ElvoTor.Types.Events;
 using ElvoTor.Types.Keys;

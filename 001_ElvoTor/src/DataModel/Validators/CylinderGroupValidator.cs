@@ -6,7 +6,6 @@ using ElvoTor.DataModel.Validators.Base;
 
 using ElvoTor.DataModel.Validators.DataModel;
 
-using ElvoTor.Services.Implementations;
 
 using ElvoTor.Services.Interfaces;
 

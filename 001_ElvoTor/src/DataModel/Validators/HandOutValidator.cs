@@ -1,4 +1,3 @@
-using ElvoTor.BusinessLogic.HandOuts;
 using ElvoTor.DataModel.Validators.Base;
 using ElvoTor.DataModel.Validators.DataModel;
 using ElvoTor.Services.Interfaces;

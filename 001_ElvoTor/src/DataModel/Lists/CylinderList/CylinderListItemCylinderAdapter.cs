@@ -3,11 +3,9 @@ using ElvoTor.DataModel.SubModel;
 using ElvoTor.DataModel.Validators;
 using ElvoTor.DataModel.Validators.DataModel;
 using ElvoTor.Resources;
-using ElvoTor.Types.Authorizations;
 using ElvoTor.Types.Cylinders;
 using ElvoTor.Types.Lists;
 using ElvoTor.Utils.DependencyInjection;
-using ElvoTor.Utils.Logging;
 using System;
 
 namespace ElvoTor.DataModel.Lists.CylinderList

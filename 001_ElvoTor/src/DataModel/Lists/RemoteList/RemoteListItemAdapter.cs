@@ -1,8 +1,6 @@
 using System;
 using ElvoTor.DataModel.Base;
-using ElvoTor.DataModel.SubModel.Controllers;
 using ElvoTor.DataModel.SubModel.RemotePDs;
-using ElvoTor.Types.Controllers;
 using ElvoTor.Types.RemotePDs;
 
 namespace ElvoTor.DataModel.Lists.RemoteList

@@ -1,6 +1,5 @@
 using ElvoTor.DataModel.Validators.DataModel;
 using ElvoTor.Managers.Languages.Interfaces;
-using ElvoTor.Managers.Logger;
 using ElvoTor.Utils.DependencyInjection;
 using Microsoft.SqlServer.Management.Smo;
 using System;

@@ -17,12 +17,12 @@ namespace ElvoTor.Managers.DBUpdates.Utils
         /// <summary>
         /// Initializes a new instance of the DBUpdateInformationAttribute class.
         /// </summary>
-        /// <param name="id">An integer value representing the unique identifier for the DBUpdate.</param>
-        /// <param name="description">A string providing a brief description of the DBUpdate operation.</param>
-        public DBUpdateInformationAttribute(int id, string description)
+        /// <param name="_id">An integer value representing the unique identifier for the DBUpdate.</param>
+        /// <param name="_description">A string providing a brief description of the DBUpdate operation.</param>
+        public DBUpdateInformationAttribute(int _id, string _description)
         {
-            this.ID = id;
-            this.Description = description;
+            this.ID = _id;
+            this.Description = _description;
         }
 
         #endregion

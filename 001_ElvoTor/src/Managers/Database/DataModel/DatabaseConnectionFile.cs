@@ -1,12 +1,8 @@
 using ElvoTor.CLIQApi.Types;
-using ElvoTor.CLIQApi.Types.Exceptions;
 using ElvoTor.CLIQApi.Utils.Encryption;
 using ElvoTor.Managers.Locations.Interfaces;
 using ElvoTor.Utils.Encodings;
-using ElvoTor.Utils.Encrypters.Decrypters.SymmetricDecrypters.Exceptions.AESDecrypterExceptions;
 using ElvoTor.Utils.Security;
-using ElvoTor.Utils.XMLConfiguration;
-using ElvoTor.Utils.XMLConfiguration.Exceptions;
 using System;
 using System.IO;
 using System.Text;

@@ -5,20 +5,9 @@ using ElvoTor.Types.Lockchart;
 using System.Runtime.CompilerServices;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.Events;
-using ElvoTor.DataModel.Extensions;
-using ElvoTor.Utils.Collections;
 using ElvoTor.DataModel.Validators.Utils;
-using ElvoTor.DataModel.FieldValidators;
-using ElvoTor.Utils.Conversion;
-using ElvoTor.DataModel.Interfaces.Entities;
-using ElvoTor.Utils.Validation;
-using ElvoTor.Utils.Comparer;
-using ElvoTor.Utils.Reflection;
 using ElvoTor.Utils;
-using ElvoTor.Utils.Comparison;
-using ElvoTor.Resources.Locales;
 using ElvoTor.DataModel.Validators;
-using ElvoTor.DataModel.Validators.Interfaces;
 
 namespace ElvoTor.Managers.Database.FieldIndexers
 {

@@ -37,12 +37,12 @@ namespace ElvoTor.Managers.Database.FieldIndexers
         /// Validation is suspended while the object initializer assigns stored values, so a stored
         /// status byte is cast to NotificationStatus unchecked.
         /// </summary>
-        public DataModel.BackupReminderNotification Read(Interfaces.IDatabaseRows rows)
+        public ElvoTor.DataModel.BackupReminderNotification Read(Interfaces.IDatabaseRows rows)
         {
-            using (new DataModel.Validators.Utils.ValidationsIgnorer())
+            using (new ElvoTor.DataModel.Validators.Utils.ValidationsIgnorer())
             {
                 return
-                    new DataModel.BackupReminderNotification
+                    new ElvoTor.DataModel.BackupReminderNotification
                     {
                         IDSystem = rows.GetInteger(IDSystem),
                         ID = rows.GetInteger(ID),

@@ -2,9 +2,7 @@ using ElvoTor.DataModel;
 using ElvoTor.DataModel.SubModel;
 using ElvoTor.Managers.Database.Interfaces;
 using ElvoTor.Types.CKeys;
-using ElvoTor.Types.Update;
 using ElvoTor.Utils.ListSizes;
-using ElvoTor.Managers.Database.General;
 using ElvoTor.DataModel.Validators.Utils;
 
 namespace ElvoTor.Managers.Database.FieldIndexers

@@ -1,12 +1,9 @@
 using System.Runtime.CompilerServices;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.Validators.Utils;
-using ElvoTor.DataModel.Extensions;
-using ElvoTor.DataModel.FieldValidators.Attributes;
 using ElvoTor.Managers.Database.Interfaces;
 using ElvoTor.Types.Cylinders;
 using ElvoTor.CLIQApi.Types;
-using ElvoTor.CLIQApi.Types.Events;
 using ElvoTor.CLIQApi.Parts.DataModel.Entities;
 using ElvoTor.Utils.Security;
 

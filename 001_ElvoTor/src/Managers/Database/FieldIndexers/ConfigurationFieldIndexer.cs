@@ -1,13 +1,9 @@
 using ElvoTor.DataModel;
 using ElvoTor.Managers.Database.Interfaces;
-using ElvoTor.Types.Autoupdate;
 using ElvoTor.Types.Configuration;
 using ElvoTor.Types.Keys;
 using ElvoTor.Types.Lockchart;
 using ElvoTor.Types.User;
-using ElvoTor.Managers.Database.General;
-using ElvoTor.Managers.Update.Interfaces;
-using ElvoTor.Managers.Gateways.Interfaces;
 using ElvoTor.Utils.Configuration;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Managers.Locations.Interfaces;

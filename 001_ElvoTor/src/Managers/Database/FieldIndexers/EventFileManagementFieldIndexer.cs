@@ -2,7 +2,6 @@ using ElvoTor.DataModel;
 using ElvoTor.DataModel.Events;
 using ElvoTor.DataModel.Validators.Utils;
 using ElvoTor.Managers.Database.Interfaces;
-using ElvoTor.Types.Communications;
 using ElvoTor.Types.Events;
 using System;
 using System.Text;

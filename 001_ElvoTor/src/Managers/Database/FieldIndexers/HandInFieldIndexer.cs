@@ -40,11 +40,11 @@ namespace ElvoTor.Managers.Database.FieldIndexers
         /// Builds a HandIn from the current row with validation suspended so stored text and dates
         /// are accepted unchanged.
         /// </summary>
-        public DataModel.HandIn Read(Interfaces.IDatabaseRows rows)
+        public ElvoTor.DataModel.HandIn Read(Interfaces.IDatabaseRows rows)
         {
-            using (new DataModel.Validators.Utils.ValidationsIgnorer())
+            using (new ElvoTor.DataModel.Validators.Utils.ValidationsIgnorer())
             {
-                DataModel.HandIn handIn = new DataModel.HandIn();
+                ElvoTor.DataModel.HandIn handIn = new ElvoTor.DataModel.HandIn();
                 {
                     handIn.IDSystem = rows.GetInteger(IDSystem);
                     handIn.ID = rows.GetInteger(ID);

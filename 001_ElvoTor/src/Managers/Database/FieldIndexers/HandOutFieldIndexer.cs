@@ -56,11 +56,11 @@ namespace ElvoTor.Managers.Database.FieldIndexers
         /// HandInDateTime earlier than HandOutDateTime, or an IDHandIn for a key not yet handed in,
         /// is taken as stored.
         /// </summary>
-        public DataModel.HandOut Read(Interfaces.IDatabaseRows rows)
+        public ElvoTor.DataModel.HandOut Read(Interfaces.IDatabaseRows rows)
         {
-            using (new DataModel.Validators.Utils.ValidationsIgnorer())
+            using (new ElvoTor.DataModel.Validators.Utils.ValidationsIgnorer())
             {
-                DataModel.HandOut handOut = new DataModel.HandOut();
+                ElvoTor.DataModel.HandOut handOut = new ElvoTor.DataModel.HandOut();
                 {
                     handOut.IDSystem = rows.GetInteger(IDSystem);
                     handOut.ID = rows.GetInteger(ID);

@@ -40,10 +40,10 @@ namespace ElvoTor.Managers.Database.FieldIndexers
         /// <summary>
         /// No validation suppression here, so the model's own setters apply to the stored values.
         /// </summary>
-        public DataModel.HandOutInTextTemplate Read(Interfaces.IDatabaseRows rows)
+        public ElvoTor.DataModel.HandOutInTextTemplate Read(Interfaces.IDatabaseRows rows)
         {
             return
-                new DataModel.HandOutInTextTemplate
+                new ElvoTor.DataModel.HandOutInTextTemplate
                 {
                     ID = rows.GetInteger(ID),
                     Name = rows.GetString(Name),

@@ -64,11 +64,11 @@ namespace ElvoTor.Managers.Database.FieldIndexers
         /// Builds a Job from the current row with validation suspended, so stored values are taken
         /// as they are even when a setter's checks would refuse them.
         /// </summary>
-        public DataModel.Job Read(Interfaces.IDatabaseRows rows)
+        public ElvoTor.DataModel.Job Read(Interfaces.IDatabaseRows rows)
         {
-            using (new DataModel.Validators.Utils.ValidationsIgnorer())
+            using (new ElvoTor.DataModel.Validators.Utils.ValidationsIgnorer())
             {
-                DataModel.Job job = new DataModel.Job();
+                ElvoTor.DataModel.Job job = new ElvoTor.DataModel.Job();
                 {
                     job.IDSystem = rows.GetInteger(IDSystem);
                     job.ID = rows.GetInteger(ID);

@@ -36,12 +36,12 @@ namespace ElvoTor.Managers.Database.FieldIndexers
         /// As for visitors, the person identifier fills ID and the row's own ID fills
         /// IDNotification, with validation suspended while assigning.
         /// </summary>
-        public DataModel.OverdueEmployeeNotification Read(Interfaces.IDatabaseRows rows)
+        public ElvoTor.DataModel.OverdueEmployeeNotification Read(Interfaces.IDatabaseRows rows)
         {
-            using (new DataModel.Validators.Utils.ValidationsIgnorer())
+            using (new ElvoTor.DataModel.Validators.Utils.ValidationsIgnorer())
             {
                 return
-                    new DataModel.OverdueEmployeeNotification
+                    new ElvoTor.DataModel.OverdueEmployeeNotification
                     {
                         IDSystem = rows.GetInteger(IDSystem),
                         ID = rows.GetInteger(IDPerson),

@@ -38,14 +38,14 @@ namespace ElvoTor.Managers.Database.FieldIndexers
         /// Key type and key ID are read first because the model takes them through its constructor;
         /// the rest are set afterwards with validation suspended.
         /// </summary>
-        public DataModel.OverdueKeyNotification Read(Interfaces.IDatabaseRows rows)
+        public ElvoTor.DataModel.OverdueKeyNotification Read(Interfaces.IDatabaseRows rows)
         {
-            using (new DataModel.Validators.Utils.ValidationsIgnorer())
+            using (new ElvoTor.DataModel.Validators.Utils.ValidationsIgnorer())
             {
                 Types.Notifications.NotificationKeyType lKeyType = (Types.Notifications.NotificationKeyType)rows.GetByte(KeyType);
                 int lIDKey = rows.GetInteger(IDKey);
                 return
-                    new DataModel.OverdueKeyNotification(lKeyType, lIDKey)
+                    new ElvoTor.DataModel.OverdueKeyNotification(lKeyType, lIDKey)
                     {
                         IDNotification = rows.GetInteger(ID),
                         IDSystem = rows.GetInteger(IDSystem),

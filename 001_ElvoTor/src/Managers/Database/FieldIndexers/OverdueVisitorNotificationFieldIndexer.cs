@@ -36,12 +36,12 @@ namespace ElvoTor.Managers.Database.FieldIndexers
         /// The row's IDPerson goes to the model's ID and the row's ID goes to IDNotification;
         /// swapping them would mix person and notification identifiers.
         /// </summary>
-        public DataModel.OverdueVisitorNotification Read(Interfaces.IDatabaseRows rows)
+        public ElvoTor.DataModel.OverdueVisitorNotification Read(Interfaces.IDatabaseRows rows)
         {
-            using (new DataModel.Validators.Utils.ValidationsIgnorer())
+            using (new ElvoTor.DataModel.Validators.Utils.ValidationsIgnorer())
             {
                 return
-                    new DataModel.OverdueVisitorNotification
+                    new ElvoTor.DataModel.OverdueVisitorNotification
                     {
                         IDSystem = rows.GetInteger(IDSystem),
                         ID = rows.GetInteger(IDPerson),

@@ -68,13 +68,13 @@ namespace ElvoTor.Managers.Database.FieldIndexers
         /// and cast to their enums, so a stored value with no matching member still comes through
         /// as a raw number.
         /// </summary>
-        public DataModel.SystemData Read(IDatabaseRows rows)
+        public ElvoTor.DataModel.SystemData Read(IDatabaseRows rows)
         {
             // Validation is suspended while properties are filled, so values from the database are
             // taken as stored even when they would fail the data model's checks.
             using (new ValidationsIgnorer())
             {
-                var system = new DataModel.SystemData();
+                var system = new ElvoTor.DataModel.SystemData();
 
                 system.ID = rows.GetInteger(ID);
                 system.SystemNumber = rows.GetString(SystemNumber);

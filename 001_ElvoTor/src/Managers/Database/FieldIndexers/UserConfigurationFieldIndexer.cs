@@ -78,9 +78,9 @@ namespace ElvoTor.Managers.Database.FieldIndexers
         /// Fills the Lockchart, CKeysLockchart and Lists parts of a new UserConfiguration, which
         /// must already exist on construction since they are assigned into, not created.
         /// </summary>
-        public DataModel.UserConfiguration Read(Interfaces.IDatabaseRows rows)
+        public ElvoTor.DataModel.UserConfiguration Read(Interfaces.IDatabaseRows rows)
         {
-            DataModel.UserConfiguration userConfiguration = new DataModel.UserConfiguration();
+            ElvoTor.DataModel.UserConfiguration userConfiguration = new ElvoTor.DataModel.UserConfiguration();
             {
                 // Splitter positions are read as doubles and zoom as an integer; flags are read as
                 // booleans.

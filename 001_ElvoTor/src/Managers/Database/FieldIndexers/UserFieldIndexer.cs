@@ -1,9 +1,7 @@
 using ElvoTor.DataModel;
 using ElvoTor.Managers.Database.Interfaces;
-using ElvoTor.Types.Update;
 using ElvoTor.Types.User;
 using ElvoTor.Utils.ListSizes;
-using ElvoTor.Managers.Database.General;
 using ElvoTor.DataModel.Validators.Utils;
 
 namespace ElvoTor.Managers.Database.FieldIndexers

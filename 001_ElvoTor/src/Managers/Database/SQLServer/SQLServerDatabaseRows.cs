@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data.SqlClient;
 using ElvoTor.Managers.Database.Exceptions;
 using ElvoTor.Managers.Database.Interfaces;
-using ElvoTor.Utils.Debug;
 
 namespace ElvoTor.Managers.Database.SQLServer
 {

@@ -1,4 +1,3 @@
-using ElvoTor.Managers.Database.DBFieldNames;
 using ElvoTor.Managers.Database.DBStoredProcedureNames;
 using ElvoTor.Managers.Database.Interfaces;
 using ElvoTor.Managers.Database.Types;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using ElvoTor.Managers.BackwardsStorage.DataModel;
 using ElvoTor.Managers.BackwardsStorage.Interfaces;
 using ElvoTor.Managers.BackwardsStorage.Types;
-using ElvoTor.Managers.Database.DataModel.Base;
 using ElvoTor.Managers.Database.Interfaces;
 using ElvoTor.Managers.Database.Types;
 using ElvoTor.Managers.DBUpdates.DataModel.Base;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using ElvoTor.BRISANIAApi.Types;
 using ElvoTor.DataModel;
 using ElvoTor.Managers.DBUpdates.DataModel.Base;
 using ElvoTor.Managers.DBUpdates.Utils;

@@ -2,7 +2,6 @@ using ElvoTor.Managers.DBUpdates.DataModel.Base;
 using ElvoTor.Managers.Database.Interfaces;
 using ElvoTor.Managers.DBUpdates.Utils;
 using ElvoTor.Managers.Database.FieldIndexers;
-using ElvoTor.Managers.DBUpdates.DataModel.Base.Columns;
 
 namespace ElvoTor.Managers.DBUpdates.DBUpdates._401_500
 {

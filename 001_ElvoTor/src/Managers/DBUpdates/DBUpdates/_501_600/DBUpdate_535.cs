@@ -1,7 +1,6 @@
 using ElvoTor.Managers.DBUpdates.DataModel.Base;
 using ElvoTor.Managers.DBUpdates.Utils;
 using ElvoTor.Managers.Database.Types;
-using ElvoTor.Managers.Database.Impl.PostgreSQL;
 using ElvoTor.Managers.Database.Interfaces;
 namespace ElvoTor.Managers.DBUpdates.DBUpdates._501_600
 {

@@ -5,7 +5,6 @@ using System.Text;
 using ElvoTor.Managers.DBUpdates.DataModel.Base;
 using ElvoTor.Managers.DBUpdates.Utils;
 using ElvoTor.Managers.Database.Types;
-using ElvoTor.Managers.Database.Impl.PostgreSQL;
 using ElvoTor.Managers.Database.Interfaces;
 namespace ElvoTor.Managers.DBUpdates.DBUpdates._501_600
 {
