@@ -28,7 +28,7 @@ namespace ElvoTor.Services
         /// Resolved from the service locator on first use and cached, so the locator is not touched
         /// while the constructor runs.
         /// </summary>
-        private ICylindersService CylindersService
+        protected ICylindersService CylindersService
         {
             get
             {
