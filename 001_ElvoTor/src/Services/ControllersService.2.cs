@@ -5,23 +5,17 @@ using System.Windows.Documents;
 using Telerik.Windows.Controls;
 using Telerik.Windows.Controls.GridView;
 using ElvoTor.RestUtils;
-using ElvoTor.ServiceBusUtils;
 using ElvoTor.CLIQ;
 using ElvoTor.CLIQ.CLIQObjects;
 using Microsoft.Win32;
 using ElvoTor.RemoteController.DataModel;
-using static ElvoTor.ServiceBusUtils.ServiceBusCommunicator;
 using System.Net.Http;
-using ElvoTor.RSA;
-using static ElvoTor.RSA.RSAHelper;
 using System.Security.Cryptography;
 using System.Windows;
 using ElvoTor.Services.Base;
 using ElvoTor.DataModel;
 using System.Windows.Controls;
-using ElvoTor.ESC.Information;
 using ElvoTor.Utils;
-using ElvoTor.ConfigSettings;
 using ElvoTor.Services.Interfaces;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json;
@@ -86,7 +80,7 @@ namespace ElvoTor.Services
         /// <summary>
         /// Gets the executed jobs data; returns null data with the status code when the call fails.
         /// </summary>
-        public async Task<RestResult<ExecutedJobsInformation>> GetUpdatedJobsData()
+        public async Task<RestResult<ExecutedJobsInformation>> GetExecutedJobsFromController()
         {
             RestCaller restCaller = new RestCaller();
 
@@ -100,6 +94,47 @@ namespace ElvoTor.Services
             }
 
             return new RestResult<ExecutedJobsInformation>(result.StatusCode, result.Data);
+        }
+
+        /// <summary>
+        /// Clears the executed jobs read under the given transaction ID; returns false with the
+        /// status code when the call fails.
+        /// </summary>
+        public async Task<RestResult<bool>> ClearExecutedJobsDataFromController(string transactionID)
+        {
+            RestCaller restCaller = new RestCaller();
+
+            string url = RestCaller.AddSubRouteToURI(RestAPI.ControllersInformation, RestAPI.ControllerUpdatedJobsData);
+            url = RestCaller.AddParameterToURI(url, RestParameters.TransactionID, transactionID);
+
+            var result = await restCaller.DeleteAsync(url);
+
+            if (!restCaller.IsResultOK(result))
+            {
+                return new RestResult<bool>(result.StatusCode, false);
+            }
+
+            return new RestResult<bool>(result.StatusCode, result.Data);
+        }
+
+        /// <summary>
+        /// Gets the controller's APT pack version; returns null data with the status code when the
+        /// call fails.
+        /// </summary>
+        public async Task<RestResult<ControllerVersion>> GetControllerAptPackVersionAsync()
+        {
+            RestCaller restCaller = new RestCaller();
+
+            string url = RestCaller.AddSubRouteToURI(RestAPI.ControllersInformation, RestAPI.ControllerAptPackVersion);
+
+            var result = await restCaller.GetAsync<ControllerVersion>(url);
+
+            if (!restCaller.IsResultOK(result))
+            {
+                return new RestResult<ControllerVersion>(result.StatusCode, null);
+            }
+
+            return new RestResult<ControllerVersion>(result.StatusCode, result.Data);
         }
 
         public async Task<RestResult<List<ControllerJobStatusInformation>>> GetControllerJobsStatus()
@@ -176,6 +211,45 @@ namespace ElvoTor.Services
             }
 
             return new RestResult<RevalidatedKeysControllerInformation>(result.StatusCode, result.Data);
+        }
+
+        /// <summary>
+        /// Confirms the revalidated keys read under the given transaction ID.
+        /// </summary>
+        public async Task<RestResult<bool>> ConfirmRevalidatedKeysController(string transactionID)
+        {
+            RestCaller restCaller = new RestCaller();
+
+            string url = RestCaller.AddSubRouteToURI(RestAPI.ControllersInformation, RestAPI.RevalidatedKeys);
+            url = RestCaller.AddParameterToURI(url, RestParameters.TransactionID, transactionID);
+
+            var result = await restCaller.PostAsync<bool>(url);
+
+            if (!restCaller.IsResultOK(result))
+            {
+                return new RestResult<bool>(result.StatusCode, false);
+            }
+
+            return new RestResult<bool>(result.StatusCode, result.Data);
+        }
+
+        /// <summary>
+        /// Deletes the controller's revalidation jobs.
+        /// </summary>
+        public async Task<RestResult<bool>> DeleteRevalidatedKeysController()
+        {
+            RestCaller restCaller = new RestCaller();
+
+            string url = RestCaller.AddSubRouteToURI(RestAPI.ControllersInformation, RestAPI.RevalidatedKeys);
+
+            var result = await restCaller.DeleteAsync(url);
+
+            if (!restCaller.IsResultOK(result))
+            {
+                return new RestResult<bool>(result.StatusCode, false);
+            }
+
+            return new RestResult<bool>(result.StatusCode, result.Data);
         }
     }
 }

@@ -14,7 +14,7 @@ namespace ElvoTor.Services
 {
 	sealed partial class ControllersService : DataServiceBase<DataModel.Controller, int>, IControllersService
 	{
-		public async Task<RestResult<List<WallPDCertificateRenewalInformation>>> GetPDCertificateRenewalInformation()
+		public async Task<RestResult<List<WallPDCertificateRenewalInformation>>> GetWallPDCertifcatesRenewalSummaryAsync()
 		{
 			var caller = new RestCaller();
 
@@ -38,7 +38,7 @@ namespace ElvoTor.Services
 		/// fixed order: module, smac, seqno, numToReturn. Reordering the appends changes which
 		/// value the server reads as which.
 		/// </summary>
-		public async Task<RestResult<GetWallPDCertificatesResult>> GetWallPDCertificates(byte module, string smac, int seqno, int numToReturn)
+		public async Task<RestResult<GetWallPDCertificatesResult>> GetWallPDCertificatesAsync(byte module, string smac, int seqno, int numToReturn)
 		{
 			var caller = new RestCaller();
 
@@ -60,7 +60,7 @@ namespace ElvoTor.Services
 
 		}
 
-		public async Task<RestResult<List<WallPDStatus>>> GetControllerPDStatuses()
+		public async Task<RestResult<List<WallPDStatus>>> GetWallPDsStatusAsync()
 		{
 			var caller = new RestCaller();
 
@@ -82,7 +82,7 @@ namespace ElvoTor.Services
 
 		}
 
-		public async Task<RestResult<bool>> SendPDLockRequest(byte module, string smac)
+		public async Task<RestResult<bool>> LockControllerConfirmedAsync(byte module, string smac)
 		{
 			var caller = new RestCaller();
 
@@ -123,7 +123,7 @@ namespace ElvoTor.Services
 
 		
 
-		public async Task<RestResult<LockControllerResult>> SendPDCertificateLockRequest(byte module, string smac)
+		public async Task<RestResult<LockControllerResult>> LockControllerAsync(byte module, string smac)
 		{
 			var caller = new RestCaller();
 
@@ -146,7 +146,7 @@ namespace ElvoTor.Services
 		/// Fire-and-forget on the result: the response is awaited but never checked, so a failed
 		/// clear looks the same to the caller as a successful one.
 		/// </summary>
-		async Task IControllersService.ClearMemory()
+		public async Task ClearMemory()
 		{
 			var caller = new RestCaller();
 
@@ -159,7 +159,7 @@ namespace ElvoTor.Services
 		/// The response is awaited but not inspected, so the caller cannot tell whether the cache
 		/// was actually cleared.
 		/// </summary>
-		async Task IControllersService.ClearCache()
+		public async Task ClearCache()
 		{
 			var caller = new RestCaller();
 

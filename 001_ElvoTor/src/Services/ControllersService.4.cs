@@ -1,14 +1,10 @@
 using ElvoTor.Actions.Interfaces;
-using ElvoTor.DataAccess.Factories.Interfaces;
 using ElvoTor.DataModel;
 using ElvoTor.Managers.Locations.Interfaces;
 using ElvoTor.Managers.Logs.Interfaces;
 using ElvoTor.Managers.Parameters.Interfaces;
-using ElvoTor.Managers.Users.Interfaces;
-using ElvoTor.Managers.Websockets.Interfaces;
 using ElvoTor.Utils;
 using ElvoTor.Utils.DependencyInjection;
-using ElvoTor.Language.Interfaces;
 using ElvoTor.Services.Base;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.UIModel.ViewProgressTasks;
@@ -49,13 +45,13 @@ namespace ElvoTor.Services
 
                 // Update file.
                 string fullFileNameString = Path.Combine(orderingFilePath, HardcodedStrings.UpdateOrderingFileName);
-                ControllerSoftwareFileInfo fileInfo = GetControllerSoftwareFileInfoFromFullFileNameString(fullFileNameString);
+                ControllerSoftwareFileInfo fileInfo = GetControllerSoftwareFileInfo(fullFileNameString);
 
                 controllerSoftwareFilesToSend.Add(fileInfo);
 
                 // Rollback file.
                 fullFileNameString = Path.Combine(orderingFilePath, HardcodedStrings.UpdateRollbackOrderingFileName);
-                fileInfo = GetControllerSoftwareFileInfoFromFullFileNameString(fullFileNameString);
+                fileInfo = GetControllerSoftwareFileInfo(fullFileNameString);
 
                 controllerSoftwareFilesToSend.Add(fileInfo);
 
@@ -170,7 +166,7 @@ namespace ElvoTor.Services
         /// with the controller's version. When an update is needed it runs the update under a
         /// progress view. Any failure along the way is reported as Error.
         /// </summary>
-        public async Task<ControllerSoftwareUpdateResult> CheckControllerSoftwareToUpdate()
+        public async Task<ControllerSoftwareUpdateResult> UpdateControllerSoftwareIfNeeded()
         {
             try
             {
@@ -231,7 +227,7 @@ namespace ElvoTor.Services
 
                 // Only a version that CheckVersionIsNew accepts as newer starts an update;
                 // otherwise NotNeeded is returned without contacting the controller again.
-                if (!CheckVersionIsNew(getVersionResult.Data, majorVersionToUpdate, minorVersionToUpdate))
+                if (!IsControllerVersionLower(getVersionResult.Data, majorVersionToUpdate, minorVersionToUpdate))
                 {
                     LogManager.LogRemote(HardcodedStrings.Log_LocalController_Controllers_CheckControllerSoftwareToUpdate_NoUpdateNeeded);
                     return ControllerSoftwareUpdateResult.NotNeeded;
@@ -268,7 +264,7 @@ namespace ElvoTor.Services
         /// Posts the wall PD parameter list and returns the status code. On a failed result the
         /// data is forced to false instead of passing through the returned value.
         /// </summary>
-        public async Task<RestResult<bool>> UpdateWallPDParams(List<WallPDUpdateParamsInformation> wallPDUpdateParamsInformations)
+        public async Task<RestResult<bool>> UpdateWallPDsParameters(List<WallPDUpdateParamsInformation> wallPDUpdateParamsInformations)
         {
             RestCaller restCaller = new RestCaller();
 

@@ -1,25 +1,19 @@
-using ElvoTor.CLIQ.Common.Extensions.SelfValidation;
 using ElvoTor.CLIQ.CLIQObjects;
-using ElvoTor.CLIQApi.CodeParser;
 using ElvoTor.CLIQApi.Types;
-using ElvoTor.Configurations;
-using ElvoTor.Configurations.Configs;
-using ElvoTor.CredentialsHandling;
 using ElvoTor.DataModel;
-using ElvoTor.ExecuteInSTAAA;
 using ElvoTor.RemoteController.DataModel;
 using ElvoTor.RestUtils;
 using ElvoTor.Services.Base;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Transceivers.Interfaces;
 using ElvoTor.Types.CLIQ;
-using ElvoTor.Types.Messages;
-using ElvoTor.Types.Metadata;
 using ElvoTor.Utils.Arrays;
 using ElvoTor.Utils.DST;
-using ElvoTor.Utils.Network;
 using ElvoTor.Utils.Security;
-using CLM.ExternalEntities.DataModel.Interfaces;
+using ElvoTor.Utils.DependencyInjection;
+using ElvoTor.Context;
+using ElvoTor.Actions.Interfaces;
+using ElvoTor.Types.UI;
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
@@ -38,6 +32,112 @@ namespace ElvoTor.Services
     sealed partial class ControllersService : DataServiceBase<Controller, int>, IControllersService
     {
         /// <summary>
+        /// The controllers transceiver
+        /// </summary>
+        private IControllersTransceiver _transceiver;
+
+        public ControllersService() : base(ListEntityType.Controllers)
+        {
+        }
+
+        /// <summary>
+        /// The transceiver providing access to the controllers in the database, resolved on first use
+        /// </summary>
+        private IControllersTransceiver Transceiver => _transceiver ?? (_transceiver = ServiceLocator.Current.GetService<IControllersTransceiver>());
+
+        #region Controller database related methods
+
+        public Controller GetControllerBySystem(int idSystem)
+        {
+            LoadControllerBySystem(idSystem);
+
+            return Entities[0];
+        }
+
+        public void CreateController(Controller controller)
+        {
+            LoadControllerBySystem(controller.IDSystem);
+            AddEntity(controller);
+
+            Transceiver.CreateController(controller);
+        }
+
+        public void UpdateController(Controller controller)
+        {
+            LoadControllerBySystem(controller.IDSystem);
+            Transceiver.UpdateController(controller);
+        }
+
+        public void Reset(int idSystem, bool forceReload)
+        {
+            DataLoaded = false;
+
+            if (forceReload)
+            {
+                LoadControllerBySystem(idSystem);
+                return;
+            }
+
+            ClearEntities();
+        }
+
+        #endregion
+
+        #region Controller remote API related methods
+
+        public Task<RestResult<bool>> SetAvailableWallPDsAsync(List<AvailableWallPD> availableWallPDs)
+        {
+            return AvailableWallPlacementData(availableWallPDs);
+        }
+
+        public Task<RestResult<bool>> SendJobsToController(AACode aaCode, string mks, List<Job> selectedSummarizedJobs)
+        {
+            return InsertControllerJobs(selectedSummarizedJobs, aaCode, mks);
+        }
+
+        public async Task RestartControllerAsync()
+        {
+            await PostFirstCommandAsync();
+        }
+
+        public async Task RestartControllerAfterRenewalAsync()
+        {
+            await PostSecondCommandAsync();
+        }
+
+        public Task<RestResult<bool>> ConfirmControllerCertifcateRenewalAsync()
+        {
+            return PostActionAsync("certconfirmed");
+        }
+
+        public async Task ResetControllerToFactorySettings()
+        {
+            await PostActionAsync("reset");
+        }
+
+        /// <summary>
+        /// Asks the controller which certificates are due and renews them when any is.
+        /// </summary>
+        public async Task RenewCertificatesIfNeeded()
+        {
+            Controller controller = GetControllerBySystem(ProgramContext.Current.System.CurrentSystem.ID);
+
+            RestResult<ControllerStatus> status = await GetControllerStatusAsync();
+
+            if (!status.IsOK() || status.Data == null)
+            {
+                return;
+            }
+
+            if (status.Data.WallPDCertificatesRenewed || status.Data.CLMCertificateRenewed || status.Data.ControllerCertificateRenewed)
+            {
+                await ServiceLocator.Current.GetService<IControllerActions>().RenewCLIQCertificatesAsync(status, controller);
+            }
+        }
+
+        #endregion
+
+        /// <summary>
         /// Clears executed jobs from controller for Controllers service handling and logic
         /// </summary>
         /// <param name="transactionID">Transaction ID - Input parameter</param>
@@ -49,7 +149,7 @@ namespace ElvoTor.Services
 
             // The local result only supplies a default; it is always replaced by the transceiver's
             // result.
-            result = await Transceiver.ClearExecutedJobsFromController(transactionID);
+            result = await ClearExecutedJobsDataFromController(transactionID);
 
             return result;
         }
@@ -62,7 +162,7 @@ namespace ElvoTor.Services
         {
             RestResult<List<ControllerJobStatusInformation>> result = new RestResult<List<ControllerJobStatusInformation>>();
 
-            result = await Transceiver.GetJobStatusesFromController();
+            result = await GetControllerJobsStatus();
 
             return result;
         }
@@ -78,7 +178,7 @@ namespace ElvoTor.Services
             RestResult<List<KeyRemoteUpdatedInformation>> result = new RestResult<List<KeyRemoteUpdatedInformation>>();
             result.OperationCompleted = false;
 
-            result = await Transceiver.GetRemoteUpdatedKeys(aaCode, mks);
+            result = await RequestGetKeyUpdatedLocalcoyCloud(aaCode, mks);
 
             return result;
         }
@@ -94,7 +194,7 @@ namespace ElvoTor.Services
             RestResult<bool> result = new RestResult<bool>();
             result.OperationCompleted = false;
 
-            result = await Transceiver.SetElectronicKeysForRevalidationAsync(revalidableKeys);
+            result = await RevalidateRemoteElectronicKeysAsync(revalidableKeys);
 
             return result;
         }
@@ -119,8 +219,8 @@ namespace ElvoTor.Services
             RestResult<bool> result = new RestResult<bool>();
             result.OperationCompleted = false;
 
-            result = await Transceiver.SetElectronicKeyRevalidationInfoAsync(aaCode, mks, fCode, cliqGroup, cliqUID,
-                revalidable, endRevalidation, wallPDTransactionID, revalidationCommand);
+            result = await SetElectronicKey(revalidable, endRevalidation, aaCode, mks, fCode, cliqGroup, cliqUID,
+                wallPDTransactionID, revalidationCommand);
 
             return result;
         }
@@ -134,7 +234,7 @@ namespace ElvoTor.Services
             RestResult<RevalidatedKeysControllerInformation> result = new RestResult<RevalidatedKeysControllerInformation>();
             result.OperationCompleted = false;
 
-            result = await Transceiver.GetRevalidatedKeysReportAsync();
+            result = await GetRevalidatedKeysController();
 
             return result;
         }
@@ -148,7 +248,7 @@ namespace ElvoTor.Services
             RestResult<bool> result = new RestResult<bool>();
             result.OperationCompleted = false;
 
-            result = await Transceiver.ConfirmRevalidatedKeysAsync(transactionID);
+            result = await ConfirmRevalidatedKeysController(transactionID);
 
             return result;
         }
@@ -162,7 +262,7 @@ namespace ElvoTor.Services
             RestResult<bool> result = new RestResult<bool>();
             result.OperationCompleted = false;
 
-            result = await Transceiver.DeleteRevalidationJobs();
+            result = await DeleteRevalidatedKeysController();
 
             return result;
         }
@@ -178,7 +278,7 @@ namespace ElvoTor.Services
             RestResult<bool> result = new RestResult<bool>();
             result.OperationCompleted = false;
 
-            result = await Transceiver.SendLostKeysAsync(krlHeader, krlBody, keys);
+            result = await SendKRLData(krlHeader, krlBody, keys);
 
             return result;
         }

@@ -12,38 +12,19 @@ using System.Windows;
 using System.Windows.Controls;
 using ElvoTor.Utils;
 using ElvoTor.UIModel;
-using ElvoTor.UIModel.Base;
 using System.IO;
 using System.IO.Ports;
-using ElvoTor.Parameters.Dao;
-using ElvoTor.Parameters.Toolbox;
-using ElvoTor.Parameters.GroupElements;
-using ElvoTor.Parameters.Electronics;
-using ElvoTor.Parameters.SmartControl;
-using ElvoTor.Parameters.User;
 using ElvoTor.Utils.DependencyInjection;
-using ElvoTor.Managers.Main.Interfaces;
-using ElvoTor.Managers.Ports.Interfaces;
 using ElvoTor.Managers.Database.Interfaces;
 using ElvoTor.Managers.Parameters.Interfaces;
-using ElvoTor.Managers.Web.Interfaces;
-using ElvoTor.Managers.OperationTasks.Interfaces;
-using ElvoTor.ComController.Commands;
-using ElvoTor.ComController.DataInterpreterModel;
 using ElvoTor.Managers.Languages.Interfaces;
-using ElvoTor.Parameters.Database;
-using ElvoTor.Utils.Cryptography;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.RemoteController.DataModel;
-using ElvoTor.Managers.Licenses.Interfaces;
 using ElvoTor.Managers.Locations.Interfaces;
-using ElvoTor.DataModel.Base;
 using ElvoTor.Parameters.Remote;
-using ElvoTor.Managers.Users.Interfaces;
-using ElvoTor.UIModel.ViewControl.Tabs;
 using ElvoTor.Actions.Interfaces;
 
-namespace ElvoTor.Services.Controllers
+namespace ElvoTor.Services
 {
     sealed partial class ControllersService : DataServiceBase<Controller, int>, IControllersService
     {
@@ -89,7 +70,7 @@ namespace ElvoTor.Services.Controllers
         /// server's is newer, it runs the upload and install behind a progress view. Returns
         /// NotNeeded, Done or Error, and any exception is logged and mapped to Error.
         /// </summary>
-        public async Task<ControllerSoftwareUpdateResult> UpdateControllerSoftwareAsync()
+        public async Task<ControllerSoftwareUpdateResult> UpdateControllerAptPackIfNeeded()
         {
             try
             {
@@ -147,7 +128,7 @@ namespace ElvoTor.Services.Controllers
 
                 // The update goes ahead only when the server's version is newer than the version
                 // and build parsed from the local file name.
-                if (!IsControllerSoftwareUpdateAvailable(res.Data, versionInstalled, buildInstalled))
+                if (!IsControllerVersionLower(res.Data, versionInstalled, buildInstalled))
                 {
                     LogManager.LogRemote("(UpdateController) Controller's software is up to date => nothing is needed ...");
                     return ControllerSoftwareUpdateResult.NotNeeded;
@@ -241,7 +222,7 @@ namespace ElvoTor.Services.Controllers
                 // The MSI description is built from the fixed update file name in the catalog
                 // folder, not from the file found by the version check.
                 string msiSoftwareFilePath = Path.Combine(softwareMSICatalogPath, ParametersLocalController.SOFTWARE_UPDATE_MSI_FILE_NAME);
-                ControllerSoftwareFileInfo msiFileInfo = CreateControllerSoftwareFileInfo(msiSoftwareFilePath);
+                ControllerSoftwareFileInfo msiFileInfo = GetControllerSoftwareFileInfo(msiSoftwareFilePath);
                 controllerSoftwareFilesInfo.Add(msiFileInfo);
 
                 // Each request uses a fresh RestCaller.

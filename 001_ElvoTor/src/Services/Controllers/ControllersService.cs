@@ -1,23 +1,19 @@
-using CLIQApi;
 using ElvoTor.CLIQ.CLIQObjects;
 using ElvoTor.CLIQApi;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.DataModel;
 using ElvoTor.RemoteController.DataModel;
 using ElvoTor.RestUtils;
-using ElvoTor.RestUtils.API.CLIQLocalManager;
 using ElvoTor.Services.Base;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Types.CLIQ;
-using ElvoTor.Utilities;
-using ElvoTor.Utilities.Helpers;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 
-namespace ElvoTor.Services.Controllers
+namespace ElvoTor.Services
 {
     /// <summary>
     /// This class provides all services relevant for accessing the controller collection in the data base.

@@ -12,7 +12,7 @@ namespace ElvoTor.Services.Interfaces
     /// Contract for talking to the networked controller of one system; most calls are asynchronous
     /// and wrap their outcome in a RestResult.
     /// </summary>
-    public interface IControllersService
+    public partial interface IControllersService
     {
         bool DataLoaded { get; }
 

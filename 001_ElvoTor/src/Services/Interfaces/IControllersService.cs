@@ -4,6 +4,7 @@ using ElvoTor.CLIQApi.Types;
 using ElvoTor.DataModel;
 using ElvoTor.RemoteController.DataModel;
 using ElvoTor.RestUtils;
+using ElvoTor.Services.Base;
 using ElvoTor.Types.CLIQ;
 using System;
 using System.Collections.Generic;
@@ -14,7 +15,7 @@ namespace ElvoTor.Services.Interfaces
     /// <summary>
     /// This interface defines all services provided by the controller service
     /// </summary>
-    public interface IControllersService : IDataServiceBase<Controller, int>
+    public partial interface IControllersService : IDataServiceBase<Controller, int>
     {
         /// <summary>
         /// Remove all jobs by the pending reason.

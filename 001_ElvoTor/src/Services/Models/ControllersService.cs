@@ -7,7 +7,7 @@ using ElvoTor.RestUtils;
 using ElvoTor.Services.Base;
 using ElvoTor.Services.Interfaces;
 
-namespace ElvoTor.Services.Models
+namespace ElvoTor.Services
 {
 	internal sealed partial class ControllersService : DataServiceBase<Controller, int>, IControllersService
 	{
@@ -16,7 +16,7 @@ namespace ElvoTor.Services.Models
 		/// the status code with an empty list, never null, so it can iterate the data without a
 		/// check.
 		/// </summary>
-		public async Task<RestResult<List<int>>> DeleteJobsDataStorageControllersAsync(List<int> controllerIdList)
+		public async Task<RestResult<List<int>>> DeleteJobsFromController(List<int> controllerIdList)
 		{
 			ControllerJobsToDeleteInformation controllerJobsToDeleteInformation = new ControllerJobsToDeleteInformation(controllerIdList);
 
@@ -43,7 +43,7 @@ namespace ElvoTor.Services.Models
 		/// Returns false with the status code whenever the call is not OK, so a false value alone
 		/// does not tell a refused renewal from a failed request.
 		/// </summary>
-		public async Task<RestResult<bool>> RenewCliqLocalManagerCertificateAsync()
+		public async Task<RestResult<bool>> ConfirmCLMCertifcateRenewalAsync()
 		{
 			RestCaller restCaller = new RestCaller();
 
@@ -63,7 +63,7 @@ namespace ElvoTor.Services.Models
 		/// The getters below return null data on a failed call; callers must check the data or the
 		/// status code before reading fields.
 		/// </summary>
-		public async Task<RestResult<CLMCertificateRenewalInformation>> GetSettingsCertificatesRenewalInformationAsync()
+		public async Task<RestResult<CLMCertificateRenewalInformation>> GetCLMCertifcateRenewalInformationAsync()
         {
             RestCaller restCaller = new RestCaller();
 
@@ -95,7 +95,7 @@ namespace ElvoTor.Services.Models
             return new RestResult<ControllerVersion>(result.StatusCode, result.Data);
         }
 
-        public async Task<RestResult<ControllerCertificateRenewalInformation>> GetControllerCertificateRenewalInformationAsync()
+        public async Task<RestResult<ControllerCertificateRenewalInformation>> GetControllerCertifcateRenewalInformationAsync()
         {
             RestCaller restCaller = new RestCaller();
 
@@ -111,7 +111,7 @@ namespace ElvoTor.Services.Models
             return new RestResult<ControllerCertificateRenewalInformation>(result.StatusCode, result.Data);
         }
 
-        public async Task<RestResult<ControllerSoftwareFileInfoForCLM>> GetControllerSoftwareFileInformationOnControllerAsync()
+        public async Task<RestResult<ControllerSoftwareFileInfoForCLM>> GetControllerLogs()
         {
             RestCaller restCaller = new RestCaller();
 

@@ -1,3 +1,4 @@
+using A;
 using System;
 using System.Collections.Generic;
 using System.Net;
@@ -8,7 +9,7 @@ using ElvoTor.RestUtils;
 using ElvoTor.Services.Base;
 using ElvoTor.Services.Interfaces;
 
-namespace ElvoTor.Services.Service
+namespace ElvoTor.Services
 {
     internal sealed partial class ControllersService : DataServiceBase<Controller, int>, IControllersService
     {
@@ -23,7 +24,7 @@ namespace ElvoTor.Services.Service
             requestUri = RestCaller.AddParameterToURI(requestUri, cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(1405287), cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(187702));
 
             //Logging and checking the response data.
-            var response = await rest.GetAutodiscoverAsync<AutodiscoverControllerResult>(ipAddress, requestUri, hasResponse: true);
+            var response = await rest.GetAutodiscoverAsync<AutodiscoverControllerResult>(ipAddress, requestUri, true);
             // The status code is logged before any check, so failed probes are recorded too.
             LogManager.LogRemote(cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(1405300) + ipAddress.ToString() + cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(1405321) + response.StatusCode.ToString());
 
@@ -54,7 +55,7 @@ namespace ElvoTor.Services.Service
             // final route.
             requestUri = RestCaller.AddSubRouteToURI(requestUri, action);
 
-            var response = await rest.PostAsync<bool>(requestUri, hasResponse: true, useHttps: true);
+            var response = await rest.PostAsync<bool>(requestUri, true, true);
 
             if (!rest.IsResultOK(response))
             {
@@ -71,7 +72,7 @@ namespace ElvoTor.Services.Service
             RestCaller rest = new RestCaller();
             string requestUri = RestCaller.AddSubRouteToURI(cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(1405227), cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(1405499));
 
-            var response = await rest.PostAsync<bool>(requestUri, hasResponse: true, useHttps: true);
+            var response = await rest.PostAsync<bool>(requestUri, true, true);
 
             if (!rest.IsResultOK(response))
             {
@@ -88,7 +89,7 @@ namespace ElvoTor.Services.Service
             RestCaller rest = new RestCaller();
             string requestUri = RestCaller.AddSubRouteToURI(cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(1405227), cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(1405564));
 
-            var response = await rest.PostAsync<bool>(requestUri, hasResponse: true, useHttps: true);
+            var response = await rest.PostAsync<bool>(requestUri, true, true);
 
             if (!rest.IsResultOK(response))
             {
@@ -106,19 +107,19 @@ namespace ElvoTor.Services.Service
             // reaches the caller with whatever data came back.
             requestUri = RestCaller.AddParameterToURI(requestUri, cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(1405694), value);
 
-            var response = await rest.PostAsync<bool>(requestUri, hasResponse: true, useHttps: true);
+            var response = await rest.PostAsync<bool>(requestUri, true, true);
 
             return response;
         }
 
-        public async Task<RestResult<bool>> ConfirmWallPDCertificateRenewalsAsync(List<WallPDCertificateRenewalConfirmation> confirmations)
+        public async Task<RestResult<bool>> ConfirmWallPDCertifcatesRenewalAsync(List<WallPDCertificateRenewalConfirmation> confirmations)
         {
             RestCaller rest = new RestCaller();
             string requestUri = RestCaller.AddSubRouteToURI(cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(1405227), cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(1405721));
 
             // Unlike the other posts here, this one passes useHttps: false, so the renewal
             // confirmations are sent with that setting rather than the true used elsewhere.
-            var response = await rest.PostAsync<List<WallPDCertificateRenewalConfirmation>, bool>(requestUri, confirmations, hasResponse: true, useHttps: false);
+            var response = await rest.PostAsync<List<WallPDCertificateRenewalConfirmation>, bool>(requestUri, confirmations, true, false);
 
             if (!rest.IsResultOK(response))
             {
@@ -138,7 +139,7 @@ namespace ElvoTor.Services.Service
 
             // The response is returned without a status check; on failure the list may be null, so
             // callers must test the result before using it.
-            return await rest.PostAsync<List<int>, List<int>>(requestUri, ids, hasResponse: true);
+            return await rest.PostAsync<List<int>, List<int>>(requestUri, ids, true);
         }
     }
 }
