@@ -1,8 +1,8 @@
-using ElvoTor.BRISANIAApi.Exceptions.Base;
+using ElvoTor.CLIQApi.Exceptions.Base;
 using ElvoTor.Utils.Exceptions;
 using System;
 
-namespace ElvoTor.BRISANIAApi.Exceptions.Communication
+namespace ElvoTor.CLIQApi.Exceptions.Communication
 {
     public class CLIQAPICommunicationComPortOrSpeedNotValidException : CLIQAPIBaseException
     {

@@ -1,8 +1,7 @@
-using ElvoTor.BRISANIAApi.CLIQAPICommands;
-using ElvoTor.BRISANIAApi.Interfaces;
-using ElvoTor.BRISANIAApi.Types;
-using ElvoTor.BRISANIAApi.Utils;
-using ElvoTor.BRISANIAApi.Utils.Encryption;
+using ElvoTor.CLIQApi.Interfaces;
+using ElvoTor.CLIQApi.Types;
+using ElvoTor.CLIQApi.Utils;
+using ElvoTor.CLIQApi.Utils.Encryption;
 using ElvoTor.Managers.Logs.Interfaces;
 using ElvoTor.Utils.Arrays;
 using ElvoTor.Utils.DependencyInjection;
@@ -10,7 +9,7 @@ using ElvoTor.Utils.Security;
 using System;
 using System.Text;
 
-namespace ElvoTor.BRISANIAApi.CLIQAPICommands
+namespace ElvoTor.CLIQApi.CLIQAPICommands
 {
     /// <summary>
     /// One request frame to the device: KEY, ADR, SRC, CMD, SLN, DTA, then CKS. When a key is
@@ -185,7 +184,7 @@ namespace ElvoTor.BRISANIAApi.CLIQAPICommands
 
                     for (intentos = 0; intentos < intentosMaximo; intentos++)
                     {
-                        if (ICLIQAPIComPort.SendCommand(this) != CLIQAPIError.NoError)
+                        if (ICLIQAPIComPort.SendCommand(this) != CLIQAPIError.OK)
                             continue;
 
                         CLIQAPIError responseError;
@@ -196,7 +195,7 @@ namespace ElvoTor.BRISANIAApi.CLIQAPICommands
                         do
                         {
                             response = this.ICLIQAPIComPort.ReadResponse(this);
-                            if (response.Result == CLIQAPIError.NoError)
+                            if (response.Result == CLIQAPIError.OK)
                                 return response;
                             else if (!this.IsRetryableError(response.Result))
                             {
@@ -343,7 +342,7 @@ namespace ElvoTor.BRISANIAApi.CLIQAPICommands
             {
                 switch (error)
                 {
-                    case CLIQAPIError.ACKError_OtherReaderInProgress:
+                    case CLIQAPIError.ACKError_AnotherCommandInProgress:
                     case CLIQAPIError.ACKError_TimeOutReceivingResponse:
                     case CLIQAPIError.ACKError_WrongKeyInResponse:
                     case CLIQAPIError.ACKError_WrongAddressInResponse:
@@ -351,10 +350,9 @@ namespace ElvoTor.BRISANIAApi.CLIQAPICommands
                     case CLIQAPIError.ACKError_TimeOutWhileSending:
                     case CLIQAPIError.ACKError_WrongKeyInCommand:
                     case CLIQAPIError.ACKError_WrongChecksumInCommand:
-                    case CLIQAPIError.ComPortNotAvailable:
-                    case CLIQAPIError.ComPortReadTimeout:
-                    case CLIQAPIError.ComPortWriteTimeout:
-                    case CLIQAPIError.ComPortReadFailed:
+                    case CLIQAPIError.ComPortNotOpened:
+                    case CLIQAPIError.ReceivingTimeout:
+                    case CLIQAPIError.ComPortSendingTimeOut:
                         return true;
                 }
             }
