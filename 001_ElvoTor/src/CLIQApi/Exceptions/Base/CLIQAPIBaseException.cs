@@ -5,7 +5,7 @@ namespace ElvoTor.CLIQApi.Exceptions.Base
     /// <summary>
     /// Base for the ACK errors; catching it catches each of them.
     /// </summary>
-    public class CLIQAPIBaseException : Utils.Exceptions.CustomException
+    public class CLIQAPIBaseException : ElvoTor.Utils.Exceptions.CustomException
     {
         public CLIQAPIBaseException() : base("", null)
         {
