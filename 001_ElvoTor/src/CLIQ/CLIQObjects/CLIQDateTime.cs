@@ -1,4 +1,3 @@
-using ElvoTor.CLIQApi.Encoders;
 using System;
 
 namespace ElvoTor.CLIQ.CLIQObjects

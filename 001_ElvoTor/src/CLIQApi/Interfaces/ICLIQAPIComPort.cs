@@ -1,6 +1,4 @@
 using ElvoTor.CLIQApi.CLIQAPICommands;
-using ElvoTor.CLIQApi.CLIQAPIInternals;
-using ElvoTor.CLIQApi.Parts.Communications;
 using ElvoTor.CLIQApi.Types;
 using System.IO.Ports;
 

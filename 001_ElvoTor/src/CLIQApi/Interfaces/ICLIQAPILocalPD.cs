@@ -1,4 +1,3 @@
-using ElvoTor.CLIQApi.CLIQAPIInternals;
 using ElvoTor.CLIQApi.Types;
 
 namespace ElvoTor.CLIQApi.Interfaces

@@ -4,7 +4,6 @@ namespace ElvoTor.CLIQApi.Parts
     using ElvoTor.CLIQApi.CLIQAPICommands.CKeyTasks;
     using ElvoTor.CLIQApi.CLIQAPICommands.Information;
     using ElvoTor.CLIQApi.CLIQAPICommands.Special;
-    using ElvoTor.CLIQApi.CLIQAPICommands.TDES;
     using ElvoTor.CLIQApi.Exceptions.ACK;
     using ElvoTor.CLIQApi.Exceptions.Communication;
     using ElvoTor.CLIQApi.Exceptions.Firmwares;

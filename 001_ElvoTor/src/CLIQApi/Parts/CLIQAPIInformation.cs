@@ -3,7 +3,6 @@ using ElvoTor.CLIQApi.Interfaces;
 using ElvoTor.CLIQApi.Parts.DataModel.Commands;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.CLIQApi.Utils;
-using ElvoTor.CLIQApi.Utils.Parts;
 using ElvoTor.DataModel.SubModel;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Utils.Diagnostics;

@@ -4,7 +4,6 @@ using ElvoTor.CLIQApi.CLIQAPICommands.Base;
 using ElvoTor.CLIQApi.Exceptions.QueryAndResponse;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.CLIQApi.Utils;
-using ElvoTor.CLIQApi.Managers;
 using ElvoTor.Utils.Security;
 
 namespace ElvoTor.CLIQApi.CLIQAPICommands.AuditTrails

@@ -3,7 +3,6 @@ using ElvoTor.CLIQApi.CLIQAPICommands.Base;
 using ElvoTor.CLIQApi.Exceptions.QueryAndResponse;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.CLIQApi.Utils;
-using ElvoTor.CLIQApi.Managers;
 
 namespace ElvoTor.CLIQApi.CLIQAPICommands.Authentication
 {

@@ -1,4 +1,3 @@
-using ElvoTor.CLIQApi.CLIQAPICommands.Abstracts;
 using ElvoTor.CLIQApi.CLIQAPICommands.Base;
 using ElvoTor.CLIQApi.Exceptions.ACK;
 using ElvoTor.CLIQApi.Parts.DataModel.Commands;

@@ -1,5 +1,4 @@
 using ElvoTor.CLIQApi.CLIQAPICommands.Base;
-using ElvoTor.CLIQApi.Enums;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.CLIQApi.Utils;
 using ElvoTor.Utils.Security;

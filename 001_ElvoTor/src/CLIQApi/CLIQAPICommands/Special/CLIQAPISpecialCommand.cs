@@ -1,4 +1,3 @@
-using ElvoTor.CLIQApi.Exceptions.ParsingAndHandling;
 
 namespace ElvoTor.CLIQApi.CLIQAPICommands.Special;
 

@@ -1,9 +1,7 @@
 using System;
 using Microsoft.VisualBasic;
-using ElvoTor.CLIQApi.Classes;
 using ElvoTor.CLIQApi.Exceptions.QueryAndResponse;
 using ElvoTor.CLIQApi.CLIQAPICommands.Base;
-using ElvoTor.CLIQApi.Commands.Quey;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.CLIQApi.Utils;
 using ElvoTor.CLIQ.CLIQObjects;

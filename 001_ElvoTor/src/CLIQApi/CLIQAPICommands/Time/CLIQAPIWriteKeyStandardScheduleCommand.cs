@@ -1,8 +1,6 @@
 using Microsoft.VisualBasic;
-using ElvoTor.CLIQApi.Classes;
 using ElvoTor.CLIQApi.Exceptions.QueryAndResponse;
 using ElvoTor.CLIQApi.CLIQAPICommands.Base;
-using ElvoTor.CLIQApi.Commands.Quey;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.CLIQApi.Utils;
 using ElvoTor.CLIQ.CLIQObjects;
@@ -10,7 +8,6 @@ using ElvoTor.Utils;
 using ElvoTor.Utils.Extensions;
 using ElvoTor.DataModel.SubModel.Schedules;
 using ElvoTor.Utils.Security;
-using ElvoTor.CLIQ.Devices.PDs.Interfaces;
 
 namespace ElvoTor.CLIQApi.CLIQAPICommands.Time;
 

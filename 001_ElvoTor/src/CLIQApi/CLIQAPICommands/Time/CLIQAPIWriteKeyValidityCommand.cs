@@ -1,9 +1,7 @@
 using System;
 
-using ElvoTor.CLIQApi.Classes;
 using ElvoTor.CLIQApi.Exceptions.QueryAndResponse;
 using ElvoTor.CLIQApi.CLIQAPICommands.Base;
-using ElvoTor.CLIQApi.Commands.Quey;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.CLIQApi.Utils;
 using ElvoTor.CLIQ.CLIQObjects;
@@ -12,7 +10,6 @@ using ElvoTor.Utils.Extensions;
 using ElvoTor.DataModel.SubModel.Schedules;
 using ElvoTor.Types.Keys;
 using ElvoTor.Utils.Security;
-using ElvoTor.CLIQ.Devices.PDs.Interfaces;
 
 namespace ElvoTor.CLIQApi.CLIQAPICommands.Time;
 

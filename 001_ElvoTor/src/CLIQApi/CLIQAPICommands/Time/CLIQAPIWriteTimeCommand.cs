@@ -1,17 +1,14 @@
 using System;
 using System.Linq;
 using Microsoft.VisualBasic;
-using ElvoTor.CLIQApi.Classes;
 using ElvoTor.CLIQApi.Exceptions.QueryAndResponse;
 using ElvoTor.CLIQApi.CLIQAPICommands.Base;
-using ElvoTor.CLIQApi.Commands.Quey;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.CLIQApi.Utils;
 using ElvoTor.CLIQ.CLIQObjects;
 using ElvoTor.Utils;
 using ElvoTor.Utils.Extensions;
 using ElvoTor.Utils.Security;
-using ElvoTor.CLIQ.Devices.PDs.Interfaces;
 
 namespace ElvoTor.CLIQApi.CLIQAPICommands.Time;
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using ElvoTor.CLIQApi.Parts.DataModel.SubModel;
 using ElvoTor.CLIQApi.Interfaces;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.Utils.DependencyInjection;
