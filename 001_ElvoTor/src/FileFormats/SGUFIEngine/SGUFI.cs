@@ -595,7 +595,7 @@ namespace ElvoTor.FileFormats.SGUFIEngine {
         private bool RaiseDecideReadSection(SGUFITableOfSystemsItem tosItem, SGUFITOCItem tocItem, int tocItemNumber, int tocCount)
         {
             if (DecideReadSectionEvent == null) return true;
-            SGUFIDecideReadSectionEventArgs args = new SGUFIDecideReadSectionEventArgs(this.Header, tosItem, tocItem, tocItemNumber, tocCount);
+            SGUFIDecideReadSectionEventArgs args = new SGUFIDecideReadSectionEventArgs(this.Header, tosItem, tocItem, tocCount, tocItemNumber);
             DecideReadSectionEvent(this, args);
             return args.Read;
         }

@@ -11,7 +11,6 @@ using System.Collections.Generic;
 using System.Security;
 using System.Xml.Serialization;
 using ElvoTor.Utils.DependencyInjection;
-using A = ElvoTor.FileFormats.Backup.DataParts.MBXmlNamespaceProvider;
 
 namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 {

@@ -4,7 +4,6 @@ using ElvoTor.FileFormats.Utils.Sections;
 using ElvoTor.OCL.ModelViewTransceiver;
 using System.Collections.Generic;
 using System.Xml.Serialization;
-using A = ElvoTor.FileFormats.Backup.DataParts.MBXmlNamespaceProvider;
 
 namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 {

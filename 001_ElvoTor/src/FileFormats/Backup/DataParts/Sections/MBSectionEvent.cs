@@ -14,7 +14,6 @@ using ElvoTor.UtilsUI.Application;
 using ElvoTor.Types.Events;
 using System.Collections.ObjectModel;
 using ElvoTor.ExtendedTelerik.Utils.Application;
-using A = ElvoTor.FileFormats.Backup.DataParts.MBXmlNamespaceProvider;
 
 namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 {

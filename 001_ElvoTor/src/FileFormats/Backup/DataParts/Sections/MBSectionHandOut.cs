@@ -3,7 +3,6 @@ using System.Xml.Serialization;
 using System.ComponentModel.DataAnnotations;
 using ElvoTor.DataModel;
 using ElvoTor.FileFormats.Backup.DataParts.Base;
-using as35aewazaf3;
 
 namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 {

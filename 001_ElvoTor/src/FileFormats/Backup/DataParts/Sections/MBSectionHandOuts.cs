@@ -1,7 +1,6 @@
 using System.Xml.Serialization;
 using System.ComponentModel.DataAnnotations;
 using System.Collections.Generic;
-using as35aewazaf3;
 using ElvoTor.DataModel;
 using ElvoTor.FileFormats.Backup.DataParts.Base;
 

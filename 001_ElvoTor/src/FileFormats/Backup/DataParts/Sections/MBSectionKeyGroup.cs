@@ -4,7 +4,6 @@ using ElvoTor.DataModel;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.Types.Keys;
 using ElvoTor.FileFormats.Backup.DataParts.Base;
-using as35aewazaf3;
 
 namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 {

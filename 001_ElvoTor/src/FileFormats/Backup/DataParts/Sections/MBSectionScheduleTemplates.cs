@@ -4,7 +4,6 @@ using ElvoTor.FileFormats.Utils.Sections;
 using ElvoTor.OCL.ModelViewTransceiver;
 using System.Collections.Generic;
 using System.Xml.Serialization;
-using A = ElvoTor.FileFormats.Backup.DataParts.MBXmlNamespaceProvider;
 using System.Collections.ObjectModel;
 
 namespace ElvoTor.FileFormats.Backup.DataParts.Sections
@@ -46,15 +45,8 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
             }
         }
 
-        /// <summary>
-        /// Templates are restored only when the imported key structure is the V1 CLIQ API
-        /// namespace; for any other value, including null, nothing is written and no error is
-        /// raised.
-        /// </summary>
         public void SaveData(MBContext context, int idSystem, string mksToImport)
         {
-            if (mksToImport != A.GetCLIQAPIKeyStructureV1Namespace())
-                return;
             int count = this.ScheduleTemplates.Count;
             for (int i = 0; i < count; i++)
             {

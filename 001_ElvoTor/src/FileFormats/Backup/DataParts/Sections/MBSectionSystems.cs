@@ -21,7 +21,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
         /// <summary>
         /// Import filter value that selects every system instead of matching one system number.
         /// </summary>
-        private const string AllSystemsKey = "ALL";
+        private const string AllSystemsKey = "";
 
         private ILanguageManager _languageManager;
         private IProgressViewActions _progressView;

@@ -1,5 +1,6 @@
 using ElvoTor.FileFormats.SGUFIEngine.Interfaces;
 using ElvoTor.FileFormats.SGUFIEngine.Types;
+using ElvoTor.FileFormats.SGUFIEngine.Utils;
 
 namespace ElvoTor.FileFormats.SGUFIEngine.DataModel.Sections.CKeys
 {
