@@ -10,7 +10,6 @@ using ElvoTor.FileFormats.A2B.Adapters;
 using ElvoTor.FileFormats.ELS.AdapterUtils;
 using ElvoTor.FileFormats.SGUFIEngine.DataModel;
 using ElvoTor.Languages;
-using ElvoTor.Localization;
 using ElvoTor.Managers.BackwardsStorage.Interfaces;
 using ElvoTor.Managers.BackwardsStorage.Types;
 using ElvoTor.Managers.Database.Interfaces;
@@ -25,7 +24,6 @@ using ElvoTor.Types.MigrateImportRestore;
 using ElvoTor.UIModel.ViewProgressTasks;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Utils.Exceptions;
-using ElvoTor.Utils.Transform;
 using ElvoTor.Utils.Users;
 
 using System;

@@ -1,8 +1,7 @@
 using System;
 using ElvoTor.Actions.Interfaces;
-using ElvoTor.BRISANIA.BRISANIAObjects;
-using ElvoTor.BRISANIAApi.Parts.DataModel.Commands;
-using ElvoTor.BRISANIAApi.Types;
+using ElvoTor.CLIQApi.Parts.DataModel.Commands;
+using ElvoTor.CLIQApi.Types;
 using ElvoTor.CustomExceptions.Cylinders;
 using ElvoTor.CustomExceptions.ElectronicKeys;
 using ElvoTor.FileFormats.ELS.AdapterUtils;

@@ -8,7 +8,6 @@ using ElvoTor.Utils.Security;
 using ElvoTor.Utils.IO;
 using ElvoTor.Utils.Extensions;
 using ElvoTor.Utils.Exceptions;
-using ElvoTor.Utils.Logging;
 using ElvoTor.Utils.DependencyInjection;
 
 using ElvoTor.Managers.Locations.Interfaces;

@@ -5,7 +5,6 @@ using ElvoTor.CLIQApi.Types;
 using ElvoTor.FileFormats.XML.AdapterUtils;
 using ElvoTor.FileFormats.XML.Adapters;
 using ElvoTor.FileFormats.XML.DataModel;
-using ElvoTor.Languages;
 using ElvoTor.Managers.Languages.Interfaces;
 using ElvoTor.Managers.Logs.Interfaces;
 using ElvoTor.Managers.MessageDialogs.Interfaces;

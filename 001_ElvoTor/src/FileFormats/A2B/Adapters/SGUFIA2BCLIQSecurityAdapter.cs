@@ -1,6 +1,5 @@
 using System;
 using ElvoTor.CLIQApi.Interfaces;
-using ElvoTor.CLIQApi.Parts.DataModel.A2B;
 using ElvoTor.CLIQApi.Parts.DataModel.ImportExport;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.CLIQApi.Utils.Encryption;
@@ -8,7 +7,6 @@ using ElvoTor.FileFormats.A2B.Adapters.Base;
 using ElvoTor.FileFormats.ELS.AdapterUtils;
 using ElvoTor.Transceivers.Interfaces;
 using ElvoTor.UIModel.ViewProgressTasks;
-using ElvoTor.Utils.Ascii;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Utils.Hexadecimal;
 using ElvoTor.Utils.Security;

@@ -1,4 +1,3 @@
-using SGUFI_CLIQ_Schema_V5;
 using ElvoTor.Properties;
 using ElvoTor.UIModel.ViewProgressTasks;
 using ElvoTor.Managers;

@@ -2,8 +2,6 @@ using System;
 using System.Linq;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.Sizes;
-using ElvoTor.Extensions;
-using ElvoTor.Managers.Messages.MessageDialogs;
 using ElvoTor.Managers.MessageDialogs;
 using ElvoTor.Transceivers.Interfaces;
 using ElvoTor.UIModel.ViewProgressTasks;

@@ -6,13 +6,10 @@ using ElvoTor.Types.Jobs;
 using ElvoTor.Types.Lockchart;
 using ElvoTor.UIModel.ViewProgressTasks;
 using ElvoTor.Utils.DependencyInjection;
-using ElvoTor.Utils.Ciphering;
-using ElvoTor.FileFormats.Adapters;
 using ElvoTor.FileFormats.SGUFIEngine.DataModel;
 using ElvoTor.FileFormats.SGUFIEngine.DataModel.Sections;
 using ElvoTor.FileFormats.A2B.Adapters.Base;
 using ElvoTor.Managers.Logs.LogBusinessDataModel;
-using ElvoTor.FileFormats.CentralDB.Adapters;
 using ElvoTor.FileFormats.ELS.AdapterUtils;
 using ElvoTor.Transceivers.Interfaces;
 

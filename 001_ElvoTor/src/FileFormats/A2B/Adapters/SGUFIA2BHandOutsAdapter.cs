@@ -5,8 +5,6 @@ using ElvoTor.Types.Keys;
 using ElvoTor.Types.HandOutIn;
 using ElvoTor.UIModel.ViewProgressTasks;
 using ElvoTor.Utils.DependencyInjection;
-using ElvoTor.Utils.Ciphering;
-using ElvoTor.FileFormats.Adapters;
 using ElvoTor.FileFormats.SGUFIEngine.DataModel;
 using ElvoTor.FileFormats.SGUFIEngine.DataModel.Sections;
 using ElvoTor.FileFormats.SGUFIEngine.DataModel.Sections.HandOuts;
@@ -14,7 +12,6 @@ using ElvoTor.FileFormats.A2B.Adapters.Base;
 using ElvoTor.FileFormats.Types;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Managers.Logs.LogBusinessDataModel;
-using ElvoTor.FileFormats.CentralDB.Adapters;
 using ElvoTor.FileFormats.ELS.AdapterUtils;
 
 namespace ElvoTor.FileFormats.A2B.Adapters

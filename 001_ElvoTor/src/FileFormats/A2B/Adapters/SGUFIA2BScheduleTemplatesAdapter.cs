@@ -6,8 +6,6 @@ using ElvoTor.Types.Jobs;
 using ElvoTor.Types.Lockchart;
 using ElvoTor.UIModel.ViewProgressTasks;
 using ElvoTor.Utils.DependencyInjection;
-using ElvoTor.Utils.Ciphering;
-using ElvoTor.FileFormats.Adapters;
 using ElvoTor.FileFormats.SGUFIEngine.DataModel;
 using ElvoTor.FileFormats.SGUFIEngine.DataModel.Sections;
 using ElvoTor.FileFormats.SGUFIEngine.DataModel.Sections.ExtendedSchedules;
@@ -16,7 +14,6 @@ using ElvoTor.Managers.Logs.LogBusinessDataModel;
 using System.Windows.Controls;
 using ElvoTor.DataModel.SubModel.Schedules;
 using ElvoTor.Transceivers.Interfaces;
-using ElvoTor.FileFormats.CentralDB.Adapters;
 using ElvoTor.FileFormats.ELS.AdapterUtils;
 
 namespace ElvoTor.FileFormats.A2B.Adapters

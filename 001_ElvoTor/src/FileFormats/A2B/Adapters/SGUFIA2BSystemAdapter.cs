@@ -5,22 +5,14 @@ using ElvoTor.DataModel.SubModel;
 using ElvoTor.FileFormats.A2B.Adapters.Base;
 using ElvoTor.FileFormats.ELS.AdapterUtils;
 using ElvoTor.DataModel.Sizes;
-using ElvoTor.FileFormats.SGUFIEngine.DataModel.Sections.SystemSystem;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Types.Systems;
 using ElvoTor.UIModel.ViewProgressTasks;
 using ElvoTor.Utils.DependencyInjection;
 using System.Linq;
-using ElvoTor.CLIQCore.CKeys;
 using ElvoTor.Parameters.General;
-using ElvoTor.CustomExceptions.A2B;
-using ElvoTor.Managers.Logs.CustomMessages;
-using ElvoTor.Transceivers.DataModel.Options;
-using ElvoTor.Transceivers.DataModel.Options.LogOptions;
 using ElvoTor.Managers.Logs.LogBusinessMessages.SGUFI;
-using ElvoTor.Managers.Logs.LogBusinessMessages.CLIQ;
 using ElvoTor.Managers.Logs.Types;
-using ElvoTor.Managers.Logs.LogBusinessMessages.General;
 using ElvoTor.Managers.Logs.Interfaces;
 
 namespace ElvoTor.FileFormats.A2B.Adapters

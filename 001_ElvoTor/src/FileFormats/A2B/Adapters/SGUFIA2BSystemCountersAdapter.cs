@@ -1,4 +1,3 @@
-using SGUFI_CLIQ_Schema_V5;
 using ElvoTor.UIModel.ViewProgressTasks;
 using ElvoTor.FileFormats.ELS.AdapterUtils;
 using ElvoTor.FileFormats.A2B.Adapters.Base;

@@ -1,5 +1,4 @@
 using ElvoTor.CLIQApi.Parts.DataModel.Commands;
-using ElvoTor.FileFormats.A2B.Types;
 using ElvoTor.FileFormats.SGUFIEngine.DataModel;
 using ElvoTor.UIModel.Migration;
 using System.Collections.ObjectModel;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using ElvoTor.UIModel.ViewProgressTasks;
 using ElvoTor.DataModel;
-using ElvoTor.FileFormats.Interfaces.Adapters;
 using ElvoTor.FileFormats.SGUFIEngine.DataModel.Sections.DoorByKey;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Services.Interfaces;

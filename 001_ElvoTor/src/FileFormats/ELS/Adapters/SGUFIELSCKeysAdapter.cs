@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
-using ElvoTor.BRISANIA.BRISANIAObjects;
-using ElvoTor.BRISANIAApi.Types;
+using ElvoTor.CLIQApi.Types;
 using ElvoTor.CustomExceptions.CKeys;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.Sizes;

@@ -16,7 +16,6 @@ using ElvoTor.FileFormats.Types;
 using ElvoTor.Managers.Logs.Interfaces;
 using ElvoTor.Managers.Logs.LogBusinessDataModel;
 using ElvoTor.Managers.Logs.LogBusinessMessages.SGUFI;
-using ElvoTor.Managers.Logs.Messages.SGUFI;
 using ElvoTor.Managers.Logs.Types;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Transceivers.Interfaces;

@@ -1,6 +1,5 @@
 using ElvoTor.CLIQ.CLIQObjects;
 using ElvoTor.CLIQApi.Types;
-using ElvoTor.CLIQApi.Types.ShortResponses;
 using ElvoTor.CustomExceptions.ElectronicKeys;
 using ElvoTor.Managers.Logs.Interfaces;
 using ElvoTor.Services.Interfaces;
@@ -13,7 +12,6 @@ using ElvoTor.FileFormats.SGUFIEngine.DataModel.Sections.ElectronicKeys;
 using System;
 using ElvoTor.DataModel;
 using ElvoTor.Types.Keys;
-using ElvoTor.Log.Loggers;
 using ElvoTor.Managers.Logs;
 using ElvoTor.Utils;
 using ElvoTor.Utils.KeySchedules;

@@ -13,7 +13,6 @@ using ElvoTor.FileFormats.ELS.AdapterUtils;
 using ElvoTor.FileFormats.ELS.Adapters.Base;
 using ElvoTor.FileFormats.SGUFIEngine.DataModel.Sections.Firmwares;
 using ElvoTor.FileFormats.SGUFIEngine.DataModel.Sections.RemotePDs;
-using ElvoTor.GUI.Views.ProgressView.UC;
 using ElvoTor.Managers.Logs.Interfaces;
 using ElvoTor.Managers.Logs.LogBusinessDataModel;
 using ElvoTor.Managers.Logs.LogBusinessMessages.SGUFI;

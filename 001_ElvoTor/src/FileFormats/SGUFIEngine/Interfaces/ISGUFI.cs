@@ -1,6 +1,5 @@
 using ElvoTor.FileFormats.SGUFIEngine.DataModel;
 using ElvoTor.FileFormats.SGUFIEngine.EventArguments;
-using ElvoTor.FileFormats.SGUFIEngine.Tricks;
 using ElvoTor.Utils.IO;
 using System.Collections.ObjectModel;
 

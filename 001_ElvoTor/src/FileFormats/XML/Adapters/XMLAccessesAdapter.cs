@@ -14,7 +14,6 @@ using ElvoTor.Types.Cylinders;
 using ElvoTor.Types.Keys;
 using ElvoTor.Types.Lockchart;
 using ElvoTor.UIModel;
-using ElvoTor.UIModel.ViewNavigation;
 using ElvoTor.UIModel.ViewProgressTasks;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Utils.Lockchart;

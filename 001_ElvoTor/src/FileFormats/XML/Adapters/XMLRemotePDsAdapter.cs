@@ -1,14 +1,10 @@
 using ElvoTor.CLIQApi.Types;
-using ElvoTor.ApplicationUtils.Interfaces;
 using ElvoTor.CLIQ.CLIQObjects;
 using ElvoTor.CustomExceptions.RemotePDs;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.Sizes;
 using ElvoTor.DataModel.SubModel;
 using ElvoTor.DataModel.SubModel.RemotePDs;
-using ElvoTor.FileFormats.Actions.SystemFileForm;
-using ElvoTor.FileFormats.ApplicationUtils.Interfaces;
-using ElvoTor.FileFormats.ApplicationUtils.SysF;
 using ElvoTor.FileFormats.DataModel;
 using ElvoTor.FileFormats.Types;
 using ElvoTor.FileFormats.XML.Adapters.Base;

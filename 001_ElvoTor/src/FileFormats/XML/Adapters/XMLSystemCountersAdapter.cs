@@ -1,7 +1,4 @@
 using ElvoTor.DataModel;
-using ElvoTor.FileFormats.Actions.SystemFileForm;
-using ElvoTor.FileFormats.ApplicationUtils.Interfaces;
-using ElvoTor.FileFormats.ApplicationUtils.SysF;
 using ElvoTor.FileFormats.XML.Adapters.Base;
 using ElvoTor.FileFormats.XML.AdapterUtils;
 using ElvoTor.Services.Interfaces;

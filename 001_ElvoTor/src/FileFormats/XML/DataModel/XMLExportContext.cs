@@ -9,7 +9,6 @@ using ElvoTor.DataModel;
 using ElvoTor.Types.Accesses;
 using System.Collections.Generic;
 using ElvoTor.CLIQApi.Types;
-using ElvoTor.Utils.CLIQ;
 using ElvoTor.Utils.Configuration;
 using ElvoTor.CLIQApi.Utils;
 using ElvoTor.Utils.Cylinders;
@@ -31,7 +30,6 @@ using ElvoTor.Transceivers.Interfaces;
 using ElvoTor.DataModel.SubModel.Schedules;
 using ElvoTor.Types.HandOutIn;
 using ElvoTor.Utils.Hexadecimal;
-using ElvoTor.Utils.Strings;
 
 
 namespace ElvoTor.FileFormats.XML.DataModel

@@ -1,5 +1,4 @@
 using ElvoTor.FileFormats.XML.Types;
-using ElvoTor.Logging;
 using System;
 using System.Collections.Generic;
 using System.Xml;

@@ -4,11 +4,8 @@ using ElvoTor.FileFormats.DataModel;
 using ElvoTor.FileFormats.ELS.AdapterUtils;
 using ElvoTor.FileFormats.Types;
 using ElvoTor.FileFormats.XML;
-using ElvoTor.FileFormats.XML.Sections.SGUFI;
-using ElvoTor.Types.ViewManager;
 using ElvoTor.Utils;
 using ElvoTor.Utils.DependencyInjection;
-using Telerik.Windows.Controls;
 using ILanguageManager = ElvoTor.Managers.Languages.Interfaces.ILanguageManager;
 namespace ElvoTor.FileFormats.A2B.Adapters.Base
 {

@@ -1,18 +1,10 @@
-using ElvoTor.BusinessObjects;
-using ElvoTor.BusinessObjects.Database;
-using ElvoTor.FileFormats.Backup.DataParts.Base.Exceptions;
-using ElvoTor.FileFormats.Backup.DataParts.Exceptions;
 using ElvoTor.Managers.Database.Interfaces;
 using ElvoTor.Messages;
-using ElvoTor.Messages.Requests;
-using ElvoTor.Messages.Responses;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Transceivers.Interfaces;
 using ElvoTor.Utils;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Utils.Hexadecimal;
-using CLIQUsbCloud.Messages.ContentTypes;
-using Telerik.Windows.Controls;
 
 namespace ElvoTor.FileFormats.Backup.DataParts.Base
 {

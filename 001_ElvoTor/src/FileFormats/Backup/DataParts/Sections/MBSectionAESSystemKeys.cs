@@ -1,10 +1,7 @@
 using ElvoTor.CLIQApi.Parts.DataModel.Entities;
 using ElvoTor.DataModel;
 using ElvoTor.FileFormats.Backup.DataParts.Base;
-using ElvoTor.Model;
-using ElvoTor.OCL.ModelViewTransceiver;
 using ElvoTor.Transceivers.Interfaces;
-using ElvoTor.UtilsLib.Misc;
 using ElvoTor.Utils.Security;
 using System;
 using System.Collections.Generic;

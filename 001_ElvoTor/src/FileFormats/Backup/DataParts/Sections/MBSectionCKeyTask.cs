@@ -3,14 +3,9 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.Lists.AuditTrailList;
-using ElvoTor.Controller;
 using System.Windows;
-using ElvoTor.DataModel.Persons;
-using ElvoTor.DataModel.Keys;
 using ElvoTor.FileFormats.Backup.DataParts.Base;
 using System.Xml.Serialization;
-using ElvoTor.DataModel.Authorization;
-using ElvoTor.Types.Exceptions;
 using ElvoTor.DataModel.Notifications;
 using ElvoTor.Types.Notifications;
 

@@ -1,7 +1,5 @@
 using ElvoTor.DataModel;
-using ElvoTor.DataModel.ACService;
 using ElvoTor.FileFormats.Backup.DataParts.Base;
-using ElvoTor.FileFormats.Backup.Transceivers;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Xml.Serialization;

@@ -2,7 +2,6 @@ using System.Xml.Serialization;
 using ElvoTor.FileFormats.Backup;
 
 using ElvoTor.Types.Cylinders;
-using ElvoTor.Transceivers.CylinderFirmwareUpgrade;
 using ElvoTor.DataModel.CylinderFirmwareUpgrade;
 using ElvoTor.FileFormats.Backup.DataParts.Base;
 

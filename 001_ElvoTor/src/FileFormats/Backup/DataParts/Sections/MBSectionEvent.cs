@@ -1,5 +1,4 @@
 using ElvoTor.FileFormats.Backup.DataParts.Base;
-using ElvoTor.OCL.ModelViewTransceiver;
 using ElvoTor.Transceivers;
 using ElvoTor.Transceivers.Interfaces;
 using System;
@@ -8,12 +7,9 @@ using ElvoTor.DataModel.Events;
 using System.Globalization;
 using System.Xml.Serialization;
 using System.Windows;
-using ElvoTor.Utils.CommonUI;
 using ElvoTor.Utils.DependencyInjection;
-using ElvoTor.UtilsUI.Application;
 using ElvoTor.Types.Events;
 using System.Collections.ObjectModel;
-using ElvoTor.ExtendedTelerik.Utils.Application;
 
 namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 {

@@ -1,8 +1,6 @@
 using ElvoTor.DataModel;
-using ElvoTor.DataModel.ACService;
 using ElvoTor.DataModel.SubModel.Person;
 using ElvoTor.FileFormats.Backup.DataParts.Base;
-using ElvoTor.FileFormats.Backup.Transceivers;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Managers.Languages.Interfaces;
 

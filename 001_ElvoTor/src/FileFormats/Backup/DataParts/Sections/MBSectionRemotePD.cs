@@ -6,7 +6,6 @@ using ElvoTor.DataModel.SubModel.RemotePDs;
 using ElvoTor.FileFormats;
 using System.Xml.Serialization;
 using ElvoTor.FileFormats.Backup.DataParts.Base;
-using ElvoTor.FileFormats.Backup.DataParts.Properties;
 
 namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 {

@@ -1,7 +1,5 @@
 using ElvoTor.DataModel;
 using ElvoTor.FileFormats.Backup.DataParts.Base;
-using ElvoTor.FileFormats.Utils.Sections;
-using ElvoTor.OCL.ModelViewTransceiver;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using System.Collections.ObjectModel;

@@ -1,8 +1,6 @@
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.SubModel.Schedules;
 using ElvoTor.FileFormats.Backup.DataParts.Base;
-using ElvoTor.Internal;
-using ElvoTor.Services.Main;
 using System;
 
 namespace ElvoTor.FileFormats.Backup.DataParts.Sections

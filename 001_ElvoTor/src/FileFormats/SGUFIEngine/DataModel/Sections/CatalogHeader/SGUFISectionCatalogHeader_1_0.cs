@@ -3,7 +3,6 @@ using ElvoTor.Utils.IO;
 using System;
 using ElvoTor.FileFormats.SGUFIEngine.Types;
 using ElvoTor.FileFormats.SGUFIEngine.Utils;
-using ElvoTor.FileFormats.SGUFIEngine.Config;
 
 namespace ElvoTor.FileFormats.SGUFIEngine.DataModel.Sections.CatalogHeader
 {

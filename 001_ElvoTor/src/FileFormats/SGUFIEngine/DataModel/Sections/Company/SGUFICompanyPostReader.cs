@@ -1,7 +1,6 @@
 using ElvoTor.FileFormats.SGUFIEngine.Interfaces;
 using ElvoTor.FileFormats.SGUFIEngine.Types;
 using ElvoTor.FileFormats.SGUFIEngine.Utils;
-using ElvoTor.Utils.Logging;
 
 namespace ElvoTor.FileFormats.SGUFIEngine.DataModel.Sections.Company
 {

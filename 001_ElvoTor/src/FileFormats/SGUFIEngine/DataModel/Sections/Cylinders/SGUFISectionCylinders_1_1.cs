@@ -1,7 +1,5 @@
 using ElvoTor.FileFormats.SGUFIEngine.Utils;
 using ElvoTor.FileFormats.SGUFIEngine.Types;
-using ElvoTor.SmartFile.Domain.Enums;
-using ElvoTor.SmartFile.Domain.Exceptions;
 using ElvoTor.Utils.IO;
 
 namespace ElvoTor.FileFormats.SGUFIEngine.DataModel.Sections.Cylinders

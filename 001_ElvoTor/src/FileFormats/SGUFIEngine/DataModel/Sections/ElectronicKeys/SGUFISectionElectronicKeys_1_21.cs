@@ -1,8 +1,6 @@
 using ElvoTor.FileFormats.SGUFIEngine.Interfaces;
 using ElvoTor.FileFormats.SGUFIEngine.Types;
 using ElvoTor.FileFormats.SGUFIEngine.Utils;
-using Microsoft.WindowsAPICodePack.Shell.PropertySystem;
-using Telerik.Windows.Controls;
 using ElvoTor.Utils.IO;
 
 namespace ElvoTor.FileFormats.SGUFIEngine.DataModel.Sections.ElectronicKeys

@@ -1,4 +1,3 @@
-using ElvoTor.FileFormats.SGUFIEngine.DataModel.Interfaces;
 using ElvoTor.FileFormats.SGUFIEngine.Utils;
 using ElvoTor.Utils.IO;
 
