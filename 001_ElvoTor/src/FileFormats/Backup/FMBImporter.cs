@@ -3,7 +3,6 @@ using ElvoTor.DataModel;
 using ElvoTor.FileFormats.Backup.DataParts;
 using ElvoTor.FileFormats.Backup.Interfaces;
 using ElvoTor.FileFormats.Backup.Types;
-using ElvoTor.Managers.Database.Enums;
 using ElvoTor.Managers.Database.Interfaces;
 using ElvoTor.Managers.FileDialogs.Interfaces;
 using ElvoTor.Managers.License.Interfaces;

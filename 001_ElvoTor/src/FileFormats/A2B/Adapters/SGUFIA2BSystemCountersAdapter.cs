@@ -27,7 +27,7 @@ namespace ElvoTor.FileFormats.A2B.Adapters
         {
             ProgressViewActions.SetProgressViewProgressBarData(ViewProgressTaskIDs.SaveA2B, 0, 1, (int)0);
 
-            DataModel.SystemCounters systemCounters = new DataModel.SystemCounters();
+            ElvoTor.DataModel.SystemCounters systemCounters = new ElvoTor.DataModel.SystemCounters();
 
             systemCounters.IDSystem = AdapterContext.IDSystem;
             // Each counter starts one past the highest imported ID, e.g. a maximum key line ID of

@@ -83,8 +83,8 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                                                                  group: AdapterContext.InsertedCKey.Group,
                                                                  uid: AdapterContext.InsertedCKey.UID,
                                                                  syskey: cliqAPIService.Settings.Ksys,
-                                                                 importType: Types.MigrateImportRestore.ImportFileType.ELS,
-                                                                 operationType: Types.MigrateImportRestore.MigrateImportRestoreOperation.Import);
+                                                                 importType: ElvoTor.Types.MigrateImportRestore.ImportFileType.ELS,
+                                                                 operationType: ElvoTor.Types.MigrateImportRestore.MigrateImportRestoreOperation.Import);
 
                     //Update the system key
                     SetAuthenticatedSystemKey(AdapterContext.IDSystem, AdapterContext.InsertedCKey.Group, AdapterContext.InsertedCKey.UID);
@@ -156,8 +156,8 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                                                          group: AdapterContext.InsertedCKey.Group,
                                                          uid: AdapterContext.InsertedCKey.UID,
                                                          syskey: cliqAPIService.Settings.Ksys,
-                                                         importType: Types.MigrateImportRestore.ImportFileType.ELS,
-                                                         operationType: Types.MigrateImportRestore.MigrateImportRestoreOperation.Update);
+                                                         importType: ElvoTor.Types.MigrateImportRestore.ImportFileType.ELS,
+                                                         operationType: ElvoTor.Types.MigrateImportRestore.MigrateImportRestoreOperation.Update);
 
             //Update the system key
             SetAuthenticatedSystemKey(AdapterContext.IDSystem, AdapterContext.InsertedCKey.Group, AdapterContext.InsertedCKey.UID);

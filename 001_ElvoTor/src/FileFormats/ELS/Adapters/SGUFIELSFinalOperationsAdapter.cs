@@ -91,8 +91,8 @@ namespace ElvoTor.FileFormats.ELS.Adapters
             newPerson.FirstName = LanguageManager["SGUFI_Persons_MasterUser"];
             newPerson.LastName = LanguageManager["SGUFI_Persons_MasterUser"];
             newPerson.IDUser = 1;
-            newPerson.Status = DataModel.SubModel.Person.PersonStatus.Active;
-            newPerson.Type = DataModel.SubModel.Person.PersonType.Employee;
+            newPerson.Status = ElvoTor.DataModel.SubModel.Person.PersonStatus.Active;
+            newPerson.Type = ElvoTor.DataModel.SubModel.Person.PersonType.Employee;
 
             var countersService = ServiceLocator.Current.GetService<ICountersService>();
             // The number is the "-" prefix followed by the next employee counter value. For

@@ -5,7 +5,6 @@ using ElvoTor.CustomExceptions.ElectronicKeys;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.SubModel;
 using ElvoTor.DataModel.SubModel.Schedules;
-using ElvoTor.DataModel.Filters;
 using static ElvoTor.DataModel.Sizes.DataModelSizes.ElectronicKeys;
 using ElvoTor.Managers.Logs.Interfaces;
 using ElvoTor.Managers.Logs.LogBusinessMessages.SGUFI;

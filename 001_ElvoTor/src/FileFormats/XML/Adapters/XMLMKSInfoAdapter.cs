@@ -28,9 +28,9 @@ namespace ElvoTor.FileFormats.XML.Adapters
             // Progress for this step is reported as 0 of 1 before any work and 1 of 1 at the end,
             // so an exception in between leaves the bar at 0.
             ProgressViewActions.SetProgressViewProgressBarData(UIModel.ViewProgressTasks.ViewProgressTaskIDs.SaveXML, 0, 1, 0);
-            DataModel.SystemData systemData = new DataModel.SystemData();
-            systemData.SystemNumber = this.GetString(this.AdapterContext.Data.MKSInfo.MKSName, DataModel.Sizes.DataModelSizes.System.SystemNumber);
-            systemData.Project = this.GetString(this.AdapterContext.Data.MKSInfo.DisplayName, DataModel.Sizes.DataModelSizes.System.Project);
+            ElvoTor.DataModel.SystemData systemData = new ElvoTor.DataModel.SystemData();
+            systemData.SystemNumber = this.GetString(this.AdapterContext.Data.MKSInfo.MKSName, ElvoTor.DataModel.Sizes.DataModelSizes.System.SystemNumber);
+            systemData.Project = this.GetString(this.AdapterContext.Data.MKSInfo.DisplayName, ElvoTor.DataModel.Sizes.DataModelSizes.System.Project);
             systemData.Version = this.AdapterContext.Data.ExportVersion;
             // Only a true AESEnabled flag selects AES; any other value yields DES.
             systemData.EncryptionMode = GetSystemEncryptionMode();
@@ -62,12 +62,12 @@ namespace ElvoTor.FileFormats.XML.Adapters
             ProgressViewActions.SetProgressViewProgressBarData(UIModel.ViewProgressTasks.ViewProgressTaskIDs.UpdateXML, 0, 1, 0);
             // The current system is updated in place; the system number and encryption mode are
             // kept, not taken from the file.
-            DataModel.SystemData systemData = Context.ProgramContext.Current.System.CurrentSystem;
+            ElvoTor.DataModel.SystemData systemData = Context.ProgramContext.Current.System.CurrentSystem;
             // An existing project name is never overwritten; only a null, empty or whitespace-only
             // name is filled from the file's display name.
             if (this.IsEmptyField(systemData.Project))
             {
-                systemData.Project = this.GetString(this.AdapterContext.Data.MKSInfo.DisplayName, DataModel.Sizes.DataModelSizes.System.Project);
+                systemData.Project = this.GetString(this.AdapterContext.Data.MKSInfo.DisplayName, ElvoTor.DataModel.Sizes.DataModelSizes.System.Project);
             }
             // Version and branding code are always replaced by the file's values, even when the
             // file carries null.
@@ -97,9 +97,9 @@ namespace ElvoTor.FileFormats.XML.Adapters
         {
             if (this.AdapterContext.Data.MKSInfo.AESEnabled)
             {
-                return Types.Systems.SystemEncryptionMode.AES;
+                return ElvoTor.Types.Systems.SystemEncryptionMode.AES;
             }
-            return Types.Systems.SystemEncryptionMode.DES;
+            return ElvoTor.Types.Systems.SystemEncryptionMode.DES;
         }
 
         #endregion Private Methods

@@ -31,7 +31,7 @@ namespace ElvoTor.FileFormats.XML.Adapters
                 // Get mechanical key object to be imported
                 Sections.XMLMechanicalKey xmlMechanicalKey = AdapterContext.Data.MechanicalKeys[iMechanicalKey];
 
-                DataModel.MechanicalKey mechanicalKey = new DataModel.MechanicalKey();
+                ElvoTor.DataModel.MechanicalKey mechanicalKey = new ElvoTor.DataModel.MechanicalKey();
                 mechanicalKey.IDSystem = AdapterContext.IDSystem;
                 // IDs follow the position in the file: the third key in the file gets ID 3.
                 // MaxIDMechanicalKeyUsed rises by one per key, so after the loop it has grown by
@@ -43,7 +43,7 @@ namespace ElvoTor.FileFormats.XML.Adapters
                 // A key whose cutting reference was not imported as a key line stops the whole
                 // save. The exception is logged and then thrown, so keys saved before this one in
                 // the loop are already created.
-                if (!AdapterContext.DataLookups.ImportedKeyLines.TryGetValue(xmlRef, out DataModel.KeyLine xmlMatch))
+                if (!AdapterContext.DataLookups.ImportedKeyLines.TryGetValue(xmlRef, out ElvoTor.DataModel.KeyLine xmlMatch))
                 {
                     LogManager.LogException(new CustomExceptions.MechanicalKeys.MechanicalKeysImportingInvalidDataException(xmlMechanicalKey.ID, Resources.FileFormats.FileFormatsIssues.Import.KeyLineIDDoesntMatch, xmlMechanicalKey.KeyCuttingReference.Ref));
                     throw new CustomExceptions.MechanicalKeys.MechanicalKeysImportingInvalidDataException(xmlMechanicalKey.ID, Resources.FileFormats.FileFormatsIssues.Import.KeyLineIDDoesntMatch, xmlMechanicalKey.KeyCuttingReference.Ref);
@@ -53,9 +53,9 @@ namespace ElvoTor.FileFormats.XML.Adapters
 
                 // Text is passed through GetString with the model size for each field, so values
                 // from the file fit the database columns.
-                mechanicalKey.Name = GetString(xmlMechanicalKey.Name, DataModel.Sizes.DataModelSizes.MechanicalKeys.Name);
-                mechanicalKey.Marking = GetString(xmlMechanicalKey.Marking, DataModel.Sizes.DataModelSizes.MechanicalKeys.Marking);
-                mechanicalKey.AltMarking = GetString(xmlMechanicalKey.SecondMarking, DataModel.Sizes.DataModelSizes.MechanicalKeys.AltMarking);
+                mechanicalKey.Name = GetString(xmlMechanicalKey.Name, ElvoTor.DataModel.Sizes.DataModelSizes.MechanicalKeys.Name);
+                mechanicalKey.Marking = GetString(xmlMechanicalKey.Marking, ElvoTor.DataModel.Sizes.DataModelSizes.MechanicalKeys.Marking);
+                mechanicalKey.AltMarking = GetString(xmlMechanicalKey.SecondMarking, ElvoTor.DataModel.Sizes.DataModelSizes.MechanicalKeys.AltMarking);
 
                 // Hand-out and hand-in references start at 0, and notes start empty. Status comes
                 // only from the Lost and Broken flags.
@@ -109,11 +109,11 @@ namespace ElvoTor.FileFormats.XML.Adapters
                 // The key is looked up by its external ID within the current system. If there is
                 // no match, this is an extension and a new key is built. If there is a match, the
                 // stored key is updated.
-                DataModel.MechanicalKey mechanicalKey = GetMechanicalKeyByExternalIDAndIDSystem(xmlMechanicalKey.ID);
+                ElvoTor.DataModel.MechanicalKey mechanicalKey = GetMechanicalKeyByExternalIDAndIDSystem(xmlMechanicalKey.ID);
                 // If it didn't exist, we're in the case of an extension and we need to create it and then modify it
                 if (mechanicalKey == null)
                 {
-                    mechanicalKey = new DataModel.MechanicalKey();
+                    mechanicalKey = new ElvoTor.DataModel.MechanicalKey();
                     wasKeyAdded = true;
                 }
                 if (wasKeyAdded)
@@ -138,7 +138,7 @@ namespace ElvoTor.FileFormats.XML.Adapters
                 if (wasKeyAdded)
                 {
                     string xmlRef = xmlMechanicalKey.KeyCuttingReference.Ref;
-                    if (!AdapterContext.DataLookups.ImportedKeyLines.TryGetValue(xmlRef, out DataModel.KeyLine xmlMatch))
+                    if (!AdapterContext.DataLookups.ImportedKeyLines.TryGetValue(xmlRef, out ElvoTor.DataModel.KeyLine xmlMatch))
                     {
                         LogManager.LogException(new CustomExceptions.MechanicalKeys.MechanicalKeysImportingInvalidDataException(xmlMechanicalKey.ID, Resources.FileFormats.FileFormatsIssues.Import.KeyLineIDDoesntMatch, xmlMechanicalKey.KeyCuttingReference.Ref));
                         throw new CustomExceptions.MechanicalKeys.MechanicalKeysImportingInvalidDataException(xmlMechanicalKey.ID, Resources.FileFormats.FileFormatsIssues.Import.KeyLineIDDoesntMatch, xmlMechanicalKey.KeyCuttingReference.Ref);

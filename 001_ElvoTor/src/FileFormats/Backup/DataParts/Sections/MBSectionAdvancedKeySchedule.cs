@@ -2,7 +2,6 @@ using System.Xml.Serialization;
 using System.ComponentModel.DataAnnotations;
 using System.Collections.Generic;
 using ElvoTor.DataModel;
-using ElvoTor.DataModel.SubModel.Interfaces;
 using ElvoTor.DataModel.SubModel.Schedules;
 using ElvoTor.FileFormats.Backup.DataParts.Base;
 

@@ -27,7 +27,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 		/// </summary>
 		public void GetData(MBContext context, int idSystem)
 		{
-			ObservableCollection<DataModel.Lists.AuditTrailList.KeyAuditTrailItem> auditTrailList = AuditTrailKeysTransceiver.GetAuditTrailBySystem(idSystem);
+			ObservableCollection<ElvoTor.DataModel.Lists.AuditTrailList.KeyAuditTrailItem> auditTrailList = AuditTrailKeysTransceiver.GetAuditTrailBySystem(idSystem);
 
 			int count = auditTrailList.Count;
 

@@ -1,6 +1,5 @@
 using ElvoTor.DataModel;
 using ElvoTor.FileFormats.Backup.DataParts.Base;
-using ElvoTor.Managers.Configuration;
 using ElvoTor.Managers.Locations.Interfaces;
 using ElvoTor.Utils.Configuration;
 using ElvoTor.Utils.DependencyInjection;

@@ -683,7 +683,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
         /// <summary>
         /// Fills this record from a live cylinder. The context argument is not used here.
         /// </summary>
-        public void GetData(MBContext context, DataModel.Cylinder cylinder)
+        public void GetData(MBContext context, ElvoTor.DataModel.Cylinder cylinder)
         {
             // The source system ID is kept in the file. SaveData ignores it in favour of its
             // idSystem parameter.

@@ -139,7 +139,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 		#endregion
 
 		// Methods
-		public void GetData(MBContext context, DataModel.CylinderGroup cylinderGroup)
+		public void GetData(MBContext context, ElvoTor.DataModel.CylinderGroup cylinderGroup)
 		{
 			this.IDSystem = cylinderGroup.IDSystem;
 			this.ID = cylinderGroup.ID;
@@ -153,7 +153,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 
 		public void SaveData(MBContext context, int idSystem)
 		{
-			DataModel.CylinderGroup cylinderGroup = new DataModel.CylinderGroup();
+			ElvoTor.DataModel.CylinderGroup cylinderGroup = new ElvoTor.DataModel.CylinderGroup();
 
 			// The caller's idSystem replaces the stored IDSystem; all other fields, ID included,
 			// are written back exactly as they were backed up.

@@ -19,10 +19,10 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections {
         public List<MBSectionElectronicKey> ElectronicKeys { get; set; }
         #endregion
         public void GetData( MBContext context, int idSystem ) {
-            ObservableCollection<DataModel.ElectronicKey> electronicKeys = ElectronicKeysTransceiver.GetElectronicKeysBySystem( idSystem );
+            ObservableCollection<ElvoTor.DataModel.ElectronicKey> electronicKeys = ElectronicKeysTransceiver.GetElectronicKeysBySystem( idSystem );
             int electronicKeyCount = electronicKeys.Count;
             for ( int i = 0; i < electronicKeyCount; i++ ) {
-                DataModel.ElectronicKey electronicKey = electronicKeys[i];
+                ElvoTor.DataModel.ElectronicKey electronicKey = electronicKeys[i];
                 MBSectionElectronicKey item = new MBSectionElectronicKey();
                 item.GetData( context, electronicKey );
                 ElectronicKeys.Add( item );
@@ -42,12 +42,12 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections {
 
             // Re-read from the database so the counts include every record now stored under
             // idSystem, not only those from this file.
-            ObservableCollection<DataModel.KeyLine> keyLines = ServiceLocator.Current.GetService<IKeyLinesTransceiver>().GetKeyLinesBySystem( idSystem );
-            List<DataModel.MechanicalKey> mechanicalKys = new List<DataModel.MechanicalKey>( ServiceLocator.Current.GetService<IMechanicalKeysTransceiver>().GetMechanicalKeysBySystem( idSystem ) );
-            List<DataModel.KeyGroup> keyGroups = new List<DataModel.KeyGroup>( ServiceLocator.Current.GetService<IKeyGroupsTransceiver>().GetKeyGroupsBySystem( idSystem ) );
-            List<DataModel.ElectronicKey> electronicKeys = new List<DataModel.ElectronicKey>( ServiceLocator.Current.GetService<IElectronicKeysTransceiver>().GetElectronicKeysBySystem( idSystem ) );
+            ObservableCollection<ElvoTor.DataModel.KeyLine> keyLines = ServiceLocator.Current.GetService<IKeyLinesTransceiver>().GetKeyLinesBySystem( idSystem );
+            List<ElvoTor.DataModel.MechanicalKey> mechanicalKys = new List<ElvoTor.DataModel.MechanicalKey>( ServiceLocator.Current.GetService<IMechanicalKeysTransceiver>().GetMechanicalKeysBySystem( idSystem ) );
+            List<ElvoTor.DataModel.KeyGroup> keyGroups = new List<ElvoTor.DataModel.KeyGroup>( ServiceLocator.Current.GetService<IKeyGroupsTransceiver>().GetKeyGroupsBySystem( idSystem ) );
+            List<ElvoTor.DataModel.ElectronicKey> electronicKeys = new List<ElvoTor.DataModel.ElectronicKey>( ServiceLocator.Current.GetService<IElectronicKeysTransceiver>().GetElectronicKeysBySystem( idSystem ) );
 
-            foreach ( DataModel.KeyLine keyLine in keyLines ) {
+            foreach ( ElvoTor.DataModel.KeyLine keyLine in keyLines ) {
                 // Counts are set outright, so stale values copied from the backup are overwritten.
                 keyLine.MechanicalKeyQty = mechanicalKys.FindAll( p => p.IDKeyLine == keyLine.ID ).Count;
                 keyLine.KeyGroupQty = keyGroups.FindAll( p => p.IDKeyLine == keyLine.ID ).Count;
@@ -55,7 +55,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections {
                 ServiceLocator.Current.GetService<IKeyLinesTransceiver>().UpdateKeyLine( keyLine );
             }
 
-            foreach ( DataModel.KeyGroup keyGroup in keyGroups ) {
+            foreach ( ElvoTor.DataModel.KeyGroup keyGroup in keyGroups ) {
                 // A key counts toward a group only when both group and line IDs match, so a key
                 // pointing to a group ID under another line is not counted.
                 keyGroup.ElectronicKeyQty = electronicKeys.FindAll( p => {

@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Xml.Serialization;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.SubModel.RemotePDs;
-using ElvoTor.DataModel.SubModel.Firmwares;
 using ElvoTor.FileFormats.Backup.DataParts.Base;
 #endregion
 

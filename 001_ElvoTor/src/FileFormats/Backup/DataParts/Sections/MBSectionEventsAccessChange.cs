@@ -131,17 +131,17 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
         {
             // IDEvent from the backup is not passed on, so the created event gets whatever ID
             // CreateAccessChangeEvent assigns.
-            ElvoTor.DataModel.Events.EventAccessChangeInformation newEvent = new DataModel.Events.EventAccessChangeInformation((Types.Events.EventElementType)this.ElementType, this.IDElement);
+            ElvoTor.DataModel.Events.EventAccessChangeInformation newEvent = new ElvoTor.DataModel.Events.EventAccessChangeInformation((ElvoTor.Types.Events.EventElementType)this.ElementType, this.IDElement);
             newEvent.IDSystem = idSystem;
             // InvariantCulture makes the parse independent of the machine's regional settings.
             newEvent.AccessChangeDateTime = DateTime.ParseExact(this.AccessChangeDateTime, "yyyy-MM-dd HH':'mm':'ss", System.Globalization.CultureInfo.InvariantCulture);
-            newEvent.ElementChangedType = (Types.Events.EventAccessChangedElementType)this.ElementChangedType;
+            newEvent.ElementChangedType = (ElvoTor.Types.Events.EventAccessChangedElementType)this.ElementChangedType;
             newEvent.IDCKey = this.IDCKey;
             newEvent.IDElementChanged = this.IDElementChanged;
-            newEvent.ChangedSide = (Types.Lockchart.LockchartAccessSide)this.ChangedSide;
-            newEvent.ChangeType = (Types.Events.EventAccessChangeType)this.ChangeType;
+            newEvent.ChangedSide = (ElvoTor.Types.Lockchart.LockchartAccessSide)this.ChangedSide;
+            newEvent.ChangeType = (ElvoTor.Types.Events.EventAccessChangeType)this.ChangeType;
             
-            DataModel.Events.EventAccessChangeInformation result = EventsTransceiver.CreateAccessChangeEvent(newEvent);
+            ElvoTor.DataModel.Events.EventAccessChangeInformation result = EventsTransceiver.CreateAccessChangeEvent(newEvent);
         }
     }
 }

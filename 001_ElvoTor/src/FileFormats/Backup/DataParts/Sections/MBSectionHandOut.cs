@@ -85,10 +85,10 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
             handOut.ID = ID;
             // The byte is cast back without a range check, so an unknown value becomes an
             // undefined enum member rather than an error.
-            handOut.KeyType = (Types.HandOutIn.HandOutKeyType)KeyType;
+            handOut.KeyType = (ElvoTor.Types.HandOutIn.HandOutKeyType)KeyType;
             handOut.IDKey = IDKey;
             handOut.IDPerson = IDPerson;
-            handOut.PersonType = (Types.HandOutIn.HandOutPersonType)PersonType;
+            handOut.PersonType = (ElvoTor.Types.HandOutIn.HandOutPersonType)PersonType;
             // Parsing uses the invariant culture so the result does not depend on the regional
             // settings of the restoring machine.
             handOut.HandOutDateTime = DateTime.ParseExact(HandOutDateTime, A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(172398), System.Globalization.CultureInfo.InvariantCulture);

@@ -161,16 +161,16 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 			job.IDCKey = IDCKey;
 			// Enum values were stored as single bytes, so each cast here has to match the cast in
 			// GetData.
-			job.Type = (Types.Jobs.JobType)Type;
-			job.Status = (Types.Jobs.JobStatus)Status;
-			job.Reason = (Types.Jobs.JobReason)Reason;
+			job.Type = (ElvoTor.Types.Jobs.JobType)Type;
+			job.Status = (ElvoTor.Types.Jobs.JobStatus)Status;
+			job.Reason = (ElvoTor.Types.Jobs.JobReason)Reason;
 			// Parsing uses the invariant culture and the exact storage format, so an empty or
 			// differently formatted date throws a FormatException.
 			job.CreationDateTime = DateTime.ParseExact(CreationDateTime, MBSection.TF_STORAGE, System.Globalization.CultureInfo.InvariantCulture);
-			job.ElementType = (Types.Jobs.JobElement)ElementType;
+			job.ElementType = (ElvoTor.Types.Jobs.JobElement)ElementType;
 			job.IDElement = IDElement;
 			job.IDAuxElement = IDAuxElement;
-			job.CylinderSide = (Types.Lockchart.LockchartAccessSide)CylinderSide;
+			job.CylinderSide = (ElvoTor.Types.Lockchart.LockchartAccessSide)CylinderSide;
 			
 			// A null field stays null on the job instead of becoming an empty byte array.
 			if (ExtraData != null) {

@@ -39,36 +39,36 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 		{
 			// Cylinder, dynamic-key and LOT jobs go into one list in that order. The list is never
 			// cleared, so a second call adds duplicates.
-			ObservableCollection<DataModel.Job> cylinderJobs = Transceivers.JobsTransceiver.GetCylinderJobsBySystem(idSystem);
+			ObservableCollection<ElvoTor.DataModel.Job> cylinderJobs = Transceivers.JobsTransceiver.GetCylinderJobsBySystem(idSystem);
 			int i, count = cylinderJobs.Count;
 			MBSectionJob sectionJob = null;
 
 			for (i = 0; i < count; i++)
 			{
 				sectionJob = new MBSectionJob();
-				sectionJob.GetData(context, (DataModel.Job)cylinderJobs[i]);
+				sectionJob.GetData(context, (ElvoTor.DataModel.Job)cylinderJobs[i]);
 				this.Jobs.Add(sectionJob);
 			}
 
-			ObservableCollection<DataModel.Job> dynamicKeyJobs = Transceivers.JobsTransceiver.GetDynamicKeyJobsBySystem(idSystem);
+			ObservableCollection<ElvoTor.DataModel.Job> dynamicKeyJobs = Transceivers.JobsTransceiver.GetDynamicKeyJobsBySystem(idSystem);
 
 			count = dynamicKeyJobs.Count;
 
 			for (i = 0; i < count; i++)
 			{
 				sectionJob = new MBSectionJob();
-				sectionJob.GetData(context, (DataModel.Job)dynamicKeyJobs[i]);
+				sectionJob.GetData(context, (ElvoTor.DataModel.Job)dynamicKeyJobs[i]);
 				this.Jobs.Add(sectionJob);
 			}
 
-			ObservableCollection<DataModel.Job> lotJobs = Transceivers.JobsTransceiver.GetLOTJobsBySystem(idSystem);
+			ObservableCollection<ElvoTor.DataModel.Job> lotJobs = Transceivers.JobsTransceiver.GetLOTJobsBySystem(idSystem);
 
 			count = lotJobs.Count;
 
 			for (i = 0; i < count; i++)
 			{
 				sectionJob = new MBSectionJob();
-				sectionJob.GetData(context, (DataModel.Job)lotJobs[i]);
+				sectionJob.GetData(context, (ElvoTor.DataModel.Job)lotJobs[i]);
 				this.Jobs.Add(sectionJob);
 			}
 		}

@@ -93,7 +93,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 		#endregion
 
 		// Methods
-		public void GetData(MBContext context, DataModel.Accesses accesses)
+		public void GetData(MBContext context, ElvoTor.DataModel.Accesses accesses)
 		{
 			this.IDSystem = accesses.IDSystem;
 			this.KeyType = (byte)accesses.ID.KeyType;
@@ -108,12 +108,12 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 
 		public void SaveData(MBContext context, int idSystem)
 		{
-			DataModel.Accesses accesses = new DataModel.Accesses();
+			ElvoTor.DataModel.Accesses accesses = new ElvoTor.DataModel.Accesses();
 
 			accesses.IDSystem = idSystem;
 			// The byte read from the backup is cast back to the key type enum without any range
 			// check.
-			accesses.ID.KeyType = (Types.Accesses.AccessesKeyType)this.KeyType;
+			accesses.ID.KeyType = (ElvoTor.Types.Accesses.AccessesKeyType)this.KeyType;
 			accesses.ID.IDKey = this.IDKey;
 			accesses.FirstIndex = this.FirstIndex;
 			// Each decoded byte becomes one AccessType, so the restored array has as many entries
@@ -123,7 +123,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 			Transceivers.AccessesTransceiver.CreateAccesses(accesses);
 		}
 
-		private byte[] AccessesToBytes(DataModel.Accesses accesses)
+		private byte[] AccessesToBytes(ElvoTor.DataModel.Accesses accesses)
 		{
 			int length = accesses.AccessesData.Length;
 			byte[] result = new byte[length];
@@ -136,14 +136,14 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 			return result;
 		}
 
-		private Types.Accesses.AccessType[] BytesToAccessTypes(byte[] data)
+		private ElvoTor.Types.Accesses.AccessType[] BytesToAccessTypes(byte[] data)
 		{
 			int length = data.Length;
-			Types.Accesses.AccessType[] result = new Types.Accesses.AccessType[length];
+			ElvoTor.Types.Accesses.AccessType[] result = new ElvoTor.Types.Accesses.AccessType[length];
 
 			for (int i = 0; i < length; i++)
 			{
-				result[i] = (Types.Accesses.AccessType)data[i];
+				result[i] = (ElvoTor.Types.Accesses.AccessType)data[i];
 			}
 
 			return result;

@@ -20,10 +20,10 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections {
         /// Adds to KeyGroups without clearing it, so calling this twice duplicates every group.
         /// </summary>
         public void GetData( MBContext context, int idSystem ) {
-            ObservableCollection<DataModel.KeyGroup> keyGroups = KeyGroupsTransceiver.GetKeyGroupsBySystem( idSystem );
+            ObservableCollection<ElvoTor.DataModel.KeyGroup> keyGroups = KeyGroupsTransceiver.GetKeyGroupsBySystem( idSystem );
             int keyGroupCount = keyGroups.Count;
             for ( int i = 0; i < keyGroupCount; i++ ) {
-                DataModel.KeyGroup keyGroup = keyGroups[i];
+                ElvoTor.DataModel.KeyGroup keyGroup = keyGroups[i];
                 MBSectionKeyGroup item = new MBSectionKeyGroup();
                 item.GetData( context, keyGroup );
                 KeyGroups.Add( item );

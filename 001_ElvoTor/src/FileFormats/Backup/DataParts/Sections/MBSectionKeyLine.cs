@@ -38,7 +38,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections {
         public byte Status { get; set; }
         public int LinePosition { get; set; }
         #endregion
-        public void GetData( MBContext context, DataModel.KeyLine keyLine ) {
+        public void GetData( MBContext context, ElvoTor.DataModel.KeyLine keyLine ) {
             IDSystem = keyLine.IDSystem;
             ID = keyLine.ID;
             IDExternal = keyLine.IDExternal;
@@ -57,7 +57,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections {
         /// that name this line by IDKeyLine still match it.
         /// </summary>
         public void SaveData( MBContext context, int idSystem ) {
-            DataModel.KeyLine keyLine = new DataModel.KeyLine();
+            ElvoTor.DataModel.KeyLine keyLine = new ElvoTor.DataModel.KeyLine();
             keyLine.IDSystem = idSystem;
             keyLine.ID = ID;
             keyLine.IDExternal = IDExternal;
@@ -67,8 +67,8 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections {
             keyLine.MechanicalKeyQty = MechanicalKeyQty;
             keyLine.KeyGroupQty = KeyGroupQty;
             keyLine.Notes = Notes;
-            keyLine.CreationMode = (Types.Keys.KeyCreationMode) CreationMode;
-            keyLine.Status = (Types.Keys.KeyStatus) Status;
+            keyLine.CreationMode = (ElvoTor.Types.Keys.KeyCreationMode) CreationMode;
+            keyLine.Status = (ElvoTor.Types.Keys.KeyStatus) Status;
             keyLine.LinePosition = LinePosition;
 
             KeyLinesTransceiver.CreateKeyLine( keyLine );

@@ -20,10 +20,10 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections {
         /// Appends to KeyLines without clearing it, so a second call duplicates every line.
         /// </summary>
         public void GetData( MBContext context, int idSystem ) {
-            ObservableCollection<DataModel.KeyLine> keyLines = KeyLinesTransceiver.GetKeyLinesBySystem( idSystem );
+            ObservableCollection<ElvoTor.DataModel.KeyLine> keyLines = KeyLinesTransceiver.GetKeyLinesBySystem( idSystem );
             int keyLineCount = keyLines.Count;
             for ( int i = 0; i < keyLineCount; i++ ) {
-                DataModel.KeyLine keyLine = keyLines[i];
+                ElvoTor.DataModel.KeyLine keyLine = keyLines[i];
                 MBSectionKeyLine item = new MBSectionKeyLine();
                 item.GetData( context, keyLine );
                 KeyLines.Add( item );

@@ -44,7 +44,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections {
         public int IDHandIn { get; set; }
         public string StatusChangedNotes { get; set; }
         #endregion
-        public void GetData( MBContext context, DataModel.MechanicalKey mechanicalKey ) {
+        public void GetData( MBContext context, ElvoTor.DataModel.MechanicalKey mechanicalKey ) {
             IDSystem = mechanicalKey.IDSystem;
             ID = mechanicalKey.ID;
             IDExternal = mechanicalKey.IDExternal;
@@ -65,7 +65,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections {
         /// which lets a backup restore into another system.
         /// </summary>
         public void SaveData( MBContext context, int idSystem ) {
-            DataModel.MechanicalKey mechanicalKey = new DataModel.MechanicalKey();
+            ElvoTor.DataModel.MechanicalKey mechanicalKey = new ElvoTor.DataModel.MechanicalKey();
             mechanicalKey.IDSystem = idSystem;
             // ID and IDKeyLine are kept as they are, so the key line with this ID must be restored
             // into the same system for the reference to resolve.
@@ -80,8 +80,8 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections {
             mechanicalKey.Notes = Notes;
             // The byte is cast back without a range check, so an unknown value from the file
             // becomes an undefined enum value.
-            mechanicalKey.CreationMode = (Types.Keys.KeyCreationMode) CreationMode;
-            mechanicalKey.Status = (Types.Keys.KeyStatus) Status;
+            mechanicalKey.CreationMode = (ElvoTor.Types.Keys.KeyCreationMode) CreationMode;
+            mechanicalKey.Status = (ElvoTor.Types.Keys.KeyStatus) Status;
             mechanicalKey.IDHandIn = IDHandIn;
             mechanicalKey.StatusChangedNotes = StatusChangedNotes;
             

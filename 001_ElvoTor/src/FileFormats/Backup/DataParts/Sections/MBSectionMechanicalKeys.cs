@@ -18,10 +18,10 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections {
         public List<MBSectionMechanicalKey> MechanicalKeys { get; set; }
         #endregion
         public void GetData( MBContext context, int idSystem ) {
-            ObservableCollection<DataModel.MechanicalKey> mechanicalKeys = MechanicalKeysTransceiver.GetMechanicalKeysBySystem( idSystem );
+            ObservableCollection<ElvoTor.DataModel.MechanicalKey> mechanicalKeys = MechanicalKeysTransceiver.GetMechanicalKeysBySystem( idSystem );
             int mechanicalKeyCount = mechanicalKeys.Count;
             for ( int i = 0; i < mechanicalKeyCount; i++ ) {
-                DataModel.MechanicalKey mechanicalKey = mechanicalKeys[i];
+                ElvoTor.DataModel.MechanicalKey mechanicalKey = mechanicalKeys[i];
                 MBSectionMechanicalKey item = new MBSectionMechanicalKey();
                 item.GetData( context, mechanicalKey );
                 MechanicalKeys.Add( item );
@@ -40,9 +40,9 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections {
             // Skipped when the file holds no keys, leaving the counter unchanged and avoiding
             // indexing an empty list.
             if ( mechanicalKeyCount > 0 ) {
-                List<DataModel.MechanicalKey> mechanicalKeys = MechanicalKeysTransceiver.GetMechanicalKeysBySystem( idSystem ).ToList().OrderBy( p => p.ID ).ToList();
+                List<ElvoTor.DataModel.MechanicalKey> mechanicalKeys = MechanicalKeysTransceiver.GetMechanicalKeysBySystem( idSystem ).ToList().OrderBy( p => p.ID ).ToList();
 
-                DataModel.SystemCounters systemCounters = SystemCountersTransceiver.GetSystemCountersBySystem( idSystem );
+                ElvoTor.DataModel.SystemCounters systemCounters = SystemCountersTransceiver.GetSystemCountersBySystem( idSystem );
                 // Example: stored IDs 3, 7 and 12 give NextIDMechanicalKey 13, so a newly created
                 // key does not reuse a restored ID.
                 systemCounters.NextIDMechanicalKey = mechanicalKeys[mechanicalKeys.Count - 1].ID + 1;

@@ -84,7 +84,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
         public string WallPDCertificatePrivate { get => _WallPDCertificatePrivate; set => _WallPDCertificatePrivate = value; }
         public DateTime? WallPDCertificateExpirationDate { get => _WallPDCertificateExpirationDate; set => _WallPDCertificateExpirationDate = value; }
 
-        public void GetData(MBContext context, DataModel.RemotePD remotePD)
+        public void GetData(MBContext context, ElvoTor.DataModel.RemotePD remotePD)
         {
             this.IDSystem = remotePD.IDSystem;
             this.ID = remotePD.ID;
@@ -127,13 +127,13 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
         /// </summary>
         public void SaveData(MBContext context, int idSystem)
         {
-            DataModel.RemotePD newRemotePD = new DataModel.RemotePD();
+            ElvoTor.DataModel.RemotePD newRemotePD = new ElvoTor.DataModel.RemotePD();
             newRemotePD.IDSystem = idSystem;
             newRemotePD.ID = this.ID;
             newRemotePD.IDExternal = this.IDExternal;
             newRemotePD.Name = this.Name;
             newRemotePD.Marking = this.Marking;
-            newRemotePD.Type = (Types.RemotePDs.RemotePDType)this.Type;
+            newRemotePD.Type = (ElvoTor.Types.RemotePDs.RemotePDType)this.Type;
             newRemotePD.BRISANIAGroup = this.BRISANIAGroup;
             newRemotePD.CLIQUID = this.CLIQUID;
             newRemotePD.MACAddress = this.MACAddress;

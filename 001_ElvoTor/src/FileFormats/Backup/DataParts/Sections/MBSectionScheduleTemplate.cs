@@ -117,7 +117,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 		#endregion
 
 		// Methods
-		public void GetData(MBContext context, DataModel.ScheduleTemplate scheduleTemplate)
+		public void GetData(MBContext context, ElvoTor.DataModel.ScheduleTemplate scheduleTemplate)
 		{
 			this.IDSystem = scheduleTemplate.IDSystem;
 			this.ID = scheduleTemplate.ID;
@@ -129,18 +129,18 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 			// here. Any mode other than 1 or 2 stores no schedule at all.
 			if (this.ScheduleMode == 1)
 			{
-				this.StandardSchedule.GetData(context, (DataModel.SubModel.Schedules.KeyStandardSchedule)scheduleTemplate.ScheduleData);
+				this.StandardSchedule.GetData(context, (ElvoTor.DataModel.SubModel.Schedules.KeyStandardSchedule)scheduleTemplate.ScheduleData);
 			}
 
 			if (this.ScheduleMode == 2)
 			{
-				this.AdvancedSchedule.GetData(context, (DataModel.SubModel.Schedules.KeyAdvancedSchedule)scheduleTemplate.ScheduleData);
+				this.AdvancedSchedule.GetData(context, (ElvoTor.DataModel.SubModel.Schedules.KeyAdvancedSchedule)scheduleTemplate.ScheduleData);
 			}
 		}
 
 		public void SaveData(MBContext context, int idSystem)
 		{
-			DataModel.ScheduleTemplate scheduleTemplate = new DataModel.ScheduleTemplate();
+			ElvoTor.DataModel.ScheduleTemplate scheduleTemplate = new ElvoTor.DataModel.ScheduleTemplate();
 
 			// The caller's idSystem is used instead of the stored IDSystem, so a backup can be
 			// restored into a different system.
@@ -148,14 +148,14 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 			scheduleTemplate.ID = this.ID;
 			scheduleTemplate.Name = this.Name;
 			scheduleTemplate.Notes = this.Notes;
-			scheduleTemplate.ScheduleMode = (Types.Schedules.KeyScheduleMode)this.ScheduleMode;
+			scheduleTemplate.ScheduleMode = (ElvoTor.Types.Schedules.KeyScheduleMode)this.ScheduleMode;
 
-			if (scheduleTemplate.ScheduleMode == Types.Schedules.KeyScheduleMode.Standard)
+			if (scheduleTemplate.ScheduleMode == ElvoTor.Types.Schedules.KeyScheduleMode.Standard)
 			{
 				this.StandardSchedule.SaveData(context, scheduleTemplate);
 			}
 
-			if (scheduleTemplate.ScheduleMode == Types.Schedules.KeyScheduleMode.Advanced)
+			if (scheduleTemplate.ScheduleMode == ElvoTor.Types.Schedules.KeyScheduleMode.Advanced)
 			{
 				this.AdvancedSchedule.SaveData(context, scheduleTemplate);
 			}
