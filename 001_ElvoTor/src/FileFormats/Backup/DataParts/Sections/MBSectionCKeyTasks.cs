@@ -1,10 +1,7 @@
 using ElvoTor.DataModel;
 using ElvoTor.FileFormats.Backup.DataParts.Base;
-using ElvoTor.FileFormats.Utils.Sections;
-using ElvoTor.OCL.ModelViewTransceiver;
 using System.Collections.Generic;
 using System.Xml.Serialization;
-using A = ElvoTor.FileFormats.Backup.DataParts.MBXmlNamespaceProvider;
 
 namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 {
