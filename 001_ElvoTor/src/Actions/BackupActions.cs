@@ -5,21 +5,13 @@ using ElvoTor.CLIQApi.Parts.DataModel.Commands;
 using ElvoTor.Types.MigrateImportRestore;
 using ElvoTor.Actions.Base;
 using ElvoTor.Actions.Interfaces;
-using ElvoTor.ApplicationConfiguration;
-using ElvoTor.AppLogger;
-using ElvoTor.CLIQ.Types;
 using ElvoTor.Context;
-using ElvoTor.Context.Base;
-using ElvoTor.CustomExceptions.Base;
-using ElvoTor.CustomExceptions.MasterCKeys;
 using ElvoTor.CustomExceptions.Systems;
 using ElvoTor.FileFormats.Backup;
 using ElvoTor.FileFormats.Backup.Interfaces;
 using ElvoTor.FileFormats.Backup.Types;
-using ElvoTor.Licensing;
 using ElvoTor.Managers.Logs;
 using ElvoTor.Managers.Views.Interfaces;
-using ElvoTor.Settings;
 using ElvoTor.Transceivers.Interfaces;
 using ElvoTor.Types;
 using ElvoTor.Types.CKeys;
@@ -44,7 +36,6 @@ using ElvoTor.Managers.Logs.LogBusinessMessages.Backups;
 using ElvoTor.Managers.Logs.LogBusinessDataModel;
 using ElvoTor.Managers.Logs.Generators.CustomIdentity;
 using ElvoTor.Managers.Messages;
-using ElvoTor.Context.User;
 
 namespace ElvoTor.Actions
 {

@@ -8,11 +8,9 @@ using ElvoTor.CLIQApi.Utils;
 using ElvoTor.Context;
 using ElvoTor.DataModel;
 using ElvoTor.Extensions;
-using ElvoTor.Logic;
 using ElvoTor.Messages.Jobs;
 using ElvoTor.Messages.Lockchart;
 using ElvoTor.Messages.Remote;
-using ElvoTor.PluginUtils.Logic;
 using ElvoTor.RestUtils;
 using ElvoTor.Services;
 using ElvoTor.Services.Interfaces;
@@ -28,8 +26,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
-using ElvoTor.DataClient.Efficient.Extensions;
-using CLIQLocalManager.IO.Services.Extensions;
 using System.Reflection;
 
 namespace ElvoTor.Actions

@@ -1,8 +1,6 @@
 using ElvoTor.Commands;
-using ElvoTor.Commands.Add;
 using ElvoTor.Commands.Updates;
 using ElvoTor.Context;
-using ElvoTor.Events.ProgressWindows;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Utils.Extensions;
 using System;
@@ -12,13 +10,9 @@ using System.Linq;
 using System.Threading.Tasks;
 
 using ElvoTor.DataModel;
-using ElvoTor.Utils.ApplicationLanguage;
-using ElvoTor.APIs.RemoteController;
 using System.Net;
 using System.IO.Compression;
-using ElvoTor.POCOs.RemoteController;
 using Newtonsoft.Json;
-using ElvoTor.APICommunications.RestUtils;
 using System.IO;
 using ElvoTor.CLIQApi.Interfaces;
 using ElvoTor.RemoteController.DataModel;
@@ -30,12 +24,8 @@ using ElvoTor.Constants;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.Actions.Base;
-using ElvoTor.Managers.LocationDirectories.Base;
-using CLIQWiring.Utils;
-using ElvoTor.Constants.Messages;
 using ElvoTor.Utils.Helpers;
 using ElvoTor.Services;
-using ElvoTor.Utils.Miscellaneous;
 
 namespace ElvoTor.Actions
 {

@@ -5,7 +5,6 @@ using ElvoTor.DataModel;
 using ElvoTor.DataModel.Lists;
 using ElvoTor.DataModel.SubModel.Accesses;
 using ElvoTor.DataModel.SubModel.AuditTrails;
-using ElvoTor.DataModel.SubModel.Cylinder;
 using ElvoTor.DataModel.SubModel.Person;
 using ElvoTor.Extensions;
 using ElvoTor.Managers.Configuration;

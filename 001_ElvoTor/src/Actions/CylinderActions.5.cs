@@ -6,7 +6,6 @@ using ElvoTor.DataModel.Lists.CylinderList;
 using ElvoTor.Exceptions;
 using ElvoTor.Managers;
 using ElvoTor.Parameters.Cylinders;
-using ElvoTor.Security;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Types.Cylinders;
 using ElvoTor.Types.Lockchart;

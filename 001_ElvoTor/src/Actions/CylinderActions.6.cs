@@ -1,14 +1,7 @@
 using ElvoTor.Actions.Base;
 using ElvoTor.Actions.Interfaces;
-using ElvoTor.AuditTrailGeneration.ExtraData;
-using ElvoTor.AuditTrailGeneration.Parameters;
 using ElvoTor.Context;
-using ElvoTor.DataAccessLayer;
 using ElvoTor.DataModel;
-using ElvoTor.DataModel.Jobs.ExtraData.Actions;
-using ElvoTor.DataModel.Jobs.ExtraData.Assets;
-using ElvoTor.DataModel.KeyCollections.KeyCollectionAssignation;
-using ElvoTor.DataModel.KeyCollections.KeyCollectionAssignation.KeyCollectionOperations.Create;
 using ElvoTor.DataModel.Lists.CylinderList;
 using ElvoTor.DataModel.SubModel.Accesses;
 using ElvoTor.DataModel.SubModel.AuditTrails;
@@ -20,7 +13,6 @@ using ElvoTor.Messages.Cylinders;
 using ElvoTor.Parameters.AuditTrail;
 using ElvoTor.Parameters.Cylinders;
 using ElvoTor.Services.Interfaces;
-using ElvoTor.Translation.Resources;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -28,12 +20,8 @@ using System.Linq;
 using System.Transactions;
 using ElvoTor.Types.Cylinders;
 using ElvoTor.Types.Lockchart;
-using ElvoTor.Types.Operating;
 using ElvoTor.UIModel.ViewProgressTasks;
 using ElvoTor.Utils.DependencyInjection;
-using ElvoTor.ViewModelManager;
-using ElvoTor.ViewModelManager.MessageManager;
-using ElvoTor.ViewModelManager.ParameterManager;
 
 namespace ElvoTor.Actions
 {

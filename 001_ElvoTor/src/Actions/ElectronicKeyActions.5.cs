@@ -5,25 +5,20 @@ using System.Transactions;
 
 using ElvoTor.Actions.Interfaces;
 
-using ElvoTor.AllGemein.Resources.ExceptionMessages;
 using ElvoTor.Context;
 using ElvoTor.DataModel;
-using ElvoTor.Log;
 using ElvoTor.Managers.License.Interfaces;
 using ElvoTor.Managers.MessageDialogs;
 using ElvoTor.Managers.MessageDialogs.Types;
 using ElvoTor.Managers.Parameters;
-using ElvoTor.Managers.View;
 using ElvoTor.Parameters.AuditTrail;
 using ElvoTor.Parameters.Keys;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Types.CLIQ;
 using ElvoTor.Types.Lockchart;
-using ElvoTor.UI.Utils.Localization.Extensions;
 using ElvoTor.UIModel.ViewProgressTasks;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Views.AuditTrail;
-using ElvoTor.AllGemein.Resources.ExceptionMessages.Utils;
 
 using static CLIQAPI.Api.DeviceOptions;
 using ElvoTor.Types.Jobs;

@@ -19,7 +19,6 @@ using ElvoTor.Types.Accesses;
 using ElvoTor.Types.AuditTrail;
 using ElvoTor.Types.Events;
 using ElvoTor.Types.Jobs;
-using ElvoTor.Types.KeySchedules;
 using ElvoTor.Types.Keys;
 using ElvoTor.Types.Lockchart;
 using ElvoTor.UIModel;

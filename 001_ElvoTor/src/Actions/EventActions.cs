@@ -10,10 +10,7 @@ using ElvoTor.Types.Events;
 using ElvoTor.Types.Lockchart;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Views.Cylinders;
-using ElvoTor.Views.ElectronicKeys;
 using ElvoTor.Views.Firmware;
-using ElvoTor.Views.KeyLines;
-using ElvoTor.Views.MechanicalKeys;
 using System;
 
 namespace ElvoTor.Actions

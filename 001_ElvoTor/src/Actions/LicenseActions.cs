@@ -10,7 +10,6 @@ using ElvoTor.Transceivers.Interfaces;
 using ElvoTor.Types.Languages;
 using ElvoTor.Utils.DependencyInjection;
 using System;
-using ElvoTor.Types.Database;
 using ElvoTor.Types.Views;
 using ElvoTor.Actions.Base;
 using ElvoTor.Utils;

@@ -8,12 +8,10 @@ using ElvoTor.Actions.Interfaces.Base;
 using ElvoTor.CLIQApi.Interfaces;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.Managers;
-using ElvoTor.Managers.DatabaseTasks.Interfaces;
 using ElvoTor.Managers.Database.DataModel;
 using ElvoTor.Managers.Database.Parameters;
 using ElvoTor.Managers.Database.Types;
 using ElvoTor.Managers.Language.LanguageTags;
-using ElvoTor.Managers.LocalPDInitTasks.Interfaces;
 using ElvoTor.Managers.MessageDialogs.Types;
 using ElvoTor.Managers.Parameters.Interfaces;
 using ElvoTor.Managers.Settings;
@@ -21,16 +19,11 @@ using ElvoTor.Managers.Settings.GridViewSettings;
 using ElvoTor.Managers.Settings.WindowSettings;
 using ElvoTor.Managers.Wizards.Types;
 using ElvoTor.Utils;
-using ElvoTor.Utils.CLIQ.Converters;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Utils.FileUtils;
 using ElvoTor.Utils.GridViewUtils;
 using ElvoTor.Views;
-using ElvoTor.Views.Database.ClassicLook;
-using ElvoTor.Views.Database.ModernLook;
 using ElvoTor.Views.Settings;
-using ElvoTor.Views.Settings.ViewLocalPDSettings;
-using CLIQ_Local_Manager;
 
 #endregion Using specifications
 

@@ -10,8 +10,6 @@ using ElvoTor.Managers.Logs.LogBusinessMessages.Persons;
 using ElvoTor.Managers.Logs.LogBusinessMessages.Visitors;
 using ElvoTor.Managers.Logs.Types;
 using ElvoTor.Managers.MessageDialogs.Types;
-using ElvoTor.Managers.ViewParameters;
-using ElvoTor.Managers.ViewParameters.Types;
 using ElvoTor.Messages.Notifications;
 using ElvoTor.Messages.Visitors;
 using ElvoTor.Parameters.Cards;

@@ -1,6 +1,5 @@
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.Context;
-using ElvoTor.Fragments.HandInOutSelection.View;
 using ElvoTor.Managers.Views.Commands.Base;
 using ElvoTor.Messages.List;
 using ElvoTor.Messages.Main;

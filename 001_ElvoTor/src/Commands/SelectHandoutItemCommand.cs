@@ -1,10 +1,7 @@
 using ElvoTor.DataModel;
 using ElvoTor.Managers.Views.Commands.Base;
-using ElvoTor.Parameters.BackgroundLogins;
 using ElvoTor.Types.HandOutIn;
 using System.Security;
-using ElvoTor.Configuration;
-using ElvoTor.Messages.BackgroundLogin;
 using ElvoTor.Messages.HandOuts;
 using ElvoTor.Messages.HandIns;
 using ElvoTor.DataModel.SubModel.Person;

@@ -1,5 +1,4 @@
 using ElvoTor.Managers.Messages.DataModel;
-using ElvoTor.Types.Auth;
 
 namespace ElvoTor.Messages.AuditTrails
 {
