@@ -137,63 +137,6 @@ namespace ElvoTor.Actions
             }
             return controllerStatus;
         }
-        public async Task<List<WallPDStatus>> GetWallPDsStatusAsync()
-        {
-            List<WallPDStatus> result = new List<WallPDStatus>();
-            await semaphore.WaitAsync();
-            try
-            {
-                LogManager.LogRemote(LanguageManager[LanguageResources.RemoteController_GettingStatus]);
-
-                MessageManager.Send<ElvoTor.Messages.Remote.PauseConnectionStatusTimerRequestMessage>(new ElvoTor.Messages.Remote.PauseConnectionStatusTimerRequestMessage());
-                ServiceLocator.Current.GetService<Managers.Notifications.Interfaces.INotificationsManager>().Stop();
-
-                IProgressViewActions progressActions = ServiceLocator.Current.GetService<IProgressViewActions>();
-                progressActions.ShowProgressView(ViewProgressTaskIDs.GettingControllerInformation, LanguageManager[LanguageResources.ControllerConnectionStatus_GetStatusInProgress_Title], false, null, null, true);
-                result.Clear();
-
-                Controller controller = ContextContainer.SystemContext.CurrentSystem.Controller;
-                List<WallPD> wallPDs = _ConfigurationService.GetWallPDs(controller.IdController);
-                foreach (WallPD wallPD in wallPDs)
-                {
-                    RESTControllerMaintenance remote = new RESTControllerMaintenance();
-                    RestResult<ControllerStatus> restResult = await remote.GetWallPDStatusAsync(wallPD.WallPDAddress);
-                    if (restResult.Success)
-                    {
-                        WallPDStatus wallPDStatus = new WallPDStatus();
-                        wallPDStatus.WallPD = wallPD;
-                        wallPDStatus.ControllerStatus = restResult.Data;
-                        result.Add(wallPDStatus);
-
-                    }
-                    else
-                    {
-                        if (restResult.RestError.Message.Contains("401 (Unauthorized)"))
-                        {
-                            LogManager.LogRemote($"{LanguageManager[LanguageResources.Error_Message]}: {ActionsUtils.GetErrorMessage(restResult.RestError)}.");
-                            await ActionsUtils.ConfigureControllerAccessTokenAsync(remote.ControllerAddress);
-                        }
-                        else
-                        {
-                            LogManager.LogRemote($"{LanguageManager[LanguageResources.Error_Message]}: {ActionsUtils.GetErrorMessage(restResult.RestError)}.");
-                        }
-                    }
-                }
-                progressActions.CloseProgressView(ViewProgressTaskIDs.GettingControllerInformation);
-                MessageManager.Send<ElvoTor.Messages.Remote.ResumeConnectionStatusTimerRequestMessage>(new ElvoTor.Messages.Remote.ResumeConnectionStatusTimerRequestMessage());
-
-                ServiceLocator.Current.GetService<Managers.Notifications.Interfaces.INotificationsManager>().Start();
-            }
-            catch (OperationCanceledException)
-            {
-
-            }
-            finally
-            {
-                semaphore.Release();
-            }
-            return result;
-        }
         public async Task<bool> SetAvailableWallPDsAsync()
         {
             bool result = false;
@@ -279,82 +222,6 @@ namespace ElvoTor.Actions
 
             return result;
         }
-        /// <summary>
-        /// Sends jobs to controller
-        /// </summary>
-        /// <returns></returns>
-        public async Task<bool> SendJobsToControllerAsync(System.Collections.ObjectModel.ObservableCollection<Job> summarizedJobs, bool showMessage = true)
-        {
-            bool result = false;
-
-            await semaphore.WaitAsync();
-            try
-            {
-                LogManager.LogRemote(LanguageManager[LanguageResources.RemoteController_SendingJobsToController]);
-                IProgressViewActions progressActions = ServiceLocator.Current.GetService<IProgressViewActions>();
-                progressActions.ShowProgressView(ViewProgressTaskIDs.SendJobsToController, LanguageManager[LanguageResources.RemoteController_SendingJobsToController], false, null, null, true);
-
-                IConfigurationService configurationService = ServiceLocator.Current.GetService<IConfigurationService>();
-                List<Job> recordedJobs = configurationService.GetRecordJobs(ContextContainer.SystemContext.CurrentSystem.Controller.IdController);
-                Controller controller = ContextContainer.SystemContext.CurrentSystem.Controller;
-                summarizedJobs = ActionsUtils.WorkJobsFromLocalToController(summarizedJobs, recordedJobs);
-
-
-                List<Job> localEditedJobs = ActionsUtils.GetLocalEditedJobs(summarizedJobs, controller);
-                RESTControllerJobs remoteEdit = new RESTControllerJobs();
-                RestResult<List<Job>> restEditResult = await remoteEdit.EditJobsFromLocalAsync(localEditedJobs);
-                if (restEditResult.Success)
-                {
-                    result = true;
-                    foreach (Job job in localEditedJobs)
-                    {
-                        configurationService.UpdateJobEditField(job, job.IdJob, controller.IdController);
-                        ElvoTor.Managers.LogManager.LogFull(ElvoTor.Managers.LogMessages.JobSingleton.GetJobDescription(job, ElvoTor.Context.ProgramContext.Current.System.CurrentSystem.CliqExpression, ElvoTor.Context.ProgramContext.Current.Programmer.LoggedUser, ElvoTor.Resources.LanguageManager.LoggedUserLanguage));
-                    }
-                }
-
-                List<Job> localNewJobs = ActionsUtils.GetLocalNewJobs(summarizedJobs, recordedJobs);
-                RESTControllerJobs remoteAdd = new RESTControllerJobs();
-                RestResult<List<Job>> restResult = await remoteAdd.AddJobsFromLocalAsync(localNewJobs);
-                if (restResult.Success)
-                {
-                    result = true;
-                    // Update remote ids
-                    RestResult<List<Tuple<int, int>>> remoteIDsResult = await remoteAdd.GetJobsRemoteIDs();
-                    if (remoteIDsResult.Success)
-                    {
-                        List<Tuple<int, int>> remoteIDs = remoteIDsResult.Data;
-                        foreach (Tuple<int, int> remoteID in remoteIDs)
-                        {
-                            configurationService.UpdateJobRemoteIDAndEditionByLocalID(remoteID.Item1, remoteID.Item2, controller.IdController);
-                            ElvoTor.Managers.LogManager.LogFull(ElvoTor.Managers.LogMessages.JobSingleton.GetJobDescription(configurationService.GetJob(controller.IdController, remoteID.Item2), ElvoTor.Context.ProgramContext.Current.System.CurrentSystem.CliqExpression, ElvoTor.Context.ProgramContext.Current.Programmer.LoggedUser, ElvoTor.Resources.LanguageManager.LoggedUserLanguage));
-                        }
-                    }
-                    else
-                    {
-                        result = false;
-                    }
-
-                }
-                else
-                {
-                    result = false;
-                    LogManager.LogRemote($"{LanguageManager[LanguageResources.Error_Message]}: {ActionsUtils.GetErrorMessage(restResult.RestError)}.");
-                }
-
-                progressActions.CloseProgressView(ViewProgressTaskIDs.SendJobsToController);
-            }
-            catch (Exception ex)
-            {
-                result = false;
-            }
-            finally
-            {
-                semaphore.Release();
-                MessageManager.Send(new JobsUpdatedMessage());
-            }
-            return result;
-        }
 
 
         /// <summary>
@@ -407,53 +274,6 @@ namespace ElvoTor.Actions
             }
         }
 
-        public async Task<List<int>> DeleteJobsFromControllerAsync(List<int> jobIds)
-        {
-            List<int> result = new List<int>();
-
-            await semaphore.WaitAsync();
-            try
-            {
-                LogManager.LogRemote(LanguageManager[LanguageResources.RemoteController_SendingJobsToController]);
-                IProgressViewActions progressActions = ServiceLocator.Current.GetService<IProgressViewActions>();
-                progressActions.ShowProgressView(ViewProgressTaskIDs.SendJobsToController, LanguageManager[LanguageResources.RemoteController_SendingJobsToController], false, null, null, true);
-
-                IConfigurationService configurationService = ServiceLocator.Current.GetService<IConfigurationService>();
-                Controller controller = ContextContainer.SystemContext.CurrentSystem.Controller;
-
-                List<Job> jobsToDelete = ActionsUtils.GetLocalJobsToDelete(jobIds);
-
-                if (jobsToDelete.Count > 0)
-                {
-                    RESTControllerJobs remoteDelete = new RESTControllerJobs();
-                    RestResult<List<Job>> restEditResult = await remoteDelete.DeleteJobsFromLocalAsync(jobsToDelete);
-                    if (restEditResult.Success)
-                    {
-                        result = jobIds;
-
-                    }
-                    else
-                    {
-                        result = new List<int>();
-                        LogManager.LogRemote($"{LanguageManager[LanguageResources.Error_Message]}: {ActionsUtils.GetErrorMessage(restEditResult.RestError)}.");
-
-                    }
-                }
-
-                progressActions.CloseProgressView(ViewProgressTaskIDs.SendJobsToController);
-            }
-            catch (OperationCanceledException)
-            {
-
-            }
-            finally
-            {
-                semaphore.Release();
-                MessageManager.Send(new JobsUpdatedMessage());
-
-            }
-            return result;
-        }
 
         /// <summary>
         /// Receives jobs from the controller
@@ -1316,43 +1136,6 @@ namespace ElvoTor.Actions
 
         }
 
-        /// <summary>
-        /// Gets controller logs
-        /// </summary>
-        /// <returns></returns>
-        public async void GetControllerLogs()
-        {
-            try
-            {
-                LogManager.LogRemote(LanguageManager[LanguageResources.RemoteController_GettingControllerLogs]);
-                IProgressViewActions progressActions = ServiceLocator.Current.GetService<IProgressViewActions>();
-                progressActions.ShowProgressView(ViewProgressTaskIDs.GetControllerLogs, LanguageManager[LanguageResources.RemoteController_GettingControllerLogs], false, null, null, true);
-
-                RESTControllerMaintenance remote = new RESTControllerMaintenance();
-                RestResult<List<List<string>>> restResult = await remote.GetControllerLogs();
-                if (restResult.Success && restResult.Data != null)
-                {
-                    List<List<string>> lstLines = restResult.Data;
-                    foreach(List<string> lines in lstLines)
-                    {
-                        foreach (string line in lines)
-                        {
-                            LogManager.LogFull(line);
-                        }
-                    }
-                }
-                else
-                {
-                    LogManager.LogRemote($"{LanguageManager[LanguageResources.Error_Message]}: {ActionsUtils.GetErrorMessage(restResult.RestError)}.");
-                }
-
-                progressActions.CloseProgressView(ViewProgressTaskIDs.GetControllerLogs);
-            }
-            catch (Exception ex)
-            {
-
-            }
-        }
 
 
         /// <summary>

@@ -171,7 +171,7 @@ namespace ElvoTor.Actions
                     int currentProgressIndex = 0;
                         string itemInformation = LanguageManager["IDS_UPDATE_CYLINDERS_PROGRESS_INFORMATION_R0_R1"];
                         var itemInformationFormatted = string.Format(itemInformation, currentProgressIndex, listCylinder.Count);
-                        this.cc99b4a0b09aa911801104db3929fd3f9.SetProgressViewTextAndProgressBarData(
+                        this.ProgressViewActions.SetProgressViewTextAndProgressBarData(
                             ViewProgressTaskIDs.UpdateCylinderGroup, itemInformationFormatted, 0,
                             listCylinder.Count,
                             currentProgressIndex);
@@ -188,7 +188,7 @@ namespace ElvoTor.Actions
                     {
                         currentProgressIndex++;
                         itemInformationFormatted = string.Format(itemInformation, currentProgressIndex, listCylinder.Count);
-                        this.cc99b4a0b09aa911801104db3929fd3f9.SetProgressViewTextAndProgressBarData(
+                        this.ProgressViewActions.SetProgressViewTextAndProgressBarData(
                             ViewProgressTaskIDs.UpdateCylinderGroup, itemInformationFormatted, 0,
                             listCylinder.Count,
                             currentProgressIndex);
@@ -222,7 +222,7 @@ namespace ElvoTor.Actions
 
                             var accessCount = accessesSystemList.Count;
                             // Progress View
-                            this.cc99b4a0b09aa911801104db3929fd3f9.SetProgressViewText(ViewProgressTaskIDs.UpdateCylinder,
+                            this.ProgressViewActions.SetProgressViewText(ViewProgressTaskIDs.UpdateCylinder,
                                 LanguageManager["IDS_READ_CYLINDERS_PROGRESS_INFORMATION_PROGRAMMING_DEVICE_USERS"], string.Empty);
 
                             for (int accessIndex = 0; accessIndex < accessCount; accessIndex++)
@@ -281,7 +281,7 @@ namespace ElvoTor.Actions
                         if (oldCylinderGroup.ID != 0)
                         {
                             // Progress View
-                            this.cc99b4a0b09aa911801104db3929fd3f9.SetProgressViewText(ViewProgressTaskIDs.UpdateCylinder,
+                            this.ProgressViewActions.SetProgressViewText(ViewProgressTaskIDs.UpdateCylinder,
                                 LanguageManager["IDS_READ_CYLINDERS_PROGRESS_INFORMATION_PROGRAMMING_DEVICE_USERS"], string.Empty);
 
                             var accessesSystemList = accessService.GetAccessesBySystem(ProgramContext.Current.System.CurrentSystem.ID);
@@ -367,13 +367,13 @@ namespace ElvoTor.Actions
                 cylindersService.Reset(cylinder.IDSystem, false);
 
                 // Progress View
-                this.cc99b4a0b09aa911801104db3929fd3f9.CloseViewProgress(ViewProgressTaskIDs.UpdateCylinder);
+                this.ProgressViewActions.CloseViewProgress(ViewProgressTaskIDs.UpdateCylinder);
             }
             catch (Exception ex)
             {
                 // Any failure, including a rollback, is reported through the progress view for the
                 // UpdateCylinder task.
-                this.cc99b4a0b09aa911801104db3929fd3f9.ThrowProgressException(ViewProgressTaskIDs.UpdateCylinder, ex);
+                this.ProgressViewActions.ThrowProgressException(ViewProgressTaskIDs.UpdateCylinder, ex);
             }
         }
     }

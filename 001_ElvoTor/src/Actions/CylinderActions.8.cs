@@ -69,7 +69,7 @@ namespace ElvoTor.Actions
         /// IDs, and the update message is sent last. On any exception only the UpdateCylinder
         /// progress view is closed. The error is not logged or rethrown.
         /// </summary>
-        private void UpdateCylinder(Cylinder cylinder, bool refreshDeviceIfKeyIsInside = false, bool generateEvent = false)
+        private void updateCylinder(Cylinder cylinder, bool refreshDeviceIfKeyIsInside = false, bool generateEvent = false)
         {
             try
             {
@@ -103,7 +103,7 @@ namespace ElvoTor.Actions
                     ServiceLocator.Current.GetService<IEventActions>().GenerateCylinderStatusChangeEvent(cylinder, DateTime.Now, ProgramContext.Current.Authentication.AuthenticatedCKey, "");
                 }
 
-                cc99b4a0b09aa911801104db3929fd3f9.ShowProgressView(ViewProgressTaskIDs.UpdateCylinder, Language.CurrentLanguage.Locks_Updating_Title,
+                ProgressViewActions.ShowProgressView(ViewProgressTaskIDs.UpdateCylinder, Language.CurrentLanguage.Locks_Updating_Title,
                     false, Language.CurrentLanguage.Locks_UpdatingMessage, delegate
                     {
                     }, true);
@@ -119,7 +119,7 @@ namespace ElvoTor.Actions
             }
             catch (Exception ex)
             {
-                cc99b4a0b09aa911801104db3929fd3f9.CloseViewProgress(ViewProgressTaskIDs.UpdateCylinder);
+                ProgressViewActions.CloseViewProgress(ViewProgressTaskIDs.UpdateCylinder);
             }
         }
         #endregion
@@ -150,13 +150,13 @@ namespace ElvoTor.Actions
 
                 var accesses = accessesService.GetAccessesBySystem(ProgramContext.Current.System.CurrentSystem.ID);
                 var accessesCount = accesses.Count;
-                cc99b4a0b09aa911801104db3929fd3f9.SetProgressViewProgressBarData(ViewProgressTaskIDs.CopyCylinderAuthorizations, 0, accessesCount, 0);
+                ProgressViewActions.SetProgressViewProgressBarData(ViewProgressTaskIDs.CopyCylinderAuthorizations, 0, accessesCount, 0);
                 var progressViewString = "{0}: {1}/{2}";
 
 
                 for (int i = 0; i < accessesCount; i++)
                 {
-                    cc99b4a0b09aa911801104db3929fd3f9.SetProgressViewText(ViewProgressTaskIDs.CopyCylinderAuthorizations, string.Format(progressViewString, Language.CurrentLanguage.Locks_Authorizations_Title, i, accessesCount), "");
+                    ProgressViewActions.SetProgressViewText(ViewProgressTaskIDs.CopyCylinderAuthorizations, string.Format(progressViewString, Language.CurrentLanguage.Locks_Authorizations_Title, i, accessesCount), "");
 
                     var access = accesses[i];
                     if (access.ID.KeyType == AccessesKeyType.KeyLine)

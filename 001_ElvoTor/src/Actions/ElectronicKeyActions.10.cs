@@ -53,7 +53,7 @@ namespace ElvoTor.Actions
 				// all share this one transaction.
 				using (TransactionScope scope = DatabaseManager.GenerateTransactionScope())
 				{
-					cc99b4a0b09aa911801104db3929fd3f9.SetProgressViewText(ViewProgressTaskIDs.SetElectronicKeyAsBroken, LanguageManager[LLK.ACTIONS_ELECTRONICKEYACTIONS_SETELECTRONICKEYASBROKEN_TASK_SETTINGKEYASBROKEN], string.Empty);
+					ProgressViewActions.SetProgressViewText(ViewProgressTaskIDs.SetElectronicKeyAsBroken, LanguageManager[LLK.ACTIONS_ELECTRONICKEYACTIONS_SETELECTRONICKEYASBROKEN_TASK_SETTINGKEYASBROKEN], string.Empty);
 					// Set key as broken.
 					IStatusChangedActions statusChangedActions = ServiceLocator.Current.GetService<IStatusChangedActions>();
 					// The status change is recorded before the key's own Status is set, and both
@@ -75,7 +75,7 @@ namespace ElvoTor.Actions
 					// When a key can be updated, update to borken.
 					if (borkenElectronicKey != null && issueNewElectronicKey && forceElectronicKeyToBroken)
 					{
-						cc99b4a0b09aa911801104db3929fd3f9.SetProgressViewText(ViewProgressTaskIDs.SetElectronicKeyAsBroken, LanguageManager[LLK.ACTIONS_ELECTRONICKEYACTIONS_SETELECTRONICKEYASBROKEN_TASK_UPDATINGELECTRONICKEY], string.Empty);
+						ProgressViewActions.SetProgressViewText(ViewProgressTaskIDs.SetElectronicKeyAsBroken, LanguageManager[LLK.ACTIONS_ELECTRONICKEYACTIONS_SETELECTRONICKEYASBROKEN_TASK_UPDATINGELECTRONICKEY], string.Empty);
 
 						// Aquire key.
 						IAuthenticationActions authenticationActions = ServiceLocator.Current.GetService<IAuthenticationActions>();
@@ -133,7 +133,7 @@ namespace ElvoTor.Actions
 
 						if (updateSchedule)
 						{
-							cc99b4a0b09aa911801104db3929fd3f9.SetProgressViewText(ViewProgressTaskIDs.SetElectronicKeyAsBroken, LanguageManager[LLK.ACTIONS_ELECTRONICKEYACTIONS_SETELECTRONICKEYASBROKEN_TASK_UPDATINGSCHEDULEELECTRONICKEY], string.Empty);
+							ProgressViewActions.SetProgressViewText(ViewProgressTaskIDs.SetElectronicKeyAsBroken, LanguageManager[LLK.ACTIONS_ELECTRONICKEYACTIONS_SETELECTRONICKEYASBROKEN_TASK_UPDATINGSCHEDULEELECTRONICKEY], string.Empty);
 							// When the schedules cannot be cloned, the user is informed and the
 							// schedule part is skipped, but the rest of the broken-key handling
 							// still goes on.
@@ -320,13 +320,13 @@ namespace ElvoTor.Actions
                 // The error dialog is shown before the progress exception is raised. The progress
                 // view is closed both here and again in finally.
                 MessageDialogManager.ShowError(LanguageManager[LLK.ACTIONS_ELECTRONICKEYACTIONS_NOTBROKEN]);
-                cc99b4a0b09aa911801104db3929fd3f9.ThrowProgressException(ViewProgressTaskIDs.SetElectronicKeyAsBroken, ex);
-                cc99b4a0b09aa911801104db3929fd3f9.CloseViewProgress(ViewProgressTaskIDs.SetElectronicKeyAsBroken);
+                ProgressViewActions.ThrowProgressException(ViewProgressTaskIDs.SetElectronicKeyAsBroken, ex);
+                ProgressViewActions.CloseViewProgress(ViewProgressTaskIDs.SetElectronicKeyAsBroken);
 				return;
 			}
 			finally
 			{
-				cc99b4a0b09aa911801104db3929fd3f9.CloseViewProgress(ViewProgressTaskIDs.SetElectronicKeyAsBroken);
+				ProgressViewActions.CloseViewProgress(ViewProgressTaskIDs.SetElectronicKeyAsBroken);
 			}
 		}
 
@@ -345,7 +345,7 @@ namespace ElvoTor.Actions
 			IElectronicKeysService electronicKeyService = ServiceLocator.Current.GetService<IElectronicKeysService>();
 			try
 			{
-				cc99b4a0b09aa911801104db3929fd3f9.SetProgressViewText(ViewProgressTaskIDs.CopyElectronicKey, LanguageManager[LLK.ACTIONS_ELECTRONICKEYACTIONS_TASK_RETREIVINGKEYDATA], string.Empty);
+				ProgressViewActions.SetProgressViewText(ViewProgressTaskIDs.CopyElectronicKey, LanguageManager[LLK.ACTIONS_ELECTRONICKEYACTIONS_TASK_RETREIVINGKEYDATA], string.Empty);
 				// The whole copy runs in one transaction. Writes to the key happen inside it and
 				// are not rolled back if a later step fails.
 				using (TransactionScope scope = DatabaseManager.GenerateTransactionScope())
@@ -424,13 +424,13 @@ namespace ElvoTor.Actions
 			}
 			catch (Exception ex)
 			{
-				cc99b4a0b09aa911801104db3929fd3f9.ThrowProgressException(ViewProgressTaskIDs.CopyElectronicKey, ex);
-				cc99b4a0b09aa911801104db3929fd3f9.CloseViewProgress(ViewProgressTaskIDs.CopyElectronicKey);
+				ProgressViewActions.ThrowProgressException(ViewProgressTaskIDs.CopyElectronicKey, ex);
+				ProgressViewActions.CloseViewProgress(ViewProgressTaskIDs.CopyElectronicKey);
 				return;
 			}
 			finally
 			{
-				cc99b4a0b09aa911801104db3929fd3f9.CloseViewProgress(ViewProgressTaskIDs.CopyElectronicKey);
+				ProgressViewActions.CloseViewProgress(ViewProgressTaskIDs.CopyElectronicKey);
 			}
 		}
 	}

@@ -189,7 +189,7 @@ namespace ElvoTor.Actions
                 // lambda captures the copy flags, the new key and the notes as they are at this
                 // point. The copyKeyHolder flag is not passed and is applied separately after the
                 // confirmation dialog.
-                cc99b4a0b09aa911801104db3929fd3f9.ShowProgressView(ViewProgressTaskIDs.SetElectronicKeyAsBroken, LanguageManager[E.l211502616fab9e1f02898992aa0b7485.l86eee247d584c4c0c655fc77911973aa()], false,
+                ProgressViewActions.ShowProgressView(ViewProgressTaskIDs.SetElectronicKeyAsBroken, LanguageManager[E.l211502616fab9e1f02898992aa0b7485.l86eee247d584c4c0c655fc77911973aa()], false,
                     LanguageManager[E.l211502616fab9e1f02898992aa0b7485.l6eaa0df2b047fc9179ed764df53996eb()],
                     () => SetElectronicKeyAsBroken(electronicKey, electronicKeyNew, copyAccesses, copyValidity, copySchedule, newKeyInserted, notesParameter),
                     true);

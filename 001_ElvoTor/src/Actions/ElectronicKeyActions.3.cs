@@ -40,7 +40,6 @@ namespace ElvoTor.Actions
 
         #region Private Properties
 
-        private IProgressViewActions ProgressViewActions { get; }
 
         #endregion
 

@@ -336,7 +336,7 @@ namespace ElvoTor.Actions
                 // same session with the key.
                 using (CLIQAPICommunicationTransaction transaction = new CLIQAPICommunicationTransaction())
                 {
-                    cc99b4a0b09aa911801104db3929fd3f9.ShowProgressView(ElvoTor.UIModel.ViewProgressTasks.ViewProgressTaskIDs.ReadKeyAuditTrail, LanguageManager[ElvoTor.AllGemein.Resources.ExceptionMessages.ExceptionMessages.OPERATION_READ_KEY_AUDIT_TRAIL], true, LanguageManager[ElvoTor.AllGemein.Resources.ExceptionMessages.ExceptionMessages.INFO_READ_AUDIT_TRAIL], () =>
+                    ProgressViewActions.ShowProgressView(ElvoTor.UIModel.ViewProgressTasks.ViewProgressTaskIDs.ReadKeyAuditTrail, LanguageManager[ElvoTor.AllGemein.Resources.ExceptionMessages.ExceptionMessages.OPERATION_READ_KEY_AUDIT_TRAIL], true, LanguageManager[ElvoTor.AllGemein.Resources.ExceptionMessages.ExceptionMessages.INFO_READ_AUDIT_TRAIL], () =>
                     {
                         // With automatic audit trail on, a backup of the key is taken before
                         // reading. It is recorded as a BackupRestore job whose status is already

@@ -264,7 +264,7 @@ namespace ElvoTor.Actions
         private void SetCylindersLost(ElectronicKey electronicKey, ObservableCollection<KeyLostAffectedCylinderItem> affectedCylindersItems)
         {
             // Switches the bar to determinate mode, so the counter shown below matches the bar.
-            _progressViewActions.SetProgressViewBarMode(ViewProgressTaskIDs.SetElectronicKeyAsLost, true, false);
+            ProgressViewActions.SetProgressViewBarMode(ViewProgressTaskIDs.SetElectronicKeyAsLost, true, false);
 
             string progressText = LanguageManager[CLIQAPITooltipLangKeys.ElectronicKeysSetAsLost_ProcessCylinders_Progress_Text];
             int totalItems = affectedCylindersItems.Count;
@@ -272,15 +272,15 @@ namespace ElvoTor.Actions
             var lockchartAccessesElectronicKeyForCylinderEditModeTransition =
                 new LockchartAccessesElectronicKeyForCylinderEditModeTransition();
 
-            _progressViewActions.SetProgressViewText(ViewProgressTaskIDs.SetElectronicKeyAsLost,
+            ProgressViewActions.SetProgressViewText(ViewProgressTaskIDs.SetElectronicKeyAsLost,
                 string.Format(progressText, 0, totalItems), "");
-            _progressViewActions.SetProgressViewProgressBarData(ViewProgressTaskIDs.SetElectronicKeyAsLost, 0, totalItems, 0);
+            ProgressViewActions.SetProgressViewProgressBarData(ViewProgressTaskIDs.SetElectronicKeyAsLost, 0, totalItems, 0);
 
             for (int i = 0; i < totalItems; i++)
             {
                 KeyLostAffectedCylinderItem item = affectedCylindersItems[i];
 
-                _progressViewActions.SetProgressViewTextAndProgressBarData(ViewProgressTaskIDs.SetElectronicKeyAsLost,
+                ProgressViewActions.SetProgressViewTextAndProgressBarData(ViewProgressTaskIDs.SetElectronicKeyAsLost,
                     string.Format(progressText, i + 1, totalItems), 0, totalItems, i + 1);
 
                 bool success = lockchartAccessesElectronicKeyForCylinderEditModeTransition.Transition(item.Cylinder, electronicKey, item.CylinderSide, false);
@@ -296,7 +296,7 @@ namespace ElvoTor.Actions
         private void SetCylindersLostLOT(ElectronicKey electronicKey, ref ElectronicKey replacementKey,
             ObservableCollection<KeyLostAffectedCylinderItem> affectedCylindersItems)
         {
-            _progressViewActions.SetProgressViewBarMode(ViewProgressTaskIDs.SetElectronicKeyAsLost, true, false);
+            ProgressViewActions.SetProgressViewBarMode(ViewProgressTaskIDs.SetElectronicKeyAsLost, true, false);
 
             IEventActions eventActions = ServiceLocator.Current.GetService<IEventActions>();
 
@@ -323,9 +323,9 @@ namespace ElvoTor.Actions
             // from totalLotKeysAdded.
             replacementKey.LOTCurrentSize = 0;
 
-            _progressViewActions.SetProgressViewText(ViewProgressTaskIDs.SetElectronicKeyAsLost,
+            ProgressViewActions.SetProgressViewText(ViewProgressTaskIDs.SetElectronicKeyAsLost,
                 string.Format(progressText, 0, totalCylindersNewLOT), "");
-            _progressViewActions.SetProgressViewProgressBarData(ViewProgressTaskIDs.SetElectronicKeyAsLost, 0, totalCylindersNewLOT, 0);
+            ProgressViewActions.SetProgressViewProgressBarData(ViewProgressTaskIDs.SetElectronicKeyAsLost, 0, totalCylindersNewLOT, 0);
 
             // Group and key accesses are loaded once, outside the loop. Each one is read per
             // cylinder side through the cylinder's AccessesIndex.
@@ -334,7 +334,7 @@ namespace ElvoTor.Actions
 
             for (int i = 0; i < affectedCylindersItems.Count; i++)
             {
-                _progressViewActions.SetProgressViewTextAndProgressBarData(ViewProgressTaskIDs.SetElectronicKeyAsLost,
+                ProgressViewActions.SetProgressViewTextAndProgressBarData(ViewProgressTaskIDs.SetElectronicKeyAsLost,
                     string.Format(progressText, i + 1, totalCylindersNewLOT), 0, totalCylindersNewLOT, i + 1);
 
                 AccessType keyGroupAccess = keyGroupAccesses.GetAccess(affectedCylindersItems[i].Cylinder.AccessesIndex, affectedCylindersItems[i].CylinderSide);
@@ -660,13 +660,13 @@ namespace ElvoTor.Actions
                 // Faz o add de cada cilindro no LOAL da chave física
                 if (additionalTasks > 0)
                 {
-                    _progressViewActions.SetProgressViewBarMode(progressTaskID, true, false);
-                    _progressViewActions.SetProgressViewTextAndProgressBarData(progressTaskID, string.Format(cylinderAddedText, 0, additionalTasks), 0, additionalTasks, 0);
+                    ProgressViewActions.SetProgressViewBarMode(progressTaskID, true, false);
+                    ProgressViewActions.SetProgressViewTextAndProgressBarData(progressTaskID, string.Format(cylinderAddedText, 0, additionalTasks), 0, additionalTasks, 0);
                 }
 
                 for (int i = 0; i < additionalTasks; i++)
                 {
-                    _progressViewActions.SetProgressViewTextAndProgressBarData(progressTaskID, string.Format(cylinderAddedText, (i + 1).ToString(), additionalTasks), 0, additionalTasks, i + 1);
+                    ProgressViewActions.SetProgressViewTextAndProgressBarData(progressTaskID, string.Format(cylinderAddedText, (i + 1).ToString(), additionalTasks), 0, additionalTasks, i + 1);
 
                     LOALListItem subItem = accessedCylinders[i];
 

@@ -261,7 +261,7 @@ namespace ElvoTor.Actions
                     });
 
                 // Mostrar ventana de progreso
-                cc99b4a0b09aa911801104db3929fd3f9.SetProgressViewBarMode(
+                ProgressViewActions.SetProgressViewBarMode(
                     ViewProgressTaskIDs.ReadKeyAuditTrail, true, true);
 
                 // Leer trazabilidad de llave electrónica
@@ -271,7 +271,7 @@ namespace ElvoTor.Actions
                         {
                             // The read calls this callback repeatedly, and returning true asks it
                             // to stop.
-                            if (cc99b4a0b09aa911801104db3929fd3f9.IsCancelRequested(ViewProgressTaskIDs.ReadKeyAuditTrail))
+                            if (ProgressViewActions.IsCancelRequested(ViewProgressTaskIDs.ReadKeyAuditTrail))
                             {
                                 return true;
                             }
@@ -282,7 +282,7 @@ namespace ElvoTor.Actions
                 // Si se ha cancelado, salir
                 if (auditTrailEvents == null)
                 {
-                    if (cc99b4a0b09aa911801104db3929fd3f9.IsCancelRequested(ViewProgressTaskIDs.ReadKeyAuditTrail))
+                    if (ProgressViewActions.IsCancelRequested(ViewProgressTaskIDs.ReadKeyAuditTrail))
                     {
                         MessageDialogManager.ShowInformation(
                             LanguageManager[LanguageResourcesIDs.ReadKeyAuditTrailCancelledMessage]);
@@ -297,9 +297,9 @@ namespace ElvoTor.Actions
                 int auditTrailEventsCount = keyAuditTrailItems.Count;
                 // The bar switches from indeterminate to determinate once the number of events to
                 // save is known.
-                cc99b4a0b09aa911801104db3929fd3f9.SetProgressViewBarMode(
+                ProgressViewActions.SetProgressViewBarMode(
                     ViewProgressTaskIDs.ReadKeyAuditTrail, true, false);
-                cc99b4a0b09aa911801104db3929fd3f9.SetProgressViewProgressBarData(
+                ProgressViewActions.SetProgressViewProgressBarData(
                     ViewProgressTaskIDs.ReadKeyAuditTrail, 1, auditTrailEventsCount, 0);
 
                 string savingAuditTrailEventProgressMessage =
@@ -320,11 +320,11 @@ namespace ElvoTor.Actions
                         // This throws OperationCanceledException when cancel is requested. That
                         // exception is handled by the first catch, and the transaction is rolled
                         // back.
-                        cc99b4a0b09aa911801104db3929fd3f9.CancelIfNeeded(ViewProgressTaskIDs.ReadKeyAuditTrail);
+                        ProgressViewActions.CancelIfNeeded(ViewProgressTaskIDs.ReadKeyAuditTrail);
 
                         // The progress count is 1-based, so the text reads "1 of N" through "N of
                         // N".
-                        cc99b4a0b09aa911801104db3929fd3f9.SetProgressViewTextAndProgressBarData(
+                        ProgressViewActions.SetProgressViewTextAndProgressBarData(
                             ViewProgressTaskIDs.ReadKeyAuditTrail,
                             string.Format(savingAuditTrailEventProgressMessage, (a + 1).ToString(), auditTrailEventsCount.ToString()),
                             1, auditTrailEventsCount, a + 1);
@@ -353,14 +353,14 @@ namespace ElvoTor.Actions
             {
                 MessageDialogManager.ShowInformation(
                     LanguageManager[LanguageResourcesIDs.ReadKeyAuditTrailCancelledMessage]);
-                cc99b4a0b09aa911801104db3929fd3f9.CloseViewProgress(ViewProgressTaskIDs.ReadKeyAuditTrail);
+                ProgressViewActions.CloseViewProgress(ViewProgressTaskIDs.ReadKeyAuditTrail);
             }
             catch (Exception Ex)
             {
                 LogManager.LogException(Ex);
                 MessageDialogManager.ShowError(
                     LanguageManager[LanguageResourcesIDs.ReadKeyAuditTrailErrorMessage]);
-                cc99b4a0b09aa911801104db3929fd3f9.CloseViewProgress(ViewProgressTaskIDs.ReadKeyAuditTrail);
+                ProgressViewActions.CloseViewProgress(ViewProgressTaskIDs.ReadKeyAuditTrail);
             }
             finally
             {
@@ -373,7 +373,7 @@ namespace ElvoTor.Actions
                     });
 
                 // Cerrar ventana de progreso
-                cc99b4a0b09aa911801104db3929fd3f9.CloseViewProgress(ViewProgressTaskIDs.ReadKeyAuditTrail);
+                ProgressViewActions.CloseViewProgress(ViewProgressTaskIDs.ReadKeyAuditTrail);
             }
         }
 
@@ -418,7 +418,7 @@ namespace ElvoTor.Actions
                 keyAuditTrailItem.IDCylinder = 0;
 
                 CKey ckey =
-                    c75978125a5dc0529d21dd93139331bec.GetCKeyByCLIQOIdentity(
+                    CKeysService.GetCKeyByCLIQOIdentity(
                         electronicKey.IDSystem,
                         auditTrailEvent.Group,
                         auditTrailEvent.UID);
@@ -458,7 +458,7 @@ namespace ElvoTor.Actions
                 keyAuditTrailItem.IDCylinder = 0;
 
                 RemotePD remotePD =
-                    c1a7cab33f12f4f88224bdf183439a0db.GetRemotePDByGRUID(
+                    RemotePDsService.GetRemotePDByGRUID(
                         electronicKey.IDSystem,
                         auditTrailEvent.Group,
                         auditTrailEvent.UID);
@@ -475,7 +475,7 @@ namespace ElvoTor.Actions
                 keyAuditTrailItem.IDCKey = 0;
                 keyAuditTrailItem.IDRemotePD = 0;
                 Cylinder cylinder =
-                    c0345d2ca1c2419a6ffb3a66559cc1425.GetCylinderByCLIQIdentity(
+                    CylindersService.GetCylinderByCLIQIdentity(
                         electronicKey.IDSystem,
                         auditTrailEvent.Group,
                         auditTrailEvent.UID);
@@ -501,7 +501,7 @@ namespace ElvoTor.Actions
         private void CopyElectronicKeyInformation(ElectronicKey electronicKeyOriginal,
             ElectronicKey electronicKeyNew)
         {
-            cc99b4a0b09aa911801104db3929fd3f9.SetProgressViewText(
+            ProgressViewActions.SetProgressViewText(
                 ViewProgressTaskIDs.CopyElectronicKey,
                 LanguageManager[LanguageResourcesIDs.WritingElectronicKeyInformation],
                 "");

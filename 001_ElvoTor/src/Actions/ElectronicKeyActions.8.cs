@@ -41,7 +41,6 @@ namespace ElvoTor.Actions
         /// <summary>
         /// The service is resolved again on every access rather than cached.
         /// </summary>
-        private IProgressViewActions progressViewActions => ServiceLocator.Current.GetService<IProgressViewActions>();
 
         /// <summary>
         /// Copies the source key's schedule into the destination model, authenticates the system
@@ -57,7 +56,7 @@ namespace ElvoTor.Actions
 
             if (isCopyKey == true)
             {
-                progressViewActions.SetProgressViewText(ViewProgressTaskIDs.CopyElectronicKey, LanguageManager[Resources.IDS_CopyKeyStatus005KeyScheduleInfoTransfer], "");
+                ProgressViewActions.SetProgressViewText(ViewProgressTaskIDs.CopyElectronicKey, LanguageManager[Resources.IDS_CopyKeyStatus005KeyScheduleInfoTransfer], "");
 
                 // When the firmware of either key cannot clone schedules, the user is told and no
                 // schedule is written. Authentication and the list-size refresh still run.

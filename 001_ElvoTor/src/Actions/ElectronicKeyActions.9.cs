@@ -35,7 +35,7 @@ namespace ElvoTor.Actions {
                 // Complete is reached, so any exception thrown further down also undoes the Lost
                 // status and the status history entry.
                 using (TransactionScope scope = DatabaseManager.GenerateTransactionScope()) {
-                    cc99b4a0b09aa911801104db3929fd3f9.SetProgressViewText(ElvoTor.UIModel.ViewProgressTasks.ViewProgressTaskIDs.SetElectronicKeyAsLost, LanguageManager[A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(1379861)], "");
+                    ProgressViewActions.SetProgressViewText(ElvoTor.UIModel.ViewProgressTasks.ViewProgressTaskIDs.SetElectronicKeyAsLost, LanguageManager[A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(1379861)], "");
                     // The status history entry is written before the key itself is updated, and
                     // both are in the same transaction, so they are committed together or not at
                     // all.
@@ -45,14 +45,14 @@ namespace ElvoTor.Actions {
                     keysService.UpdateElectronicKey(lostKey);
                     bool updateReplacementKey = false;
                     if (replacementKey != null) {
-                        cc3abb844b6f9982d4074cc836d0b77f2(lostKey, replacementKey);
+                        CopyElectronicKeyAuthorizations(lostKey, replacementKey);
                     }
                     // Copying validity only happens when the replacement key is physically
                     // written. Both the system key and indirect access to the key port must
                     // authenticate before anything is sent to the key, and a failure throws, which
                     // rolls back the whole operation.
                     if (replacementKey != null && writeToReplacementKey && copyValidity) {
-                        cc99b4a0b09aa911801104db3929fd3f9.SetProgressViewText(ElvoTor.UIModel.ViewProgressTasks.ViewProgressTaskIDs.SetElectronicKeyAsLost, LanguageManager[A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(1379191)], "");
+                        ProgressViewActions.SetProgressViewText(ElvoTor.UIModel.ViewProgressTasks.ViewProgressTaskIDs.SetElectronicKeyAsLost, LanguageManager[A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(1379191)], "");
                         IAuthenticationActions authentication = ServiceLocator.Current.GetService<IAuthenticationActions>();
                         if (authentication.AuthenticateCurrentCKey(CLIQAPIPDPort.SystemKey, false) != CLIQAPICKeyAuthenticationResult.Authenticated) {
                             throw new Exception(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(1378759));
@@ -85,7 +85,7 @@ namespace ElvoTor.Actions {
                             throw new Exception(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(1378806));
                         }
                         if (copySchedule) {
-                            cc99b4a0b09aa911801104db3929fd3f9.SetProgressViewText(ElvoTor.UIModel.ViewProgressTasks.ViewProgressTaskIDs.SetElectronicKeyAsLost, LanguageManager[A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(1379545)], "");
+                            ProgressViewActions.SetProgressViewText(ElvoTor.UIModel.ViewProgressTasks.ViewProgressTaskIDs.SetElectronicKeyAsLost, LanguageManager[A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(1379545)], "");
                             // If the firmware cannot clone the schedule, the user is told and the
                             // schedule write is skipped. The rest of the operation still goes
                             // ahead.
@@ -207,10 +207,10 @@ namespace ElvoTor.Actions {
                         // taken depends on whether the key is being written.
                         if (replacementKey.DeviceType == KeyDeviceType.DynamicKey) {
                             if (writeToReplacementKey) {
-                                c7d8ccea352a7d12dba28c3c25531455c(lostKey, replacementKey, ElvoTor.UIModel.ViewProgressTasks.ViewProgressTaskIDs.SetElectronicKeyAsLost);
+                                CopyDynamicKeyAuthorizations(lostKey, replacementKey, ElvoTor.UIModel.ViewProgressTasks.ViewProgressTaskIDs.SetElectronicKeyAsLost);
                             }
                             else {
-                                c2ab5f5eddabc065a3f2b58aac2a270f1(lostKey, replacementKey);
+                                CopyDynamicKeyInformation(lostKey, replacementKey);
                             }
                         }
                     }
@@ -220,10 +220,10 @@ namespace ElvoTor.Actions {
                         // replacement key is passed by ref and may be replaced, so it must be
                         // saved afterwards.
                         if (jobCarrier == JobCarrier.CKey) {
-                            c9b29daaca7a4d70af72228ded43abbd7(lostKey, lostCylindersParameter.KeyLostCylinderList);
+                            SetCylindersLost(lostKey, lostCylindersParameter.KeyLostCylinderList);
                         }
                         if (jobCarrier == JobCarrier.ElectronicKey) {
-                            c0d8612e8e85776e4b802683eba0e8bdb(lostKey, ref replacementKey, lostCylindersParameter.KeyLostCylinderList);
+                            SetCylindersLostLOT(lostKey, ref replacementKey, lostCylindersParameter.KeyLostCylinderList);
                             updateReplacementKey = true;
                         }
                     }
@@ -240,13 +240,13 @@ namespace ElvoTor.Actions {
                 // The user sees the error first. The exception is then passed to the progress
                 // view, and the view is closed.
                 MessageDialogManager.ShowError(LanguageManager[A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(1375259)]);
-                cc99b4a0b09aa911801104db3929fd3f9.ThrowProgressException(ElvoTor.UIModel.ViewProgressTasks.ViewProgressTaskIDs.SetElectronicKeyAsLost, ex);
-                cc99b4a0b09aa911801104db3929fd3f9.CloseViewProgress(ElvoTor.UIModel.ViewProgressTasks.ViewProgressTaskIDs.SetElectronicKeyAsLost);
+                ProgressViewActions.ThrowProgressException(ElvoTor.UIModel.ViewProgressTasks.ViewProgressTaskIDs.SetElectronicKeyAsLost, ex);
+                ProgressViewActions.CloseViewProgress(ElvoTor.UIModel.ViewProgressTasks.ViewProgressTaskIDs.SetElectronicKeyAsLost);
             }
             finally {
                 // The progress view is closed on every path, including success and the early
                 // return.
-                cc99b4a0b09aa911801104db3929fd3f9.CloseViewProgress(ElvoTor.UIModel.ViewProgressTasks.ViewProgressTaskIDs.SetElectronicKeyAsLost);
+                ProgressViewActions.CloseViewProgress(ElvoTor.UIModel.ViewProgressTasks.ViewProgressTaskIDs.SetElectronicKeyAsLost);
             }
         }
     }
