@@ -1,60 +1,29 @@
-using ElvoTor.CLIQApi.CKeys.Generator;
-using ElvoTor.CLIQApi.CLIQAPIItems;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.Context;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.Lists;
 using ElvoTor.DataModel.SubModel.Accesses;
 using ElvoTor.Languages;
-using ElvoTor.Managers.Actions.Interfaces;
 using ElvoTor.Managers.Database.Interfaces;
-using ElvoTor.Managers.Diagnostics;
-using ElvoTor.Managers.Parameters.Interfaces.Cylinders;
-using ElvoTor.Managers.Status.Interfaces;
-using ElvoTor.Managers.UI.MessageDialogs;
-using ElvoTor.Managers.UI.ProgressView;
-using ElvoTor.Managers.UI.Ribbon;
-using ElvoTor.Managers.UI.ViewWindowStrip;
-using ElvoTor.Managers.UI.Views;
 using ElvoTor.Messages.Cylinders;
 using ElvoTor.Messages.Lockchart;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Types.Accesses;
-using ElvoTor.Types.Actions;
 using ElvoTor.Types.CKeys;
 using ElvoTor.Types.Cylinders;
 using ElvoTor.Types.Jobs;
 using ElvoTor.Types.Keys;
 using ElvoTor.Types.Lockchart;
-using ElvoTor.Types.Ribbon;
 using ElvoTor.UIModel.KeyPersonAccesses;
 using ElvoTor.UIModel.ViewProgressTasks;
-using ElvoTor.UIModel.ViewWindowStripButtons;
-using ElvoTor.UIModel.Ribbon;
-using ElvoTor.UIModel.Ribbon.Buttons;
-using ElvoTor.UIModel.ViewPages.Views;
-using ElvoTor.UIModel.ViewPages.Views.DataGrids.Columns;
-using ElvoTor.UI.Windows.Cylinders;
-using ElvoTor.UI.Windows.ProgressView;
-using ElvoTor.UI.Windows.TileView.Info.Cylinders;
-using ElvoTor.UI.ViewPages.Views.Cylinders;
 using ElvoTor.Utils.Lockchart;
 using ElvoTor.Utils.LockchartAccesses;
-using ElvoTor.Utils.LockchartGraphicUnits.ElvoTor.UIModel.UIElementsPages.LocksPage.CylinderPage;
 using ElvoTor.Utils.Persons;
-using ElvoTor.Utils.SpecialWindows.CylinderHistoryWindow;
-using ElvoTor.Utils.ViewWindowStrip.Utils;
 using ElvoTor.Utils.DependencyInjection;
-using ElvoTor.UIModel.GroupedLists.CylinderGroups;
-using ElvoTor.UI.Windows.TileView.Info.Persons;
-using ElvoTor.UI.SpecialWindows.LockchartPage;
 using Telerik.Windows.Documents.Fixed.Model.Fonts;
 using System;
 using System.Linq;
 using System.Collections.ObjectModel;
-using ElvoTor.UI.Windows.Administration.Portal;
-using ElvoTor.DataModel.Responses;
-using ElvoTor.UI.Windows.Administration.Settings;
 using ElvoTor.Parameters.Cylinders;
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.Actions.Base;
@@ -100,7 +69,7 @@ namespace ElvoTor.Actions
         /// IDs, and the update message is sent last. On any exception only the UpdateCylinder
         /// progress view is closed. The error is not logged or rethrown.
         /// </summary>
-        private void UpdateCylinder(Cylinder cylinder, bool refreshDeviceIfKeyIsInside = false, bool generateEvent = false)
+        private void updateCylinder(Cylinder cylinder, bool refreshDeviceIfKeyIsInside = false, bool generateEvent = false)
         {
             try
             {
@@ -134,7 +103,7 @@ namespace ElvoTor.Actions
                     ServiceLocator.Current.GetService<IEventActions>().GenerateCylinderStatusChangeEvent(cylinder, DateTime.Now, ProgramContext.Current.Authentication.AuthenticatedCKey, "");
                 }
 
-                cc99b4a0b09aa911801104db3929fd3f9.ShowProgressView(ViewProgressTaskIDs.UpdateCylinder, Language.CurrentLanguage.Locks_Updating_Title,
+                ProgressViewActions.ShowProgressView(ViewProgressTaskIDs.UpdateCylinder, Language.CurrentLanguage.Locks_Updating_Title,
                     false, Language.CurrentLanguage.Locks_UpdatingMessage, delegate
                     {
                     }, true);
@@ -150,7 +119,7 @@ namespace ElvoTor.Actions
             }
             catch (Exception ex)
             {
-                cc99b4a0b09aa911801104db3929fd3f9.CloseViewProgress(ViewProgressTaskIDs.UpdateCylinder);
+                ProgressViewActions.CloseViewProgress(ViewProgressTaskIDs.UpdateCylinder);
             }
         }
         #endregion
@@ -181,13 +150,13 @@ namespace ElvoTor.Actions
 
                 var accesses = accessesService.GetAccessesBySystem(ProgramContext.Current.System.CurrentSystem.ID);
                 var accessesCount = accesses.Count;
-                cc99b4a0b09aa911801104db3929fd3f9.SetProgressViewProgressBarData(ViewProgressTaskIDs.CopyCylinderAuthorizations, 0, accessesCount, 0);
+                ProgressViewActions.SetProgressViewProgressBarData(ViewProgressTaskIDs.CopyCylinderAuthorizations, 0, accessesCount, 0);
                 var progressViewString = "{0}: {1}/{2}";
 
 
                 for (int i = 0; i < accessesCount; i++)
                 {
-                    cc99b4a0b09aa911801104db3929fd3f9.SetProgressViewText(ViewProgressTaskIDs.CopyCylinderAuthorizations, string.Format(progressViewString, Language.CurrentLanguage.Locks_Authorizations_Title, i, accessesCount), "");
+                    ProgressViewActions.SetProgressViewText(ViewProgressTaskIDs.CopyCylinderAuthorizations, string.Format(progressViewString, Language.CurrentLanguage.Locks_Authorizations_Title, i, accessesCount), "");
 
                     var access = accesses[i];
                     if (access.ID.KeyType == AccessesKeyType.KeyLine)
