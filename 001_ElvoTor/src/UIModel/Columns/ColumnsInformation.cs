@@ -31,7 +31,7 @@ namespace ElvoTor.UIModel.Columns
         }
 
         public ColumnsInformation(Columns field, string bindingPath, int width, string name, Type valueConverterType = null, bool visible = true, bool hideable = true, bool sortable = true)
-            : this(field, bindingPath, width, name, valueConverterType, null, !hideable, sortable, false, visible)
+            : this(field, bindingPath, width, name, valueConverterType, null, false, sortable, false, visible)
         {
         }
 

@@ -1,0 +1,16 @@
+using ElvoTor.DataModel.Lists.KeyList;
+
+namespace ElvoTor.UIModel.PersonKeyCylinder
+{
+    /// <summary>
+    /// A key that a person holds, as listed in the person's reports.
+    /// </summary>
+    public class PersonKeyItem
+    {
+        public int IDKey { get; set; }
+        public KeyListItemType ItemType { get; set; }
+        public string KeyName { get; set; }
+        public string KeyMarking { get; set; }
+        public string KeyAltMarking { get; set; }
+    }
+}
