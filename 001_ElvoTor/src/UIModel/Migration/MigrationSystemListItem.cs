@@ -1,0 +1,6 @@
+namespace ElvoTor.UIModel.Migration;
+
+public class MigrationSystemListItem
+{
+    public string SystemNumber { get; set; }
+}
