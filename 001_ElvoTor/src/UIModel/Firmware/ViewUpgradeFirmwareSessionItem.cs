@@ -1,4 +1,6 @@
 using ElvoTor.DataModel.CylinderFirmwareUpgrade;
+using ElvoTor.DataModel.SubModel;
+using ElvoTor.Types.Cylinders;
 
 namespace ElvoTor.UIModel.Firmware
 {
@@ -15,10 +17,10 @@ namespace ElvoTor.UIModel.Firmware
         public CylinderFirmwareUpgradeSessionItem SessionItem { get; private set; }
         public string CylinderName => SessionItem.Cylinder?.Name;
         public string CylinderMarking => SessionItem.Cylinder?.Marking;
-        public object Side => SessionItem.Side;
+        public CylinderSide Side => SessionItem.Side;
         public byte Command => SessionItem.Command;
         public byte CommandResult => SessionItem.CommandResult;
-        public object ActiveFirmware => SessionItem.ActiveFirmware;
-        public object FirmwareVersion => SessionItem.FirmwareVersion;
+        public CylinderFirmwareUpgradeActiveFirmware ActiveFirmware => SessionItem.ActiveFirmware;
+        public FirmwareVersion FirmwareVersion => SessionItem.FirmwareVersion;
     }
 }
