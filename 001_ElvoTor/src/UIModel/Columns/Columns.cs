@@ -1,4 +1,3 @@
-using ElvoTor.ViewModel.Columns;
 using System.Collections.Generic;
 
 namespace ElvoTor.UIModel.Columns;

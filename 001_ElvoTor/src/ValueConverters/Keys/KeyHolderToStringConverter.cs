@@ -1,6 +1,5 @@
 using ElvoTor.Context;
 using ElvoTor.DataModel;
-using ElvoTor.Services.Implementation;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Utils.Persons;

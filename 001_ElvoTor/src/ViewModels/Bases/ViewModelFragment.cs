@@ -1,48 +1,30 @@
 using ElvoTor.UIModel;
 using ElvoTor.Utils;
 using System;
-using ElvoTor.Config;
 using ElvoTor.Context;
 using ElvoTor.Data;
-using ElvoTor.Data.Entities.DynamicUI;
-using ElvoTor.Data.Entities.CLIQUI;
 using System.Windows;
 using System.Windows.Input;
 using static ElvoTor.UIModel.DynamicUIMenuTitle;
 using Telerik.Windows.Controls.RibbonView;
-using ElvoTor.DynamicUI;
 using Telerik.Windows.Data;
 using Dapper;
-using ElvoTor.Utils.BarcodeFormat;
 using ElvoTor.Languages;
 using ElvoTor.Utils.Commands;
-using ElvoTor.MessagingSystem;
 using Telerik.Windows.Controls.GridView;
 using ElvoTor.Fragments;
-using ElvoTor.ViewModels.UIData;
 using ElvoTor.UIModel.Columns;
-using ElvoTor.Common.Enums;
-using ElvoTor.Common.DynamicUIMenu;
-using ElvoTor.Common.DataModels.TCNUsers;
 using ElvoTor.Windows;
 using ElvoTor.Common;
-using ElvoTor.Enums;
-using ElvoTor.Context.Telemetry;
 using static Telerik.Data.Core.ColumnIndex;
-using ElvoTor.Common.Enums.Automation;
 using static ElvoTor.ProgramData.ViewModel.ManageKeysViewModel;
-using ElvoTor.Data.Entities.CLIQ.Devices;
-using ElvoTor.Common.Config.DSRConfig;
 using ElvoTor.Utils.DependencyInjection;
-using ElvoTor.Data.Entities.CLIQ;
 using ElvoTor.Commands;
 using Caldefen.Common;
 using ElvoTor.MessagingSystem.Messages.Systems;
 using ElvoTor.Extensions;
 using ElvoTor.Actions;
-using ElvoTor.Controller.Coding.CLIQ.Authentication;
 using static ElvoTor.UIModel.DynamicUILibraryTitle;
-using ElvoTor.Common.DynamicUILibrary;
 
 namespace ElvoTor.ViewModels.Bases
 {

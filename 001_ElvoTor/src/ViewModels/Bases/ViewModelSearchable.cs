@@ -1,6 +1,5 @@
 using ElvoTor.UIModel.Columns;
 using ElvoTor.Utils.Commands;
-using ElvoTor.Utils.Enums;
 using ElvoTor.Utils.Search;
 using System;
 using System.Collections.Generic;

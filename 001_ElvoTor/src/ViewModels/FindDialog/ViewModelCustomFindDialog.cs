@@ -1,17 +1,11 @@
 using ElvoTor.Commands;
-using ElvoTor.Managers.Locking.GenericLocks.Commands;
 using ElvoTor.Managers.Parameters.Interfaces;
 using ElvoTor.Managers.Views.Commands.CommandsParameters;
-using ElvoTor.Messages.Controls.AdminSettings;
-using ElvoTor.Messages.Documents;
-using ElvoTor.Messages.ProgressWindow;
 using ElvoTor.Messages.Windows;
 using ElvoTor.Parameters.Report;
-using ElvoTor.Types.Generic.Locking;
 using ElvoTor.Utils.Commands;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.ViewModels.Bases;
-using ElvoTor.ViewModels.HardwareConfiguration;
 using System;
 using System.Windows.Input;
 using Telerik.Windows.Controls;

@@ -1,6 +1,5 @@
 using ElvoTor.Managers.ViewModels.Interfaces;
 using ElvoTor.Managers.Views.Interfaces;
-using ElvoTor.Types.Rows;
 using ElvoTor.Utils;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.ViewModels.Views.CKeys;

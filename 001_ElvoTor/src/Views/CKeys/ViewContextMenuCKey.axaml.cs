@@ -5,7 +5,6 @@ using ElvoTor.Utils;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.ViewModels.Views.CKeys;
 using ElvoTor.Views.AuditTrail;
-using ElvoTor.Views.CKeys.SetFunctionAssignment;
 
 namespace ElvoTor.Views.CKeys
 {

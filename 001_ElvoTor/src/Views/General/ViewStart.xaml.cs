@@ -1,4 +1,3 @@
-using ElvoTor.CustomControls.Primitives;
 using ElvoTor.CustomControls.Windows;
 using ElvoTor.Managers.ViewModels.Interfaces;
 using ElvoTor.Utils.DependencyInjection;
@@ -9,7 +8,6 @@ using System.Windows.Forms;
 using System.Windows.Threading;
 using System.Management;
 using Microsoft.Win32;
-using ElvoTor.DataAccess.General;
 using System.IO.Ports;
 using System.Timers;
 using Application = System.Windows.Application;

@@ -1,4 +1,3 @@
-using ElvoTor.Utils.Localisation;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,31 +1,22 @@
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.Context;
-using ElvoTor.DataModel.Cylinders;
 using ElvoTor.DataModel.Lists.CylinderList;
 using ElvoTor.DataModel.Systems;
 using ElvoTor.Managers;
-using ElvoTor.Managers.Licenses;
 using ElvoTor.Managers.MessageDialogs;
 using ElvoTor.Managers.MessageDialogs.Types;
 using ElvoTor.Messages.Cylinders;
 using ElvoTor.Messages.CylinderGroups;
 using ElvoTor.Messages.Systems;
 using ElvoTor.Messages.Configuration;
-using ElvoTor.Messages.Databases;
 using ElvoTor.Messages.Windows;
 using ElvoTor.Parameters.Cylinders;
 using ElvoTor.Parameters.Reports;
 using ElvoTor.Parameters.Firmwares;
-using ElvoTor.Resources.Images;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Types.Cylinders;
 using ElvoTor.Types.EncryptedFirmwares;
-using ElvoTor.Types.FileSources;
-using ElvoTor.Types.SearchContextOptions;
-using ElvoTor.UIModel.Grids;
 using ElvoTor.UIModel.ViewProgressTasks;
-using ElvoTor.Resources.Texts.MessageText;
-using ElvoTor.Resources.Texts.MessageText.Languages;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.ViewModels.Bases;
 using ElvoTor.Views.Firmware;
@@ -37,10 +28,6 @@ using System.Collections.ObjectModel;
 using System.Runtime.CompilerServices;
 using System.Windows.Controls;
 using Telerik.Windows.Controls.GridView;
-using ElvoTor.DataModel.Licenses;
-using ElvoTor.UILogic.Adapters.OptionControls.Cylinders.ControlTypesArchitecture2;
-using ElvoTor.UILogic.Adapters.OptionControls.Cylinders.GridCellTemplateArchitecture2;
-using ElvoTor.UILogic.Adapters.OptionControls.Cylinders.KeyDataTemplateArchitecture2;
 
 namespace ElvoTor.ViewModels.Fragments.Cylinders
 {

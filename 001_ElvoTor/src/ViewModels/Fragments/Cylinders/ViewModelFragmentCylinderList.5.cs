@@ -5,35 +5,17 @@ using System.Windows;
 using ElvoTor.Constants;
 using ElvoTor.Context;
 using ElvoTor.DataModel.Lists.CylinderList;
-using ElvoTor.Domain.Lists;
 using ElvoTor.Helpers;
-using ElvoTor.Interfaces.Datagrids;
-using ElvoTor.Interfaces.Domains;
-using ElvoTor.Interfaces.DataModel.Filters;
-using ElvoTor.Interfaces.Filters;
 using ElvoTor.Localization;
-using ElvoTor.Localization.Tables;
 using ElvoTor.Messages;
-using ElvoTor.Messages.Access;
 using ElvoTor.Messages.Cylinders;
 using ElvoTor.Messages.List;
-using ElvoTor.Messages.Locks;
-using ElvoTor.Options;
 using ElvoTor.ViewModels.Bases;
-using ElvoTor.Services.Cylinders;
 using ElvoTor.Types.Access;
-using ElvoTor.DataModel.Parameters.Lists.CylinderList;
 using ElvoTor.Types.UI;
-using ElvoTor.Types.Map.Lists;
 using ElvoTor.Types.Lists;
 using ElvoTor.Types.Cylinders;
-using ElvoTor.State.Managers.Lists;
-using ElvoTor.Types.Filters;
 using ElvoTor.Parameters.Cylinders;
-using ElvoTor.Messages.Configuration.Systems;
-using ElvoTor.Interfaces.DataModel.Lists.CylinderList;
-using ElvoTor.Interfaces.Net.Updaters.Handlers.Cylinders;
-using ElvoTor.Net.Updaters.Handlers.Cylinders;
 
 namespace ElvoTor.ViewModels.Fragments.Cylinders
 {

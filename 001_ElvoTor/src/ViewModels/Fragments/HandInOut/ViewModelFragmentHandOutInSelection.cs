@@ -1,25 +1,17 @@
 using ElvoTor.Actions.Interfaces;
-using ElvoTor.Accessor;
 using ElvoTor.Commands;
 using ElvoTor.Context;
-using ElvoTor.Exceptions.DropOut;
 using ElvoTor.Helpers;
-using ElvoTor.Models.HandInOut;
-using ElvoTor.Models.Organisations;
 using ElvoTor.Parameters.HandOutIn;
 using ElvoTor.Types.UserRights;
 using ElvoTor.Types.HandOutIn;
-using ElvoTor.Types.Organisations;
 using ElvoTor.Utils;
-using ElvoTor.Utils.Bases;
 using ElvoTor.Utils.Commands;
 using ElvoTor.Utils.Interfaces;
 using ElvoTor.Utils.MemoryManagement;
 using ElvoTor.ViewModels.Bases;
-using ElvoTor.ViewModels.Interface;
 using ElvoTor.Utils.DependencyInjection;
 using System.Windows.Input;
-using ElvoTor.Models;
 using ElvoTor.Reporting;
 
 namespace ElvoTor.ViewModels.Fragments.HandInOut

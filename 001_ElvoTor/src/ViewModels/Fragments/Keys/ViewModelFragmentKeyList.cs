@@ -46,7 +46,6 @@ using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Utils.Keys;
 using ElvoTor.Utils.Limits;
 using Search = ElvoTor.Utils.Search;
-using ElvoTor.Utils.Views;
 using ElvoTor.ViewModels.Bases;
 using ElvoTor.Views.DST;
 using ElvoTor.Views.Firmware;

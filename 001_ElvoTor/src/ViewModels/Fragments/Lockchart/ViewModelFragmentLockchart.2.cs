@@ -1,30 +1,18 @@
 using ElvoTor.Context;
 using System;
-using ElvoTor.Services.Impl;
 using ElvoTor.ViewModels.Bases;
 using System.Linq;
-using ElvoTor.Utils.Constant;
 using ElvoTor.DataModel.Lists.KeyList;
-using ElvoTor.Collections.Impl;
 using ElvoTor.DataModel.Lists.CylinderList;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Utils.DependencyInjection;
-using ElvoTor.Core.Impl;
-using ElvoTor.CustomControls.Bases;
-using ElvoTor.Services.Container.Impl;
 using ElvoTor.Types.Lockchart;
-using ElvoTor.Utils.Decorators;
 using System.Collections.ObjectModel;
 using ElvoTor.CustomControls.Interfaces;
 using ElvoTor.Messages.List;
-using ElvoTor.Queries.Impl;
-using ElvoTor.Utils.Messages;
-using ElvoTor.Types.Search;
-using ElvoTor.Queries.Bases;
 using System.Collections.Generic;
 using ElvoTor.Extensions;
 using ElvoTor.Utils.Search;
-using ElvoTor.Utils.Behaviors;
 
 namespace ElvoTor.ViewModels.Fragments.Lockchart
 {

@@ -3,47 +3,27 @@ using ElvoTor.Context;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.Lists;
 using ElvoTor.DataModel.Lists.CylinderList;
-using ElvoTor.DataModel.Lists.LockchartGrid;
 using ElvoTor.DataModel.Lists.KeyList;
 using ElvoTor.FileFormats.Backup.DataParts.Sections;
 using ElvoTor.FileFormats.Types;
-using ElvoTor.Infos.Currency;
-using ElvoTor.Infos.Jobs;
 using ElvoTor.Managers;
-using ElvoTor.Managers.Fragments.GridView;
-using ElvoTor.Managers.Fragments.LockchartGrid;
 using ElvoTor.Managers.MessageDialogs.Types;
-using ElvoTor.Messages.Fragments.CylinderList;
-using ElvoTor.Messages.Fragments.Lockchart;
-using ElvoTor.Messages.Fragments.KeyList;
 using ElvoTor.Services.Interfaces;
-using ElvoTor.Themes.Controls.Primitives;
 using ElvoTor.Themes.Utils;
 using ElvoTor.Types;
 using ElvoTor.Types.Devices;
-using ElvoTor.Types.Fragments.GridView;
 using ElvoTor.Types.Lists;
-using ElvoTor.Types.LockchartGrid;
-using ElvoTor.UI.Languages;
 using ElvoTor.UIModel.ViewProgressTasks;
 using ElvoTor.Resources.Languages;
 using ElvoTor.Utils;
 using ElvoTor.Utils.Commands;
 using ElvoTor.Utils.Helpers;
-using ElvoTor.Utils.Interactivity;
 using System.Windows.Input;
 
 using ElvoTor.Utils.DependencyInjection;
-using ElvoTor.Validators.Fragments.Lockchart;
 using ElvoTor.ViewModels.Bases;
-using ElvoTor.ViewModels.Utils;
-using ElvoTor.Views.Fragments.CylinderList;
-using ElvoTor.Views.Fragments.Lockchart;
-using ElvoTor.Views.Fragments.KeyList;
 using System;
 using ElvoTor.Utils.Windows;
-using ElvoTor.Managers.Localization;
-using ElvoTor.ViewModels.Fragments.Home;
 
 namespace ElvoTor.ViewModels.Fragments.Lockchart
 {

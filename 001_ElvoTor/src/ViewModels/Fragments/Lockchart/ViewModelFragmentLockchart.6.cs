@@ -2,16 +2,12 @@ using ElvoTor.Actions.Interfaces;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.DataModel.Lists.CylinderList;
 using ElvoTor.DataModel.Lists.KeyList;
-using ElvoTor.DataModel.Lists.LockchartTree;
 using ElvoTor.Services.Interfaces;
-using ElvoTor.Types.ProgramStatus;
 using ElvoTor.Context;
 using ElvoTor.Types.Cylinders;
 using ElvoTor.Types.Jobs;
 using ElvoTor.Types.Keys;
 using ElvoTor.Types.Lockchart;
-using ElvoTor.Types.Lockchart.Config;
-using ElvoTor.Types.Lockchart.Info;
 using ElvoTor.Utils;
 using ElvoTor.Utils.DependencyInjection;
 using System;
@@ -23,10 +19,6 @@ using System.Windows;
 using System.Windows.Threading;
 using ElvoTor.ViewModels.Bases;
 using ElvoTor.DataModel;
-using ElvoTor.CLIQApi.Helpers;
-using ElvoTor.Data.Database;
-using ElvoTor.Backup;
-using ElvoTor.Utils.Print;
 
 
 namespace ElvoTor.ViewModels.Fragments.Lockchart

@@ -17,7 +17,6 @@ using ElvoTor.Utils.Commands;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Utils.Search;
 using ElvoTor.ViewModels.Bases;
-using ElvoTor.ViewModels.Dialogs;
 
 #endregion
 

@@ -8,7 +8,6 @@ using ElvoTor.Managers.Reports.Interfaces;
 using ElvoTor.Managers.Views.Commands.CommandsParameters;
 using ElvoTor.UIModel.AuditTrail;
 using ElvoTor.UIModel.Columns;
-using ElvoTor.UIModel.Persons;
 using ElvoTor.Utils.Commands;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Utils.Persons;

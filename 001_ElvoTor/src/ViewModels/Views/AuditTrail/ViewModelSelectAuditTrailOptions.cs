@@ -4,11 +4,9 @@ using System;
 using System.Globalization;
 using System.Windows.Input;
 using ElvoTor.Managers.Views.Commands.CommandsParameters;
-using ElvoTor.Types.Reg;
 using ElvoTor.DataModel;
 using ElvoTor.Utils.DateAndTimes;
 using ElvoTor.Utils.Commands;
-using ElvoTor.Utils.Control.Buttons;
 using ElvoTor.ViewModels.Bases;
 
 

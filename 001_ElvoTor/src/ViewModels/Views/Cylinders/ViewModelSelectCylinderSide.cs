@@ -1,12 +1,7 @@
-using ElvoTor.Managers.Datamodel.Keys.Interfaces;
-using ElvoTor.Managers.Keys.Interfaces;
 using ElvoTor.Managers.Parameters.Interfaces;
 using ElvoTor.Managers.Views.Commands.CommandsParameters;
 using ElvoTor.Managers.Views.Interfaces;
-using ElvoTor.Managers.Devices.Interfaces;
-using ElvoTor.Managers.Keys;
 using ElvoTor.Parameters.Cylinders;
-using ElvoTor.Parameters.Dialogs;
 using ElvoTor.Parameters.Jobs;
 using ElvoTor.Parameters.Keys;
 using ElvoTor.Services.Interfaces;

@@ -1,7 +1,6 @@
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.Managers.License.Interfaces;
 using ElvoTor.Managers.Reports.Interfaces;
-using ElvoTor.Managers.Reports.Templates;
 using ElvoTor.Parameters.Report;
 using ElvoTor.Utils.Commands;
 using ElvoTor.Utils.DependencyInjection;

@@ -20,7 +20,6 @@ using System.Windows.Input;
 using ElvoTor.Managers.Parameters;
 using ElvoTor.Managers.Views.Commands.CommandsParameters;
 using ElvoTor.Messages.HandIns;
-using ElvoTor.Messages.ListMessages;
 using ElvoTor.Types.Lists;
 
 namespace ElvoTor.ViewModels.Views.HandIn

@@ -2,14 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using ElvoTor.Bases;
 using ElvoTor.Managers;
 
 using System.Windows;
 using System.Windows.Input;
 
 using ElvoTor.Context;
-using ElvoTor.UIModel.Groups;
 using ElvoTor.ViewModels.Bases;
 using ElvoTor.Managers.Views.Commands.CommandsParameters;
 using System.Collections.ObjectModel;
@@ -18,10 +16,8 @@ using ElvoTor.Utils.Search;
 using ElvoTor.DataModel;
 using ElvoTor.Types.Keys;
 using ElvoTor.Types.Lists;
-using ElvoTor.Utils.Permissions;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Services.Interfaces;
-using ElvoTor.Parameters.Bases;
 using ElvoTor.UIModel.Columns;
 using ElvoTor.DataModel.Lists.KeyList;
 using ElvoTor.Utils.Commands;

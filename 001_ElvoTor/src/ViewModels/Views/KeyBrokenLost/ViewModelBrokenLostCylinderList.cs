@@ -12,7 +12,6 @@ using ElvoTor.Parameters.KeyBrokenLost;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.ViewModels.Bases;
 using ElvoTor.Types.Accesses;
-using ElvoTor.Types.AccessTypes;
 using ElvoTor.Types.Cylinders;
 using ElvoTor.Types.Jobs;
 using ElvoTor.Types.Lockchart;

@@ -4,7 +4,6 @@ using System.Threading.Tasks;
 using System.Timers;
 using System.Windows.Input;
 using ElvoTor.Utils.Commands;
-using ElvoTor.Utils.Extensions.Language;
 using ElvoTor.Utils.Keys;
 using ElvoTor.ViewModels.Bases;
 using ElvoTor.UIModel.Columns;

@@ -3,13 +3,11 @@ using ElvoTor.Managers.Views.Commands.CommandsParameters;
 using ElvoTor.Parameters.Cards;
 using ElvoTor.Parameters.KeyBrokenLost;
 using ElvoTor.Types.UI;
-using ElvoTor.Types.UserMessages;
 using ElvoTor.Utils.Commands;
 using ElvoTor.ViewModels.Bases;
 using ElvoTor.ViewModels.Fragments.Keys;
 using ElvoTor.DataModel;
 using System.Windows.Input;
-using ElvoTor.ViewModels.PopUps;
 
 namespace ElvoTor.ViewModels.Views.KeyBrokenLost
 {

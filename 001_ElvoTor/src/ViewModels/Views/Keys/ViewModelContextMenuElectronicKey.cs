@@ -32,8 +32,6 @@ using ElvoTor.UIModel.PersonKeyCylinder;
 using ElvoTor.Utils.Commands;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.ViewModels.Bases;
-using ElvoTor.ViewModels.Dialogs.AccessReport;
-using ElvoTor.ViewModels.Dialogs.KeyLineCopy;
 
 namespace ElvoTor.ViewModels.Views.Keys
 {

@@ -6,7 +6,6 @@ using ElvoTor.DataModel.Validators;
 using ElvoTor.DataModel.Validators.DataModel;
 using ElvoTor.Messages.Columns;
 using ElvoTor.Parameters.Cards;
-using ElvoTor.Parameters.KeyValues;
 using ElvoTor.UIModel.CylinderAccesses;
 using ElvoTor.UIModel.Columns;
 using ElvoTor.UIModel.Columns.CellEditorHandlers;

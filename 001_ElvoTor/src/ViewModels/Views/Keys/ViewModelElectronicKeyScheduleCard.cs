@@ -23,7 +23,6 @@ using ElvoTor.Managers.Logs.LogBusinessMessages.Keys;
 using ElvoTor.Managers.Logs.Types;
 using ElvoTor.Managers.MessageDialogs.Types;
 using ElvoTor.Managers.Views.Commands.CommandsParameters;
-using ElvoTor.Managers.Views.ViewsInformation;
 using ElvoTor.Messages.KeyLines;
 using ElvoTor.Messages.Lockchart;
 using ElvoTor.Parameters.Keys;
@@ -42,7 +41,6 @@ using ElvoTor.Utils.KeySchedules;
 using ElvoTor.Utils.Lockchart;
 using ElvoTor.Utils.LazyFinders;
 using ElvoTor.ViewModels.Bases;
-using ElvoTor.ViewModels.Views.ProgressTask;
 using ElvoTor.ViewModels.Fragments.Schedule;
 using ElvoTor.Managers.License.Interfaces;
 

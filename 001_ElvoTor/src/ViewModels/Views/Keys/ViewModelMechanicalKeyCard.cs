@@ -11,7 +11,6 @@ using ElvoTor.Managers.Parameters;
 using ElvoTor.Managers.Views.Commands;
 using ElvoTor.Managers.Views.Commands.CommandsParameters;
 using ElvoTor.Messages.Columns;
-using ElvoTor.Messages.Templates;
 using ElvoTor.Parameters.Cards;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Types.Keys;

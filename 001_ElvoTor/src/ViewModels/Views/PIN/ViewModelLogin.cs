@@ -15,13 +15,9 @@ using ElvoTor.BRISANIAApi.Types;
 using ElvoTor.Utils;
 using ElvoTor.Utils.Commands;
 using ElvoTor.Transceivers.Interfaces;
-using ElvoTor.Managers.Logging;
-using ElvoTor.Type;
 using ElvoTor.Utils.Security;
 using ElvoTor.Context;
 using ElvoTor.Managers.Views.Commands.Commands;
-using ElvoTor.Parsers.Interfaces;
-using ElvoTor.Utils.DataValidation;
 
 
 namespace ElvoTor.ViewModels.Views.PIN

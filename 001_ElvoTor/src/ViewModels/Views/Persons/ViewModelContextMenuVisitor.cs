@@ -7,7 +7,6 @@ using ElvoTor.DataModel;
 using ElvoTor.Utils.Commands;
 using ElvoTor.Context;
 using ElvoTor.ViewModels.Bases;
-using ElvoTor.UIModel.ContextMenu;
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Services.Interfaces;

@@ -14,7 +14,6 @@ using ElvoTor.Utils.DateAndTimes;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.ViewModels.Bases;
 using ElvoTor.ViewModels.Fragments.Keys;
-using ElvoTor.ViewModels.Windows.MessageDialogs.Authentications;
 using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;

@@ -4,7 +4,6 @@ using ElvoTor.CrossCutting.Language;
 using ElvoTor.DataModel;
 using ElvoTor.Managers.Parameters.Interfaces;
 using ElvoTor.Managers.Reports.Interfaces;
-using ElvoTor.Managers.Views.CG;
 using ElvoTor.Managers.Views.Commands.CommandsParameters;
 using ElvoTor.Parameters.Reports;
 using ElvoTor.Repositories.Interfaces;

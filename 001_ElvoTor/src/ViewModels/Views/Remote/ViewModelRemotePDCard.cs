@@ -7,7 +7,6 @@ using ElvoTor.DataModel.Validators;
 using ElvoTor.DataModel.Validators.DataModel;
 using ElvoTor.Managers.Views.Commands;
 using ElvoTor.Managers.Views.Commands.CommandsParameters;
-using ElvoTor.Managers.Views.Commands.Interfaces;
 using ElvoTor.Parameters.Cards;
 using ElvoTor.Types.RemotePDs;
 using ElvoTor.Utils.Commands;

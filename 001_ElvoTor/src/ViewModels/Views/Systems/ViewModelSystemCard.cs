@@ -2,17 +2,13 @@ using ElvoTor.Context;
 using ElvoTor.DataModel.Validators.DataModel;
 using ElvoTor.DataModel.Validators;
 using ElvoTor.DataModel;
-using ElvoTor.Managers.Routers;
 using ElvoTor.Managers.Views.Commands.CommandsParameters;
 using ElvoTor.Managers.Views.Commands;
-using ElvoTor.Messages.Cards;
-using ElvoTor.Params.Cards;
 using ElvoTor.Parameters.Cards;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.ViewModels.Bases;
 using System.Windows.Input;
-using ElvoTor.Managers.Applications.Restarts;
 using ElvoTor.Commands.Updates;
 using ElvoTor.Utils.Commands;
 
