@@ -1,0 +1,56 @@
+// Stand-in for the Telerik fixed (PDF) document types: only the members this project calls. No
+// PDF is parsed: the source keeps the bytes it was given.
+using System.IO;
+using Telerik.Windows.Documents.Fixed.FormatProviders;
+
+namespace Telerik.Windows.Documents.Fixed
+{
+    public class PdfDocumentSource
+    {
+        public PdfDocumentSource(Stream stream, FormatProviderSettings settings)
+        {
+            Stream = stream;
+            Settings = settings;
+        }
+
+        public Stream Stream { get; }
+
+        public FormatProviderSettings Settings { get; }
+    }
+}
+
+namespace Telerik.Windows.Documents.Fixed.FormatProviders
+{
+    public enum ReadingMode { AllAtOnce, OnDemand }
+
+    public class FormatProviderSettings
+    {
+        public FormatProviderSettings(ReadingMode readingMode) { ReadingMode = readingMode; }
+
+        public ReadingMode ReadingMode { get; }
+    }
+}
+
+namespace Telerik.Windows.Documents.Fixed.Search
+{
+    public class TextSearchOptions
+    {
+        public TextSearchOptions(bool caseSensitive, bool useRegularExpression, bool wholeWordsOnly)
+        {
+            CaseSensitive = caseSensitive;
+            UseRegularExpression = useRegularExpression;
+            WholeWordsOnly = wholeWordsOnly;
+        }
+
+        public bool CaseSensitive { get; set; }
+
+        public bool UseRegularExpression { get; set; }
+
+        public bool WholeWordsOnly { get; set; }
+    }
+
+    public class SearchResult
+    {
+        public static readonly SearchResult NotFound = new SearchResult();
+    }
+}
