@@ -12,7 +12,6 @@ using WPFInstaller.Managers.Views.Commands;
 using WPFInstaller.Managers.Views.Commands.CommandsParameters;
 using WPFInstaller.Managers.Views.Interfaces;
 using WPFInstaller.Messages.Windows;
-using WPFInstaller.Times;
 using WPFInstaller.Utils.Commands;
 using WPFInstaller.Utils.DependencyInjection;
 
@@ -23,7 +22,7 @@ namespace WPFInstaller.ViewModels.Bases
     /// buttons, and the managers resolved from the service locator. Each instance subscribes to
     /// main window state messages when constructed, and Dispose removes that subscription.
     /// </summary>
-    public class ViewModelBase : WPFInstaller.Utils.NotifyPropertyChangedBase, IDisposable
+    public class ViewModelBase : NotifyPropertyChangedBase, IDisposable
     {
         bool _MaximizeVisible;
         bool _RestoreVisible;

@@ -1,0 +1,9 @@
+namespace WPFInstaller.Managers.Base
+{
+    /// <summary>
+    /// Common contract of the managers registered in the service locator.
+    /// </summary>
+    public interface IManagerBase
+    {
+    }
+}

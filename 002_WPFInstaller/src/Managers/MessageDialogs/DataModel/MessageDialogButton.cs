@@ -1,0 +1,19 @@
+using WPFInstaller.Managers.MessageDialogs.Types;
+
+namespace WPFInstaller.Managers.MessageDialogs.DataModel
+{
+    /// <summary>
+    /// One button in a dialog; IsFocused marks the default button and starts as false.
+    /// </summary>
+    public class MessageDialogButton
+    {
+        public MessageDialogButton(MessageDialogButtonType buttonType)
+        {
+            ButtonType = buttonType;
+        }
+
+        public MessageDialogButtonType ButtonType { get; set; }
+
+        public bool IsFocused { get; set; } = false;
+    }
+}
