@@ -1,5 +1,7 @@
 using ElvoTor.DataModel;
+using System;
 using System.ComponentModel;
+using System.Linq.Expressions;
 using System.Runtime.CompilerServices;
 
 namespace ElvoTor.Utils.Base
@@ -17,6 +19,14 @@ namespace ElvoTor.Utils.Base
             // could leave it null.
             if (PropertyChanged != null)
                 PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
+        }
+
+        /// <summary>
+        /// Same as Changed(string), naming the property by a lambda such as () => Name.
+        /// </summary>
+        protected void Changed<T>(Expression<Func<T>> property)
+        {
+            Changed(((MemberExpression)property.Body).Member.Name);
         }
     }
 }

@@ -51,7 +51,7 @@ namespace ElvoTor.ViewModels.Bases
     /// Base for screen view models: holds the window-control button flags and commands, the shared
     /// manager services, and a subscription to MainWindowStateChangedMessage that Dispose removes.
     /// </summary>
-    public class ViewModelBase : NotifyPropertyChangedBase, IDisposable
+    public class ViewModelBase : Utils.Base.PropertyChangedNotifier, IDisposable
     {
 
         // Private Variables for Properties
