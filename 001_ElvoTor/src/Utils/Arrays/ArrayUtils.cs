@@ -33,7 +33,7 @@ namespace ElvoTor.Utils.Arrays
 
         public byte[] ReverseArray(byte[] source)
         {
-            return source.Reverse().ToArray();
+            return Enumerable.Reverse(source).ToArray();
         }
 
         public byte[] CloneArray(byte[] source)
