@@ -342,8 +342,8 @@ namespace ElvoTor.AppFlow
                         // Login in the system
                         LoginModeResult firstLogin = authenticationActions.HandleLogin();
 
-                        // Both Cancel and NotValid end startup. Any other login result continues.
-                        if (firstLogin == LoginModeResult.Cancel || firstLogin == LoginModeResult.NotValid)
+                        // Both None (the login closed without a result) and NotValid end startup. Any other login result continues.
+                        if (firstLogin == LoginModeResult.None || firstLogin == LoginModeResult.NotValid)
                         {
                             return;
                         }
@@ -360,7 +360,7 @@ namespace ElvoTor.AppFlow
                     // Check login
                     LoginModeResult result = ServiceLocator.Current.GetService<IAuthenticationActions>().HandleLogin();
 
-                    if (result == LoginModeResult.Cancel || result == LoginModeResult.NotValid)
+                    if (result == LoginModeResult.None || result == LoginModeResult.NotValid)
                     {
                         return;
                     }
@@ -521,7 +521,7 @@ namespace ElvoTor.AppFlow
                 {
                     LoginModeResult result = ServiceLocator.Current.GetService<IAuthenticationActions>().HandleLogin();
 
-                    if (result == LoginModeResult.Cancel || result == LoginModeResult.NotValid)
+                    if (result == LoginModeResult.None || result == LoginModeResult.NotValid)
                     {
                         return;
                     }
@@ -1455,7 +1455,7 @@ namespace ElvoTor.AppFlow
             {
                 // An AA code of 0 skips the per-system certificate check entirely. The
                 // configuration value is narrowed to a byte, so only its low 8 bits are used.
-                byte aacode = (byte)ServiceLocator.Current.GetService<IConfigurationService>().GetConfigurationAACode();
+                byte aacode = (byte)ServiceLocator.Current.GetService<IConfigurationService>().GetConfigurationAACode().Value;
                 string systemNumber = ProgramContext.Current.System.CurrentSystem.SystemNumber; 
 
                 // Check if normal certificate expirou
