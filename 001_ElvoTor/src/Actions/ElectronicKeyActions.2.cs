@@ -1,48 +1,26 @@
 using ElvoTor.Actions.Base;
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.CLIQApi.Types;
-using ElvoTor.CLIQCommunication.Hashes;
 using ElvoTor.Context;
 using ElvoTor.DataModel;
-using ElvoTor.DataModel.Contacts;
 using ElvoTor.Managers.Logs;
 using ElvoTor.Managers.Logs.LogBusinessDataModel;
 using ElvoTor.Managers.Logs.LogBusinessMessages.Keys;
 using ElvoTor.Managers.MessageDialogs.Types;
 using ElvoTor.Messages.KeyLines;
 using ElvoTor.Messages.Lockchart;
-using ElvoTor.Parameters.ApplicationSetup;
-using ElvoTor.Parameters.Controller;
-using ElvoTor.Parameters.Delivery;
 using ElvoTor.Parameters.HandOutIn;
 using ElvoTor.Parameters.KeyBrokenLost;
 using ElvoTor.Parameters.Keys;
-using ElvoTor.Parameters.ManualSystemComm;
-using ElvoTor.Queries.Controller;
-using ElvoTor.Queries.GeneralService;
-using ElvoTor.Queries.Keys;
-using ElvoTor.Resources.Readers;
 using ElvoTor.Types;
-using ElvoTor.Types.DataModel;
 using ElvoTor.Types.HandOutIn;
 using ElvoTor.Types.Jobs;
 using ElvoTor.Types.Keys;
-using ElvoTor.UIModel.GridViewDataModel;
-using ElvoTor.UIModel.ViewMainTabManagerKeys;
 using ElvoTor.UIModel.ViewProgressTasks;
-using ElvoTor.UIModel.Views.ViewESS;
-using ElvoTor.Updates.Utils;
 using ElvoTor.Utils;
-using ElvoTor.Utils.Controller.UARTSniffing;
-using ElvoTor.Utils.Controller.UARTSniffing.Parsers;
-using ElvoTor.Utils.Csv.Exports;
 using ElvoTor.Utils.Keys;
 using ElvoTor.Validators;
 using ElvoTor.Views.KeyBrokenLost;
-using ElvoTor.Views.ManualSystemComm;
-using ElvoTor.Views.ViewCSV;
-using ElvoTor.Wrappers.Windows.Commands;
-using ElvoTor.Wrappers.Windows.Views.Commands;
 using Microsoft.WindowsAPICodePack.Dialogs;
 using System;
 using System.Collections.Generic;
@@ -53,49 +31,12 @@ using System.Windows.Input;
 using SqlCommand = System.Data.SqlClient.SqlCommand;
 using Telerik.Windows.Documents.Fixed.Model;
 using Telerik.Windows.Documents.Fixed.Model.Graphics;
-using ElvoTor.Printer.Documents.Elements;
-using ElvoTor.Parameters.ViewCSV;
-using ElvoTor.Utils.Controller.UARTClient.OpenPRESTO.Requests;
-using ElvoTor.Utils.Controller.UARTClient.OpenPRESTO.Responses;
-using ElvoTor.Types.Controller;
-using ElvoTor.UIModel.Views.ViewESSControlPanel;
-using ElvoTor.Updates.Parameters;
 using ElvoTor.Constants;
-using ElvoTor.UIModel.Views.ViewImportExportBackup;
-using ElvoTor.Context.Attributes;
-using ElvoTor.Handlers.Keys.Queries.Keys;
-using ElvoTor.Handlers.Updates.Queries.CKeyUpdates;
-using ElvoTor.Views.InfoBox;
-using ElvoTor.UIModel.Views.ViewRestoreData;
-using ElvoTor.Handlers.Controllers.Requests.Controllers;
-using ElvoTor.Wrappers.Windows.Commands.Commands;
 using ElvoTor.Managers.License.Interfaces;
-using ElvoTor.Managers.Authentication.Participants;
 using ElvoTor.Types.Authentication;
-using ElvoTor.Queries.Caches;
-using ElvoTor.Types.Validators;
-using ElvoTor.Updates.Types;
-using ElvoTor.Utils.Controller.UARTClient.OpenPRESTO.Requests.ESS;
-using ElvoTor.Utils.Controller.UARTClient.OpenPRESTO.Requests.Keys;
-using ElvoTor.Utils.Controller.UARTClient.OpenPRESTO.Requests.System;
-using ElvoTor.Utils.Controller.UARTClient.OpenPRESTO.Responses.HardwareTest;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Resources.Languages;
-using ElvoTor.Updates.Messages;
-using ElvoTor.Managers.Authentication;
-using ElvoTor.Managers.Media;
-using ElvoTor.Resources.Links;
-using ElvoTor.Resources.Links.Enums;
-using ElvoTor.CLIQ.CLIQEvents.CLIQEvents.ElectronicKeyEvents;
-using ElvoTor.CLIQApi.Commands;
-using ElvoTor.CLIQApi.RequestResponseData.Requests.ElectronicKeyRequests;
-using ElvoTor.CLIQApi.RequestResponseData.Responses.ElectronicKeyResponses;
 using ElvoTor.CLIQ.CLIQObjects;
-using ElvoTor.CLIQApi.RequestResponseData.Requests;
-using ElvoTor.CLIQApi.TransponderCodingTask.TCT;
-using ElvoTor.Managers.Windows.Clipboard;
-using ElvoTor.Managers.UpdateService;
-using ElvoTor.Managers.Logs.LogBusinessMessages.Keys.KeyActivationDeactivation;
 using MessageBox = System.Windows.MessageBox;
 
 namespace ElvoTor.Actions
@@ -248,7 +189,7 @@ namespace ElvoTor.Actions
                 // lambda captures the copy flags, the new key and the notes as they are at this
                 // point. The copyKeyHolder flag is not passed and is applied separately after the
                 // confirmation dialog.
-                cc99b4a0b09aa911801104db3929fd3f9.ShowProgressView(ViewProgressTaskIDs.SetElectronicKeyAsBroken, LanguageManager[E.l211502616fab9e1f02898992aa0b7485.l86eee247d584c4c0c655fc77911973aa()], false,
+                ProgressViewActions.ShowProgressView(ViewProgressTaskIDs.SetElectronicKeyAsBroken, LanguageManager[E.l211502616fab9e1f02898992aa0b7485.l86eee247d584c4c0c655fc77911973aa()], false,
                     LanguageManager[E.l211502616fab9e1f02898992aa0b7485.l6eaa0df2b047fc9179ed764df53996eb()],
                     () => SetElectronicKeyAsBroken(electronicKey, electronicKeyNew, copyAccesses, copyValidity, copySchedule, newKeyInserted, notesParameter),
                     true);

@@ -5,25 +5,20 @@ using System.Transactions;
 
 using ElvoTor.Actions.Interfaces;
 
-using ElvoTor.AllGemein.Resources.ExceptionMessages;
 using ElvoTor.Context;
 using ElvoTor.DataModel;
-using ElvoTor.Log;
 using ElvoTor.Managers.License.Interfaces;
 using ElvoTor.Managers.MessageDialogs;
 using ElvoTor.Managers.MessageDialogs.Types;
 using ElvoTor.Managers.Parameters;
-using ElvoTor.Managers.View;
 using ElvoTor.Parameters.AuditTrail;
 using ElvoTor.Parameters.Keys;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Types.CLIQ;
 using ElvoTor.Types.Lockchart;
-using ElvoTor.UI.Utils.Localization.Extensions;
 using ElvoTor.UIModel.ViewProgressTasks;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Views.AuditTrail;
-using ElvoTor.AllGemein.Resources.ExceptionMessages.Utils;
 
 using static CLIQAPI.Api.DeviceOptions;
 using ElvoTor.Types.Jobs;
@@ -341,7 +336,7 @@ namespace ElvoTor.Actions
                 // same session with the key.
                 using (CLIQAPICommunicationTransaction transaction = new CLIQAPICommunicationTransaction())
                 {
-                    cc99b4a0b09aa911801104db3929fd3f9.ShowProgressView(ElvoTor.UIModel.ViewProgressTasks.ViewProgressTaskIDs.ReadKeyAuditTrail, LanguageManager[ElvoTor.AllGemein.Resources.ExceptionMessages.ExceptionMessages.OPERATION_READ_KEY_AUDIT_TRAIL], true, LanguageManager[ElvoTor.AllGemein.Resources.ExceptionMessages.ExceptionMessages.INFO_READ_AUDIT_TRAIL], () =>
+                    ProgressViewActions.ShowProgressView(ElvoTor.UIModel.ViewProgressTasks.ViewProgressTaskIDs.ReadKeyAuditTrail, LanguageManager[ElvoTor.AllGemein.Resources.ExceptionMessages.ExceptionMessages.OPERATION_READ_KEY_AUDIT_TRAIL], true, LanguageManager[ElvoTor.AllGemein.Resources.ExceptionMessages.ExceptionMessages.INFO_READ_AUDIT_TRAIL], () =>
                     {
                         // With automatic audit trail on, a backup of the key is taken before
                         // reading. It is recorded as a BackupRestore job whose status is already

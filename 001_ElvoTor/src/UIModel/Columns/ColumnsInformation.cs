@@ -1,88 +1,83 @@
-using ElvoTor.Managers.Messages.Interfaces;
-using ElvoTor.Messages.Columns;
-using ElvoTor.Utils.Base;
-using ElvoTor.Utils.DependencyInjection;
 using System;
+using ElvoTor.Utils.Base;
 
 namespace ElvoTor.UIModel.Columns
 {
     /// <summary>
-    /// One column of a grid section: the field it shows, the binding path, width, header text,
-    /// converter and cell editor, and what the user may do with it. Checking or unchecking it
-    /// outside loading is announced with ColumnsCheckedChangedMessage.
+    /// One column of a grid section: the field it shows, its binding, header, width, converter,
+    /// cell editor and flags. IsLoading is set while the width is restored from the stored layout.
     /// </summary>
     public class ColumnsInformation : PropertyChangedNotifier
     {
-        private int width;
-        private bool isChecked;
+        private int _Width;
+        private bool _IsChecked;
 
-        public ColumnsInformation(Columns field, string bindingPath, int width, string name, Type valueConverterType, Type cellEditorHandlerType,
-            bool isReorderable, bool isSortable, bool isFilterable, bool available)
+        public ColumnsInformation(Columns field, string bindingPath, int width, string name, Type valueConverterType, Type cellEditorHandlerType, bool columnHeaderIsHidden, bool isSortable, bool isFilterable, bool available)
         {
             Field = field;
             BindingPath = bindingPath;
-            this.width = width;
+            FieldType = ColumnsDataModelType.Binding;
+            _Width = width;
             Name = name;
             ValueConverterType = valueConverterType;
             CellEditorHandlerType = cellEditorHandlerType;
-            IsReorderable = isReorderable;
+            ColumnHeaderIsHidden = columnHeaderIsHidden;
             IsSortable = isSortable;
             IsFilterable = isFilterable;
             Available = available;
-            FieldType = string.IsNullOrEmpty(bindingPath) ? ColumnsDataModelType.Unknown : ColumnsDataModelType.Binding;
+            IsReadOnly = cellEditorHandlerType == null;
+            IsReorderable = true;
+            IsResizable = true;
         }
 
-        public Columns Field { get; }
-        public string BindingPath { get; }
-        public string Name { get; }
-        public Type ValueConverterType { get; }
-        public Type CellEditorHandlerType { get; }
-        public ColumnsDataModelType FieldType { get; }
-        public bool IsReorderable { get; }
-        public bool IsSortable { get; }
-        public bool IsFilterable { get; }
+        public ColumnsInformation(Columns field, string bindingPath, int width, string name, Type valueConverterType = null, bool visible = true, bool hideable = true, bool sortable = true)
+            : this(field, bindingPath, width, name, valueConverterType, null, false, sortable, false, visible)
+        {
+        }
+
+        public Columns Field { get; private set; }
+        public string BindingPath { get; private set; }
+        public ColumnsDataModelType FieldType { get; private set; }
+        public string Name { get; private set; }
+        public Type ValueConverterType { get; private set; }
+        public Type CellEditorHandlerType { get; private set; }
+        public bool ColumnHeaderIsHidden { get; private set; }
+        public bool IsSortable { get; private set; }
+        public bool IsFilterable { get; private set; }
         public bool IsSearcheable => IsFilterable;
-        public bool Available { get; }
-        public bool IsResizable => true;
-        public bool IsReadOnly => true;
-
-        /// <summary>
-        /// While true, changes are stored without being announced.
-        /// </summary>
-        public bool IsLoading { get; set; }
-
-        /// <summary>
-        /// Width the grid measured for the column; 0 until measured.
-        /// </summary>
+        public bool Available { get; private set; }
+        public bool IsReadOnly { get; private set; }
+        public bool IsReorderable { get; private set; }
+        public bool IsResizable { get; private set; }
         public double AutoWidth { get; set; }
+        public bool IsLoading { get; set; }
 
         public int Width
         {
-            get { return width; }
-            set { width = value; Changed(); }
+            get => _Width;
+            set
+            {
+                _Width = value;
+                Changed(nameof(Width));
+            }
         }
 
         public bool IsChecked
         {
-            get { return isChecked; }
+            get => _IsChecked;
             set
             {
-                isChecked = value;
-                Changed();
-                if (!IsLoading)
-                {
-                    ServiceLocator.Current.GetService<IMessageManager>().Send(new ColumnsCheckedChangedMessage(this));
-                }
+                _IsChecked = value;
+                Changed(nameof(IsChecked));
             }
         }
 
         public ColumnsInformation CloneEntity()
         {
-            return new ColumnsInformation(Field, BindingPath, Width, Name, ValueConverterType, CellEditorHandlerType, IsReorderable, IsSortable, IsFilterable, Available)
+            return new ColumnsInformation(Field, BindingPath, _Width, Name, ValueConverterType, CellEditorHandlerType, ColumnHeaderIsHidden, IsSortable, IsFilterable, Available)
             {
-                IsLoading = IsLoading,
                 AutoWidth = AutoWidth,
-                isChecked = IsChecked
+                IsChecked = IsChecked
             };
         }
     }
