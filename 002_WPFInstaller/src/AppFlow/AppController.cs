@@ -6,11 +6,15 @@ using WPFInstaller.Managers.Installation.Interfaces;
 using WPFInstaller.Managers.Logs.Interfaces;
 using WPFInstaller.Managers.MessageDialogs;
 using WPFInstaller.Managers.MessageDialogs.Interfaces;
+using WPFInstaller.Managers.Messages;
 using WPFInstaller.Managers.Messages.Interfaces;
 using WPFInstaller.Managers.Parameters;
 using WPFInstaller.Managers.Parameters.Interfaces;
+using WPFInstaller.Managers.ViewModels;
 using WPFInstaller.Managers.ViewModels.Interfaces;
+using WPFInstaller.Managers.Views;
 using WPFInstaller.Managers.Views.Interfaces;
+using WPFInstaller.Helpers.Resources;
 using WPFInstaller.Properties;
 using WPFInstaller.Utils.DependencyInjection;
 using WPFInstaller.Utils.Instances;
@@ -174,9 +178,17 @@ namespace WPFInstaller.AppFlow
             IParameterManager parameterManager = ServiceLocator.Current.RegisterService<IParameterManager>(
                 new ParameterManager(Application.Current.Dispatcher));
 
+            IViewManager viewManager = ServiceLocator.Current.RegisterService<IViewManager>(
+                new ViewManager(Application.Current.Dispatcher));
+            IViewModelManager viewModelManager = ServiceLocator.Current.RegisterService<IViewModelManager>(
+                new ViewModelManager());
+
             // Message manager
             IMessageDialogManager messageManager = ServiceLocator.Current.RegisterService<IMessageDialogManager>(
                 new MessageDialogManager());
+            ILogManager logManager = ServiceLocator.Current.RegisterService<ILogManager>(new LogManager());
+            IMessageManager messagesManager = ServiceLocator.Current.RegisterService<IMessageManager>(
+                new MessageManager(Application.Current.Dispatcher));
 
             // Installation manager
             IInstallerManager installationManager = ServiceLocator.Current.RegisterService<IInstallerManager>(

@@ -29,8 +29,6 @@ using WPFInstaller.Parameters;
 using WPFInstaller.Types;
 using WPFInstaller.Utils.DependencyInjection;
 using WPFInstaller.Utils.Installation;
-using WPFInstaller.Utils.Installation.Attributes;
-using WPFInstaller.Utils.Installation.SQL;
 using WPFInstaller.Views.General;
 using WpfInstaller.Messages.Installation;
 

@@ -263,7 +263,7 @@ namespace WPFInstaller.Managers.Installation
             try
             {
                 ServiceController ctl = new ServiceController(serviceName);
-                if (ctl.StartType == ServiceStartMode.Disabled)
+                if (ctl.StartType == System.ServiceProcess.ServiceStartMode.Disabled)
                 {
                     // Service is disabled, enable it (set it to Automatic) using WMI
                     ManagementObject svc = new ManagementObject(string.Format("Win32_Service.Name='{0}'", serviceName));

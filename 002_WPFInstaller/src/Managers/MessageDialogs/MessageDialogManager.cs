@@ -94,7 +94,7 @@ namespace WPFInstaller.Managers.MessageDialogs
             var result = ParameterManager.GetParameter<MessageDialogResultParameter>(id);
             // An Empty result is reported as Cancel, so callers of this method never receive
             // Empty.
-            return result.ResultButton == MessageDialogButtonType.Empty
+            return result.ResultButton == MessageDialogButtonType.Closed
                 ? MessageDialogButtonType.Cancel
                 : result.ResultButton;
         }
@@ -108,7 +108,7 @@ namespace WPFInstaller.Managers.MessageDialogs
 
             Application.Current.Dispatcher.Invoke(new Action(() => ShowMessageDialog(id)));
             var result = ParameterManager.GetParameter<MessageDialogResultParameter>(id);
-            return result.ResultButton == MessageDialogButtonType.Empty
+            return result.ResultButton == MessageDialogButtonType.Closed
                 ? MessageDialogButtonType.Cancel
                 : result.ResultButton;
         }
@@ -122,7 +122,7 @@ namespace WPFInstaller.Managers.MessageDialogs
 
             Application.Current.Dispatcher.Invoke(new Action(() => ShowMessageDialog(id)));
             var result = ParameterManager.GetParameter<MessageDialogResultParameter>(id);
-            return result.ResultButton == MessageDialogButtonType.Empty
+            return result.ResultButton == MessageDialogButtonType.Closed
                 ? MessageDialogButtonType.Cancel
                 : result.ResultButton;
         }
@@ -147,7 +147,7 @@ namespace WPFInstaller.Managers.MessageDialogs
             Application.Current.Dispatcher.Invoke(new Action(() => ShowMessageDialog(id)));
             var result = ParameterManager.GetParameter<MessageDialogResultParameter>(id);
             // Here Empty falls back to No rather than Cancel.
-            return result.ResultButton == MessageDialogButtonType.Empty
+            return result.ResultButton == MessageDialogButtonType.Closed
                 ? MessageDialogButtonType.No
                 : result.ResultButton;
         }
@@ -162,7 +162,7 @@ namespace WPFInstaller.Managers.MessageDialogs
             Application.Current.Dispatcher.Invoke(new Action(() => ShowMessageDialog(id)));
             var result = ParameterManager.GetParameter<MessageDialogResultParameter>(id);
             // Empty maps to No even though Cancel is among the offered buttons.
-            return result.ResultButton == MessageDialogButtonType.Empty
+            return result.ResultButton == MessageDialogButtonType.Closed
                 ? MessageDialogButtonType.No
                 : result.ResultButton;
         }
@@ -176,7 +176,7 @@ namespace WPFInstaller.Managers.MessageDialogs
 
             Application.Current.Dispatcher.Invoke(new Action(() => ShowMessageDialog(id)));
             var result = ParameterManager.GetParameter<MessageDialogResultParameter>(id);
-            return result.ResultButton == MessageDialogButtonType.Empty
+            return result.ResultButton == MessageDialogButtonType.Closed
                 ? MessageDialogButtonType.Cancel
                 : result.ResultButton;
         }

@@ -1,4 +1,5 @@
 using WPFInstaller.Managers.Parameters.DataModel;
+using ElvoTor.Utils.Security;
 using WPFInstaller.Utils.Installation;
 
 namespace WPFInstaller.Parameters.Authentication

@@ -5,6 +5,7 @@ using System.Security.Principal;
 using System.DirectoryServices;
 using System.Collections.Generic;
 using System.Linq;
+using ElvoTor.Managers.Database.DataModel;
 using WPFInstaller.DBConnection;
 using WPFInstaller.Managers.Logs.Interfaces;
 using WPFInstaller.Managers.MessageDialogs.Interfaces;
@@ -63,7 +64,7 @@ namespace WPFInstaller.Utils.Installation
         /// </summary>
         public static void ConvertDBConnectionFile()
         {
-            DBConnectionInformation dbConn = DBConnectionFile.ConvertDBConnectionFile();
+            DatabaseConnectionInformation dbConn = DBConnectionFile.ConvertDBConnectionFile();
             if (dbConn != null)
             {
                 DBConnectionFile.GenerateDBConnectionFile(dbConn);
@@ -218,11 +219,11 @@ namespace WPFInstaller.Utils.Installation
                 // started.
                 if(!hasWinSrvr2016App || newMigrated)
                 {
-                    DBConnectionFile.GenerateDBConnectionFile(new DBConnectionInformation(Environment.MachineName, @"TelerikBI", @"PowerBiUser", StringUtils.ConvertToUnsecureString(new InstallerManager().Key), newPort.ToString()));
+                    DBConnectionFile.GenerateDBConnectionFile(new DatabaseConnectionInformation(Environment.MachineName, @"TelerikBI", @"PowerBiUser", StringUtils.ConvertToUnsecureString(new InstallerManager().Key), newPort.ToString()));
                 }
                 else
                 {
-                    DBConnectionFile.GenerateDBConnectionFile(new DBConnectionInformation(Environment.MachineName, @"SQLExpress", @"PowerBiUser", StringUtils.ConvertToUnsecureString(new InstallerManager().Key), newPort.ToString()));
+                    DBConnectionFile.GenerateDBConnectionFile(new DatabaseConnectionInformation(Environment.MachineName, @"SQLExpress", @"PowerBiUser", StringUtils.ConvertToUnsecureString(new InstallerManager().Key), newPort.ToString()));
                 }
                 
             }

@@ -318,7 +318,7 @@ namespace WPFInstaller.ViewModels.Views.General
             SubscribeToMessages();
 
             if (!string.IsNullOrEmpty(InstalledVersion)) LogManager.LogTechnical(InstalledVersion);
-            else LogManager.LogTechnical(Messages.GarretraInstaller_LogNoPreviousInstalled);
+            else LogManager.LogTechnical(Properties.Messages.GarretraInstaller_LogNoPreviousInstalled);
             LogManager.LogTechnical(NewVersion);
         }
 
@@ -427,10 +427,10 @@ namespace WPFInstaller.ViewModels.Views.General
             ShowProgressText();
 
             // Falls back to the InstallPoint product entry when the main one reports no version.
-            string previousVersion = InstallerManager.InstalledProductVersion(Messages.ProductVersion);
+            string previousVersion = InstallerManager.InstalledProductVersion(Properties.Messages.ProductVersion);
             if (previousVersion == "")
             {
-                previousVersion = InstallerManager.InstalledProductVersion(Messages.ProductVersionInstallPoint);
+                previousVersion = InstallerManager.InstalledProductVersion(Properties.Messages.ProductVersionInstallPoint);
             }
             // Taken before installing, so a failed install on a machine that had no version can be
             // undone by the uninstall below.
@@ -526,7 +526,7 @@ namespace WPFInstaller.ViewModels.Views.General
             {
                 // The client path is built from the install folder found under the local-machine
                 // registry hive.
-                Process process = Process.Start(InstallerManager.FindCurrentPath(Messages.ProductVersion, Messages.ProductCode, Registry.LocalMachine) + @"\Core\Client\PORTALCLIENT.EXE");
+                Process process = Process.Start(InstallerManager.FindCurrentPath(Properties.Messages.ProductVersion, Properties.Messages.ProductCode, Registry.LocalMachine) + @"\Core\Client\PORTALCLIENT.EXE");
             }
 
             CloseViewCommand closeCommand = new CloseViewCommand();
@@ -545,7 +545,7 @@ namespace WPFInstaller.ViewModels.Views.General
             if (uninstall)
             {
                 // Marks the product as gone, so CheckVersions keeps UpToDate true afterwards.
-                if (result == InstallResultType.Ok)
+                if (result == InstallResultType.OK)
                 {
                     UpToDate = true;
                     _uninstalled = true;
@@ -567,7 +567,7 @@ namespace WPFInstaller.ViewModels.Views.General
                 FileDialog openFileDialog;
                 openFileDialog = new OpenFileDialog();
                 openFileDialog.Filter = "All CLM files (*.clm)|*.clm";
-                openFileDialog.Title = Messages.OpenFileDialogMessage;
+                openFileDialog.Title = Properties.Messages.OpenFileDialogMessage;
 
                 bool? res = openFileDialog.ShowDialog();
 
@@ -590,7 +590,7 @@ namespace WPFInstaller.ViewModels.Views.General
 
         private void CheckVersions()
         {
-            LogManager.LogTechnical(Messages.LogCheckInstalledAndNewVersions);
+            LogManager.LogTechnical(Properties.Messages.LogCheckInstalledAndNewVersions);
             string checkCurrentVersion = "";
             if (Directory.Exists(IOManager.UsersApplicationDataFolder()))
             {
@@ -614,12 +614,12 @@ namespace WPFInstaller.ViewModels.Views.General
 
             // This local hides the field of the same name. The text shown to the user reaches the
             // field only through InstalledVersion below.
-            var _installedVersion = InstallerManager.InstalledProductVersion(Messages.ProductVersion);
+            var _installedVersion = InstallerManager.InstalledProductVersion(Properties.Messages.ProductVersion);
 
             //Checking if IstallPointClient  Re Install version was previously installed
             if (_installedVersion == "")
             {
-                _installedVersion = InstallerManager.InstalledProductVersion(Messages.ProductVersionInstallPoint);
+                _installedVersion = InstallerManager.InstalledProductVersion(Properties.Messages.ProductVersionInstallPoint);
             }
 
             // Version.txt next to the executing assembly holds the packaged version. Line breaks

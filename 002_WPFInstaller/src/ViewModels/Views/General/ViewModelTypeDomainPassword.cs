@@ -4,6 +4,7 @@ using Telerik.Windows.Controls;
 using WPFInstaller.Managers.Views.Commands.CommandsParameters;
 using WPFInstaller.Parameters.Authentication;
 using WPFInstaller.Utils.Commands;
+using ElvoTor.Utils.Security;
 using WPFInstaller.Utils.Installation;
 using WPFInstaller.ViewModels.Bases;
 

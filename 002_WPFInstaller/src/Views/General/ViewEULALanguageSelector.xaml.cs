@@ -1,0 +1,25 @@
+using WPFInstaller.CustomControls.Windows;
+using WPFInstaller.Managers.ViewModels.Interfaces;
+using WPFInstaller.Utils.DependencyInjection;
+using WPFInstaller.ViewModels.Views.General;
+
+namespace WPFInstaller.Views.General
+{
+    public partial class ViewEULALanguageSelector : MoveableWindow
+    {
+        public ViewEULALanguageSelector()
+        {
+            InitializeComponent();
+            this.DataContext = ServiceLocator.Current.GetService<IViewModelManager>().CreateViewModel<ViewModelEULALanguageSelector>();
+        }
+
+        public override void Dispose()
+        {
+            object viewModel = this.DataContext;
+            ServiceLocator.Current.GetService<IViewModelManager>().DestroyViewModel(ref viewModel);
+            this.DataContext = null;
+
+            base.Dispose();
+        }
+    }
+}
