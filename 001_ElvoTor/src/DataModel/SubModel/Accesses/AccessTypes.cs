@@ -34,6 +34,22 @@ namespace ElvoTor.DataModel.SubModel.Accesses
             return new AccessTypes(AccessType.None, AccessType.None);
         }
 
+        /// <summary>
+        /// True only when both sides are None.
+        /// </summary>
+        public bool IsEmpty()
+        {
+            return A == AccessType.None && B == AccessType.None;
+        }
+
+        /// <summary>
+        /// Only side B is checked, so an access with both sides None also counts as single.
+        /// </summary>
+        public bool IsSingle()
+        {
+            return B == AccessType.None;
+        }
+
         public static bool operator ==(AccessTypes x, AccessTypes y)
         {
             return x.A == y.A && x.B == y.B;
