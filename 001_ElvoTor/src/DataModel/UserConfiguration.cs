@@ -1,3 +1,4 @@
+using ElvoTor.DataModel.SubModel.UserConfiguration;
 
 namespace ElvoTor.DataModel
 {

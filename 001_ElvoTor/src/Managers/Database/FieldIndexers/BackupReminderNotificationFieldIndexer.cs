@@ -46,7 +46,7 @@ namespace ElvoTor.Managers.Database.FieldIndexers
                     {
                         IDSystem = rows.GetInteger(IDSystem),
                         ID = rows.GetInteger(ID),
-                        Status = (Types.Notifications.NotificationStatus)rows.GetByte(Status),
+                        Status = (ElvoTor.Types.Notifications.NotificationStatus)rows.GetByte(Status),
                         ReminderDateTime = rows.GetDateTime(ReminderDateTime)
                     };
             }

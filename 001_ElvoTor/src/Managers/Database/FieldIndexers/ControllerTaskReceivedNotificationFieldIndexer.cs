@@ -62,9 +62,9 @@ namespace ElvoTor.Managers.Database.FieldIndexers
                     IDNotification   = rows.GetInteger(ID),
                     IDKey            = rows.GetInteger(IDKey),
 
-                    Status           = (Types.Notifications.NotificationStatus)rows.GetByte(Status),
+                    Status           = (ElvoTor.Types.Notifications.NotificationStatus)rows.GetByte(Status),
                     DateOfExecution = rows.GetDateTime(DateOfExecution),
-                    JobType        = (Types.Jobs.JobType)rows.GetByte(JobType),
+                    JobType        = (ElvoTor.Types.Jobs.JobType)rows.GetByte(JobType),
                     Result         = (RemoteController.DataModel.ControllerJobStatus)rows.GetByte(Result),
                 };
             }

@@ -129,7 +129,7 @@ namespace ElvoTor.Managers.Database.FieldIndexers {
 			// filled object or stored values that would not pass validation do not raise errors
 			// mid-load.
 			using (new ValidationsIgnorer()) {
-				Cylinder result										= new DataModel.Cylinder();
+				Cylinder result										= new ElvoTor.DataModel.Cylinder();
 				result.IDSystem										= rows.GetInteger	(IDSystem);
 				result.ID											= rows.GetInteger	(ID);
 				result.IDExternal									= rows.GetString	(IDExternal);

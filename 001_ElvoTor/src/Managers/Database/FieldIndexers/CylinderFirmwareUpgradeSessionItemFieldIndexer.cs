@@ -77,7 +77,7 @@ namespace ElvoTor.Managers.Database.FieldIndexers
                         Minor = rows.GetInteger(FirmwareVersionMinor),
                         Stamp = rows.GetInteger(FirmwareVersionStamp)
                     },
-                    Side = (Types.Cylinders.CylinderSide)rows.GetByte(Side)
+                    Side = (ElvoTor.Types.Cylinders.CylinderSide)rows.GetByte(Side)
                 };
             }
         }

@@ -66,10 +66,10 @@ namespace ElvoTor.Managers.Database.FieldIndexers
                     handOut.ID = rows.GetInteger(ID);
                     // KeyType and PersonType are stored as single bytes and cast to their enums
                     // without range checks.
-                    handOut.KeyType = (Types.HandOutIn.HandOutKeyType)(rows.GetByte(KeyType));
+                    handOut.KeyType = (ElvoTor.Types.HandOutIn.HandOutKeyType)(rows.GetByte(KeyType));
                     handOut.IDKey = rows.GetInteger(IDKey);
                     handOut.IDPerson = rows.GetInteger(IDPerson);
-                    handOut.PersonType = (Types.HandOutIn.HandOutPersonType)rows.GetByte(PersonType);
+                    handOut.PersonType = (ElvoTor.Types.HandOutIn.HandOutPersonType)rows.GetByte(PersonType);
                     handOut.IDUser = rows.GetInteger(IDUser);
                     handOut.HandOutDateTime = rows.GetDateTime(HandOutDateTime);
                     handOut.HandInDateTime = rows.GetDateTime(HandInDateTime);

@@ -48,7 +48,7 @@ namespace ElvoTor.Managers.Database.FieldIndexers
                     ID = rows.GetInteger(ID),
                     Name = rows.GetString(Name),
                     TemplateText = rows.GetString(TemplateText),
-                    TemplateType = (Types.Configuration.HandOutInTextTemplateType)rows.GetByte(TemplateType)
+                    TemplateType = (ElvoTor.Types.Configuration.HandOutInTextTemplateType)rows.GetByte(TemplateType)
                 };
         }
         #endregion

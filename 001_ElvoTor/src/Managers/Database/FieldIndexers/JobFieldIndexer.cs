@@ -74,13 +74,13 @@ namespace ElvoTor.Managers.Database.FieldIndexers
                     job.ID = rows.GetInteger(ID);
                     job.IDElement = rows.GetInteger(IDElement);
                     job.IDCKey = rows.GetInteger(IDCKey);
-                    job.Type = (Types.Jobs.JobType)rows.GetByte(Type);
-                    job.Status = (Types.Jobs.JobStatus)rows.GetByte(Status);
-                    job.Reason = (Types.Jobs.JobReason)rows.GetByte(Reason);
+                    job.Type = (ElvoTor.Types.Jobs.JobType)rows.GetByte(Type);
+                    job.Status = (ElvoTor.Types.Jobs.JobStatus)rows.GetByte(Status);
+                    job.Reason = (ElvoTor.Types.Jobs.JobReason)rows.GetByte(Reason);
                     job.CreationDateTime = rows.GetDateTime(CreationDateTime);
-                    job.ElementType = (Types.Jobs.JobElement)rows.GetByte(ElementType);
+                    job.ElementType = (ElvoTor.Types.Jobs.JobElement)rows.GetByte(ElementType);
                     job.IDAuxElement = rows.GetInteger(IDAuxElement);
-                    job.CylinderSide = (Types.Lockchart.LockchartAccessSide)rows.GetByte(CylinderSide);
+                    job.CylinderSide = (ElvoTor.Types.Lockchart.LockchartAccessSide)rows.GetByte(CylinderSide);
                     job.ExtraData = rows.GetBytes(ExtraData);
 
                     // JobKey and LinkedJobs are optional columns: when absent they are left at the

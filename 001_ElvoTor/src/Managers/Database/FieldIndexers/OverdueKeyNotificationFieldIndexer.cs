@@ -42,14 +42,14 @@ namespace ElvoTor.Managers.Database.FieldIndexers
         {
             using (new ElvoTor.DataModel.Validators.Utils.ValidationsIgnorer())
             {
-                Types.Notifications.NotificationKeyType lKeyType = (Types.Notifications.NotificationKeyType)rows.GetByte(KeyType);
+                ElvoTor.Types.Notifications.NotificationKeyType lKeyType = (ElvoTor.Types.Notifications.NotificationKeyType)rows.GetByte(KeyType);
                 int lIDKey = rows.GetInteger(IDKey);
                 return
                     new ElvoTor.DataModel.OverdueKeyNotification(lKeyType, lIDKey)
                     {
                         IDNotification = rows.GetInteger(ID),
                         IDSystem = rows.GetInteger(IDSystem),
-                        Status = (Types.Notifications.NotificationStatus)rows.GetByte(Status)
+                        Status = (ElvoTor.Types.Notifications.NotificationStatus)rows.GetByte(Status)
                     };
             }
         }

@@ -54,7 +54,7 @@ namespace ElvoTor.Managers.Database.FieldIndexers
                     ID               = rows.GetInteger(ID),
                     IDNotification   = rows.GetInteger(ID),
                     IDKey            = rows.GetInteger(IDKey),
-                    Status           = (Types.Notifications.NotificationStatus)rows.GetByte(Status),
+                    Status           = (ElvoTor.Types.Notifications.NotificationStatus)rows.GetByte(Status),
                     DateOfRevalidation =rows.GetDateTime(DateOfRevalidation),
                 };
             }
