@@ -12,49 +12,27 @@ using ElvoTor.CLIQApi.Types;
 using ElvoTor.Context;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.Lists;
-using ElvoTor.Managers.CommunicationDevices.Interfaces;
-using ElvoTor.Managers.CommunicationDevices.RemoteUpdate;
-using ElvoTor.Managers.CommunicationDevices.RemoteUpdate.Interfaces;
-using ElvoTor.Managers.ElectronicKeyBlockCylinder;
-using ElvoTor.Managers.ElectronicKeyBlockCylinder.Interfaces;
 using ElvoTor.Managers.License.Interfaces;
 using ElvoTor.Managers.Logs.LogBusinessDataModel;
 using ElvoTor.Managers.Logs.LogBusinessMessages.Cylinders;
 using ElvoTor.Managers.Logs.LogBusinessMessages.Keys;
-using ElvoTor.Managers.Logs.LogBusinessMessages.LOT;
-using ElvoTor.Managers.Logs.LogBusinessMessages.People;
 using ElvoTor.Managers.MessageDialogs.Interfaces;
 using ElvoTor.Managers.MessageDialogs.Types;
 using ElvoTor.Managers.Reports.Interfaces;
-using ElvoTor.Messages.Common;
 using ElvoTor.Messages.KeyLines;
 using ElvoTor.Messages.Lockchart;
 using ElvoTor.Messages.Notifications;
-using ElvoTor.Parameters.Common;
-using ElvoTor.Parameters.CylindersLines;
 using ElvoTor.Parameters.KeyBrokenLost;
-using ElvoTor.Parameters.KeyDetail;
-using ElvoTor.Parameters.KeyInformation;
-using ElvoTor.Parameters.KeyLines;
-using ElvoTor.Parameters.KeyList;
-using ElvoTor.Parameters.KeyOLReading;
-using ElvoTor.Parameters.KeySectorCodes;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Types.Jobs;
-using ElvoTor.Types.Objects;
 using ElvoTor.UIModel.PersonKeyCylinder;
 using ElvoTor.UIModel.ViewProgressTasks;
 using ElvoTor.Utils;
-using ElvoTor.Utils.Carriers;
 using ElvoTor.Utils.Communications;
-using ElvoTor.Utils.CommunicationsDevices;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Utils.Jobs.JobRemovers;
 using ElvoTor.Utils.Keys;
-using ElvoTor.Utils.Keys.LockLines.Comparers;
 using ElvoTor.Views.KeyBrokenLost;
-using CommunicationsDevices.Keys.Interfaces;
-using CommunicationsDevices.RemoteUpdate.Interfaces;
 
 namespace ElvoTor.Actions
 {
@@ -62,7 +40,6 @@ namespace ElvoTor.Actions
 
         #region Private Properties
 
-        private IProgressViewActions ProgressViewActions { get; }
 
         #endregion
 

@@ -8,7 +8,6 @@ using ElvoTor.Utils.Security;
 using ElvoTor.Utils.IO;
 using ElvoTor.Utils.Extensions;
 using ElvoTor.Utils.Exceptions;
-using ElvoTor.Utils.Logging;
 using ElvoTor.Utils.DependencyInjection;
 
 using ElvoTor.Managers.Locations.Interfaces;
@@ -595,7 +594,7 @@ namespace ElvoTor.FileFormats.SGUFIEngine {
         private bool RaiseDecideReadSection(SGUFITableOfSystemsItem tosItem, SGUFITOCItem tocItem, int tocItemNumber, int tocCount)
         {
             if (DecideReadSectionEvent == null) return true;
-            SGUFIDecideReadSectionEventArgs args = new SGUFIDecideReadSectionEventArgs(this.Header, tosItem, tocItem, tocItemNumber, tocCount);
+            SGUFIDecideReadSectionEventArgs args = new SGUFIDecideReadSectionEventArgs(this.Header, tosItem, tocItem, tocCount, tocItemNumber);
             DecideReadSectionEvent(this, args);
             return args.Read;
         }
