@@ -5,7 +5,6 @@ using System.Linq;
 using ElvoTor.DataModel;
 using ElvoTor.Messages;
 using ElvoTor.Messages.Jobs;
-using ElvoTor.Messages.NewFeatures;
 using ElvoTor.Services.Base;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Transceivers.Interfaces;

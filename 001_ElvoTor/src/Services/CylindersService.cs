@@ -1,5 +1,3 @@
-using ElvoTor.CLIQ.Device;
-using ElvoTor.CLIQ.Device.Plugin;
 using ElvoTor.DataModel;
 using ElvoTor.Services.Base;
 using ElvoTor.Services.Interfaces;

@@ -2,8 +2,6 @@ using ElvoTor.DataModel.Events;
 using ElvoTor.Services.Base;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Transceivers.Interfaces;
-using ElvoTor.Types.Access;
-using ElvoTor.Types.Entities;
 using ElvoTor.Types.Events;
 using ElvoTor.Types.UI;
 using ElvoTor.Utils.DependencyInjection;

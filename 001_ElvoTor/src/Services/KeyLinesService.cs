@@ -3,8 +3,6 @@ using System.Collections.ObjectModel;
 using ElvoTor.Types.UI;
 using ElvoTor.UIModel.EntityStructures; 
 using ElvoTor.Utils.DependencyInjection;
-using ElvoTor.Resources.Literals;
-using ElvoTor.Types.Entities;
 using ElvoTor.Transceivers.Interfaces;
 using ElvoTor.Services.Base;
 using ElvoTor.Services.Interfaces;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
 using ElvoTor.DataModel;
-using ElvoTor.DataModel.Filters.KeyListFilter;
 using ElvoTor.DataModel.Lists.KeyList;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.Services.Base;

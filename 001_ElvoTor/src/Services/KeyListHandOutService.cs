@@ -15,22 +15,15 @@ using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Managers;
 using ElvoTor.Managers.Parameters;
 using ElvoTor.Managers.Parameters.Interfaces;
-using ElvoTor.Managers.CLIQApi;
-using ElvoTor.Managers.CLIQApi.Interfaces;
 
 using ElvoTor.DataModel;
-using ElvoTor.DataModel.Lists.Keys;
-using ElvoTor.DataModel.Lists.UserSettings;
 using ElvoTor.DataModel.Lists.KeyList;
 
 using ElvoTor.Services.Base;
 using ElvoTor.Services.Interfaces;
 
-using ElvoTor.Parameters.System;
 using ElvoTor.Parameters.HandOutIn;
 
-using ElvoTor.Reports.CLIQConnect;
-using ElvoTor.Telerik.Standard.Wrapper.BaseClasses;
 
 namespace ElvoTor.Services
 {

@@ -7,16 +7,12 @@ using ElvoTor.DataModel;
 using ElvoTor.DataModel.Lists.KeyList;
 using ElvoTor.Services.Base;
 using ElvoTor.Services.Interfaces;
-using ElvoTor.Types.DataModel.Custom_Types;
 using ElvoTor.Types.Keys;
 using ElvoTor.Types.Lists;
 using ElvoTor.Types.Lockchart;
 using ElvoTor.Types.UI;
 using ElvoTor.Utils.DependencyInjection;
-using ElvoTor.Utils.Exceptions.Database;
-using ElvoTor.Utils.Managers;
 using Telerik.Windows.Controls;
-using static ElvoTor.Managers.LanguageManager;
 
 namespace ElvoTor.Services
 {

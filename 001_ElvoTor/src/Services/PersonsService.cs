@@ -9,7 +9,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using ElvoTor.DataModel.SubModel.Person;
-using ElvoTor.Utils.Messaging;
 using ElvoTor.Utils.Persons;
 
 namespace ElvoTor.Services

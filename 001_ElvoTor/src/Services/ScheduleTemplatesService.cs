@@ -1,7 +1,6 @@
 using System.Collections.ObjectModel;
 using ElvoTor.DataModel;
 using ElvoTor.Messages;
-using ElvoTor.Messages.NewFeatures;
 using ElvoTor.Services.Base;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Transceivers.Interfaces;

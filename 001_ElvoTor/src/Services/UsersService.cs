@@ -1,9 +1,7 @@
 using ElvoTor.DataModel;
-using ElvoTor.Db.Attributes;
 using ElvoTor.Services.Base;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Transceivers.Interfaces;
-using ElvoTor.Transceivers.Transceivers.Entities;
 using ElvoTor.Types.User;
 using ElvoTor.Utils.DependencyInjection;
 using System;

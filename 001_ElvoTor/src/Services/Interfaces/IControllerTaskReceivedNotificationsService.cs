@@ -1,6 +1,5 @@
 using ElvoTor.DataModel;
 using ElvoTor.Services.Base;
-using ElvoTor.UIModel.Notifications;
 using System.Collections.ObjectModel;
 
 namespace ElvoTor.Services.Interfaces

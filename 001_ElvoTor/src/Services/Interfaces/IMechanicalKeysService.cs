@@ -1,5 +1,4 @@
 using ElvoTor.DataModel;
-using ElvoTor.DataModel.Lists.MechanicalKeyList;
 using System.Collections.ObjectModel;
 
 namespace ElvoTor.Services.Interfaces

@@ -10,7 +10,6 @@ using ElvoTor.Managers.Database.Exceptions.Base;
 using ElvoTor.Managers.Database.DBStoredProcedureNames;
 using ElvoTor.DataModel;
 using ElvoTor.Context;
-using ElvoTor.UIModel.ExternalClasses.Columns;
 using ElvoTor.Transceivers.DatabaseTransceivers.Base;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Utils.DependencyInjection;

@@ -13,7 +13,6 @@ using ElvoTor.Transceivers.DatabaseTransceivers.Base;
 using ElvoTor.Transceivers.Interfaces;
 using ElvoTor.Types.Jobs;
 using ElvoTor.Utils.KeySchedules;
-using ElvoTor.Validators;
 
 namespace ElvoTor.Transceivers.DatabaseTransceivers
 {

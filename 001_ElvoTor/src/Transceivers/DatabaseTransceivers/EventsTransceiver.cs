@@ -1,9 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
-using ElvoTor.DataModel.BaseCombination;
-using ElvoTor.DataModel.BaseCombination.History;
 using ElvoTor.DataModel.Events;
-using ElvoTor.DataModel.Keys;
 using ElvoTor.Managers.Database.DBStoredProcedureNames;
 using ElvoTor.Managers.Database.Exceptions.Base;
 using ElvoTor.Managers.Database.FieldIndexers;
@@ -11,8 +8,6 @@ using ElvoTor.Managers.Database.Interfaces;
 using ElvoTor.Managers.Database.Types;
 using ElvoTor.Transceivers.DatabaseTransceivers.Base;
 using ElvoTor.Transceivers.Interfaces;
-using ElvoTor.Types.BaseCombination;
-using ElvoTor.Types.CLIQElements;
 using ElvoTor.Types.Cylinders;
 using ElvoTor.Types.Events;
 

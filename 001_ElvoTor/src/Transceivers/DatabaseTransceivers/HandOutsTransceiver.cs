@@ -5,7 +5,6 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
 
     using ElvoTor.DataModel;
     using ElvoTor.DataModel.Sizes;
-    using ElvoTor.DataModel.Types;
     using ElvoTor.Managers.Database;
     using ElvoTor.Managers.Database.DBStoredProcedureNames;
     using ElvoTor.Managers.Database.Exceptions.Base;

@@ -11,7 +11,6 @@ using ElvoTor.Managers.Database.DBStoredProcedureNames;
 using ElvoTor.Managers.Database.Types;
 using ElvoTor.DataModel.Sizes;
 using ElvoTor.Managers.Database.FieldIndexers;
-using Managers.CrashLog;
 using System.Runtime.CompilerServices;
 
 namespace ElvoTor.Transceivers.DatabaseTransceivers

@@ -7,7 +7,6 @@ using ElvoTor.Managers.Database.FieldIndexers;
 using ElvoTor.Managers.Database.Interfaces;
 using ElvoTor.Managers.Database.Types;
 using ElvoTor.Transceivers.DatabaseTransceivers.Base;
-using ElvoTor.Transceivers.DatabaseTransceivers.MySQLCommands;
 using ElvoTor.Transceivers.Interfaces;
 
 using DatabaseManager = ElvoTor.Managers.Database.DatabaseManager;
