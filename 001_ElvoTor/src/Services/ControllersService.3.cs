@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using ElvoTor.Services.Interfaces;
-using Telerik.Windows.Documents.Fixed.Model.Collections;
 using ElvoTor.RestUtils;
 using System.Net.Http;
 using ElvoTor.RemoteController.DataModel;

@@ -239,7 +239,7 @@ namespace ElvoTor.Services
                 LogManager.LogRemote(HardcodedStrings.Log_LocalController_Controllers_CheckControllerSoftwareToUpdate_StartingUpdate);
                 // UpdateControllerSoftware is passed as the progress view's work, and it writes
                 // the result parameter that is read back below.
-                progressViewActions.ShowProgressView(ViewProgressTaskIDs.UpdateControllerSoftware, LanguageManager[HardcodedStrings.LocalizationKey_Progress_UpdateControllerSoftware], hasCustomCancelButton: false, LanguageManager[HardcodedStrings.LocalizationKey_Cancel], () => UpdateControllerSoftware(location, majorVersionToUpdate, minorVersionToUpdate), singleUseProgressView: true);
+                progressViewActions.ShowProgressView(ViewProgressTaskIDs.UpdateControllerSoftware, LanguageManager[HardcodedStrings.LocalizationKey_Progress_UpdateControllerSoftware], false, LanguageManager[HardcodedStrings.LocalizationKey_Cancel], () => UpdateControllerSoftware(location, majorVersionToUpdate, minorVersionToUpdate), true);
 
                 IParameterManager parameterManager = ServiceLocator.Current.GetService<IParameterManager>();
 
