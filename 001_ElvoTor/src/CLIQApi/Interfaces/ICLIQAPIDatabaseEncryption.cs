@@ -1,5 +1,4 @@
 using ElvoTor.CLIQApi;
-using ElvoTor.CLIQApi.Exceptions.Database;
 using ElvoTor.CLIQApi.Exceptions.Database.EncryptionKey;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.Utils.Security;

@@ -1,5 +1,4 @@
 using ElvoTor.CLIQApi;
-using ElvoTor.CLIQApi.Exceptions.Groups.GroupSID;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.Utils.Security;
 

@@ -1,8 +1,4 @@
-using ElvoTor.CLIQApi.Exceptions.Authentication.InitialAuthentication.RemotePD;
-using ElvoTor.CLIQApi.Exceptions.Authentication.InitialAuthentication.RemotePD.Common;
-using ElvoTor.CLIQApi.Exceptions.Authentication.InitialAuthentication.RemotePD.Renewal;
 using ElvoTor.CLIQApi.Exceptions.Database.KGR;
-using ElvoTor.CLIQApi.Exceptions.Database.KRM;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.DataModel;
 using ElvoTor.Utils.Security;
