@@ -4,7 +4,6 @@ using ElvoTor.Utils.DependencyInjection;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using ElvoTor.CLIQApi.Types;
-using ElvoTor.DataModel.CylinderAuditTrail;
 
 namespace ElvoTor.Conversions
 {

@@ -5,7 +5,6 @@ using ElvoTor.CLIQApi.Types;
 using ElvoTor.CLIQApi.Utils;
 using ElvoTor.DataModel.SubModel;
 using ElvoTor.Utils.DependencyInjection;
-using ElvoTor.Utils.Diagnostics;
 using System;
 
 namespace ElvoTor.CLIQApi.Parts

@@ -5,7 +5,6 @@ using ElvoTor.CLIQApi.Exceptions.QueryAndResponse;
 using ElvoTor.Utils.Security;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.Utils.Arrays;
-using ElvoTor.Utils.Timing;
 using ElvoTor.CLIQApi.CLIQAPICommands.Base;
 
 namespace ElvoTor.CLIQApi.CLIQAPICommands.Authentication

@@ -8,7 +8,6 @@ using ElvoTor.CLIQApi.Utils;
 using ElvoTor.CLIQ.CLIQObjects;
 using ElvoTor.Utils.Security;
 using ElvoTor.Utils;
-using ElvoTor.Utils.Extensions;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Managers.Logs.Interfaces;
 

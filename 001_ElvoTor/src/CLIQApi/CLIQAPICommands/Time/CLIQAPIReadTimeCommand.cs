@@ -6,7 +6,6 @@ using ElvoTor.CLIQApi.Types;
 using ElvoTor.CLIQApi.Utils;
 using ElvoTor.CLIQ.CLIQObjects;
 using ElvoTor.Utils;
-using ElvoTor.Utils.Extensions;
 
 namespace ElvoTor.CLIQApi.CLIQAPICommands.Time;
 

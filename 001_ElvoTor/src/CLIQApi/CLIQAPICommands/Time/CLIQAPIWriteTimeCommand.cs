@@ -7,7 +7,6 @@ using ElvoTor.CLIQApi.Types;
 using ElvoTor.CLIQApi.Utils;
 using ElvoTor.CLIQ.CLIQObjects;
 using ElvoTor.Utils;
-using ElvoTor.Utils.Extensions;
 using ElvoTor.Utils.Security;
 
 namespace ElvoTor.CLIQApi.CLIQAPICommands.Time;

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using ElvoTor.CLIQApi.Interfaces;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.Utils.DependencyInjection;
-using ElvoTor.Utils.Diagnostics;
 using ElvoTor.Utils.Security;
 
 namespace ElvoTor.CLIQApi.Parts.DataModel.ImportExport

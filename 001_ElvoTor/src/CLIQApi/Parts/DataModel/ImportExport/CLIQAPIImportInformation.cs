@@ -2,7 +2,6 @@ using ElvoTor.CLIQApi.Parts.DataModel.Commands;
 using ElvoTor.CLIQApi.Interfaces;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.CLIQApi.Types;
-using ElvoTor.Utils.Diagnostics;
 
 namespace ElvoTor.CLIQApi.Parts.DataModel.ImportExport
 {

@@ -1,5 +1,3 @@
-using ElvoTor.Utils.ByteUtil;
-using ElvoTor.Utils.Diagnostics;
 using ElvoTor.Utils.Security;
 using System.Collections.Generic;
 
