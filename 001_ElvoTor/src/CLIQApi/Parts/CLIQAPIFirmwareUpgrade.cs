@@ -3,6 +3,7 @@ namespace ElvoTor.CLIQApi.Parts
     using ElvoTor.Actions.Interfaces;
     using ElvoTor.CLIQApi.CLIQAPICommands.CKeyTasks;
     using ElvoTor.CLIQApi.CLIQAPICommands.Information;
+    using ElvoTor.CLIQApi.CLIQAPICommands.Programming;
     using ElvoTor.CLIQApi.CLIQAPICommands.Special;
     using ElvoTor.CLIQApi.Exceptions.ACK;
     using ElvoTor.CLIQApi.Exceptions.Communication;

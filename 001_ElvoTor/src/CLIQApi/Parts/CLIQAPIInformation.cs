@@ -1,4 +1,6 @@
+using ElvoTor.CLIQApi.CLIQAPICommands.Commands;
 using ElvoTor.CLIQApi.CLIQAPICommands.Information;
+using ElvoTor.CLIQApi.CLIQAPICommands.Programming;
 using ElvoTor.CLIQApi.Interfaces;
 using ElvoTor.CLIQApi.Parts.DataModel.Commands;
 using ElvoTor.CLIQApi.Types;

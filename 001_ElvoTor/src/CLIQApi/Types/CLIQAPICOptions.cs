@@ -1,4 +1,4 @@
-using System;
+using System.Linq;
 
 namespace ElvoTor.CLIQApi.Types
 {
@@ -37,7 +37,7 @@ namespace ElvoTor.CLIQApi.Types
             {
                 return cOptions1 == cOptions2;
             }
-            return ((ReadOnlySpan<byte>)cOptions1.COptions).SequenceEqual(cOptions2.COptions);
+            return cOptions1.COptions.SequenceEqual(cOptions2.COptions);
         }
     }
 }

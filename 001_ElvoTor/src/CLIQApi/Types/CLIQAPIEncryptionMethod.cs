@@ -10,6 +10,10 @@ namespace ElvoTor.CLIQApi.Types
         /// </summary>
         DES = 0,
         AES = 1,
-        TripleDES = 2
+        TripleDES = 2,
+        /// <summary>
+        /// Frames go unencrypted.
+        /// </summary>
+        None = -1
     }
 }

@@ -1,6 +1,6 @@
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.SubModel;
-using ElvoTor.Types.Keys;
+using ElvoTor.Types.Schedules;
 
 namespace ElvoTor.CLIQApi.Utils
 {

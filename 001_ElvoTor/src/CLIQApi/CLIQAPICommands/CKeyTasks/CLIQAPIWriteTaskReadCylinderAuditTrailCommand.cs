@@ -1,4 +1,5 @@
 using ElvoTor.CLIQApi.CLIQAPICommands.Base;
+using ElvoTor.CLIQApi.Enums;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.CLIQApi.Utils;
 using ElvoTor.Utils.Security;
