@@ -95,7 +95,7 @@ namespace ElvoTor.FileFormats.XML
 		{
 			try
 			{
-				ProgressViewActions.ShowProgressView(ElvoTor.UIModel.ViewProgressTasks.ViewProgressTaskIDs.ExportXML, LanguageManager["ElvoTor_Actions_ExportProgressView_Header_Export"], cancelBtEnable: true, LanguageManager["ElvoTor_Actions_ExportProgressView_Description_Export"], delegate
+				ProgressViewActions.ShowProgressView(ElvoTor.UIModel.ViewProgressTasks.ViewProgressTaskIDs.ExportXML, LanguageManager["ElvoTor_Actions_ExportProgressView_Header_Export"], true, LanguageManager["ElvoTor_Actions_ExportProgressView_Description_Export"], delegate
 				{
 					doExport(filePath, idSystem);
 				}, true);

@@ -120,7 +120,7 @@ namespace ElvoTor.FileFormats.XML
                 // committed.
                 using (var transaction = ServiceLocator.Current.GetService<IDatabaseManager>().GenerateAsyncTransactionScope())
                 {
-                    ViewProgressAction.SetProgressViewBarMode(ViewProgressTaskIDs.UpdateXML, isIndeterminate: true);
+                    ViewProgressAction.SetProgressViewBarMode(ViewProgressTaskIDs.UpdateXML, true, true);
                     // Each step checks for cancellation before it starts, so a cancel request
                     // takes effect between adapters, never in the middle of one.
                     ViewProgressAction.CancelIfNeeded(ViewProgressTaskIDs.UpdateXML);

@@ -5,6 +5,7 @@ using ElvoTor.FileFormats.SGUFIEngine.DataModel.Sections.HandOutsHistoricDetails
 using ElvoTor.FileFormats.SGUFIEngine.DataModel.Sections.HandOuts;
 using ElvoTor.FileFormats.A2B.Adapters.Base;
 using ElvoTor.Types.Events;
+using ElvoTor.Types.Keys;
 using ElvoTor.UIModel.ViewProgressTasks;
 using ElvoTor.Utils.DependencyInjection;
 using System.Linq;
@@ -100,7 +101,7 @@ namespace ElvoTor.FileFormats.A2B.Adapters
                             // with person ID 0 instead of skipping it.
                             if (AdapterContext.ImportedData.Lookups.DictionaryOldIDPersons.TryGetValue(HistoricHeader.IDPerson, out Person person))
                             {
-                                eventActions.GenerateStatusChangeEvent(AdapterContext.IDSystem, EventElementType.MechanicalKey, key.ID, HistoricHeader.RealDateTime, 0, (byte)StatusCode.HandOut, person.ID, HistoricHeader.Notes);
+                                eventActions.GenerateStatusChangeEvent(AdapterContext.IDSystem, EventElementType.MechanicalKey, key.ID, HistoricHeader.RealDateTime, 0, (byte)KeyStatus.HandedOut, person.ID, HistoricHeader.Notes);
                                 // The hand-in time is built from OldInTime split on ':'. Fewer
                                 // than three parts throws IndexOutOfRangeException, and the
                                 // seconds part must hold at least two characters.
@@ -130,13 +131,13 @@ namespace ElvoTor.FileFormats.A2B.Adapters
                                 var date = new System.DateTime(HistoricDetail.OldInDate.Year, HistoricDetail.OldInDate.Month, HistoricDetail.OldInDate.Day, int.Parse(Hour[0]), int.Parse(Hour[1]), int.Parse(Hour[2]));
                                 // The hand-in event is always recorded with person ID 0 and empty
                                 // notes, even when the hand-out had a person.
-                                eventActions.GenerateStatusChangeEvent(AdapterContext.IDSystem, EventElementType.MechanicalKey, key.ID, date, 0, (byte)StatusCode.HandIn, 0, "");
+                                eventActions.GenerateStatusChangeEvent(AdapterContext.IDSystem, EventElementType.MechanicalKey, key.ID, date, 0, (byte)KeyStatus.InStock, 0, "");
                             }
                             else
                             {
                                 // The same pair of events as above, but the hand-out is not tied
                                 // to any person.
-                                eventActions.GenerateStatusChangeEvent(AdapterContext.IDSystem, EventElementType.MechanicalKey, key.ID, HistoricHeader.RealDateTime, 0, (byte)StatusCode.HandOut, 0, HistoricHeader.Notes);
+                                eventActions.GenerateStatusChangeEvent(AdapterContext.IDSystem, EventElementType.MechanicalKey, key.ID, HistoricHeader.RealDateTime, 0, (byte)KeyStatus.HandedOut, 0, HistoricHeader.Notes);
                                 var Hour = HistoricDetail.OldInTime.Split(':');
                                 if (Hour[2].Contains("P"))
                                 {
@@ -154,7 +155,7 @@ namespace ElvoTor.FileFormats.A2B.Adapters
                                 }
                                 Hour[2] = Hour[2].Substring(0, 2);
                                 var date = new System.DateTime(HistoricDetail.OldInDate.Year, HistoricDetail.OldInDate.Month, HistoricDetail.OldInDate.Day, int.Parse(Hour[0]), int.Parse(Hour[1]), int.Parse(Hour[2]));
-                                eventActions.GenerateStatusChangeEvent(AdapterContext.IDSystem, EventElementType.MechanicalKey, key.ID, date, 0, (byte)StatusCode.HandIn, 0, "");
+                                eventActions.GenerateStatusChangeEvent(AdapterContext.IDSystem, EventElementType.MechanicalKey, key.ID, date, 0, (byte)KeyStatus.InStock, 0, "");
                             }
                         }
                     }
@@ -166,7 +167,7 @@ namespace ElvoTor.FileFormats.A2B.Adapters
                         {
                             if (AdapterContext.ImportedData.Lookups.DictionaryOldIDPersons.TryGetValue(HistoricHeader.IDPerson, out Person person))
                             {
-                                eventActions.GenerateStatusChangeEvent(AdapterContext.IDSystem, EventElementType.ElectronicKey, key.ID, HistoricHeader.RealDateTime, 0, (byte)StatusCode.HandOut, person.ID, HistoricHeader.Notes);
+                                eventActions.GenerateStatusChangeEvent(AdapterContext.IDSystem, EventElementType.ElectronicKey, key.ID, HistoricHeader.RealDateTime, 0, (byte)KeyStatus.HandedOut, person.ID, HistoricHeader.Notes);
                                 var Hour = HistoricDetail.OldInTime.Split(':');
                                 if (Hour[2].Contains("P"))
                                 {
@@ -184,11 +185,11 @@ namespace ElvoTor.FileFormats.A2B.Adapters
                                 }
                                 Hour[2] = Hour[2].Substring(0, 2);
                                 var date = new System.DateTime(HistoricDetail.OldInDate.Year, HistoricDetail.OldInDate.Month, HistoricDetail.OldInDate.Day, int.Parse(Hour[0]), int.Parse(Hour[1]), int.Parse(Hour[2]));
-                                eventActions.GenerateStatusChangeEvent(AdapterContext.IDSystem, EventElementType.ElectronicKey, key.ID, date, 0, (byte)StatusCode.HandIn, 0, "");
+                                eventActions.GenerateStatusChangeEvent(AdapterContext.IDSystem, EventElementType.ElectronicKey, key.ID, date, 0, (byte)KeyStatus.InStock, 0, "");
                             }
                             else
                             {
-                                eventActions.GenerateStatusChangeEvent(AdapterContext.IDSystem, EventElementType.ElectronicKey, key.ID, HistoricHeader.RealDateTime, 0, (byte)StatusCode.HandOut, 0, HistoricHeader.Notes);
+                                eventActions.GenerateStatusChangeEvent(AdapterContext.IDSystem, EventElementType.ElectronicKey, key.ID, HistoricHeader.RealDateTime, 0, (byte)KeyStatus.HandedOut, 0, HistoricHeader.Notes);
                                 var Hour = HistoricDetail.OldInTime.Split(':');
                                 if (Hour[2].Contains("P"))
                                 {
@@ -207,7 +208,7 @@ namespace ElvoTor.FileFormats.A2B.Adapters
                                 Hour[2] = Hour[2].Substring(0, 2);
                                 var date = new System.DateTime(HistoricDetail.OldInDate.Year, HistoricDetail.OldInDate.Month, HistoricDetail.OldInDate.Day, int.Parse(Hour[0]), int.Parse(Hour[1]), int.Parse(Hour[2]));
                                 eventActions.GenerateStatusChangeEvent(AdapterContext.IDSystem, EventElementType.ElectronicKey
-                                    , key.ID, date, 0, (byte)StatusCode.HandIn, 0, "");
+                                    , key.ID, date, 0, (byte)KeyStatus.InStock, 0, "");
                             }
                         }
                     }
@@ -228,11 +229,11 @@ namespace ElvoTor.FileFormats.A2B.Adapters
                                 // while the electronic branch below uses the header's person.
                                 if (AdapterContext.ImportedData.Lookups.DictionaryOldIDPersons.TryGetValue(HandOuts.IDPerson, out Person person))
                                 {
-                                    eventActions.GenerateStatusChangeEvent(AdapterContext.IDSystem, EventElementType.MechanicalKey, key.ID, HistoricHeader.RealDateTime, 0, (byte)StatusCode.HandOut, person.ID, HistoricHeader.Notes);
+                                    eventActions.GenerateStatusChangeEvent(AdapterContext.IDSystem, EventElementType.MechanicalKey, key.ID, HistoricHeader.RealDateTime, 0, (byte)KeyStatus.HandedOut, person.ID, HistoricHeader.Notes);
                                 }
                                 else
                                 {
-                                    eventActions.GenerateStatusChangeEvent(AdapterContext.IDSystem, EventElementType.MechanicalKey, key.ID, HistoricHeader.RealDateTime, 0, (byte)StatusCode.HandOut, 0, HistoricHeader.Notes);
+                                    eventActions.GenerateStatusChangeEvent(AdapterContext.IDSystem, EventElementType.MechanicalKey, key.ID, HistoricHeader.RealDateTime, 0, (byte)KeyStatus.HandedOut, 0, HistoricHeader.Notes);
                                 }
                             }
                         }
@@ -244,11 +245,11 @@ namespace ElvoTor.FileFormats.A2B.Adapters
                                 // HandOuts.IDPerson as the mechanical branch does.
                                 if (AdapterContext.ImportedData.Lookups.DictionaryOldIDPersons.TryGetValue(HistoricHeader.IDPerson, out Person person))
                                 {
-                                    eventActions.GenerateStatusChangeEvent(AdapterContext.IDSystem, EventElementType.ElectronicKey, key.ID, HistoricHeader.RealDateTime, 0, (byte)StatusCode.HandOut, person.ID, HistoricHeader.Notes);
+                                    eventActions.GenerateStatusChangeEvent(AdapterContext.IDSystem, EventElementType.ElectronicKey, key.ID, HistoricHeader.RealDateTime, 0, (byte)KeyStatus.HandedOut, person.ID, HistoricHeader.Notes);
                                 }
                                 else
                                 {
-                                    eventActions.GenerateStatusChangeEvent(AdapterContext.IDSystem, EventElementType.ElectronicKey, key.ID, HistoricHeader.RealDateTime, 0, (byte)StatusCode.HandOut, 0, HistoricHeader.Notes);
+                                    eventActions.GenerateStatusChangeEvent(AdapterContext.IDSystem, EventElementType.ElectronicKey, key.ID, HistoricHeader.RealDateTime, 0, (byte)KeyStatus.HandedOut, 0, HistoricHeader.Notes);
                                 }
                             }
                         }

@@ -158,7 +158,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                         continue;
                     }
 
-                    cKey.BRISANIAGroup = importedCKey.RefGroup;
+                    cKey.CLIQGroup = importedCKey.RefGroup;
                     // Master and Replacement must sit in the master group, or the whole import
                     // throws. Other types only log a skip issue, and the record is still saved
                     // with its group.
@@ -166,21 +166,21 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                     {
                         case CKeyType.Master:
                         case CKeyType.Replacement:
-                            if (cKey.BRISANIAGroup != MasterCKeyGroup.Value)
+                            if (cKey.CLIQGroup != MasterCKeyGroup.Value)
                             {
-                                throw new CKeysImportingInvalidDataException(cKey.ID.ToString(), Language.groupIsInvalidForThatType, cKey.BRISANIAGroup.ToString());
+                                throw new CKeysImportingInvalidDataException(cKey.ID.ToString(), Language.groupIsInvalidForThatType, cKey.CLIQGroup.ToString());
                             }
                             break;
                         case CKeyType.SubMaster:
-                            if (cKey.BRISANIAGroup != 0 && cKey.BRISANIAGroup != MasterCKeyGroup.Value)
+                            if (cKey.CLIQGroup != 0 && cKey.CLIQGroup != MasterCKeyGroup.Value)
                             {
-                                SkipElement(FileFormatsImportIssueElementType.CKey, cKey.Marking, cKey.ID.ToString(), FileFormatsImportIssueReason.UnsupportedValue, Language.groupIsInvalidForThatType, cKey.BRISANIAGroup.ToString());
+                                SkipElement(FileFormatsImportIssueElementType.CKey, cKey.Marking, cKey.ID.ToString(), FileFormatsImportIssueReason.UnsupportedValue, Language.groupIsInvalidForThatType, cKey.CLIQGroup.ToString());
                             }
                             break;
                         default:
-                            if (cKey.BRISANIAGroup < 0)
+                            if (cKey.CLIQGroup < 0)
                             {
-                                SkipElement(FileFormatsImportIssueElementType.CKey, cKey.Marking, cKey.ID.ToString(), FileFormatsImportIssueReason.UnsupportedValue, Language.groupIsInvalidForThatType, cKey.BRISANIAGroup.ToString());
+                                SkipElement(FileFormatsImportIssueElementType.CKey, cKey.Marking, cKey.ID.ToString(), FileFormatsImportIssueReason.UnsupportedValue, Language.groupIsInvalidForThatType, cKey.CLIQGroup.ToString());
                             }
                             break;
                     }
@@ -211,7 +211,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                     if (cKey.Status == CKeyStatus.Planned)
                     {
                         if (cKey.ProgrammedMode == CLIQAPIProgrammingMode.Functional &&
-                            cKey.BRISANIAGroup != 0 &&
+                            cKey.CLIQGroup != 0 &&
                             cKey.CLIQUID != 0 &&
                             cKey.Type != CKeyType.Master)
                         {
@@ -312,7 +312,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                                                    AACode.FromCLIQAACompany(AdapterContext.AACompany).ToLogBusiness(),
                                                    AdapterContext.ImportedData.System.SystemNr,
                                                    LogBusinessEntityFCode.CKey,
-                                                   cKey.BRISANIAGroup,
+                                                   cKey.CLIQGroup,
                                                    cKey.CLIQUID), LogBusinessAction.Import));
 
                         AdapterContext.Issues.ImportedCount++;
@@ -609,36 +609,36 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                 // replaces it and goes through the same type checks as in Save.
                 if (((!isCreation && !isLocallyPlanned) || typeChanging))
                 {
-                    if (cKey.BRISANIAGroup == 0)
+                    if (cKey.CLIQGroup == 0)
                     {
                         if (importedCKey.RefGroup != 0)
                         {
-                            cKey.BRISANIAGroup = importedCKey.RefGroup;
+                            cKey.CLIQGroup = importedCKey.RefGroup;
                         }
                     }
                 }
                 else
                 {
-                    cKey.BRISANIAGroup = importedCKey.RefGroup;
+                    cKey.CLIQGroup = importedCKey.RefGroup;
                     switch (cKey.Type)
                     {
                         case CKeyType.Master:
                         case CKeyType.Replacement:
-                            if (cKey.BRISANIAGroup != MasterCKeyGroup.Value)
+                            if (cKey.CLIQGroup != MasterCKeyGroup.Value)
                             {
-                                throw new CKeysImportingInvalidDataException(cKey.ID.ToString(), Language.groupIsInvalidForThatType, cKey.BRISANIAGroup.ToString());
+                                throw new CKeysImportingInvalidDataException(cKey.ID.ToString(), Language.groupIsInvalidForThatType, cKey.CLIQGroup.ToString());
                             }
                             break;
                         case CKeyType.SubMaster:
-                            if (cKey.BRISANIAGroup != 0 && cKey.BRISANIAGroup != MasterCKeyGroup.Value)
+                            if (cKey.CLIQGroup != 0 && cKey.CLIQGroup != MasterCKeyGroup.Value)
                             {
-                                SkipElement(FileFormatsImportIssueElementType.CKey, cKey.Marking, cKey.ID.ToString(), FileFormatsImportIssueReason.UnsupportedValue, Language.groupIsInvalidForThatType, cKey.BRISANIAGroup.ToString());
+                                SkipElement(FileFormatsImportIssueElementType.CKey, cKey.Marking, cKey.ID.ToString(), FileFormatsImportIssueReason.UnsupportedValue, Language.groupIsInvalidForThatType, cKey.CLIQGroup.ToString());
                             }
                             break;
                         default:
-                            if (cKey.BRISANIAGroup < 0)
+                            if (cKey.CLIQGroup < 0)
                             {
-                                SkipElement(FileFormatsImportIssueElementType.CKey, cKey.Marking, cKey.ID.ToString(), FileFormatsImportIssueReason.UnsupportedValue, Language.groupIsInvalidForThatType, cKey.BRISANIAGroup.ToString());
+                                SkipElement(FileFormatsImportIssueElementType.CKey, cKey.Marking, cKey.ID.ToString(), FileFormatsImportIssueReason.UnsupportedValue, Language.groupIsInvalidForThatType, cKey.CLIQGroup.ToString());
                             }
                             break;
                     }
@@ -715,7 +715,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                 if (cKey.Status == CKeyStatus.Planned)
                 {
                     if (cKey.ProgrammedMode == CLIQAPIProgrammingMode.Functional &&
-                        cKey.BRISANIAGroup != 0 &&
+                        cKey.CLIQGroup != 0 &&
                         cKey.CLIQUID != 0 &&
                         cKey.Type != CKeyType.Master)
                     {
@@ -797,7 +797,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                                                    AACode.FromCLIQAACompany(AdapterContext.AACompany).ToLogBusiness(),
                                                    AdapterContext.ImportedData.System.SystemNr,
                                                    LogBusinessEntityFCode.CKey,
-                                                   cKey.BRISANIAGroup,
+                                                   cKey.CLIQGroup,
                                                    cKey.CLIQUID), LogBusinessAction.UpdateExtension));
                     }
                     else
@@ -814,7 +814,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                                                    AACode.FromCLIQAACompany(AdapterContext.AACompany).ToLogBusiness(),
                                                    AdapterContext.ImportedData.System.SystemNr,
                                                    LogBusinessEntityFCode.CKey,
-                                                   cKey.BRISANIAGroup,
+                                                   cKey.CLIQGroup,
                                                    cKey.CLIQUID), LogBusinessAction.ImportExtension));
                     }
 

@@ -29,7 +29,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
         public void Save()
         {
             //Initialize progress
-            ProgressViewActions.SetProgressViewProgressBarData(UIModel.ViewProgressTasks.ViewProgressTaskIDs.SaveELS, current: 0, min: 0, max: 1);
+            ProgressViewActions.SetProgressViewProgressBarData(UIModel.ViewProgressTasks.ViewProgressTaskIDs.SaveELS, 0, 1, 0);
 
             //Get the required services for this operation
             var cliqAPIService = ServiceLocator.Current.GetService<ICLIQAPI>();
@@ -79,12 +79,12 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                     //Save the CLIQ Security
                     cliqAPIService.ImportExport.SaveImportSystem(AdapterContext.IDSystem,
                                                                  cliqAPIImportInformation,
-                                                                 fCode: AdapterContext.InsertedCKey.FCode,
-                                                                 group: AdapterContext.InsertedCKey.Group,
-                                                                 uid: AdapterContext.InsertedCKey.UID,
-                                                                 syskey: cliqAPIService.Settings.Ksys,
-                                                                 importType: ElvoTor.Types.MigrateImportRestore.ImportFileType.ELS,
-                                                                 operationType: ElvoTor.Types.MigrateImportRestore.MigrateImportRestoreOperation.Import);
+                                                                 cKeyFCode: AdapterContext.InsertedCKey.FCode,
+                                                                 cKeyGroup: AdapterContext.InsertedCKey.Group,
+                                                                 cKeyUID: AdapterContext.InsertedCKey.UID,
+                                                                 ksys: cliqAPIService.Settings.Ksys,
+                                                                 importFileType: ElvoTor.Types.MigrateImportRestore.ImportFileType.ELS,
+                                                                 migrateImportRestoreOperation: ElvoTor.Types.MigrateImportRestore.MigrateImportRestoreOperation.Import);
 
                     //Update the system key
                     SetAuthenticatedSystemKey(AdapterContext.IDSystem, AdapterContext.InsertedCKey.Group, AdapterContext.InsertedCKey.UID);
@@ -98,14 +98,14 @@ namespace ElvoTor.FileFormats.ELS.Adapters
             }
 
             //End progress
-            ProgressViewActions.SetProgressViewProgressBarData(UIModel.ViewProgressTasks.ViewProgressTaskIDs.SaveELS, current: 1, min: 0, max: 1);
+            ProgressViewActions.SetProgressViewProgressBarData(UIModel.ViewProgressTasks.ViewProgressTaskIDs.SaveELS, 0, 1, 1);
         }
 
         /// <inheritdoc />
         public void Update()
         {
             //Initialize progress
-            ProgressViewActions.SetProgressViewProgressBarData(UIModel.ViewProgressTasks.ViewProgressTaskIDs.UpdateELS, current: 0, min: 0, max: 1);
+            ProgressViewActions.SetProgressViewProgressBarData(UIModel.ViewProgressTasks.ViewProgressTaskIDs.UpdateELS, 0, 1, 0);
 
             //Get the required services for this operation
             var cliqAPIService = ServiceLocator.Current.GetService<ICLIQAPI>();
@@ -152,12 +152,12 @@ namespace ElvoTor.FileFormats.ELS.Adapters
             //Save the CLIQ Security
             cliqAPIService.ImportExport.SaveImportSystem(AdapterContext.IDSystem,
                                                          cliqAPIImportInformation,
-                                                         fCode: AdapterContext.InsertedCKey.FCode,
-                                                         group: AdapterContext.InsertedCKey.Group,
-                                                         uid: AdapterContext.InsertedCKey.UID,
-                                                         syskey: cliqAPIService.Settings.Ksys,
-                                                         importType: ElvoTor.Types.MigrateImportRestore.ImportFileType.ELS,
-                                                         operationType: ElvoTor.Types.MigrateImportRestore.MigrateImportRestoreOperation.Update);
+                                                         cKeyFCode: AdapterContext.InsertedCKey.FCode,
+                                                         cKeyGroup: AdapterContext.InsertedCKey.Group,
+                                                         cKeyUID: AdapterContext.InsertedCKey.UID,
+                                                         ksys: cliqAPIService.Settings.Ksys,
+                                                         importFileType: ElvoTor.Types.MigrateImportRestore.ImportFileType.ELS,
+                                                         migrateImportRestoreOperation: ElvoTor.Types.MigrateImportRestore.MigrateImportRestoreOperation.Update);
 
             //Update the system key
             SetAuthenticatedSystemKey(AdapterContext.IDSystem, AdapterContext.InsertedCKey.Group, AdapterContext.InsertedCKey.UID);
@@ -175,7 +175,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
             }
 
             //End progress
-            ProgressViewActions.SetProgressViewProgressBarData(UIModel.ViewProgressTasks.ViewProgressTaskIDs.UpdateELS, current: 1, min: 0, max: 1);
+            ProgressViewActions.SetProgressViewProgressBarData(UIModel.ViewProgressTasks.ViewProgressTaskIDs.UpdateELS, 0, 1, 1);
         }
 
         /// <summary>
@@ -248,7 +248,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
             var authenticationService = ServiceLocator.Current.GetService<IAuthenticationActions>();
 
             //Authenticate the CKey
-            return authenticationService.AuthenticateCKey(AdapterContext.CKeyPDPort, suppressErrorMessages: true, kswidRawData: masterKSWID);
+            return authenticationService.AuthenticateCKey(AdapterContext.CKeyPDPort, true, masterKSWID);
         }
 
         /// <summary>

@@ -121,11 +121,11 @@ public class XMLHandOutsAdapter(XMLAdapterContext context) : XMLAdapterBase(cont
                                 // followed by its status event, so the events follow the history
                                 // order.
                                 handOutsTransceiver.CreateHandOut(handOut);
-                                eventActions.GenerateStatusChangeEvent(handOut.IDSystem, EventElementType.ElectronicKey, key.ID, handOut.HandOutDateTime, 0, (byte)KeyEvent.HAND_OUT, person.ID, "");
+                                eventActions.GenerateStatusChangeEvent(handOut.IDSystem, EventElementType.ElectronicKey, key.ID, handOut.HandOutDateTime, 0, (byte)KeyStatus.HandedOut, person.ID, "");
                                 handOutIndex++;
 
                                 handInsTransceiver.CreateHandIn(handIn);
-                                eventActions.GenerateStatusChangeEvent(handOut.IDSystem, EventElementType.ElectronicKey, key.ID, handIn.CreationDateTime, 0, (byte)KeyEvent.HAND_IN, person.ID, "");
+                                eventActions.GenerateStatusChangeEvent(handOut.IDSystem, EventElementType.ElectronicKey, key.ID, handIn.CreationDateTime, 0, (byte)KeyStatus.InStock, person.ID, "");
                                 handInIndex++;
                             }
                         }
@@ -156,7 +156,7 @@ public class XMLHandOutsAdapter(XMLAdapterContext context) : XMLAdapterBase(cont
                             handOut.HandOutText = "";
                             
                             handOutsTransceiver.CreateHandOut(handOut);
-                            eventActions.GenerateStatusChangeEvent(handOut.IDSystem, EventElementType.ElectronicKey, key.ID, handOut.HandOutDateTime, 0, (byte)KeyEvent.HAND_OUT, person.ID, "");
+                            eventActions.GenerateStatusChangeEvent(handOut.IDSystem, EventElementType.ElectronicKey, key.ID, handOut.HandOutDateTime, 0, (byte)KeyStatus.HandedOut, person.ID, "");
                             handOutIndex++;
 
                             // update key
@@ -228,11 +228,11 @@ public class XMLHandOutsAdapter(XMLAdapterContext context) : XMLAdapterBase(cont
                                 handIn.HandInText         = "";
 
                                 handOutsTransceiver.CreateHandOut(handOut);
-                                eventActions.GenerateStatusChangeEvent(handOut.IDSystem, EventElementType.MechanicalKey, key.ID, handOut.HandOutDateTime, 0, (byte)KeyEvent.HAND_OUT, person.ID, "");
+                                eventActions.GenerateStatusChangeEvent(handOut.IDSystem, EventElementType.MechanicalKey, key.ID, handOut.HandOutDateTime, 0, (byte)KeyStatus.HandedOut, person.ID, "");
                                 handOutIndex++;
                                 
                                 handInsTransceiver.CreateHandIn(handIn);
-                                eventActions.GenerateStatusChangeEvent(handOut.IDSystem, EventElementType.MechanicalKey, key.ID, handIn.CreationDateTime, 0, (byte)KeyEvent.HAND_IN, person.ID, "");
+                                eventActions.GenerateStatusChangeEvent(handOut.IDSystem, EventElementType.MechanicalKey, key.ID, handIn.CreationDateTime, 0, (byte)KeyStatus.InStock, person.ID, "");
                                 handInIndex++;
                             }
                         }
@@ -259,7 +259,7 @@ public class XMLHandOutsAdapter(XMLAdapterContext context) : XMLAdapterBase(cont
                             handOut.HandOutText = "";
                             
                             handOutsTransceiver.CreateHandOut(handOut);
-                            eventActions.GenerateStatusChangeEvent(handOut.IDSystem, EventElementType.MechanicalKey, key.ID, handOut.HandOutDateTime, 0, (byte)KeyEvent.HAND_OUT, person.ID, "");
+                            eventActions.GenerateStatusChangeEvent(handOut.IDSystem, EventElementType.MechanicalKey, key.ID, handOut.HandOutDateTime, 0, (byte)KeyStatus.HandedOut, person.ID, "");
                             handOutIndex++;
 
                             // update key
@@ -282,8 +282,8 @@ public class XMLHandOutsAdapter(XMLAdapterContext context) : XMLAdapterBase(cont
         // the new hand-outs; filters in the lists are kept.
         electronicKeysService.Reset(AdapterContext.IDSystem, true);
         mechanicalKeysService.Reset(AdapterContext.IDSystem, true);
-        ServiceLocator.Current.GetService<IKeyListService>().Reset(AdapterContext.IDSystem, resetFilters: false);
-        ServiceLocator.Current.GetService<IKeyListLockchartService>().Reset(AdapterContext.IDSystem, resetFilters: false);
+        ServiceLocator.Current.GetService<IKeyListService>().Reset(AdapterContext.IDSystem, forceReload: false);
+        ServiceLocator.Current.GetService<IKeyListLockchartService>().Reset(AdapterContext.IDSystem, forceReload: false);
     }
     #endregion
 }

@@ -115,7 +115,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
             string progressMessage = string.Format(languageManager[DBLanguageFieldValues.LanguageFieldValues.LevelElements], "{0}", "{1}");
             if (shortcut)
             {
-                viewProgressActions.SetProgressViewProgressBarData(ViewProgressTaskIDs.FixAccesses, 0, keyLines.Count);
+                viewProgressActions.SetProgressViewProgressBarData(ViewProgressTaskIDs.FixAccesses, 0, keyLines.Count, 0);
             }
             foreach (var keyLine in keyLines)
             {
@@ -190,7 +190,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 
             if (shortcut)
             {
-                viewProgressActions.SetProgressViewProgressBarData(ViewProgressTaskIDs.FixAccesses, 0, keyGroups.Count);
+                viewProgressActions.SetProgressViewProgressBarData(ViewProgressTaskIDs.FixAccesses, 0, keyGroups.Count, 0);
             }
             index = 0;
             foreach (var keyGroup in keyGroups)
@@ -259,7 +259,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 
             if (shortcut)
             {
-                viewProgressActions.SetProgressViewProgressBarData(ViewProgressTaskIDs.FixAccesses, 0, electronicKeys.Count);
+                viewProgressActions.SetProgressViewProgressBarData(ViewProgressTaskIDs.FixAccesses, 0, electronicKeys.Count, 0);
             }
             index = 0;
             foreach (var electronicKey in electronicKeys)
@@ -322,7 +322,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
             // Rows were written straight through the transceiver, so the cached accesses for this
             // system are reset at the end. That makes later readers, such as
             // FixCylinderJobElementStatus, load the repaired rows.
-            ServiceLocator.Current.GetService<IAccessesService>().Reset(idSystem);
+            ServiceLocator.Current.GetService<IAccessesService>().Reset(idSystem, false);
         }
 
         /// <summary>
@@ -417,7 +417,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
                             int createResult = createAccesses.Execute();
                             // The cache is reset without a broadcast, and the rows are read again
                             // so that the new row comes back with its stored values.
-                            ServiceLocator.Current.GetService<IAccessesService>().Reset(idSystem, broadcast:false);
+                            ServiceLocator.Current.GetService<IAccessesService>().Reset(idSystem, forceReload: false);
 
                             accessesList.Clear();
                             var getReloadAccesses = databaseConnection.CreateCommand(StoredProcedureNames.Accesses.GetAccessesBySystem);
@@ -621,7 +621,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
             // The cylinder cache is reset before the read, so the cylinders are loaded fresh after
             // the earlier repair steps. The caches are reset again at the end so that views pick
             // up the new states.
-            ServiceLocator.Current.GetService<ICylindersService>().Reset(idSystem, broadcast: true);
+            ServiceLocator.Current.GetService<ICylindersService>().Reset(idSystem, forceReload: true);
 
             var cylinders = new List<Cylinder>(ServiceLocator.Current.GetService<ICylindersService>().GetCylindersBySystem(idSystem));
             var cylinderJobs = new List<Job>(ServiceLocator.Current.GetService<ICylinderJobsService>().GetCylinderJobsBySystem(idSystem));
@@ -667,7 +667,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
             }
 
             ServiceLocator.Current.GetService<ICylinderListLockchartService>().Reset(idSystem, true);
-            ServiceLocator.Current.GetService<ICylindersService>().Reset(idSystem, broadcast: true);
+            ServiceLocator.Current.GetService<ICylindersService>().Reset(idSystem, forceReload: true);
         }
 
         /// <summary>

@@ -31,7 +31,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 		/// Reads the secure information of a system as text from the local database.
 		/// </summary>
 		public void GetData(MBContext context, int idSystem) {
-			string cliqSecInfo = Transceivers.CLIQSecInfoTransceiver.GetCLIQSecInfoBySystem(idSystem);
+			string cliqSecInfo = CLIQSecInfoTransceiver.GetCLIQSecInfoBySystem(idSystem);
 			IDSystem = idSystem;
 			CLIQSecureInformation = cliqSecInfo;
 		}
@@ -41,7 +41,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 		/// on restore.
 		/// </summary>
 		public void SaveData(MBContext context, int idSystem) {
-			Transceivers.CLIQSecInfoTransceiver.CreateCLIQSecInfo(idSystem, CLIQSecureInformation);
+			CLIQSecInfoTransceiver.CreateCLIQSecInfo(idSystem, CLIQSecureInformation);
 		}
 	}
 }

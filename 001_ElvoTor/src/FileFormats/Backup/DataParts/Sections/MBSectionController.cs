@@ -216,11 +216,11 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
             // CertificateCA is stored as bytes in the database but travels as a hexadecimal string
             // in XML; when it is null the property is left unset and the element is left out.
             if (controller.CertificateCA != null)
-                CertificateCA = ElvoTor.Utils.HexadecimalUtils.ByteArrayToHexadecimal(controller.CertificateCA);
+                CertificateCA = HexadecimalUtils.ByteArrayToHexadecimal(controller.CertificateCA);
 
             // Carico Certificato se presente in cartella
 
-            byte aaCode = (byte)ServiceLocator.Current.GetService<IConfigurationService>().GetConfigurationAACode();
+            byte aaCode = (byte)ServiceLocator.Current.GetService<IConfigurationService>().GetConfigurationAACode().Value;
             // The two file names differ: the new certificate name carries the AA code and the
             // system number, the current one only the system number. For AA code 3 and system
             // "1234" they are SYS_NEW_3_1234.pfx and SYS_CUR_1234.pfx.
@@ -291,7 +291,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
             controller.ServerCertificateExpirationDate = ServerCertificateExpirationDate;
 
             if (CertificateCA != null)
-                controller.CertificateCA = ElvoTor.Utils.HexadecimalUtils.HexadecimalToByteArray(CertificateCA);
+                controller.CertificateCA = HexadecimalUtils.HexadecimalToByteArray(CertificateCA);
 
             // The controller row is created before any certificate files are touched, so a failure
             // while writing the file still leaves the database row in place.

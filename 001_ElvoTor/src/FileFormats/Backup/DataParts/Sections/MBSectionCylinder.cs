@@ -99,7 +99,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
         {
             IDSystem = 0;
             ID = 0;
-            IDExternal = 75196.s();
+            IDExternal = A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(75196);
             IDCylinderGroup = 0;
             Name = "";
             SecondName = "";
@@ -746,7 +746,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 
             // The format string here must match the one passed to ParseExact in SaveData. If the
             // two differ, a backup written with one cannot be read back with the other.
-            LastAuditTrailSavingDateTime = cylinder.LastAuditTrailSavingDateTime.ToString(172398.s());
+            LastAuditTrailSavingDateTime = cylinder.LastAuditTrailSavingDateTime.ToString(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(172398));
             
             ArticleNumber = cylinder.ArticleNumber;
 
@@ -838,7 +838,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 
                 StatusChangedNotes = StatusChangedNotes,
 
-                LastAuditTrailSavingDateTime = DateTime.ParseExact(LastAuditTrailSavingDateTime, 172398.s(), System.Globalization.CultureInfo.InvariantCulture),
+                LastAuditTrailSavingDateTime = DateTime.ParseExact(LastAuditTrailSavingDateTime, A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(172398), System.Globalization.CultureInfo.InvariantCulture),
 
                 ArticleNumber = ArticleNumber,
 

@@ -32,7 +32,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 			this.ID = 0;
 			// IDExternal defaults to UInt32.MaxValue in hexadecimal form rather than an empty
 			// string. A group that is never filled from the database still carries that value.
-			this.IDExternal = Cryptography.HexadecimalEncoding.ToString(UInt32.MaxValue);
+			this.IDExternal = HexadecimalUtils.ByteArrayToHexadecimal(BitConverter.GetBytes(UInt32.MaxValue));
 			this.Name = "";
 			this.Notes = "";
 			this.CylinderQty = 0;
@@ -166,7 +166,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 			cylinderGroup.Position = this.Position;
 			cylinderGroup.AccessesIndex = this.AccessesIndex;
 
-			Transceivers.CylinderGroupsTransceiver.CreateCylinderGroup(cylinderGroup);
+			CylinderGroupsTransceiver.CreateCylinderGroup(cylinderGroup);
 		}
 	}
 }

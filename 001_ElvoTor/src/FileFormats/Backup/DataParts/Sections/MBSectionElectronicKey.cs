@@ -903,7 +903,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
             }
             // With no schedule mode there is nothing to apply, so the flag is always cleared,
             // whatever the backup held.
-            if (electronicKey.ScheduleMode == ElvoTor.Types.Schedules.KeyScheduleMode.Empty)
+            if (electronicKey.ScheduleMode == ElvoTor.Types.Schedules.KeyScheduleMode.None)
             {
                 electronicKey.UseSchedule = false;
             }

@@ -122,7 +122,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
             encryptedFirmware.Version.Minor = this.FirmwareVersionMinor;
             encryptedFirmware.Version.Stamp = this.FirmwareVersionStamp;
             encryptedFirmware.Firmware = this.Firmware;
-            ElvoTor.DataModel.EncryptedFirmware dbEncryptedFirmware = EncryptedFirmwaresTransceiver.CreateEncryptedFirmware(encryptedFirmware);
+            EncryptedFirmwaresTransceiver.CreateEncryptedFirmware(encryptedFirmware);
         }
     }
 }

@@ -29,8 +29,8 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
                 // Both parameters are passed as 0, so the query is not narrowed to one user or one
                 // list, and the rows are stored without a user ID.
                 var commandGetColumnsSettings = databaseConnection.CreateCommand(StoredProcedureNames.Columns.GetAllColumnsByUser);
-                commandGetColumnsSettings.AddParameter(StoredProcedureNames.Columns.InputParameters.IDGeneralUser, DatabaseParameterFieldType.Integer, 0);
-                commandGetColumnsSettings.AddParameter(StoredProcedureNames.Columns.InputParameters.IDList, DatabaseParameterFieldType.Integer, 0);
+                commandGetColumnsSettings.AddParameter("@ID_User", DatabaseParameterFieldType.Integer, 0);
+                commandGetColumnsSettings.AddParameter("@Collection", DatabaseParameterFieldType.Integer, 0);
                 var rows = commandGetColumnsSettings.ExecuteQuery();
                 var cRows = rows.CountRows();
                 // Column 0 is read as the list ID and column 1 as the raw layout bytes; NextRow

@@ -39,7 +39,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 		{
 			// Cylinder, dynamic-key and LOT jobs go into one list in that order. The list is never
 			// cleared, so a second call adds duplicates.
-			ObservableCollection<ElvoTor.DataModel.Job> cylinderJobs = Transceivers.JobsTransceiver.GetCylinderJobsBySystem(idSystem);
+			ObservableCollection<ElvoTor.DataModel.Job> cylinderJobs = JobsTransceiver.GetCylinderJobsBySystem(idSystem);
 			int i, count = cylinderJobs.Count;
 			MBSectionJob sectionJob = null;
 
@@ -50,7 +50,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 				this.Jobs.Add(sectionJob);
 			}
 
-			ObservableCollection<ElvoTor.DataModel.Job> dynamicKeyJobs = Transceivers.JobsTransceiver.GetDynamicKeyJobsBySystem(idSystem);
+			ObservableCollection<ElvoTor.DataModel.Job> dynamicKeyJobs = JobsTransceiver.GetDynamicKeyJobsBySystem(idSystem);
 
 			count = dynamicKeyJobs.Count;
 
@@ -61,7 +61,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 				this.Jobs.Add(sectionJob);
 			}
 
-			ObservableCollection<ElvoTor.DataModel.Job> lotJobs = Transceivers.JobsTransceiver.GetLOTJobsBySystem(idSystem);
+			ObservableCollection<ElvoTor.DataModel.Job> lotJobs = JobsTransceiver.GetLOTJobsBySystem(idSystem);
 
 			count = lotJobs.Count;
 

@@ -120,7 +120,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 			// as the string encodes bytes.
 			accesses.AccessesData = this.BytesToAccessTypes(HexadecimalUtils.HexadecimalToByteArray(this.AccessesData));
 
-			Transceivers.AccessesTransceiver.CreateAccesses(accesses);
+			AccessesTransceiver.CreateAccesses(accesses);
 		}
 
 		private byte[] AccessesToBytes(ElvoTor.DataModel.Accesses accesses)

@@ -94,7 +94,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
             // Type is stored as a byte, so the RemotePDType values must fit 0–255 to come back
             // unchanged in SaveData.
             this.Type = (byte)remotePD.Type;
-            this.BRISANIAGroup = remotePD.BRISANIAGroup;
+            this.BRISANIAGroup = remotePD.CLIQGroup;
             this.CLIQUID = remotePD.CLIQUID;
             this.MACAddress = remotePD.MACAddress;
             // The firmware version is split into three ints because the version object itself is
@@ -134,7 +134,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
             newRemotePD.Name = this.Name;
             newRemotePD.Marking = this.Marking;
             newRemotePD.Type = (ElvoTor.Types.RemotePDs.RemotePDType)this.Type;
-            newRemotePD.BRISANIAGroup = this.BRISANIAGroup;
+            newRemotePD.CLIQGroup = this.BRISANIAGroup;
             newRemotePD.CLIQUID = this.CLIQUID;
             newRemotePD.MACAddress = this.MACAddress;
             newRemotePD.FirmwareVersion.Major = this.FirmwareVersionMajor;
@@ -157,7 +157,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
                 newRemotePD.WallPDCertificatePrivate = HexadecimalUtils.HexadecimalToByteArray(this.WallPDCertificatePrivate);
             }
 
-            ElvoTor .DataModel .RemotePD result = RemotePDsTransceiver .CreateRemotePD(newRemotePD);
+            RemotePDsTransceiver .CreateRemotePD(newRemotePD);
         }
     }
 }

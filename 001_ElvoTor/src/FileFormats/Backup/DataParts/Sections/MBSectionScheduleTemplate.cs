@@ -162,7 +162,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 
 			// The row is created only after the matching schedule has been written into
 			// scheduleTemplate.
-			Transceivers.ScheduleTemplatesTransceiver.CreateScheduleTemplate(scheduleTemplate);
+			ScheduleTemplatesTransceiver.CreateScheduleTemplate(scheduleTemplate);
 		}
 	}
 }

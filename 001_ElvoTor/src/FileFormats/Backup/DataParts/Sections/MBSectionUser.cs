@@ -161,7 +161,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
             Language = user.Language;
             IDCKey = user.IDCKey;
 
-            using (var databaseConnection = DatabaseManager.GenerateDatabaseConnection(isWritting: true))
+            using (var databaseConnection = DatabaseManager.GenerateDatabaseConnection(openConnection: true))
             {
                 var readCommand = databaseConnection.CreateCommand(StoredProcedureNames.Users.GetPassword)
                     .AddParameter("@IDSystem", DatabaseParameterFieldType.Integer, user.IDSystem)
@@ -178,7 +178,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
                 SupervisorPasswordFileManager supervisorMan = new SupervisorPasswordFileManager();
                 byte[] encryptedSupervisorPassword = supervisorMan.EncryptSupervisorPasswordForBackup(user.IDSystem);
                 if (encryptedSupervisorPassword != null)
-                    Password = Utils.HexadecimalUtils.ByteArrayToHexadecimal(encryptedSupervisorPassword);
+                    Password = HexadecimalUtils.ByteArrayToHexadecimal(encryptedSupervisorPassword);
                 else
                     Password = "";
             }

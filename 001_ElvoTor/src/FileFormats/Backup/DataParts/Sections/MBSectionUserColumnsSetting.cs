@@ -109,7 +109,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
             {
                 return;
             }
-            Managers.Database.Transceivers.ColumnsTransceiver.CreateColumns(user.IDSystem,user.ID,IDList,columnsSetupByteArray);
+            ColumnsTransceiver.CreateColumns(user.IDSystem,user.ID,IDList,columnsSetupByteArray);
         }
     }
     /// <summary>
