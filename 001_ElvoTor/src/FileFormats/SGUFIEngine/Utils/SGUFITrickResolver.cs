@@ -280,8 +280,8 @@ namespace ElvoTor.FileFormats.SGUFIEngine.Utils
                 case SGUFICompressionType.Zip:
                     data = DoZipCompression(data);
                     break;
-                case SGUFICompressionType.Lzrw1k:
-                case SGUFICompressionType.Lzrw1:
+                case SGUFICompressionType.GoodLZH:
+                case SGUFICompressionType.FastLZH:
                     SGUFILZRW1 lzrw1 = new SGUFILZRW1();
                     MemoryTributary memoryTributaryDecompression = new MemoryTributary();
                     BinaryWriter binaryWriterDecompression = new BinaryWriter(new MemoryTributary());

@@ -159,7 +159,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
         /// </summary>
         public void GetData(MBContext context, int idSystem)
         {
-            ElvoTor.DataModel.SystemData system = Managers.Systems.SystemsTransceiver.GetSystemByID(idSystem);
+            ElvoTor.DataModel.SystemData system = SystemsTransceiver.GetSystemByID(idSystem);
 
             this.ID = system.ID;
             this.SystemNumber = system.SystemNumber;
@@ -213,13 +213,13 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
             // also takes this branch.
             if (context.BackupType == Types.ManagerBackupType.System || mksToImport != "")
             {
-                system = ElvoTor.Managers.Systems.SystemsService.CreateSystem(system);
+                system = SystemsService.CreateSystem(system);
                 // The new ID is written back so later sections restore their rows under the system
                 // just created.
                 this.ID = system.ID;
             }
             else if (context.BackupType == Types.ManagerBackupType.Full)
-                ElvoTor.Managers.Systems.SystemsService.CreateSystemExtended(system);
+                SystemsService.CreateSystemExtended(system);
         }
     }
 }
