@@ -382,7 +382,7 @@ namespace ElvoTor.FileFormats.ELS
 
             switch (e.CommentInformation.CommentType)
             {
-                case SGUFICommentType.Information:
+                case SGUFICommentType.Info:
                     this.MessageDialogManager.ShowInformation(commentTxt);
                     break;
                 case SGUFICommentType.Warning:
@@ -668,18 +668,6 @@ namespace ElvoTor.FileFormats.ELS
                     return this.LanguageManager["CLIQ2079"];
                 case SGUFISectionType.CylGroups:
                     return this.LanguageManager["CLIQ2080"];
-                case SGUFISectionType.CatalogDoorsOfFamilies:
-                case SGUFISectionType.CatalogKeysOfFamilies:
-                case SGUFISectionType.CatalogProductCharacteristics:
-                case SGUFISectionType.SystemProductCharacteristics:
-                case SGUFISectionType.CatalogCharacteristics:
-                case SGUFISectionType.CatalogCharacteristicValues:
-                case SGUFISectionType.SystemCharacteristics:
-                case SGUFISectionType.SystemCharacteristicValues:
-                case SGUFISectionType.ProductCharacteristicValues:
-                case SGUFISectionType.CatalogConstants:
-                case SGUFISectionType.CatalogConstantValues:
-                case SGUFISectionType.SystemInheritances:
                 case SGUFISectionType.PreviousTaskList:
                 case SGUFISectionType.TaskList:
                 case SGUFISectionType.Schedules:

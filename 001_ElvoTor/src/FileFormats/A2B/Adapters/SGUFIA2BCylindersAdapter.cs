@@ -421,7 +421,7 @@ namespace ElvoTor.FileFormats.A2B.Adapters
                         // Some cylinders are undefined but linked to an issue
                         bool cylinderRemoved = aux.Remove(cylinder);
                         // The issue shows the HW PID even when the lookup used the non-HW PID.
-                        SkipElement(FileFormatsImportIssueElementType.Cylinder, c.Marking, c.ID.ToString(), FileFormatsImportIssueReason.ValueUndefined, LanguageManager["fileformats.a2b.undefinedelectronicproduct"] + "fileformats.a2b.programmingmodeincomplete0", cylinder.PIDElecProductAHW.ToString());
+                        SkipElement(FileFormatsImportIssueElementType.Cylinder, c.Marking, c.ID.ToString(), FileFormatsImportIssueReason.CannotFindElectronicProduct, LanguageManager["fileformats.a2b.undefinedelectronicproduct"] + "fileformats.a2b.programmingmodeincomplete0", cylinder.PIDElecProductAHW.ToString());
 
 
                         continue;
@@ -511,7 +511,7 @@ namespace ElvoTor.FileFormats.A2B.Adapters
                         bool cylinderRemoved = aux.Remove(cylinder);
                         // The issue shows the HW PID for side B even when the lookup used the
                         // non-HW PID.
-                        SkipElement(FileFormatsImportIssueElementType.Cylinder, c.Marking, c.ID.ToString(), FileFormatsImportIssueReason.ValueUndefined, LanguageManager["fileformats.a2b.undefinedelectronicproduct"] + "fileformats.a2b.programmingmodeincomplete1", cylinder.PIDElecProductBHW.ToString());
+                        SkipElement(FileFormatsImportIssueElementType.Cylinder, c.Marking, c.ID.ToString(), FileFormatsImportIssueReason.CannotFindElectronicProduct, LanguageManager["fileformats.a2b.undefinedelectronicproduct"] + "fileformats.a2b.programmingmodeincomplete1", cylinder.PIDElecProductBHW.ToString());
 
                         continue;
                     }

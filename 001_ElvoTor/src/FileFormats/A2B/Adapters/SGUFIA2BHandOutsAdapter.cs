@@ -64,7 +64,7 @@ namespace ElvoTor.FileFormats.A2B.Adapters
                     this.SkipElement(
                         FileFormatsImportIssueElementType.HandOut, 
                         handOut.IDHandOut.ToString(), 
-                        FileFormatsImportIssueReason.HandOut_Person_Not_Found, 
+                        FileFormatsImportIssueReason.CannotFindPerson, 
                         this.LanguageManager["Global:SGUFIToA2BMigration.Elements.Reference.Person.NotFound"], 
                         handOut.IDPerson.ToString());
 
@@ -119,7 +119,7 @@ namespace ElvoTor.FileFormats.A2B.Adapters
                         this.SkipElement(
                             FileFormatsImportIssueElementType.HandOut, 
                             handOut.IDHandOut.ToString(), 
-                            FileFormatsImportIssueReason.HandOut_Key_Not_Found, 
+                            FileFormatsImportIssueReason.CannotFindElectronicKey, 
                             this.LanguageManager["Global:SGUFIToA2BMigration.Elements.Reference.Key.NotFound"], 
                             handOut.PIDKey.ToString());
                         continue;
@@ -143,7 +143,7 @@ namespace ElvoTor.FileFormats.A2B.Adapters
                         this.SkipElement(
                             FileFormatsImportIssueElementType.HandOut, 
                             handOut.IDHandOut.ToString(), 
-                            FileFormatsImportIssueReason.HandOut_MechanicalKey_Not_Found, 
+                            FileFormatsImportIssueReason.CannotFindMechanicalKey, 
                             this.LanguageManager["Global:SGUFIToA2BMigration.Elements.Reference.Key.NotFound"], 
                             handOut.PIDKey.ToString());
                         continue;

@@ -112,7 +112,7 @@ namespace ElvoTor.FileFormats.A2B.Adapters
                     if (hasEitherQ == false)
                     {
                         //cannot determine type, need to create group issue                        
-                        SkipElement(FileFormatsImportIssueElementType.Group, keyGroup.Name, keyGroup.ID.ToString(), FileFormatsImportIssueReason.WrongValue, LanguageManager["bt3969a98e1224a1b833cf12a9943e67b"], keyGroup.CLIQFCode.ToString());
+                        SkipElement(FileFormatsImportIssueElementType.KeyGroup, keyGroup.Name, keyGroup.ID.ToString(), FileFormatsImportIssueReason.WrongValue, LanguageManager["bt3969a98e1224a1b833cf12a9943e67b"], keyGroup.CLIQFCode.ToString());
                         // The group is reported as an issue and nothing is created. It is also not
                         // counted in ImportedCount.
                         continue;

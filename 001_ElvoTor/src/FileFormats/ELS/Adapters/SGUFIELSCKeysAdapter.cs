@@ -154,7 +154,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                     // reported and the record is dropped before anything is stored.
                     if (cKey.ProgrammedMode != CLIQAPIProgrammingMode.Unknown && cKey.ProgrammedMode != CLIQAPIProgrammingMode.Functional)
                     {
-                        SkipElement(FileFormatsImportIssueElementType.CKey, cKey.Marking, cKey.ID.ToString(), FileFormatsImportIssueReason.UnsupportedValue, Language.Programming, cKey.ProgrammedMode.ToString());
+                        SkipElement(FileFormatsImportIssueElementType.CKey, cKey.Marking, cKey.ID.ToString(), FileFormatsImportIssueReason.WrongValue, Language.Programming, cKey.ProgrammedMode.ToString());
                         continue;
                     }
 
@@ -174,13 +174,13 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                         case CKeyType.SubMaster:
                             if (cKey.CLIQGroup != 0 && cKey.CLIQGroup != MasterCKeyGroup.Value)
                             {
-                                SkipElement(FileFormatsImportIssueElementType.CKey, cKey.Marking, cKey.ID.ToString(), FileFormatsImportIssueReason.UnsupportedValue, Language.groupIsInvalidForThatType, cKey.CLIQGroup.ToString());
+                                SkipElement(FileFormatsImportIssueElementType.CKey, cKey.Marking, cKey.ID.ToString(), FileFormatsImportIssueReason.WrongValue, Language.groupIsInvalidForThatType, cKey.CLIQGroup.ToString());
                             }
                             break;
                         default:
                             if (cKey.CLIQGroup < 0)
                             {
-                                SkipElement(FileFormatsImportIssueElementType.CKey, cKey.Marking, cKey.ID.ToString(), FileFormatsImportIssueReason.UnsupportedValue, Language.groupIsInvalidForThatType, cKey.CLIQGroup.ToString());
+                                SkipElement(FileFormatsImportIssueElementType.CKey, cKey.Marking, cKey.ID.ToString(), FileFormatsImportIssueReason.WrongValue, Language.groupIsInvalidForThatType, cKey.CLIQGroup.ToString());
                             }
                             break;
                     }
@@ -200,7 +200,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                         default:
                             if (cKey.CLIQUID <= 0)
                             {
-                                SkipElement(FileFormatsImportIssueElementType.CKey, cKey.Marking, cKey.ID.ToString(), FileFormatsImportIssueReason.UnsupportedValue, Language.UIDIsInvalidForThatType, cKey.CLIQUID.ToString());
+                                SkipElement(FileFormatsImportIssueElementType.CKey, cKey.Marking, cKey.ID.ToString(), FileFormatsImportIssueReason.WrongValue, Language.UIDIsInvalidForThatType, cKey.CLIQUID.ToString());
                             }
                             break;
                     }
@@ -471,7 +471,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                     cKey.ProgrammedMode = GetProgrammingMode(importedCKey.ProgrammedMode);
                     if (cKey.ProgrammedMode != CLIQAPIProgrammingMode.Unknown && cKey.ProgrammedMode != CLIQAPIProgrammingMode.Functional)
                     {
-                        SkipElement(FileFormatsImportIssueElementType.CKey, cKey.Marking, cKey.ID.ToString(), FileFormatsImportIssueReason.UnsupportedValue, Language.Programming, cKey.ProgrammedMode.ToString());
+                        SkipElement(FileFormatsImportIssueElementType.CKey, cKey.Marking, cKey.ID.ToString(), FileFormatsImportIssueReason.WrongValue, Language.Programming, cKey.ProgrammedMode.ToString());
                         continue;
                     }
                 }
@@ -632,13 +632,13 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                         case CKeyType.SubMaster:
                             if (cKey.CLIQGroup != 0 && cKey.CLIQGroup != MasterCKeyGroup.Value)
                             {
-                                SkipElement(FileFormatsImportIssueElementType.CKey, cKey.Marking, cKey.ID.ToString(), FileFormatsImportIssueReason.UnsupportedValue, Language.groupIsInvalidForThatType, cKey.CLIQGroup.ToString());
+                                SkipElement(FileFormatsImportIssueElementType.CKey, cKey.Marking, cKey.ID.ToString(), FileFormatsImportIssueReason.WrongValue, Language.groupIsInvalidForThatType, cKey.CLIQGroup.ToString());
                             }
                             break;
                         default:
                             if (cKey.CLIQGroup < 0)
                             {
-                                SkipElement(FileFormatsImportIssueElementType.CKey, cKey.Marking, cKey.ID.ToString(), FileFormatsImportIssueReason.UnsupportedValue, Language.groupIsInvalidForThatType, cKey.CLIQGroup.ToString());
+                                SkipElement(FileFormatsImportIssueElementType.CKey, cKey.Marking, cKey.ID.ToString(), FileFormatsImportIssueReason.WrongValue, Language.groupIsInvalidForThatType, cKey.CLIQGroup.ToString());
                             }
                             break;
                     }
@@ -671,7 +671,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                         default:
                             if (cKey.CLIQUID <= 0)
                             {
-                                SkipElement(FileFormatsImportIssueElementType.CKey, cKey.Marking, cKey.ID.ToString(), FileFormatsImportIssueReason.UnsupportedValue, Language.UIDIsInvalidForThatType, cKey.CLIQUID.ToString());
+                                SkipElement(FileFormatsImportIssueElementType.CKey, cKey.Marking, cKey.ID.ToString(), FileFormatsImportIssueReason.WrongValue, Language.UIDIsInvalidForThatType, cKey.CLIQUID.ToString());
                             }
                             break;
                     }

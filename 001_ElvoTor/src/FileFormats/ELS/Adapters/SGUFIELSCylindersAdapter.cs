@@ -222,7 +222,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                     {
                         if (lCylinder.CLIQGroupA <= 0)
                         {
-                            SkipElement(FileFormatsImportIssueElementType.Cylinder, lCylinder.Marking, lCylinder.ID.ToString(), FileFormatsImportIssueReason.InvalidValue, LanguageManager[LanguageConstants.Group] + LanguageConstants.A, lCylinder.CLIQGroupA.ToString());
+                            SkipElement(FileFormatsImportIssueElementType.Cylinder, lCylinder.Marking, lCylinder.ID.ToString(), FileFormatsImportIssueReason.WrongValue, LanguageManager[LanguageConstants.Group] + LanguageConstants.A, lCylinder.CLIQGroupA.ToString());
 
                             continue;
                         }
@@ -233,7 +233,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                     {
                         if (lCylinder.CLIQGroupB <= 0)
                         {
-                            SkipElement(FileFormatsImportIssueElementType.Cylinder, lCylinder.Marking, lCylinder.ID.ToString(), FileFormatsImportIssueReason.InvalidValue, LanguageManager[LanguageConstants.Group] + LanguageConstants.B, lCylinder.CLIQGroupB.ToString());
+                            SkipElement(FileFormatsImportIssueElementType.Cylinder, lCylinder.Marking, lCylinder.ID.ToString(), FileFormatsImportIssueReason.WrongValue, LanguageManager[LanguageConstants.Group] + LanguageConstants.B, lCylinder.CLIQGroupB.ToString());
 
                             continue;
                         }
@@ -244,7 +244,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                     {
                         if (lCylinder.CLIQUIDA <= 0)
                         {
-                            SkipElement(FileFormatsImportIssueElementType.Cylinder, lCylinder.Marking, lCylinder.ID.ToString(), FileFormatsImportIssueReason.InvalidValue, LanguageManager[LanguageConstants.UID] + LanguageConstants.A, lCylinder.CLIQUIDA.ToString());
+                            SkipElement(FileFormatsImportIssueElementType.Cylinder, lCylinder.Marking, lCylinder.ID.ToString(), FileFormatsImportIssueReason.WrongValue, LanguageManager[LanguageConstants.UID] + LanguageConstants.A, lCylinder.CLIQUIDA.ToString());
 
                             continue;
                         }
@@ -255,7 +255,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                     {
                         if (lCylinder.CLIQUIDB <= 0)
                         {
-                            SkipElement(FileFormatsImportIssueElementType.Cylinder, lCylinder.Marking, lCylinder.ID.ToString(), FileFormatsImportIssueReason.InvalidValue, LanguageManager[LanguageConstants.UID] + LanguageConstants.B, lCylinder.CLIQUIDB.ToString());
+                            SkipElement(FileFormatsImportIssueElementType.Cylinder, lCylinder.Marking, lCylinder.ID.ToString(), FileFormatsImportIssueReason.WrongValue, LanguageManager[LanguageConstants.UID] + LanguageConstants.B, lCylinder.CLIQUIDB.ToString());
 
                             continue;
                         }
@@ -863,7 +863,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                         {
                             if (lCylinder.CLIQGroupA <= 0)
                             {
-                                SkipElement(FileFormatsImportIssueElementType.Cylinder, lCylinder.Marking, lCylinder.ID.ToString(), FileFormatsImportIssueReason.InvalidValue, LanguageManager[LanguageConstants.Group] + LanguageConstants.A, lCylinder.CLIQGroupA.ToString());
+                                SkipElement(FileFormatsImportIssueElementType.Cylinder, lCylinder.Marking, lCylinder.ID.ToString(), FileFormatsImportIssueReason.WrongValue, LanguageManager[LanguageConstants.Group] + LanguageConstants.A, lCylinder.CLIQGroupA.ToString());
 
                                 continue;
                             }
@@ -877,7 +877,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                         {
                             if (lCylinder.CLIQGroupB <= 0)
                             {
-                                SkipElement(FileFormatsImportIssueElementType.Cylinder, lCylinder.Marking, lCylinder.ID.ToString(), FileFormatsImportIssueReason.InvalidValue, LanguageManager[LanguageConstants.Group] + LanguageConstants.B, lCylinder.CLIQGroupB.ToString());
+                                SkipElement(FileFormatsImportIssueElementType.Cylinder, lCylinder.Marking, lCylinder.ID.ToString(), FileFormatsImportIssueReason.WrongValue, LanguageManager[LanguageConstants.Group] + LanguageConstants.B, lCylinder.CLIQGroupB.ToString());
 
                                 continue;
                             }
@@ -891,7 +891,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                         {
                             if (lCylinder.CLIQUIDA <= 0)
                             {
-                                SkipElement(FileFormatsImportIssueElementType.Cylinder, lCylinder.Marking, lCylinder.ID.ToString(), FileFormatsImportIssueReason.InvalidValue, LanguageManager[LanguageConstants.UID] + LanguageConstants.A, lCylinder.CLIQUIDA.ToString());
+                                SkipElement(FileFormatsImportIssueElementType.Cylinder, lCylinder.Marking, lCylinder.ID.ToString(), FileFormatsImportIssueReason.WrongValue, LanguageManager[LanguageConstants.UID] + LanguageConstants.A, lCylinder.CLIQUIDA.ToString());
 
                                 continue;
                             }
@@ -905,7 +905,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                         {
                             if (lCylinder.CLIQUIDB <= 0)
                             {
-                                SkipElement(FileFormatsImportIssueElementType.Cylinder, lCylinder.Marking, lCylinder.ID.ToString(), FileFormatsImportIssueReason.InvalidValue, LanguageManager[LanguageConstants.UID] + LanguageConstants.B, lCylinder.CLIQUIDB.ToString());
+                                SkipElement(FileFormatsImportIssueElementType.Cylinder, lCylinder.Marking, lCylinder.ID.ToString(), FileFormatsImportIssueReason.WrongValue, LanguageManager[LanguageConstants.UID] + LanguageConstants.B, lCylinder.CLIQUIDB.ToString());
 
                                 continue;
                             }

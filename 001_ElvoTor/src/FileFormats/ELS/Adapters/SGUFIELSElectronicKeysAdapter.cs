@@ -80,7 +80,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
 
                     if (!AdapterContext.ImportedData.Lookups.IDs.IDKeyLines.TryGetValue(key.PIDMechPos, out int idKeyLine))
                     {
-                        SkipElement(FileFormatsImportIssueElementType.KeyMarking, key.KeyMark, key.IDElec.ToString(), FileFormatsImportIssueReason.CannotFindID, LanguageManager[Properties.Resources.btKeyLines], key.PIDMechPos.ToString());
+                        SkipElement(FileFormatsImportIssueElementType.ElectronicKey, key.KeyMark, key.IDElec.ToString(), FileFormatsImportIssueReason.CannotFindKeyLine, LanguageManager[Properties.Resources.btKeyLines], key.PIDMechPos.ToString());
                         continue;
                     }
 
@@ -103,7 +103,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
 
                     if (electronicKey.DeviceType == KeyDeviceType.None)
                     {
-                        SkipElement(FileFormatsImportIssueElementType.KeyMarking, electronicKey.Marking, electronicKey.ID.ToString(), FileFormatsImportIssueReason.WrongValue, LanguageManager[Properties.Resources.msgKeyDeviceType], electronicKey.DeviceType.ToString());
+                        SkipElement(FileFormatsImportIssueElementType.ElectronicKey, electronicKey.Marking, electronicKey.ID.ToString(), FileFormatsImportIssueReason.WrongValue, LanguageManager[Properties.Resources.msgKeyDeviceType], electronicKey.DeviceType.ToString());
                         continue;
                     }
 
@@ -119,7 +119,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                     // Industrial keys are skipped here, on top of the device-type check above.
                     if ((electronicKey.CLIQFCode == CLIQAPIFCode.None) || (electronicKey.CLIQFCode == CLIQAPIFCode.NotUsed) || (electronicKey.CLIQFCode == CLIQAPIFCode.IndustrialKey))
                     {
-                        SkipElement(FileFormatsImportIssueElementType.KeyMarking, electronicKey.Marking, electronicKey.ID.ToString(), FileFormatsImportIssueReason.WrongValue, LanguageManager[Properties.Resources.msgCLIQFCode], electronicKey.CLIQFCode.ToString());
+                        SkipElement(FileFormatsImportIssueElementType.ElectronicKey, electronicKey.Marking, electronicKey.ID.ToString(), FileFormatsImportIssueReason.WrongValue, LanguageManager[Properties.Resources.msgCLIQFCode], electronicKey.CLIQFCode.ToString());
                         continue;
                     }
 
@@ -132,7 +132,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                     {
                         if (electronicKey.ProgrammedMode != CLIQAPIProgrammingMode.Functional)
                         {
-                            SkipElement(FileFormatsImportIssueElementType.KeyMarking, electronicKey.Marking, electronicKey.ID.ToString(), FileFormatsImportIssueReason.WrongValue, LanguageManager[Properties.Resources.msgKeyProgrammedMode], electronicKey.ProgrammedMode.ToString());
+                            SkipElement(FileFormatsImportIssueElementType.ElectronicKey, electronicKey.Marking, electronicKey.ID.ToString(), FileFormatsImportIssueReason.WrongValue, LanguageManager[Properties.Resources.msgKeyProgrammedMode], electronicKey.ProgrammedMode.ToString());
                             continue;
                         }
                     }
@@ -143,7 +143,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                     {
                         if (electronicKey.CLIQGroup <= 0)
                         {
-                            SkipElement(FileFormatsImportIssueElementType.KeyMarking, electronicKey.Marking, electronicKey.ID.ToString(), FileFormatsImportIssueReason.WrongValue, LanguageManager[Properties.Resources.msgCLIQGroup], electronicKey.CLIQGroup.ToString());
+                            SkipElement(FileFormatsImportIssueElementType.ElectronicKey, electronicKey.Marking, electronicKey.ID.ToString(), FileFormatsImportIssueReason.WrongValue, LanguageManager[Properties.Resources.msgCLIQGroup], electronicKey.CLIQGroup.ToString());
                             continue;
                         }
                     }
@@ -154,7 +154,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                     {
                         if (electronicKey.CLIQUID <= 0)
                         {
-                            SkipElement(FileFormatsImportIssueElementType.KeyMarking, electronicKey.Marking, electronicKey.ID.ToString(), FileFormatsImportIssueReason.WrongValue, LanguageManager[Properties.Resources.msgCLIQUID], electronicKey.CLIQUID.ToString());
+                            SkipElement(FileFormatsImportIssueElementType.ElectronicKey, electronicKey.Marking, electronicKey.ID.ToString(), FileFormatsImportIssueReason.WrongValue, LanguageManager[Properties.Resources.msgCLIQUID], electronicKey.CLIQUID.ToString());
                             continue;
                         }
                     }
@@ -190,7 +190,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                         }
                         else
                         {
-                            SkipElement(FileFormatsImportIssueElementType.KeyMarking, electronicKey.Marking, electronicKey.ID.ToString(), FileFormatsImportIssueReason.CannotFindElectronicProduct, LanguageManager[Properties.Resources.tcBtElectronicProducts], pidElectronicProduct.ToString());
+                            SkipElement(FileFormatsImportIssueElementType.ElectronicKey, electronicKey.Marking, electronicKey.ID.ToString(), FileFormatsImportIssueReason.CannotFindElectronicProduct, LanguageManager[Properties.Resources.tcBtElectronicProducts], pidElectronicProduct.ToString());
                             continue;
                         }
                     }
@@ -281,7 +281,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                     {
                         if (electronicKey.ValidityMode == KeyValidityMode.FromTo)
                         {
-                            SkipElement(FileFormatsImportIssueElementType.KeyMarking, electronicKey.Marking, electronicKey.ID.ToString(), FileFormatsImportIssueReason.E1KeyValidityFromTo, LanguageManager[Properties.Resources.msgKeyValidityMode], electronicKey.ValidityMode.ToString());
+                            SkipElement(FileFormatsImportIssueElementType.ElectronicKey, electronicKey.Marking, electronicKey.ID.ToString(), FileFormatsImportIssueReason.E1KeyValidityFromTo, LanguageManager[Properties.Resources.msgKeyValidityMode], electronicKey.ValidityMode.ToString());
                             continue;
                         }
                     }
@@ -402,7 +402,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
 
                     if (!AdapterContext.ImportedData.Lookups.IDs.IDKeyLines.TryGetValue(key.PIDMechPos, out int idKeyLine))
                     {
-                        SkipElement(FileFormatsImportIssueElementType.KeyMarking, key.KeyMark, key.IDElec.ToString(), FileFormatsImportIssueReason.CannotFindID, LanguageManager[Properties.Resources.btKeyLines], key.PIDMechPos.ToString());
+                        SkipElement(FileFormatsImportIssueElementType.ElectronicKey, key.KeyMark, key.IDElec.ToString(), FileFormatsImportIssueReason.CannotFindKeyLine, LanguageManager[Properties.Resources.btKeyLines], key.PIDMechPos.ToString());
                         continue;
                     }
 
@@ -412,7 +412,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                     // The file's PIDGroup is mapped to a local ID instead of being copied.
                     if (!AdapterContext.ImportedData.Lookups.KeyGroupsToUpdateAccesses.TryGetValue(key.PIDGroup, out KeyGroup keyGroup))
                     {
-                        SkipElement(FileFormatsImportIssueElementType.KeyMarking, key.KeyMark, key.IDElec.ToString(), FileFormatsImportIssueReason.NotFound, LanguageManager[Properties.Resources.KeyGroupToUpdateAccessesWasNotFound], key.PIDGroup.ToString());
+                        SkipElement(FileFormatsImportIssueElementType.ElectronicKey, key.KeyMark, key.IDElec.ToString(), FileFormatsImportIssueReason.CannotFindKeyGroup, LanguageManager[Properties.Resources.KeyGroupToUpdateAccessesWasNotFound], key.PIDGroup.ToString());
                         continue;
                     }
 
@@ -501,7 +501,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
 
                         if (electronicKey.DeviceType == KeyDeviceType.None)
                         {
-                            SkipElement(FileFormatsImportIssueElementType.KeyMarking, electronicKey.Marking, electronicKey.ID.ToString(), FileFormatsImportIssueReason.WrongValue, LanguageManager[Properties.Resources.msgKeyDeviceType], electronicKey.DeviceType.ToString());
+                            SkipElement(FileFormatsImportIssueElementType.ElectronicKey, electronicKey.Marking, electronicKey.ID.ToString(), FileFormatsImportIssueReason.WrongValue, LanguageManager[Properties.Resources.msgKeyDeviceType], electronicKey.DeviceType.ToString());
                             continue;
                         }
                     }
@@ -512,7 +512,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
 
                         if ((electronicKey.CLIQFCode == CLIQAPIFCode.None) || (electronicKey.CLIQFCode == CLIQAPIFCode.NotUsed) || (electronicKey.CLIQFCode == CLIQAPIFCode.IndustrialKey))
                         {
-                            SkipElement(FileFormatsImportIssueElementType.KeyMarking, electronicKey.Marking, electronicKey.ID.ToString(), FileFormatsImportIssueReason.WrongValue, LanguageManager[Properties.Resources.msgCLIQFCode], electronicKey.CLIQFCode.ToString());
+                            SkipElement(FileFormatsImportIssueElementType.ElectronicKey, electronicKey.Marking, electronicKey.ID.ToString(), FileFormatsImportIssueReason.WrongValue, LanguageManager[Properties.Resources.msgCLIQFCode], electronicKey.CLIQFCode.ToString());
                             continue;
                         }
                     }
@@ -530,7 +530,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                             {
                                 if (electronicKey.ProgrammedMode != CLIQAPIProgrammingMode.Functional)
                                 {
-                                    SkipElement(FileFormatsImportIssueElementType.KeyMarking, electronicKey.Marking, electronicKey.ID.ToString(), FileFormatsImportIssueReason.WrongValue, LanguageManager[Properties.Resources.msgKeyProgrammedMode], electronicKey.ProgrammedMode.ToString());
+                                    SkipElement(FileFormatsImportIssueElementType.ElectronicKey, electronicKey.Marking, electronicKey.ID.ToString(), FileFormatsImportIssueReason.WrongValue, LanguageManager[Properties.Resources.msgKeyProgrammedMode], electronicKey.ProgrammedMode.ToString());
                                     continue;
                                 }
                             }
@@ -548,7 +548,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                         {
                             if (electronicKey.CLIQGroup <= 0)
                             {
-                                SkipElement(FileFormatsImportIssueElementType.KeyMarking, electronicKey.Marking, electronicKey.ID.ToString(), FileFormatsImportIssueReason.WrongValue, LanguageManager[Properties.Resources.msgCLIQGroup], electronicKey.CLIQGroup.ToString());
+                                SkipElement(FileFormatsImportIssueElementType.ElectronicKey, electronicKey.Marking, electronicKey.ID.ToString(), FileFormatsImportIssueReason.WrongValue, LanguageManager[Properties.Resources.msgCLIQGroup], electronicKey.CLIQGroup.ToString());
                                 continue;
                             }
                         }
@@ -562,7 +562,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                         {
                             if (electronicKey.CLIQUID <= 0)
                             {
-                                SkipElement(FileFormatsImportIssueElementType.KeyMarking, electronicKey.Marking, electronicKey.ID.ToString(), FileFormatsImportIssueReason.WrongValue, LanguageManager[Properties.Resources.msgCLIQUID], electronicKey.CLIQUID.ToString());
+                                SkipElement(FileFormatsImportIssueElementType.ElectronicKey, electronicKey.Marking, electronicKey.ID.ToString(), FileFormatsImportIssueReason.WrongValue, LanguageManager[Properties.Resources.msgCLIQUID], electronicKey.CLIQUID.ToString());
                                 continue;
                             }
                         }
@@ -593,7 +593,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                         }
                         else
                         {
-                            SkipElement(FileFormatsImportIssueElementType.KeyMarking, electronicKey.Marking, electronicKey.ID.ToString(), FileFormatsImportIssueReason.CannotFindElectronicProduct, LanguageManager[Properties.Resources.tcBtElectronicProducts], pidElectronicProduct.ToString());
+                            SkipElement(FileFormatsImportIssueElementType.ElectronicKey, electronicKey.Marking, electronicKey.ID.ToString(), FileFormatsImportIssueReason.CannotFindElectronicProduct, LanguageManager[Properties.Resources.tcBtElectronicProducts], pidElectronicProduct.ToString());
                             continue;
                         }
                     }
@@ -730,7 +730,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                         {
                             if (electronicKey.ValidityMode == KeyValidityMode.FromTo)
                             {
-                                SkipElement(FileFormatsImportIssueElementType.KeyMarking, electronicKey.Marking, electronicKey.ID.ToString(), FileFormatsImportIssueReason.E1KeyValidityFromTo, LanguageManager[Properties.Resources.msgKeyValidityMode], electronicKey.ValidityMode.ToString());
+                                SkipElement(FileFormatsImportIssueElementType.ElectronicKey, electronicKey.Marking, electronicKey.ID.ToString(), FileFormatsImportIssueReason.E1KeyValidityFromTo, LanguageManager[Properties.Resources.msgKeyValidityMode], electronicKey.ValidityMode.ToString());
                                 continue;
                             }
                         }

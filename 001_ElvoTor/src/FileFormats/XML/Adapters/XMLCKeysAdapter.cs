@@ -151,7 +151,7 @@ namespace ElvoTor.FileFormats.XML.Adapters
                 // towards the master check.
                 if (ck.CLIQUID <= 0)
                 {
-                    SkipElement(FileFormatsImportIssueElementType.XMLElementKey, ck.Marking, k.ID.ToString(), FileFormatsImportIssueReason.InvalidValue,
+                    SkipElement(FileFormatsImportIssueElementType.CKey, ck.Marking, k.ID.ToString(), FileFormatsImportIssueReason.WrongValue,
                         LanguageManager[TranslationKeys.XML_CLIQ_UID], ck.CLIQUID.ToString());
                     continue;
                 }
@@ -489,7 +489,7 @@ namespace ElvoTor.FileFormats.XML.Adapters
                     ck.CLIQUID = GetCKeyCLIQUID(k);
                     if (ck.CLIQUID <= 0)
                     {
-                        SkipElement(FileFormatsImportIssueElementType.XMLElementKey, ck.Marking, k.ID.ToString(), FileFormatsImportIssueReason.InvalidValue,
+                        SkipElement(FileFormatsImportIssueElementType.CKey, ck.Marking, k.ID.ToString(), FileFormatsImportIssueReason.WrongValue,
                             LanguageManager[TranslationKeys.XML_CLIQ_UID], ck.CLIQUID.ToString());
                         continue;
                     }

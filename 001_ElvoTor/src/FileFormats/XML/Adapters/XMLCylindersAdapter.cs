@@ -406,10 +406,10 @@ namespace ElvoTor.FileFormats.XML.Adapters
 
         private CylinderStatus GetCylinderStatus(XMLCylinder cylinderDataXML)
         {
-            // Any inventory status other than InUse is imported as InStock.
+            // Any inventory status other than Installed is imported as InStock.
             switch (cylinderDataXML.InventoryStatus)
             {
-                case XMLInventoryStatus.InUse: return CylinderStatus.Installed;
+                case XMLInventoryStatus.Installed: return CylinderStatus.Installed;
                 case XMLInventoryStatus.InStock: return CylinderStatus.InStock;
             }
             return CylinderStatus.InStock;

@@ -1199,7 +1199,7 @@ namespace ElvoTor.FileFormats.XML.Adapters
         private byte GetASICVersion(XMLElectronicKey xmlElectronicKey)
         {
             // 0 means unknown. The callers rely on it to reject the key.
-            if (xmlElectronicKey.ASICVersion == XMLASICVersion.ASIC_1X)
+            if (xmlElectronicKey.ASICVersion == XMLASICVersion.ASIC_1)
             {
                 return 1;
             }

@@ -116,12 +116,12 @@ namespace ElvoTor.FileFormats.XML.Sections
         public XMLKeyHolderType KeyHolderType { get; set; }
 
         /// <summary>
-        /// The value follows KeyHolderType, which is not serialized itself; anything other than OAK
+        /// The value follows KeyHolderType, which is not serialized itself; anything other than Employee
         /// is written as "unauthorisedKeyHolder". The empty setter makes the property serializable,
         /// and a read value is discarded.
         /// </summary>
         [XmlAttribute("element")]
-        public string Element { get { if (KeyHolderType == XMLKeyHolderType.OAK) return "authorisedKeyHolder"; else return "unauthorisedKeyHolder"; } set { } }
+        public string Element { get { if (KeyHolderType == XMLKeyHolderType.Employee) return "authorisedKeyHolder"; else return "unauthorisedKeyHolder"; } set { } }
 
         [XmlAttribute("ref")]
         public string Ref { get; set; }
@@ -146,7 +146,7 @@ namespace ElvoTor.FileFormats.XML.Sections
         public XMLKeyHolderType KeyHolderType { get; set; }
 
         [XmlAttribute("element")]
-        public string Element { get { if (KeyHolderType == XMLKeyHolderType.OAK) return "authorisedKeyHolder"; else return "unauthorisedKeyHolder"; } set { } }
+        public string Element { get { if (KeyHolderType == XMLKeyHolderType.Employee) return "authorisedKeyHolder"; else return "unauthorisedKeyHolder"; } set { } }
 
         [XmlAttribute("ref")]
         public string Ref { get; set; }

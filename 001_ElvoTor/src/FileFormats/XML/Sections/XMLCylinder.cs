@@ -106,7 +106,7 @@ namespace ElvoTor.FileFormats.XML.Sections
         {
             get
             {
-                if (this.SideB.PlugType == XMLCylinderPlugType.NoPlug)
+                if (this.SideB.PlugType == XMLCylinderPlugType.None)
                 {
                     return false;
                 }
