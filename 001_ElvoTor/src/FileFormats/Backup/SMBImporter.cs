@@ -446,7 +446,7 @@ namespace ElvoTor.FileFormats.Backup
 
             if (configurationService.Configuration.AACode.Value != 0)
             {
-                if (cmdResultELID.AACompany != configurationService.Configuration.AACode.Value)
+                if ((int)cmdResultELID.AACompany != (int)configurationService.Configuration.AACode.Value)
                 {
                     this.messageDialogManager.ShowInformation(
                         this.languageManager[(long)LanguageKeys.LoadingBackupWrongCkeyAANotAllowed]);

@@ -1,6 +1,7 @@
 using System;
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.CLIQApi.Parts.DataModel.Commands;
+using ElvoTor.CLIQ.CLIQObjects;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.CustomExceptions.Cylinders;
 using ElvoTor.CustomExceptions.ElectronicKeys;
@@ -240,7 +241,7 @@ namespace ElvoTor.FileFormats.ELS
 
                 UpdateConfigurationAACode();
 
-                ProgressActions.SetProgressViewBarMode(ViewProgressTaskIDs.SaveELS, true);
+                ProgressActions.SetProgressViewBarMode(ViewProgressTaskIDs.SaveELS, true, false);
 
                 // Cancellation is checked between stages only; a stage already running completes
                 // before an OperationCanceledException can stop the import.

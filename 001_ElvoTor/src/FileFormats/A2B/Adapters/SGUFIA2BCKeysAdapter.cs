@@ -137,7 +137,7 @@ namespace ElvoTor.FileFormats.A2B.Adapters
                     CKey.Type = converters.NumToCKeyTypeA2Manager(item.CKeyType);
 
                 // Check if it is Supercylinder type
-                if (CKey.Type == CKeyType.SuperCylinder)
+                if (CKey.Type == CKeyType.None)
                 {
                     // SuperCylinder keys are never imported; each one is recorded as skipped.
                     SkipElement(FileFormatsImportIssueElementType.CKey, CKey.Marking,
@@ -162,10 +162,10 @@ namespace ElvoTor.FileFormats.A2B.Adapters
                     CKey.ProgrammedMode = GetProgrammingMode(item.ProgrammedMode);
 
                 // Checks that the CKey has a valid programming mode and, if not, logs the issue and skips it.
-                if (CKey.ProgrammedMode != CLIQAPIProgrammingMode.None &&
+                if (CKey.ProgrammedMode != CLIQAPIProgrammingMode.Unknown &&
                     CKey.ProgrammedMode != CLIQAPIProgrammingMode.Functional)
                 {
-                    // Only the None and Functional programming modes are accepted; any other mode
+                    // Only the Unknown and Functional programming modes are accepted; any other mode
                     // skips the key.
                     SkipElement(FileFormatsImportIssueElementType.CKey, CKey.Marking,
                        CKey.ID.ToString(), FileFormatsImportIssueReason.WrongValue, LanguageManager.CKeys[39], CKey.ProgrammedMode.ToString());
@@ -180,7 +180,7 @@ namespace ElvoTor.FileFormats.A2B.Adapters
                     case CKeyType.OldMaster:
                         // A Master or OldMaster outside the master group aborts the whole import,
                         // while other key types are only recorded as issues.
-                        if (CKey.CLIQGroup != CLIQObjects.MasterCKeyGroup.Value)
+                        if (CKey.CLIQGroup != CLIQ.CLIQObjects.MasterCKeyGroup.Value)
                         {
                             LogManager.LogException(new CKeysImportingInvalidDataException(CKey.ID.ToString(), LanguageManager.CKeys[40], CKey.CLIQGroup.ToString()));
                             throw new CKeysImportingInvalidDataException(CKey.ID.ToString(), LanguageManager.CKeys[40], CKey.CLIQGroup.ToString());
@@ -190,7 +190,7 @@ namespace ElvoTor.FileFormats.A2B.Adapters
                         // For SubMaster a group of 0 or the master group is accepted. Any other
                         // group is recorded as skipped, but there is no continue here, so the key
                         // is still created.
-                        if (CKey.CLIQGroup != 0 && CKey.CLIQGroup != CLIQObjects.MasterCKeyGroup.Value) SkipElement(FileFormatsImportIssueElementType.CKey, CKey.Marking,
+                        if (CKey.CLIQGroup != 0 && CKey.CLIQGroup != CLIQ.CLIQObjects.MasterCKeyGroup.Value) SkipElement(FileFormatsImportIssueElementType.CKey, CKey.Marking,
                             CKey.ID.ToString(), FileFormatsImportIssueReason.WrongValue, LanguageManager.CKeys[40], CKey.CLIQGroup.ToString());
                         break;
                     default:
@@ -314,7 +314,7 @@ namespace ElvoTor.FileFormats.A2B.Adapters
                 // The key's group and UID identify it in the business log, together with the
                 // company and system number.
                 logManager.LogBusiness(new LogBusinessSGUFIMigrateMessage(logManager.GetCurrentUserInformation(), AdapterContext.ImportedData.System.SystemNr, AdapterContext.LanguageManager[5119]/*Migrate {0}: Electronic key {1} in system {0}*/, LogBusinessEntityType.CKey,
-                    new LogBusinessCLIQEntityIDInformation(CLIQObjects.AACode.FromCLIQAACompany(AdapterContext.AACompany).ToLogBusiness(), AdapterContext.ImportedData.System.SystemNr, LogBusinessEntityFCode.CKey, CKey.CLIQGroup, CKey.CLIQUID)));
+                    new LogBusinessCLIQEntityIDInformation(CLIQ.CLIQObjects.AACode.FromCLIQAACompany(AdapterContext.AACompany).ToLogBusiness(), AdapterContext.ImportedData.System.SystemNr, LogBusinessEntityFCode.CKey, CKey.CLIQGroup, CKey.CLIQUID)));
 
                 // Sets the number of imported C-Keys in the dictionary.
                 AdapterContext.Issues.ImportedCount++;

@@ -782,9 +782,9 @@ namespace ElvoTor.FileFormats.A2B.Adapters
         // Verifies if the cylinder is electronic
         private bool ModelIsElectronic(Cylinder cylinder)
         {
-            // Only these four types count as mechanical. Every other type, including None, is
+            // Only these three types count as mechanical. Every other type, including None, is
             // treated as electronic.
-            if (cylinder.Type == CylinderType.M_ || cylinder.Type == CylinderType._M || cylinder.Type == CylinderType.MM || cylinder.Type == CylinderType.KABA_M_)
+            if (cylinder.Type == CylinderType.M_ || cylinder.Type == CylinderType._M || cylinder.Type == CylinderType.MM)
             {
                 return false;
             }

@@ -151,7 +151,7 @@ namespace ElvoTor.FileFormats.A2B.Adapters
                                     electronicKey.ProgrammedMode = GetProgrammingMode(sguElectronicKey.ProgrammedMode);
                                     // Only None and Functional programming modes are accepted. Any
                                     // other mode skips the key.
-                                    if (electronicKey.ProgrammedMode != CLIQAPIProgrammingMode.None && electronicKey.ProgrammedMode != CLIQAPIProgrammingMode.Functional)
+                                    if (electronicKey.ProgrammedMode != CLIQAPIProgrammingMode.Unknown && electronicKey.ProgrammedMode != CLIQAPIProgrammingMode.Functional)
                                     {
                                         SkipElement(FileFormatsImportIssueElementType.ElectronicKey, electronicKey.Marking, electronicKey.ID.ToString(), FileFormatsImportIssueReason.WrongValue, LanguageManager[A2BUtils.ProgrammingModeString], electronicKey.ProgrammedMode.ToString());
                                     }

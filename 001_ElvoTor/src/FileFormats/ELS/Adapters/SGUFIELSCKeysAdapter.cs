@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using ElvoTor.CLIQ.CLIQObjects;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.CustomExceptions.CKeys;
 using ElvoTor.DataModel;
@@ -119,7 +120,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
 
                 // An unknown type is reported and the record is not saved. It still used up an ID
                 // above.
-                if (cKey.Type == CKeyType.Unknown)
+                if (cKey.Type == CKeyType.None)
                 {
                     SkipElement(FileFormatsImportIssueElementType.CKey, cKey.Marking, cKey.ID.ToString(), FileFormatsImportIssueReason.WrongValue, Language.Type, Language.token_item_1295314);
                 }
@@ -308,7 +309,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                         }
 
                         ILogManager logManager = ServiceLocator.Current.GetService<ILogManager>();
-                        logManager.LogBusiness(new LogBusinessSGUFIImportMessage(logManager.GetCurrentUserInformation(), AdapterContext.ImportedData.System.SystemNr, Language.Import, LogBusinessEntityType.CKey, new LogBusinessBRISANIAEntityIDInformation(
+                        logManager.LogBusiness(new LogBusinessSGUFIImportMessage(logManager.GetCurrentUserInformation(), AdapterContext.ImportedData.System.SystemNr, Language.Import, LogBusinessEntityType.CKey, new LogBusinessCLIQEntityIDInformation(
                                                    AACode.FromCLIQAACompany(AdapterContext.AACompany).ToLogBusiness(),
                                                    AdapterContext.ImportedData.System.SystemNr,
                                                    LogBusinessEntityFCode.CKey,
@@ -793,7 +794,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                     {
                         cKeysService.UpdateCKey(cKey);
 
-                        LogManager.LogBusiness(new LogBusinessSGUFIImportMessage(LogManager.GetCurrentUserInformation(), AdapterContext.ImportedData.System.SystemNr, Language.Update, LogBusinessEntityType.CKey, new LogBusinessBRISANIAEntityIDInformation(
+                        LogManager.LogBusiness(new LogBusinessSGUFIImportMessage(LogManager.GetCurrentUserInformation(), AdapterContext.ImportedData.System.SystemNr, Language.Update, LogBusinessEntityType.CKey, new LogBusinessCLIQEntityIDInformation(
                                                    AACode.FromCLIQAACompany(AdapterContext.AACompany).ToLogBusiness(),
                                                    AdapterContext.ImportedData.System.SystemNr,
                                                    LogBusinessEntityFCode.CKey,
@@ -810,7 +811,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
 
                         AdapterContext.Issues.ImportedCount++;
 
-                        LogManager.LogBusiness(new LogBusinessSGUFIImportMessage(LogManager.GetCurrentUserInformation(), AdapterContext.ImportedData.System.SystemNr, Language.Update, LogBusinessEntityType.CKey, new LogBusinessBRISANIAEntityIDInformation(
+                        LogManager.LogBusiness(new LogBusinessSGUFIImportMessage(LogManager.GetCurrentUserInformation(), AdapterContext.ImportedData.System.SystemNr, Language.Update, LogBusinessEntityType.CKey, new LogBusinessCLIQEntityIDInformation(
                                                    AACode.FromCLIQAACompany(AdapterContext.AACompany).ToLogBusiness(),
                                                    AdapterContext.ImportedData.System.SystemNr,
                                                    LogBusinessEntityFCode.CKey,

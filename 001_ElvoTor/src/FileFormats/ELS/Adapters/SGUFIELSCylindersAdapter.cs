@@ -436,7 +436,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                     lCylinder.LockType = lSGUFICylinder.LockType;
 
                     // Save log after all the transaction is completed. If any fails the log will be on error
-                    IServiceLocator lServiceLocator = ServiceLocator.Current;
+                    ServiceLocator lServiceLocator = ServiceLocator.Current;
 
                     // Insert on the system
                     ICylindersTransceiver lTransceiver = lServiceLocator.GetService<ICylindersTransceiver>();

@@ -117,7 +117,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                     electronicKey.CLIQFCode = GetCLIQFCode(key.DeviceType);
 
                     // Industrial keys are skipped here, on top of the device-type check above.
-                    if ((electronicKey.CLIQFCode == CLIQAPIFCode.None) || (electronicKey.CLIQFCode == CLIQAPIFCode.NotUsed) || (electronicKey.CLIQFCode == CLIQAPIFCode.IndustrialKey))
+                    if ((electronicKey.CLIQFCode == CLIQAPIFCode.None) || (electronicKey.CLIQFCode == CLIQAPIFCode.Unknown) || (electronicKey.CLIQFCode == CLIQAPIFCode.IndustrialKey))
                     {
                         SkipElement(FileFormatsImportIssueElementType.ElectronicKey, electronicKey.Marking, electronicKey.ID.ToString(), FileFormatsImportIssueReason.WrongValue, LanguageManager[Properties.Resources.msgCLIQFCode], electronicKey.CLIQFCode.ToString());
                         continue;
@@ -125,10 +125,10 @@ namespace ElvoTor.FileFormats.ELS.Adapters
 
                     electronicKey.ProgrammedMode = GetProgrammingMode(key.ProgrammedMode);
 
-                    // Only All and Functional programming modes are accepted. The group and UID
-                    // checks below apply only to Functional keys, and an All key may carry zero
+                    // Only Unknown and Functional programming modes are accepted. The group and UID
+                    // checks below apply only to Functional keys, and an Unknown key may carry zero
                     // values.
-                    if (electronicKey.ProgrammedMode != CLIQAPIProgrammingMode.All)
+                    if (electronicKey.ProgrammedMode != CLIQAPIProgrammingMode.Unknown)
                     {
                         if (electronicKey.ProgrammedMode != CLIQAPIProgrammingMode.Functional)
                         {
@@ -510,7 +510,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                     {
                         electronicKey.CLIQFCode = GetCLIQFCode(key.DeviceType);
 
-                        if ((electronicKey.CLIQFCode == CLIQAPIFCode.None) || (electronicKey.CLIQFCode == CLIQAPIFCode.NotUsed) || (electronicKey.CLIQFCode == CLIQAPIFCode.IndustrialKey))
+                        if ((electronicKey.CLIQFCode == CLIQAPIFCode.None) || (electronicKey.CLIQFCode == CLIQAPIFCode.Unknown) || (electronicKey.CLIQFCode == CLIQAPIFCode.IndustrialKey))
                         {
                             SkipElement(FileFormatsImportIssueElementType.ElectronicKey, electronicKey.Marking, electronicKey.ID.ToString(), FileFormatsImportIssueReason.WrongValue, LanguageManager[Properties.Resources.msgCLIQFCode], electronicKey.CLIQFCode.ToString());
                             continue;
@@ -526,7 +526,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                         {
                             electronicKey.ProgrammedMode = GetProgrammingMode(key.ProgrammedMode);
 
-                            if (electronicKey.ProgrammedMode != CLIQAPIProgrammingMode.All)
+                            if (electronicKey.ProgrammedMode != CLIQAPIProgrammingMode.Unknown)
                             {
                                 if (electronicKey.ProgrammedMode != CLIQAPIProgrammingMode.Functional)
                                 {

@@ -550,12 +550,12 @@ namespace ElvoTor.FileFormats.XML.Adapters {
           // Example: OFF_ON on side B becomes ON_ON, and side A is kept.
           AccessTypes accessTypes = accesses.GetAccess(cylinder.AccessesIndex);
           AccessType accessType = accessTypes.A;
-          if (authorisedCylinder.Side == AppSettings.CylinderSideIdentifierB) {
+          if (authorisedCylinder.Side == "B") {
             accessType = accessTypes.B;
           }
 
           AccessType accessTypeAuthorised = GetAccessTypeForAuthorization(accessType);
-          if (authorisedCylinder.Side == AppSettings.CylinderSideIdentifierA) {
+          if (authorisedCylinder.Side == "A") {
             accessTypes.A = accessTypeAuthorised;
           }
           else {
@@ -1590,14 +1590,14 @@ namespace ElvoTor.FileFormats.XML.Adapters {
 
             AccessTypes accessTypes = accesses.GetAccess(cylinder.AccessesIndex);
             AccessType accessType = accessTypes.A;
-            if (authorisedCylinder.Side == AppSettings.CylinderSideIdentifierB) {
+            if (authorisedCylinder.Side == "B") {
               accessType = accessTypes.B;
             }
 
             // The name says inverse, but this promotes the side through
             // GetAccessTypeForAuthorization, as in ApplyKeyAccessesToAccessesOfElectronicKeys.
             AccessType accessTypeInverse = GetAccessTypeForAuthorization(accessType);
-            if (authorisedCylinder.Side == AppSettings.CylinderSideIdentifierA) {
+            if (authorisedCylinder.Side == "A") {
               accessTypes.A = accessTypeInverse;
             }
             else {

@@ -183,7 +183,7 @@ namespace ElvoTor.FileFormats.XML.Adapters
         {
             // A previous AA code of None means no top-level company is fixed yet, so any imported
             // company is accepted.
-            if ((AACompanyCode)AdapterContext.PreviousAACode.Value == AACompanyCode.None)
+            if (AdapterContext.PreviousAACode.Value == ElvoTor.Types.CLIQ.CLIQAACode.None)
             {
                 return true;
             }

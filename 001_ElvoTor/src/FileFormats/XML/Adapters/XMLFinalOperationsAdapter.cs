@@ -120,9 +120,9 @@ namespace ElvoTor.FileFormats.XML.Adapters
             //Update System Type if there is a type change
             //********************************************
 
-            if (AdapterContext.SystemType == SystemType.NotSet)
+            if (AdapterContext.SystemType == ElvoTor.Types.Systems.SystemType.None)
             {
-                // A type of NotSet stops the whole import before anything is written, so no later
+                // A type of None stops the whole import before anything is written, so no later
                 // step runs against a system without a type.
                 throw new SystemsImportingSystemTypeNotValidDatabaseException(null);
             }
