@@ -151,9 +151,9 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 									ServiceLocator.Current.GetService<IAccessesTransceiver>().CreateAccesses(accesses);
 								}
 
-								int howManyCylinderGroups = refCylinderGroups.Count;
+								int howManyRefCylinderGroups = refCylinderGroups.Count;
 
-								for (int j = 0; j < howManyCylinderGroups; j++)
+								for (int j = 0; j < howManyRefCylinderGroups; j++)
 								{
 									var refCylinderGroup = refCylinderGroups[j];
 

@@ -313,7 +313,7 @@ namespace ElvoTor.FileFormats.A2B.Adapters
                 var logManager = ServiceLocator.Current.GetService<ILogManager>();
                 // The key's group and UID identify it in the business log, together with the
                 // company and system number.
-                logManager.LogBusiness(new LogBusinessSGUFIMigrateMessage(logManager.GetCurrentUserInformation(), AdapterContext.ImportedData.System.SystemNr, AdapterContext.LanguageManager[5119]/*Migrate {0}: Electronic key {1} in system {0}*/, LogBusinessEntityType.CKey,
+                logManager.LogBusiness(new LogBusinessSGUFIMigrateMessage(logManager.GetCurrentUserInformation(), AdapterContext.ImportedData.System.SystemNr, LanguageManager[5119]/*Migrate {0}: Electronic key {1} in system {0}*/, LogBusinessEntityType.CKey,
                     new LogBusinessCLIQEntityIDInformation(CLIQ.CLIQObjects.AACode.FromCLIQAACompany(AdapterContext.AACompany).ToLogBusiness(), AdapterContext.ImportedData.System.SystemNr, LogBusinessEntityFCode.CKey, CKey.CLIQGroup, CKey.CLIQUID)));
 
                 // Sets the number of imported C-Keys in the dictionary.

@@ -76,7 +76,7 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 
         private bool CheckUniquenessOfSystem(CLIQAPIAACompany aacompany)
         {
-            if (AdapterContext.PreviousAACode.Value == CLIQ.CLIQObjects.AACode.None.Value)
+            if (AdapterContext.PreviousAACode.Value == ElvoTor.Types.CLIQ.CLIQAACode.None)
             {
                 return true;
             }

@@ -83,7 +83,7 @@ namespace ElvoTor.FileFormats.A2B.Adapters
             var logManager = ServiceLocator.Current.GetService<ILogManager>();
             // The message template fills both placeholders with the same value, the system number,
             // because only that one argument is passed.
-            logManager.LogBusiness(new LogBusinessSGUFIMigrateMessage(logManager.GetCurrentUserInformation(), SystemData.SystemNumber, AdapterContext.LanguageManager[5118]/*Migrate {0}: System {0}"*/, LogBusinessEntityType.SystemAdministration));
+            logManager.LogBusiness(new LogBusinessSGUFIMigrateMessage(logManager.GetCurrentUserInformation(), SystemData.SystemNumber, LanguageManager[5118]/*Migrate {0}: System {0}"*/, LogBusinessEntityType.SystemAdministration, null));
 
             // Progress.
             ProgressViewActions.SetProgressViewProgressBarData(ViewProgressTaskIDs.SaveA2B, 0, 1, 1); 

@@ -2,6 +2,7 @@ using ElvoTor.DataModel;
 using ElvoTor.FileFormats.XML.AdapterUtils;
 using ElvoTor.FileFormats.XML.Adapters.Base;
 using ElvoTor.FileFormats.XML.Sections;
+using ElvoTor.FileFormats.XML.Types;
 using ElvoTor.Managers.Logs.Generators.CustomIdentity;
 using ElvoTor.Managers.Logs.Interfaces;
 using ElvoTor.Managers.Logs.LogBusinessDataModel;

@@ -1,3 +1,4 @@
+using System;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.CLIQ.CLIQObjects;
 using ElvoTor.CustomExceptions.RemotePDs;

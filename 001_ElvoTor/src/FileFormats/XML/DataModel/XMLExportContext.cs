@@ -3170,7 +3170,7 @@ namespace ElvoTor.FileFormats.XML.DataModel
                 return true;
             }
 
-            if (keyGroup.Status != KeyGroupStatus.Used)
+            if (keyGroup.Status != KeyStatus.None)
             {
                 return true;
             }

@@ -112,7 +112,7 @@ namespace ElvoTor.FileFormats.XML.Sections
                 }
                 if (this.SideB.PlugType == XMLCylinderPlugType.KeyLess)
                 {
-                    if (this.SideB.Length == Style.CylinderLengthDefault)
+                    if (this.SideB.Length == "")
                     {
                         return false;
                     }

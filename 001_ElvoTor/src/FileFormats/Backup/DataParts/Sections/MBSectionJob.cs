@@ -130,9 +130,9 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 			Type = (byte)job.Type;
 			Status = (byte)job.Status;
 			Reason = (byte)job.Reason;
-			// Dates are kept as text in the TF_STORAGE format so SaveData can parse them back with
+			// Dates are kept as text in the storage format so SaveData can parse them back with
 			// ParseExact.
-			CreationDateTime = job.CreationDateTime.ToString(MBSection.TF_STORAGE);
+			CreationDateTime = job.CreationDateTime.ToString(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(172398));
 			ElementType = (byte)job.ElementType;
 			IDElement = job.IDElement;
 			IDAuxElement = job.IDAuxElement;
@@ -166,7 +166,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 			job.Reason = (ElvoTor.Types.Jobs.JobReason)Reason;
 			// Parsing uses the invariant culture and the exact storage format, so an empty or
 			// differently formatted date throws a FormatException.
-			job.CreationDateTime = DateTime.ParseExact(CreationDateTime, MBSection.TF_STORAGE, System.Globalization.CultureInfo.InvariantCulture);
+			job.CreationDateTime = DateTime.ParseExact(CreationDateTime, A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(172398), System.Globalization.CultureInfo.InvariantCulture);
 			job.ElementType = (ElvoTor.Types.Jobs.JobElement)ElementType;
 			job.IDElement = IDElement;
 			job.IDAuxElement = IDAuxElement;
