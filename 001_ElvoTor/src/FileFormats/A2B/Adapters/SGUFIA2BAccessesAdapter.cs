@@ -237,7 +237,7 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 					}
 
 					// Seeding comes before the file's entries are applied. Groups that contain
-					// cylinders start as CloseUp, and groups with CylinderQty 0 start as Disabled.
+					// cylinders start as ON, and groups with CylinderQty 0 start as Disabled.
 					// Only cylinders listed in the file are then overwritten.
 					int howManyCylinderGroups = refCylinderGroups.Count;
 					for (int j = 0; j < howManyCylinderGroups; j++)
@@ -246,7 +246,7 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 
 						if (refCylinderGroup.CylinderQty > 0)
 						{
-							accesses.SetAccess(refCylinderGroup.AccessesIndex, AccessTypes.Get(AccessType.CloseUp));
+							accesses.SetAccess(refCylinderGroup.AccessesIndex, AccessTypes.Get(AccessType.ON));
 						}
 						else
 						{
@@ -303,8 +303,8 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 						else
 						{
 							// The side stays None here. Only the electronic-key mapping uses the
-							// side. For a DynamicKey, None selects the SuperUp variants and any
-							// side selects the WayUp variants.
+							// side. For a DynamicKey, None selects the OFF_Minus/ON_Minus variants and any
+							// side selects the OFF_OFF/ON_OFF variants.
 							accessType = ((byte)(accessesImported.X[j] - 100));
 						}
 
@@ -385,7 +385,7 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 		/// <summary>
 		/// This maps a key line's access code to slot values for the cylinder type. Single-sided
 		/// types fill one slot. Double types give the first and second side, in the order of the
-		/// code name, for example OFFON gives Normal then CloseUp on MM. Codes a type does not list
+		/// code name, for example OFFON gives OFF then ON on MM. Codes a type does not list
 		/// give an empty result. The keyLine argument is not read.
 		/// </summary>
 		private AccessTypes GetAccessTypesCliqKeyLineOnCylinderType(Cylinder cylinder, KeyLine keyLine, byte accessTypeInByte)
@@ -402,15 +402,15 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 					case SGUFIAccessType.None:
 						return AccessTypes.GetEmpty();
 					case SGUFIAccessType.OFF:
-						return AccessTypes.Get(AccessType.Normal);
+						return AccessTypes.Get(AccessType.OFF);
 					case SGUFIAccessType.ON:
-						return AccessTypes.Get(AccessType.CloseUp);
+						return AccessTypes.Get(AccessType.ON);
 					default:
 						return AccessTypes.GetEmpty();
 					}
 				}
-			// On MM, ON maps to CloseUp and OFF to Normal for each side, but OFFOFF gives an empty
-			// result rather than Normal/Normal.
+			// On MM, ON maps to ON and OFF to OFF for each side, but OFFOFF gives an empty
+			// result rather than OFF/OFF.
 			case CylinderType.MM:
 				{
 					switch (sguAccessType)
@@ -420,11 +420,11 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 					case SGUFIAccessType.OFFOFF:
 						return AccessTypes.GetEmpty();
 					case SGUFIAccessType.OFFON:
-						return AccessTypes.Get(AccessType.Normal, AccessType.CloseUp);
+						return AccessTypes.Get(AccessType.OFF, AccessType.ON);
 					case SGUFIAccessType.ONOFF:
-						return AccessTypes.Get(AccessType.CloseUp, AccessType.Normal);
+						return AccessTypes.Get(AccessType.ON, AccessType.OFF);
 					case SGUFIAccessType.ONON:
-						return AccessTypes.Get(AccessType.CloseUp, AccessType.CloseUp);
+						return AccessTypes.Get(AccessType.ON, AccessType.ON);
 					default:
 						return AccessTypes.GetEmpty();
 					}
@@ -437,12 +437,12 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 					case SGUFIAccessType.None:
 						return AccessTypes.GetEmpty();
 					case SGUFIAccessType.OFF:
-						return AccessTypes.Get(AccessType.Normal);
+						return AccessTypes.Get(AccessType.OFF);
 					default:
 						return AccessTypes.GetEmpty();
 					}
 				}
-			// On EE, both ONON and OFFOFF give Normal on both sides, and mixed codes give an empty
+			// On EE, both ONON and OFFOFF give OFF on both sides, and mixed codes give an empty
 			// result.
 			case CylinderType.EE:
 				{
@@ -451,15 +451,15 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 					case SGUFIAccessType.None:
 						return AccessTypes.GetEmpty();
 					case SGUFIAccessType.OFFOFF:
-						return AccessTypes.Get(AccessType.Normal, AccessType.Normal);
+						return AccessTypes.Get(AccessType.OFF, AccessType.OFF);
 					case SGUFIAccessType.ONON:
-						return AccessTypes.Get(AccessType.Normal, AccessType.Normal);
+						return AccessTypes.Get(AccessType.OFF, AccessType.OFF);
 					default:
 						return AccessTypes.GetEmpty();
 					}
 				}
-			// On ME the first side is mechanical and takes CloseUp for ON. The second side always
-			// gives Normal. OFFON is not listed and gives an empty result.
+			// On ME the first side is mechanical and takes ON for ON. The second side always
+			// gives OFF. OFFON is not listed and gives an empty result.
 			case CylinderType.ME:
 				{
 					switch (sguAccessType)
@@ -467,17 +467,17 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 					case SGUFIAccessType.None:
 						return AccessTypes.GetEmpty();
 					case SGUFIAccessType.ONOFF:
-						return AccessTypes.Get(AccessType.CloseUp, AccessType.Normal);
+						return AccessTypes.Get(AccessType.ON, AccessType.OFF);
 					case SGUFIAccessType.OFFOFF:
-						return AccessTypes.Get(AccessType.Normal, AccessType.Normal);
+						return AccessTypes.Get(AccessType.OFF, AccessType.OFF);
 					case SGUFIAccessType.ONON:
-						return AccessTypes.Get(AccessType.CloseUp, AccessType.Normal);
+						return AccessTypes.Get(AccessType.ON, AccessType.OFF);
 					default:
 						return AccessTypes.GetEmpty();
 					}
 				}
-			// On EM the second side is mechanical and takes CloseUp for ON, while the first side
-			// always gives Normal. ONOFF is not listed.
+			// On EM the second side is mechanical and takes ON for ON, while the first side
+			// always gives OFF. ONOFF is not listed.
 			case CylinderType.EM:
 				{
 					switch (sguAccessType)
@@ -485,11 +485,11 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 					case SGUFIAccessType.None:
 						return AccessTypes.GetEmpty();
 					case SGUFIAccessType.OFFOFF:
-						return AccessTypes.Get(AccessType.Normal, AccessType.Normal);
+						return AccessTypes.Get(AccessType.OFF, AccessType.OFF);
 					case SGUFIAccessType.OFFON:
-						return AccessTypes.Get(AccessType.Normal, AccessType.CloseUp);
+						return AccessTypes.Get(AccessType.OFF, AccessType.ON);
 					case SGUFIAccessType.ONON:
-						return AccessTypes.Get(AccessType.Normal, AccessType.CloseUp);
+						return AccessTypes.Get(AccessType.OFF, AccessType.ON);
 					default:
 						return AccessTypes.GetEmpty();
 					}
@@ -500,8 +500,8 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 		}
 
 		/// <summary>
-		/// For key groups, mechanical sides accept only ON, which maps to CloseUp. Electronic sides
-		/// map ON and MINUS to Close, and OFF and PLUS to Normal. The refKeyGroup argument is not
+		/// For key groups, mechanical sides accept only ON, which maps to ON. Electronic sides
+		/// map ON and MINUS to ON_ON, and OFF and PLUS to OFF. The refKeyGroup argument is not
 		/// read.
 		/// </summary>
 		private AccessTypes GetAccessTypesCliqKeyGroupOnCylinderType(Cylinder cylinder, KeyGroup refKeyGroup, byte accessTypeInByte)
@@ -518,7 +518,7 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 					case SGUFIAccessType.None:
 						return AccessTypes.GetEmpty();
 					case SGUFIAccessType.ON:
-						return AccessTypes.Get(AccessType.CloseUp);
+						return AccessTypes.Get(AccessType.ON);
 					default:
 						return AccessTypes.GetEmpty();
 					}
@@ -530,7 +530,7 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 					case SGUFIAccessType.None:
 						return AccessTypes.GetEmpty();
 					case SGUFIAccessType.ONON:
-						return AccessTypes.Get(AccessType.CloseUp, AccessType.CloseUp);
+						return AccessTypes.Get(AccessType.ON, AccessType.ON);
 					default:
 						return AccessTypes.GetEmpty();
 					}
@@ -544,13 +544,13 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 					case SGUFIAccessType.None:
 						return AccessTypes.GetEmpty();
 					case SGUFIAccessType.ON:
-						return AccessTypes.Get(AccessType.Close);
+						return AccessTypes.Get(AccessType.ON_ON);
 					case SGUFIAccessType.OFF:
-						return AccessTypes.Get(AccessType.Normal);
+						return AccessTypes.Get(AccessType.OFF);
 					case SGUFIAccessType.PLUS:
-						return AccessTypes.Get(AccessType.Normal);
+						return AccessTypes.Get(AccessType.OFF);
 					case SGUFIAccessType.MINUS:
-						return AccessTypes.Get(AccessType.Close);
+						return AccessTypes.Get(AccessType.ON_ON);
 					default:
 						return AccessTypes.GetEmpty();
 					}
@@ -562,19 +562,19 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 					case SGUFIAccessType.None:
 						return AccessTypes.GetEmpty();
 					case SGUFIAccessType.ON:
-						return AccessTypes.Get(AccessType.Disabled, AccessType.Close);
+						return AccessTypes.Get(AccessType.Disabled, AccessType.ON_ON);
 					case SGUFIAccessType.OFF:
-						return AccessTypes.Get(AccessType.Disabled, AccessType.Normal);
+						return AccessTypes.Get(AccessType.Disabled, AccessType.OFF);
 					case SGUFIAccessType.PLUS:
-						return AccessTypes.Get(AccessType.Disabled, AccessType.Normal);
+						return AccessTypes.Get(AccessType.Disabled, AccessType.OFF);
 					case SGUFIAccessType.MINUS:
-						return AccessTypes.Get(AccessType.Disabled, AccessType.Close);
+						return AccessTypes.Get(AccessType.Disabled, AccessType.ON_ON);
 					default:
 						return AccessTypes.GetEmpty();
 					}
 				}
-			// On EE each side is decoded on its own. ON and MINUS give Close, and OFF and PLUS
-			// give Normal. For example, PLUSMINUS gives Normal, Close.
+			// On EE each side is decoded on its own. ON and MINUS give ON_ON, and OFF and PLUS
+			// give OFF. For example, PLUSMINUS gives OFF, ON_ON.
 			case CylinderType.EE:
 				{
 					switch (sguAccessType)
@@ -582,37 +582,37 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 					case SGUFIAccessType.None:
 						return AccessTypes.GetEmpty();
 					case SGUFIAccessType.ONON:
-						return AccessTypes.Get(AccessType.Close, AccessType.Close);
+						return AccessTypes.Get(AccessType.ON_ON, AccessType.ON_ON);
 					case SGUFIAccessType.ONOFF:
-						return AccessTypes.Get(AccessType.Close, AccessType.Normal);
+						return AccessTypes.Get(AccessType.ON_ON, AccessType.OFF);
 					case SGUFIAccessType.ONPLUS:
-						return AccessTypes.Get(AccessType.Close, AccessType.Normal);
+						return AccessTypes.Get(AccessType.ON_ON, AccessType.OFF);
 					case SGUFIAccessType.ONMINUS:
-						return AccessTypes.Get(AccessType.Close, AccessType.Close);
+						return AccessTypes.Get(AccessType.ON_ON, AccessType.ON_ON);
 					case SGUFIAccessType.OFFON:
-						return AccessTypes.Get(AccessType.Normal, AccessType.Close);
+						return AccessTypes.Get(AccessType.OFF, AccessType.ON_ON);
 					case SGUFIAccessType.OFFOFF:
-						return AccessTypes.Get(AccessType.Normal, AccessType.Normal);
+						return AccessTypes.Get(AccessType.OFF, AccessType.OFF);
 					case SGUFIAccessType.OFFPLUS:
-						return AccessTypes.Get(AccessType.Normal, AccessType.Normal);
+						return AccessTypes.Get(AccessType.OFF, AccessType.OFF);
 					case SGUFIAccessType.OFFMINUS:
-						return AccessTypes.Get(AccessType.Normal, AccessType.Close);
+						return AccessTypes.Get(AccessType.OFF, AccessType.ON_ON);
 					case SGUFIAccessType.PLUSON:
-						return AccessTypes.Get(AccessType.Normal, AccessType.Close);
+						return AccessTypes.Get(AccessType.OFF, AccessType.ON_ON);
 					case SGUFIAccessType.PLUSOFF:
-						return AccessTypes.Get(AccessType.Normal, AccessType.Normal);
+						return AccessTypes.Get(AccessType.OFF, AccessType.OFF);
 					case SGUFIAccessType.PLUSPLUS:
-						return AccessTypes.Get(AccessType.Normal, AccessType.Normal);
+						return AccessTypes.Get(AccessType.OFF, AccessType.OFF);
 					case SGUFIAccessType.PLUSMINUS:
-						return AccessTypes.Get(AccessType.Normal, AccessType.Close);
+						return AccessTypes.Get(AccessType.OFF, AccessType.ON_ON);
 					case SGUFIAccessType.MINUSON:
-						return AccessTypes.Get(AccessType.Close, AccessType.Close);
+						return AccessTypes.Get(AccessType.ON_ON, AccessType.ON_ON);
 					case SGUFIAccessType.MINUSOFF:
-						return AccessTypes.Get(AccessType.Close, AccessType.Normal);
+						return AccessTypes.Get(AccessType.ON_ON, AccessType.OFF);
 					case SGUFIAccessType.MINUSPLUS:
-						return AccessTypes.Get(AccessType.Close, AccessType.Normal);
+						return AccessTypes.Get(AccessType.ON_ON, AccessType.OFF);
 					case SGUFIAccessType.MINUSMINUS:
-						return AccessTypes.Get(AccessType.Close, AccessType.Close);
+						return AccessTypes.Get(AccessType.ON_ON, AccessType.ON_ON);
 					default:
 						return AccessTypes.GetEmpty();
 					}
@@ -626,21 +626,21 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 					case SGUFIAccessType.None:
 						return AccessTypes.GetEmpty();
 					case SGUFIAccessType.ONON:
-						return AccessTypes.Get(AccessType.CloseUp, AccessType.Close);
+						return AccessTypes.Get(AccessType.ON, AccessType.ON_ON);
 					case SGUFIAccessType.ONOFF:
-						return AccessTypes.Get(AccessType.CloseUp, AccessType.Normal);
+						return AccessTypes.Get(AccessType.ON, AccessType.OFF);
 					case SGUFIAccessType.ONPLUS:
-						return AccessTypes.Get(AccessType.CloseUp, AccessType.Normal);
+						return AccessTypes.Get(AccessType.ON, AccessType.OFF);
 					case SGUFIAccessType.ONMINUS:
-						return AccessTypes.Get(AccessType.CloseUp, AccessType.Close);
+						return AccessTypes.Get(AccessType.ON, AccessType.ON_ON);
 					case SGUFIAccessType.OFFON:
-						return AccessTypes.Get(AccessType.Normal, AccessType.Close);
+						return AccessTypes.Get(AccessType.OFF, AccessType.ON_ON);
 					case SGUFIAccessType.OFFOFF:
-						return AccessTypes.Get(AccessType.Normal, AccessType.Normal);
+						return AccessTypes.Get(AccessType.OFF, AccessType.OFF);
 					case SGUFIAccessType.OFFPLUS:
-						return AccessTypes.Get(AccessType.Normal, AccessType.Normal);
+						return AccessTypes.Get(AccessType.OFF, AccessType.OFF);
 					case SGUFIAccessType.OFFMINUS:
-						return AccessTypes.Get(AccessType.Normal, AccessType.Close);
+						return AccessTypes.Get(AccessType.OFF, AccessType.ON_ON);
 					default:
 						return AccessTypes.GetEmpty();
 					}
@@ -654,21 +654,21 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 					case SGUFIAccessType.None:
 						return AccessTypes.GetEmpty();
 					case SGUFIAccessType.ONON:
-						return AccessTypes.Get(AccessType.Close, AccessType.CloseUp);
+						return AccessTypes.Get(AccessType.ON_ON, AccessType.ON);
 					case SGUFIAccessType.OFFON:
-						return AccessTypes.Get(AccessType.Normal, AccessType.CloseUp);
+						return AccessTypes.Get(AccessType.OFF, AccessType.ON);
 					case SGUFIAccessType.PLUSON:
-						return AccessTypes.Get(AccessType.Normal, AccessType.CloseUp);
+						return AccessTypes.Get(AccessType.OFF, AccessType.ON);
 					case SGUFIAccessType.MINUSON:
-						return AccessTypes.Get(AccessType.Close, AccessType.CloseUp);
+						return AccessTypes.Get(AccessType.ON_ON, AccessType.ON);
 					case SGUFIAccessType.ONOFF:
-						return AccessTypes.Get(AccessType.Close, AccessType.Normal);
+						return AccessTypes.Get(AccessType.ON_ON, AccessType.OFF);
 					case SGUFIAccessType.OFFOFF:
-						return AccessTypes.Get(AccessType.Normal, AccessType.Normal);
+						return AccessTypes.Get(AccessType.OFF, AccessType.OFF);
 					case SGUFIAccessType.PLUSOFF:
-						return AccessTypes.Get(AccessType.Normal, AccessType.Normal);
+						return AccessTypes.Get(AccessType.OFF, AccessType.OFF);
 					case SGUFIAccessType.MINUSOFF:
-						return AccessTypes.Get(AccessType.Close, AccessType.Normal);
+						return AccessTypes.Get(AccessType.ON_ON, AccessType.OFF);
 					default:
 						return AccessTypes.GetEmpty();
 					}
@@ -680,10 +680,10 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 		}
 
 		/// <summary>
-		/// For electronic keys, mechanical sides accept only ON, which maps to CloseUp, as for
-		/// groups. Electronic sides depend on the device type. A non-dynamic key gets Close for ON
-		/// and MINUS and Normal for OFF and PLUS. A DynamicKey gets CloseSuperUp or SuperUp when
-		/// the side is None, and CloseWayUp or WayUp when a side band is set. refElectronicKey must
+		/// For electronic keys, mechanical sides accept only ON, which maps to ON, as for
+		/// groups. Electronic sides depend on the device type. A non-dynamic key gets ON_ON for ON
+		/// and MINUS and OFF for OFF and PLUS. A DynamicKey gets ON_Minus or OFF_Minus when
+		/// the side is None, and ON_OFF or OFF_OFF when a side band is set. refElectronicKey must
 		/// not be null.
 		/// </summary>
 		private AccessTypes GetAccessTypesElectronicOnCylinderType(Cylinder cylinder, ElectronicKey refElectronicKey, byte accessTypeInByte, CylinderSide cylinderSide)
@@ -703,13 +703,13 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 					case SGUFIAccessType.None:
 						return AccessTypes.GetEmpty();
 					case SGUFIAccessType.ON:
-						return AccessTypes.Get(AccessType.CloseUp);
+						return AccessTypes.Get(AccessType.ON);
 					default:
 						return AccessTypes.GetEmpty();
 					}
 				}
-			// For single electronic cylinders, any side band (A, B or Both) selects the WayUp
-			// variants. Only None selects SuperUp.
+			// For single electronic cylinders, any side band (A, B or Both) selects the OFF_OFF
+			// variants. Only None selects OFF_Minus.
 			case CylinderType.E_:
 				{
 					switch (sgufiAccessType)
@@ -721,64 +721,64 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 						{
 							if (cylinderSide == CylinderSide.None)
 							{
-								return AccessTypes.Get(AccessType.CloseSuperUp);
+								return AccessTypes.Get(AccessType.ON_Minus);
 							}
 							else
 							{
-								return AccessTypes.Get(AccessType.CloseWayUp);
+								return AccessTypes.Get(AccessType.ON_OFF);
 							}
 						}
 						else
 						{
-							return AccessTypes.Get(AccessType.Close);
+							return AccessTypes.Get(AccessType.ON_ON);
 						}
 					case SGUFIAccessType.OFF:
 						if (refElectronicKey.DeviceType == KeyDeviceType.DynamicKey)
 						{
 							if (cylinderSide == CylinderSide.None)
 							{
-								return AccessTypes.Get(AccessType.SuperUp);
+								return AccessTypes.Get(AccessType.OFF_Minus);
 							}
 							else
 							{
-								return AccessTypes.Get(AccessType.WayUp);
+								return AccessTypes.Get(AccessType.OFF_OFF);
 							}
 						}
 						else
 						{
-							return AccessTypes.Get(AccessType.Normal);
+							return AccessTypes.Get(AccessType.OFF);
 						}
 					case SGUFIAccessType.PLUS:
 						if (refElectronicKey.DeviceType == KeyDeviceType.DynamicKey)
 						{
 							if (cylinderSide == CylinderSide.None)
 							{
-								return AccessTypes.Get(AccessType.SuperUp);
+								return AccessTypes.Get(AccessType.OFF_Minus);
 							}
 							else
 							{
-								return AccessTypes.Get(AccessType.WayUp);
+								return AccessTypes.Get(AccessType.OFF_OFF);
 							}
 						}
 						else
 						{
-							return AccessTypes.Get(AccessType.Normal);
+							return AccessTypes.Get(AccessType.OFF);
 						}
 					case SGUFIAccessType.MINUS:
 						if (refElectronicKey.DeviceType == KeyDeviceType.DynamicKey)
 						{
 							if (cylinderSide == CylinderSide.None)
 							{
-								return AccessTypes.Get(AccessType.CloseSuperUp);
+								return AccessTypes.Get(AccessType.ON_Minus);
 							}
 							else
 							{
-								return AccessTypes.Get(AccessType.CloseWayUp);
+								return AccessTypes.Get(AccessType.ON_OFF);
 							}
 						}
 						else
 						{
-							return AccessTypes.Get(AccessType.Close);
+							return AccessTypes.Get(AccessType.ON_ON);
 						}
 					default:
 						return AccessTypes.GetEmpty();
@@ -796,64 +796,64 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 						{
 							if (cylinderSide == CylinderSide.None)
 							{
-								return AccessTypes.Get(AccessType.Disabled, AccessType.CloseSuperUp);
+								return AccessTypes.Get(AccessType.Disabled, AccessType.ON_Minus);
 							}
 							else
 							{
-								return AccessTypes.Get(AccessType.Disabled, AccessType.CloseWayUp);
+								return AccessTypes.Get(AccessType.Disabled, AccessType.ON_OFF);
 							}
 						}
 						else
 						{
-							return AccessTypes.Get(AccessType.Disabled, AccessType.Close);
+							return AccessTypes.Get(AccessType.Disabled, AccessType.ON_ON);
 						}
 					case SGUFIAccessType.OFF:
 						if (refElectronicKey.DeviceType == KeyDeviceType.DynamicKey)
 						{
 							if (cylinderSide == CylinderSide.None)
 							{
-								return AccessTypes.Get(AccessType.Disabled, AccessType.SuperUp);
+								return AccessTypes.Get(AccessType.Disabled, AccessType.OFF_Minus);
 							}
 							else
 							{
-								return AccessTypes.Get(AccessType.Disabled, AccessType.WayUp);
+								return AccessTypes.Get(AccessType.Disabled, AccessType.OFF_OFF);
 							}
 						}
 						else
 						{
-							return AccessTypes.Get(AccessType.Disabled, AccessType.Normal);
+							return AccessTypes.Get(AccessType.Disabled, AccessType.OFF);
 						}
 					case SGUFIAccessType.PLUS:
 						if (refElectronicKey.DeviceType == KeyDeviceType.DynamicKey)
 						{
 							if (cylinderSide == CylinderSide.None)
 							{
-								return AccessTypes.Get(AccessType.Disabled, AccessType.SuperUp);
+								return AccessTypes.Get(AccessType.Disabled, AccessType.OFF_Minus);
 							}
 							else
 							{
-								return AccessTypes.Get(AccessType.Disabled, AccessType.WayUp);
+								return AccessTypes.Get(AccessType.Disabled, AccessType.OFF_OFF);
 							}
 						}
 						else
 						{
-							return AccessTypes.Get(AccessType.Disabled, AccessType.Normal);
+							return AccessTypes.Get(AccessType.Disabled, AccessType.OFF);
 						}
 					case SGUFIAccessType.MINUS:
 						if (refElectronicKey.DeviceType == KeyDeviceType.DynamicKey)
 						{
 							if (cylinderSide == CylinderSide.None)
 							{
-								return AccessTypes.Get(AccessType.Disabled, AccessType.CloseSuperUp);
+								return AccessTypes.Get(AccessType.Disabled, AccessType.ON_Minus);
 							}
 							else
 							{
-								return AccessTypes.Get(AccessType.Disabled, AccessType.CloseWayUp);
+								return AccessTypes.Get(AccessType.Disabled, AccessType.ON_OFF);
 							}
 						}
 						else
 						{
-							return AccessTypes.Get(AccessType.Disabled, AccessType.Close);
+							return AccessTypes.Get(AccessType.Disabled, AccessType.ON_ON);
 						}
 					default:
 						return AccessTypes.GetEmpty();
@@ -866,14 +866,14 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 					case SGUFIAccessType.None:
 						return AccessTypes.GetEmpty();
 					case SGUFIAccessType.ONON:
-						return AccessTypes.Get(AccessType.CloseUp, AccessType.CloseUp);
+						return AccessTypes.Get(AccessType.ON, AccessType.ON);
 					default:
 						return AccessTypes.GetEmpty();
 					}
 				}
 			// On EE the side band applies per slot. ASide marks the first slot, BSide the second
-			// and Both marks both, with WayUp variants on marked slots. For example, a DynamicKey
-			// with OFFON and ASide gives WayUp, CloseSuperUp.
+			// and Both marks both, with OFF_OFF variants on marked slots. For example, a DynamicKey
+			// with OFFON and ASide gives OFF_OFF, ON_Minus.
 			case CylinderType.EE:
 				{
 					switch (sgufiAccessType)
@@ -886,20 +886,20 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 							switch (cylinderSide)
 							{
 							case CylinderSide.None:
-								return AccessTypes.Get(AccessType.CloseSuperUp, AccessType.CloseSuperUp);
+								return AccessTypes.Get(AccessType.ON_Minus, AccessType.ON_Minus);
 							case CylinderSide.ASide:
-								return AccessTypes.Get(AccessType.CloseWayUp, AccessType.CloseSuperUp);
+								return AccessTypes.Get(AccessType.ON_OFF, AccessType.ON_Minus);
 							case CylinderSide.BSide:
-								return AccessTypes.Get(AccessType.CloseSuperUp, AccessType.CloseWayUp);
+								return AccessTypes.Get(AccessType.ON_Minus, AccessType.ON_OFF);
 							case CylinderSide.Both:
-								return AccessTypes.Get(AccessType.CloseWayUp, AccessType.CloseWayUp);
+								return AccessTypes.Get(AccessType.ON_OFF, AccessType.ON_OFF);
 							default:
-								return AccessTypes.Get(AccessType.CloseSuperUp, AccessType.CloseSuperUp);
+								return AccessTypes.Get(AccessType.ON_Minus, AccessType.ON_Minus);
 							}
 						}
 						else
 						{
-							return AccessTypes.Get(AccessType.Close, AccessType.Close);
+							return AccessTypes.Get(AccessType.ON_ON, AccessType.ON_ON);
 						}
 					case SGUFIAccessType.OFFOFF:
 						if (refElectronicKey.DeviceType == KeyDeviceType.DynamicKey)
@@ -907,21 +907,21 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 							switch (cylinderSide)
 							{
 							case CylinderSide.None:
-								return AccessTypes.Get(AccessType.SuperUp, AccessType.SuperUp);
+								return AccessTypes.Get(AccessType.OFF_Minus, AccessType.OFF_Minus);
 							case CylinderSide.ASide:
-								return AccessTypes.Get(AccessType.WayUp, AccessType.SuperUp);
+								return AccessTypes.Get(AccessType.OFF_OFF, AccessType.OFF_Minus);
 							case CylinderSide.BSide:
-								return AccessTypes.Get(AccessType.SuperUp, AccessType.WayUp);
+								return AccessTypes.Get(AccessType.OFF_Minus, AccessType.OFF_OFF);
 							case CylinderSide.Both:
-								return AccessTypes.Get(AccessType.WayUp, AccessType.WayUp);
+								return AccessTypes.Get(AccessType.OFF_OFF, AccessType.OFF_OFF);
 							default:
-								return AccessTypes.Get(AccessType.SuperUp, AccessType.SuperUp);
+								return AccessTypes.Get(AccessType.OFF_Minus, AccessType.OFF_Minus);
 							}
 
 						}
 						else
 						{
-							return AccessTypes.Get(AccessType.Normal, AccessType.Normal);
+							return AccessTypes.Get(AccessType.OFF, AccessType.OFF);
 						}
 					case SGUFIAccessType.ONOFF:
 						if (refElectronicKey.DeviceType == KeyDeviceType.DynamicKey)
@@ -929,21 +929,21 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 							switch (cylinderSide)
 							{
 							case CylinderSide.None:
-								return AccessTypes.Get(AccessType.CloseSuperUp, AccessType.SuperUp);
+								return AccessTypes.Get(AccessType.ON_Minus, AccessType.OFF_Minus);
 							case CylinderSide.ASide:
-								return AccessTypes.Get(AccessType.CloseWayUp, AccessType.SuperUp);
+								return AccessTypes.Get(AccessType.ON_OFF, AccessType.OFF_Minus);
 							case CylinderSide.BSide:
-								return AccessTypes.Get(AccessType.CloseSuperUp, AccessType.WayUp);
+								return AccessTypes.Get(AccessType.ON_Minus, AccessType.OFF_OFF);
 							case CylinderSide.Both:
-								return AccessTypes.Get(AccessType.CloseWayUp, AccessType.WayUp);
+								return AccessTypes.Get(AccessType.ON_OFF, AccessType.OFF_OFF);
 							default:
-								return AccessTypes.Get(AccessType.CloseSuperUp, AccessType.SuperUp);
+								return AccessTypes.Get(AccessType.ON_Minus, AccessType.OFF_Minus);
 							}
 
 						}
 						else
 						{
-							return AccessTypes.Get(AccessType.Close, AccessType.Normal);
+							return AccessTypes.Get(AccessType.ON_ON, AccessType.OFF);
 						}
 					case SGUFIAccessType.OFFON:
 						if (refElectronicKey.DeviceType == KeyDeviceType.DynamicKey)
@@ -951,21 +951,21 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 							switch (cylinderSide)
 							{
 							case CylinderSide.None:
-								return AccessTypes.Get(AccessType.SuperUp, AccessType.CloseSuperUp);
+								return AccessTypes.Get(AccessType.OFF_Minus, AccessType.ON_Minus);
 							case CylinderSide.ASide:
-								return AccessTypes.Get(AccessType.WayUp, AccessType.CloseSuperUp);
+								return AccessTypes.Get(AccessType.OFF_OFF, AccessType.ON_Minus);
 							case CylinderSide.BSide:
-								return AccessTypes.Get(AccessType.SuperUp, AccessType.CloseWayUp);
+								return AccessTypes.Get(AccessType.OFF_Minus, AccessType.ON_OFF);
 							case CylinderSide.Both:
-								return AccessTypes.Get(AccessType.WayUp, AccessType.CloseWayUp);
+								return AccessTypes.Get(AccessType.OFF_OFF, AccessType.ON_OFF);
 							default:
-								return AccessTypes.Get(AccessType.SuperUp, AccessType.CloseSuperUp);
+								return AccessTypes.Get(AccessType.OFF_Minus, AccessType.ON_Minus);
 							}
 
 						}
 						else
 						{
-							return AccessTypes.Get(AccessType.Normal, AccessType.Close);
+							return AccessTypes.Get(AccessType.OFF, AccessType.ON_ON);
 						}
 					case SGUFIAccessType.OFFPLUS:
 						if (refElectronicKey.DeviceType == KeyDeviceType.DynamicKey)
@@ -973,21 +973,21 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 							switch (cylinderSide)
 							{
 							case CylinderSide.None:
-								return AccessTypes.Get(AccessType.SuperUp, AccessType.SuperUp);
+								return AccessTypes.Get(AccessType.OFF_Minus, AccessType.OFF_Minus);
 							case CylinderSide.ASide:
-								return AccessTypes.Get(AccessType.WayUp, AccessType.SuperUp);
+								return AccessTypes.Get(AccessType.OFF_OFF, AccessType.OFF_Minus);
 							case CylinderSide.BSide:
-								return AccessTypes.Get(AccessType.SuperUp, AccessType.WayUp);
+								return AccessTypes.Get(AccessType.OFF_Minus, AccessType.OFF_OFF);
 							case CylinderSide.Both:
-								return AccessTypes.Get(AccessType.WayUp, AccessType.WayUp);
+								return AccessTypes.Get(AccessType.OFF_OFF, AccessType.OFF_OFF);
 							default:
-								return AccessTypes.Get(AccessType.SuperUp, AccessType.SuperUp);
+								return AccessTypes.Get(AccessType.OFF_Minus, AccessType.OFF_Minus);
 							}
 
 						}
 						else
 						{
-							return AccessTypes.Get(AccessType.Normal, AccessType.Normal);
+							return AccessTypes.Get(AccessType.OFF, AccessType.OFF);
 						}
 					case SGUFIAccessType.OFFMINUS:
 						if (refElectronicKey.DeviceType == KeyDeviceType.DynamicKey)
@@ -995,20 +995,20 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 							switch (cylinderSide)
 							{
 							case CylinderSide.None:
-								return AccessTypes.Get(AccessType.SuperUp, AccessType.CloseSuperUp);
+								return AccessTypes.Get(AccessType.OFF_Minus, AccessType.ON_Minus);
 							case CylinderSide.ASide:
-								return AccessTypes.Get(AccessType.WayUp, AccessType.CloseSuperUp);
+								return AccessTypes.Get(AccessType.OFF_OFF, AccessType.ON_Minus);
 							case CylinderSide.BSide:
-								return AccessTypes.Get(AccessType.SuperUp, AccessType.CloseWayUp);
+								return AccessTypes.Get(AccessType.OFF_Minus, AccessType.ON_OFF);
 							case CylinderSide.Both:
-								return AccessTypes.Get(AccessType.WayUp, AccessType.CloseWayUp);
+								return AccessTypes.Get(AccessType.OFF_OFF, AccessType.ON_OFF);
 							default:
-								return AccessTypes.Get(AccessType.SuperUp, AccessType.CloseSuperUp);
+								return AccessTypes.Get(AccessType.OFF_Minus, AccessType.ON_Minus);
 							}
 						}
 						else
 						{
-							return AccessTypes.Get(AccessType.Normal, AccessType.Close);
+							return AccessTypes.Get(AccessType.OFF, AccessType.ON_ON);
 						}
 					case SGUFIAccessType.PLUSOFF:
 						if (refElectronicKey.DeviceType == KeyDeviceType.DynamicKey)
@@ -1016,21 +1016,21 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 							switch (cylinderSide)
 							{
 							case CylinderSide.None:
-								return AccessTypes.Get(AccessType.SuperUp, AccessType.SuperUp);
+								return AccessTypes.Get(AccessType.OFF_Minus, AccessType.OFF_Minus);
 							case CylinderSide.ASide:
-								return AccessTypes.Get(AccessType.WayUp, AccessType.SuperUp);
+								return AccessTypes.Get(AccessType.OFF_OFF, AccessType.OFF_Minus);
 							case CylinderSide.BSide:
-								return AccessTypes.Get(AccessType.SuperUp, AccessType.WayUp);
+								return AccessTypes.Get(AccessType.OFF_Minus, AccessType.OFF_OFF);
 							case CylinderSide.Both:
-								return AccessTypes.Get(AccessType.WayUp, AccessType.WayUp);
+								return AccessTypes.Get(AccessType.OFF_OFF, AccessType.OFF_OFF);
 							default:
-								return AccessTypes.Get(AccessType.SuperUp, AccessType.SuperUp);
+								return AccessTypes.Get(AccessType.OFF_Minus, AccessType.OFF_Minus);
 							}
 
 						}
 						else
 						{
-							return AccessTypes.Get(AccessType.Normal, AccessType.Normal);
+							return AccessTypes.Get(AccessType.OFF, AccessType.OFF);
 						}
 					case SGUFIAccessType.PLUSON:
 						if (refElectronicKey.DeviceType == KeyDeviceType.DynamicKey)
@@ -1038,21 +1038,21 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 							switch (cylinderSide)
 							{
 							case CylinderSide.None:
-								return AccessTypes.Get(AccessType.SuperUp, AccessType.CloseSuperUp);
+								return AccessTypes.Get(AccessType.OFF_Minus, AccessType.ON_Minus);
 							case CylinderSide.ASide:
-								return AccessTypes.Get(AccessType.WayUp, AccessType.CloseSuperUp);
+								return AccessTypes.Get(AccessType.OFF_OFF, AccessType.ON_Minus);
 							case CylinderSide.BSide:
-								return AccessTypes.Get(AccessType.SuperUp, AccessType.CloseWayUp);
+								return AccessTypes.Get(AccessType.OFF_Minus, AccessType.ON_OFF);
 							case CylinderSide.Both:
-								return AccessTypes.Get(AccessType.WayUp, AccessType.CloseWayUp);
+								return AccessTypes.Get(AccessType.OFF_OFF, AccessType.ON_OFF);
 							default:
-								return AccessTypes.Get(AccessType.SuperUp, AccessType.CloseSuperUp);
+								return AccessTypes.Get(AccessType.OFF_Minus, AccessType.ON_Minus);
 							}
 
 						}
 						else
 						{
-							return AccessTypes.Get(AccessType.Normal, AccessType.Close);
+							return AccessTypes.Get(AccessType.OFF, AccessType.ON_ON);
 						}
 					case SGUFIAccessType.ONPLUS:
 						if (refElectronicKey.DeviceType == KeyDeviceType.DynamicKey)
@@ -1060,20 +1060,20 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 							switch (cylinderSide)
 							{
 							case CylinderSide.None:
-								return AccessTypes.Get(AccessType.CloseSuperUp, AccessType.SuperUp);
+								return AccessTypes.Get(AccessType.ON_Minus, AccessType.OFF_Minus);
 							case CylinderSide.ASide:
-								return AccessTypes.Get(AccessType.CloseWayUp, AccessType.SuperUp);
+								return AccessTypes.Get(AccessType.ON_OFF, AccessType.OFF_Minus);
 							case CylinderSide.BSide:
-								return AccessTypes.Get(AccessType.CloseSuperUp, AccessType.WayUp);
+								return AccessTypes.Get(AccessType.ON_Minus, AccessType.OFF_OFF);
 							case CylinderSide.Both:
-								return AccessTypes.Get(AccessType.CloseWayUp, AccessType.WayUp);
+								return AccessTypes.Get(AccessType.ON_OFF, AccessType.OFF_OFF);
 							default:
-								return AccessTypes.Get(AccessType.CloseSuperUp, AccessType.SuperUp);
+								return AccessTypes.Get(AccessType.ON_Minus, AccessType.OFF_Minus);
 							}
 						}
 						else
 						{
-							return AccessTypes.Get(AccessType.Close, AccessType.Normal);
+							return AccessTypes.Get(AccessType.ON_ON, AccessType.OFF);
 						}
 					case SGUFIAccessType.ONMINUS:
 						if (refElectronicKey.DeviceType == KeyDeviceType.DynamicKey)
@@ -1081,20 +1081,20 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 							switch (cylinderSide)
 							{
 							case CylinderSide.None:
-								return AccessTypes.Get(AccessType.CloseSuperUp, AccessType.CloseSuperUp);
+								return AccessTypes.Get(AccessType.ON_Minus, AccessType.ON_Minus);
 							case CylinderSide.ASide:
-								return AccessTypes.Get(AccessType.CloseWayUp, AccessType.CloseSuperUp);
+								return AccessTypes.Get(AccessType.ON_OFF, AccessType.ON_Minus);
 							case CylinderSide.BSide:
-								return AccessTypes.Get(AccessType.CloseSuperUp, AccessType.CloseWayUp);
+								return AccessTypes.Get(AccessType.ON_Minus, AccessType.ON_OFF);
 							case CylinderSide.Both:
-								return AccessTypes.Get(AccessType.CloseWayUp, AccessType.CloseWayUp);
+								return AccessTypes.Get(AccessType.ON_OFF, AccessType.ON_OFF);
 							default:
-								return AccessTypes.Get(AccessType.CloseSuperUp, AccessType.CloseSuperUp);
+								return AccessTypes.Get(AccessType.ON_Minus, AccessType.ON_Minus);
 							}
 						}
 						else
 						{
-							return AccessTypes.Get(AccessType.Close, AccessType.Close);
+							return AccessTypes.Get(AccessType.ON_ON, AccessType.ON_ON);
 						}
 					case SGUFIAccessType.MINUSON:
 						if (refElectronicKey.DeviceType == KeyDeviceType.DynamicKey)
@@ -1102,21 +1102,21 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 							switch (cylinderSide)
 							{
 							case CylinderSide.None:
-								return AccessTypes.Get(AccessType.CloseSuperUp, AccessType.CloseSuperUp);
+								return AccessTypes.Get(AccessType.ON_Minus, AccessType.ON_Minus);
 							case CylinderSide.ASide:
-								return AccessTypes.Get(AccessType.CloseWayUp, AccessType.CloseSuperUp);
+								return AccessTypes.Get(AccessType.ON_OFF, AccessType.ON_Minus);
 							case CylinderSide.BSide:
-								return AccessTypes.Get(AccessType.CloseSuperUp, AccessType.CloseWayUp);
+								return AccessTypes.Get(AccessType.ON_Minus, AccessType.ON_OFF);
 							case CylinderSide.Both:
-								return AccessTypes.Get(AccessType.CloseWayUp, AccessType.CloseWayUp);
+								return AccessTypes.Get(AccessType.ON_OFF, AccessType.ON_OFF);
 							default:
-								return AccessTypes.Get(AccessType.CloseSuperUp, AccessType.CloseSuperUp);
+								return AccessTypes.Get(AccessType.ON_Minus, AccessType.ON_Minus);
 							}
 
 						}
 						else
 						{
-							return AccessTypes.Get(AccessType.Close, AccessType.Close);
+							return AccessTypes.Get(AccessType.ON_ON, AccessType.ON_ON);
 						}
 					case SGUFIAccessType.MINUSOFF:
 						if (refElectronicKey.DeviceType == KeyDeviceType.DynamicKey)
@@ -1124,21 +1124,21 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 							switch (cylinderSide)
 							{
 							case CylinderSide.None:
-								return AccessTypes.Get(AccessType.CloseSuperUp, AccessType.SuperUp);
+								return AccessTypes.Get(AccessType.ON_Minus, AccessType.OFF_Minus);
 							case CylinderSide.ASide:
-								return AccessTypes.Get(AccessType.CloseWayUp, AccessType.SuperUp);
+								return AccessTypes.Get(AccessType.ON_OFF, AccessType.OFF_Minus);
 							case CylinderSide.BSide:
-								return AccessTypes.Get(AccessType.CloseSuperUp, AccessType.WayUp);
+								return AccessTypes.Get(AccessType.ON_Minus, AccessType.OFF_OFF);
 							case CylinderSide.Both:
-								return AccessTypes.Get(AccessType.CloseWayUp, AccessType.WayUp);
+								return AccessTypes.Get(AccessType.ON_OFF, AccessType.OFF_OFF);
 							default:
-								return AccessTypes.Get(AccessType.CloseSuperUp, AccessType.SuperUp);
+								return AccessTypes.Get(AccessType.ON_Minus, AccessType.OFF_Minus);
 							}
 
 						}
 						else
 						{
-							return AccessTypes.Get(AccessType.Close, AccessType.Normal);
+							return AccessTypes.Get(AccessType.ON_ON, AccessType.OFF);
 						}
 					case SGUFIAccessType.PLUSPLUS:
 						if (refElectronicKey.DeviceType == KeyDeviceType.DynamicKey)
@@ -1146,21 +1146,21 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 							switch (cylinderSide)
 							{
 							case CylinderSide.None:
-								return AccessTypes.Get(AccessType.SuperUp, AccessType.SuperUp);
+								return AccessTypes.Get(AccessType.OFF_Minus, AccessType.OFF_Minus);
 							case CylinderSide.ASide:
-								return AccessTypes.Get(AccessType.WayUp, AccessType.SuperUp);
+								return AccessTypes.Get(AccessType.OFF_OFF, AccessType.OFF_Minus);
 							case CylinderSide.BSide:
-								return AccessTypes.Get(AccessType.SuperUp, AccessType.WayUp);
+								return AccessTypes.Get(AccessType.OFF_Minus, AccessType.OFF_OFF);
 							case CylinderSide.Both:
-								return AccessTypes.Get(AccessType.WayUp, AccessType.WayUp);
+								return AccessTypes.Get(AccessType.OFF_OFF, AccessType.OFF_OFF);
 							default:
-								return AccessTypes.Get(AccessType.SuperUp, AccessType.SuperUp);
+								return AccessTypes.Get(AccessType.OFF_Minus, AccessType.OFF_Minus);
 							}
 
 						}
 						else
 						{
-							return AccessTypes.Get(AccessType.Normal, AccessType.Normal);
+							return AccessTypes.Get(AccessType.OFF, AccessType.OFF);
 						}
 					case SGUFIAccessType.PLUSMINUS:
 						if (refElectronicKey.DeviceType == KeyDeviceType.DynamicKey)
@@ -1168,20 +1168,20 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 							switch (cylinderSide)
 							{
 							case CylinderSide.None:
-								return AccessTypes.Get(AccessType.SuperUp, AccessType.CloseSuperUp);
+								return AccessTypes.Get(AccessType.OFF_Minus, AccessType.ON_Minus);
 							case CylinderSide.ASide:
-								return AccessTypes.Get(AccessType.WayUp, AccessType.CloseSuperUp);
+								return AccessTypes.Get(AccessType.OFF_OFF, AccessType.ON_Minus);
 							case CylinderSide.BSide:
-								return AccessTypes.Get(AccessType.SuperUp, AccessType.CloseWayUp);
+								return AccessTypes.Get(AccessType.OFF_Minus, AccessType.ON_OFF);
 							case CylinderSide.Both:
-								return AccessTypes.Get(AccessType.WayUp, AccessType.CloseWayUp);
+								return AccessTypes.Get(AccessType.OFF_OFF, AccessType.ON_OFF);
 							default:
-								return AccessTypes.Get(AccessType.SuperUp, AccessType.CloseSuperUp);
+								return AccessTypes.Get(AccessType.OFF_Minus, AccessType.ON_Minus);
 							}
 						}
 						else
 						{
-							return AccessTypes.Get(AccessType.Normal, AccessType.Close);
+							return AccessTypes.Get(AccessType.OFF, AccessType.ON_ON);
 						}
 					case SGUFIAccessType.MINUSPLUS:
 						if (refElectronicKey.DeviceType == KeyDeviceType.DynamicKey)
@@ -1189,21 +1189,21 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 							switch (cylinderSide)
 							{
 							case CylinderSide.None:
-								return AccessTypes.Get(AccessType.CloseSuperUp, AccessType.SuperUp);
+								return AccessTypes.Get(AccessType.ON_Minus, AccessType.OFF_Minus);
 							case CylinderSide.ASide:
-								return AccessTypes.Get(AccessType.CloseWayUp, AccessType.SuperUp);
+								return AccessTypes.Get(AccessType.ON_OFF, AccessType.OFF_Minus);
 							case CylinderSide.BSide:
-								return AccessTypes.Get(AccessType.CloseSuperUp, AccessType.WayUp);
+								return AccessTypes.Get(AccessType.ON_Minus, AccessType.OFF_OFF);
 							case CylinderSide.Both:
-								return AccessTypes.Get(AccessType.CloseWayUp, AccessType.WayUp);
+								return AccessTypes.Get(AccessType.ON_OFF, AccessType.OFF_OFF);
 							default:
-								return AccessTypes.Get(AccessType.CloseSuperUp, AccessType.SuperUp);
+								return AccessTypes.Get(AccessType.ON_Minus, AccessType.OFF_Minus);
 							}
 
 						}
 						else
 						{
-							return AccessTypes.Get(AccessType.Close, AccessType.Normal);
+							return AccessTypes.Get(AccessType.ON_ON, AccessType.OFF);
 						}
 					case SGUFIAccessType.MINUSMINUS:
 						if (refElectronicKey.DeviceType == KeyDeviceType.DynamicKey)
@@ -1211,28 +1211,28 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 							switch (cylinderSide)
 							{
 							case CylinderSide.None:
-								return AccessTypes.Get(AccessType.CloseSuperUp, AccessType.CloseSuperUp);
+								return AccessTypes.Get(AccessType.ON_Minus, AccessType.ON_Minus);
 							case CylinderSide.ASide:
-								return AccessTypes.Get(AccessType.CloseWayUp, AccessType.CloseSuperUp);
+								return AccessTypes.Get(AccessType.ON_OFF, AccessType.ON_Minus);
 							case CylinderSide.BSide:
-								return AccessTypes.Get(AccessType.CloseSuperUp, AccessType.CloseWayUp);
+								return AccessTypes.Get(AccessType.ON_Minus, AccessType.ON_OFF);
 							case CylinderSide.Both:
-								return AccessTypes.Get(AccessType.CloseWayUp, AccessType.CloseWayUp);
+								return AccessTypes.Get(AccessType.ON_OFF, AccessType.ON_OFF);
 							default:
-								return AccessTypes.Get(AccessType.CloseSuperUp, AccessType.CloseSuperUp);
+								return AccessTypes.Get(AccessType.ON_Minus, AccessType.ON_Minus);
 							}
 
 						}
 						else
 						{
-							return AccessTypes.Get(AccessType.Close, AccessType.Close);
+							return AccessTypes.Get(AccessType.ON_ON, AccessType.ON_ON);
 						}
 
 					default:
 						return AccessTypes.GetEmpty();
 					}
 				}
-			// On ME only the second, electronic slot varies. BSide or Both selects WayUp there,
+			// On ME only the second, electronic slot varies. BSide or Both selects OFF_OFF there,
 			// and ASide behaves like None.
 			case CylinderType.ME:
 				{
@@ -1246,20 +1246,20 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 							switch (cylinderSide)
 							{
 							case CylinderSide.None:
-								return AccessTypes.Get(AccessType.CloseUp, AccessType.CloseSuperUp);
+								return AccessTypes.Get(AccessType.ON, AccessType.ON_Minus);
 							case CylinderSide.ASide:
-								return AccessTypes.Get(AccessType.CloseUp, AccessType.CloseSuperUp);
+								return AccessTypes.Get(AccessType.ON, AccessType.ON_Minus);
 							case CylinderSide.BSide:
-								return AccessTypes.Get(AccessType.CloseUp, AccessType.CloseWayUp);
+								return AccessTypes.Get(AccessType.ON, AccessType.ON_OFF);
 							case CylinderSide.Both:
-								return AccessTypes.Get(AccessType.CloseUp, AccessType.CloseWayUp);
+								return AccessTypes.Get(AccessType.ON, AccessType.ON_OFF);
 							default:
-								return AccessTypes.Get(AccessType.CloseUp, AccessType.CloseSuperUp);
+								return AccessTypes.Get(AccessType.ON, AccessType.ON_Minus);
 							}
 						}
 						else
 						{
-							return AccessTypes.Get(AccessType.CloseUp, AccessType.Close);
+							return AccessTypes.Get(AccessType.ON, AccessType.ON_ON);
 						}
 					case SGUFIAccessType.OFFOFF:
 						if (refElectronicKey.DeviceType == KeyDeviceType.DynamicKey)
@@ -1267,20 +1267,20 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 							switch (cylinderSide)
 							{
 							case CylinderSide.None:
-								return AccessTypes.Get(AccessType.Normal, AccessType.SuperUp);
+								return AccessTypes.Get(AccessType.OFF, AccessType.OFF_Minus);
 							case CylinderSide.ASide:
-								return AccessTypes.Get(AccessType.Normal, AccessType.SuperUp);
+								return AccessTypes.Get(AccessType.OFF, AccessType.OFF_Minus);
 							case CylinderSide.BSide:
-								return AccessTypes.Get(AccessType.Normal, AccessType.WayUp);
+								return AccessTypes.Get(AccessType.OFF, AccessType.OFF_OFF);
 							case CylinderSide.Both:
-								return AccessTypes.Get(AccessType.Normal, AccessType.WayUp);
+								return AccessTypes.Get(AccessType.OFF, AccessType.OFF_OFF);
 							default:
-								return AccessTypes.Get(AccessType.Normal, AccessType.SuperUp);
+								return AccessTypes.Get(AccessType.OFF, AccessType.OFF_Minus);
 							}
 						}
 						else
 						{
-							return AccessTypes.Get(AccessType.Normal, AccessType.Normal);
+							return AccessTypes.Get(AccessType.OFF, AccessType.OFF);
 						}
 					case SGUFIAccessType.ONOFF:
 						if (refElectronicKey.DeviceType == KeyDeviceType.DynamicKey)
@@ -1288,20 +1288,20 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 							switch (cylinderSide)
 							{
 							case CylinderSide.None:
-								return AccessTypes.Get(AccessType.CloseUp, AccessType.SuperUp);
+								return AccessTypes.Get(AccessType.ON, AccessType.OFF_Minus);
 							case CylinderSide.ASide:
-								return AccessTypes.Get(AccessType.CloseUp, AccessType.SuperUp);
+								return AccessTypes.Get(AccessType.ON, AccessType.OFF_Minus);
 							case CylinderSide.BSide:
-								return AccessTypes.Get(AccessType.CloseUp, AccessType.WayUp);
+								return AccessTypes.Get(AccessType.ON, AccessType.OFF_OFF);
 							case CylinderSide.Both:
-								return AccessTypes.Get(AccessType.CloseUp, AccessType.WayUp);
+								return AccessTypes.Get(AccessType.ON, AccessType.OFF_OFF);
 							default:
-								return AccessTypes.Get(AccessType.CloseUp, AccessType.SuperUp);
+								return AccessTypes.Get(AccessType.ON, AccessType.OFF_Minus);
 							}
 						}
 						else
 						{
-							return AccessTypes.Get(AccessType.CloseUp, AccessType.Normal);
+							return AccessTypes.Get(AccessType.ON, AccessType.OFF);
 						}
 					case SGUFIAccessType.OFFON:
 						if (refElectronicKey.DeviceType == KeyDeviceType.DynamicKey)
@@ -1309,20 +1309,20 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 							switch (cylinderSide)
 							{
 							case CylinderSide.None:
-								return AccessTypes.Get(AccessType.Normal, AccessType.CloseSuperUp);
+								return AccessTypes.Get(AccessType.OFF, AccessType.ON_Minus);
 							case CylinderSide.ASide:
-								return AccessTypes.Get(AccessType.Normal, AccessType.CloseSuperUp);
+								return AccessTypes.Get(AccessType.OFF, AccessType.ON_Minus);
 							case CylinderSide.BSide:
-								return AccessTypes.Get(AccessType.Normal, AccessType.CloseWayUp);
+								return AccessTypes.Get(AccessType.OFF, AccessType.ON_OFF);
 							case CylinderSide.Both:
-								return AccessTypes.Get(AccessType.Normal, AccessType.CloseWayUp);
+								return AccessTypes.Get(AccessType.OFF, AccessType.ON_OFF);
 							default:
-								return AccessTypes.Get(AccessType.Normal, AccessType.CloseSuperUp);
+								return AccessTypes.Get(AccessType.OFF, AccessType.ON_Minus);
 							}
 						}
 						else
 						{
-							return AccessTypes.Get(AccessType.Normal, AccessType.Close);
+							return AccessTypes.Get(AccessType.OFF, AccessType.ON_ON);
 						}
 					case SGUFIAccessType.OFFPLUS:
 						if (refElectronicKey.DeviceType == KeyDeviceType.DynamicKey)
@@ -1330,20 +1330,20 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 							switch (cylinderSide)
 							{
 							case CylinderSide.None:
-								return AccessTypes.Get(AccessType.Normal, AccessType.SuperUp);
+								return AccessTypes.Get(AccessType.OFF, AccessType.OFF_Minus);
 							case CylinderSide.ASide:
-								return AccessTypes.Get(AccessType.Normal, AccessType.SuperUp);
+								return AccessTypes.Get(AccessType.OFF, AccessType.OFF_Minus);
 							case CylinderSide.BSide:
-								return AccessTypes.Get(AccessType.Normal, AccessType.WayUp);
+								return AccessTypes.Get(AccessType.OFF, AccessType.OFF_OFF);
 							case CylinderSide.Both:
-								return AccessTypes.Get(AccessType.Normal, AccessType.WayUp);
+								return AccessTypes.Get(AccessType.OFF, AccessType.OFF_OFF);
 							default:
-								return AccessTypes.Get(AccessType.Normal, AccessType.SuperUp);
+								return AccessTypes.Get(AccessType.OFF, AccessType.OFF_Minus);
 							}
 						}
 						else
 						{
-							return AccessTypes.Get(AccessType.Normal, AccessType.Normal);
+							return AccessTypes.Get(AccessType.OFF, AccessType.OFF);
 						}
 					case SGUFIAccessType.OFFMINUS:
 						if (refElectronicKey.DeviceType == KeyDeviceType.DynamicKey)
@@ -1351,20 +1351,20 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 							switch (cylinderSide)
 							{
 							case CylinderSide.None:
-								return AccessTypes.Get(AccessType.Normal, AccessType.CloseSuperUp);
+								return AccessTypes.Get(AccessType.OFF, AccessType.ON_Minus);
 							case CylinderSide.ASide:
-								return AccessTypes.Get(AccessType.Normal, AccessType.CloseSuperUp);
+								return AccessTypes.Get(AccessType.OFF, AccessType.ON_Minus);
 							case CylinderSide.BSide:
-								return AccessTypes.Get(AccessType.Normal, AccessType.CloseWayUp);
+								return AccessTypes.Get(AccessType.OFF, AccessType.ON_OFF);
 							case CylinderSide.Both:
-								return AccessTypes.Get(AccessType.Normal, AccessType.CloseWayUp);
+								return AccessTypes.Get(AccessType.OFF, AccessType.ON_OFF);
 							default:
-								return AccessTypes.Get(AccessType.Normal, AccessType.CloseSuperUp);
+								return AccessTypes.Get(AccessType.OFF, AccessType.ON_Minus);
 							}
 						}
 						else
 						{
-							return AccessTypes.Get(AccessType.Normal, AccessType.Close);
+							return AccessTypes.Get(AccessType.OFF, AccessType.ON_ON);
 						}
 					case SGUFIAccessType.ONPLUS:
 						if (refElectronicKey.DeviceType == KeyDeviceType.DynamicKey)
@@ -1372,20 +1372,20 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 							switch (cylinderSide)
 							{
 							case CylinderSide.None:
-								return AccessTypes.Get(AccessType.CloseUp, AccessType.SuperUp);
+								return AccessTypes.Get(AccessType.ON, AccessType.OFF_Minus);
 							case CylinderSide.ASide:
-								return AccessTypes.Get(AccessType.CloseUp, AccessType.SuperUp);
+								return AccessTypes.Get(AccessType.ON, AccessType.OFF_Minus);
 							case CylinderSide.BSide:
-								return AccessTypes.Get(AccessType.CloseUp, AccessType.WayUp);
+								return AccessTypes.Get(AccessType.ON, AccessType.OFF_OFF);
 							case CylinderSide.Both:
-								return AccessTypes.Get(AccessType.CloseUp, AccessType.WayUp);
+								return AccessTypes.Get(AccessType.ON, AccessType.OFF_OFF);
 							default:
-								return AccessTypes.Get(AccessType.CloseUp, AccessType.SuperUp);
+								return AccessTypes.Get(AccessType.ON, AccessType.OFF_Minus);
 							}
 						}
 						else
 						{
-							return AccessTypes.Get(AccessType.CloseUp, AccessType.Normal);
+							return AccessTypes.Get(AccessType.ON, AccessType.OFF);
 						}
 					case SGUFIAccessType.ONMINUS:
 						if (refElectronicKey.DeviceType == KeyDeviceType.DynamicKey)
@@ -1393,26 +1393,26 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 							switch (cylinderSide)
 							{
 							case CylinderSide.None:
-								return AccessTypes.Get(AccessType.CloseUp, AccessType.CloseSuperUp);
+								return AccessTypes.Get(AccessType.ON, AccessType.ON_Minus);
 							case CylinderSide.ASide:
-								return AccessTypes.Get(AccessType.CloseUp, AccessType.CloseSuperUp);
+								return AccessTypes.Get(AccessType.ON, AccessType.ON_Minus);
 							case CylinderSide.BSide:
-								return AccessTypes.Get(AccessType.CloseUp, AccessType.CloseWayUp);
+								return AccessTypes.Get(AccessType.ON, AccessType.ON_OFF);
 							case CylinderSide.Both:
-								return AccessTypes.Get(AccessType.CloseUp, AccessType.CloseWayUp);
+								return AccessTypes.Get(AccessType.ON, AccessType.ON_OFF);
 							default:
-								return AccessTypes.Get(AccessType.CloseUp, AccessType.CloseSuperUp);
+								return AccessTypes.Get(AccessType.ON, AccessType.ON_Minus);
 							}
 						}
 						else
 						{
-							return AccessTypes.Get(AccessType.CloseUp, AccessType.Close);
+							return AccessTypes.Get(AccessType.ON, AccessType.ON_ON);
 						}
 					default:
 						return AccessTypes.GetEmpty();
 					}
 				}
-			// On EM only the first, electronic slot varies. ASide or Both selects WayUp there, and
+			// On EM only the first, electronic slot varies. ASide or Both selects OFF_OFF there, and
 			// BSide behaves like None.
 			case CylinderType.EM:
 				{
@@ -1426,20 +1426,20 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 							switch (cylinderSide)
 							{
 							case CylinderSide.None:
-								return AccessTypes.Get(AccessType.CloseSuperUp, AccessType.CloseUp);
+								return AccessTypes.Get(AccessType.ON_Minus, AccessType.ON);
 							case CylinderSide.ASide:
-								return AccessTypes.Get(AccessType.CloseWayUp, AccessType.CloseUp);
+								return AccessTypes.Get(AccessType.ON_OFF, AccessType.ON);
 							case CylinderSide.BSide:
-								return AccessTypes.Get(AccessType.CloseSuperUp, AccessType.CloseUp);
+								return AccessTypes.Get(AccessType.ON_Minus, AccessType.ON);
 							case CylinderSide.Both:
-								return AccessTypes.Get(AccessType.CloseWayUp, AccessType.CloseUp);
+								return AccessTypes.Get(AccessType.ON_OFF, AccessType.ON);
 							default:
-								return AccessTypes.Get(AccessType.CloseSuperUp, AccessType.CloseUp);
+								return AccessTypes.Get(AccessType.ON_Minus, AccessType.ON);
 							}
 						}
 						else
 						{
-							return AccessTypes.Get(AccessType.Close, AccessType.CloseUp);
+							return AccessTypes.Get(AccessType.ON_ON, AccessType.ON);
 						}
 					case SGUFIAccessType.OFFOFF:
 						if (refElectronicKey.DeviceType == KeyDeviceType.DynamicKey)
@@ -1447,20 +1447,20 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 							switch (cylinderSide)
 							{
 							case CylinderSide.None:
-								return AccessTypes.Get(AccessType.SuperUp, AccessType.Normal);
+								return AccessTypes.Get(AccessType.OFF_Minus, AccessType.OFF);
 							case CylinderSide.ASide:
-								return AccessTypes.Get(AccessType.WayUp, AccessType.Normal);
+								return AccessTypes.Get(AccessType.OFF_OFF, AccessType.OFF);
 							case CylinderSide.BSide:
-								return AccessTypes.Get(AccessType.SuperUp, AccessType.Normal);
+								return AccessTypes.Get(AccessType.OFF_Minus, AccessType.OFF);
 							case CylinderSide.Both:
-								return AccessTypes.Get(AccessType.WayUp, AccessType.Normal);
+								return AccessTypes.Get(AccessType.OFF_OFF, AccessType.OFF);
 							default:
-								return AccessTypes.Get(AccessType.SuperUp, AccessType.Normal);
+								return AccessTypes.Get(AccessType.OFF_Minus, AccessType.OFF);
 							}
 						}
 						else
 						{
-							return AccessTypes.Get(AccessType.Normal, AccessType.Normal);
+							return AccessTypes.Get(AccessType.OFF, AccessType.OFF);
 						}
 					case SGUFIAccessType.OFFON:
 						if (refElectronicKey.DeviceType == KeyDeviceType.DynamicKey)
@@ -1468,20 +1468,20 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 							switch (cylinderSide)
 							{
 							case CylinderSide.None:
-								return AccessTypes.Get(AccessType.SuperUp, AccessType.CloseUp);
+								return AccessTypes.Get(AccessType.OFF_Minus, AccessType.ON);
 							case CylinderSide.ASide:
-								return AccessTypes.Get(AccessType.WayUp, AccessType.CloseUp);
+								return AccessTypes.Get(AccessType.OFF_OFF, AccessType.ON);
 							case CylinderSide.BSide:
-								return AccessTypes.Get(AccessType.SuperUp, AccessType.CloseUp);
+								return AccessTypes.Get(AccessType.OFF_Minus, AccessType.ON);
 							case CylinderSide.Both:
-								return AccessTypes.Get(AccessType.WayUp, AccessType.CloseUp);
+								return AccessTypes.Get(AccessType.OFF_OFF, AccessType.ON);
 							default:
-								return AccessTypes.Get(AccessType.SuperUp, AccessType.CloseUp);
+								return AccessTypes.Get(AccessType.OFF_Minus, AccessType.ON);
 							}
 						}
 						else
 						{
-							return AccessTypes.Get(AccessType.Normal, AccessType.CloseUp);
+							return AccessTypes.Get(AccessType.OFF, AccessType.ON);
 						}
 					case SGUFIAccessType.ONOFF:
 						if (refElectronicKey.DeviceType == KeyDeviceType.DynamicKey)
@@ -1489,20 +1489,20 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 							switch (cylinderSide)
 							{
 							case CylinderSide.None:
-								return AccessTypes.Get(AccessType.CloseSuperUp, AccessType.Normal);
+								return AccessTypes.Get(AccessType.ON_Minus, AccessType.OFF);
 							case CylinderSide.ASide:
-								return AccessTypes.Get(AccessType.CloseWayUp, AccessType.Normal);
+								return AccessTypes.Get(AccessType.ON_OFF, AccessType.OFF);
 							case CylinderSide.BSide:
-								return AccessTypes.Get(AccessType.CloseSuperUp, AccessType.Normal);
+								return AccessTypes.Get(AccessType.ON_Minus, AccessType.OFF);
 							case CylinderSide.Both:
-								return AccessTypes.Get(AccessType.CloseWayUp, AccessType.Normal);
+								return AccessTypes.Get(AccessType.ON_OFF, AccessType.OFF);
 							default:
-								return AccessTypes.Get(AccessType.CloseSuperUp, AccessType.Normal);
+								return AccessTypes.Get(AccessType.ON_Minus, AccessType.OFF);
 							}
 						}
 						else
 						{
-							return AccessTypes.Get(AccessType.Close, AccessType.Normal);
+							return AccessTypes.Get(AccessType.ON_ON, AccessType.OFF);
 						}
 					case SGUFIAccessType.MINUSON:
 						if (refElectronicKey.DeviceType == KeyDeviceType.DynamicKey)
@@ -1510,20 +1510,20 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 							switch (cylinderSide)
 							{
 							case CylinderSide.None:
-								return AccessTypes.Get(AccessType.CloseSuperUp, AccessType.CloseUp);
+								return AccessTypes.Get(AccessType.ON_Minus, AccessType.ON);
 							case CylinderSide.ASide:
-								return AccessTypes.Get(AccessType.CloseWayUp, AccessType.CloseUp);
+								return AccessTypes.Get(AccessType.ON_OFF, AccessType.ON);
 							case CylinderSide.BSide:
-								return AccessTypes.Get(AccessType.CloseSuperUp, AccessType.CloseUp);
+								return AccessTypes.Get(AccessType.ON_Minus, AccessType.ON);
 							case CylinderSide.Both:
-								return AccessTypes.Get(AccessType.CloseWayUp, AccessType.CloseUp);
+								return AccessTypes.Get(AccessType.ON_OFF, AccessType.ON);
 							default:
-								return AccessTypes.Get(AccessType.CloseSuperUp, AccessType.CloseUp);
+								return AccessTypes.Get(AccessType.ON_Minus, AccessType.ON);
 							}
 						}
 						else
 						{
-							return AccessTypes.Get(AccessType.Close, AccessType.CloseUp);
+							return AccessTypes.Get(AccessType.ON_ON, AccessType.ON);
 						}
 					case SGUFIAccessType.PLUSOFF:
 						if (refElectronicKey.DeviceType == KeyDeviceType.DynamicKey)
@@ -1531,20 +1531,20 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 							switch (cylinderSide)
 							{
 							case CylinderSide.None:
-								return AccessTypes.Get(AccessType.SuperUp, AccessType.Normal);
+								return AccessTypes.Get(AccessType.OFF_Minus, AccessType.OFF);
 							case CylinderSide.ASide:
-								return AccessTypes.Get(AccessType.WayUp, AccessType.Normal);
+								return AccessTypes.Get(AccessType.OFF_OFF, AccessType.OFF);
 							case CylinderSide.BSide:
-								return AccessTypes.Get(AccessType.SuperUp, AccessType.Normal);
+								return AccessTypes.Get(AccessType.OFF_Minus, AccessType.OFF);
 							case CylinderSide.Both:
-								return AccessTypes.Get(AccessType.WayUp, AccessType.Normal);
+								return AccessTypes.Get(AccessType.OFF_OFF, AccessType.OFF);
 							default:
-								return AccessTypes.Get(AccessType.SuperUp, AccessType.Normal);
+								return AccessTypes.Get(AccessType.OFF_Minus, AccessType.OFF);
 							}
 						}
 						else
 						{
-							return AccessTypes.Get(AccessType.Normal, AccessType.Normal);
+							return AccessTypes.Get(AccessType.OFF, AccessType.OFF);
 						}
 					case SGUFIAccessType.PLUSON:
 						if (refElectronicKey.DeviceType == KeyDeviceType.DynamicKey)
@@ -1552,20 +1552,20 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 							switch (cylinderSide)
 							{
 							case CylinderSide.None:
-								return AccessTypes.Get(AccessType.SuperUp, AccessType.CloseUp);
+								return AccessTypes.Get(AccessType.OFF_Minus, AccessType.ON);
 							case CylinderSide.ASide:
-								return AccessTypes.Get(AccessType.WayUp, AccessType.CloseUp);
+								return AccessTypes.Get(AccessType.OFF_OFF, AccessType.ON);
 							case CylinderSide.BSide:
-								return AccessTypes.Get(AccessType.SuperUp, AccessType.CloseUp);
+								return AccessTypes.Get(AccessType.OFF_Minus, AccessType.ON);
 							case CylinderSide.Both:
-								return AccessTypes.Get(AccessType.WayUp, AccessType.CloseUp);
+								return AccessTypes.Get(AccessType.OFF_OFF, AccessType.ON);
 							default:
-								return AccessTypes.Get(AccessType.SuperUp, AccessType.CloseUp);
+								return AccessTypes.Get(AccessType.OFF_Minus, AccessType.ON);
 							}
 						}
 						else
 						{
-							return AccessTypes.Get(AccessType.Normal, AccessType.CloseUp);
+							return AccessTypes.Get(AccessType.OFF, AccessType.ON);
 						}
 					case SGUFIAccessType.MINUSOFF:
 						if (refElectronicKey.DeviceType == KeyDeviceType.DynamicKey)
@@ -1573,20 +1573,20 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 							switch (cylinderSide)
 							{
 							case CylinderSide.None:
-								return AccessTypes.Get(AccessType.CloseSuperUp, AccessType.Normal);
+								return AccessTypes.Get(AccessType.ON_Minus, AccessType.OFF);
 							case CylinderSide.ASide:
-								return AccessTypes.Get(AccessType.CloseWayUp, AccessType.Normal);
+								return AccessTypes.Get(AccessType.ON_OFF, AccessType.OFF);
 							case CylinderSide.BSide:
-								return AccessTypes.Get(AccessType.CloseSuperUp, AccessType.Normal);
+								return AccessTypes.Get(AccessType.ON_Minus, AccessType.OFF);
 							case CylinderSide.Both:
-								return AccessTypes.Get(AccessType.CloseWayUp, AccessType.Normal);
+								return AccessTypes.Get(AccessType.ON_OFF, AccessType.OFF);
 							default:
-								return AccessTypes.Get(AccessType.CloseSuperUp, AccessType.Normal);
+								return AccessTypes.Get(AccessType.ON_Minus, AccessType.OFF);
 							}
 						}
 						else
 						{
-							return AccessTypes.Get(AccessType.Close, AccessType.Normal);
+							return AccessTypes.Get(AccessType.ON_ON, AccessType.OFF);
 						}
 					default:
 						return AccessTypes.GetEmpty();

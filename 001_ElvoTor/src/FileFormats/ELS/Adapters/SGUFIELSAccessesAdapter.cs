@@ -901,8 +901,8 @@ namespace ElvoTor.FileFormats.ELS.Adapters
         }
 
         /// <summary>
-        /// This is the electronic-key mapping. Dynamic keys get the ON_OFF or OFF_OFF "_M" variants
-        /// on electronic sides. A non-_M ON_OFF is used only when the system's temporary key is
+        /// This is the electronic-key mapping. Dynamic keys get the ON_Minus or OFF_Minus variants
+        /// on electronic sides. ON_OFF is used only when the system's temporary key is
         /// programmed. Other device types get ON_ON and OFF. The cylinderSide argument is not read.
         /// </summary>
         private AccessTypes GetAccessesForElectronicKey(Cylinder currentCylinder, ElectronicKey currentElectronicKey, byte keyCode, CylinderSide cylinderSide)
@@ -936,7 +936,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                             {
                                 if (keyTempProgrammed == false)
                                 {
-                                    return AccessTypes.Get(AccessType.ON_OFF_M);
+                                    return AccessTypes.Get(AccessType.ON_Minus);
                                 }
                                 else
                                 {
@@ -950,7 +950,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                         case SGUFIAccessType.OFF:
                             if (currentElectronicKey.DeviceType == KeyDeviceType.DynamicKey)
                             {
-                                return AccessTypes.Get(AccessType.OFF_OFF_M);
+                                return AccessTypes.Get(AccessType.OFF_Minus);
                             }
                             else
                             {
@@ -970,7 +970,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                             {
                                 if (keyTempProgrammed == false)
                                 {
-                                    return AccessTypes.Get(AccessType.None, AccessType.ON_OFF_M);
+                                    return AccessTypes.Get(AccessType.None, AccessType.ON_Minus);
                                 }
                                 else
                                 {
@@ -984,7 +984,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                         case SGUFIAccessType.OFF:
                             if (currentElectronicKey.DeviceType == KeyDeviceType.DynamicKey)
                             {
-                                return AccessTypes.Get(AccessType.None, AccessType.OFF_OFF_M);
+                                return AccessTypes.Get(AccessType.None, AccessType.OFF_Minus);
                             }
                             else
                             {
@@ -1015,7 +1015,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                             {
                                 if (keyTempProgrammed == false)
                                 {
-                                    return AccessTypes.Get(AccessType.ON_OFF_M, AccessType.ON_OFF_M);
+                                    return AccessTypes.Get(AccessType.ON_Minus, AccessType.ON_Minus);
                                 }
                                 else
                                 {
@@ -1029,7 +1029,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                         case SGUFIAccessType.OFFOFF:
                             if (currentElectronicKey.DeviceType == KeyDeviceType.DynamicKey)
                             {
-                                return AccessTypes.Get(AccessType.OFF_OFF_M, AccessType.OFF_OFF_M);
+                                return AccessTypes.Get(AccessType.OFF_Minus, AccessType.OFF_Minus);
                             }
                             else
                             {
@@ -1040,11 +1040,11 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                             {
                                 if (keyTempProgrammed == false)
                                 {
-                                    return AccessTypes.Get(AccessType.ON_OFF_M, AccessType.OFF_OFF_M);
+                                    return AccessTypes.Get(AccessType.ON_Minus, AccessType.OFF_Minus);
                                 }
                                 else
                                 {
-                                    return AccessTypes.Get(AccessType.ON_OFF, AccessType.OFF_OFF_M);
+                                    return AccessTypes.Get(AccessType.ON_OFF, AccessType.OFF_Minus);
                                 }
                             }
                             else
@@ -1056,11 +1056,11 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                             {
                                 if (keyTempProgrammed == false)
                                 {
-                                    return AccessTypes.Get(AccessType.OFF_OFF_M, AccessType.ON_OFF_M);
+                                    return AccessTypes.Get(AccessType.OFF_Minus, AccessType.ON_Minus);
                                 }
                                 else
                                 {
-                                    return AccessTypes.Get(AccessType.OFF_OFF_M, AccessType.ON_OFF);
+                                    return AccessTypes.Get(AccessType.OFF_Minus, AccessType.ON_OFF);
                                 }
                             }
                             else
@@ -1081,7 +1081,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                             {
                                 if (keyTempProgrammed == false)
                                 {
-                                    return AccessTypes.Get(AccessType.ON, AccessType.ON_OFF_M);
+                                    return AccessTypes.Get(AccessType.ON, AccessType.ON_Minus);
                                 }
                                 else
                                 {
@@ -1095,7 +1095,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                         case SGUFIAccessType.OFFOFF:
                             if (currentElectronicKey.DeviceType == KeyDeviceType.DynamicKey)
                             {
-                                return AccessTypes.Get(AccessType.OFF, AccessType.OFF_OFF_M);
+                                return AccessTypes.Get(AccessType.OFF, AccessType.OFF_Minus);
                             }
                             else
                             {
@@ -1104,7 +1104,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                         case SGUFIAccessType.ONOFF:
                             if (currentElectronicKey.DeviceType == KeyDeviceType.DynamicKey)
                             {
-                                return AccessTypes.Get(AccessType.ON, AccessType.OFF_OFF_M);
+                                return AccessTypes.Get(AccessType.ON, AccessType.OFF_Minus);
                             }
                             else
                             {
@@ -1113,7 +1113,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                         case SGUFIAccessType.OFFON:
                             if (currentElectronicKey.DeviceType == KeyDeviceType.DynamicKey)
                             {
-                                return AccessTypes.Get(AccessType.OFF, AccessType.ON_OFF_M);
+                                return AccessTypes.Get(AccessType.OFF, AccessType.ON_Minus);
                             }
                             else
                             {
@@ -1133,7 +1133,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                             {
                                 if (keyTempProgrammed == false)
                                 {
-                                    return AccessTypes.Get(AccessType.ON_OFF_M, AccessType.ON);
+                                    return AccessTypes.Get(AccessType.ON_Minus, AccessType.ON);
                                 }
                                 else
                                 {
@@ -1147,7 +1147,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                         case SGUFIAccessType.OFFOFF:
                             if (currentElectronicKey.DeviceType == KeyDeviceType.DynamicKey)
                             {
-                                return AccessTypes.Get(AccessType.OFF_OFF_M, AccessType.OFF);
+                                return AccessTypes.Get(AccessType.OFF_Minus, AccessType.OFF);
                             }
                             else
                             {
@@ -1156,7 +1156,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                         case SGUFIAccessType.OFFON:
                             if (currentElectronicKey.DeviceType == KeyDeviceType.DynamicKey)
                             {
-                                return AccessTypes.Get(AccessType.OFF_OFF_M, AccessType.ON);
+                                return AccessTypes.Get(AccessType.OFF_Minus, AccessType.ON);
                             }
                             else
                             {
@@ -1167,7 +1167,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                             {
                                 if (keyTempProgrammed == false)
                                 {
-                                    return AccessTypes.Get(AccessType.ON_OFF_M, AccessType.OFF);
+                                    return AccessTypes.Get(AccessType.ON_Minus, AccessType.OFF);
                                 }
                                 else
                                 {
@@ -1220,9 +1220,9 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                             {
                                 return AccessTypes.Get(AccessType.ON_OFF);
                             }
-                            return AccessTypes.Get(AccessType.ON_OFF_M);
+                            return AccessTypes.Get(AccessType.ON_Minus);
                         }
-                        return AccessTypes.Get(AccessType.OFF_OFF_M);
+                        return AccessTypes.Get(AccessType.OFF_Minus);
 
 
                     case CylinderType._E:
@@ -1232,42 +1232,42 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                             {
                                 return AccessTypes.Get(AccessType.None, AccessType.ON_OFF);
                             }
-                            return AccessTypes.Get(AccessType.None, AccessType.ON_OFF_M);
+                            return AccessTypes.Get(AccessType.None, AccessType.ON_Minus);
                         }
-                        return AccessTypes.Get(AccessType.None, AccessType.OFF_OFF_M);
+                        return AccessTypes.Get(AccessType.None, AccessType.OFF_Minus);
 
                     case CylinderType.EE:
                         // Only exact ON/OFF pairs are translated. Any other combination, ON_ON
-                        // included, falls through to OFF_OFF_M on both sides.
+                        // included, falls through to OFF_Minus on both sides.
                         if (currentKeyAccessTypes.A == AccessType.ON && currentKeyAccessTypes.B == AccessType.ON)
                         {
                             if (keyTempProgrammed)
                             {
                                 return AccessTypes.Get(AccessType.ON_OFF, AccessType.ON_OFF);
                             }
-                            return AccessTypes.Get(AccessType.ON_OFF_M, AccessType.ON_OFF_M);
+                            return AccessTypes.Get(AccessType.ON_Minus, AccessType.ON_Minus);
                         }
                         else if (currentKeyAccessTypes.A == AccessType.ON && currentKeyAccessTypes.B == AccessType.OFF)
                         {
                             if (keyTempProgrammed)
                             {
-                                return AccessTypes.Get(AccessType.ON_OFF, AccessType.OFF_OFF_M);
+                                return AccessTypes.Get(AccessType.ON_OFF, AccessType.OFF_Minus);
                             }
-                            return AccessTypes.Get(AccessType.ON_OFF_M, AccessType.OFF_OFF_M);
+                            return AccessTypes.Get(AccessType.ON_Minus, AccessType.OFF_Minus);
                         }
                         else if (currentKeyAccessTypes.A == AccessType.OFF && currentKeyAccessTypes.B == AccessType.ON)
                         {
                             if (keyTempProgrammed)
                             {
-                                return AccessTypes.Get(AccessType.OFF_OFF_M, AccessType.ON_OFF);
+                                return AccessTypes.Get(AccessType.OFF_Minus, AccessType.ON_OFF);
                             }
-                            return AccessTypes.Get(AccessType.OFF_OFF_M, AccessType.ON_OFF_M);
+                            return AccessTypes.Get(AccessType.OFF_Minus, AccessType.ON_Minus);
                         }
                         else if (currentKeyAccessTypes.A == AccessType.OFF)
                         {
-                            return AccessTypes.Get(AccessType.OFF_OFF_M, AccessType.OFF_OFF_M);
+                            return AccessTypes.Get(AccessType.OFF_Minus, AccessType.OFF_Minus);
                         }
-                        return AccessTypes.Get(AccessType.OFF_OFF_M, AccessType.OFF_OFF_M);
+                        return AccessTypes.Get(AccessType.OFF_Minus, AccessType.OFF_Minus);
 
                     case CylinderType.EM:
                         // On EM cylinders only electronic side A is converted, and mechanical side
@@ -1278,9 +1278,9 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                             {
                                 return AccessTypes.Get(AccessType.ON_OFF, currentKeyAccessTypes.B);
                             }
-                            return AccessTypes.Get(AccessType.ON_OFF_M, currentKeyAccessTypes.B);
+                            return AccessTypes.Get(AccessType.ON_Minus, currentKeyAccessTypes.B);
                         }
-                        return AccessTypes.Get(AccessType.OFF_OFF_M, currentKeyAccessTypes.B);
+                        return AccessTypes.Get(AccessType.OFF_Minus, currentKeyAccessTypes.B);
 
                     case CylinderType.ME:
                         if (currentKeyAccessTypes.B == AccessType.ON)
@@ -1289,9 +1289,9 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                             {
                                 return AccessTypes.Get(currentKeyAccessTypes.A, AccessType.ON_OFF);
                             }
-                            return AccessTypes.Get(currentKeyAccessTypes.A, AccessType.ON_OFF_M);
+                            return AccessTypes.Get(currentKeyAccessTypes.A, AccessType.ON_Minus);
                         }
-                        return AccessTypes.Get(currentKeyAccessTypes.A, AccessType.OFF_OFF_M);
+                        return AccessTypes.Get(currentKeyAccessTypes.A, AccessType.OFF_Minus);
 
                     default:
                         return AccessTypes.GetEmpty();
