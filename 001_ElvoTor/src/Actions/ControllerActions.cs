@@ -269,7 +269,7 @@ namespace ElvoTor.Actions
             finally
             {
                 semaphore.Release();
-                MessageManager.Send(new JobsUpdatedMessage());
+                MessageManager.Send(new RefreshJobListRequestMessage());
 
             }
         }
@@ -322,7 +322,7 @@ namespace ElvoTor.Actions
             {
                 semaphore.Release();
 
-                MessageManager.Send(new JobsUpdatedMessage());
+                MessageManager.Send(new RefreshJobListRequestMessage());
 
             }
             return controllerJobs;

@@ -20,7 +20,6 @@ using ElvoTor.UIModel.ViewProgressTasks;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Views.AuditTrail;
 
-using static CLIQAPI.Api.DeviceOptions;
 using ElvoTor.Types.Jobs;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.CLIQApi.Utils;

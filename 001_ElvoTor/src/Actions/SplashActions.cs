@@ -1,5 +1,6 @@
 using ElvoTor.Actions.Base;
 using ElvoTor.Actions.Interfaces;
+using ElvoTor.Parameters.Splash;
 using ElvoTor.Types.Splash;
 using ElvoTor.Views.General;
 
