@@ -20,7 +20,6 @@ using ElvoTor.Types.Login;
 using ElvoTor.Types.Others;
 using ElvoTor.Types.Systems;
 using ElvoTor.Utils.DependencyInjection;
-using ElvoTor.Data;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.Events;
 using ElvoTor.Parameters.General;

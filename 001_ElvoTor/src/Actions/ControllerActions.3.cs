@@ -19,7 +19,6 @@ using ElvoTor.DataModel.SubModel.AuditTrails;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Types.Jobs;
 using ElvoTor.Types.User;
-using ElvoTor.Windows.Dialog;
 using ElvoTor.RemoteController.DataModel;
 using ElvoTor.Types.Lockchart;
 using ElvoTor.Context;
@@ -32,7 +31,6 @@ using ElvoTor.CLIQ.CLIQObjects;
 using System.Data;
 using Microsoft.Win32;
 using System.Windows.Forms;
-using Telerik.Windows.Controls.Navigation;
 
 using CLIQApiEncoding = ElvoTor.CLIQApi.Types.CLIQAPIEncoding;
 using CLIQApiEncryptionMethod = ElvoTor.CLIQApi.Types.CLIQAPIEncryptionMethod;

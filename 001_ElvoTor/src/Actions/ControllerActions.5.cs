@@ -20,11 +20,9 @@ using System.Security.Cryptography.X509Certificates;
 using ElvoTor.Managers.Logs.Interfaces;
 using System.Timers;
 using ElvoTor.RestUtils;
-using ElvoTor.Constants;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.Actions.Base;
-using ElvoTor.Utils.Helpers;
 using ElvoTor.Services;
 
 namespace ElvoTor.Actions

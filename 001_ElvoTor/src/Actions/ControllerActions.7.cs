@@ -17,13 +17,11 @@ using ElvoTor.DataModel;
 using ElvoTor.DataModel.Lists.AuditTrailList;
 using ElvoTor.DataModel.Notifications;
 using ElvoTor.DataModel.SubModel.AuditTrails;
-using ElvoTor.Managers.Databases.Interfaces;
 using ElvoTor.Managers.Languages.Interfaces;
 using ElvoTor.Managers.Logs.Interfaces;
 using ElvoTor.Managers.MessageDialogs.Interfaces;
 using ElvoTor.Managers.Messages.Interfaces;
 using ElvoTor.Managers.Reports.Interfaces;
-using ElvoTor.Managers.Settings.Interfaces;
 using ElvoTor.Messages;
 using ElvoTor.Messages.Jobs;
 using ElvoTor.Messages.Lockchart;
@@ -38,7 +36,6 @@ using ElvoTor.Utils;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Utils.LazyFinders;
 using ElvoTor.Utils.Security;
-using ElvoTor.Resources.Languages;
 
 #endregion
 

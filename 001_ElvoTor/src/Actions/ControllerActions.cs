@@ -12,7 +12,6 @@ using ElvoTor.RestUtils;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.UIModel.ViewProgressTasks;
 using ElvoTor.Utils.DependencyInjection;
-using ElvoTor.Utils.System;
 using ElvoTor.Views.Controller;
 using ElvoTor.Views.Remote;
 using System;

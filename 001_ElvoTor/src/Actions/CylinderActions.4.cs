@@ -23,7 +23,6 @@ using ElvoTor.Types.Jobs;
 using ElvoTor.Types.Lockchart;
 using ElvoTor.UIModel.AuditTrail;
 using ElvoTor.UIModel.KeyPersonAccesses;
-using ElvoTor.Utils.Accesses;
 using ElvoTor.Utils.Cylinders;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Utils.LockchartAccesses;

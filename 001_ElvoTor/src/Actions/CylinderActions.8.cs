@@ -20,7 +20,6 @@ using ElvoTor.Utils.Lockchart;
 using ElvoTor.Utils.LockchartAccesses;
 using ElvoTor.Utils.Persons;
 using ElvoTor.Utils.DependencyInjection;
-using Telerik.Windows.Documents.Fixed.Model.Fonts;
 using System;
 using System.Linq;
 using System.Collections.ObjectModel;

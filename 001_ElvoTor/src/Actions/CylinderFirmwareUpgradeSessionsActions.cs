@@ -1,7 +1,6 @@
 using ElvoTor;
 using ElvoTor.Actions.Base;
 using ElvoTor.Actions.Interfaces;
-using ElvoTor.Models.DataValidationInfo;
 using ElvoTor.Properties;
 using ElvoTor.Views.Firmware;
 

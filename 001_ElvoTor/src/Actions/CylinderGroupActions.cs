@@ -14,7 +14,6 @@ using System.Collections.ObjectModel;
 using ElvoTor.Context;
 using ElvoTor.Types.CKeys;
 using ElvoTor.Actions.Base;
-using ElvoTor.Dialogs;
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Managers.MessageDialogs.Types;

@@ -28,7 +28,6 @@ using ElvoTor.Types.Jobs;
 using ElvoTor.UIModel.PersonKeyCylinder;
 using ElvoTor.UIModel.ViewProgressTasks;
 using ElvoTor.Utils;
-using ElvoTor.Utils.Communications;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Utils.Jobs.JobRemovers;
 using ElvoTor.Utils.Keys;

@@ -23,7 +23,6 @@ using ElvoTor.Types.Accesses;
 using ElvoTor.Types.Jobs;
 using ElvoTor.Types.Keys;
 using ElvoTor.Types.Schedules;
-using ElvoTor.Types.Users;
 using ElvoTor.UIModel;
 using ElvoTor.UIModel.ViewProgressTasks;
 using ElvoTor.Utils.DependencyInjection;

@@ -1,9 +1,7 @@
 using System;
 using System.Transactions;
 using ElvoTor.DataModel;
-using SentinelLicensing;
 using ElvoTor.Actions.Base;
-using ElvoTor.Data;
 using ElvoTor.Context;
 using ElvoTor.UIModel.ViewProgressTasks;
 using ElvoTor.Actions.Interfaces;
@@ -20,7 +18,6 @@ using ElvoTor.Utils;
 using ElvoTor.Utils.KeySchedules;
 using ElvoTor.CLIQApi.Parts.DataModel.Commands;
 using ElvoTor.Types.Schedules;
-using ElvoTor.Logging;
 using ElvoTor.Types.Jobs;
 using ElvoTor.Parameters.KeyBrokenLost;
 #nullable enable

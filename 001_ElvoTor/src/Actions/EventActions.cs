@@ -3,7 +3,6 @@ using ElvoTor.Actions.Base;
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.Events;
-using ElvoTor.Models.DataValidationInfo;
 using ElvoTor.Properties;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Types.Events;

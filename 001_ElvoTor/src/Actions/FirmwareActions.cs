@@ -10,7 +10,6 @@ using ElvoTor.DataModel.SubModel;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.CLIQApi.Utils;
-using ElvoTor.Strings;
 
 namespace ElvoTor.Actions
 {

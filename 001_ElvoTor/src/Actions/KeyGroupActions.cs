@@ -9,7 +9,6 @@ using ElvoTor.Managers.Logs.LogBusinessDataModel;
 using ElvoTor.Managers.Logs.LogBusinessMessages.Keys;
 using ElvoTor.Managers.Logs.Types;
 using ElvoTor.Managers.MessageDialogs.Types;
-using ElvoTor.Managers.UserInterface;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Types.Accesses;
 using ElvoTor.Types.Cylinders;

@@ -4,24 +4,16 @@ using Telerik.Windows.Controls.GridView;
 
 using ElvoTor.Actions.Base;
 using ElvoTor.Actions.Interfaces;
-using ElvoTor.Actions.Interfaces.Base;
 using ElvoTor.CLIQApi.Interfaces;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.Managers;
 using ElvoTor.Managers.Database.DataModel;
 using ElvoTor.Managers.Database.Parameters;
 using ElvoTor.Managers.Database.Types;
-using ElvoTor.Managers.Language.LanguageTags;
 using ElvoTor.Managers.MessageDialogs.Types;
 using ElvoTor.Managers.Parameters.Interfaces;
-using ElvoTor.Managers.Settings;
-using ElvoTor.Managers.Settings.GridViewSettings;
-using ElvoTor.Managers.Settings.WindowSettings;
-using ElvoTor.Managers.Wizards.Types;
 using ElvoTor.Utils;
 using ElvoTor.Utils.DependencyInjection;
-using ElvoTor.Utils.FileUtils;
-using ElvoTor.Utils.GridViewUtils;
 using ElvoTor.Views;
 using ElvoTor.Views.Settings;
 
