@@ -48,7 +48,7 @@ namespace ElvoTor.Actions
         /// </summary>
         public void ShowContextMenu()
         {
-            ViewContextMenuCKey view = ViewManager.ShowViewDialog<ViewContextMenuCKey>();
+            ViewContextMenuCKey view = ViewManager.ShowViewDialog<ViewContextMenuCKey>(nameof(ViewContextMenuCKey));
         }
 
         /// <summary>
@@ -56,7 +56,7 @@ namespace ElvoTor.Actions
         /// </summary>
         public void ShowCard()
         {
-            ViewCKeyCard view = ViewManager.ShowViewDialog<ViewCKeyCard>();
+            ViewCKeyCard view = ViewManager.ShowViewDialog<ViewCKeyCard>(nameof(ViewCKeyCard));
         }
 
         /// <summary>
@@ -64,7 +64,7 @@ namespace ElvoTor.Actions
         /// </summary>
         public void ShowLockchart()
         {
-            Views.Lockchart.ViewLockchartCKeys view = ViewManager.ShowViewDialog<Views.Lockchart.ViewLockchartCKeys>();
+            Views.Lockchart.ViewLockchartCKeys view = ViewManager.ShowViewDialog<Views.Lockchart.ViewLockchartCKeys>(nameof(Views.Lockchart.ViewLockchartCKeys));
         }
 
         /// <summary>
@@ -112,7 +112,7 @@ namespace ElvoTor.Actions
 
             while (true)
             {
-                ViewResetCKeyPIN view = ViewManager.ShowViewDialog<ViewResetCKeyPIN>();
+                ViewResetCKeyPIN view = ViewManager.ShowViewDialog<ViewResetCKeyPIN>(nameof(ViewResetCKeyPIN));
                 // The dialog adds this parameter only on confirm; when it is missing the user
                 // cancelled.
                 if (!ParameterManager.ExistsParameter<ResetCKeyPINParameter>())
@@ -251,7 +251,7 @@ namespace ElvoTor.Actions
 
             while (true)
             {
-                ViewResetCKeyPIN view = ViewManager.ShowViewDialog<ViewResetCKeyPIN>();
+                ViewResetCKeyPIN view = ViewManager.ShowViewDialog<ViewResetCKeyPIN>(nameof(ViewResetCKeyPIN));
                 if (!ParameterManager.ExistsParameter<ResetCKeyPINParameter>())
                 {
                     return false;
@@ -355,7 +355,7 @@ namespace ElvoTor.Actions
 
                 while (true)
                 {
-                    ViewChangeCKeyPIN view = ViewManager.ShowViewDialog<ViewChangeCKeyPIN>();
+                    ViewChangeCKeyPIN view = ViewManager.ShowViewDialog<ViewChangeCKeyPIN>(nameof(ViewChangeCKeyPIN));
                     if (!ParameterManager.ExistsParameter<ChangeCKeyPINParameter>())
                     {
                         return;
@@ -527,7 +527,7 @@ namespace ElvoTor.Actions
                 if (MessageDialogManager.ShowQuestion_No_Yes(LanguageManager[nameof(CKeyActions_Strings.AreYouSureToMarkCKeyAsBroken)]) == MessageDialogButtonType.Yes)
                 {
                     // Show view to add Broken/Lost notes
-                    ViewBrokenLostNotes viewBrokenLostNotes = ViewManager.ShowViewDialog<ViewBrokenLostNotes>();
+                    ViewBrokenLostNotes viewBrokenLostNotes = ViewManager.ShowViewDialog<ViewBrokenLostNotes>(nameof(ViewBrokenLostNotes));
                     if (!ParameterManager.ExistsParameter<BrokenLostNotesParameter>())
                     {
                         return;
@@ -648,7 +648,7 @@ namespace ElvoTor.Actions
                 if (MessageDialogManager.ShowQuestion_No_Yes(message) == MessageDialogButtonType.Yes)
                 {
                     // Show view to add Broken/Lost notes
-                    ViewBrokenLostNotes viewBrokenLostNotes = ViewManager.ShowViewDialog<ViewBrokenLostNotes>();
+                    ViewBrokenLostNotes viewBrokenLostNotes = ViewManager.ShowViewDialog<ViewBrokenLostNotes>(nameof(ViewBrokenLostNotes));
                     if (!ParameterManager.ExistsParameter<BrokenLostNotesParameter>())
                     {
                         return;
@@ -756,7 +756,7 @@ namespace ElvoTor.Actions
                 {
                     // Set up Parameters for Return CKey to System
                     ParameterManager.AddParameter(new SetupReturnToSystemOptionsParameter(cKey));
-                    ViewReturnToSystemOptions viewReturnOptions = ViewManager.ShowViewDialog<ViewReturnToSystemOptions>();
+                    ViewReturnToSystemOptions viewReturnOptions = ViewManager.ShowViewDialog<ViewReturnToSystemOptions>(nameof(ViewReturnToSystemOptions));
                     if (!ParameterManager.ExistsParameter<ReturnToSystemOptionsParameter>())
                     {
                         return;
@@ -779,7 +779,7 @@ namespace ElvoTor.Actions
 
 
                 // Show view to add Broken/Lost notes
-                ViewBrokenLostNotes viewBrokenLostNotes = ViewManager.ShowViewDialog<ViewBrokenLostNotes>();
+                ViewBrokenLostNotes viewBrokenLostNotes = ViewManager.ShowViewDialog<ViewBrokenLostNotes>(nameof(ViewBrokenLostNotes));
                 if (!ParameterManager.ExistsParameter<BrokenLostNotesParameter>())
                 {
                     return;
@@ -977,7 +977,7 @@ namespace ElvoTor.Actions
                 ParameterManager.AddParameter(new ResetCKeyPINInsertedParameter(newPIN, cKeyToReset.Marking));
 
                 // Show view
-                ViewResetCKeyPINInserted view = ViewManager.ShowViewDialog<ViewResetCKeyPINInserted>();
+                ViewResetCKeyPINInserted view = ViewManager.ShowViewDialog<ViewResetCKeyPINInserted>(nameof(ViewResetCKeyPINInserted));
             }
             catch (Exception ex)
             {

@@ -26,13 +26,13 @@ namespace ElvoTor.Actions
 
         public void ShowContextMenu()
         {
-            Views.Keys.ViewContextMenuElectronicKey viewContextMenuElectronicKeyDialog = ViewManager.ShowViewDialog<Views.Keys.ViewContextMenuElectronicKey>();
+            Views.Keys.ViewContextMenuElectronicKey viewContextMenuElectronicKeyDialog = ViewManager.ShowViewDialog<Views.Keys.ViewContextMenuElectronicKey>(nameof(Views.Keys.ViewContextMenuElectronicKey));
 
         }
 
         public void ShowCard()
         {
-            Views.Keys.ViewElectronicKeyCard viewElectronicKeyCardDialog = ViewManager.ShowViewDialog<Views.Keys.ViewElectronicKeyCard>();
+            Views.Keys.ViewElectronicKeyCard viewElectronicKeyCardDialog = ViewManager.ShowViewDialog<Views.Keys.ViewElectronicKeyCard>(nameof(Views.Keys.ViewElectronicKeyCard));
            
         }
         public void ShowKeyScheduleCard()
@@ -93,7 +93,7 @@ namespace ElvoTor.Actions
 
             //Set Parameter to open dialog
             ParameterManager.AddParameter(new Parameters.Keys.ShowKeyScheduleCardParameter(keyListItemElectronicKeyAdapter));
-            Views.Keys.ViewElectronicKeyScheduleCard viewElectronicKeyScheduleCard = ViewManager.ShowViewDialog<Views.Keys.ViewElectronicKeyScheduleCard>();
+            Views.Keys.ViewElectronicKeyScheduleCard viewElectronicKeyScheduleCard = ViewManager.ShowViewDialog<Views.Keys.ViewElectronicKeyScheduleCard>(nameof(Views.Keys.ViewElectronicKeyScheduleCard));
 
             // When the dialog leaves a ScheduleUpdatedParameter, the in-memory schedule is kept as
             // the dialog left it.
@@ -119,17 +119,17 @@ namespace ElvoTor.Actions
 
         public void ShowKeyValidityCard()
         {
-            Views.Keys.ViewElectronicKeyValidityCard viewElectronicKeyValidityCardDialog = ViewManager.ShowViewDialog<Views.Keys.ViewElectronicKeyValidityCard>();
+            Views.Keys.ViewElectronicKeyValidityCard viewElectronicKeyValidityCardDialog = ViewManager.ShowViewDialog<Views.Keys.ViewElectronicKeyValidityCard>(nameof(Views.Keys.ViewElectronicKeyValidityCard));
         }
 
         public void ShowRevalidationSettings()
         {
-            Views.Remote.ViewElectronicKeyRevalidationSettings viewElectronicKeyRevalidationSettingsDialog = ViewManager.ShowViewDialog<Views.Remote.ViewElectronicKeyRevalidationSettings>();
+            Views.Remote.ViewElectronicKeyRevalidationSettings viewElectronicKeyRevalidationSettingsDialog = ViewManager.ShowViewDialog<Views.Remote.ViewElectronicKeyRevalidationSettings>(nameof(Views.Remote.ViewElectronicKeyRevalidationSettings));
         }
 
         public void ShowKeySyncTimeCard()
         {
-            Views.Keys.ViewElectronicKeySyncTimeCard viewElectronicKeySyncTimeCardDialog = ViewManager.ShowViewDialog<Views.Keys.ViewElectronicKeySyncTimeCard>();
+            Views.Keys.ViewElectronicKeySyncTimeCard viewElectronicKeySyncTimeCardDialog = ViewManager.ShowViewDialog<Views.Keys.ViewElectronicKeySyncTimeCard>(nameof(Views.Keys.ViewElectronicKeySyncTimeCard));
         }
 
         public void ShowSwitchAuditTrailCard()
@@ -161,13 +161,13 @@ namespace ElvoTor.Actions
             }
 
             ParameterManager.AddParameter(setupSwitchKeyAuditTrailParameter);
-            Views.AuditTrail.ViewSwitchKeyAuditTrail viewSwitchKeyAuditTrail = ViewManager.ShowViewDialog<Views.AuditTrail.ViewSwitchKeyAuditTrail>();
+            Views.AuditTrail.ViewSwitchKeyAuditTrail viewSwitchKeyAuditTrail = ViewManager.ShowViewDialog<Views.AuditTrail.ViewSwitchKeyAuditTrail>(nameof(Views.AuditTrail.ViewSwitchKeyAuditTrail));
         }
         public void ShowEventLogsCard(DataModel.ElectronicKey electronicKey)
         {
             Parameters.Events.ShowEventLogsParameter showEventLogsParameter = new Parameters.Events.ShowEventLogsParameter(electronicKey);
             ParameterManager.AddParameter(showEventLogsParameter);
-            Views.Events.ViewEventLogs viewEventLogs = ViewManager.ShowViewDialog<Views.Events.ViewEventLogs>();
+            Views.Events.ViewEventLogs viewEventLogs = ViewManager.ShowViewDialog<Views.Events.ViewEventLogs>(nameof(Views.Events.ViewEventLogs));
         }
         public void RemoveDynamicAccesses(DataModel.ElectronicKey electronicKey)
         {
@@ -369,7 +369,7 @@ namespace ElvoTor.Actions
         public void ShowKeyAccessCylinderListReport(DataModel.ElectronicKey electronicKey)
         {
             ParameterManager.AddParameter(new Parameters.Reports.SetupReportOptionsParameter(electronicKey));
-            Views.Reports.ViewSelectReportOptions viewSelectReportOptions = ViewManager.ShowViewDialog<Views.Reports.ViewSelectReportOptions>();
+            Views.Reports.ViewSelectReportOptions viewSelectReportOptions = ViewManager.ShowViewDialog<Views.Reports.ViewSelectReportOptions>(nameof(Views.Reports.ViewSelectReportOptions));
 
             // If the options dialog leaves no ReportOptionsParameter, it was cancelled and no
             // report is generated.

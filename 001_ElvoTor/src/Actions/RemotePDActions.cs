@@ -32,12 +32,12 @@ namespace ElvoTor.Actions
 
         public void ShowCard()
         {
-            ViewManager.ShowViewDialog<ViewRemotePDCard>();
+            ViewManager.ShowViewDialog<ViewRemotePDCard>(nameof(ViewRemotePDCard));
         }
 
         public void ShowContextMenu()
         {
-            ViewManager.ShowViewDialog<ViewContextMenuRemotePD>();
+            ViewManager.ShowViewDialog<ViewContextMenuRemotePD>(nameof(ViewContextMenuRemotePD));
         }
 
         /// <summary>
