@@ -26,8 +26,6 @@ using ElvoTor.Utils;
 using ElvoTor.Utils.Commands;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.ViewModels.Bases;
-using ElvoTor.Windows;
-using ElvoTor.Windows.Dialog;
 using System;
 using System.Linq;
 using System.Windows.Threading;

@@ -1,11 +1,8 @@
-using Caldefen.Common;
 using ElvoTor.Actions;
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.Commands;
 using ElvoTor.Context;
-using ElvoTor.Extensions;
 using ElvoTor.Messages.Columns;
-using ElvoTor.MessagingSystem.Messages.Systems;
 using ElvoTor.UIModel.Columns;
 using ElvoTor.Utils;
 using ElvoTor.Utils.Commands;

@@ -2,29 +2,15 @@ using ElvoTor.UIModel;
 using ElvoTor.Utils;
 using System;
 using ElvoTor.Context;
-using ElvoTor.Data;
 using System.Windows;
 using System.Windows.Input;
-using static ElvoTor.UIModel.DynamicUIMenuTitle;
-using Telerik.Windows.Controls.RibbonView;
-using Telerik.Windows.Data;
 using Dapper;
-using ElvoTor.Languages;
 using ElvoTor.Utils.Commands;
-using Telerik.Windows.Controls.GridView;
 using ElvoTor.Fragments;
 using ElvoTor.UIModel.Columns;
-using ElvoTor.Windows;
-using ElvoTor.Common;
-using static Telerik.Data.Core.ColumnIndex;
-using static ElvoTor.ProgramData.ViewModel.ManageKeysViewModel;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Commands;
-using Caldefen.Common;
-using ElvoTor.MessagingSystem.Messages.Systems;
-using ElvoTor.Extensions;
 using ElvoTor.Actions;
-using static ElvoTor.UIModel.DynamicUILibraryTitle;
 
 namespace ElvoTor.ViewModels.Bases
 {
