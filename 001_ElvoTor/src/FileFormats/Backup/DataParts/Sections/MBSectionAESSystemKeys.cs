@@ -1,17 +1,13 @@
 using ElvoTor.CLIQApi.Parts.DataModel.Entities;
 using ElvoTor.DataModel;
 using ElvoTor.FileFormats.Backup.DataParts.Base;
-using ElvoTor.Model;
-using ElvoTor.OCL.ModelViewTransceiver;
 using ElvoTor.Transceivers.Interfaces;
-using ElvoTor.UtilsLib.Misc;
 using ElvoTor.Utils.Security;
 using System;
 using System.Collections.Generic;
 using System.Security;
 using System.Xml.Serialization;
 using ElvoTor.Utils.DependencyInjection;
-using A = ElvoTor.FileFormats.Backup.DataParts.MBXmlNamespaceProvider;
 
 namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 {
