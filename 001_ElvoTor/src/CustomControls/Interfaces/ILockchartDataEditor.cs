@@ -1,5 +1,4 @@
 using ElvoTor.DataModel.SubModel.Cylinders;
-using ElvoTor.DataModel.SubModel.Keys;
 using ElvoTor.Types.Lockchart;
 using System;
 using System.Collections.ObjectModel;

@@ -1,7 +1,5 @@
 using ElvoTor.DataModel.SubModel.Accesses;
 using ElvoTor.DataModel.SubModel.Cylinders;
-using ElvoTor.DataModel.SubModel.Keys;
-using ElvoTor.Managers.Lockchart.DataModel;
 using ElvoTor.Types.Jobs;
 using System;
 using System.Collections.ObjectModel;

@@ -1,6 +1,4 @@
 using ElvoTor.DataModel.Lists.CylinderList;
-using ElvoTor.DataModel.Lists.FullCylinderList;
-using ElvoTor.Styles.StyleProperties.CylinderView;
 using ElvoTor.Types.Cylinders;
 using System;
 using System.Globalization;

@@ -1,5 +1,4 @@
 using ElvoTor.DataModel.Lists.CylinderList;
-using ElvoTor.DataModel.Lists.FullCylinderList;
 using ElvoTor.Managers.Languages.Interfaces;
 using ElvoTor.Types.Cylinders;
 using ElvoTor.Utils.DependencyInjection;

@@ -1,4 +1,3 @@
-using ElvoTor.Styles.StyleProperties.CylinderView;
 using ElvoTor.Types.Cylinders;
 using System;
 using System.Globalization;

@@ -4,7 +4,6 @@ using ElvoTor.Managers.Fragments.Interfaces;
 using ElvoTor.Managers.Views.Interfaces;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Types.Fragments;
-using ElvoTor.Types.Views;
 using ElvoTor.UIModel.Columns;
 using ElvoTor.Utils.DependencyInjection;
 using System;

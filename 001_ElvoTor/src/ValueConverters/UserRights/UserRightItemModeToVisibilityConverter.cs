@@ -3,7 +3,6 @@ using System.Windows.Data;
 using System.Globalization;
 using System.Windows;
 using ElvoTor.Types.UserRights;
-using ElvoTor.Utils.StringHelper;
 using ElvoTor.DataModel;
 
 namespace ElvoTor.ValueConverters.UserRights

@@ -2,7 +2,6 @@ using ElvoTor.Managers.ViewModels.Interfaces;
 using ElvoTor.Managers.Views.Interfaces;
 using ElvoTor.Types.AuditTrail;
 using ElvoTor.Utils;
-using ElvoTor.Utils.AuditTrail;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.ViewModels.Views.AuditTrail;
 using System.Windows;

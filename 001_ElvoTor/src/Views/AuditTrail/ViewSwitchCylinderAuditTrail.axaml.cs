@@ -1,7 +1,6 @@
 using ElvoTor.Managers.ViewModels.Interfaces;
 using ElvoTor.Types.AuditTrail;
 using ElvoTor.Utils;
-using ElvoTor.Utils.AuditTrail;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.ViewModels.Views.AuditTrail;
 

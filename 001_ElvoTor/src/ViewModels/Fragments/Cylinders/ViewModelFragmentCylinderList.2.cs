@@ -1,4 +1,3 @@
-using ElvoTor.Applications;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.Interfaces;
 using ElvoTor.DataModel.Lists.CylinderList;
@@ -10,7 +9,6 @@ using ElvoTor.Types.Lockchart;
 using ElvoTor.Types.Systems;
 using ElvoTor.Utils;
 using ElvoTor.Utils.DependencyInjection;
-using ElvoTor.Utils.Interfaces;
 using ElvoTor.ViewModels.Bases;
 using ElvoTor.ViewModels.Fragments.Keys;
 using ElvoTor.Views;

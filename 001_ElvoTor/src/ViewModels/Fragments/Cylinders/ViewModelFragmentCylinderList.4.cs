@@ -1,7 +1,6 @@
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.Context;
 using ElvoTor.DataModel.Lists.CylinderList;
-using ElvoTor.DataModel.Systems;
 using ElvoTor.Managers;
 using ElvoTor.Managers.MessageDialogs;
 using ElvoTor.Managers.MessageDialogs.Types;

@@ -1,18 +1,15 @@
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.Commands;
 using ElvoTor.Context;
-using ElvoTor.Helpers;
 using ElvoTor.Parameters.HandOutIn;
 using ElvoTor.Types.UserRights;
 using ElvoTor.Types.HandOutIn;
 using ElvoTor.Utils;
 using ElvoTor.Utils.Commands;
-using ElvoTor.Utils.Interfaces;
 using ElvoTor.Utils.MemoryManagement;
 using ElvoTor.ViewModels.Bases;
 using ElvoTor.Utils.DependencyInjection;
 using System.Windows.Input;
-using ElvoTor.Reporting;
 
 namespace ElvoTor.ViewModels.Fragments.HandInOut
 {

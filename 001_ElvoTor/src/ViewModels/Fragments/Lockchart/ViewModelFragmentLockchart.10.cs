@@ -1,6 +1,5 @@
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.DataModel.Lists.KeyList;
-using ElvoTor.DataModel.Systems;
 using Telerik.Reporting;
 using ElvoTor.Types.Keys;
 using ElvoTor.UIModel.ViewProgressTasks;

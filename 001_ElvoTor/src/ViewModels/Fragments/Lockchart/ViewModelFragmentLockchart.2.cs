@@ -11,7 +11,6 @@ using System.Collections.ObjectModel;
 using ElvoTor.CustomControls.Interfaces;
 using ElvoTor.Messages.List;
 using System.Collections.Generic;
-using ElvoTor.Extensions;
 using ElvoTor.Utils.Search;
 
 namespace ElvoTor.ViewModels.Fragments.Lockchart

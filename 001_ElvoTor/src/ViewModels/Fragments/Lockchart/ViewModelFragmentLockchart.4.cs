@@ -11,19 +11,15 @@ using ElvoTor.Managers.MessageDialogs.Types;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Themes.Utils;
 using ElvoTor.Types;
-using ElvoTor.Types.Devices;
 using ElvoTor.Types.Lists;
 using ElvoTor.UIModel.ViewProgressTasks;
-using ElvoTor.Resources.Languages;
 using ElvoTor.Utils;
 using ElvoTor.Utils.Commands;
-using ElvoTor.Utils.Helpers;
 using System.Windows.Input;
 
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.ViewModels.Bases;
 using System;
-using ElvoTor.Utils.Windows;
 
 namespace ElvoTor.ViewModels.Fragments.Lockchart
 {

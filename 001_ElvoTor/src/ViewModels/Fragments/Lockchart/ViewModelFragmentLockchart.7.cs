@@ -1,6 +1,5 @@
 using ElvoTor.Context;
 using ElvoTor.DataModel;
-using ElvoTor.DataModel.Keys;
 using ElvoTor.DataModel.Lists.CylinderList;
 using ElvoTor.DataModel.Lists.KeyList;
 using ElvoTor.Messages.Jobs;
@@ -13,7 +12,6 @@ using ElvoTor.Utils;
 using ElvoTor.Utils.Cylinders;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.ViewModels.Bases;
-using ElvoTor.ViewModels.Helpers;
 using System;
 using System.Threading.Tasks;
 using System.Windows;

@@ -7,7 +7,6 @@ using ElvoTor.Types.Keys;
 using ElvoTor.Types.Lists;
 using ElvoTor.Types.Lockchart;
 using ElvoTor.Utils.DependencyInjection;
-using ElvoTor.Utils.Extensions;
 using ElvoTor.ViewModels.Bases;
 using Newtonsoft.Json;
 using System;

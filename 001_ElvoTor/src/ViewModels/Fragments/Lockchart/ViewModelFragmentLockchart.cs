@@ -19,7 +19,6 @@ using Telerik.Reporting.Processing;
 using Image = System.Windows.Controls.Image;
 using ElvoTor.DataModel.Lists;
 using ElvoTor.CustomControls.Lockchart;
-using ElvoTor.Helpers;
 using System.Windows;
 using ElvoTor.CustomControls.Interfaces;
 using System.Collections.ObjectModel;

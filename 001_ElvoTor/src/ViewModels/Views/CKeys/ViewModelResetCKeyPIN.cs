@@ -1,6 +1,5 @@
 using ElvoTor.Context;
 using ElvoTor.DataModel;
-using ElvoTor.Managers.LanguageManagement;
 using ElvoTor.Managers.Logs;
 using ElvoTor.Managers.Messages;
 using ElvoTor.Managers.Parameters;

@@ -1,5 +1,4 @@
 using ElvoTor.Context;
-using ElvoTor.Managers.LanguageManagement;
 using ElvoTor.Managers.Logs;
 using ElvoTor.Managers.Messages;
 using ElvoTor.Managers.Parameters;

@@ -7,7 +7,6 @@ using ElvoTor.Parameters.Jobs;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Types.Jobs;
 using ElvoTor.Types.Lockchart;
-using ElvoTor.Types.Parameters;
 using ElvoTor.Utils.Commands;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.ViewModels.Bases;

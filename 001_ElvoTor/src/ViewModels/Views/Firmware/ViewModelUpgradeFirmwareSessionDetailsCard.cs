@@ -6,7 +6,6 @@ using ElvoTor.Commands;
 using ElvoTor.Context;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.CylinderFirmwareUpgrade;
-using ElvoTor.Managers.Notifications.MessageDialog;
 using ElvoTor.Parameters.Firmwares;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.UIModel.Columns;

@@ -4,7 +4,6 @@ using System.Windows.Input;
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.Commands;
 using ElvoTor.Context;
-using ElvoTor.Managers.Notifications.MessageDialog;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.UIModel.Columns;
 using ElvoTor.Utils.Commands;

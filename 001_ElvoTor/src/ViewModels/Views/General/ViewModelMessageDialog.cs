@@ -1,4 +1,3 @@
-using ElvoTor.Base;
 using ElvoTor.Managers.MessageDialogs;
 using ElvoTor.Managers.MessageDialogs.DataModel;
 using ElvoTor.Managers.MessageDialogs.Parameters;

@@ -1,4 +1,3 @@
-using ElvoTor.Base;
 using ElvoTor.Managers.Messages;
 using ElvoTor.Managers.Parameters;
 using ElvoTor.Managers.Views;

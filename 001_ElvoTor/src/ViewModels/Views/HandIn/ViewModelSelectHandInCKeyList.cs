@@ -1,6 +1,5 @@
 using ElvoTor.Context;
 using ElvoTor.DataModel;
-using ElvoTor.Managers.Messaging;
 using ElvoTor.Managers.Views.Commands.CommandsParameters;
 using ElvoTor.Messages.HandIns;
 using ElvoTor.Parameters.HandOutIn;

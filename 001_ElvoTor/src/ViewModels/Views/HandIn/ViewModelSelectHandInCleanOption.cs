@@ -1,4 +1,3 @@
-using ElvoTor.Managers.Messaging;
 using ElvoTor.Managers.Views.Commands.CommandsParameters;
 using ElvoTor.Utils.Commands;
 using System.Windows.Input;

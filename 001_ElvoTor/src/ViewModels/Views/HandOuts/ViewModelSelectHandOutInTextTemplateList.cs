@@ -5,7 +5,6 @@ using System.Windows.Input;
 using ElvoTor.Context;
 using ElvoTor.DataModel;
 using ElvoTor.Managers;
-using ElvoTor.Managers.Configuration;
 using ElvoTor.Managers.Views.Commands.CommandsParameters;
 using ElvoTor.Messages.HandOuts;
 using ElvoTor.Parameters.HandOutInTextTemplates;

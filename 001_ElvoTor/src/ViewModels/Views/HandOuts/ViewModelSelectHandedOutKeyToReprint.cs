@@ -5,7 +5,6 @@ using ElvoTor.Context;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.Lists.KeysInPossessionList;
 using ElvoTor.Managers;
-using ElvoTor.Managers.Configuration;
 using ElvoTor.Managers.Views.Commands.CommandsParameters;
 using ElvoTor.Parameters.Cards;
 using ElvoTor.Parameters.HandOutIn;

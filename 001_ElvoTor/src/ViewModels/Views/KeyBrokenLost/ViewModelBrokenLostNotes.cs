@@ -1,9 +1,7 @@
 #region |  Using  |
 
 using ElvoTor.Managers.Views.Commands.CommandsParameters;
-using ElvoTor.Types.Views;
 using ElvoTor.Utils.Commands;
-using ElvoTor.Utils.Controls.Packets;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.ViewModels.Bases;
 using ElvoTor.Parameters.KeyBrokenLost;

@@ -2,9 +2,7 @@
 
 using ElvoTor.Managers.Views.Commands.CommandsParameters;
 using ElvoTor.Parameters.KeyBrokenLost;
-using ElvoTor.Types.Views;
 using ElvoTor.Utils.Commands;
-using ElvoTor.Utils.Controls.Packets;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Utils.Persons;
 using ElvoTor.ViewModels.Bases;

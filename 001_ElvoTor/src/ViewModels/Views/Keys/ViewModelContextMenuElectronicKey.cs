@@ -10,7 +10,6 @@ using ElvoTor.Context;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.Lists.KeyList;
 using ElvoTor.DataModel.SubModel.Person;
-using ElvoTor.Languages;
 using ElvoTor.Managers;
 using ElvoTor.Managers.Fragments.Interfaces;
 using ElvoTor.Managers.Reports.Interfaces;

@@ -5,7 +5,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 
 using ElvoTor.Utils.Commands;
-using ElvoTor.Resources;
 using ElvoTor.ViewModels.Bases;
 using ElvoTor.Managers.Views.Commands.CommandsParameters;
 using ElvoTor.DataModel.Lists.CylinderList;

@@ -5,7 +5,6 @@ using ElvoTor.Parameters.Lockchart;
 using ElvoTor.Types.Lockchart;
 using ElvoTor.Utils.Commands;
 using ElvoTor.ViewModels.Bases;
-using ElvoTor.ViewModels.Helpers;
 
 namespace ElvoTor.ViewModels.Views.Lockchart
 {

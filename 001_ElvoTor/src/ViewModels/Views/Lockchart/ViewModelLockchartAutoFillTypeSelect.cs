@@ -11,7 +11,6 @@ using ElvoTor.Types.Keys;
 using ElvoTor.Utils.Commands;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.ViewModels.Bases;
-using ElvoTor.ViewModels.Helpers;
 using ElvoTor.Views.Lockchart;
 
 namespace ElvoTor.ViewModels.Views.Lockchart

@@ -6,7 +6,6 @@ using Telerik.Windows.Controls;
 using ElvoTor.ViewModels.Bases;
 using ElvoTor.Managers;
 using ElvoTor.Managers.Views.Commands.CommandsParameters;
-using ElvoTor.Managers.Wpf;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.Parameters.Authentication;
@@ -17,7 +16,6 @@ using ElvoTor.Utils.Commands;
 using ElvoTor.Transceivers.Interfaces;
 using ElvoTor.Utils.Security;
 using ElvoTor.Context;
-using ElvoTor.Managers.Views.Commands.Commands;
 
 
 namespace ElvoTor.ViewModels.Views.PIN

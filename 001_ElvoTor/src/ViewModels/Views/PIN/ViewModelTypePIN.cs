@@ -5,7 +5,6 @@ using Telerik.Windows.Controls;
 using ElvoTor.ViewModels.Bases;
 using ElvoTor.Managers.Views.Commands.CommandsParameters;
 using ElvoTor.Parameters.Authentication;
-using ElvoTor.Managers.Views.Commands.Commands;
 using ElvoTor.Utils.Commands;
 using ElvoTor.Utils.Security;
 using ElvoTor.Context;

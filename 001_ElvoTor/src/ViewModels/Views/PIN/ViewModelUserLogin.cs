@@ -10,7 +10,6 @@ using ElvoTor.Utils;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Managers;
-using ElvoTor.Managers.Wpf;
 using ElvoTor.Utils.Commands;
 using ElvoTor.Utils.Security;
 using ElvoTor.Transceivers.Interfaces;

@@ -1,6 +1,4 @@
 using ElvoTor.Actions.Interfaces;
-using ElvoTor.CrossCutting;
-using ElvoTor.CrossCutting.Language;
 using ElvoTor.DataModel;
 using ElvoTor.Managers.Parameters.Interfaces;
 using ElvoTor.Managers.Views.Commands.CommandsParameters;

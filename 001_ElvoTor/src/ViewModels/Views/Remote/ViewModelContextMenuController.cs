@@ -1,10 +1,6 @@
 using System.Runtime.CompilerServices;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.Lists.RemoteList;
-using ElvoTor.ViewModels.Cards.Interfaces;
-using ElvoTor.ViewModels.COs.Interfaces;
-using ElvoTor.ViewModels.Tools;
-using ElvoTor.ViewModels.Views.Interfaces;
 using System.Windows.Input;
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.Utils.DependencyInjection;

@@ -14,8 +14,6 @@ using ElvoTor.RestUtils;
 using ElvoTor.Types.RemotePDs;
 using ElvoTor.Utils.Commands;
 using ElvoTor.Utils.DependencyInjection;
-using ElvoTor.ViewModels.Cards.Interfaces;
-using ElvoTor.ViewModels.Views.Interfaces;
 using ElvoTor.Managers.Views.Commands;
 using System.Windows.Input;
 

@@ -1,4 +1,3 @@
-using ElvoTor.Controller;
 using ElvoTor.Parameters;
 using ElvoTor.Parameters.Export;
 using ElvoTor.Utils.Commands;

@@ -4,7 +4,6 @@ using ElvoTor.Commands;
 using ElvoTor.Context;
 using ElvoTor.DataModel;
 using ElvoTor.Managers.Parameters;
-using ElvoTor.Managers.Parameters.ParameterClass;
 using ElvoTor.Managers.Views.Commands.CommandsParameters;
 using ElvoTor.Parameters.ContextMenu;
 using ElvoTor.Parameters.Users;

@@ -2,7 +2,6 @@ using System.Windows.Input;
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.Context;
 using ElvoTor.DataModel;
-using ElvoTor.Managers.TypedManagers.Users;
 using ElvoTor.Managers.Views.Commands.CommandsParameters;
 using ElvoTor.Parameters.Users;
 using ElvoTor.Utils.Commands;
