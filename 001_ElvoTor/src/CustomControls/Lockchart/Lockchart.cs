@@ -1998,7 +1998,7 @@ namespace ElvoTor.CustomControls.Lockchart
 		/// path is empty, or a one-level "A.B" path. Only string results are measured unless a
 		/// converter produces the text.
 		/// </summary>
-		private static float CalcMaxTextWidth(RadGridView dataGrid, ColumnsInformation fieldInfo, GridViewColumn column)
+		private static float CalcMaxTextWidth(RadGridView dataGrid, ColumnsInformation fieldInfo, Telerik.Windows.Controls.GridViewColumn column)
 		{
 			StringMeasurer measurer = new StringMeasurer();
 

@@ -3,6 +3,7 @@ using ElvoTor.Managers.Messages.Interfaces;
 using ElvoTor.Managers.ViewModels.Interfaces;
 using ElvoTor.Messages.Columns;
 using ElvoTor.UIModel.Columns;
+using ElvoTor.UIModel.Columns.DragDropManager;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.ViewModels.Views.Columns;
 using System;

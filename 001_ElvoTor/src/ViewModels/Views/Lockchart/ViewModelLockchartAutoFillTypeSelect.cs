@@ -2,7 +2,6 @@ using System.Collections.ObjectModel;
 using System.Windows.Input;
 
 using ElvoTor.Context;
-using ElvoTor.DataModel.Cylinder;
 using ElvoTor.DataModel.Lists.KeyList;
 using ElvoTor.Managers.Views.Commands.CommandsParameters;
 using ElvoTor.Parameters.Lockchart;
