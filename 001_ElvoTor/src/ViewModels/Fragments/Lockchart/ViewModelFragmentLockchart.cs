@@ -25,7 +25,6 @@ using System.Collections.ObjectModel;
 using System.Xml.Serialization;
 using Telerik.Windows.Controls.Navigation;
 using System.Linq;
-using TaskStatus = ElvoTor.Types.Jobs.TaskStatus;
 using ElvoTor.DataModel.Lists.KeyList;
 using ElvoTor.DataModel.Lists.CylinderList;
 using ElvoTor.Messages.Jobs;
