@@ -429,21 +429,21 @@ namespace ElvoTor.ViewModels.Bases
             bool importsResult=systemsActions.ImportSystemExtension();
             // Only the detector that belongs to the fragment now shown in the main slot is
             // resumed; the other paused ones stay paused until their own screens resume them.
-            FragmentSlot fs = ServiceLocator.Current.GetService<IFragmentManager>().GetSlot("MainFragmentSlot");
+            FragmentSlot fs = ServiceLocator.Current.GetService<IFragmentManager>().GetSlot("Main");
             // If the slot or its fragment is missing, nothing is resumed.
             if (fs != null)
             {
                 if (fs.CurrentFragment != null)
                 {
-                    if (ServiceLocator.Current.GetService<IFragmentManager>().GetSlot("MainFragmentSlot").CurrentFragment.FragmentType == FragmentType.Lockchart)
+                    if (ServiceLocator.Current.GetService<IFragmentManager>().GetSlot("Main").CurrentFragment.FragmentType == FragmentType.Lockchart)
                     {
                         MessageManager.Process<ResumeLockchartKeyDetectorRequestMessage>(new ResumeLockchartKeyDetectorRequestMessage());
                     }
-                    if (ServiceLocator.Current.GetService<IFragmentManager>().GetSlot("MainFragmentSlot").CurrentFragment.FragmentType == FragmentType.KeyList)
+                    if (ServiceLocator.Current.GetService<IFragmentManager>().GetSlot("Main").CurrentFragment.FragmentType == FragmentType.KeyList)
                     {
                         MessageManager.Process<ResumeKeyListKeyDetectorRequestMessage>(new ResumeKeyListKeyDetectorRequestMessage());
                     }
-                    if (ServiceLocator.Current.GetService<IFragmentManager>().GetSlot("MainFragmentSlot").CurrentFragment.FragmentType == FragmentType.RemoteList)
+                    if (ServiceLocator.Current.GetService<IFragmentManager>().GetSlot("Main").CurrentFragment.FragmentType == FragmentType.RemoteList)
                     {
                         MessageManager.Process<ResumeConnectionStatusTimerRequestMessage>(new ResumeConnectionStatusTimerRequestMessage());
                     }
