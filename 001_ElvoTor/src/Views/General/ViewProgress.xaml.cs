@@ -11,6 +11,8 @@ namespace ElvoTor.Views.General
         {
             InitializeComponent();
             this.DataContext = ServiceLocator.Current.GetService<IViewModelManager>().CreateViewModel<ViewModelProgress>();
+            // The task of the progress view starts once the view is loaded.
+            this.Loaded += (sender, e) => ((ViewModelProgress)this.DataContext).LoadedCommand.Execute(null);
         }
 
         public override void Dispose()
