@@ -1,6 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Input;
+using ElvoTor.ViewModels.Bases;
 
 namespace ElvoTor.CustomControls.Windows
 {
@@ -10,6 +11,18 @@ namespace ElvoTor.CustomControls.Windows
     /// </summary>
     public class MoveableWindow : Window, IMoveableWindow
     {
+        public MoveableWindow()
+        {
+            // The view model gets its window, which its window commands act on.
+            DataContextChanged += (sender, e) =>
+            {
+                if (e.NewValue is ViewModelBase viewModel)
+                {
+                    viewModel.Window = this;
+                }
+            };
+        }
+
         protected override void OnMouseLeftButtonDown(MouseButtonEventArgs e)
         {
             base.OnMouseLeftButtonDown(e);
