@@ -39,18 +39,69 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
     {
         #region Methods
 
+        public override void DeferredConstructor()
+        {
+            InitializeCommands();
+            InitializeTimers();
+            SubscribeToMessages();
+        }
+
+        public override void Dispose()
+        {
+            UnsubscribeFromMessages();
+            base.Dispose();
+        }
+
+        private void SubscribeToMessages()
+        {
+            MessageManager.Subscribe<RefreshListLockchartMessage>(OnRefreshListMessage, false);
+            MessageManager.Subscribe<ColumnsChangedMessage>(OnColumnsChanged, false);
+            MessageManager.Subscribe<KeyScannedLockchartMessage>(OnUpdateKeyForLockchart, false);
+            MessageManager.Subscribe<RefreshLockchartRequestMessage>(OnRefreshLockchartMessage, false);
+            MessageManager.Subscribe<FocusToLockchartRequestMessage>(OnFocusToLockchartRequest, false);
+            MessageManager.Subscribe<RefreshCylinderListLockchartMessage>(OnRefreshCylinderListForLockchartMesage, false);
+            MessageManager.Subscribe<KeyLineCreatedMessage>(OnKeyLineCreated, false);
+            MessageManager.Subscribe<KeyLineDeletedMessage>(OnKeyLineDeleted, false);
+            MessageManager.Subscribe<KeyLineUpdatedMessage>(OnKeyLineUpdated, false);
+            MessageManager.Subscribe<KeyGroupUpdatedMessage>(OnKeyGroupUpdated, false);
+            MessageManager.Subscribe<ElectronicKeyUpdatedMessage>(OnElectronicKeyUpdated, false);
+            MessageManager.Subscribe<MechanicalKeyDeletedMessage>(OnMechanicalKeyDeleted, false);
+            MessageManager.Subscribe<MechanicalKeyCreatedMessage>(OnMechanicalKeyCreated, false);
+            MessageManager.Subscribe<MechanicalKeyUpdatedMessage>(OnMechanicalKeyUpdated, false);
+            MessageManager.Subscribe<MechanicalKeyUpdatedForLockchartMessage>(OnMechanicalKeyUpdatedForLockchart, false);
+            MessageManager.Subscribe<MultipleMechanicalKeyCreatedMessage>(OnMultipleMechanicalKeyCreated, false);
+            MessageManager.Subscribe<CylinderUpdatedMessage>(OnCylinderUpdated, false);
+            MessageManager.Subscribe<CylinderCreatedMessage>(OnCylinderCreated, false);
+            MessageManager.Subscribe<CylinderDeletedMessage>(OnCylinderDeleted, false);
+            MessageManager.Subscribe<MultipleCylinderCreatedMessage>(OnMultipleCylinderCreated, false);
+            MessageManager.Subscribe<CylinderGroupCreatedMessage>(OnCylinderGroupCreated, false);
+            MessageManager.Subscribe<CylinderUpdatedForLockchartMessage>(OnCylinderUpdatedForLockchart, false);
+            MessageManager.Subscribe<CylinderGroupDeletedMessage>(OnCylinderGroupDeleted, false);
+            MessageManager.Subscribe<CylinderGroupUpdatedMessage>(OnCylinderGroupUpdated, false);
+            MessageManager.Subscribe<MainWindowSizeChangedMessage>(LockchartManager_MainWindowSizeChanged, false);
+            MessageManager.Subscribe<DynamicKeyJobElementStatusChangedMessage>(OnDynamicKeyJobElementStatusChanged, false);
+            MessageManager.Subscribe<PauseLockchartKeyDetectorRequestMessage>(OnPauseLockchartKeyDetectorRequest, false);
+            MessageManager.Subscribe<ResumeLockchartKeyDetectorRequestMessage>(OnResumeLockchartKeyDetectorRequest, false);
+            MessageManager.Subscribe<KeyDetectedInKeyListMessage>(OnKeyDetectedInKeyList, false);
+            MessageManager.Subscribe<RefreshJobNotificationsMessage>(LockchartManager_JobNotificationChanged, false);
+            MessageManager.Subscribe<CylinderMovedInListMessage>(OnMovedInList, false);
+            MessageManager.Subscribe<KeyGroupMovedInListMessage>(OnMovedInList, false);
+            MessageManager.Subscribe<ProgrammingKeyMessage>(OnProgrammingKey, false);
+            MessageManager.Subscribe<ReportRangeChangedMessage>(OnReportRangeChangedMessage, false);
+        }
+
         /// <summary>
         /// Each Unsubscribe here pairs with a subscription using the same handler. A handler left
         /// out of this list keeps receiving messages after listening is stopped.
         /// </summary>
         private void UnsubscribeFromMessages()
         {
-            MessageManager.Unsubscribe<RefreshListLockchartMessage>(ce8e9e296bebb5165fcd1a0a9089063a4);
-            MessageManager.Unsubscribe<ColumnsChangedMessage>(c066d2a95712232bef27acfdc1fd29ac2);
-            MessageManager.Unsubscribe<KeyScannedLockchartMessage>(c073afa5e4a88606330c85cdd56eb9228);
-            MessageManager.Unsubscribe<RefreshLockchartRequestMessage>(cdab11004f79c0d9f9c0bfcab2bf068ab);
-            MessageManager.Unsubscribe<FocusToLockchartRequestMessage>(ceda8bb0d1445592e4c0e73f76760ee44);
-            MessageManager.Unsubscribe<RefreshCylinderListLockchartMessage>(ca8847cb7af6fea9c659e8085672be96f);
+            MessageManager.Unsubscribe<RefreshListLockchartMessage>(OnRefreshListMessage);
+            MessageManager.Unsubscribe<ColumnsChangedMessage>(OnColumnsChanged);
+            MessageManager.Unsubscribe<KeyScannedLockchartMessage>(OnUpdateKeyForLockchart);
+            MessageManager.Unsubscribe<RefreshLockchartRequestMessage>(OnRefreshLockchartMessage);
+            MessageManager.Unsubscribe<FocusToLockchartRequestMessage>(OnFocusToLockchartRequest);
+            MessageManager.Unsubscribe<RefreshCylinderListLockchartMessage>(OnRefreshCylinderListForLockchartMesage);
             MessageManager.Unsubscribe<KeyLineCreatedMessage>(OnKeyLineCreated);
             MessageManager.Unsubscribe<KeyLineDeletedMessage>(OnKeyLineDeleted);
             MessageManager.Unsubscribe<KeyLineUpdatedMessage>(OnKeyLineUpdated);
@@ -61,24 +112,24 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
             MessageManager.Unsubscribe<MechanicalKeyUpdatedMessage>(OnMechanicalKeyUpdated);
             MessageManager.Unsubscribe<MechanicalKeyUpdatedForLockchartMessage>(OnMechanicalKeyUpdatedForLockchart);
             MessageManager.Unsubscribe<MultipleMechanicalKeyCreatedMessage>(OnMultipleMechanicalKeyCreated);
-            MessageManager.Unsubscribe<CylinderUpdatedMessage>(c0a1cacf4d32c9450e9977277d9f848ea);
-            MessageManager.Unsubscribe<CylinderCreatedMessage>(cc96e6e2b96ca48dadf317c287327be8e);
-            MessageManager.Unsubscribe<CylinderDeletedMessage>(c6f1fad925caed239c13915f5f8875413);
-            MessageManager.Unsubscribe<MultipleCylinderCreatedMessage>(c3a41df409a56efcf17cc058db2680264);
-            MessageManager.Unsubscribe<CylinderGroupCreatedMessage>(cdb0638307d818bf3c04f7f8883567500);
-            MessageManager.Unsubscribe<CylinderUpdatedForLockchartMessage>(cb5b9910faf3fd669c4ef6ccf0b86378f);
-            MessageManager.Unsubscribe<CylinderGroupDeletedMessage>(c10a37b53abc7ba3ce5cda5b504d55ece);
-            MessageManager.Unsubscribe<CylinderGroupUpdatedMessage>(cd3194db0dd9fe7a667d244d623bf42b8);
-            MessageManager.Unsubscribe<MainWindowSizeChangedMessage>(ccc803ed84a6883b2caf79c8f8f1a752e);
+            MessageManager.Unsubscribe<CylinderUpdatedMessage>(OnCylinderUpdated);
+            MessageManager.Unsubscribe<CylinderCreatedMessage>(OnCylinderCreated);
+            MessageManager.Unsubscribe<CylinderDeletedMessage>(OnCylinderDeleted);
+            MessageManager.Unsubscribe<MultipleCylinderCreatedMessage>(OnMultipleCylinderCreated);
+            MessageManager.Unsubscribe<CylinderGroupCreatedMessage>(OnCylinderGroupCreated);
+            MessageManager.Unsubscribe<CylinderUpdatedForLockchartMessage>(OnCylinderUpdatedForLockchart);
+            MessageManager.Unsubscribe<CylinderGroupDeletedMessage>(OnCylinderGroupDeleted);
+            MessageManager.Unsubscribe<CylinderGroupUpdatedMessage>(OnCylinderGroupUpdated);
+            MessageManager.Unsubscribe<MainWindowSizeChangedMessage>(LockchartManager_MainWindowSizeChanged);
             MessageManager.Unsubscribe<DynamicKeyJobElementStatusChangedMessage>(OnDynamicKeyJobElementStatusChanged);
             MessageManager.Unsubscribe<PauseLockchartKeyDetectorRequestMessage>(OnPauseLockchartKeyDetectorRequest);
             MessageManager.Unsubscribe<ResumeLockchartKeyDetectorRequestMessage>(OnResumeLockchartKeyDetectorRequest);
             MessageManager.Unsubscribe<KeyDetectedInKeyListMessage>(OnKeyDetectedInKeyList);
-            MessageManager.Unsubscribe<RefreshJobNotificationsMessage>(c4e5ed8f6147c1f66a4dd8426bdf3d494);
+            MessageManager.Unsubscribe<RefreshJobNotificationsMessage>(LockchartManager_JobNotificationChanged);
             MessageManager.Unsubscribe<CylinderMovedInListMessage>(OnMovedInList);
             MessageManager.Unsubscribe<KeyGroupMovedInListMessage>(OnMovedInList);
             MessageManager.Unsubscribe<ProgrammingKeyMessage>(OnProgrammingKey);
-            MessageManager.Unsubscribe<ReportRangeChangedMessage>(c20fd6878a0ad11c34cc23c90ad7e6a37);
+            MessageManager.Unsubscribe<ReportRangeChangedMessage>(OnReportRangeChangedMessage);
         }
 
         private void OnPauseLockchartKeyDetectorRequest(PauseLockchartKeyDetectorRequestMessage message)
@@ -114,7 +165,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
             // A RefreshListLockchartMessage without arguments asks for a general refresh. The
             // update handlers pass the ID and item type instead, so the refresh can target that
             // one entity.
-            this.ce8e9e296bebb5165fcd1a0a9089063a4(new RefreshListLockchartMessage());
+            this.OnRefreshListMessage(new RefreshListLockchartMessage());
 		}
 
         private void OnKeyLineDeleted(KeyLineDeletedMessage message)
@@ -126,7 +177,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
             // On deletions this call runs before the refresh, so its effect is in place when the
             // list is rebuilt.
             this.cede7164c0e43b874097c43ba07f2a82d(true);
-            this.ce8e9e296bebb5165fcd1a0a9089063a4(new RefreshListLockchartMessage());
+            this.OnRefreshListMessage(new RefreshListLockchartMessage());
 		}
 
         private void OnKeyLineUpdated(KeyLineUpdatedMessage message)
@@ -138,7 +189,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
 
             KeyListLockchartService.UpdateEntity(updatedKeyLine, KeyListItemType.KeyLine);
 
-            this.ce8e9e296bebb5165fcd1a0a9089063a4(new RefreshListLockchartMessage(updatedKeyLine.ID.ID, KeyListItemType.KeyLine, false, null));
+            this.OnRefreshListMessage(new RefreshListLockchartMessage(updatedKeyLine.ID.ID, KeyListItemType.KeyLine, false, null));
         }
 
         private void OnMechanicalKeyCreated(MechanicalKeyCreatedMessage message)
@@ -149,7 +200,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
             KeyListItemMechanicalKeyAdapter mechanicalKey = new KeyListItemMechanicalKeyAdapter(message.MechanicalKey);
 
             KeyListLockchartService.CreateMechanicalKey(mechanicalKey);
-            this.ce8e9e296bebb5165fcd1a0a9089063a4(new RefreshListLockchartMessage());
+            this.OnRefreshListMessage(new RefreshListLockchartMessage());
         }
 
         private void OnMechanicalKeyDeleted(MechanicalKeyDeletedMessage message)
@@ -160,7 +211,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
             KeyListLockchartService.DeleteMechanicalKey(message.MechanicalKey);
 
             this.cede7164c0e43b874097c43ba07f2a82d(true);
-            this.ce8e9e296bebb5165fcd1a0a9089063a4(new RefreshListLockchartMessage());
+            this.OnRefreshListMessage(new RefreshListLockchartMessage());
         }
 
         /// <summary>
@@ -181,7 +232,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
 
             KeyListItemMechanicalKeyAdapter mechanicalKey = new KeyListItemMechanicalKeyAdapter(message.MechanicalKey);
             KeyListLockchartService.UpdateEntity(mechanicalKey, KeyListItemType.MechanicalKey);
-            this.ce8e9e296bebb5165fcd1a0a9089063a4(new RefreshListLockchartMessage());
+            this.OnRefreshListMessage(new RefreshListLockchartMessage());
 
             // A second adapter is built for the selection call instead of reusing the one given to
             // UpdateEntity.
@@ -201,7 +252,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
             // The key line move runs after UpdateEntity, so the entity already carries its new
             // data when it is re-parented from the old key line to the new one.
             KeyListLockchartService.UpdateMechanicalKeyFromKeyLine(message.IDOldKeyLine, message.IDNewKeyLine);
-            this.ce8e9e296bebb5165fcd1a0a9089063a4(new RefreshListLockchartMessage());
+            this.OnRefreshListMessage(new RefreshListLockchartMessage());
         }
 
         private void OnMultipleMechanicalKeyCreated(MultipleMechanicalKeyCreatedMessage message)
@@ -214,7 +265,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
             // ArgumentOutOfRangeException before any refresh is sent.
             KeyListLockchartService.CreateMechanicalKey(new KeyListItemMechanicalKeyAdapter(message.MechanicalKeys[message.MechanicalKeys.Count - 1]));
 
-            this.ce8e9e296bebb5165fcd1a0a9089063a4(new RefreshListLockchartMessage());
+            this.OnRefreshListMessage(new RefreshListLockchartMessage());
         }
 
         /// <summary>
@@ -339,7 +390,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
 
             // The group is selected after the targeted refresh, so the selection refers to the
             // refreshed data.
-            this.ce8e9e296bebb5165fcd1a0a9089063a4(new RefreshListLockchartMessage(updatedKeyGroup.ID.ID, KeyListItemType.KeyGroup, false, null));
+            this.OnRefreshListMessage(new RefreshListLockchartMessage(updatedKeyGroup.ID.ID, KeyListItemType.KeyGroup, false, null));
 
             this.c81c32683b025b5a8808e46a6739e183a(updatedKeyGroup);
         }
@@ -359,7 +410,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
             // message and the selection below are processed.
             Task task = this.c608b26840641c7f21dae721a3b36ae93(true);
 
-            this.ce8e9e296bebb5165fcd1a0a9089063a4(new RefreshListLockchartMessage(updatedElectronicKey.ID.ID, KeyListItemType.ElectronicKey, false, null));
+            this.OnRefreshListMessage(new RefreshListLockchartMessage(updatedElectronicKey.ID.ID, KeyListItemType.ElectronicKey, false, null));
 
             this.c81c32683b025b5a8808e46a6739e183a(updatedElectronicKey);
 
