@@ -178,22 +178,22 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         /// </summary>
         private void InitializeCommands()
         {
-            OnSplitterMovedCommand = new RelayCommand(new Action<object>(OnOnSplitterMovedCommand), null);
-            ExpandLegendCommand = new RelayCommand(new Action<object>(OnExpandLegendCommand), null);
-            CollapseExpandLegendCommand = new RelayCommand(new Action<object>(OnCollapseExpandLegendCommand), null);
-            VerticalColumnsChangedCommand = new RelayCommand(new Action<object>(OnVerticalColumnsChangedCommand), null);
-            HorizontalColumnsChangedCommand = new RelayCommand(new Action<object>(OnHorizontalColumnsChangedCommand), null);
-            ShowSelectColumnsViewCommand = new RelayCommand(new Action<object>(OnShowSelectColumnsViewCommand), null);
-            FlipLockchartCommand = new RelayCommand(new Action<object>(OnFlipLockchartCommand), null);
-            ScanKeyCommand = new RelayCommand(new Action<object>(OnScanKeyCommand), null);
-            JobListCommand = new RelayCommand(new Action<object>(OnJobListCommand), null);
-            ShowReportCommand = new RelayCommand(new Action<object>(OnShowReportCommand), null);
-            AutoFillAccessesCommand = new RelayCommand(new Action<object>(OnAutoFillAccessesCommand), null);
-            KeyEditModeCommand = new RelayCommand(new Action<object>(OnKeyEditModeCommand), null);
-            CylinderEditModeCommand = new RelayCommand(new Action<object>(OnCylinderEditModeCommand), new Func<object, bool>(CanExecuteCylinderEditModeCommand));
-            OpenKeyCardCommand = new RelayCommand(new Action<object>(OnOpenKeyCardCommand), null);
-            OpenCylinderCardCommand = new RelayCommand(new Action<object>(OnOpenCylinderCardCommand), null);
-            ApplyDKChangesCommand = new RelayCommand(new Action<object>(OnApplyDKChangesCommand), new Func<object, bool>(CanExecuteApplyDKChangesCommand));
+            OnSplitterMovedCommand = new RelayCommand(new Action<object>(ExecuteSaveSplitters), null);
+            ExpandLegendCommand = new RelayCommand(new Action<object>(ExecuteExpandHeaderLegend), null);
+            CollapseExpandLegendCommand = new RelayCommand(new Action<object>(ExecuteCollapseHeaderLegend), null);
+            VerticalColumnsChangedCommand = new RelayCommand(new Action<object>(ExecuteUpdateVerticalColumns), null);
+            HorizontalColumnsChangedCommand = new RelayCommand(new Action<object>(ExecuteUpdateHorizontalColumns), null);
+            ShowSelectColumnsViewCommand = new RelayCommand(new Action<object>(ExecuteShowListSettings), null);
+            FlipLockchartCommand = new RelayCommand(new Action<object>(ExecuteFlip), null);
+            ScanKeyCommand = new RelayCommand(new Action<object>(ExecuteSelectKeyBeingEdited), null);
+            JobListCommand = new RelayCommand(new Action<object>(ExecuteShowJobList), null);
+            ShowReportCommand = new RelayCommand(new Action<object>(ExecuteShowReportSettings), null);
+            AutoFillAccessesCommand = new RelayCommand(new Action<object>(ExecuteAutoFill), null);
+            KeyEditModeCommand = new RelayCommand(new Action<object>(ExecuteEditKeys), null);
+            CylinderEditModeCommand = new RelayCommand(new Action<object>(ExecuteEditCylinders), new Func<object, bool>(CanExecuteWhenDataLoaded));
+            OpenKeyCardCommand = new RelayCommand(new Action<object>(ExecuteShowVerticalItemCard), null);
+            OpenCylinderCardCommand = new RelayCommand(new Action<object>(ExecuteShowHorizontalItemCard), null);
+            ApplyDKChangesCommand = new RelayCommand(new Action<object>(ExecuteProgramKey), new Func<object, bool>(CanExecuteApplyDKChangesCommand));
             OpenCloseKeyNodesCommand = new RelayCommand(new Action<object>(OnOpenCloseKeyNodesCommand), null);
             OpenKeyNodesCommand = new RelayCommand(new Action<object>(OnOpenKeyNodesCommand), null);
             CloseKeyNodesCommand = new RelayCommand(new Action<object>(OnCloseKeyNodesCommand), null);
@@ -202,9 +202,9 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
             CloseCylinderNodesCommand = new RelayCommand(new Action<object>(OnCloseCylinderNodesCommand), null);
             FixAccessesCommand = new RelayCommand(new Action<object>(OnFixAccessesCommand), null);
             ClearTextButtonCommand = new RelayCommand(new Action<object>(OnClearTextButtonCommand), null);
-            CollapseTopButtonsCommand = new RelayCommand(new Action<object>(OnCollapseTopButtonsCommand), null);
-            SetFilterCommand = new RelayCommand(new Action<object>(ExecuteSetFilterCommand), null);
-            ResetFilterCommand = new RelayCommand(new Action<object>(OnResetFilterCommand), null);
+            CollapseTopButtonsCommand = new RelayCommand(new Action<object>(ExecuteToggleTopButtons), null);
+            SetFilterCommand = new RelayCommand(new Action<object>(ExecuteFilter), null);
+            ResetFilterCommand = new RelayCommand(new Action<object>(ExecuteClearFilter), null);
         }
 
         /// <summary>
