@@ -37,6 +37,28 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
     public partial class ViewModelFragmentLockchart : ViewModelSearchableLockchart<KeyListItemAdapter,
         CylinderListItemAdapter>
     {
+        #region Fields
+
+        private bool c04f025c2b5c0da2e733d67500ae42c6f;
+        private bool c3e326557c0b51782f6246b1ad9124647;
+        private bool c3f14c395d148379940234738019ff5e9;
+        private bool c4823bef791bd402f22f03f392ac823cf;
+        private bool c83aab1b552e37346331b9de85c408b04;
+        private bool c9250cd9e5b7706751ffff5bc90cb5e69;
+        private bool c94d68907b029477cbd7596ef29c81da6;
+        private bool cab0884f1ef864e991d81eb9498659fed;
+        private bool cdb49ed2abea4926cceaea527081e95f0;
+        private bool cec107f51734667120bc9900d778d6acb;
+        private System.Timers.Timer c10931e4b4745775d5b40c6a67eae57fd;
+        private System.Timers.Timer ce8a2e839afe58505247c54cafedda727;
+        private ObservableCollection<object> c04bec9ba26690552d8516bfc25586fdf;
+        private ObservableCollection<object> cd388179998ecf94a284332683417c332;
+        private int c77aa77e1c09715a402eb2b68d68245fb;
+        private int c99fcba782d201815ad8567dc0147d90f;
+        private ElvoTor.Types.Keys.KeyDetectorStatus c06bcf05d8a9382e1067cc7d0fea5c925;
+
+        #endregion
+
         #region Methods
 
         public override void DeferredConstructor()
