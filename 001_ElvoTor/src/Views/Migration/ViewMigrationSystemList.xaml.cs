@@ -1,0 +1,25 @@
+using ElvoTor.CustomControls.Windows;
+using ElvoTor.Managers.ViewModels.Interfaces;
+using ElvoTor.Utils.DependencyInjection;
+using ElvoTor.ViewModels.Views.Migration;
+
+namespace ElvoTor.Views.Migration
+{
+    public partial class ViewMigrationSystemList : MoveableWindow
+    {
+        public ViewMigrationSystemList()
+        {
+            InitializeComponent();
+            this.DataContext = ServiceLocator.Current.GetService<IViewModelManager>().CreateViewModel<ViewModelMigrationSystemList>();
+        }
+
+        public override void Dispose()
+        {
+            object viewModel = this.DataContext;
+            ServiceLocator.Current.GetService<IViewModelManager>().DestroyViewModel(ref viewModel);
+            this.DataContext = null;
+
+            base.Dispose();
+        }
+    }
+}
