@@ -21,9 +21,9 @@ namespace ElvoTor.ValueConverters.Cylinders {
 
         public object Convert(object value, System.Type targetType, object parameter, System.Globalization.CultureInfo culture) {
             if (value == null) return null;
-            // Asks the right-hand slot's current fragment on every conversion, so the margin
+            // Asks the main slot's current fragment on every conversion, so the margin
             // follows the open view.
-            if (ServiceLocator.Current.GetService<ElvoTor.Managers.Fragments.Interfaces.IFragmentManager>().GetSlot("Right").CurrentFragment.FragmentType == FragmentType.Lockchart) {
+            if (ServiceLocator.Current.GetService<ElvoTor.Managers.Fragments.Interfaces.IFragmentManager>().GetSlot("Main").CurrentFragment.FragmentType == FragmentType.Lockchart) {
                 int showStructure = ServiceLocator.Current.GetService<IUserConfigurationService>().UserConfiguration.Lists.LockchartShowStructure;
                 // These LockchartShowStructure values turn the indent off in the lock chart; any
                 // other value indents grouped rows as elsewhere.

@@ -59,9 +59,9 @@ namespace ElvoTor.ValueConverters.Lockchart
             // With no row item, the indent is zero and only the 0.5 right margin is kept.
             if (value == null) { return new Thickness(0, 0, 0.5, 0); }
             
-            // This reads CurrentFragment of Slot3 with no null check, so a fragment must be loaded
+            // This reads CurrentFragment of the main slot with no null check, so a fragment must be loaded
             // there whenever this binding is evaluated.
-            if (ServiceLocator.Current.GetService<IFragmentManager>().GetSlot(SlotID.Slot3).CurrentFragment.FragmentType == FragmentType.HandOut)
+            if (ServiceLocator.Current.GetService<IFragmentManager>().GetSlot("Main").CurrentFragment.FragmentType == FragmentType.HandOut)
             {
                 // While the keychart editor key list view exists, this fixed margin wins over any
                 // per-type indent in the hand-out branch.
@@ -89,7 +89,7 @@ namespace ElvoTor.ValueConverters.Lockchart
             {
                 // This column check only applies in the Lockchart fragment. Other fragments skip
                 // it and go straight to the per-type indents below.
-                if (ServiceLocator.Current.GetService<IFragmentManager>().GetSlot(SlotID.Slot3).CurrentFragment.FragmentType == FragmentType.Lockchart)
+                if (ServiceLocator.Current.GetService<IFragmentManager>().GetSlot("Main").CurrentFragment.FragmentType == FragmentType.Lockchart)
                 {
                     if (
                     ServiceLocator.Current.GetService<IColumnsService>()

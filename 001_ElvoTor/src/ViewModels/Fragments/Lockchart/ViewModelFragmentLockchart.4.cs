@@ -99,7 +99,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         {
             if (message.Window is Views.General.ViewMain)
             {
-                if (ElvoTor.Managers.Fragments.FragmentManager.GetSlot(ElvoTor.Managers.Fragments.FragmentManager.Slot_Main).CurrentFragment.FragmentType == Types.Fragments.FragmentType.Lockchart)
+                if (FragmentManager.GetSlot("Main").CurrentFragment.FragmentType == Types.Fragments.FragmentType.Lockchart)
                 {
                     // The base width is MainButtonsMinWidth.MinResolution plus 375. The languages
                     // checked below replace the extra amount with a larger one, so the last
