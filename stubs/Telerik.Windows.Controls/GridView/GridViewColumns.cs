@@ -26,6 +26,8 @@ namespace Telerik.Windows.Controls
             DisplayValue = displayValue;
         }
 
+        public static implicit operator GridViewLength(double value) => new GridViewLength(value);
+
         public double Value { get; }
 
         public GridViewLengthUnitType UnitType { get; }
@@ -77,6 +79,8 @@ namespace Telerik.Windows.Controls
         }
 
         public GridView.GridViewDataControl DataControl => DataGridOwner as GridView.GridViewDataControl;
+
+        public DependencyObject Parent => DataControl;
 
         /// <summary>
         /// The grid's data context, unless one is set on the column.

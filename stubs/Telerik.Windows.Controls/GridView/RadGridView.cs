@@ -154,6 +154,8 @@ namespace Telerik.Windows.Controls.GridView
 
         public bool IsInEditMode => IsEditing;
 
+        public bool HasValidationErrors => Validation.GetHasError(this) || this.ChildrenOfType<FrameworkElement>().Any(Validation.GetHasError);
+
         public GridViewRowItem ParentRow => this.ParentOfType<GridViewRowItem>();
 
         public object Value => Column is GridViewBoundColumnBase bound && bound.DataMemberBinding?.Path != null
@@ -179,8 +181,35 @@ namespace Telerik.Windows.Controls.GridView
         public IList<GridViewCell> Cells => this.ChildrenOfType<GridViewCell>().ToList();
     }
 
+    /// <summary>
+    /// A grid row: WPF's row layout, with cells made as grid view cells.
+    /// </summary>
     public class GridViewRow : GridViewRowItem
     {
+        private static readonly ControlTemplate RowTemplate = (ControlTemplate)System.Windows.Markup.XamlReader.Parse(
+            "<ControlTemplate xmlns='http://schemas.microsoft.com/winfx/2006/xaml/presentation' xmlns:x='http://schemas.microsoft.com/winfx/2006/xaml'" +
+            " xmlns:g='clr-namespace:Telerik.Windows.Controls.GridView;assembly=Telerik.Windows.Controls' TargetType='{x:Type g:GridViewRow}'>" +
+            "<Border Background='{TemplateBinding Background}' BorderBrush='{TemplateBinding BorderBrush}' BorderThickness='{TemplateBinding BorderThickness}' SnapsToDevicePixels='True'>" +
+            "<SelectiveScrollingGrid><SelectiveScrollingGrid.ColumnDefinitions><ColumnDefinition Width='Auto'/><ColumnDefinition Width='*'/></SelectiveScrollingGrid.ColumnDefinitions>" +
+            "<SelectiveScrollingGrid.RowDefinitions><RowDefinition Height='*'/><RowDefinition Height='Auto'/></SelectiveScrollingGrid.RowDefinitions>" +
+            "<g:GridViewCellsPresenter Grid.Column='1' ItemsPanel='{TemplateBinding ItemsPanel}' SnapsToDevicePixels='{TemplateBinding SnapsToDevicePixels}'/>" +
+            "<DataGridDetailsPresenter Grid.Column='1' Grid.Row='1' Visibility='{TemplateBinding DetailsVisibility}'/>" +
+            "<DataGridRowHeader Grid.RowSpan='2' SelectiveScrollingGrid.SelectiveScrollingOrientation='Vertical' Visibility='{Binding HeadersVisibility," +
+            " ConverterParameter={x:Static DataGridHeadersVisibility.Row}, Converter={x:Static DataGrid.HeadersVisibilityConverter}, RelativeSource={RelativeSource AncestorType={x:Type DataGrid}}}'/>" +
+            "</SelectiveScrollingGrid></Border></ControlTemplate>");
+
+        public GridViewRow()
+        {
+            Template = RowTemplate;
+        }
+    }
+
+    public class GridViewCellsPresenter : DataGridCellsPresenter
+    {
+        protected override DependencyObject GetContainerForItemOverride()
+        {
+            return new GridViewCell();
+        }
     }
 
     /// <summary>
@@ -237,6 +266,12 @@ namespace Telerik.Windows.Controls.GridView
         public new GridViewColumnCollection Columns { get; }
 
         public new Telerik.Windows.Data.DataItemCollection Items { get; }
+
+        public new object ItemsSource
+        {
+            get { return base.ItemsSource; }
+            set { base.ItemsSource = (IEnumerable)value; }
+        }
 
         /// <summary>
         /// The square where the row and column headers meet.
@@ -309,6 +344,14 @@ namespace Telerik.Windows.Controls.GridView
         {
             foreach (CellRegion region in regions)
                 UnselectCellRegion(region);
+        }
+
+        /// <summary>
+        /// Reads the items again from the source.
+        /// </summary>
+        public void Rebind()
+        {
+            Items.Refresh();
         }
 
         public void ScrollTo(object item)
@@ -408,5 +451,7 @@ namespace Telerik.Windows.Data
         public void CopyTo(Array array, int index) => items.CopyTo(array, index);
 
         public IEnumerator GetEnumerator() => ((IEnumerable)items).GetEnumerator();
+
+        public void Refresh() => items.Refresh();
     }
 }
