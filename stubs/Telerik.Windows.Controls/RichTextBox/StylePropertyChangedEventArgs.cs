@@ -1,0 +1,12 @@
+// Stand-in for the Telerik rich text box command events: only the types this project names.
+using System;
+
+namespace Telerik.Windows.Documents.RichTextBoxCommands
+{
+    public class StylePropertyChangedEventArgs<T> : EventArgs
+    {
+        public StylePropertyChangedEventArgs(T newValue) { NewValue = newValue; }
+
+        public T NewValue { get; }
+    }
+}
