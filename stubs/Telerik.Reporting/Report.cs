@@ -54,7 +54,7 @@ namespace Telerik.Reporting
 
         public PageSettings PageSettings { get; } = new PageSettings();
 
-        public List<StyleRule> StyleSheet { get; } = new List<StyleRule>();
+        public ItemList<StyleRule> StyleSheet { get; } = new ItemList<StyleRule>();
 
         public Unit Width { get; set; }
     }

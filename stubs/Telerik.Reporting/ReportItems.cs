@@ -141,6 +141,8 @@ namespace Telerik.Reporting
         public bool PrintOnFirstPage { get; set; } = true;
 
         public bool PrintOnLastPage { get; set; } = true;
+
+        public bool CanShrink { get; set; }
     }
 
     public class DetailSection : ReportSectionBase { }
@@ -155,6 +157,14 @@ namespace Telerik.Reporting
 
     public class ObjectDataSource
     {
+        public ObjectDataSource() { }
+
+        public ObjectDataSource(object dataSource, string dataMember)
+        {
+            DataSource = dataSource;
+            DataMember = dataMember;
+        }
+
         public string Name { get; set; }
 
         public object DataSource { get; set; }
@@ -164,6 +174,8 @@ namespace Telerik.Reporting
 
     public class Grouping
     {
+        public Grouping() { }
+
         public Grouping(string expression) { Expression = expression; }
 
         public string Expression { get; }
@@ -228,6 +240,11 @@ namespace Telerik.Reporting
         public List<TableGroup> RowGroups { get; } = new List<TableGroup>();
 
         public bool ColumnHeadersPrintOnEveryPage { get; set; }
+
+        public void SetCellContent(int rowIndex, int columnIndex, ReportItem item)
+        {
+            Body.SetCellContent(rowIndex, columnIndex, item);
+        }
     }
 }
 

@@ -89,9 +89,14 @@ namespace Telerik.Reporting.Drawing
         public Type Type { get; }
     }
 
+    public class ItemList<T> : List<T>
+    {
+        public void AddRange(params T[] items) => base.AddRange(items);
+    }
+
     public class StyleRule
     {
-        public List<ISelector> Selectors { get; } = new List<ISelector>();
+        public ItemList<ISelector> Selectors { get; } = new ItemList<ISelector>();
 
         public Style Style { get; } = new Style();
     }

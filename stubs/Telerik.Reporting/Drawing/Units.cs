@@ -13,6 +13,8 @@ namespace Telerik.Reporting.Drawing
     {
         private static readonly double[] PointsPerUnit = { 0.75, 1, 12, 72, 72 / 25.4, 72 / 2.54 };
 
+        public Unit(double value) : this(value, UnitType.Pixel) { }
+
         public Unit(double value, UnitType type)
         {
             Value = value;
@@ -78,7 +80,7 @@ namespace Telerik.Reporting.Drawing
         public Unit Height { get; set; }
     }
 
-    public struct MarginsU
+    public class MarginsU
     {
         public MarginsU(Unit left, Unit right, Unit top, Unit bottom)
         {

@@ -31,7 +31,7 @@ using System.Windows.Media;
 using iTextSharp.text;
 using iTextSharp.text.pdf;
 using iTextSharp.text.pdf.draw;
-using Color = iTextSharp.text.Color;
+using Color = iTextSharp.text.BaseColor;
 using Image = iTextSharp.text.Image;
 using Rectangle = iTextSharp.text.Rectangle;
 using GrayColor = iTextSharp.text.pdf.GrayColor;
@@ -224,15 +224,15 @@ namespace ElvoTor.Managers.Reports.ReportBodies
 
 		#region Private variables
 
-		private Color YELLOW = Color.YELLOW;
+		private Color YELLOW = Color.Yellow;
 
-		private Color BLACK = Color.BLACK;
+		private Color BLACK = Color.Black;
 
-		private Color LIGHT_GRAY = Color.LIGHT_GRAY;
+		private Color LIGHT_GRAY = Color.LightGray;
 
-		private Color WHITE = Color.WHITE;
+		private Color WHITE = Color.White;
 
-		private Color PINK = Color.PINK;
+		private Color PINK = Color.Pink;
 
 		/// <summary>
 		/// Layout sizes are in PDF points; 0x14 is 20.
@@ -976,7 +976,7 @@ namespace ElvoTor.Managers.Reports.ReportBodies
 						// in red.
 						if (key.Key.Status != KeyStatus.HandedOut && key.Key.Status != KeyStatus.InStock && key.Key.Status != KeyStatus.Archived)
 						{
-							fontBlackNormal = new Font(Font.HELVETICA, FONT_SIZE, Font.NORMAL, Color.RED);
+							fontBlackNormal = new Font(Font.HELVETICA, FONT_SIZE, Font.NORMAL, Color.Red);
 						}
 
 						// The name is the default content. Each header check after it replaces the
@@ -1225,7 +1225,7 @@ namespace ElvoTor.Managers.Reports.ReportBodies
 
 						if (cylinder.Cylinder.Status != CylinderStatus.Archived && cylinder.Cylinder.Status != CylinderStatus.InStock && cylinder.Cylinder.Status != CylinderStatus.Installed)
 						{
-							fontNormal = new Font(Font.HELVETICA, FONT_SIZE, Font.NORMAL, Color.RED);
+							fontNormal = new Font(Font.HELVETICA, FONT_SIZE, Font.NORMAL, Color.Red);
 						}
 
                         if (cylinderHeaders[j] == LanguageManager[BRISANIA.Int.Communication.Analysis.Gulliexport_SaveExcel_CylinderColumn_name])
@@ -1938,7 +1938,7 @@ namespace ElvoTor.Managers.Reports.ReportBodies
 					// from the next column on.
 					if (cylinder.Cylinder.Status == CylinderStatus.Broken || cylinder.Cylinder.Status == CylinderStatus.Lost)
 					{
-						fontNormal = new Font(Font.HELVETICA, FONT_SIZE, Font.NORMAL, Color.RED);
+						fontNormal = new Font(Font.HELVETICA, FONT_SIZE, Font.NORMAL, Color.Red);
 					}
 
 					cell.Border = 0;
@@ -2092,7 +2092,7 @@ namespace ElvoTor.Managers.Reports.ReportBodies
 					{
 						if (key.Key.Status != KeyStatus.HandedOut && key.Key.Status != KeyStatus.InStock && key.Key.Status != KeyStatus.Archived)
 						{
-							fontNormal = new Font(Font.HELVETICA, FONT_SIZE, Font.NORMAL, Color.RED);
+							fontNormal = new Font(Font.HELVETICA, FONT_SIZE, Font.NORMAL, Color.Red);
 						}
 					}
 
@@ -2558,7 +2558,7 @@ namespace ElvoTor.Managers.Reports.ReportBodies
 			bool addPara2 = _document.Add(paragraph);
 
 			// A 0.5-point black rule covering 32% of the line width, 10 points above the baseline.
-			LineSeparator seperator = new LineSeparator(0.5f, 32, Color.BLACK, Element.ALIGN_LEFT, 10);
+			LineSeparator seperator = new LineSeparator(0.5f, 32, Color.Black, Element.ALIGN_LEFT, 10);
 			paragraph = new Paragraph(new Chunk(seperator));
 			paragraph.IndentationLeft = CHUNK_KEY_MARGIN_LEFT;
 			bool addPara3 = _document.Add(paragraph);
