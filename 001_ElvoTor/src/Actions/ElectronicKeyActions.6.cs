@@ -9,96 +9,42 @@ using System.Windows.Input;
 using ElvoTor.Context;
 using ElvoTor.DataModel;
 using ElvoTor.Managers;
-using ElvoTor.UIModel.Creation.ElectronicKeys;
 using ElvoTor.DataModel.SubModel.Cylinders;
-using ElvoTor.History.Sessions.Commands.ElectronicKeys;
-using ElvoTor.Utils.DataLoading.Base;
 using ElvoTor.Utils.DependencyInjection;
-using ElvoTor.Utils.UI.Dialog;
 using ElvoTor.Actions.Base;
 using ElvoTor.Actions.Interfaces;
-using ElvoTor.Generators.SeedGenerator;
 using ElvoTor.Managers.Logs;
 using ElvoTor.Managers.Logs.LogBusinessDataModel;
 using ElvoTor.Managers.Logs.LogBusinessMessages.Keys;
 using ElvoTor.Managers.Logs.Types;
 using ElvoTor.Services.Interfaces;
-using ElvoTor.Services.Repositories;
 using ElvoTor.Types.Accesses;
-using ElvoTor.Types.KeyLines;
-using ElvoTor.Utils.DataLoading.Cylinders;
-using ElvoTor.Utils.DataLoading.Systems;
-using ElvoTor.Utils.DataLoading.ElectronicKeys;
-using ElvoTor.Types.LogBusiness;
 using ElvoTor.Utils.Accesses;
-using ElvoTor.Utils.Authentications;
-using ElvoTor.Utils.Connections;
-using ElvoTor.Utils.Creation;
-using ElvoTor.Utils.CustomControls.Windows.Dialogs;
 using ElvoTor.Utils.Lockchart;
 using ElvoTor.Utils.Cylinders;
-using ElvoTor.Utils.DataTracking;
-using ElvoTor.Utils.DateTimeManager;
-using ElvoTor.Utils.DataLoading;
 using EventLog = ElvoTor.Utils.Events.EventLog;
 using ElvoTor.UIModel;
 using ElvoTor.UIModel.ViewProgressTasks;
-using ElvoTor.UIModel.DataTrackingScreens;
 using ElvoTor.Utils.Validations;
 using System.Windows.Threading;
-using ElvoTor.Utils.DataLoading.CKeyTasks;
-using ElvoTor.Utils.PD;
-using ElvoTor.Utils.PD.Exceptions;
-using ElvoTor.Utils.Sessions.Commands;
 using ElvoTor.Utils.UI;
-using ElvoTor.Utils.Resources.UI.Icons;
-using ElvoTor.Utils.UI.ListViewSorter;
-using ElvoTor.Utils.XLSX;
-using ElvoTor.Session.Status.Machine;
-using ElvoTor.UIModel.Session;
 using Telerik.Windows.Controls;
-using ElvoTor.BackgroundTaskHandlers;
-using ElvoTor.BackgroundTaskHandlers.Arguments;
 using ElvoTor.CLIQApi.Interfaces;
 using ElvoTor.CLIQApi.Parts.DataModel.Commands;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.CLIQ.CLIQObjects;
 using ElvoTor.CustomExceptions.ElectronicKeys;
-using ElvoTor.DataModel.Validations.Cylinders;
-using ElvoTor.History;
 using ElvoTor.Messages;
 using ElvoTor.Messages.KeyLines;
 using ElvoTor.Parameters;
 using ElvoTor.Parameters.DST;
 using ElvoTor.Types.Cylinders;
 using ElvoTor.Types.Keys;
-using ElvoTor.UIModel.DiagnosticTools.PD.List;
-using ElvoTor.UIModel.Dynamic;
-using ElvoTor.UIModel.ElectronicKeys.LOT;
-using ElvoTor.UIModel.ElectronicKeys.Replacement;
 using ElvoTor.UIModel.Lockchart;
-using ElvoTor.Utils.Accesses.Checks;
-using ElvoTor.Utils.ActiveDirectory;
 using ElvoTor.Utils.Events;
-using ElvoTor.Utils.Repository;
-using ElvoTor.Utils.Resources;
-using ElvoTor.Utils.Resources.UI;
-using ElvoTor.Utils.Setup;
-using ElvoTor.Utils.StringProcessing;
-using ElvoTor.Utils.UI.Commands;
-using ElvoTor.Utils.UI.Controls.Windows.Dialogs;
-using ElvoTor.Utils.UI.Setup;
-using ElvoTor.Utils.UI.Windows;
 using Newtonsoft.Json.Linq;
-using ElvoTor.Utils.Tasks;
-using ElvoTor.CKeys;
 using ElvoTor.DataModel.SubModel.Accesses;
-using ElvoTor.UIModel.EventLog.ExpandableTreeView;
-using ElvoTor.Utils.TaskProcessing;
-using ElvoTor.CLIQ.CLIQObjects.Codes;
 using ElvoTor.Managers.Messages;
-using ElvoTor.Generators.XLSX;
-using ElvoTor.Types.CLIQCommands;
 
 namespace ElvoTor.Actions
 {
@@ -318,7 +264,7 @@ namespace ElvoTor.Actions
         private void SetCylindersLost(ElectronicKey electronicKey, ObservableCollection<KeyLostAffectedCylinderItem> affectedCylindersItems)
         {
             // Switches the bar to determinate mode, so the counter shown below matches the bar.
-            _progressViewActions.SetProgressViewBarMode(ViewProgressTaskIDs.SetElectronicKeyAsLost, true, false);
+            ProgressViewActions.SetProgressViewBarMode(ViewProgressTaskIDs.SetElectronicKeyAsLost, true, false);
 
             string progressText = LanguageManager[CLIQAPITooltipLangKeys.ElectronicKeysSetAsLost_ProcessCylinders_Progress_Text];
             int totalItems = affectedCylindersItems.Count;
@@ -326,15 +272,15 @@ namespace ElvoTor.Actions
             var lockchartAccessesElectronicKeyForCylinderEditModeTransition =
                 new LockchartAccessesElectronicKeyForCylinderEditModeTransition();
 
-            _progressViewActions.SetProgressViewText(ViewProgressTaskIDs.SetElectronicKeyAsLost,
+            ProgressViewActions.SetProgressViewText(ViewProgressTaskIDs.SetElectronicKeyAsLost,
                 string.Format(progressText, 0, totalItems), "");
-            _progressViewActions.SetProgressViewProgressBarData(ViewProgressTaskIDs.SetElectronicKeyAsLost, 0, totalItems, 0);
+            ProgressViewActions.SetProgressViewProgressBarData(ViewProgressTaskIDs.SetElectronicKeyAsLost, 0, totalItems, 0);
 
             for (int i = 0; i < totalItems; i++)
             {
                 KeyLostAffectedCylinderItem item = affectedCylindersItems[i];
 
-                _progressViewActions.SetProgressViewTextAndProgressBarData(ViewProgressTaskIDs.SetElectronicKeyAsLost,
+                ProgressViewActions.SetProgressViewTextAndProgressBarData(ViewProgressTaskIDs.SetElectronicKeyAsLost,
                     string.Format(progressText, i + 1, totalItems), 0, totalItems, i + 1);
 
                 bool success = lockchartAccessesElectronicKeyForCylinderEditModeTransition.Transition(item.Cylinder, electronicKey, item.CylinderSide, false);
@@ -350,7 +296,7 @@ namespace ElvoTor.Actions
         private void SetCylindersLostLOT(ElectronicKey electronicKey, ref ElectronicKey replacementKey,
             ObservableCollection<KeyLostAffectedCylinderItem> affectedCylindersItems)
         {
-            _progressViewActions.SetProgressViewBarMode(ViewProgressTaskIDs.SetElectronicKeyAsLost, true, false);
+            ProgressViewActions.SetProgressViewBarMode(ViewProgressTaskIDs.SetElectronicKeyAsLost, true, false);
 
             IEventActions eventActions = ServiceLocator.Current.GetService<IEventActions>();
 
@@ -377,9 +323,9 @@ namespace ElvoTor.Actions
             // from totalLotKeysAdded.
             replacementKey.LOTCurrentSize = 0;
 
-            _progressViewActions.SetProgressViewText(ViewProgressTaskIDs.SetElectronicKeyAsLost,
+            ProgressViewActions.SetProgressViewText(ViewProgressTaskIDs.SetElectronicKeyAsLost,
                 string.Format(progressText, 0, totalCylindersNewLOT), "");
-            _progressViewActions.SetProgressViewProgressBarData(ViewProgressTaskIDs.SetElectronicKeyAsLost, 0, totalCylindersNewLOT, 0);
+            ProgressViewActions.SetProgressViewProgressBarData(ViewProgressTaskIDs.SetElectronicKeyAsLost, 0, totalCylindersNewLOT, 0);
 
             // Group and key accesses are loaded once, outside the loop. Each one is read per
             // cylinder side through the cylinder's AccessesIndex.
@@ -388,7 +334,7 @@ namespace ElvoTor.Actions
 
             for (int i = 0; i < affectedCylindersItems.Count; i++)
             {
-                _progressViewActions.SetProgressViewTextAndProgressBarData(ViewProgressTaskIDs.SetElectronicKeyAsLost,
+                ProgressViewActions.SetProgressViewTextAndProgressBarData(ViewProgressTaskIDs.SetElectronicKeyAsLost,
                     string.Format(progressText, i + 1, totalCylindersNewLOT), 0, totalCylindersNewLOT, i + 1);
 
                 AccessType keyGroupAccess = keyGroupAccesses.GetAccess(affectedCylindersItems[i].Cylinder.AccessesIndex, affectedCylindersItems[i].CylinderSide);
@@ -714,13 +660,13 @@ namespace ElvoTor.Actions
                 // Faz o add de cada cilindro no LOAL da chave física
                 if (additionalTasks > 0)
                 {
-                    _progressViewActions.SetProgressViewBarMode(progressTaskID, true, false);
-                    _progressViewActions.SetProgressViewTextAndProgressBarData(progressTaskID, string.Format(cylinderAddedText, 0, additionalTasks), 0, additionalTasks, 0);
+                    ProgressViewActions.SetProgressViewBarMode(progressTaskID, true, false);
+                    ProgressViewActions.SetProgressViewTextAndProgressBarData(progressTaskID, string.Format(cylinderAddedText, 0, additionalTasks), 0, additionalTasks, 0);
                 }
 
                 for (int i = 0; i < additionalTasks; i++)
                 {
-                    _progressViewActions.SetProgressViewTextAndProgressBarData(progressTaskID, string.Format(cylinderAddedText, (i + 1).ToString(), additionalTasks), 0, additionalTasks, i + 1);
+                    ProgressViewActions.SetProgressViewTextAndProgressBarData(progressTaskID, string.Format(cylinderAddedText, (i + 1).ToString(), additionalTasks), 0, additionalTasks, i + 1);
 
                     LOALListItem subItem = accessedCylinders[i];
 

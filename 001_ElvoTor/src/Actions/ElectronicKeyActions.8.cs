@@ -10,67 +10,27 @@ using ElvoTor.CLIQApi.Utils;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.SubModel.Accesses;
 using ElvoTor.DataModel.SubModel.AuditTrails;
-using ElvoTor.DataModel.SubModel.LocksZones;
-using ElvoTor.DataModel.SubModel.NetController;
-using ElvoTor.DataModel.SubModel.Payloads;
 using ElvoTor.DataModel.SubModel.Schedules;
-using ElvoTor.DataModel.Utils;
 using ElvoTor.Messages;
 using ElvoTor.Messages.Lockchart;
-using ElvoTor.Events;
-using ElvoTor.EventsUtils.Accesses;
-using ElvoTor.EventsUtils.AuditTrails;
-using ElvoTor.EventsUtils.Keys;
 using ElvoTor.Exceptions;
-using ElvoTor.Helpers.Access;
 using ElvoTor.Extensions;
-using ElvoTor.Helpers.Library;
-using ElvoTor.LanguageTranslation;
-using ElvoTor.Metrics;
 using ElvoTor.Parameters.AuditTrail;
 using ElvoTor.CLIQApi.Parts.DataModel.Commands;
-using ElvoTor.CLIQApi.Parts.DataModel.Parameters.ElectronicKey;
-using ElvoTor.CLIQApi.Parts.DataModel.Parameters.ElectronicKey.Offline;
-using ElvoTor.CLIQApi.Parts.DataModel.Parameters.SystemInformation;
-using ElvoTor.Programs.Accesses.ALs;
-using ElvoTor.Programs.Accesses.Zones;
-using ElvoTor.Programs.Categories.Assignments;
-using ElvoTor.Programs.KeySchedules;
-using ElvoTor.Programs.LocksZone;
-using ElvoTor.Programs.NetController;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Types;
 using ElvoTor.Types.Accesses;
-using ElvoTor.Types.Assignments;
-using ElvoTor.Types.AuditTrails;
 using ElvoTor.Types.Jobs;
 using ElvoTor.Types.Keys;
-using ElvoTor.Types.Payloads;
 using ElvoTor.Types.Schedules;
 using ElvoTor.Types.Users;
 using ElvoTor.UIModel;
 using ElvoTor.UIModel.ViewProgressTasks;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Utils.KeySchedules;
-using ElvoTor.Utils.KeySchedules.ScheduleSerializerHandler;
-using ElvoTor.Utils.Library;
-using ElvoTor.CLIQApi.Parts.DataModel.Parameters.SystemInformation.Utils;
-using ElvoTor.DataModel.SubModel.AuditTrails.Collections;
-using ElvoTor.Libraries.Refinery;
-using ElvoTor.Libraries.Refinery.Types;
-using ElvoTor.Metrics.CLIQLocalManager.EventMetrics;
-using ElvoTor.Metrics.CLIQLocalManager.MetricMetrics;
-using ElvoTor.Metrics.CLIQLocalManager.TimerMetrics;
 using ElvoTor.Parameters;
-using ElvoTor.Parameters.ElectronicKey;
 using ElvoTor.Parameters.Keys;
-using ElvoTor.Parameters.Locks;
-using ElvoTor.Schedules;
-using ElvoTor.Types.AccessClasses;
 using ElvoTor.Types.Lockchart;
-using ElvoTor.Types.Locks;
-using ElvoTor.DataModel.SubModel.Criterias;
-using ElvoTor.Programs.Criteria;
 using PermissionType = ElvoTor.CLIQApi.Types.PermissionType;
 using PermissionTypeEnumExtensions = ElvoTor.CLIQApi.Types.PermissionTypeEnumExtensions;
 
@@ -81,7 +41,6 @@ namespace ElvoTor.Actions
         /// <summary>
         /// The service is resolved again on every access rather than cached.
         /// </summary>
-        private IProgressViewActions progressViewActions => ServiceLocator.Current.GetService<IProgressViewActions>();
 
         /// <summary>
         /// Copies the source key's schedule into the destination model, authenticates the system
@@ -97,7 +56,7 @@ namespace ElvoTor.Actions
 
             if (isCopyKey == true)
             {
-                progressViewActions.SetProgressViewText(ViewProgressTaskIDs.CopyElectronicKey, LanguageManager[Resources.IDS_CopyKeyStatus005KeyScheduleInfoTransfer], "");
+                ProgressViewActions.SetProgressViewText(ViewProgressTaskIDs.CopyElectronicKey, LanguageManager[Resources.IDS_CopyKeyStatus005KeyScheduleInfoTransfer], "");
 
                 // When the firmware of either key cannot clone schedules, the user is told and no
                 // schedule is written. Authentication and the list-size refresh still run.
