@@ -135,7 +135,10 @@ namespace Telerik.Reporting
     public abstract class ReportSectionBase : ReportItemBase
     {
         public Unit Height { get; set; }
+    }
 
+    public abstract class ReportSection : ReportSectionBase
+    {
         public bool KeepTogether { get; set; } = true;
 
         public bool PrintOnFirstPage { get; set; } = true;
@@ -145,15 +148,15 @@ namespace Telerik.Reporting
         public bool CanShrink { get; set; }
     }
 
-    public class DetailSection : ReportSectionBase { }
+    public class DetailSection : ReportSection { }
 
-    public class PageHeaderSection : ReportSectionBase { }
+    public class PageHeaderSection : ReportSection { }
 
-    public class PageFooterSection : ReportSectionBase { }
+    public class PageFooterSection : ReportSection { }
 
-    public class ReportHeaderSection : ReportSectionBase { }
+    public class ReportHeaderSection : ReportSection { }
 
-    public class ReportFooterSection : ReportSectionBase { }
+    public class ReportFooterSection : ReportSection { }
 
     public class ObjectDataSource
     {

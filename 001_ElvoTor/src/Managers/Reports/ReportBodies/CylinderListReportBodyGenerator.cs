@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using ElvoTor.Actions.BusinessActions;
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.Context;
 using ElvoTor.Utils;
@@ -9,11 +8,9 @@ using Telerik.Reporting.Drawing;
 using OtherUnit = Telerik.Reporting.Drawing.Unit;
 using HorizontalAlign = Telerik.Reporting.Drawing.HorizontalAlign;
 using BorderType = Telerik.Reporting.Drawing.BorderType;
-using ElvoTor.Utils.Logging;
 using ElvoTor.Managers.Reports.DataModel;
 using ElvoTor.Services.Interfaces;
 
-using ElvoTor.Services.General;
 using ElvoTor.UIModel.Columns;
 
 namespace ElvoTor.Managers.Reports.ReportBodies

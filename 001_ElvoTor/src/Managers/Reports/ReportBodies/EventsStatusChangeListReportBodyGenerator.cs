@@ -9,7 +9,6 @@ using ElvoTor.Managers.Reports.DataModel;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.UIModel;
 using ElvoTor.UIModel.Columns;
-using ElvoTor.UIModel.Diagram;
 using ElvoTor.Utils.DependencyInjection;
 
 namespace ElvoTor.Managers.Reports.ReportBodies

@@ -9,7 +9,6 @@ using ElvoTor.Managers.Reports.Utils;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Types.Keys;
 using ElvoTor.Types.Schedules;
-using ElvoTor.Types.Settings;
 using ElvoTor.Utils;
 using ElvoTor.Utils.DateAndTimes;
 using ElvoTor.Utils.DependencyInjection;
@@ -1133,7 +1132,7 @@ namespace ElvoTor.Managers.Reports.ReportBodies
             additionalInformationTextBox.KeepTogether = false;
 
             // handInText is treated as RTF and converted to HTML for the HtmlTextBox.
-            string htmlText = HtmlFromXamlConverter.ConvertRtfToHtml(this.handInText);
+            string htmlText = RtfToHtmlConverter.FormatRtfToHTML(this.handInText);
 
             additionalInformationTextBox.Value = htmlText;
             // Starts 1 cm high. CanGrow expands it to fit the text, and KeepTogether = false lets

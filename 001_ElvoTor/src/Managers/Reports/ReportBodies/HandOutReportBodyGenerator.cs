@@ -1256,7 +1256,7 @@ namespace ElvoTor.Managers.Reports.ReportBodies
             this.txtPersonComplete.Value = new PersonUtils().GetPersonCompleteName(this.person);
             this.txtPersonComplete.Style.Font.Size = Unit.Point(12);
 
-            string content = HtmlFromXamlConverter.ConvertRtfToHtml(this.hoText);
+            string content = RtfToHtmlConverter.FormatRtfToHTML(this.hoText);
                  
             this.informationText.Value = content;
             this.informationText.Size = new SizeU(Unit.Cm(18), Unit.Cm(1));

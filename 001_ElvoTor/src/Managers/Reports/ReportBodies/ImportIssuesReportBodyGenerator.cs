@@ -1,6 +1,5 @@
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.Context;
-using ElvoTor.Managers.Reports.BaseModel;
 using ElvoTor.Managers.Reports.DataModel;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.UIModel.Columns;

@@ -73,7 +73,7 @@ namespace ElvoTor.Managers.Reports.ReportBodies
             var employeesCount = _reportInformation.OverdueEmployees.Count;
 
             // The user's chosen fields for the current system decide the columns and their order.
-            var columnSelected = Utils.DependencyInjection.ServiceLocator.Current.GetService<Actions.Interfaces.IColumnsActions>().GetColumnsByUser(UIModel.Columns.ColumnsSection.OverdueEmployeeList, Context.ProgramContext.Current.System.CurrentSystem.ID, Context.ProgramContext.Current.Authentication.AuthenticatedUser.ID);
+            var columnSelected = ElvoTor.Utils.DependencyInjection.ServiceLocator.Current.GetService<Actions.Interfaces.IColumnsActions>().GetColumnsByUser(UIModel.Columns.ColumnsSection.OverdueEmployeeList, Context.ProgramContext.Current.System.CurrentSystem.ID, Context.ProgramContext.Current.Authentication.AuthenticatedUser.ID);
 
             var maxColumns = columnSelected.Fields.Count;
 

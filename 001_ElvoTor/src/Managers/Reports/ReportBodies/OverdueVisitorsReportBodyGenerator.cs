@@ -73,7 +73,7 @@ namespace ElvoTor.Managers.Reports.ReportBodies
 
             // The chosen fields and their order decide both the header row and the cell row. An
             // empty selection gives a table with no columns.
-            var columnSelected = Utils.DependencyInjection.ServiceLocator.Current.GetService<Actions.Interfaces.IColumnsActions>().GetColumnsByUser(UIModel.Columns.ColumnsSection.OverdueVisitorList, Context.ProgramContext.Current.System.CurrentSystem.ID, Context.ProgramContext.Current.Authentication.AuthenticatedUser.ID);
+            var columnSelected = ElvoTor.Utils.DependencyInjection.ServiceLocator.Current.GetService<Actions.Interfaces.IColumnsActions>().GetColumnsByUser(UIModel.Columns.ColumnsSection.OverdueVisitorList, Context.ProgramContext.Current.System.CurrentSystem.ID, Context.ProgramContext.Current.Authentication.AuthenticatedUser.ID);
 
             var maxColumns = columnSelected.Fields.Count;
 

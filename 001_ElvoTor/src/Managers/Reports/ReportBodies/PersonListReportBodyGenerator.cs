@@ -5,13 +5,10 @@ using ElvoTor.Managers.Reports.ReportHeaders;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.UIModel.Columns;
 using ElvoTor.Utils.DependencyInjection;
-using ElvoTor.Utils.Files;
 using Telerik.Reporting;
 using Telerik.Reporting.Drawing;
 using Grouping = Telerik.Reporting.Grouping;
-using PageOrientation = Telerik.Reporting.PageOrientation;
 using Report = Telerik.Reporting.Report;
-using TableColumn = Telerik.Reporting.TableColumn;
 using TableGroup = Telerik.Reporting.TableGroup;
 
 namespace ElvoTor.Managers.Reports.ReportBodies

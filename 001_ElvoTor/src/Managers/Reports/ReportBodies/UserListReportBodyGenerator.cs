@@ -82,7 +82,7 @@ namespace ElvoTor.Managers.Reports.ReportBodies
 
             // Columns come from the signed-in user's saved layout for the current system; with
             // zero fields the table has no columns, yet the row and detail group are still added.
-            var columnsInformation = ServiceLocator.Current.GetService<IColumnsActions>().GetColumnsByUser(Columns.ColumnsSection.UserList, ProgramContext.Current.System.CurrentSystem.ID, ProgramContext.Current.Authentication.AuthenticatedUser.ID);
+            var columnsInformation = ServiceLocator.Current.GetService<IColumnsActions>().GetColumnsByUser(UIModel.Columns.ColumnsSection.UserList, ProgramContext.Current.System.CurrentSystem.ID, ProgramContext.Current.Authentication.AuthenticatedUser.ID);
             var colFieldCount = columnsInformation.Fields.Count;
 
             for (int colIndex = 0; colIndex < colFieldCount; colIndex ++)
@@ -99,7 +99,7 @@ namespace ElvoTor.Managers.Reports.ReportBodies
                 // This default is always replaced by the configured width on the next line.
                 double controlWidth = 100;
 
-                controlWidth = ServiceLocator.Current.GetService<IColumnsService>().GetFieldInformation(Columns.ColumnsSection.UserList, column.Field).Width;
+                controlWidth = ServiceLocator.Current.GetService<IColumnsService>().GetFieldInformation(UIModel.Columns.ColumnsSection.UserList, column.Field).Width;
 
                 this.table1.Body.Columns.Add(new Telerik.Reporting.TableBodyColumn());
 
@@ -136,7 +136,7 @@ namespace ElvoTor.Managers.Reports.ReportBodies
 
                 double controlWidth = 100;
 
-                controlWidth = ServiceLocator.Current.GetService<IColumnsService>().GetFieldInformation(Columns.ColumnsSection.UserList, columnsInformation.Fields[colIndex].Field).Width;
+                controlWidth = ServiceLocator.Current.GetService<IColumnsService>().GetFieldInformation(UIModel.Columns.ColumnsSection.UserList, columnsInformation.Fields[colIndex].Field).Width;
 
                 textBox1.Size = new Telerik.Reporting.Drawing.SizeU(Telerik.Reporting.Drawing.Unit.Point(controlWidth), Telerik.Reporting.Drawing.Unit.Cm(1));
                 textBox1.Value = "= Fields." + fieldName;

@@ -188,7 +188,7 @@ namespace ElvoTor.Managers.Reports.ReportHeaders
       _systemKeyValueTextBox = new TextBox();
       _systemKeyValueTextBox.Location = new PointU(D.Unit.Cm(4), D.Unit.Cm(1));
       _systemKeyValueTextBox.Size = new D.SizeU(D.Unit.Cm(6), D.Unit.Cm(0.6));
-      _systemKeyValueTextBox.Value = _reportInformation.HeaderInformation.SystemKey;
+      _systemKeyValueTextBox.Value = _reportInformation.HeaderInformation.SystemNumber;
       _systemKeyValueTextBox.Style.Font.Size = Unit.Point(10);
       _systemKeyValueTextBox.Style.VerticalAlign = VerticalAlign.Top;
       _systemKeyValueTextBox.Style.TextAlign = HorizontalAlign.Left;
@@ -208,7 +208,7 @@ namespace ElvoTor.Managers.Reports.ReportHeaders
       _projectKeyValueTextBox = new TextBox();
       _projectKeyValueTextBox.Location = new PointU(D.Unit.Cm(12), D.Unit.Cm(1));
       _projectKeyValueTextBox.Size = new D.SizeU(D.Unit.Cm(8), D.Unit.Cm(0.6));
-      _projectKeyValueTextBox.Value = _reportInformation.HeaderInformation.ProjectKey;
+      _projectKeyValueTextBox.Value = _reportInformation.HeaderInformation.ProjectName;
       _projectKeyValueTextBox.Style.Font.Size = Unit.Point(10);
       _projectKeyValueTextBox.Style.VerticalAlign = VerticalAlign.Top;
       _projectKeyValueTextBox.Style.TextAlign = HorizontalAlign.Left;

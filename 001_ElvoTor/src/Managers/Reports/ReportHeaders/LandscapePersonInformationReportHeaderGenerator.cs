@@ -1,7 +1,6 @@
 using ElvoTor.DataModel;
 using ElvoTor.Managers.Reports.DataModel;
 using ElvoTor.Utils.DependencyInjection;
-using ElvoTor.Utils.ObjectUtilities;
 using ElvoTor.Utils.Persons;
 using ElvoTor.ValueConverters.DateAndTime;
 using System;

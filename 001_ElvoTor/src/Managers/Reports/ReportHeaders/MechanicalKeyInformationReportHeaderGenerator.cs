@@ -212,7 +212,7 @@ namespace ElvoTor.Managers.Reports.ReportHeaders
 			this._companyLogo.Size = new SizeU(Unit.Cm(2.2), Unit.Cm(1.9));
 			this._companyLogo.Sizing = Telerik.Reporting.Drawing.ImageSizeMode.ScaleProportional;
 			this._companyLogo.MimeType = "image/png";
-			this._companyLogo.Value = Resources.CLIQLogo;
+			this._companyLogo.Value = _reportInformation.HeaderInformation.CompanyLogo;
 		}
 
 		/// <summary>

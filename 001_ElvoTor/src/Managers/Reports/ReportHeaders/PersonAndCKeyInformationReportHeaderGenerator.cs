@@ -304,7 +304,7 @@ namespace ElvoTor.Managers.Reports.ReportHeaders
                 MimeType = "image/png",
                 Size = new SizeU(Unit.Cm(3.2), Unit.Cm(2.9)),
                 Sizing = ImageSizeMode.Stretch,
-                Value = StaticResources.Images.EmbebedResources.HeaderLogo
+                Value = _reportInformation.HeaderInformation.CompanyLogo
             };
         }
 

@@ -1,6 +1,5 @@
 using ElvoTor.Managers.Reports.Interfaces;
 using ElvoTor.Utils.DependencyInjection;
-using ElvoTor.Managers.Configuration.Interfaces;
 
 
 namespace ElvoTor.Managers.Reports.DataModel.Jobs
