@@ -2,11 +2,7 @@
 
 using System;
 using ElvoTor.Utils.DependencyInjection;
-using Database = ElvoTor.Database;
-using CLIQAPI = ElvoTor.CLIQApi.API;
-using TransceiversCodes = ElvoTor.Transceivers.Codes;
 using Security = ElvoTor.Utils.Security;
-using LocalPDResources = ElvoTor.Local_PD_Tools.Resources;
 
 #endregion
 

@@ -6,19 +6,12 @@ using System.Reflection;
 using Telerik.Windows.Controls;
 using ElvoTor.Utils.DependencyInjection;
 using Context = ElvoTor.Context;
-using Database = ElvoTor.Database;
 using CLIQ = ElvoTor.CLIQ;
-using CLIQAPI = ElvoTor.CLIQApi.API;
-using DataBaseMigrations = ElvoTor.Database.Migrations;
 using DataModel = ElvoTor.DataModel;
-using DynamicForms = ElvoTor.UserInterface.DynamicForms;
-using EmergencyDevices = ElvoTor.Devices.EmergencyDevices;
 using Parameters = ElvoTor.Parameters;
 using Security = ElvoTor.Utils.Security;
 using Services = ElvoTor.Services;
-using Localization = ElvoTor.Localization;
 using UIModelColumns = ElvoTor.UIModel.Columns;
-using ManagementTypes = ElvoTor.Management.Types;
 
 #endregion
 

@@ -2,13 +2,7 @@
 
 using ElvoTor.Utils.DependencyInjection;
 using CLIQ = ElvoTor.CLIQ;
-using CLIQAPI = ElvoTor.CLIQApi.API;
-using DataBaseMigrations = ElvoTor.Database.Migrations;
-using DataModelStructure = ElvoTor.DataModel.Structure;
-using Database = ElvoTor.Database;
 using DataModel = ElvoTor.DataModel;
-using DynamicForms = ElvoTor.UserInterface.DynamicForms;
-using EmergencyDevices = ElvoTor.Devices.EmergencyDevices;
 using Parameters = ElvoTor.Parameters;
 using Transceivers = ElvoTor.Transceivers;
 using Security = ElvoTor.Utils.Security;

@@ -7,7 +7,6 @@ using ElvoTor.CLIQApi.Types;
 using ElvoTor.CLIQApi.Utils;
 using ElvoTor.Context;
 using ElvoTor.DataModel;
-using ElvoTor.Extensions;
 using ElvoTor.Messages.Jobs;
 using ElvoTor.Messages.Lockchart;
 using ElvoTor.Messages.Remote;

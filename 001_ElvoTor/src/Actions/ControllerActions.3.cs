@@ -32,7 +32,6 @@ using System.Data;
 using Microsoft.Win32;
 using System.Windows.Forms;
 
-using CLIQApiEncoding = ElvoTor.CLIQApi.Types.CLIQAPIEncoding;
 using CLIQApiEncryptionMethod = ElvoTor.CLIQApi.Types.CLIQAPIEncryptionMethod;
 using CLIQApiEncryptionMode = ElvoTor.CLIQApi.Types.CLIQAPIEncryptionMode;
 using RemoteControllerDataModel = ElvoTor.RemoteController.DataModel;

@@ -3,7 +3,6 @@ using ElvoTor.Actions.Interfaces;
 using ElvoTor.Context;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.Base;
-using ElvoTor.Managers.Log;
 using ElvoTor.Managers.Logs.Interfaces;
 using ElvoTor.Messages.Jobs;
 using ElvoTor.Messages.Lockchart;

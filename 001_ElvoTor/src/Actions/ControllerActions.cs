@@ -1,7 +1,6 @@
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.Context;
 using ElvoTor.DataModel;
-using ElvoTor.Exceptions;
 using ElvoTor.Managers.Locations.Interfaces;
 using ElvoTor.Managers.Notifications.Interfaces;
 using ElvoTor.Messages.Jobs;

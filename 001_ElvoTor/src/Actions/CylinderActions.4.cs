@@ -6,8 +6,6 @@ using ElvoTor.DataModel.Lists;
 using ElvoTor.DataModel.SubModel.Accesses;
 using ElvoTor.DataModel.SubModel.AuditTrails;
 using ElvoTor.DataModel.SubModel.Person;
-using ElvoTor.Extensions;
-using ElvoTor.Managers.Configuration;
 using ElvoTor.Managers.License.Interfaces;
 using ElvoTor.Managers.MessageDialogs.Types;
 using ElvoTor.Messages.Lockchart;

@@ -3,7 +3,6 @@ using ElvoTor.Actions.Interfaces;
 using ElvoTor.Context;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.Lists.CylinderList;
-using ElvoTor.Exceptions;
 using ElvoTor.Managers;
 using ElvoTor.Parameters.Cylinders;
 using ElvoTor.Services.Interfaces;

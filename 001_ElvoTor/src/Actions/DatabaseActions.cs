@@ -14,7 +14,6 @@ using ElvoTor.Utils;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Views;
 using ElvoTor.Views.Database;
-using ElvoTor.Views.Settings;
 
 #endregion Using specifications
 

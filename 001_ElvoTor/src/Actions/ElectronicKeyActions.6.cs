@@ -21,7 +21,6 @@ using ElvoTor.Services.Interfaces;
 using ElvoTor.Types.Accesses;
 using ElvoTor.Utils.Lockchart;
 using ElvoTor.Utils.Cylinders;
-using EventLog = ElvoTor.Utils.Events.EventLog;
 using ElvoTor.UIModel;
 using ElvoTor.UIModel.ViewProgressTasks;
 using ElvoTor.Utils.Validations;

@@ -30,8 +30,6 @@ using ElvoTor.Utils.KeySchedules;
 using ElvoTor.Parameters;
 using ElvoTor.Parameters.Keys;
 using ElvoTor.Types.Lockchart;
-using PermissionType = ElvoTor.CLIQApi.Types.PermissionType;
-using PermissionTypeEnumExtensions = ElvoTor.CLIQApi.Types.PermissionTypeEnumExtensions;
 
 namespace ElvoTor.Actions
 {

@@ -10,7 +10,6 @@ using ElvoTor.CLIQApi.Parts.DataModel.Entities;
 using ElvoTor.Context;
 using ElvoTor.CLIQ.CLIQObjects;
 using ElvoTor.DataModel;
-using ElvoTor.Exceptions;
 using ElvoTor.Messages.Jobs;
 using ElvoTor.Messages.Lockchart;
 using ElvoTor.Services.Interfaces;

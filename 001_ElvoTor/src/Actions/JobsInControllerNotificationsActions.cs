@@ -1,7 +1,6 @@
 using ElvoTor;
 using ElvoTor.Actions.Base;
 using ElvoTor.Actions.Interfaces;
-using ViewModels = ElvoTor.Models.ViewModels;
 using Services = ElvoTor.Services;
 using ElvoTor.Types.Events;
 using ElvoTor.DataModel;

@@ -3,7 +3,6 @@ using ElvoTor.Actions.Interfaces;
 using ElvoTor.Context;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.SubModel.Accesses;
-using ElvoTor.Exceptions;
 using ElvoTor.Managers;
 using ElvoTor.Managers.Logs.LogBusinessDataModel;
 using ElvoTor.Managers.Logs.LogBusinessMessages.Keys;

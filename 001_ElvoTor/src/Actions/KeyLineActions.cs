@@ -2,7 +2,6 @@ using ElvoTor.Actions.Base;
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.Context;
 using ElvoTor.DataModel;
-using ElvoTor.Exceptions;
 using ElvoTor.Managers;
 using ElvoTor.Managers.Logs.LogBusinessDataModel;
 using ElvoTor.Managers.Logs.LogBusinessMessages.Keys;

@@ -15,7 +15,6 @@ using ElvoTor.Managers.Parameters.Interfaces;
 using ElvoTor.Utils;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Views;
-using ElvoTor.Views.Settings;
 
 #endregion Using specifications
 

@@ -1,4 +1,4 @@
-namespace ElvoTor.Actions
+namespace ElvoTor.Types.Languages
 {
     /// <summary>
     /// Language keys used by LicenseActions, ScheduleTemplatesActions, UserRightsActions; each key is its own name.
