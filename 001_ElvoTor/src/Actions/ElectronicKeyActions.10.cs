@@ -82,7 +82,7 @@ namespace ElvoTor.Actions
 						// The system key must authenticate first; indirect authentication of the
 						// key on the key port depends on it. A result other than Authenticated
 						// aborts the whole operation.
-						CLIQAPICKeyAuthenticationResult keyAuthentication = authenticationActions.AuthenticateCurrentCKey(CLIQAPIPDPort.SystemKey);
+						CLIQAPICKeyAuthenticationResult keyAuthentication = authenticationActions.AuthenticateCurrentCKey(CLIQAPIPDPort.SystemKey, false);
 						if (keyAuthentication != CLIQAPICKeyAuthenticationResult.Authenticated)
 						{
 							throw new Exception(LLK.ACTIONS_GENEROHANDOUTACTIONS_CREATEHANDOUT_COMMUNICATION_FAILED);
@@ -120,7 +120,7 @@ namespace ElvoTor.Actions
 
 						// Aquire key.
 						IAuthenticationActions authenticationActions = ServiceLocator.Current.GetService<IAuthenticationActions>();
-						CLIQAPICKeyAuthenticationResult keyAuthentication = authenticationActions.AuthenticateCurrentCKey(CLIQAPIPDPort.SystemKey);
+						CLIQAPICKeyAuthenticationResult keyAuthentication = authenticationActions.AuthenticateCurrentCKey(CLIQAPIPDPort.SystemKey, false);
 						if (keyAuthentication != CLIQAPICKeyAuthenticationResult.Authenticated)
 						{
 							throw new Exception(LLK.ACTIONS_GENEROHANDOUTACTIONS_CREATEHANDOUT_COMMUNICATION_FAILED);

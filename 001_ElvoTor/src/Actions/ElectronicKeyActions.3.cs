@@ -77,7 +77,7 @@ namespace ElvoTor.Actions
                 }
 
                 //Authenticate key
-                if (ServiceLocator.Current.GetService<IAuthenticationActions>().AuthenticateCurrentCKey(CLIQAPIPDPort.SystemKey) != CLIQAPICKeyAuthenticationResult.Authenticated)
+                if (ServiceLocator.Current.GetService<IAuthenticationActions>().AuthenticateCurrentCKey(CLIQAPIPDPort.SystemKey, false) != CLIQAPICKeyAuthenticationResult.Authenticated)
                 {
                     return;
                 }

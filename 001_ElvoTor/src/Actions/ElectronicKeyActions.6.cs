@@ -19,6 +19,7 @@ using ElvoTor.Managers.Logs.LogBusinessMessages.Keys;
 using ElvoTor.Managers.Logs.Types;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Types.Accesses;
+using ElvoTor.Types.Lockchart;
 using ElvoTor.Utils.Lockchart;
 using ElvoTor.Utils.Cylinders;
 using ElvoTor.UIModel;

@@ -139,7 +139,7 @@ namespace ElvoTor.Actions
 
             // The audit trail card needs the key in the key port. The check returns false when it
             // is not, and the method stops here.
-            if (!Utils.DependencyInjection.ServiceLocator.Current.GetService<Interfaces.ICLIQAPIActions>().CheckIfElectronicKeyInserted(CLIQApi.Types.CLIQAPIPDPort.Key, usedElectronicKey))
+            if (!Utils.DependencyInjection.ServiceLocator.Current.GetService<Interfaces.ICLIQAPIActions>().CheckIfElectronicKeyInserted(CLIQApi.Types.CLIQAPIPDPort.Key, usedElectronicKey, false))
             {
                 return;
             }
@@ -178,7 +178,7 @@ namespace ElvoTor.Actions
                 return;
             }
 
-            if (!Utils.DependencyInjection.ServiceLocator.Current.GetService<Interfaces.ICLIQAPIActions>().CheckIfElectronicKeyInserted(CLIQApi.Types.CLIQAPIPDPort.Key, electronicKey))
+            if (!Utils.DependencyInjection.ServiceLocator.Current.GetService<Interfaces.ICLIQAPIActions>().CheckIfElectronicKeyInserted(CLIQApi.Types.CLIQAPIPDPort.Key, electronicKey, false))
             {
                 return;
             }
@@ -320,7 +320,7 @@ namespace ElvoTor.Actions
                     RestorePreviousAccesses(accesses, accessIndexesUpdatedList, oldAccessTypeList);
                 }
 
-                Managers.LogManager.LogException(ex);
+                LogManager.LogException(ex);
                 // The failure is shown with an information dialog, not an error dialog.
                 MessageDialogManager.ShowInformation(LanguageManager["message_error_could_not_remove_dynamic_key_accesses"]);
             }
@@ -331,39 +331,12 @@ namespace ElvoTor.Actions
             try
             {
                 // The work runs inside the progress view. The catch below only sees exceptions
-                // thrown while the view is being set up, not those inside the async lambda.
-                ElvoTor.Utils.DependencyInjection.ServiceLocator.Current.GetService<ElvoTor.Actions.Interfaces.IProgressViewActions>().ShowProgressView(UIModel.ViewProgressTasks.ViewProgressTaskIDs.UpdateDST, LanguageManager["title_updating"], false, LanguageManager["label_updating_dst_configuration_keys"], async () =>
-                {
-                    Types.Results.ResultType result;
-
-                    // If either DST date is missing, the key update is skipped. The task still
-                    // ends as AlternativeSuccess, not as a failure.
-                    if (!dstSummer.HasValue)
-                    {
-                        ProgressViewActions.ProgressReport("No new DST fwd value found");
-                        result = Types.Results.ResultType.AlternativeSuccess;
-                    }
-                    else if (!dstWinter.HasValue)
-                    {
-                        ProgressViewActions.ProgressReport("No new DST fwd value found");
-                        result = Types.Results.ResultType.AlternativeSuccess;
-                    }
-                    else
-                    {
-                        var cliqAPI = Utils.DependencyInjection.ServiceLocator.Current.GetService<CLIQApi.Interfaces.ICLIQAPI>();
-
-                        // Both dates are present here, so .Value cannot throw.
-                        result = await ElvoTor.Utils.DependencyInjection.ServiceLocator.Current.GetService<Actions.Interfaces.IWorkOrderActions>().UpdateDST(dstSummer.Value, dstWinter.Value);
-                    }
-
-                    // ProgressCompleted is reached on every path that does not throw, so the
-                    // progress view is closed with a result.
-                    ProgressViewActions.ProgressCompleted(result);
-                }, true);
+                // thrown while the view is being set up.
+                ElvoTor.Utils.DependencyInjection.ServiceLocator.Current.GetService<ElvoTor.Actions.Interfaces.IProgressViewActions>().ShowProgressView(UIModel.ViewProgressTasks.ViewProgressTaskIDs.UpdateDST, LanguageManager["title_updating"], false, LanguageManager["label_updating_dst_configuration_keys"], () => UpdateElectronicKeyDST(dstSummer, dstWinter), true);
             }
             catch (Exception ex)
             {
-                Managers.LogManager.LogException(ex);
+                LogManager.LogException(ex);
             }
         }
         public void ShowKeyAccessCylinderListReport(DataModel.ElectronicKey electronicKey)
@@ -462,7 +435,7 @@ namespace ElvoTor.Actions
             catch (Exception e)
             {
                 MessageDialogManager.ShowError(LanguageManager["message_error_cannot_load_cylinder_accesses_from_clique_manager"]);
-                Managers.LogManager.LogException(e);
+                LogManager.LogException(e);
 
                 return cylinderAccesses;
             }
@@ -531,7 +504,7 @@ namespace ElvoTor.Actions
             catch (Exception e)
             {
                 MessageDialogManager.ShowError(LanguageManager["message_error_cannot_load_cylinder_accesses_from_clique_manager"]);
-                Managers.LogManager.LogException(e);
+                LogManager.LogException(e);
 
                 return cylinderAccesses;
             }

@@ -550,7 +550,7 @@ namespace ElvoTor.Actions {
                     // The C-Key is authenticated first and the indirect authentication on the key
                     // port comes second. If either fails, the method returns without writing and
                     // without adding ChangesAppliedToDynamicKeyParameter.
-                    if (authenticationActions.AuthenticateCurrentCKey(CLIQAPIPDPort.SystemKey) != CLIQAPICKeyAuthenticationResult.Authenticated) {
+                    if (authenticationActions.AuthenticateCurrentCKey(CLIQAPIPDPort.SystemKey, false) != CLIQAPICKeyAuthenticationResult.Authenticated) {
                         return;
                     }
                     if (authenticationActions.AuthenticateIndirect(CLIQAPIPDPort.Key, true) != CLIQAPIIndirectAuthenticationResult.Authenticated) {
