@@ -36,6 +36,9 @@ using ElvoTor.Views.HandOut;
 using ElvoTor.Views.HandOutInTextTemplates;
 using ElvoTor.Views.Lockchart;
 using ElvoTor.DataModel.Sizes;
+using ElvoTor.CLIQApi.Interfaces;
+using ElvoTor.CLIQApi.Parts.DataModel.Commands;
+using ElvoTor.CLIQApi.Types;
 using BCrypt.Net;
 
 namespace ElvoTor.Actions

@@ -1057,7 +1057,7 @@ namespace ElvoTor.Actions
         {
             List<CKeyTaskJobInformation> jobInformationList = new List<CKeyTaskJobInformation>();
 
-            ProgressViewActions.SetProgressViewBarMode(ViewProgressTaskIDs.SendTasksToCKey, true);
+            ProgressViewActions.SetProgressViewBarMode(ViewProgressTaskIDs.SendTasksToCKey, true, false);
 
             string progressMessage = LanguageManager[StringResourcesKey.TASK_GENERATING_CYLINDER_TASK];
             int numJobs = jobs.Count;
@@ -1321,7 +1321,7 @@ namespace ElvoTor.Actions
             {
                 // Construir una lista completa de las tareas a eliminar
                 int numSummarizedJobs = summarizedJobs.Count;
-                ProgressViewActions.SetProgressViewBarMode(ViewProgressTaskIDs.DeleteKeyJobs, true);
+                ProgressViewActions.SetProgressViewBarMode(ViewProgressTaskIDs.DeleteKeyJobs, true, false);
                 ProgressViewActions.SetProgressViewProgressBarData(ViewProgressTaskIDs.DeleteKeyJobs, 0, numSummarizedJobs, 0);
                 List<Job> jobs = new List<Job>();
                 List<int> linkedJobs = new List<int>();
@@ -1597,7 +1597,7 @@ namespace ElvoTor.Actions
                 {
                     // Only a cancel stops the send. Any other authentication result that is not a
                     // success carries on with the writes.
-                    if (ServiceLocator.Current.GetService<IAuthenticationActions>().AuthenticateCKey(portToSendJobs, true) == CLIQAPICKeyAuthenticationResult.Canceled)
+                    if (ServiceLocator.Current.GetService<IAuthenticationActions>().AuthenticateCKey(portToSendJobs, true, false) == CLIQAPICKeyAuthenticationResult.Canceled)
                     {
                         // Cancelado el proceso
                         ParameterManager.AddParameter(new SendJobsToCKeyResultParameter(jobsSent, jobsWithErrors, jobsWithMemoryFull, toDoListItems, jobsWithMemoryNotEnoughError_LOAK, jobsWithMemoryNotEnoughError_LOUK, jobsWithWrongCOptionError));
@@ -1849,7 +1849,7 @@ namespace ElvoTor.Actions
                 {
                     // The authentication result is not checked. The key in the port is identified
                     // and used as the source of pending jobs either way.
-                    CLIQAPICKeyAuthenticationResult authLlaveResult = ServiceLocator.Current.GetService<IAuthenticationActions>().AuthenticateCKey(cLIQAPIPDPort, false);
+                    CLIQAPICKeyAuthenticationResult authLlaveResult = ServiceLocator.Current.GetService<IAuthenticationActions>().AuthenticateCKey(cLIQAPIPDPort, false, false);
 
                     CLIQAPIElementIdentity CLIQOIdentity = ServiceLocator.Current.GetService<ICLIQAPIInformation>().ReadElementIdentity(cLIQAPIPDPort);
 
@@ -1880,7 +1880,7 @@ namespace ElvoTor.Actions
 
                 // Mensaje de obtener tareas y barra de progreso
                 string progressMessage = LanguageManager[A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(1366598)];
-                ProgressViewActions.SetProgressViewBarMode(ViewProgressTaskIDs.ReceiveTasksFromCKey, true);
+                ProgressViewActions.SetProgressViewBarMode(ViewProgressTaskIDs.ReceiveTasksFromCKey, true, false);
                 ProgressViewActions.SetProgressViewTextAndProgressBarData(ViewProgressTaskIDs.ReceiveTasksFromCKey, string.Format(progressMessage, 0, numTotalJobs), 0, numTotalJobs, 0);
 
                 Dictionary<int, int> numJobsPerCylinder = new Dictionary<int, int>();
@@ -2269,7 +2269,7 @@ namespace ElvoTor.Actions
             {
                 int numSummarizedJobs = summarizedJobs.Count;
 
-                ProgressViewActions.SetProgressViewBarMode(ViewProgressTaskIDs.DeleteCylinderJobs, true);
+                ProgressViewActions.SetProgressViewBarMode(ViewProgressTaskIDs.DeleteCylinderJobs, true, false);
                 ProgressViewActions.SetProgressViewProgressBarData(ViewProgressTaskIDs.DeleteCylinderJobs, 0, numSummarizedJobs, 0);
 
                 List<Job> jobs = new List<Job>();
@@ -2455,7 +2455,7 @@ namespace ElvoTor.Actions
 
                 int numJobs = jobs.Count;
 
-                ProgressViewActions.SetProgressViewBarMode(ViewProgressTaskIDs.DeleteCylinderJobs, true);
+                ProgressViewActions.SetProgressViewBarMode(ViewProgressTaskIDs.DeleteCylinderJobs, true, false);
                 ProgressViewActions.SetProgressViewProgressBarData(ViewProgressTaskIDs.DeleteCylinderJobs, 0, numJobs, 0);
 
                 Utils.Jobs.JobRemovers.JobRemoverLOTJob jobRemoverLOTJob = new Utils.Jobs.JobRemovers.JobRemoverLOTJob();

@@ -52,7 +52,7 @@ namespace ElvoTor.Actions
             string filename = _recommendationsFilename + LanguageManager.IDLanguage + _recommendationsExtension;
             // The document viewer reads its setup from this parameter, so it must be added before
             // the dialog is shown.
-            ParameterManager.AddParameter(new SetupDocumentParameter(Path.Combine(ServiceLocator.Current.GetService<ILocationManager>().GetRecommendationsLocation(), filename), filename, hidePrint: false, hideSave: false, hideOpen: true, hidePageLayout: true, hideNavigation: true, hideWidth: true, hideZoom: true, hideSearch: true, hidePager: true, hideReload: true, hideCloseSearch: true, hideSaveType: true, hideSaveSetup: false, hideInteractive: false, hideBookmarks: false));
+            ParameterManager.AddParameter(new SetupDocumentParameter(Path.Combine(ServiceLocator.Current.GetService<ILocationManager>().GetRecommendationsLocation(), filename), filename, showSavePDF: true, showExportExcel: false, showPrint: true, showPageUp: false, showPageDown: false, showCurrentPage: false, showTotalPage: false, showZoomIn: false, showZoomOut: false, showSelectZoom: false, showFitPage: false, showFitWindows: false, isLandscape: false, showLandscapeText: false, showChangeOrientation: false));
             var dialog = ViewManager.ShowViewDialog<Views.Document.ViewDocumentViewer>(Resources.Tech.V__View_final_recommendations__);
         }
 

@@ -50,7 +50,7 @@ namespace ElvoTor.Commands.Updates
                 LogManager.LogBusiness(new LogBusinessUpdateElectronicKeyMessage(LogManager.GetCurrentUserInformation(),
                     new LogBusinessCLIQEntityIDInformation(ServiceLocator.Current.GetService<IConfigurationService>().Configuration.AACode.ToLogBusiness(),
                     ProgramContext.Current.System.CurrentSystem.SystemNumber, FCode.FromCLIQAPIFCode(((ElectronicKey)x).CLIQFCode).ToLogBusiness(),
-                    ((ElectronicKey)x).CLIQGroup, ((ElectronicKey)x).CLIQUID), LanguageManager.Current[2150], LogBusinessAction.Update));
+                    ((ElectronicKey)x).CLIQGroup, ((ElectronicKey)x).CLIQUID), LanguageManager[2150], LogBusinessAction.Update));
                 // Listeners are notified last, so they only hear about a key whose save and audit
                 // entry have already gone through.
                 MessageManager.Send<ElectronicKeyUpdatedMessage>
@@ -81,7 +81,7 @@ namespace ElvoTor.Commands.Updates
                 // them by system number, name and marking.
                 LogManager.LogBusiness(new LogBusinessUpdateManuallyKeyMessage(LogManager.GetCurrentUserInformation(), 
                     ProgramContext.Current.System.CurrentSystem.SystemNumber,
-                LanguageManager.Current[2151], LogBusinessEntityType.MechanicalKey, new LogBusinessMechanicalEntityIDInformation(
+                LanguageManager[2151], LogBusinessEntityType.MechanicalKey, new LogBusinessMechanicalEntityIDInformation(
                     ProgramContext.Current.System.CurrentSystem.SystemNumber, ((MechanicalKey)x).Name, ((MechanicalKey)x).Marking)));
             };
         }
@@ -101,7 +101,7 @@ namespace ElvoTor.Commands.Updates
                 ServiceLocator.Current.GetService<IKeyLinesService>().UpdateKeyLine((KeyLine)x);
                 LogManager.LogBusiness(new LogBusinessUpdateManuallyKeyMessage(LogManager.GetCurrentUserInformation(),
                     ProgramContext.Current.System.CurrentSystem.SystemNumber,
-                    LanguageManager.Current[2152], LogBusinessEntityType.KeyLine, new LogBusinessMechanicalEntityIDInformation(
+                    LanguageManager[2152], LogBusinessEntityType.KeyLine, new LogBusinessMechanicalEntityIDInformation(
                     ProgramContext.Current.System.CurrentSystem.SystemNumber, ((KeyLine)x).Name, 
                     ((KeyLine)x).Marking)));
                 MessageManager.Send<KeyLineUpdatedMessage>
@@ -127,7 +127,7 @@ namespace ElvoTor.Commands.Updates
                 if (new CylinderUtils().IsElectronic((Cylinder)x))
                 {
                     LogManager.LogBusiness(new LogBusinessUpdateManuallyCylinderMessage(LogManager.GetCurrentUserInformation(), ProgramContext.Current.System.CurrentSystem.SystemNumber,
-                    LanguageManager.Current[2153], LogBusinessEntityType.Cylinder, new LogBusinessCLIQEntityIDInformation(
+                    LanguageManager[2153], LogBusinessEntityType.Cylinder, new LogBusinessCLIQEntityIDInformation(
                         ServiceLocator.Current.GetService<IConfigurationService>().Configuration.AACode.ToLogBusiness(), ProgramContext.Current.System.CurrentSystem.SystemNumber, FCode.FromCLIQAPIFCode(((Cylinder)x).CLIQFCode).ToLogBusiness(),
                         ((Cylinder)x).CLIQGroupA,
                         ((Cylinder)x).CLIQGroupB,
@@ -137,7 +137,7 @@ namespace ElvoTor.Commands.Updates
                 else
                 {
                     LogManager.LogBusiness(new LogBusinessUpdateManuallyCylinderMessage(LogManager.GetCurrentUserInformation(), ProgramContext.Current.System.CurrentSystem.SystemNumber,
-                    LanguageManager.Current[2153], LogBusinessEntityType.Cylinder, new LogBusinessMechanicalEntityIDInformation(
+                    LanguageManager[2153], LogBusinessEntityType.Cylinder, new LogBusinessMechanicalEntityIDInformation(
                         ProgramContext.Current.System.CurrentSystem.SystemNumber, ((Cylinder)x).Name,
                         ((Cylinder)x).Marking)));
                 }
@@ -163,7 +163,7 @@ namespace ElvoTor.Commands.Updates
                 LogManager.LogBusiness(new LogBusinessUpdateCKeyMessage(LogManager.GetCurrentUserInformation(),
                     new LogBusinessCLIQEntityIDInformation(ServiceLocator.Current.GetService<IConfigurationService>().Configuration.AACode.ToLogBusiness(),
                     ProgramContext.Current.System.CurrentSystem.SystemNumber, LogBusinessEntityFCode.CKey,
-                    ((CKey)x).CLIQGroup, ((CKey)x).CLIQUID), LanguageManager.Current[2154], LogBusinessAction.Update));
+                    ((CKey)x).CLIQGroup, ((CKey)x).CLIQUID), LanguageManager[2154], LogBusinessAction.Update));
                 MessageManager.Send<CKeyUpdatedMessage>
                 (new CKeyUpdatedMessage((CKey)x));
             };
