@@ -105,10 +105,10 @@ namespace ElvoTor.Actions
                 progressActions.ShowProgressView(ViewProgressTaskIDs.GettingControllerInformation, LanguageManager[LanguageResources.ControllerConnectionStatus_GetStatusInProgress_Title], false, null, null, true);
 
 
-                Controller controller = ContextContainer.SystemContext.CurrentSystem.Controller;
+                Controller controller = ServiceLocator.Current.GetService<IControllersService>().GetControllerBySystem(ProgramContext.Current.System.CurrentSystem.ID);
                 RESTControllerMaintenance remote = new RESTControllerMaintenance();
                 RestResult<ControllerStatus> result = await remote.GetControllerStatusAsync();
-                if (result.Success)
+                if (result.IsOK())
                 {
                     controllerStatus = result.Data;
                     await controller.SaveStatusAsync(result.Data, ServiceLocator.Current.GetService<ISystemService>(), CancellationManager.CancellationSourceToken);
@@ -116,9 +116,9 @@ namespace ElvoTor.Actions
                 }
                 else
                 {
-                    LogManager.LogRemote($"{LanguageManager[LanguageResources.Error_Message]}: {ActionsUtils.GetErrorMessage(result.RestError)}.");
+                    LogManager.LogRemote($"{LanguageManager[LanguageResources.Error_Message]}: {result.StatusCode}.");
                 }
-                progressActions.CloseProgressView(ViewProgressTaskIDs.GettingControllerInformation);
+                progressActions.CloseViewProgress(ViewProgressTaskIDs.GettingControllerInformation);
 
                 MessageManager.Send<ElvoTor.Messages.Remote.ResumeConnectionStatusTimerRequestMessage>(new ElvoTor.Messages.Remote.ResumeConnectionStatusTimerRequestMessage());
 
@@ -147,21 +147,21 @@ namespace ElvoTor.Actions
                 progressActions.ShowProgressView(ViewProgressTaskIDs.SendAvailableWallPDsToController, LanguageManager[LanguageResources.RemoteController_SendingAvailableWallPDsToController], false, null, null, true);
 
 
-                Controller controller = ContextContainer.SystemContext.CurrentSystem.Controller;
+                Controller controller = ServiceLocator.Current.GetService<IControllersService>().GetControllerBySystem(ProgramContext.Current.System.CurrentSystem.ID);
 
                 RESTControllerMaintenance remote = new RESTControllerMaintenance();
                 List<WallPD> wallPDs = _ConfigurationService.GetWallPDs(controller.IdController);
                 RestResult<bool> restResult = await remote.SetAvailableWallPDsAsync(wallPDs);
-                if (restResult.Success)
+                if (restResult.IsOK())
                 {
                     result = true;
                 }
                 else
                 {
                     result = false;
-                    LogManager.LogRemote($"{LanguageManager[LanguageResources.Error_Message]}: {ActionsUtils.GetErrorMessage(restResult.RestError)}.");
+                    LogManager.LogRemote($"{LanguageManager[LanguageResources.Error_Message]}: {restResult.StatusCode}.");
                 }
-                progressActions.CloseProgressView(ViewProgressTaskIDs.SendAvailableWallPDsToController);
+                progressActions.CloseViewProgress(ViewProgressTaskIDs.SendAvailableWallPDsToController);
             }
             catch (OperationCanceledException)
             {
@@ -195,19 +195,19 @@ namespace ElvoTor.Actions
                 {
                     listUniqueIDs.Add(electronicKey.UniqueIdentifier);
                 }
-                Controller controller = ContextContainer.SystemContext.CurrentSystem.Controller;
+                Controller controller = ServiceLocator.Current.GetService<IControllersService>().GetControllerBySystem(ProgramContext.Current.System.CurrentSystem.ID);
                 RESTControllerConfiguration remote = new RESTControllerConfiguration();
                 RestResult<bool> restResult = await remote.SetLostKeysAsync(listUniqueIDs);
-                if (restResult.Success)
+                if (restResult.IsOK())
                 {
                     result = true;
                 }
                 else
                 {
                     result = false;
-                    LogManager.LogRemote($"{LanguageManager[LanguageResources.Error_Message]}: {ActionsUtils.GetErrorMessage(restResult.RestError)}.");
+                    LogManager.LogRemote($"{LanguageManager[LanguageResources.Error_Message]}: {restResult.StatusCode}.");
                 }
-                progressActions.CloseProgressView(ViewProgressTaskIDs.SendLostKeysToController);
+                progressActions.CloseViewProgress(ViewProgressTaskIDs.SendLostKeysToController);
             }
             catch (OperationCanceledException)
             {
@@ -237,14 +237,14 @@ namespace ElvoTor.Actions
                 progressActions.ShowProgressView(ViewProgressTaskIDs.EditingRemoteJobs, LanguageManager[LanguageResources.RemoteController_EditingRemoteJobs], false, null, null, true);
 
                 IConfigurationService configurationService = ServiceLocator.Current.GetService<IConfigurationService>();
-                Controller controller = ContextContainer.SystemContext.CurrentSystem.Controller;
+                Controller controller = ServiceLocator.Current.GetService<IControllersService>().GetControllerBySystem(ProgramContext.Current.System.CurrentSystem.ID);
 
                 List<Job> remoteEditedJobs = ActionsUtils.GetRemoteEditedJobs(summarizedJobs, controller);
                 if (remoteEditedJobs.Count > 0)
                 {
                     RESTControllerJobs remoteEdit = new RESTControllerJobs();
                     RestResult<List<Job>> restEditResult = await remoteEdit.EditJobsFromRemoteAsync(remoteEditedJobs);
-                    if (restEditResult.Success)
+                    if (restEditResult.IsOK())
                     {
                         foreach (Job job in remoteEditedJobs)
                         {
@@ -254,11 +254,11 @@ namespace ElvoTor.Actions
                     }
                     else
                     {
-                        LogManager.LogRemote($"{LanguageManager[LanguageResources.Error_Message]}: {ActionsUtils.GetErrorMessage(restEditResult.RestError)}.");
+                        LogManager.LogRemote($"{LanguageManager[LanguageResources.Error_Message]}: {restEditResult.StatusCode}.");
                     }
                 }
 
-                progressActions.CloseProgressView(ViewProgressTaskIDs.EditingRemoteJobs);
+                progressActions.CloseViewProgress(ViewProgressTaskIDs.EditingRemoteJobs);
             }
             catch (OperationCanceledException)
             {
@@ -290,10 +290,10 @@ namespace ElvoTor.Actions
                 IConfigurationService configurationService = ServiceLocator.Current.GetService<IConfigurationService>();
                 List<ElectronicKey> groupKeysAssigned = configurationService.GetGroupKeys().FindAll(c => c.GroupKey == false);
                 List<Job> localJobAdded = new List<Job>();
-                Controller controller = ContextContainer.SystemContext.CurrentSystem.Controller;
+                Controller controller = ServiceLocator.Current.GetService<IControllersService>().GetControllerBySystem(ProgramContext.Current.System.CurrentSystem.ID);
                 RESTControllerMaintenance remote = new RESTControllerMaintenance();
                 RestResult<List<Job>> restAddResult = await remote.GetJobsFromController(createNotification);
-                if (restAddResult.Success)
+                if (restAddResult.IsOK())
                 {
                     localJobAdded = ActionsUtils.ConvertRemoteJobsToLocal(restAddResult.Data, groupKeysAssigned);
                     foreach (Job job in localJobAdded)
@@ -307,9 +307,9 @@ namespace ElvoTor.Actions
                 }
                 else
                 {
-                    LogManager.LogRemote($"{LanguageManager[LanguageResources.Error_Message]}: {ActionsUtils.GetErrorMessage(restAddResult.RestError)}.");
+                    LogManager.LogRemote($"{LanguageManager[LanguageResources.Error_Message]}: {restAddResult.StatusCode}.");
                 }
-                progressActions.CloseProgressView(ViewProgressTaskIDs.ReceiveJobsFromController);
+                progressActions.CloseViewProgress(ViewProgressTaskIDs.ReceiveJobsFromController);
 
             }
             catch (Exception)
@@ -344,10 +344,10 @@ namespace ElvoTor.Actions
                 IProgressViewActions progressActions = ServiceLocator.Current.GetService<IProgressViewActions>();
                 progressActions.ShowProgressView(ViewProgressTaskIDs.LockingController, LanguageManager[LanguageResources.RemoteController_LockingController], false, null, null, true);
 
-                Controller controller = ContextContainer.SystemContext.CurrentSystem.Controller;
+                Controller controller = ServiceLocator.Current.GetService<IControllersService>().GetControllerBySystem(ProgramContext.Current.System.CurrentSystem.ID);
                 RESTControllerMaintenance remote = new RESTControllerMaintenance();
                 RestResult<bool> restResult = await remote.LockControllerAsync();
-                if (restResult.Success)
+                if (restResult.IsOK())
                 {
                     result = true;
 
@@ -357,10 +357,10 @@ namespace ElvoTor.Actions
                 else
                 {
                     result = false;
-                    LogManager.LogRemote($"{LanguageManager[LanguageResources.Error_Message]}: {ActionsUtils.GetErrorMessage(restResult.RestError)}.");
+                    LogManager.LogRemote($"{LanguageManager[LanguageResources.Error_Message]}: {restResult.StatusCode}.");
                 }
 
-                progressActions.CloseProgressView(ViewProgressTaskIDs.LockingController);
+                progressActions.CloseViewProgress(ViewProgressTaskIDs.LockingController);
 
                 MessageManager.Send<ElvoTor.Messages.Remote.ResumeConnectionStatusTimerRequestMessage>(new ElvoTor.Messages.Remote.ResumeConnectionStatusTimerRequestMessage());
 
@@ -396,7 +396,7 @@ namespace ElvoTor.Actions
                 IProgressViewActions progressActions = ServiceLocator.Current.GetService<IProgressViewActions>();
                 progressActions.ShowProgressView(ViewProgressTaskIDs.ScanNetworkForController, LanguageManager[LanguageResources.RemoteController_ScanningForController], false, null, null, true);
 
-                Controller controller = ContextContainer.SystemContext.CurrentSystem.Controller;
+                Controller controller = ServiceLocator.Current.GetService<IControllersService>().GetControllerBySystem(ProgramContext.Current.System.CurrentSystem.ID);
 
                 X509Certificate serverCertificate = null;
                 List<string> validCertificateControllerAddresses = new List<string>();
@@ -439,7 +439,7 @@ namespace ElvoTor.Actions
 #if DEBUG
                             RESTControllerMaintenance remote = new RESTControllerMaintenance(currentControllerAddress);
                             RestResult<string> testResult = await remote.TestAsync();
-                            if (testResult.Success)
+                            if (testResult.IsOK())
                             {
                                 result = true;
                             }
@@ -502,7 +502,7 @@ namespace ElvoTor.Actions
                     result = false;
                 }
 
-                progressActions.CloseProgressView(ViewProgressTaskIDs.ScanNetworkForController);
+                progressActions.CloseViewProgress(ViewProgressTaskIDs.ScanNetworkForController);
 
                 MessageManager.Send<ElvoTor.Messages.Remote.ResumeConnectionStatusTimerRequestMessage>(new ElvoTor.Messages.Remote.ResumeConnectionStatusTimerRequestMessage());
 
@@ -536,7 +536,7 @@ namespace ElvoTor.Actions
                 RESTControllerMaintenance remote = new RESTControllerMaintenance();
                 DateTime currentDateTime = DateTime.Now;
                 RestResult<ControllerWindowsStatus> restResult = await remote.SetDateTimeAsync(currentDateTime);
-                if (restResult.Success)
+                if (restResult.IsOK())
                 {
                     ControllerActions controllerActions = new ControllerActions();
                     await controllerActions.GetControllerStatusAsync();
@@ -546,9 +546,9 @@ namespace ElvoTor.Actions
                 else
                 {
                     result = false;
-                    LogManager.LogRemote($"{LanguageManager[LanguageResources.Error_Message]}: {ActionsUtils.GetErrorMessage(restResult.RestError)}.");
+                    LogManager.LogRemote($"{LanguageManager[LanguageResources.Error_Message]}: {restResult.StatusCode}.");
                 }
-                progressActions.CloseProgressView(ViewProgressTaskIDs.SyncController);
+                progressActions.CloseViewProgress(ViewProgressTaskIDs.SyncController);
 
                 MessageManager.Send<ElvoTor.Messages.Remote.ResumeConnectionStatusTimerRequestMessage>(new ElvoTor.Messages.Remote.ResumeConnectionStatusTimerRequestMessage());
 
@@ -577,17 +577,17 @@ namespace ElvoTor.Actions
                 LogManager.LogRemote(LanguageManager[LanguageResources.RemoteController_GettingLastControllerUpdate]);
 
                 ISystemService systemService = ServiceLocator.Current.GetService<ISystemService>();
-                Controller controller = ContextContainer.SystemContext.CurrentSystem.Controller;
+                Controller controller = ServiceLocator.Current.GetService<IControllersService>().GetControllerBySystem(ProgramContext.Current.System.CurrentSystem.ID);
                 RESTControllerMaintenance remote = new RESTControllerMaintenance();
                 RestResult<ControllerWindowsStatus> restResult = await remote.GetControllerStatusAsync(CancellationManager.CancellationSourceToken);
-                if (restResult.Success)
+                if (restResult.IsOK())
                 {
                     await controller.SaveStatusAsync(new ControllerStatus(restResult.Data), systemService);
                 }
                 else
                 {
                     await controller.SaveStatusAsync(null, systemService);
-                    LogManager.LogRemote($"{LanguageManager[LanguageResources.Error_Message]}: {ActionsUtils.GetErrorMessage(restResult.RestError)}.");
+                    LogManager.LogRemote($"{LanguageManager[LanguageResources.Error_Message]}: {restResult.StatusCode}.");
                 }
             }
             finally
@@ -610,10 +610,10 @@ namespace ElvoTor.Actions
                 LogManager.LogRemote(LanguageManager[LanguageResources.RemoteController_CheckingControllerSoftwareUpdate]);
                 RESTControllerMaintenance remote = new RESTControllerMaintenance();
                 RestResult<ControllerSoftwareVersion> localResult = remote.GetLocalUpdateSoftwareVersion();
-                if (localResult.Success && localResult.Data != null)
+                if (localResult.IsOK() && localResult.Data != null)
                 {
                     RestResult<UpdateStatus> restResult = await remote.UpdateControllerSoftwareIfNeeded(false);
-                    if (restResult.Success)
+                    if (restResult.IsOK())
                     {
                         // Update has succeeded
                         if (restResult.Data == UpdateStatus.Updated)
@@ -641,7 +641,7 @@ namespace ElvoTor.Actions
                         {
                             // Send using old controller API
                             RestResult<UpdateStatus> oldApiRestResult = await remote.UpdateControllerSoftwareIfNeeded(false, true);
-                            if (oldApiRestResult.Success)
+                            if (oldApiRestResult.IsOK())
                             {
                                 // Update has succeeded
                                 if (oldApiRestResult.Data == UpdateStatus.Updated)
@@ -678,7 +678,7 @@ namespace ElvoTor.Actions
                     }
                     else
                     {
-                        LogManager.LogRemote($"{LanguageManager[LanguageResources.Error_Message]}: {ActionsUtils.GetErrorMessage(restResult.RestError)}.");
+                        LogManager.LogRemote($"{LanguageManager[LanguageResources.Error_Message]}: {restResult.StatusCode}.");
                     }
                 }
                 else
@@ -710,14 +710,14 @@ namespace ElvoTor.Actions
 
                 // Get Remote Controller Status
                 RestResult<ControllerStatus> restControllerStatus = await remote.GetControllerStatusAsync();
-                if (restControllerStatus.Success)
+                if (restControllerStatus.IsOK())
                 {
 
                     RestResult<ControllerSoftwareVersion> localResult = remote.GetLocalUpdateSoftwareVersion();
-                    if (localResult.Success && localResult.Data != null)
+                    if (localResult.IsOK() && localResult.Data != null)
                     {
                         RestResult<UpdateStatus> restResult = await remote.UpdateControllerAptIfNeeded(restControllerStatus.Data.AptPackVersion);
-                        if (restResult.Success)
+                        if (restResult.IsOK())
                         {
                             // Update has succeeded
                             if (restResult.Data == UpdateStatus.Updated)
@@ -731,7 +731,7 @@ namespace ElvoTor.Actions
                             {
                                 // Send using old controller API
                                 RestResult<UpdateStatus> oldApiRestResult = await remote.UpdateControllerAptIfNeeded(restControllerStatus.Data.AptPackVersion, true);
-                                if (oldApiRestResult.Success)
+                                if (oldApiRestResult.IsOK())
                                 {
                                     // Update has succeeded
                                     if (oldApiRestResult.Data == UpdateStatus.Updated)
@@ -764,7 +764,7 @@ namespace ElvoTor.Actions
                         }
                         else
                         {
-                            LogManager.LogRemote($"{LanguageManager[LanguageResources.Error_Message]}: {ActionsUtils.GetErrorMessage(restResult.RestError)}.");
+                            LogManager.LogRemote($"{LanguageManager[LanguageResources.Error_Message]}: {restResult.StatusCode}.");
                         }
                     }
                     else
@@ -774,7 +774,7 @@ namespace ElvoTor.Actions
                 }
                 else
                 {
-                    LogManager.LogRemote($"{LanguageManager[LanguageResources.RemoteController_GetStatusError]}: {ActionsUtils.GetErrorMessage(restControllerStatus.RestError)}.");
+                    LogManager.LogRemote($"{LanguageManager[LanguageResources.RemoteController_GetStatusError]}: {restControllerStatus.StatusCode}.");
                 }
             }
             finally
@@ -800,11 +800,11 @@ namespace ElvoTor.Actions
                 IProgressViewActions progressActions = ServiceLocator.Current.GetService<IProgressViewActions>();
                 progressActions.ShowProgressView(ViewProgressTaskIDs.RevalidatingKeysInController, LanguageManager[LanguageResources.RemoteController_RevalidatingKeys], false, null, null, true);
 
-                Controller controller = ContextContainer.SystemContext.CurrentSystem.Controller;
+                Controller controller = ServiceLocator.Current.GetService<IControllersService>().GetControllerBySystem(ProgramContext.Current.System.CurrentSystem.ID);
                 ISystemService systemService = ServiceLocator.Current.GetService<ISystemService>();
                 RESTControllerConfiguration remote = new RESTControllerConfiguration();
                 RestResult<List<RevalidatedKey>> restResult = await remote.SetElectronicKeysToRevalidateAsync(resetKeys);
-                if (restResult.Success && restResult.Data != null)
+                if (restResult.IsOK() && restResult.Data != null)
                 {
                     List<ElectronicKey> electronicKeys = systemService.GetElectronicKeys();
                     List<RevalidatedKey> currentRevalidatedKeys = restResult.Data;
@@ -830,9 +830,9 @@ namespace ElvoTor.Actions
                 else
                 {
                     result = false;
-                    LogManager.LogRemote($"{LanguageManager[LanguageResources.Error_Message]}: {ActionsUtils.GetErrorMessage(restResult.RestError)}.");
+                    LogManager.LogRemote($"{LanguageManager[LanguageResources.Error_Message]}: {restResult.StatusCode}.");
                 }
-                progressActions.CloseProgressView(ViewProgressTaskIDs.RevalidatingKeysInController);
+                progressActions.CloseViewProgress(ViewProgressTaskIDs.RevalidatingKeysInController);
             }
             catch (OperationCanceledException)
             {
@@ -863,13 +863,13 @@ namespace ElvoTor.Actions
                 IProgressViewActions progressActions = ServiceLocator.Current.GetService<IProgressViewActions>();
                 progressActions.ShowProgressView(ViewProgressTaskIDs.RevalidatingKeysInController, LanguageManager[LanguageResources.RemoteController_RevalidatingKeys], false, null, null, true);
 
-                Controller controller = ContextContainer.SystemContext.CurrentSystem.Controller;
+                Controller controller = ServiceLocator.Current.GetService<IControllersService>().GetControllerBySystem(ProgramContext.Current.System.CurrentSystem.ID);
                 ISystemService systemService = ServiceLocator.Current.GetService<ISystemService>();
                 ElectronicKey electronicKey = systemService.GetElectronicKey(idElectronicKey);
 
                 RESTControllerConfiguration remote = new RESTControllerConfiguration();
                 RestResult<bool> restResult = await remote.SetElectronicKeyToRevalidateAsync(electronicKey);
-                if (restResult.Success && restResult.Data == true)
+                if (restResult.IsOK() && restResult.Data == true)
                 {
                     if (sendJob == true)
                     {
@@ -890,9 +890,9 @@ namespace ElvoTor.Actions
                 else
                 {
                     result = false;
-                    LogManager.LogRemote($"{LanguageManager[LanguageResources.Error_Message]}: {ActionsUtils.GetErrorMessage(restResult.RestError)}.");
+                    LogManager.LogRemote($"{LanguageManager[LanguageResources.Error_Message]}: {restResult.StatusCode}.");
                 }
-                progressActions.CloseProgressView(ViewProgressTaskIDs.RevalidatingKeysInController);
+                progressActions.CloseViewProgress(ViewProgressTaskIDs.RevalidatingKeysInController);
             }
             catch (OperationCanceledException)
             {
@@ -915,7 +915,7 @@ namespace ElvoTor.Actions
             bool result = true;
 
             ISystemService systemService = ServiceLocator.Current.GetService<ISystemService>();
-            Controller controller = ContextContainer.SystemContext.CurrentSystem.Controller;
+            Controller controller = ServiceLocator.Current.GetService<IControllersService>().GetControllerBySystem(ProgramContext.Current.System.CurrentSystem.ID);
             ElectronicKey electronicKey = systemService.GetElectronicKey(idElectronicKey);
             return result;
         }
@@ -936,11 +936,11 @@ namespace ElvoTor.Actions
                 IProgressViewActions progressActions = ServiceLocator.Current.GetService<IProgressViewActions>();
                 progressActions.ShowProgressView(ViewProgressTaskIDs.UpdatingWallPDsParameters, LanguageManager[LanguageResources.RemoteController_UpdatingWallPDsParameters], false, null, null, true);
 
-                Controller controller = ContextContainer.SystemContext.CurrentSystem.Controller;
+                Controller controller = ServiceLocator.Current.GetService<IControllersService>().GetControllerBySystem(ProgramContext.Current.System.CurrentSystem.ID);
                 ISystemService systemService = ServiceLocator.Current.GetService<ISystemService>();
                 RESTControllerConfiguration remote = new RESTControllerConfiguration();
                 RestResult<bool> restResult = await remote.UpdateWallPDsParametersAsync(revalidationMinutes);
-                if (restResult.Success)
+                if (restResult.IsOK())
                 {
                     result = true;
                     if (showMessage == true)
@@ -953,9 +953,9 @@ namespace ElvoTor.Actions
                 else
                 {
                     result = false;
-                    LogManager.LogRemote($"{LanguageManager[LanguageResources.Error_Message]}: {ActionsUtils.GetErrorMessage(restResult.RestError)}.");
+                    LogManager.LogRemote($"{LanguageManager[LanguageResources.Error_Message]}: {restResult.StatusCode}.");
                 }
-                progressActions.CloseProgressView(ViewProgressTaskIDs.UpdatingWallPDsParameters);
+                progressActions.CloseViewProgress(ViewProgressTaskIDs.UpdatingWallPDsParameters);
             }
             catch (OperationCanceledException)
             {
@@ -981,11 +981,11 @@ namespace ElvoTor.Actions
                 IProgressViewActions progressActions = ServiceLocator.Current.GetService<IProgressViewActions>();
                 progressActions.ShowProgressView(ViewProgressTaskIDs.ReceiveRevalidatedElectronicKeysFromController, LanguageManager[LanguageResources.RemoteController_ReceivingRevalidatedKeysInformation], false, null, null, true);
 
-                Controller controller = ContextContainer.SystemContext.CurrentSystem.Controller;
+                Controller controller = ServiceLocator.Current.GetService<IControllersService>().GetControllerBySystem(ProgramContext.Current.System.CurrentSystem.ID);
                 ISystemService systemService = ServiceLocator.Current.GetService<ISystemService>();
                 RESTControllerConfiguration remote = new RESTControllerConfiguration();
                 RestResult<List<RevalidatedKey>> restResult = await remote.GetValidatedKeysFromController();
-                if (restResult.Success)
+                if (restResult.IsOK())
                 {
                     List<ElectronicKey> electronicKeys = systemService.GetElectronicKeys();
                     List<RevalidatedKey> revalidatedKeys = restResult.Data;
@@ -1009,9 +1009,9 @@ namespace ElvoTor.Actions
                 }
                 else
                 {
-                    LogManager.LogRemote($"{LanguageManager[LanguageResources.Error_Message]}: {ActionsUtils.GetErrorMessage(restResult.RestError)}.");
+                    LogManager.LogRemote($"{LanguageManager[LanguageResources.Error_Message]}: {restResult.StatusCode}.");
                 }
-                progressActions.CloseProgressView(ViewProgressTaskIDs.ReceiveRevalidatedElectronicKeysFromController);
+                progressActions.CloseViewProgress(ViewProgressTaskIDs.ReceiveRevalidatedElectronicKeysFromController);
             }
             catch (Exception)
             {
@@ -1037,19 +1037,19 @@ namespace ElvoTor.Actions
                 IProgressViewActions progressActions = ServiceLocator.Current.GetService<IProgressViewActions>();
                 progressActions.ShowProgressView(ViewProgressTaskIDs.RevalidateKeyReport, LanguageManager[LanguageResources.RemoteController_GettingRevalidateKeyReport], false, null, null, true);
 
-                Controller controller = ContextContainer.SystemContext.CurrentSystem.Controller;
+                Controller controller = ServiceLocator.Current.GetService<IControllersService>().GetControllerBySystem(ProgramContext.Current.System.CurrentSystem.ID);
                 ISystemService systemService = ServiceLocator.Current.GetService<ISystemService>();
                 RESTControllerConfiguration remote = new RESTControllerConfiguration();
                 RestResult<RevalidatedKeysInformation> restResult = await remote.GetValidatedKeysReport();
-                if (restResult.Success)
+                if (restResult.IsOK())
                 {
                     revalidationReport = restResult.Data;
                 }
                 else
                 {
-                    LogManager.LogRemote($"{LanguageManager[LanguageResources.Error_Message]}: {ActionsUtils.GetErrorMessage(restResult.RestError)}.");
+                    LogManager.LogRemote($"{LanguageManager[LanguageResources.Error_Message]}: {restResult.StatusCode}.");
                 }
-                progressActions.CloseProgressView(ViewProgressTaskIDs.RevalidateKeyReport);
+                progressActions.CloseViewProgress(ViewProgressTaskIDs.RevalidateKeyReport);
             }
             catch (OperationCanceledException)
             {
@@ -1079,20 +1079,20 @@ namespace ElvoTor.Actions
                 IProgressViewActions progressActions = ServiceLocator.Current.GetService<IProgressViewActions>();
                 progressActions.ShowProgressView(ViewProgressTaskIDs.ReceiveRevalidatedElectronicKeysFromController, LanguageManager[LanguageResources.RemoteController_ConfirmingReceivedRevalidatedKeyInformation], false, null, null, true);
 
-                Controller controller = ContextContainer.SystemContext.CurrentSystem.Controller;
+                Controller controller = ServiceLocator.Current.GetService<IControllersService>().GetControllerBySystem(ProgramContext.Current.System.CurrentSystem.ID);
                 ISystemService systemService = ServiceLocator.Current.GetService<ISystemService>();
                 RESTControllerConfiguration remote = new RESTControllerConfiguration();
                 RestResult<bool> restResult = await remote.ConfirmValidatedKeysAsync(transactionID);
-                if (restResult.Success)
+                if (restResult.IsOK())
                 {
                     result = restResult.Data;
                 }
                 else
                 {
                     result = false;
-                    LogManager.LogRemote($"{LanguageManager[LanguageResources.Error_Message]}: {ActionsUtils.GetErrorMessage(restResult.RestError)}.");
+                    LogManager.LogRemote($"{LanguageManager[LanguageResources.Error_Message]}: {restResult.StatusCode}.");
                 }
-                progressActions.CloseProgressView(ViewProgressTaskIDs.ReceiveRevalidatedElectronicKeysFromController);
+                progressActions.CloseViewProgress(ViewProgressTaskIDs.ReceiveRevalidatedElectronicKeysFromController);
             }
             catch (Exception)
             {
@@ -1168,11 +1168,11 @@ namespace ElvoTor.Actions
                 IProgressViewActions progressActions = ServiceLocator.Current.GetService<IProgressViewActions>();
                 progressActions.ShowProgressView(ViewProgressTaskIDs.ResettingController, LanguageManager[LanguageResources.ControllerActions_Reset], false, null, null, true);
 
-                Controller controller = ContextContainer.SystemContext.CurrentSystem.Controller;
+                Controller controller = ServiceLocator.Current.GetService<IControllersService>().GetControllerBySystem(ProgramContext.Current.System.CurrentSystem.ID);
                 IConfigurationService configurationService = ServiceLocator.Current.GetService<IConfigurationService>();
                 RESTControllerMaintenance remote = new RESTControllerMaintenance();
                 RestResult<bool> result = await remote.ResetControllerAsync();
-                if (result.Success)
+                if (result.IsOK())
                 {
                     foreach (ElectronicKey electronicKey in configurationService.GetAllElectronicKeys())
                     {
@@ -1192,11 +1192,11 @@ namespace ElvoTor.Actions
                 }
                 else
                 {
-                    LogManager.LogRemote($"{LanguageManager[LanguageResources.Error_Message]}: {ActionsUtils.GetErrorMessage(result.RestError)}.");
-                    DialogManager.ShowMessageBox(string.Format(LanguageManager[LanguageResources.ControllerActions_ResetError], result.RestError.Message), System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Error);
+                    LogManager.LogRemote($"{LanguageManager[LanguageResources.Error_Message]}: {result.StatusCode}.");
+                    DialogManager.ShowMessageBox(string.Format(LanguageManager[LanguageResources.ControllerActions_ResetError], result.StatusCode), System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Error);
                 }
 
-                progressActions.CloseProgressView(ViewProgressTaskIDs.ResettingController);
+                progressActions.CloseViewProgress(ViewProgressTaskIDs.ResettingController);
             }
         }
         #endregion
@@ -1248,13 +1248,13 @@ namespace ElvoTor.Actions
                 RESTControllerMaintenance remote = new RESTControllerMaintenance();
                 ISystemService systemService = ServiceLocator.Current.GetService<ISystemService>();
                 RestResult<byte[]> result = await remote.DownloadControllerCertificateAsync();
-                if (result.Success)
+                if (result.IsOK())
                 {
                     controller.ServerCertificateThumbprint = restResult.Data.ServerCertificateThumbprint;
                     controller.ServerCertificateExpirationDate = restResult.Data.ServerCertificateExpirationDate;
 
                     string directory = ServiceLocator.Current.GetService<ILocationManager>().GetRemoteCertificatesLocation();
-                    string fileName = "system_" + (byte)(int)ContextContainer.SystemContext.CurrentSystem.AACode.Value + "_" + ContextContainer.SystemContext.CurrentSystem.SystemNumber + DataModel.Constants.RemoteControllerSelfSignedCertificateFileExtension;
+                    string fileName = "system_" + (byte)(int)ContextContainer.SystemContext.CurrentSystem.AACode.Value + "_" + ProgramContext.Current.System.CurrentSystem.SystemNumber + DataModel.Constants.RemoteControllerSelfSignedCertificateFileExtension;
                     if (!Directory.Exists(directory))
                     {
                         Directory.CreateDirectory(directory);
@@ -1297,7 +1297,7 @@ namespace ElvoTor.Actions
                 }
                 else
                 {
-                    LogManager.LogRemote($"{LanguageManager[LanguageResources.Error_Message]}: {ActionsUtils.GetErrorMessage(result.RestError)}.");
+                    LogManager.LogRemote($"{LanguageManager[LanguageResources.Error_Message]}: {result.StatusCode}.");
                 }
             }, true);
 
