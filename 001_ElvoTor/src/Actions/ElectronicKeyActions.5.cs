@@ -331,43 +331,7 @@ namespace ElvoTor.Actions
                 }
 
 
-                // The backup and the read share one communication transaction, so both use the
-                // same session with the key.
-                using (CLIQAPICommunicationTransaction transaction = new CLIQAPICommunicationTransaction())
-                {
-                    ProgressViewActions.ShowProgressView(ElvoTor.UIModel.ViewProgressTasks.ViewProgressTaskIDs.ReadKeyAuditTrail, LanguageManager[ElvoTor.AllGemein.Resources.ExceptionMessages.ExceptionMessages.OPERATION_READ_KEY_AUDIT_TRAIL], true, LanguageManager[ElvoTor.AllGemein.Resources.ExceptionMessages.ExceptionMessages.INFO_READ_AUDIT_TRAIL], () =>
-                    {
-                        // With automatic audit trail on, a backup of the key is taken before
-                        // reading. It is recorded as a BackupRestore job whose status is already
-                        // SentToController.
-                        if (electronicKey.AutomaticAT)
-                        {
-                            Job backupJob = ElvoTor.Utils.DependencyInjection.ServiceLocator.Current.GetService<ElvoTor.Services.Interfaces.IDynamicKeyJobsService>().CreateJob(electronicKey, ElvoTor.Types.Jobs.JobType.BackupRestore, ElvoTor.Types.Jobs.JobReason.None, 0, ElvoTor.Types.Jobs.JobStatus.SentToController);
-                            ElvoTor.Services.Interfaces.ICLIQAPIBackupRestoreProcessService service = ElvoTor.Utils.DependencyInjection.ServiceLocator.Current.GetService<ElvoTor.Services.Interfaces.ICLIQAPIBackupRestoreProcessService>();
-                            service.CreateBackupFromKey(backupJob, CLIQAPI.Api.DeviceOptions.ReadCOptions(ElvoTor.CLIQApi.Types.CLIQAPIPDPort.Key).AccessSide, false, false, false, false, true);
-                        }
-                    
-	                    var cliqapiActions = ElvoTor.Utils.DependencyInjection.ServiceLocator.Current.GetService<ElvoTor.Actions.Interfaces.ICLIQAPIActions>();
-
-                        CLIQAPI.Api.DeviceManagement.AATjob job = new CLIQAPI.Api.DeviceManagement.AATjob();
-                        job.AdditionalParameter = (byte)ElvoTor.Managers.AuditTrail.AuditTrailInterpretationUtils.CreateAdditionalParametersAuditTrailJob(electronicKey);
-                        job.FilterHistory = auditTrailFilterInformation.CreateFilter();
-                        // Whether the read is permanent follows the option stored on the key, not
-                        // anything the user chose.
-                        job.Permanent = CLIQAPI.Api.DeviceOptions.ReadCOptions(ElvoTor.CLIQApi.Types.CLIQAPIPDPort.Key).AuditTrailPermanent;
-                        job.AcquistionNumberLower = auditTrailFilterInformation.AcquisitionNumberLower;
-                        job.AcquisitionNumberUpper = auditTrailFilterInformation.AcquisitionNumberUpper;
-
-                        cliqapiActions.ReadAuditTrail(ElvoTor.CLIQApi.Types.CLIQAPIPDPort.Key, job);
-
-                        LogManager.LogTechnical($"Audit trail successfully read from key with serial number: {electronicKey.SerialNumber}.");
-
-                        // This marker is the only sign that the work in the progress view
-                        // finished. If it threw or was cancelled, the marker is not set and the
-                        // method returns without showing the log.
-                        ParameterManager.AddParameter(new ReadKeyAuditTrailSuccessParameter());
-                    });
-                }
+                ProgressViewActions.ShowProgressView(ElvoTor.UIModel.ViewProgressTasks.ViewProgressTaskIDs.ReadKeyAuditTrail, LanguageManager[ElvoTor.AllGemein.Resources.ExceptionMessages.ExceptionMessages.OPERATION_READ_KEY_AUDIT_TRAIL], true, LanguageManager[ElvoTor.AllGemein.Resources.ExceptionMessages.ExceptionMessages.INFO_READ_AUDIT_TRAIL], () => ReadAuditTrail(electronicKey, auditTrailFilterInformation));
 
                 if (!ParameterManager.ExistsParameter<ElvoTor.Parameters.AuditTrail.ReadKeyAuditTrailSuccessParameter>())
                 {
