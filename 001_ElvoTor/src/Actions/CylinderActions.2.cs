@@ -189,7 +189,7 @@ namespace ElvoTor.Actions
                     // The cylinder row has already been deleted when this check runs. Returning
                     // here leaves the scope without Complete, so the transaction rolls back and
                     // none of the later messages, events or logs are produced.
-                    if (!deletePeripherals(cylinder.UnderlyingCylinder))
+                    if (!RemoveFromAccessIfExist(cylinder.UnderlyingCylinder))
                     {
                         return;
                     }
@@ -345,7 +345,7 @@ namespace ElvoTor.Actions
                 // The work runs inside the progress view, and its exceptions arrive wrapped in
                 // TargetInvocationException. A cancellation surfaces as an inner
                 // OperationCanceledException and is reported as cancelled rather than as an error.
-                progressViewActions.ShowProgressView(ViewProgressTaskIDs.CreateMultipleCylinders, LanguageManager[LanguageTags.Tag_Action_Cancel], true, LanguageManager[LanguageTags.Tag_Cylinders_MultiCreate_Executing], () => createMultipleCylinders(qtyCylinders, cylinderType, name, initialPoint, interval, cylinderGroup), true);
+                progressViewActions.ShowProgressView(ViewProgressTaskIDs.CreateMultipleCylinders, LanguageManager[LanguageTags.Tag_Action_Cancel], true, LanguageManager[LanguageTags.Tag_Cylinders_MultiCreate_Executing], () => CreateCylinders(qtyCylinders, cylinderType, name, initialPoint, interval, cylinderGroup), true);
 
                 MessageDialogManager.ShowInformation(LanguageManager[LanguageTags.Tag_Cylinders_MultiCreate_Confirmation]);
             }

@@ -168,14 +168,14 @@ public partial class CylinderActions : Base.ActionsBase, Interfaces.ICylinderAct
             // action ends only if the key may access neither side.
             if (lockchartAccessSide == LockchartAccessSide.Both)
             {
-                if (!CurrentCKeyHasAccessToLockchartAccessesSide(ProgramContext.Current.Authentication.AuthenticatedCKey, cylinder, LockchartAccessSide.A, true))
+                if (!CheckCKeyAccess(ProgramContext.Current.Authentication.AuthenticatedCKey, cylinder, LockchartAccessSide.A, true))
                 {
-                    if (!CurrentCKeyHasAccessToLockchartAccessesSide(ProgramContext.Current.Authentication.AuthenticatedCKey, cylinder, LockchartAccessSide.B, false)) { return; }
+                    if (!CheckCKeyAccess(ProgramContext.Current.Authentication.AuthenticatedCKey, cylinder, LockchartAccessSide.B, false)) { return; }
                 }
             }
             else
             {
-                if (!CurrentCKeyHasAccessToLockchartAccessesSide(ProgramContext.Current.Authentication.AuthenticatedCKey, cylinder, lockchartAccessSide, false)) { return; }
+                if (!CheckCKeyAccess(ProgramContext.Current.Authentication.AuthenticatedCKey, cylinder, lockchartAccessSide, false)) { return; }
             }
 
             // Side A values are the default. They are replaced only when side B alone was chosen,
@@ -228,7 +228,7 @@ public partial class CylinderActions : Base.ActionsBase, Interfaces.ICylinderAct
             }
 
             // Unlike the double-sided path, this check shows a message before ending.
-            if (!CurrentCKeyHasAccessToLockchartAccessesSide(ProgramContext.Current.Authentication.AuthenticatedCKey, cylinder, lockchartAccessSide, true))
+            if (!CheckCKeyAccess(ProgramContext.Current.Authentication.AuthenticatedCKey, cylinder, lockchartAccessSide, true))
             {
                 MessageDialogManager.ShowInformation(LanguageManager[38332]);
                 return;
@@ -279,7 +279,7 @@ public partial class CylinderActions : Base.ActionsBase, Interfaces.ICylinderAct
             using (var ts = DatabaseManager.GenerateTransactionScope())
             {
                 var parameter = ParameterManager.GetParameter<AuditTrailOptionsParameter>();
-                var filter = GetJobExtraDataAuditTrailFilter(parameter);
+                var filter = GetAuditTrailDataFilter(parameter);
 
                 // An existing job for the same side is deleted before a new one is created. A
                 // repeat request replaces the old filter instead of adding a second job.
@@ -318,7 +318,7 @@ public partial class CylinderActions : Base.ActionsBase, Interfaces.ICylinderAct
             // writes happen inside it.
             var existingJob = service.GetCylinderJob(cylinder.IDSystem, cylinder.ID, JobType.AuditTrail, JobReason.ReadAuditTrail, 0, lockchartAccessSide);
             var parameter = ParameterManager.GetParameter<AuditTrailOptionsParameter>();
-            var filter = GetJobExtraDataAuditTrailFilter(parameter);
+            var filter = GetAuditTrailDataFilter(parameter);
 
             using (var ts = DatabaseManager.GenerateTransactionScope())
             {

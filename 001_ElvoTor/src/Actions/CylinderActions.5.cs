@@ -25,9 +25,9 @@ namespace ElvoTor.Actions
       public void CopyCylinderAuthorizations(Cylinder cylinder)
       {
          // Either lock plan side is enough: side A is tried first and side B only when A fails.
-         if (!CheckLoginAndAccessSide(ProgramContext.Current.Authentication.AuthenticatedCKey, cylinder, LockchartAccessSide.A, true))
+         if (!CheckCKeyAccess(ProgramContext.Current.Authentication.AuthenticatedCKey, cylinder, LockchartAccessSide.A, true))
          {
-            if (!CheckLoginAndAccessSide(ProgramContext.Current.Authentication.AuthenticatedCKey, cylinder, LockchartAccessSide.B, true))
+            if (!CheckCKeyAccess(ProgramContext.Current.Authentication.AuthenticatedCKey, cylinder, LockchartAccessSide.B, true))
             {
                MessageDialogManager.ShowInformation(LanguageManager[LanguageSupport.ID.Please_log_in_or_import_a_key_with_access_to_the_A_or_B_side]);
                return;

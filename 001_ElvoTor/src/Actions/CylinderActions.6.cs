@@ -175,11 +175,11 @@ namespace ElvoTor.Actions
             {
                 if (auto)
                 {
-                    ReorderCylinderListBySystem(auto, idsystem);
+                    MakeCylinderPositions(auto, idsystem);
                 }
                 else
                 {
-                    progressViewActions.ShowProgressView(ViewProgressTaskIDs.RemakingCylinderPositions, LanguageManager[nameof(Resources.View_Text_DefaultProgressViewTitle)], false, LanguageManager[nameof(Resources.View_Text_EmptyProgressViewMessage)], new Action(() => ReorderCylinderListBySystem(auto, idsystem)), true);
+                    progressViewActions.ShowProgressView(ViewProgressTaskIDs.RemakingCylinderPositions, LanguageManager[nameof(Resources.View_Text_DefaultProgressViewTitle)], false, LanguageManager[nameof(Resources.View_Text_EmptyProgressViewMessage)], new Action(() => MakeCylinderPositions(auto, idsystem)), true);
                 }
             }
             catch (System.Reflection.TargetInvocationException rte)
@@ -206,11 +206,11 @@ namespace ElvoTor.Actions
             {
                 if (auto)
                 {
-                    FixExternalIndentificationByOlderIdentification(auto);
+                    ReplaceExternalIDsCross(auto);
                 }
                 else
                 {
-                    progressViewActions.ShowProgressView(ViewProgressTaskIDs.FixingCylinderExternalIDs, LanguageManager[nameof(Resources.View_Text_DefaultProgressViewTitle)], false, LanguageManager[nameof(Resources.View_Text_FixingCylinderExternalIDs)], new Action(() => FixExternalIndentificationByOlderIdentification(auto)), true);
+                    progressViewActions.ShowProgressView(ViewProgressTaskIDs.FixingCylinderExternalIDs, LanguageManager[nameof(Resources.View_Text_DefaultProgressViewTitle)], false, LanguageManager[nameof(Resources.View_Text_FixingCylinderExternalIDs)], new Action(() => ReplaceExternalIDsCross(auto)), true);
                 }
             }
             catch (System.Reflection.TargetInvocationException rte)

@@ -183,9 +183,9 @@ namespace ElvoTor.Actions
                         var targetSide = LockchartAccessSide.None;
                         if (j == 1)
                         {
-                            cylinderSide = GetAccessSide(cylinderToCopy);
+                            cylinderSide = DetermineLockchartAccessSideByCylinderType(cylinderToCopy);
 
-                            targetSide = GetAccessSide(target);
+                            targetSide = DetermineLockchartAccessSideByCylinderType(target);
                         }
                         else
                         {

@@ -196,7 +196,7 @@ namespace ElvoTor.Actions
                 {
                     ParameterManager.AddParameter(new SetupHandInReportParameter(false));
 
-                    bool handedIn = ServiceLocator.Current.GetService<IHandInActions>().HandInElectronicKey(PrepareElectronicKeyForHandIn(electronicKey), false, true);
+                    bool handedIn = ServiceLocator.Current.GetService<IHandInActions>().HandInElectronicKey(CreateHandInForChangeElectronicKey(electronicKey), false, true);
                 }
 
                 // Remote controllers are notified only with a remote license. The lost-key list

@@ -559,7 +559,7 @@ namespace ElvoTor.Actions
 
                                         electronicKeyTargetAccesses.SetAccessA(cylinder.AccessesIndex, newAccess);
 
-                                        LogChanges(electronicKeyTarget, cylinder,
+                                        AddDynamicKeyChangeEvent(electronicKeyTarget, cylinder,
                                             LockchartAccessSide.Both,
                                             sourceAccessSideA, targetAccessSideA, newAccess);
                                     }
@@ -594,7 +594,7 @@ namespace ElvoTor.Actions
                                             {
                                                 electronicKeyTargetAccesses.SetAccessA(cylinder.AccessesIndex, newAccess);
 
-                                                LogChanges(electronicKeyTarget, cylinder,
+                                                AddDynamicKeyChangeEvent(electronicKeyTarget, cylinder,
                                                     LockchartAccessSide.A,
                                                     sourceAccessSideA, targetAccessSideA, newAccess);
                                             }
@@ -613,7 +613,7 @@ namespace ElvoTor.Actions
                                             {
                                                 electronicKeyTargetAccesses.SetAccessB(cylinder.AccessesIndex, newAccess);
 
-                                                LogChanges(electronicKeyTarget, cylinder,
+                                                AddDynamicKeyChangeEvent(electronicKeyTarget, cylinder,
                                                     LockchartAccessSide.B,
                                                     sourceAccessSideA, targetAccessSideA, newAccess);
                                             }
