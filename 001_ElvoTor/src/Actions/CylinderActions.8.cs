@@ -175,7 +175,7 @@ namespace ElvoTor.Actions
                     var sideCount = 1;
                     if (cylinderToCopy.Type == CylinderType.EE) sideCount = 2;
                     // Only an EE source is walked twice. Pass 1 uses each cylinder's own side from
-                    // GetAccessSide, and pass 2 forces side B on both cylinders. Any other type
+                    // DetermineLockchartAccessSideByCylinderType, and pass 2 forces side B on both cylinders. Any other type
                     // gets a single pass.
                     for (int j = 1; j <= sideCount; j++) //A-Side and B-Side
                     {
