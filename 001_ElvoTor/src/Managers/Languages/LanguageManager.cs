@@ -78,6 +78,14 @@ namespace ElvoTor.Managers.Languages
         /// <summary>
         /// Gets the language text of the specified text ID.
         /// </summary>
+        /// <summary>
+        /// Texts that the code names by number are looked up under that number as their key.
+        /// </summary>
+        public string this[int textID]
+        {
+            get { return this[textID.ToString()]; }
+        }
+
         public string this[string textID]
         {
             get

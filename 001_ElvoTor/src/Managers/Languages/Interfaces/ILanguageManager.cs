@@ -18,6 +18,7 @@ namespace ElvoTor.Managers.Languages.Interfaces
         /// to tell a lookup failure from a real translation.
         /// </summary>
         string this[string textID] { get; }
+        string this[int textID] { get; }
 
         ObservableCollection<LanguageHeaderInformation> AvailableLanguages { get; }
         /// <summary>
