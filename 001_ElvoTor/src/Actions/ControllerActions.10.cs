@@ -46,8 +46,8 @@ namespace ElvoTor.Actions
                 MessageManager.Send(new PauseConnectionStatusTimerRequestMessage());
                 MessageManager.Process(new PauseLockchartKeyDetectorRequestMessage());
                 IProgressViewActions progressViewActions = ServiceLocator.Current.GetService<IProgressViewActions>();
-                LogManager.LogRemote(A.CallString(1415360));
-                progressViewActions.ShowProgressView(ViewProgressTaskIDs.SendJobsToController, LanguageManager[A.CallString(40996)], false, LanguageManager[A.CallString(1415435)], () => InternalSendJobsToControllerAsync(jobs, displayMessages), true);
+                LogManager.LogRemote(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(1415360));
+                progressViewActions.ShowProgressView(ViewProgressTaskIDs.SendJobsToController, LanguageManager[A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(40996)], false, LanguageManager[A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(1415435)], () => InternalSendJobsToControllerAsync(jobs, displayMessages), true);
                 MessageManager.Send(new ResumeConnectionStatusTimerRequestMessage());
                 MessageManager.Send(new ResumeLockchartKeyDetectorRequestMessage());
                 return true;
@@ -88,12 +88,12 @@ namespace ElvoTor.Actions
                 // encoded again. It is only marked as sent.
                 var linkedJobsSent = new HashSet<int>();
 
-                LogManager.LogRemote(A.CallString(1415492) + jobcount.ToString() + A.CallString(1415515));
+                LogManager.LogRemote(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(1415492) + jobcount.ToString() + A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(1415515));
 
                 progressViewActions.SetProgressViewBarMode(ViewProgressTaskIDs.SendJobsToController, true, false);
                 progressViewActions.SetProgressViewProgressBarData(ViewProgressTaskIDs.SendJobsToController, 0, jobcount, 0);
 
-                string sendingMessage = LanguageManager[A.CallString(1415584)];
+                string sendingMessage = LanguageManager[A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(1415584)];
                 string msg = string.Format(sendingMessage, 0, jobcount);
 
                 for (int i = 0; i < jobcount; i++)
@@ -391,10 +391,10 @@ namespace ElvoTor.Actions
                 var controllersService = ServiceLocator.Current.GetService<IControllersService>();
                 var controller = controllersService.GetControllerBySystem(ProgramContext.Current.System.CurrentSystem.ID);
 
-                LogManager.LogRemote(A.CallString(1415629));
+                LogManager.LogRemote(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(1415629));
                 // A single request sends the representative jobs of all keys.
                 var result = await controllersService.SendJobsToController(configurationService.GetConfigurationAACode(), ProgramContext.Current.System.CurrentSystem.SystemNumber, sendAllowedJobs);
-                LogManager.LogRemote(A.CallString(1415682) + result.StatusCode.ToString());
+                LogManager.LogRemote(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(1415682) + result.StatusCode.ToString());
 
                 // Statuses are saved only after the controller accepts the request. When it does
                 // not, every job stays pending and can be sent again later.
@@ -419,14 +419,14 @@ namespace ElvoTor.Actions
 
                     progressViewActions.CloseViewProgress(ViewProgressTaskIDs.SendJobsToController);
                     if (displayMessages) {
-                        MessageDialogManager.ShowInformation(LanguageManager[A.CallString(1377946)]);
+                        MessageDialogManager.ShowInformation(LanguageManager[A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(1377946)]);
                     }
                     return true;
                 }
 
                 progressViewActions.CloseViewProgress(ViewProgressTaskIDs.SendJobsToController);
                 if (displayMessages) { 
-                    MessageDialogManager.ShowInformation(LanguageManager[A.CallString(1412760)]);
+                    MessageDialogManager.ShowInformation(LanguageManager[A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(1412760)]);
                 }
                 return false;
             }
@@ -438,7 +438,7 @@ namespace ElvoTor.Actions
                 progressViewActions.CloseViewProgress(ViewProgressTaskIDs.SendJobsToController);
                 if (displayMessages)
                 {
-                    MessageDialogManager.ShowError(LanguageManager[A.CallString(1415757)]);
+                    MessageDialogManager.ShowError(LanguageManager[A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(1415757)]);
                 }
                 return false;
             }

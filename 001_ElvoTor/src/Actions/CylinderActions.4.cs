@@ -2,7 +2,7 @@ using ElvoTor.Actions.Interfaces;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.Context;
 using ElvoTor.DataModel;
-using ElvoTor.DataModel.Lists;
+using KeyList = ElvoTor.DataModel.Lists.KeyList;
 using ElvoTor.DataModel.SubModel.Accesses;
 using ElvoTor.DataModel.SubModel.AuditTrails;
 using ElvoTor.DataModel.SubModel.Person;

@@ -1,7 +1,7 @@
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.Context;
 using ElvoTor.DataModel;
-using ElvoTor.DataModel.Lists;
+using KeyList = ElvoTor.DataModel.Lists.KeyList;
 using ElvoTor.DataModel.SubModel.Accesses;
 using ElvoTor.Languages;
 using ElvoTor.Managers.Database.Interfaces;

@@ -11,7 +11,7 @@ using ElvoTor.CLIQApi.Interfaces;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.Context;
 using ElvoTor.DataModel;
-using ElvoTor.DataModel.Lists;
+using KeyList = ElvoTor.DataModel.Lists.KeyList;
 using ElvoTor.Managers.License.Interfaces;
 using ElvoTor.Managers.Logs.LogBusinessDataModel;
 using ElvoTor.Managers.Logs.LogBusinessMessages.Cylinders;

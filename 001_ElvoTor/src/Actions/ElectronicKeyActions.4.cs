@@ -9,7 +9,7 @@ using ElvoTor.CLIQApi.Types;
 using ElvoTor.CLIQApi.Utils;
 using ElvoTor.Context;
 using ElvoTor.DataModel;
-using ElvoTor.DataModel.Lists;
+using KeyList = ElvoTor.DataModel.Lists.KeyList;
 using ElvoTor.DataModel.SubModel.Schedules;
 using ElvoTor.Managers;
 using ElvoTor.Managers.License.Interfaces;

@@ -22,7 +22,7 @@ namespace ElvoTor.Commands
                     // The parameter is added before the view closes, so it is already there when
                     // the view is gone.
                     ParameterManager.AddParameter(new SelectedBrokenLostKeyParameter(((KeyListItemElectronicKeyAdapter)arg).UnderlyingElectronicKey));
-                    ViewManager.CloseView(1326672);
+                    ViewManager.CloseView(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(1326672));
                 }
             };
         }

@@ -29,7 +29,7 @@ namespace ElvoTor.Commands
                     // Messages go out before the view closes, so receivers handle them while the
                     // dialog still exists.
                     MessageManager.Send(new HandOutKeySelectedMessage((CKey)arg));
-                    ViewManager.CloseView(1326915);
+                    ViewManager.CloseView(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(1326915));
                 }
 
                 // Only Employee and Visitor send a message. A person of any other type gets no
@@ -42,7 +42,7 @@ namespace ElvoTor.Commands
                     if (((Person)arg).Type == PersonType.Visitor)
                         MessageManager.Send(new HandOutPersonSelectedMessage((Person)arg, HandOutPersonType.Visitor));
 
-                    ViewManager.CloseView(13018);
+                    ViewManager.CloseView(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(13018));
                 }
 
                 // Mechanical and electronic key rows send the same message type and close the same
@@ -50,20 +50,20 @@ namespace ElvoTor.Commands
                 if (arg is KeyListItemMechanicalKeyAdapter)
                 {
                     MessageManager.Send(new HandOutKeySelectedMessage((KeyListItemMechanicalKeyAdapter)arg));
-                    ViewManager.CloseView(1326966);
+                    ViewManager.CloseView(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(1326966));
                 }
 
                 if (arg is KeyListItemElectronicKeyAdapter)
                 {
                     MessageManager.Send(new HandOutKeySelectedMessage((KeyListItemElectronicKeyAdapter)arg));
-                    ViewManager.CloseView(1326966);
+                    ViewManager.CloseView(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(1326966));
                 }
 
                 // Users and persons close the same view, 13018.
                 if (arg is User)
                 {
                     MessageManager.Send(new HandOutPersonSelectedMessage((User)arg, HandOutPersonType.User));
-                    ViewManager.CloseView(13018);
+                    ViewManager.CloseView(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(13018));
                 }
 
                 // Handout templates and handin templates share one selection view. The template
@@ -79,7 +79,7 @@ namespace ElvoTor.Commands
                     if (template.TemplateType == HandOutInTextTemplateType.HandIn)
                         MessageManager.Send(new HandInTextTemplateSelectedMessage(template));
 
-                    ViewManager.CloseView(1327015);
+                    ViewManager.CloseView(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(1327015));
                 }
             };
 

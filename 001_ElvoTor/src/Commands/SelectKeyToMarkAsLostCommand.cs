@@ -20,7 +20,7 @@ namespace ElvoTor.Commands
                 {
                     // The parameter is added before the view closes.
                     ParameterManager.AddParameter(new SelectedKeyToMarkAsLostParameter((KeysInPossessionListItemAdapter)arg));
-                    ViewManager.CloseView(84020);
+                    ViewManager.CloseView(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(84020));
                 }
             };
         }

@@ -20,7 +20,7 @@ namespace ElvoTor.Commands
                 {
                     // The parameter is stored before the view closes.
                     ParameterManager.AddParameter(new ScheduleTemplateSelectedParameter((ScheduleTemplate)arg));
-                    ViewManager.CloseView(1326727);
+                    ViewManager.CloseView(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(1326727));
                 }
 
             };

@@ -22,14 +22,14 @@ namespace ElvoTor.Commands
                 {
                     // false is the second argument of AuthenticationSystemParameter.
                     ParameterManager.AddParameter(new AuthenticationSystemParameter((SystemData)arg, false));
-                    ViewManager.CloseView(1326867);
+                    ViewManager.CloseView(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(1326867));
                 }
                 // The checks are separate ifs, so an argument matching neither leaves both views
                 // open.
                 if (arg is MigrationSystemListItem)
                 {
                     ParameterManager.AddParameter(new MigrationSelectedSystemParameter((MigrationSystemListItem)arg));
-                    ViewManager.CloseView(1308103);
+                    ViewManager.CloseView(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(1308103));
                 }
             };
         }

@@ -14,7 +14,7 @@ namespace ElvoTor.Commands
             this._CanExecuteMethod = (arg) => { return true; };
             this._ExecuteMethod = (arg) =>
             {
-                ViewAbout dialog = ViewManager.ShowViewDialog<ViewAbout>(1326896);
+                ViewAbout dialog = ViewManager.ShowViewDialog<ViewAbout>(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(1326896));
             };
         }
         #endregion

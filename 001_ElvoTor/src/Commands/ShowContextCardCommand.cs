@@ -30,7 +30,7 @@ namespace ElvoTor.Commands
                 try
                 {
                     //Stop lockchart KeyDetector
-                    if (ServiceLocator.Current.GetService<IFragmentManager>().GetSlot(26001).CurrentFragment.FragmentType == FragmentType.HandOut)
+                    if (ServiceLocator.Current.GetService<IFragmentManager>().GetSlot(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(26001)).CurrentFragment.FragmentType == FragmentType.HandOut)
                     {
                         return;
                     }
@@ -38,12 +38,12 @@ namespace ElvoTor.Commands
 
                     // Pause messages are processed before the menu opens, so the detector does not
                     // react while the menu is showing.
-                    if (ServiceLocator.Current.GetService<IFragmentManager>().GetSlot(26001).CurrentFragment.FragmentType == FragmentType.Lockchart)
+                    if (ServiceLocator.Current.GetService<IFragmentManager>().GetSlot(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(26001)).CurrentFragment.FragmentType == FragmentType.Lockchart)
                     {
                         MessageManager.Process(new PauseLockchartKeyDetectorRequestMessage());
                     }
 
-                    if (ServiceLocator.Current.GetService<IFragmentManager>().GetSlot(26001).CurrentFragment.FragmentType == FragmentType.KeyList)
+                    if (ServiceLocator.Current.GetService<IFragmentManager>().GetSlot(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(26001)).CurrentFragment.FragmentType == FragmentType.KeyList)
                     {
                         MessageManager.Process(new PauseKeyListKeyDetectorRequestMessage());
                     }
@@ -103,7 +103,7 @@ namespace ElvoTor.Commands
                     // A user's menu opens only when the slot is showing the CKeys user list.
                     if (arg is User)
                     {
-                        if (ServiceLocator.Current.GetService<IFragmentManager>().GetSlot(26001).CurrentFragment.FragmentType == FragmentType.CKeysUserList)
+                        if (ServiceLocator.Current.GetService<IFragmentManager>().GetSlot(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(26001)).CurrentFragment.FragmentType == FragmentType.CKeysUserList)
                         {
                             ServiceLocator.Current.GetService<IUserActions>().ShowContextMenu();
                         }
@@ -126,14 +126,14 @@ namespace ElvoTor.Commands
                 finally
                 {
                     //Resume lockchart KeyDetector
-                    if (ServiceLocator.Current.GetService<IFragmentManager>().GetSlot(26001) != null)
+                    if (ServiceLocator.Current.GetService<IFragmentManager>().GetSlot(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(26001)) != null)
                     {
-                        if (ServiceLocator.Current.GetService<IFragmentManager>().GetSlot(26001).CurrentFragment.FragmentType == FragmentType.Lockchart)
+                        if (ServiceLocator.Current.GetService<IFragmentManager>().GetSlot(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(26001)).CurrentFragment.FragmentType == FragmentType.Lockchart)
                         {
                             MessageManager.Process(new ResumeLockchartKeyDetectorRequestMessage());
                         }
 
-                        if (ServiceLocator.Current.GetService<IFragmentManager>().GetSlot(26001).CurrentFragment.FragmentType == FragmentType.KeyList)
+                        if (ServiceLocator.Current.GetService<IFragmentManager>().GetSlot(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(26001)).CurrentFragment.FragmentType == FragmentType.KeyList)
                         {
                             MessageManager.Process(new ResumeKeyListKeyDetectorRequestMessage());
                         }

@@ -39,7 +39,7 @@ namespace ElvoTor.Commands
                 // token. The scope is disposed when the dialog returns.
                 using (WindowsIdentity.Impersonate(System.IntPtr.Zero))
                 {
-                    var dialog = ViewManager.ShowViewDialog<Views.Document.ViewDocumentViewer>(177270);
+                    var dialog = ViewManager.ShowViewDialog<Views.Document.ViewDocumentViewer>(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(177270));
                 }
             };
         }
