@@ -25,17 +25,17 @@ namespace ElvoTor.Commands
                 if (cmdParam is CKey)
                 {
                     MessageManager.Send(new HandInKeySelectedMessage((CKey)cmdParam));
-                    ViewManager.CloseView(View.Name);
+                    ViewManager.CloseView("CKeyHandInNumbersTitle");
                 }
                 if (cmdParam is KeyListItemMechanicalKeyAdapter)
                 {
                     MessageManager.Send(new HandInKeySelectedMessage((KeyListItemMechanicalKeyAdapter)cmdParam));
-                    ViewManager.CloseView(View.Name);
+                    ViewManager.CloseView("HandInNumbersTitle");
                 }
                 if (cmdParam is KeyListItemElectronicKeyAdapter)
                 {
                     MessageManager.Send(new HandInKeySelectedMessage((KeyListItemElectronicKeyAdapter)cmdParam));
-                    ViewManager.CloseView(View.Name);
+                    ViewManager.CloseView("HandInNumbersTitle");
                 }
             };
         }
