@@ -1,6 +1,5 @@
 using ElvoTor.Actions.Base;
 using ElvoTor.Actions.Interfaces;
-using ElvoTor.Parameters.Splash;
 using ElvoTor.Types.Splash;
 using ElvoTor.Views.General;
 
