@@ -440,7 +440,7 @@ public partial class CylinderActions : Base.ActionsBase, Interfaces.ICylinderAct
 
                 // Only keys that cannot open the lock are left out. Every other result, including
                 // Yes, is listed.
-                if (canOpen != CanKeyOpenCylinderType.NO)
+                if (canOpen != CanKeyOpenCylinderType.No)
                 {
                     var item = new KeyPersonAccessItem();
                     item.IDKey = ekey.ID;
@@ -485,7 +485,7 @@ public partial class CylinderActions : Base.ActionsBase, Interfaces.ICylinderAct
                     case CanKeyOpenCylinderType.BSide: keySide = CylinderSide.BSide; break;
                 }
 
-                if (canOpen != CanKeyOpenCylinderType.NO)
+                if (canOpen != CanKeyOpenCylinderType.No)
                 {
                     var item = new KeyPersonAccessItem();
                     item.IDKey = mkey.ID;

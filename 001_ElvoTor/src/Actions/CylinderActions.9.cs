@@ -101,16 +101,16 @@ namespace ElvoTor.Actions
             {
               cylinderListItemAdapter1 = cylinderListItemAdapter2;
               CylinderGroup underlyingCylinderGroup = (cylinderListItemAdapter1 as CylinderListItemCylinderGroupAdapter).UnderlyingCylinderGroup;
-              List<Cylinder> list = service2.GetCylindersByCylinderGroup(underlyingCylinderGroup).OrderBy<Cylinder, int>((Func<Cylinder, int>) (x => x.Position)).ToList<Cylinder>();
+              List<Cylinder> groupCylinders = service2.GetCylindersByCylinderGroup(underlyingCylinderGroup).OrderBy<Cylinder, int>((Func<Cylinder, int>) (x => x.Position)).ToList<Cylinder>();
               underlyingCylinderGroup.Position = num3;
               // Keeps the group's stored count equal to the cylinders actually found under it.
-              underlyingCylinderGroup.CylinderQty = list.Count;
+              underlyingCylinderGroup.CylinderQty = groupCylinders.Count;
               DependencyInjection.ServiceLocator.Current.GetService<ICylinderGroupsTransceiver>().UpdateCylinderGroup(underlyingCylinderGroup);
               ++num3;
-              for (int index = 0; index < list.Count; ++index)
+              for (int index = 0; index < groupCylinders.Count; ++index)
               {
-                list[index].Position = num3;
-                DependencyInjection.ServiceLocator.Current.GetService<ICylindersTransceiver>().UpdateCylinder(list[index]);
+                groupCylinders[index].Position = num3;
+                DependencyInjection.ServiceLocator.Current.GetService<ICylindersTransceiver>().UpdateCylinder(groupCylinders[index]);
                 ++num3;
               }
             }

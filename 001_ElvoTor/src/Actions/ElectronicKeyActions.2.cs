@@ -208,7 +208,7 @@ namespace ElvoTor.Actions
 
                     // The current key is added only when the system list already contains an entry
                     // with the same id.
-                    if (electronicKeys.Exists((lostKey => lostKey.IDElectronicKey == electronicKey.IDElectronicKey)))
+                    if (electronicKeys.Exists((lostKey => lostKey.ID == electronicKey.ID)))
                     {
                         electronicKeys.Add(electronicKey);
                     }

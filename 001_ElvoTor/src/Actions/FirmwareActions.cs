@@ -52,7 +52,7 @@ namespace ElvoTor.Actions
             electronicKey.FirmwareVersion = firmwareVersion;
             // The chip generation comes from the major version: major 9 gives ASICVersion 1, and
             // major 10 or higher gives 2.
-            electronicKey.ASICVersion = firmwareVersion.Major < 10 ? 1 : 2;
+            electronicKey.ASICVersion = (byte)(firmwareVersion.Major < 10 ? 1 : 2);
             ekService.UpdateElectronicKey(electronicKey);
             return electronicKey;
         }

@@ -98,7 +98,7 @@ namespace ElvoTor.Actions {
                 if (columnsSection == ColumnsSection.LockchartCylinders) {
                     _columnsActions.ShowColumnsView(ColumnsSection.LockchartCylinders, fieldsAffected);
                 } else {
-                    _columnsActions.ShowColumnsView(ColumnsSection.LockchartCylinders);
+                    _columnsActions.ShowColumnsView(ColumnsSection.LockchartCylinders, null);
                 }
             }
             // Keys
@@ -106,7 +106,7 @@ namespace ElvoTor.Actions {
                 if (columnsSection == ColumnsSection.LockchartKeys) {
                     _columnsActions.ShowColumnsView(ColumnsSection.LockchartKeys, fieldsAffected);
                 } else {
-                    _columnsActions.ShowColumnsView(ColumnsSection.LockchartKeys);
+                    _columnsActions.ShowColumnsView(ColumnsSection.LockchartKeys, null);
                 }
             }
             // CKey = C-Cylinders
@@ -114,7 +114,7 @@ namespace ElvoTor.Actions {
                 if (columnsSection == ColumnsSection.LockchartCKeys) {
                     _columnsActions.ShowColumnsView(ColumnsSection.LockchartCKeys, fieldsAffected);
                 } else {
-                    _columnsActions.ShowColumnsView(ColumnsSection.LockchartCKeys);
+                    _columnsActions.ShowColumnsView(ColumnsSection.LockchartCKeys, null);
                 }
             }
         }

@@ -548,7 +548,7 @@ public class MechanicalKeyActions : ActionsBase, IMechanicalKeyActions
                     collectionHandOuts.Add(mechanicalKeyHandOut);
                     collectionPersonKeys.Add(personKeyItem);
 
-                    ServiceLocator.Current.GetService<ElvoTor.Managers.Reports.Interfaces.IReportManager>().GenerateHandOutReport(collectionHandOuts, collectionPersonKeys, previousPerson);
+                    ServiceLocator.Current.GetService<ElvoTor.Managers.Reports.Interfaces.IReportManager>().GenerateHandOutReport(collectionHandOuts, collectionPersonKeys, previousPerson, null);
                 }
 
                 // The reports are produced before Complete, so an exception while building a

@@ -212,7 +212,7 @@ namespace ElvoTor.Actions
                 ElectronicKey electronicKeyInPossessionToMarkAsLost = ServiceLocator.Current.GetService<IElectronicKeysService>().GetElectronicKeyByID(idSystem, keyInPossessionToMarkAsLost.ID.ID);
                 // Whether the electronic key is currently inserted at the programming port decides
                 // which log message goes with the lost marking.
-                if (ServiceLocator.Current.GetService<ICLIQAPIActions>().CheckIfElectronicKeyInserted(BRISANIAApi.Types.CLIQAPIPDPort.Key, electronicKeyInPossessionToMarkAsLost, true))
+                if (ServiceLocator.Current.GetService<ICLIQAPIActions>().CheckIfElectronicKeyInserted(CLIQApi.Types.CLIQAPIPDPort.Key, electronicKeyInPossessionToMarkAsLost, true))
                 {
                     ServiceLocator.Current.GetService<IElectronicKeyActions>().MarkKeyAsLost(electronicKeyInPossessionToMarkAsLost,
                         string.Format(LanguageManager[A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(1362972)],

@@ -65,7 +65,7 @@ namespace ElvoTor.Actions
                     LanguageManager["Actions.RemotePDActions.progress.action_title"],
                     false, 
                     LanguageManager["Actions.RemotePDActions.progress.action_message"], 
-                    action: () => { GenerateConfigFile(remotePD, fileName); });
+                    taskToPerform: () => { GenerateConfigFile(remotePD, fileName); });
                 
                 return true;
             }
