@@ -48,9 +48,9 @@ namespace ElvoTor.Actions
                 // A status reported by the controller for a job still tracked in the controller
                 // means the job arrived; its status is dropped so only statuses of other jobs
                 // remain for deletion and the message count.
-                if (m_GetJobStatuses.Data.Any(x => x.IDJob == m_CurrentSystemDynamicKeyJobs[i].IDJob))
+                if (m_GetJobStatuses.Data.Any(x => x.IDJob == m_CurrentSystemDynamicKeyJobs[i].ID))
                 {
-                    m_GetJobStatuses.Data.RemoveAll(x => x.IDJob == m_CurrentSystemDynamicKeyJobs[i].IDJob);
+                    m_GetJobStatuses.Data.RemoveAll(x => x.IDJob == m_CurrentSystemDynamicKeyJobs[i].ID);
                 }
                 else
                 {
@@ -81,7 +81,7 @@ namespace ElvoTor.Actions
                 LogManager.LogRemote("Reinvio i lavori non ricevuti correttamente");
                 // Resending uses the configured AACode and the current system number, the same
                 // values the wall device requests carry.
-                RestResult<bool> m_SendJobToController = await m_ControllerService.SendJobsToController(ConfigurationManager.GetConfigurationAACode(), ProgramContext.Current.System.CurrentSystem.SystemNumber, m_CurrentSystemSentJobs);
+                RestResult<bool> m_SendJobToController = await m_ControllerService.SendJobsToController(ServiceLocator.Current.GetService<IConfigurationService>().GetConfigurationAACode(), ProgramContext.Current.System.CurrentSystem.SystemNumber, m_CurrentSystemSentJobs);
             }
 
             var m_DisplayMessage = LanguageManager["DynamicKeyReadComplete"] + Environment.NewLine;
@@ -170,7 +170,7 @@ namespace ElvoTor.Actions
 
                     // The configured AACode must have a value, and it is cast to byte, so values
                     // above 255 lose their high bits.
-                    requestWallPDUPdate.AACode = (byte)ConfigurationManager.GetConfigurationAACode().Value;
+                    requestWallPDUPdate.AACode = (byte)ServiceLocator.Current.GetService<IConfigurationService>().GetConfigurationAACode().Value;
                     requestWallPDUPdate.MKS = MKS;
                     requestWallPDUPdate.FCode = FCode;
                     requestWallPDUPdate.Group = currentSystemRemotePDs[i].CLIQGroup;

@@ -115,7 +115,7 @@ namespace ElvoTor.Actions
         {
             LogManager.LogRemote("Getting Revalidate Keys from Controller History...");
 
-            RestResult<List<KeyRemoteUpdatedInformation>> remoteUpdateResult = await ServiceLocator.Current.GetService<IControllersService>().GetRemoteUpdatedKeys(ProgramContext.Current.System.CurrentSystem.GetConfigurationAACode(), ProgramContext.Current.System.CurrentSystem.SystemNumber);
+            RestResult<List<KeyRemoteUpdatedInformation>> remoteUpdateResult = await ServiceLocator.Current.GetService<IControllersService>().GetRemoteUpdatedKeys(ServiceLocator.Current.GetService<IConfigurationService>().GetConfigurationAACode(), ProgramContext.Current.System.CurrentSystem.SystemNumber);
 
             LogManager.LogRemote($"REMOTEUPDATE GET RESULT: {remoteUpdateResult.StatusCode.ToString()}");
 
