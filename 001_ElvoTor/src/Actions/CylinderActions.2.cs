@@ -246,24 +246,24 @@ namespace ElvoTor.Actions
                                         // Master, submaster and normal keys each map to the
                                         // matching access type, used for both halves of the pair;
                                         // any other C-key type falls through to blank.
-                                        access.SetAccess(cylinderGroup.AccessesIndex, DataModel.SubModel.Accesses.AccessTypes.Get(Types.Accesses.AccessType.CKeyMaster, Types.Accesses.AccessType.CKeyMaster));
+                                        access.SetAccess(cylinderGroup.AccessesIndex, DataModel.SubModel.Accesses.AccessTypes.Get(Types.Accesses.AccessType.MasterCKeyON, Types.Accesses.AccessType.MasterCKeyON));
                                     }
                                     else if (key.Type == Types.CKeys.CKeyType.SubMaster)
                                     {
-                                        access.SetAccess(cylinderGroup.AccessesIndex, DataModel.SubModel.Accesses.AccessTypes.Get(Types.Accesses.AccessType.CKeySubMaster, Types.Accesses.AccessType.CKeySubMaster));
+                                        access.SetAccess(cylinderGroup.AccessesIndex, DataModel.SubModel.Accesses.AccessTypes.Get(Types.Accesses.AccessType.SubMasterCKeyON, Types.Accesses.AccessType.SubMasterCKeyON));
                                     }
                                     else if (key.Type == Types.CKeys.CKeyType.Normal)
                                     {
-                                        access.SetAccess(cylinderGroup.AccessesIndex, DataModel.SubModel.Accesses.AccessTypes.Get(Types.Accesses.AccessType.CKeyNormal, Types.Accesses.AccessType.CKeyNormal));
+                                        access.SetAccess(cylinderGroup.AccessesIndex, DataModel.SubModel.Accesses.AccessTypes.Get(Types.Accesses.AccessType.NormalCKeyON, Types.Accesses.AccessType.NormalCKeyON));
                                     }
                                     else
                                     {
-                                        access.SetAccess(cylinderGroup.AccessesIndex, DataModel.SubModel.Accesses.AccessTypes.Get(Types.Accesses.AccessType.CKeyBlank));
+                                        access.SetAccess(cylinderGroup.AccessesIndex, DataModel.SubModel.Accesses.AccessTypes.Get(Types.Accesses.AccessType.CKeyOFF));
                                     }
                                 }
                                 else
                                 {
-                                    access.SetAccess(cylinderGroup.AccessesIndex, DataModel.SubModel.Accesses.AccessTypes.Get(Types.Accesses.AccessType.CKeyBlank));
+                                    access.SetAccess(cylinderGroup.AccessesIndex, DataModel.SubModel.Accesses.AccessTypes.Get(Types.Accesses.AccessType.CKeyOFF));
                                 }
 
                                 accessesSrevice.UpdateAccesses(access);

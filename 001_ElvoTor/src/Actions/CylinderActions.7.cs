@@ -250,24 +250,24 @@ namespace ElvoTor.Actions
                                         CKey ckey = ServiceLocator.Current.GetService<ICKeysService>().GetCKeyByID(newCylinderGroup.IDSystem, access.ID.IDKey);
                                         if (ckey.Type == CKeyType.Master)                                       // If ckey is master key set master access
                                         {
-                                            access.SetAccess(newCylinderGroup.AccessesIndex, AccessTypes.Get(AccessType.SYSTEM_ACCESS, AccessType.SYSTEM_ACCESS));
+                                            access.SetAccess(newCylinderGroup.AccessesIndex, AccessTypes.Get(AccessType.MasterCKeyON, AccessType.MasterCKeyON));
                                         }
                                         else if (ckey.Type == CKeyType.SubMaster)                               // If ckey is submaster key set submaster access
                                         {
-                                            access.SetAccess(newCylinderGroup.AccessesIndex, AccessTypes.Get(AccessType.MASTER_ACCESS, AccessType.MASTER_ACCESS));
+                                            access.SetAccess(newCylinderGroup.AccessesIndex, AccessTypes.Get(AccessType.SubMasterCKeyON, AccessType.SubMasterCKeyON));
                                         }
                                         else if (ckey.Type == CKeyType.Normal)                                  // If ckey is normal key set normal access
                                         {
-                                            access.SetAccess(newCylinderGroup.AccessesIndex, AccessTypes.Get(AccessType.NORMAL_PROFILE_ID, AccessType.NORMAL_PROFILE_ID));
+                                            access.SetAccess(newCylinderGroup.AccessesIndex, AccessTypes.Get(AccessType.NormalCKeyON, AccessType.NormalCKeyON));
                                         }
                                         else                                                                    // If security ckey, set normal user access
                                         {
-                                            access.SetAccess(newCylinderGroup.AccessesIndex, AccessTypes.Get(AccessType.NORMAL_ACCESS));
+                                            access.SetAccess(newCylinderGroup.AccessesIndex, AccessTypes.Get(AccessType.CKeyOFF));
                                         }
                                     }
                                     else                                                                        // If access has no ckey set normal user access
                                     {
-                                        access.SetAccess(newCylinderGroup.AccessesIndex, AccessTypes.Get(AccessType.NORMAL_ACCESS));
+                                        access.SetAccess(newCylinderGroup.AccessesIndex, AccessTypes.Get(AccessType.CKeyOFF));
                                     }
 
                                     accessService.UpdateAccesses(access);
@@ -320,24 +320,24 @@ namespace ElvoTor.Actions
                                         CKey ckey = ServiceLocator.Current.GetService<ICKeysService>().GetCKeyByID(oldCylinderGroup.IDSystem, access.ID.IDKey);
                                         if (ckey.Type == CKeyType.Master)                                               // If ckey is master key set master access
                                         {
-                                            access.SetAccess(oldCylinderGroup.AccessesIndex, AccessTypes.Get(AccessType.SYSTEM_ACCESS, AccessType.SYSTEM_ACCESS));
+                                            access.SetAccess(oldCylinderGroup.AccessesIndex, AccessTypes.Get(AccessType.MasterCKeyON, AccessType.MasterCKeyON));
                                         }
                                         else if (ckey.Type == CKeyType.SubMaster)                                       // If ckey is submaster key set submaster access
                                         {
-                                            access.SetAccess(oldCylinderGroup.AccessesIndex, AccessTypes.Get(AccessType.MASTER_ACCESS, AccessType.MASTER_ACCESS));
+                                            access.SetAccess(oldCylinderGroup.AccessesIndex, AccessTypes.Get(AccessType.SubMasterCKeyON, AccessType.SubMasterCKeyON));
                                         }
                                         else if (ckey.Type == CKeyType.Normal)                                          // If ckey is normal key set normal access
                                         {
-                                            access.SetAccess(oldCylinderGroup.AccessesIndex, AccessTypes.Get(AccessType.NORMAL_PROFILE_ID, AccessType.NORMAL_PROFILE_ID));
+                                            access.SetAccess(oldCylinderGroup.AccessesIndex, AccessTypes.Get(AccessType.NormalCKeyON, AccessType.NormalCKeyON));
                                         }
                                         else                                                                            // If security ckey, set normal user access
                                         {
-                                            access.SetAccess(oldCylinderGroup.AccessesIndex, AccessTypes.Get(AccessType.NORMAL_ACCESS));
+                                            access.SetAccess(oldCylinderGroup.AccessesIndex, AccessTypes.Get(AccessType.CKeyOFF));
                                         }
                                     }
                                     else                                                                                // If access has no ckey set normal user access
                                     {
-                                        access.SetAccess(oldCylinderGroup.AccessesIndex, AccessTypes.Get(AccessType.NORMAL_ACCESS));
+                                        access.SetAccess(oldCylinderGroup.AccessesIndex, AccessTypes.Get(AccessType.CKeyOFF));
                                     }
 
                                     accessService.UpdateAccesses(access);

@@ -444,24 +444,24 @@ namespace ElvoTor.Actions
 
                                 if (cKey.Type == CKeyType.Master)
                                 {
-                                    accesses.SetAccess(accessesIndex, ElvoTor.DataModel.SubModel.Accesses.AccessTypes.Get(AccessType.MasterWithCylinderGroup, AccessType.MasterWithCylinderGroup));
+                                    accesses.SetAccess(accessesIndex, ElvoTor.DataModel.SubModel.Accesses.AccessTypes.Get(AccessType.MasterCKeyON, AccessType.MasterCKeyON));
                                 }
                                 else if (cKey.Type == CKeyType.SubMaster)
                                 {
-                                    accesses.SetAccess(accessesIndex, ElvoTor.DataModel.SubModel.Accesses.AccessTypes.Get(AccessType.SubmasterWithCylinderGroup, AccessType.SubmasterWithCylinderGroup));
+                                    accesses.SetAccess(accessesIndex, ElvoTor.DataModel.SubModel.Accesses.AccessTypes.Get(AccessType.SubMasterCKeyON, AccessType.SubMasterCKeyON));
                                 }
                                 else if (cKey.Type == CKeyType.Normal)
                                 {
-                                    accesses.SetAccess(accessesIndex, ElvoTor.DataModel.SubModel.Accesses.AccessTypes.Get(AccessType.NormalWithCylinderGroup, AccessType.NormalWithCylinderGroup));
+                                    accesses.SetAccess(accessesIndex, ElvoTor.DataModel.SubModel.Accesses.AccessTypes.Get(AccessType.NormalCKeyON, AccessType.NormalCKeyON));
                                 }
                                 else
                                 {
-                                    accesses.SetAccess(accessesIndex, ElvoTor.DataModel.SubModel.Accesses.AccessTypes.Get(AccessType.CylindersGroup));
+                                    accesses.SetAccess(accessesIndex, ElvoTor.DataModel.SubModel.Accesses.AccessTypes.Get(AccessType.CKeyOFF));
                                 }
                             }
                             else
                             {
-                                accesses.SetAccess(accessesIndex, ElvoTor.DataModel.SubModel.Accesses.AccessTypes.Get(AccessType.CylindersGroup));
+                                accesses.SetAccess(accessesIndex, ElvoTor.DataModel.SubModel.Accesses.AccessTypes.Get(AccessType.CKeyOFF));
                             }
 
                             accessesService.UpdateAccesses(accesses);
@@ -903,24 +903,24 @@ namespace ElvoTor.Actions
 
                                 if (cKey.Type == CKeyType.Master)
                                 {
-                                    accesses.SetAccess(accessesIndex, ElvoTor.DataModel.SubModel.Accesses.AccessTypes.Get(AccessType.MasterWithCylinderGroup, AccessType.MasterWithCylinderGroup));
+                                    accesses.SetAccess(accessesIndex, ElvoTor.DataModel.SubModel.Accesses.AccessTypes.Get(AccessType.MasterCKeyON, AccessType.MasterCKeyON));
                                 }
                                 else if (cKey.Type == CKeyType.SubMaster)
                                 {
-                                    accesses.SetAccess(accessesIndex, ElvoTor.DataModel.SubModel.Accesses.AccessTypes.Get(AccessType.SubmasterWithCylinderGroup, AccessType.SubmasterWithCylinderGroup));
+                                    accesses.SetAccess(accessesIndex, ElvoTor.DataModel.SubModel.Accesses.AccessTypes.Get(AccessType.SubMasterCKeyON, AccessType.SubMasterCKeyON));
                                 }
                                 else if (cKey.Type == CKeyType.Normal)
                                 {
-                                    accesses.SetAccess(accessesIndex, ElvoTor.DataModel.SubModel.Accesses.AccessTypes.Get(AccessType.NormalWithCylinderGroup, AccessType.NormalWithCylinderGroup));
+                                    accesses.SetAccess(accessesIndex, ElvoTor.DataModel.SubModel.Accesses.AccessTypes.Get(AccessType.NormalCKeyON, AccessType.NormalCKeyON));
                                 }
                                 else
                                 {
-                                    accesses.SetAccess(accessesIndex, ElvoTor.DataModel.SubModel.Accesses.AccessTypes.Get(AccessType.CylindersGroup));
+                                    accesses.SetAccess(accessesIndex, ElvoTor.DataModel.SubModel.Accesses.AccessTypes.Get(AccessType.CKeyOFF));
                                 }
                             }
                             else
                             {
-                                accesses.SetAccess(accessesIndex, ElvoTor.DataModel.SubModel.Accesses.AccessTypes.Get(AccessType.CylindersGroup));
+                                accesses.SetAccess(accessesIndex, ElvoTor.DataModel.SubModel.Accesses.AccessTypes.Get(AccessType.CKeyOFF));
                             }
 
                             accessesService.UpdateAccesses(accesses);
