@@ -493,7 +493,7 @@ namespace ElvoTor.Actions
                     // skipped. Any other value must match the company stored on the key.
                     if (configurationService.Configuration.AACode.Value != 0)
                     {
-                        if (keyInformation.AACompany != configurationService.Configuration.AACode.Value)
+                        if ((int)keyInformation.AACompany != (int)configurationService.Configuration.AACode.Value)
                         {
                             MessageDialogManager.ShowInformation(LanguageManager[MessageDialogMessages.AACompanyIsDifferentAndAccountedSystemKeyCannotBeUsedInThisStation]);
                             return new MigrateImportRestoreResult(MigrateImportRestoreOperation.Restore, false, false);
