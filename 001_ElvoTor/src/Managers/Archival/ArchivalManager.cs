@@ -6,7 +6,6 @@ using ElvoTor.Managers.Languages.Interfaces;
 using ElvoTor.Managers.Messages.Interfaces;
 using ElvoTor.Managers.Archival.Interface;
 using ElvoTor.Messages.AuditTrails;
-using ElvoTor.Resources.Language;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Transceivers.Interfaces;
 using ElvoTor.Utils;
@@ -16,7 +15,6 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 using System.Timers;
 using System.Windows;
-using ElvoTor.Repositories.Interfaces;
 using System.Collections.ObjectModel;
 using System.IO;
 
@@ -549,8 +547,8 @@ namespace ElvoTor.Managers.Archival
         private void Initializing()
         {
             // Subscribe to the message for the list saving.
-            this.MessageManager.Subscribe<StartSavingAuditTrailsMessage>(this.OnSaveStartMessage, useStrongReference: false);
-            this.MessageManager.Subscribe<FinishSavingAuditTrailsMessage>(this.OnSaveFinishMessage, useStrongReference: false);
+            this.MessageManager.Subscribe<StartSavingAuditTrailsMessage>(this.OnSaveStartMessage, false);
+            this.MessageManager.Subscribe<FinishSavingAuditTrailsMessage>(this.OnSaveFinishMessage, false);
         }
 
         /// <summary>

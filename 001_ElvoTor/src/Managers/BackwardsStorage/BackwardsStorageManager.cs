@@ -22,7 +22,7 @@ using ElvoTor.Managers.Database.Exceptions.Base;
 using ElvoTor.Managers.Database.FieldIndexers;
 using ElvoTor.Managers.Database.Interfaces;
 using ElvoTor.Managers.Database.Types;
-using ElvoTor.Resources.ViewLanguageData.Interfaces;
+using ElvoTor.Managers.Database.DBStoredProcedureNames;
 		using ElvoTor.UIModel.ViewProgressTasks;
 using ElvoTor.Utils.Arrays;
 using ElvoTor.Utils.Compression;
@@ -30,7 +30,6 @@ using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Utils.ELS;
 using ElvoTor.Utils.Hexadecimal;
 	using ElvoTor.Utils.Version;
-using ElvoTor.Utils.XML.Attributes;
 
 
 
@@ -99,20 +98,20 @@ namespace ElvoTor.Managers.BackwardsStorage
                 try
                 {
 
-                    IDatabaseCommand command = connection.CreateCommand(DBStoredProcedureNames.StoredProcedureNames.BackwardsStorage.CreateDocument);
+                    IDatabaseCommand command = connection.CreateCommand(StoredProcedureNames.BackwardsStorage.CreateDocument);
                     // A new row gets the same type and compressed bytes in both the first and the
                     // last document columns, so the two start out equal.
-                    command.AddParameter(DBFieldNames.FieldNames.BackwardsStorage.IDSystem, DatabaseParameterFieldType.Integer, idSystem)
-                            .AddParameter(DBFieldNames.FieldNames.BackwardsStorage.DocumentType, DatabaseParameterFieldType.Byte, documentType)
-                            .AddParameter(DBFieldNames.FieldNames.BackwardsStorage.DocumentData, DatabaseParameterFieldType.ByteArray, dataBytes)
-                            .AddParameter(DBFieldNames.FieldNames.BackwardsStorage.LastDocumentType, DatabaseParameterFieldType.Byte, documentType)
-                            .AddParameter(DBFieldNames.FieldNames.BackwardsStorage.LastDocumentData, DatabaseParameterFieldType.ByteArray, dataBytes);
+                    command.AddParameter("@IDSystem", DatabaseParameterFieldType.Integer, idSystem)
+                            .AddParameter("@DocumentType", DatabaseParameterFieldType.Byte, documentType)
+                            .AddParameter("@DocumentData", DatabaseParameterFieldType.ByteArray, dataBytes)
+                            .AddParameter("@LastDocumentType", DatabaseParameterFieldType.Byte, documentType)
+                            .AddParameter("@LastDocumentData", DatabaseParameterFieldType.ByteArray, dataBytes);
 
                     // Exactly one affected row counts as success. Zero rows, such as for an
                     // unknown system, or more than one row raises an error.
                     if (command.Execute() != 1)
                     {
-                        throw new DatabaseManagerBaseException(ViewLanguageKeys.Keys.ExceptionDBUnknownCause, null);
+                        throw new DatabaseManagerBaseException("ExceptionDBUnknownCause", null);
                     }
                 }
                 catch (DatabaseManagerBaseException dex)
@@ -123,7 +122,7 @@ namespace ElvoTor.Managers.BackwardsStorage
                 }
                 catch (Exception ex)
                 {
-                    throw new DatabaseManagerBaseException(ViewLanguageKeys.Keys.ExceptionDBCreateBackwardsStorageDocument, ex);
+                    throw new DatabaseManagerBaseException("ExceptionDBCreateBackwardsStorageDocument", ex);
                 }
             }
 
@@ -140,16 +139,16 @@ namespace ElvoTor.Managers.BackwardsStorage
 				try
 				{
 
-					IDatabaseCommand command = connection.CreateCommand(DBStoredProcedureNames.StoredProcedureNames.BackwardsStorage.CreateDocument);
-					command.AddParameter(DBFieldNames.FieldNames.BackwardsStorage.IDSystem, DatabaseParameterFieldType.Integer, idSystem)
-							.AddParameter(DBFieldNames.FieldNames.BackwardsStorage.DocumentType, DatabaseParameterFieldType.Byte, documentType)
-							.AddParameter(DBFieldNames.FieldNames.BackwardsStorage.DocumentData, DatabaseParameterFieldType.ByteArray, data)
-							.AddParameter(DBFieldNames.FieldNames.BackwardsStorage.LastDocumentType, DatabaseParameterFieldType.Byte, lastDocumentType)
-							.AddParameter(DBFieldNames.FieldNames.BackwardsStorage.LastDocumentData, DatabaseParameterFieldType.ByteArray, lastData);
+					IDatabaseCommand command = connection.CreateCommand(StoredProcedureNames.BackwardsStorage.CreateDocument);
+					command.AddParameter("@IDSystem", DatabaseParameterFieldType.Integer, idSystem)
+							.AddParameter("@DocumentType", DatabaseParameterFieldType.Byte, documentType)
+							.AddParameter("@DocumentData", DatabaseParameterFieldType.ByteArray, data)
+							.AddParameter("@LastDocumentType", DatabaseParameterFieldType.Byte, lastDocumentType)
+							.AddParameter("@LastDocumentData", DatabaseParameterFieldType.ByteArray, lastData);
 
 					if (command.Execute() != 1)
 					{
-						throw new DatabaseManagerBaseException(ViewLanguageKeys.Keys.ExceptionDBUnknownCause, null);
+						throw new DatabaseManagerBaseException("ExceptionDBUnknownCause", null);
 					}
 				}
 				catch (DatabaseManagerBaseException dex)
@@ -158,7 +157,7 @@ namespace ElvoTor.Managers.BackwardsStorage
 				}
 				catch (Exception ex)
 				{
-					throw new DatabaseManagerBaseException(ViewLanguageKeys.Keys.ExceptionDBCreateBackwardsStorageDocument, ex);
+					throw new DatabaseManagerBaseException("ExceptionDBCreateBackwardsStorageDocument", ex);
 				}
 			}
 		}
@@ -186,16 +185,16 @@ namespace ElvoTor.Managers.BackwardsStorage
                 try
                 {
 
-                    IDatabaseCommand command = connection.CreateCommand(DBStoredProcedureNames.StoredProcedureNames.BackwardsStorage.UpdateDocument);
+                    IDatabaseCommand command = connection.CreateCommand(StoredProcedureNames.BackwardsStorage.UpdateDocument);
                     // Only the last-document columns are set here. The document stored on creation
                     // stays as it was.
-                    command.AddParameter(DBFieldNames.FieldNames.BackwardsStorage.IDSystem, DatabaseParameterFieldType.Integer, idSystem)
-                            .AddParameter(DBFieldNames.FieldNames.BackwardsStorage.LastDocumentType, DatabaseParameterFieldType.Byte, documentType)
-                            .AddParameter(DBFieldNames.FieldNames.BackwardsStorage.LastDocumentData, DatabaseParameterFieldType.ByteArray, dataBytes);
+                    command.AddParameter("@IDSystem", DatabaseParameterFieldType.Integer, idSystem)
+                            .AddParameter("@LastDocumentType", DatabaseParameterFieldType.Byte, documentType)
+                            .AddParameter("@LastDocumentData", DatabaseParameterFieldType.ByteArray, dataBytes);
 
                     if (command.Execute() != 1)
                     {
-                        throw new DatabaseManagerBaseException(ViewLanguageKeys.Keys.ExceptionDBUpdateBackwardsStorageDocument, null);
+                        throw new DatabaseManagerBaseException("ExceptionDBUpdateBackwardsStorageDocument", null);
                     }
                 }
                 catch (DatabaseManagerBaseException dex)
@@ -204,7 +203,7 @@ namespace ElvoTor.Managers.BackwardsStorage
                 }
                 catch (Exception ex)
                 {
-                    throw new DatabaseManagerBaseException(ViewLanguageKeys.Keys.ExceptionDBUpdateBackwardsStorageDocument, ex);
+                    throw new DatabaseManagerBaseException("ExceptionDBUpdateBackwardsStorageDocument", ex);
                 }
             }
         }
@@ -216,8 +215,8 @@ namespace ElvoTor.Managers.BackwardsStorage
                 try
                 {
 
-                    IDatabaseCommand command = connection.CreateCommand(DBStoredProcedureNames.StoredProcedureNames.BackwardsStorage.DeleteDocument);
-                    command.AddParameter(DBFieldNames.FieldNames.BackwardsStorage.IDSystem, DatabaseParameterFieldType.Integer, idSystem);
+                    IDatabaseCommand command = connection.CreateCommand(StoredProcedureNames.BackwardsStorage.DeleteDocument);
+                    command.AddParameter("@IDSystem", DatabaseParameterFieldType.Integer, idSystem);
                     // The count is not checked, so deleting a system that has no stored document
                     // does not raise.
                     int deletedRows = command.Execute();
@@ -228,7 +227,7 @@ namespace ElvoTor.Managers.BackwardsStorage
                 }
                 catch (Exception ex)
                 {
-                    throw new DatabaseManagerBaseException(ViewLanguageKeys.Keys.ExceptionDBDeleteBackwardsStorageDocument, ex);
+                    throw new DatabaseManagerBaseException("ExceptionDBDeleteBackwardsStorageDocument", ex);
                 }
             }
         }
@@ -248,8 +247,8 @@ namespace ElvoTor.Managers.BackwardsStorage
 
                 try
                 {
-                    IDatabaseCommand command = connection.CreateCommand(DBStoredProcedureNames.StoredProcedureNames.BackwardsStorage.GetDocument);
-                    command.AddParameter(DBFieldNames.FieldNames.BackwardsStorage.IDSystem, DatabaseParameterFieldType.Integer, idSystem);
+                    IDatabaseCommand command = connection.CreateCommand(StoredProcedureNames.BackwardsStorage.GetDocument);
+                    command.AddParameter("@IDSystem", DatabaseParameterFieldType.Integer, idSystem);
 
                     IDatabaseRows rows = command.ExecuteQuery(storeIndexer);
                     BackwardsStorageDocument document = storeIndexer.Read(rows);
@@ -258,7 +257,7 @@ namespace ElvoTor.Managers.BackwardsStorage
                 }
                 catch (Exception ex)
                 {
-                    throw new DatabaseManagerBaseException(ViewLanguageKeys.Keys.ExceptionDBQueryBackwardsStorageDocument, ex);
+                    throw new DatabaseManagerBaseException("ExceptionDBQueryBackwardsStorageDocument", ex);
                 }
             }
             finally

@@ -3,27 +3,16 @@ using System.Collections.Generic;
 
 using ElvoTor.CustomControls.Fragments;
 using ElvoTor.Managers.Base;
-using ElvoTor.Managers.Files.Enums;
-using ElvoTor.Managers.Files.Exceptions;
-using ElvoTor.Managers.Files.Interfaces;
 using ElvoTor.Managers.Fragments.DataModel;
 using ElvoTor.Managers.Fragments.Exceptions;
 using ElvoTor.Managers.Fragments.Interfaces;
 using ElvoTor.Managers.Messages.Interfaces;
 using ElvoTor.Managers.Reports.DataModel;
-using ElvoTor.Managers.Reports.Exceptions;
 using ElvoTor.Managers.Reports.Interfaces;
-using ElvoTor.Managers.Reports.Messages;
-using ElvoTor.Managers.SystemEvents.DataModel;
-using ElvoTor.Managers.SystemEvents.Interfaces;
 using ElvoTor.Types.Fragments;
 using ElvoTor.Types.Reports;
-using ElvoTor.Types.SystemEvents;
 using ElvoTor.Utils.DependencyInjection;
-using ElvoTor.Utils.GUI;
-using ElvoTor.Utils.GUI.Parameters;
 using ElvoTor.Utils.MemoryManagement;
-using ElvoTor.Utils.TaskQueue;
 
 namespace ElvoTor.Managers.Fragments
 {

@@ -78,6 +78,14 @@ namespace ElvoTor.Managers.Languages
         /// <summary>
         /// Gets the language text of the specified text ID.
         /// </summary>
+        /// <summary>
+        /// Looks up the text whose ID is the hidden string with this number.
+        /// </summary>
+        public string this[int hiddenTextID]
+        {
+            get { return this[A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(hiddenTextID)]; }
+        }
+
         public string this[string textID]
         {
             get
@@ -147,9 +155,9 @@ namespace ElvoTor.Managers.Languages
 
             for (int i = 0, total = directoryFiles.Length; i < total; i++)
             {
-                // The ID is the two characters at index 9 of the file name; a name shorter than 11
-                // characters throws.
-                string languageID = Path.GetFileName(directoryFiles[i]).Substring(9, 2);
+                // The ID is the two characters right after the "ElvoTor.lang_" prefix, at index 13
+                // of the file name; a name shorter than 15 characters throws.
+                string languageID = Path.GetFileName(directoryFiles[i]).Substring(13, 2);
                 // IDs and headers are appended in matching order; calling this again adds
                 // duplicates.
                 this.AvailableLanguagesIDs.Add(languageID);
@@ -287,6 +295,12 @@ namespace ElvoTor.Managers.Languages
 
         private LanguageFileInformation currentlanguage;
         private object readerWriterLock;
+
+        private const string LANGUAGE_SEARCH_FILTER = "ElvoTor.lang_*.cfg";
+        private const string CLIQ_LANGUAGE_DEFAULT = "en";
+        private const string FIELD_NOT_FOUND_PREFIX = "#";
+        private const string LANGUAGE_WORD_SEPARATOR = ".";
+        private const string MESSAGE_LANGUAGELOADDEFAULTSOFTWARELANGUAGE = "MESSAGE_LANGUAGELOADDEFAULTSOFTWARELANGUAGE";
         private ILocationManager locationManager;
         private ILogManager logManager;
         private readonly ObservableCollection<LanguageHeaderInformation> availableLanguages;

@@ -37,7 +37,7 @@ namespace ElvoTor.Managers.BackwardsStorage.DataModel
             this.backwardsStorageDocument.Load(ms);
 
             // Load the optional last document (if any)
-            if (lastDocumentType != BackwardsStorageDocumentType.BackwardsStorageDocumentTypeNone)
+            if (lastDocumentType != BackwardsStorageDocumentType.None)
             {
                 // An empty previous payload leaves LastDocumentType at None, so it counts as "no
                 // previous document" even when a type was passed in.
@@ -71,11 +71,11 @@ namespace ElvoTor.Managers.BackwardsStorage.DataModel
         /// <summary>
         /// The type of this backwardsStorage document
         /// </summary>
-        public BackwardsStorageDocumentType DocumentType { get; private set; } = BackwardsStorageDocumentType.BackwardsStorageDocumentTypeNone;
+        public BackwardsStorageDocumentType DocumentType { get; private set; } = BackwardsStorageDocumentType.None;
         /// <summary>
         /// The type of the last backwardsStorage document
         /// </summary>
-        public BackwardsStorageDocumentType LastDocumentType { get; private set; } = BackwardsStorageDocumentType.BackwardsStorageDocumentTypeNone;
+        public BackwardsStorageDocumentType LastDocumentType { get; private set; } = BackwardsStorageDocumentType.None;
         #endregion
 
 
@@ -96,7 +96,7 @@ namespace ElvoTor.Managers.BackwardsStorage.DataModel
         {
             // The type is tested first, so the raw bytes are read only when a previous document
             // was recorded.
-            return this.LastDocumentType == BackwardsStorageDocumentType.BackwardsStorageDocumentTypeNone || this.lastBackwardsStorageCompressedDocumentRaw.Length == 0;
+            return this.LastDocumentType == BackwardsStorageDocumentType.None || this.lastBackwardsStorageCompressedDocumentRaw.Length == 0;
         }
 
 

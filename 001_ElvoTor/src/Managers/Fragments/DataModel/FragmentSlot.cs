@@ -129,7 +129,7 @@ namespace ElvoTor.Managers.Fragments.DataModel
         }
 
         /// <summary>
-        /// Switches the slot to the fragment for fragmentID. FragmentType.Empty skips generation
+        /// Switches the slot to the fragment for fragmentID. FragmentType.None skips generation
         /// and leaves the slot with no fragment and hidden. Returns null, with nothing changed,
         /// when the current view model refuses the transition.
         /// </summary>
@@ -137,7 +137,7 @@ namespace ElvoTor.Managers.Fragments.DataModel
         {
             Fragment fragment = null;
             Func<FragmentType, Fragment> generator = null;
-            if (fragmentType != FragmentType.Empty)
+            if (fragmentType != FragmentType.None)
             {
                 // The generator is looked up before the changing message is sent, so an unknown
                 // type throws before anything is announced or altered.
@@ -189,7 +189,7 @@ namespace ElvoTor.Managers.Fragments.DataModel
             // it is still cached for reuse.
             var previousFragment = _CurrentFragment;
             CurrentFragment = fragment;
-            Visible = fragmentType != FragmentType.Empty;
+            Visible = fragmentType != FragmentType.None;
             if (previousFragment != null)
             {
                 if (!_IsFragmentInDictionary(previousFragment.FragmentID))

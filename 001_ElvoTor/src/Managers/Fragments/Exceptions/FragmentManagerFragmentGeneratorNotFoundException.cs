@@ -33,7 +33,7 @@ namespace ElvoTor.Managers.Fragments.Exceptions
 
         public override string ToUserText()
         {
-            return LanguageManager[nameof(Resources.Strings.ElvoTor_Managers_Fragments_Exceptions_FragmentManagerFragmentGeneratorNotFoundException_ToUserText)];
+            return LanguageManager["ElvoTor_Managers_Fragments_Exceptions_FragmentManagerFragmentGeneratorNotFoundException_ToUserText"];
         }
 
         public override string ToString()
@@ -43,9 +43,9 @@ namespace ElvoTor.Managers.Fragments.Exceptions
             // because it is a value.
             if (FragmentID != null)
             {
-                data.AddCustomData(nameof(Resources.Strings.ElvoTor_Managers_Languages_Exceptions_FragmentManagerFragmentGeneratorNotFoundException_Fragment_ID) + FragmentID);
+                data.AddCustomData("ElvoTor_Managers_Languages_Exceptions_FragmentManagerFragmentGeneratorNotFoundException_Fragment_ID" + FragmentID);
             }
-            data.AddCustomData(nameof(Resources.Strings.ElvoTor_Managers_Languages_Exceptions_FragmentManagerFragmentGeneratorNotFoundException_Fragment_Type) + FragmentType.ToString());
+            data.AddCustomData("ElvoTor_Managers_Languages_Exceptions_FragmentManagerFragmentGeneratorNotFoundException_Fragment_Type" + FragmentType.ToString());
             return data.ToString();
         }
     }

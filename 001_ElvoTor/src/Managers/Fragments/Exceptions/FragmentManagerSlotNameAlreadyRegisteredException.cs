@@ -32,14 +32,14 @@ namespace ElvoTor.Managers.Fragments.Exceptions
         /// </summary>
         public override string ToUserText()
         {
-            return LanguageManager[nameof(Resources.Strings.ElvoTor_Managers_Fragments_Exceptions_FragmentManagerSlotNameAlreadyRegisteredException_ToUserText)];
+            return LanguageManager["ElvoTor_Managers_Fragments_Exceptions_FragmentManagerSlotNameAlreadyRegisteredException_ToUserText"];
         }
 
         public override string ToString()
         {
             ExceptionData data = new ExceptionData(this);
             // The key name and slot name are concatenated with no separator between them.
-            data.AddCustomData(nameof(Resources.Strings.ElvoTor_Managers_Languages_Exceptions_LanguageManagerLanguageNotFoundException_Slot_Name) + SlotName);
+            data.AddCustomData("ElvoTor_Managers_Languages_Exceptions_LanguageManagerLanguageNotFoundException_Slot_Name" + SlotName);
             return data.ToString();
         }
     }

@@ -31,7 +31,7 @@ namespace ElvoTor.Managers.Fragments.Exceptions
         /// </summary>
         public override string ToUserText()
         {
-            return LanguageManager[nameof(Resources.Strings.ElvoTor_Managers_Fragments_Exceptions_FragmentManagerSlotNameNotFoundException_ToUserText)];
+            return LanguageManager["ElvoTor_Managers_Fragments_Exceptions_FragmentManagerSlotNameNotFoundException_ToUserText"];
         }
 
         public override string ToString()
@@ -39,7 +39,7 @@ namespace ElvoTor.Managers.Fragments.Exceptions
             ExceptionData data = new ExceptionData(this);
             // The custom entry is the resource key name followed directly by the slot name, with
             // no separator.
-            data.AddCustomData(nameof(Resources.Strings.ElvoTor_Managers_Languages_Exceptions_LanguageManagerLanguageNotFoundException_Slot_Name) + SlotName);
+            data.AddCustomData("ElvoTor_Managers_Languages_Exceptions_LanguageManagerLanguageNotFoundException_Slot_Name" + SlotName);
             return data.ToString();
         }
     }

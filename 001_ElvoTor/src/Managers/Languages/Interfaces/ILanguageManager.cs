@@ -19,6 +19,11 @@ namespace ElvoTor.Managers.Languages.Interfaces
         /// </summary>
         string this[string textID] { get; }
 
+        /// <summary>
+        /// Same lookup for a text ID kept as a hidden-string number.
+        /// </summary>
+        string this[int hiddenTextID] { get; }
+
         ObservableCollection<LanguageHeaderInformation> AvailableLanguages { get; }
         /// <summary>
         /// Fills AvailableLanguages; call it before choosing a language, because

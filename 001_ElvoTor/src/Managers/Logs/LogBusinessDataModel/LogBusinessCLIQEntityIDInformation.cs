@@ -1,5 +1,4 @@
 using ElvoTor.CLIQ.CLIQObjects;
-using ElvoTor.Controllers;
 using ElvoTor.Managers.Languages.Interfaces;
 using ElvoTor.Managers.Logs.LogBusinessDataModel.Base;
 using ElvoTor.Managers.Logs.Types;
@@ -160,7 +159,7 @@ namespace ElvoTor.Managers.Logs.LogBusinessDataModel
                     // present.
                     if (Group == MasterCKeyGroup.Value)
                     {
-                        sb.Append(ServiceLocator.Current.GetService<ILanguageManager>()[LocalizationKeys.KMasterCKeyGroup]);
+                        sb.Append(ServiceLocator.Current.GetService<ILanguageManager>()["KMasterCKeyGroup"]);
                         sb.Append(" } (");
                         sb.Append(string.Format("{0}", Group));
                         sb.Append(") ");
@@ -179,7 +178,7 @@ namespace ElvoTor.Managers.Logs.LogBusinessDataModel
                     sb.Append("\nGroup A: { ");
                     if (Group == MasterCKeyGroup.Value)
                     {
-                        sb.Append(ServiceLocator.Current.GetService<ILanguageManager>()[LocalizationKeys.KMasterCKeyGroup]);
+                        sb.Append(ServiceLocator.Current.GetService<ILanguageManager>()["KMasterCKeyGroup"]);
                         sb.Append(" } (");
                         sb.Append(string.Format("{0}", Group));
                         sb.Append(") ");
@@ -197,7 +196,7 @@ namespace ElvoTor.Managers.Logs.LogBusinessDataModel
                     sb.Append("\nGroup B: { ");
                     if (GroupB == MasterCKeyGroup.Value)
                     {
-                        sb.Append(ServiceLocator.Current.GetService<ILanguageManager>()[LocalizationKeys.KMasterCKeyGroup]);
+                        sb.Append(ServiceLocator.Current.GetService<ILanguageManager>()["KMasterCKeyGroup"]);
                         sb.Append(" } (");
                         sb.Append(string.Format("{0}", GroupB));
                         sb.Append(") ");

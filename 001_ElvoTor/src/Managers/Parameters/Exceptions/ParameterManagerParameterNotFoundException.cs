@@ -35,7 +35,7 @@ namespace ElvoTor.Managers.Parameters.Exceptions
         {
             // The user-facing text comes from the language manager rather than the empty message
             // passed to the base.
-            return LanguageManager[CLIQPARAMETERMANAGER_66702];
+            return LanguageManager["CLIQPARAMETERMANAGER_66702"];
         }
 
         #endregion

@@ -41,7 +41,7 @@ namespace ElvoTor.Managers.Views.Commands
             if (CommandParameter.ShowUnsavedInfoMessage)
             {
                 // Any answer other than OK leaves the view open.
-                if (MessageDialogManager.ShowQuestion_Cancel_OK(LanguageManager[ElvoTor.Resources.Resources.UnsavedChangesInView]) == MessageDialogButtonType.OK)
+                if (MessageDialogManager.ShowQuestion_Cancel_OK(LanguageManager["UnsavedChangesInView"]) == MessageDialogButtonType.OK)
                 {
                     ViewManager.CloseView(CommandParameter.ViewName);
                 }

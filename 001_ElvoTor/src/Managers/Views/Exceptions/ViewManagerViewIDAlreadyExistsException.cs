@@ -65,7 +65,7 @@ namespace ElvoTor.Managers.Views.Exceptions
             ExceptionData Ex = new ExceptionData(this);
 
             //Customized info to exception
-            Ex.AddCustomData(ElvoTor.Resources.Resources.ExceptionViewID + ViewID);
+            Ex.AddCustomData("ExceptionViewID" + ViewID);
 
 
             return Ex.ToString();
@@ -79,7 +79,7 @@ namespace ElvoTor.Managers.Views.Exceptions
         /// </summary>
         public override string ToUserText()
         {
-            return LanguageManager[ElvoTor.Resources.Resources.ExceptionViewIDAlreadyExists];
+            return LanguageManager["ExceptionViewIDAlreadyExists"];
         }
     }
 }

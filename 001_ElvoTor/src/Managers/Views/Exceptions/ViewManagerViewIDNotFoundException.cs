@@ -63,7 +63,7 @@ namespace ElvoTor.Managers.Views.Exceptions
             ExceptionData Ex = new ExceptionData(this);
 
             //Customized info to exception
-            Ex.AddCustomData(ElvoTor.Resources.Resources.ExceptionViewID + ViewID);
+            Ex.AddCustomData("ExceptionViewID" + ViewID);
 
 
             return Ex.ToString();
@@ -76,7 +76,7 @@ namespace ElvoTor.Managers.Views.Exceptions
         /// </summary>
         public override string ToUserText()
         {
-            return LanguageManager[ElvoTor.Resources.Resources.ExceptionViewIDNotFound];
+            return LanguageManager["ExceptionViewIDNotFound"];
         }
     }
 }

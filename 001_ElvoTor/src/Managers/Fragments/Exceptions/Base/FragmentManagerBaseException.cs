@@ -1,6 +1,5 @@
 using System;
 
-using ElvoTor.Managers.Fragments.Exceptions.Base.Messages;
 using ElvoTor.Utils.Exceptions;
 
 namespace ElvoTor.Managers.Fragments.Exceptions.Base
@@ -25,7 +24,7 @@ namespace ElvoTor.Managers.Fragments.Exceptions.Base
         /// </summary>
         public override string ToUserText()
         {
-            return LanguageManager[FragmentManagerBaseExceptionMessages.ERR_FRAGMENT_MANAGER];
+            return LanguageManager["ERR_FRAGMENT_MANAGER"];
         }
     }
 }

@@ -1,6 +1,5 @@
 using System;
 using ElvoTor.Utils.Exceptions;
-using static ElvoTor.App.A;
 
 namespace ElvoTor.Managers.Logs.Exceptions.Base;
 

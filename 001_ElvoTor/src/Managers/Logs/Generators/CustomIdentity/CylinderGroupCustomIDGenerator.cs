@@ -1,6 +1,8 @@
 using ElvoTor.DataModel;
 using ElvoTor.Managers.Logs.Types;
 
+using ElvoTor.Properties;
+
 namespace ElvoTor.Managers.Logs.Generators.CustomIdentity
 {
     /// <summary>

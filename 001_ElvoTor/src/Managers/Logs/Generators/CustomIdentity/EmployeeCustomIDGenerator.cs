@@ -1,6 +1,8 @@
 using ElvoTor.DataModel;
 using ElvoTor.Utils.Persons;
 
+using ElvoTor.Properties;
+
 namespace ElvoTor.Managers.Logs.Generators.CustomIdentity
 {
     /// <summary>

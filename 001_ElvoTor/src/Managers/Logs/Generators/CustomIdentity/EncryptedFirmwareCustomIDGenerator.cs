@@ -3,6 +3,8 @@ using ElvoTor.DataModel.Interfaces;
 using ElvoTor.Managers.Logs.Types;
 using System;
 
+using ElvoTor.Properties;
+
 namespace ElvoTor.Managers.Logs.Generators.CustomIdentity
 {
     /// <summary>

@@ -1,12 +1,13 @@
 using ElvoTor.Context;
 using ElvoTor.DataModel;
-using ElvoTor.Managers.AADCode;
 using ElvoTor.Managers.Logs.LogBusinessDataModel;
 using ElvoTor.Managers.Logs.Types;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Utils.Persons;
 using System;
 using ElvoTor.Services.Interfaces;
+
+using ElvoTor.Properties;
 
 namespace ElvoTor.Managers.Logs.Generators.CustomIdentity
 {

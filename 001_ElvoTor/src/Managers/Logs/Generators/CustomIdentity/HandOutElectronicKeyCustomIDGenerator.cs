@@ -1,6 +1,5 @@
 using ElvoTor.CLIQ.CLIQObjects;
 using ElvoTor.DataModel;
-using ElvoTor.Managers.AADCode;
 using ElvoTor.Managers.Logs.Generators.CustomIdentity;
 using ElvoTor.Managers.Logs.LogBusinessDataModel;
 using ElvoTor.Managers.Logs.Types;
@@ -10,6 +9,8 @@ using System;
 using System.Security.Policy;
 using System.Text.Json;
 using ElvoTor.Services.Interfaces;
+
+using ElvoTor.Properties;
 
 namespace ElvoTor.Managers.Logs.Generators.CustomIdentity
 {

@@ -9,6 +9,8 @@ using System.Security.Policy;
 using System.Text.Json;
 using ElvoTor.Services.Interfaces;
 
+using ElvoTor.Properties;
+
 namespace ElvoTor.Managers.Logs.Generators.CustomIdentity
 {
     /// <summary>

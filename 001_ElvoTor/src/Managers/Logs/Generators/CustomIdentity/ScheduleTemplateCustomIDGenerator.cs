@@ -3,6 +3,8 @@ using ElvoTor.DataModel.Interfaces;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Services.Interfaces;
 
+using ElvoTor.Properties;
+
 namespace ElvoTor.Managers.Logs.Generators.CustomIdentity
 {
     /// <summary>

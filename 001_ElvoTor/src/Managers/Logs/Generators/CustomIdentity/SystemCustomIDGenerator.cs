@@ -1,10 +1,11 @@
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.Interfaces;
-using ElvoTor.Managers.AADCode;
 using ElvoTor.Managers.Logs.LogBusinessDataModel;
 using ElvoTor.Managers.Logs.Types;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Services.Interfaces;
+
+using ElvoTor.Properties;
 
 namespace ElvoTor.Managers.Logs.Generators.CustomIdentity
 {

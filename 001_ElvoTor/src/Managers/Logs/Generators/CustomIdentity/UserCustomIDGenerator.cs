@@ -1,5 +1,7 @@
 using ElvoTor.DataModel;
 
+using ElvoTor.Properties;
+
 namespace ElvoTor.Managers.Logs.Generators.CustomIdentity
 {
     /// <summary>

@@ -1,5 +1,4 @@
 using System;
-using ElvoTor.Managers.LanguageManager;
 using ElvoTor.Utils.Exceptions;
 
 namespace ElvoTor.Managers.Parameters.Exceptions.Base;
@@ -24,6 +23,6 @@ public class ParameterManagerBaseException : CustomException
     /// </summary>
     public override string ToUserText()
     {
-        return LanguageManager[TextKeys.UI_Parameters_ParameterManager];
+        return LanguageManager["UI_Parameters_ParameterManager"];
     }
 }
