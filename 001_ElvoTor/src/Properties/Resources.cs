@@ -24,5 +24,7 @@ namespace ElvoTor.Properties
         public const string System = "System";
         public const string Type = "Type";
         public const string Version = "Version";
+        public const string STR_UNKNOWN_KEY_JOB_REASON = "STR_UNKNOWN_KEY_JOB_REASON";
+        public const string STR_UNKNOWN_CYL_JOB_REASON = "STR_UNKNOWN_CYL_JOB_REASON";
     }
 }

@@ -213,7 +213,7 @@ namespace ElvoTor.Utils.Keys
             // a normal or dynamic key; later checks run only if earlier ones passed.
             bool isValidElectronicKey = true;
 
-            if (elementIdentity.AACompany != ConfigurationService.Configuration.AACode.Value)
+            if ((Types.CLIQ.CLIQAACode)elementIdentity.AACompany != ConfigurationService.Configuration.AACode.Value)
             {
                 isValidElectronicKey = false;
             }
@@ -294,7 +294,7 @@ namespace ElvoTor.Utils.Keys
 
             bool isValidCKey = true;
 
-            if (elementIdentity.AACompany != ConfigurationService.Configuration.AACode.Value)
+            if ((Types.CLIQ.CLIQAACode)elementIdentity.AACompany != ConfigurationService.Configuration.AACode.Value)
             {
                 isValidCKey = false;
             }

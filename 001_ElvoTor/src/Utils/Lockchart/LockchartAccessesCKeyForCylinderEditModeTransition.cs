@@ -58,7 +58,7 @@ namespace ElvoTor.Utils.Lockchart
 				AccessType sideAccessType;
 
 				// Single cylinders store their access on side A only.
-				if (CylinderUtils.IsSingle(cylinder))
+				if (new CylinderUtils().IsSingle(cylinder))
 				{
 					sideAccessType = accessTypes.A;
 

@@ -12,7 +12,6 @@ using ElvoTor.Types.Jobs;
 using ElvoTor.Types.Keys;
 using ElvoTor.Types.Lockchart;
 using ElvoTor.Utils.Cylinders;
-using ElvoTor.Utils.JobsElements;
 using System.Collections.ObjectModel;
 using CLIQApiTypes = ElvoTor.CLIQApi.Types;
 using ElvoTor.Utils.DependencyInjection;
@@ -166,7 +165,7 @@ namespace ElvoTor.Utils.Lockchart
             {
                 if (ProgramContext.Current.LoginMode != Types.Login.LoginMode.Support)
                 {
-                    MessageDialogManager.ShowInformation(LanguageManager[LanguageKeys.MessageDialogs.Information_Lockchart_EditMode_AllowedElementsForEdit]);
+                    MessageDialogManager.ShowInformation(LanguageManager["Information_Lockchart_EditMode_AllowedElementsForEdit"]);
                     return false;
                 }
             }
@@ -178,7 +177,7 @@ namespace ElvoTor.Utils.Lockchart
                 // they cannot pile onto that job.
                 if (cylinder.JobElementStatus == Types.Jobs.JobElementStatus.CylinderPending)
                 {
-                    MessageDialogManager.ShowInformation(LanguageManager[LanguageKeys.MessageDialogs.Information_Lockchart_EditMode_JobActive]);
+                    MessageDialogManager.ShowInformation(LanguageManager["Information_Lockchart_EditMode_JobActive"]);
                     return false;
                 }
             }
@@ -221,7 +220,7 @@ namespace ElvoTor.Utils.Lockchart
                     if (electronicKey.Status != Types.Keys.KeyStatus.HandedOut
                         && electronicKey.Status != Types.Keys.KeyStatus.InStock)
                     {
-                        MessageDialogManager.ShowInformation(LanguageManager[LanguageKeys.MessageDialogs.Information_Lockchart_EditMode_AllowedElectronicKeysForEdit]);
+                        MessageDialogManager.ShowInformation(LanguageManager["Information_Lockchart_EditMode_AllowedElectronicKeysForEdit"]);
                         return false;
                     }
                 }

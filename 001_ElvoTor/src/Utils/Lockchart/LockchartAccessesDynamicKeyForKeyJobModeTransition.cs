@@ -1,8 +1,6 @@
 using ElvoTor.Context;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.SubModel.Accesses;
-using ElvoTor.Managers.Translation;
-using ElvoTor.Services.Accesses;
 using ElvoTor.Types.Accesses;
 using ElvoTor.Types.Login;
 using ElvoTor.Utils.Lockchart.Base;

@@ -1,5 +1,4 @@
 using ElvoTor.DataModel;
-using ElvoTor.Managers.Translation;
 using ElvoTor.Types.Accesses;
 using ElvoTor.Types.Jobs;
 using ElvoTor.Types.Lockchart;

@@ -8,7 +8,7 @@ using ElvoTor.Types;
 using ElvoTor.Types.Keys;
 using ElvoTor.Types.Lockchart;
 using ElvoTor.Context;
-using static ElvoTor.BRISANIAApi.Types;
+using ElvoTor.CLIQApi.Types;
 using ElvoTor.Types.Accesses;
 
 
@@ -62,7 +62,7 @@ public class LockchartAccessesElectronicKeyForCylinderEditModeBecauseOfKeyGroupT
             }
 
             // Group values from 65530 upward are rejected before any other check, on either side.
-            if (cylinder.BRISANIAGroupA >= 65530)
+            if (cylinder.CLIQGroupA >= 65530)
             {
                 return false; // reserved cylinder group - not allowed to write
             }

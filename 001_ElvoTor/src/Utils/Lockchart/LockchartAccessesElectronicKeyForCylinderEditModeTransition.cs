@@ -65,7 +65,7 @@ namespace ElvoTor.Utils.Lockchart
 				// Any failure is logged and shown as one generic transition error. Callers only
 				// see false, so they cannot tell a failure from a refused toggle.
 				LogManager.LogException(ex);
-				MessageDialogManager.ShowError(LanguageManager[ValuesID.Transitions_Error]);
+				MessageDialogManager.ShowError(LanguageManager["Transitions_Error"]);
 				return false;
 			}
 		}
@@ -210,7 +210,7 @@ namespace ElvoTor.Utils.Lockchart
 					{
 						if (electronicKey.Status == KeyStatus.Broken || electronicKey.Status == KeyStatus.Lost)
 						{
-							MessageDialogManager.ShowInformation(LanguageManager[ValuesID.Transitions_KeyBroken]);
+							MessageDialogManager.ShowInformation(LanguageManager["Transitions_KeyBroken"]);
 							return false;
 						}
 
@@ -230,7 +230,7 @@ namespace ElvoTor.Utils.Lockchart
 					{
 						if (electronicKey.Status == KeyStatus.Broken || electronicKey.Status == KeyStatus.Lost)
 						{
-							MessageDialogManager.ShowInformation(LanguageManager[ValuesID.Transitions_KeyBroken]);
+							MessageDialogManager.ShowInformation(LanguageManager["Transitions_KeyBroken"]);
 							return false;
 						}
 
@@ -250,7 +250,7 @@ namespace ElvoTor.Utils.Lockchart
 					{
 						if (electronicKey.Status == KeyStatus.Broken || electronicKey.Status == KeyStatus.Lost)
 						{
-							MessageDialogManager.ShowInformation(LanguageManager[ValuesID.Transitions_KeyBroken]);
+							MessageDialogManager.ShowInformation(LanguageManager["Transitions_KeyBroken"]);
 							return false;
 						}
 
@@ -270,7 +270,7 @@ namespace ElvoTor.Utils.Lockchart
 					{
 						if (electronicKey.Status == KeyStatus.Broken || electronicKey.Status == KeyStatus.Lost)
 						{
-							MessageDialogManager.ShowInformation(LanguageManager[ValuesID.Transitions_KeyBroken]);
+							MessageDialogManager.ShowInformation(LanguageManager["Transitions_KeyBroken"]);
 							return false;
 						}
 

@@ -3,7 +3,6 @@ using ElvoTor.Types.Accesses;
 using ElvoTor.Types.Jobs;
 using ElvoTor.Types.Lockchart;
 using ElvoTor.Utils.Lockchart.Base;
-using ElvoTor.Utils.Lockchart.TransitionComponents;
 using System;
 
 namespace ElvoTor.Utils.Lockchart
@@ -68,7 +67,7 @@ namespace ElvoTor.Utils.Lockchart
                 // Any failure is logged and shown to the user once, and the caller gets 0 just as
                 // for a skipped job.
                 LogManager.LogException(ex);
-                MessageDialogManager.ShowError(LanguageManager[ElvoTor.Constants.Translation.CantExecutePleaseTryAgainLater]);
+                MessageDialogManager.ShowError(LanguageManager["CantExecutePleaseTryAgainLater"]);
                 return 0;
             }
         }

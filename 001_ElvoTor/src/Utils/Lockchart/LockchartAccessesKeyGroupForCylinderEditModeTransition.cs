@@ -7,7 +7,6 @@ using ElvoTor.Types.Accesses;
 using ElvoTor.Types.Login;
 using ElvoTor.Types.Jobs;
 using ElvoTor.Types.Lockchart;
-using ElvoTor.Language;
 using ElvoTor.Utils.Lockchart.Base;
 
 namespace ElvoTor.Utils.Lockchart
@@ -104,7 +103,7 @@ namespace ElvoTor.Utils.Lockchart
                 // Any exception, including one from the support-mode path, is logged and shown as
                 // a connection error, and the change reports failure.
                 LogManager.LogException(ex);
-                MessageDialogManager.ShowError(LanguageManager[FixedTexts.AccountSystemConnectionError]);
+                MessageDialogManager.ShowError(LanguageManager["AccountSystemConnectionError"]);
                 return false;
             }
         }

@@ -4,7 +4,6 @@ using ElvoTor.Types.Accesses;
 using ElvoTor.Types.Jobs;
 using ElvoTor.Types.Lockchart;
 using ElvoTor.Utils.Lockchart.Base;
-using ElvoTor.Utils.Lockchart.TransitionComponents;
 
 namespace ElvoTor.Utils.Lockchart
 {

@@ -1,6 +1,7 @@
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.SubModel.Accesses;
+using ElvoTor.Utils.Cylinders;
 using ElvoTor.Utils.Lockchart.Base;
 using System;
 using System.Collections.ObjectModel;
@@ -9,7 +10,6 @@ using ElvoTor.Types.Accesses;
 using ElvoTor.Types.Events;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Context;
-using ElvoTor.Misc.Exporters.Components.Models;
 
 namespace ElvoTor.Utils.Lockchart
 {
@@ -62,7 +62,7 @@ namespace ElvoTor.Utils.Lockchart
                 {
                     // A single cylinder gets one OFF_ON side, any other cylinder gets OFF_ON on
                     // both sides.
-                    if (CylinderUtils.IsSingle(cylinder))
+                    if (new CylinderUtils().IsSingle(cylinder))
                     {
                         newAccess = AccessTypes.Get(AccessType.OFF_ON);
                     }

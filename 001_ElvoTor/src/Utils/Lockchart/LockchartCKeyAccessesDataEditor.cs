@@ -231,7 +231,7 @@ namespace ElvoTor.Utils.Lockchart
         {
             if (ProgramContext.Current.Authentication.AuthenticatedCKey.Type != CKeyType.Master)
             {
-                messageDialogManager.ShowInformation(languageManager[Localization.Language.InformationNoMasterDescription]);
+                messageDialogManager.ShowInformation(languageManager["InformationNoMasterDescription"]);
                 return false;
             }
 

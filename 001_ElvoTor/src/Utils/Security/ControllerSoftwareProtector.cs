@@ -1,9 +1,6 @@
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.CLIQApi.Utils.Encryption;
 using ElvoTor.Context;
-using ElvoTor.DataModel.Context;
-using ElvoTor.Managers.Log;
-using ElvoTor.Managers.Log.Types;
 using ElvoTor.Utils.Arrays;
 using System.IO;
 using System.Linq;

@@ -1,4 +1,3 @@
-using ElvoTor.DataModel.Context.Configuration.Sub;
 
 namespace ElvoTor.Utils.Settings
 {

@@ -10,7 +10,6 @@ using ElvoTor.Types.Accesses;
 using ElvoTor.Types.Events;
 using ElvoTor.Types.Jobs;
 using ElvoTor.Services.Interfaces;
-using ElvoTor.Managers.Log;
 using ElvoTor.Managers.Messages;
 using ElvoTor.Managers.Messages.Interfaces;
 using ElvoTor.Messages.Jobs;

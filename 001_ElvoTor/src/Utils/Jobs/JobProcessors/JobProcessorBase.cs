@@ -12,9 +12,7 @@ using ElvoTor.Types.Lockchart;
 using ElvoTor.Utils;
 using ElvoTor.CLIQApi.Parts.DataModel.Entities;
 using ElvoTor.CLIQApi.Types;
-using ElvoTor.DataModel.Bases;
 using ElvoTor.Utils.Cylinders;
-using ElvoTor.Transceivers.EventArgs;
 
 namespace ElvoTor.Utils.Jobs.JobProcessors
 {

@@ -10,9 +10,7 @@ using ElvoTor.Services.Interfaces;
 using ElvoTor.Types.AuditTrail;
 using ElvoTor.Types.HandOutIn;
 using ElvoTor.Types.Lockchart;
-using ElvoTor.Utils.DateTimeConvert;
 using ElvoTor.Utils.DependencyInjection;
-using ElvoTor.Utils.Messaging;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -51,7 +49,7 @@ namespace ElvoTor.Utils.Jobs.JobProcessors
                 // The job must own exactly two tasks: the first returns the audit trail and the
                 // second returns the list sizes.
                 if (cylinderCKeyTasks.Count != 2)
-                    throw new Exception(MessagesUtils.GetMessage(MessagesListStrings.JBPR006));
+                    throw new Exception("JBPR006");
 
                 ICLIQAPI cLIQApi = ServiceLocator.Current.GetService<ICLIQAPI>();
 

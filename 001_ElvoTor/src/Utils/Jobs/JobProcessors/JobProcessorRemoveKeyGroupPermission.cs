@@ -24,7 +24,6 @@ using ElvoTor.Types.Jobs;
 using ElvoTor.Types.Keys;
 using ElvoTor.Types.Lockchart;
 using ElvoTor.Utils.DependencyInjection;
-using ElvoTor.Utils.Managers;
 
 using Telerik.Windows.Controls;
 

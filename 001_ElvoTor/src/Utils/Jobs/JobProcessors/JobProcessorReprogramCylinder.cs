@@ -15,7 +15,6 @@ using ElvoTor.Types.Jobs;
 using ElvoTor.Types.Lockchart;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Types.Events;
-using ElvoTor.Utils.Events;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -18,7 +18,6 @@ using ElvoTor.DataModel.Lists.AuditTrailList;
 using ElvoTor.CLIQApi.Interfaces;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.CLIQApi.CLIQAPICommands.Base;
-using ElvoTor.CLIQ.CLIQObjects.Times;
 using ElvoTor.Types.Cylinders;
 
 namespace ElvoTor.Utils.Jobs.JobProcessors

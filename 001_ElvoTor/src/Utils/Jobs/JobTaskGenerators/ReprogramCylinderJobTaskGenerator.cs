@@ -1,13 +1,11 @@
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.SubModel.Cylinders;
-using ElvoTor.DataModel.SubModel.Parts;
 using ElvoTor.Services;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Transceivers.Interfaces;
 using ElvoTor.Types.Accesses;
 using ElvoTor.Types.CKeyTasks;
-using ElvoTor.Types.Devices;
 using ElvoTor.Types.Lockchart;
 using ElvoTor.UIModel.CKeyTasks;
 using ElvoTor.Utils.Cylinders;
