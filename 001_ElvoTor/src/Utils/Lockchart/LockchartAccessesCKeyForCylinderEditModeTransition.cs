@@ -64,12 +64,12 @@ namespace ElvoTor.Utils.Lockchart
 
 					switch (sideAccessType)
 					{
-						// Switching off writes CKeyOFFEnAC869Write; MasterCKeyON is not in this
+						// Switching off writes CKeyOFF; MasterCKeyON is not in this
 						// list, so on side A it stays as is.
 						case AccessType.SubMasterCKeyON:
 						case AccessType.NormalCKeyON:
 							{
-								accessTypes = AccessTypes.Get(AccessType.CKeyOFFEnAC869Write);
+								accessTypes = AccessTypes.Get(AccessType.CKeyOFF);
 								break;
 							}
 
@@ -111,7 +111,7 @@ namespace ElvoTor.Utils.Lockchart
 									{
 										// The other side's value is carried over so only the
 										// chosen side changes.
-										accessTypes = AccessTypes.Get(AccessType.CKeyOFFEnAC869Write, accessTypes.B);
+										accessTypes = AccessTypes.Get(AccessType.CKeyOFF, accessTypes.B);
 										break;
 									}
 								case AccessType.CKeyOFF:
@@ -150,7 +150,7 @@ namespace ElvoTor.Utils.Lockchart
 								// On side B a master access is also switched off, unlike side A.
 								case AccessType.MasterCKeyON:
 									{
-										accessTypes = AccessTypes.Get(accessTypes.A, AccessType.CKeyOFFEnAC869Write);
+										accessTypes = AccessTypes.Get(accessTypes.A, AccessType.CKeyOFF);
 										break;
 									}
 								case AccessType.CKeyOFF:
@@ -220,10 +220,10 @@ namespace ElvoTor.Utils.Lockchart
 			bool isAccType = !accType.IsEmpty();
 
 			// The cylinder had access before but the group has none now, so the group gets
-			// SingleON.
+			// ON.
 			if (!accTypeOld.IsEmpty() && !isAccType)
 			{				
-				accesses.SetAccess(accGroupCylinder.AccessesIndex, AccessTypes.Get(AccessType.SingleON));
+				accesses.SetAccess(accGroupCylinder.AccessesIndex, AccessTypes.Get(AccessType.ON));
 				AccessesService.UpdateAccesses(accesses);
 				return;
 			}

@@ -97,7 +97,7 @@ namespace ElvoTor.Utils.Lockchart
                     if (cylinderAccess == AccessType.Minus)
                         ChangeAccess(cylinder, electronicKeyAccesses, DataModel.SubModel.Accesses.AccessTypes.Get(electronicKeyAccessTypes, side, AccessType.Plus));
                     else
-                        return AddLOTJob(cylinder, side, electronicKeyAccesses, DataModel.SubModel.Accesses.AccessTypes.Get(electronicKeyAccessTypes, side, AccessType.ReplaceElectronicKey), JobReason.RemoveElectronicKeyPermission, electronicKey, idReplacementKey);
+                        return AddLOTJob(cylinder, side, electronicKeyAccesses, DataModel.SubModel.Accesses.AccessTypes.Get(electronicKeyAccessTypes, side, AccessType.LOT), JobReason.RemoveElectronicKeyPermission, electronicKey, idReplacementKey);
                     break;
                 // A Plus that is still pending is withdrawn by deleting its job and setting the
                 // access back to OFF, so no replacement job is created.
@@ -108,13 +108,13 @@ namespace ElvoTor.Utils.Lockchart
                     if (cylinderAccess == AccessType.Minus)
                         ChangeAccess(cylinder, electronicKeyAccesses, DataModel.SubModel.Accesses.AccessTypes.Get(electronicKeyAccessTypes, side, AccessType.ON_Plus));
                     else
-                        return AddLOTJob(cylinder, side, electronicKeyAccesses, DataModel.SubModel.Accesses.AccessTypes.Get(electronicKeyAccessTypes, side, AccessType.ON_ReplaceElectronicKey), JobReason.RemoveElectronicKeyPermission, electronicKey, idReplacementKey);
+                        return AddLOTJob(cylinder, side, electronicKeyAccesses, DataModel.SubModel.Accesses.AccessTypes.Get(electronicKeyAccessTypes, side, AccessType.ON_LOT), JobReason.RemoveElectronicKeyPermission, electronicKey, idReplacementKey);
                     break;
                 case AccessType.Minus_ON:
                     if (cylinderAccess == AccessType.Minus)
                         ChangeAccess(cylinder, electronicKeyAccesses, DataModel.SubModel.Accesses.AccessTypes.Get(electronicKeyAccessTypes, side, AccessType.Minus_Plus));
                     else
-                        return AddLOTJob(cylinder, side, electronicKeyAccesses, DataModel.SubModel.Accesses.AccessTypes.Get(electronicKeyAccessTypes, side, AccessType.Minus_ReplaceElectronicKey), JobReason.RemoveElectronicKeyPermission, electronicKey, idReplacementKey);
+                        return AddLOTJob(cylinder, side, electronicKeyAccesses, DataModel.SubModel.Accesses.AccessTypes.Get(electronicKeyAccessTypes, side, AccessType.Minus_LOT), JobReason.RemoveElectronicKeyPermission, electronicKey, idReplacementKey);
                     break;
                 case AccessType.ON_Plus:
                     DeleteCylinderJob(cylinder, side, electronicKeyAccesses, DataModel.SubModel.Accesses.AccessTypes.Get(electronicKeyAccessTypes, side, AccessType.ON_OFF), JobReason.AddElectronicKeyPermission, electronicKey);

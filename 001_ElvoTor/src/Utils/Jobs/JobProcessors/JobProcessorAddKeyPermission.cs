@@ -245,17 +245,17 @@ namespace ElvoTor.Utils.Jobs.JobProcessors
             switch (currentAccessType)
             {
                 case AccessType.Plus:
-                    return AccessTypes.Get(currentAccess, cylinderSide, AccessType.O);
+                    return AccessTypes.Get(currentAccess, cylinderSide, AccessType.ON);
                 case AccessType.ON_Plus:
-                    return AccessTypes.Get(currentAccess, cylinderSide, AccessType.ON_O);
+                    return AccessTypes.Get(currentAccess, cylinderSide, AccessType.ON_ON);
                 case AccessType.OFF_Plus:
-                    return AccessTypes.Get(currentAccess, cylinderSide, AccessType.OFF_O);
+                    return AccessTypes.Get(currentAccess, cylinderSide, AccessType.OFF_ON);
                 case AccessType.Minus_Plus:
-                    return AccessTypes.Get(currentAccess, cylinderSide, AccessType.Minus_O);
+                    return AccessTypes.Get(currentAccess, cylinderSide, AccessType.Minus_ON);
                 case AccessType.Plus_Plus:
-                    return AccessTypes.Get(currentAccess, cylinderSide, AccessType.Plus_O);
+                    return AccessTypes.Get(currentAccess, cylinderSide, AccessType.Plus_ON);
                 case AccessType.ON:
-                    return AccessTypes.Get(currentAccess, cylinderSide, AccessType.O);
+                    return AccessTypes.Get(currentAccess, cylinderSide, AccessType.ON);
                 default:
                     throw new Exception("ProcessReadCylinderSmartProgrammingTask Imposible to define new access",null);
             }
