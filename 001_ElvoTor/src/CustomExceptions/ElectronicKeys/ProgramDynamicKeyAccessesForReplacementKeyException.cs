@@ -1,0 +1,11 @@
+using ElvoTor.CustomExceptions.Base;
+
+namespace ElvoTor.CustomExceptions.ElectronicKeys
+{
+    public class ProgramDynamicKeyAccessesForReplacementKeyException : CustomExceptionsBaseException
+    {
+        public ProgramDynamicKeyAccessesForReplacementKeyException() : base(null)
+        {
+        }
+    }
+}

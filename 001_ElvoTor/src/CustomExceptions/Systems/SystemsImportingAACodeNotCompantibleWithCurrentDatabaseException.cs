@@ -1,0 +1,12 @@
+using ElvoTor.CustomExceptions.Base;
+using System;
+
+namespace ElvoTor.CustomExceptions.Systems
+{
+    public class SystemsImportingAACodeNotCompantibleWithCurrentDatabaseException : CustomExceptionsBaseException
+    {
+        public SystemsImportingAACodeNotCompantibleWithCurrentDatabaseException(Exception innerException) : base(innerException)
+        {
+        }
+    }
+}
