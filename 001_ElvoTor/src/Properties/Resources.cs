@@ -1,11 +1,38 @@
 namespace ElvoTor.Properties
 {
     /// <summary>
-    /// Names the program refers to through its resources: database field names and the labels of
-    /// the log identities. Each holds its own name.
+    /// Names the program refers to through its resources: database field names, language keys, error
+    /// messages and the labels of the log identities. Each holds its own name.
     /// </summary>
     public static class Resources
     {
+        public const string ErrorCreatingBackupReminderNotification = "ErrorCreatingBackupReminderNotification";
+        public const string ErrorCreatingCylinderGroup = "ErrorCreatingCylinderGroup";
+        public const string ErrorDeletingBackupReminderNotification = "ErrorDeletingBackupReminderNotification";
+        public const string ErrorDeletingBackupReminderNotifications = "ErrorDeletingBackupReminderNotifications";
+        public const string ErrorDeletingBackupReminderNotificationsBySystem = "ErrorDeletingBackupReminderNotificationsBySystem";
+        public const string ErrorDeletingCylinderGroup = "ErrorDeletingCylinderGroup";
+        public const string ErrorDeletingCylinderGroupsBySystem = "ErrorDeletingCylinderGroupsBySystem";
+        public const string ErrorGettingBackupReminderNotifications = "ErrorGettingBackupReminderNotifications";
+        public const string ErrorGettingBackupReminderNotificationsBySystem = "ErrorGettingBackupReminderNotificationsBySystem";
+        public const string ErrorGettingCylinderGroupsBySystem = "ErrorGettingCylinderGroupsBySystem";
+        public const string ErrorMovingCylinderGroupPositions = "ErrorMovingCylinderGroupPositions";
+        public const string ErrorSettingBackupReminderNotificationsAsSeen = "ErrorSettingBackupReminderNotificationsAsSeen";
+        public const string ErrorUpdatingBackupReminderNotification = "ErrorUpdatingBackupReminderNotification";
+        public const string ErrorUpdatingCylinderGroup = "ErrorUpdatingCylinderGroup";
+        public const string FirmwareException = "FirmwareException";
+        public const string FirmwareNo = "FirmwareNo";
+        public const string InvalidPID = "InvalidPID";
+        public const string KeyGroupToUpdateAccessesWasNotFound = "KeyGroupToUpdateAccessesWasNotFound";
+        public const string btElectronicKeys = "btElectronicKeys";
+        public const string btKeyLines = "btKeyLines";
+        public const string msgCLIQFCode = "msgCLIQFCode";
+        public const string msgCLIQGroup = "msgCLIQGroup";
+        public const string msgCLIQUID = "msgCLIQUID";
+        public const string msgKeyDeviceType = "msgKeyDeviceType";
+        public const string msgKeyProgrammedMode = "msgKeyProgrammedMode";
+        public const string msgKeyValidityMode = "msgKeyValidityMode";
+        public const string tcBtElectronicProducts = "tcBtElectronicProducts";
         public const string ID = "ID";
         public const string IDSystem = "IDSystem";
         public const string IDExternal = "IDExternal";
