@@ -18,7 +18,11 @@ namespace ElvoTor.Managers.Languages.Interfaces
         /// to tell a lookup failure from a real translation.
         /// </summary>
         string this[string textID] { get; }
-        string this[int textID] { get; }
+
+        /// <summary>
+        /// Same lookup for a text ID kept as a hidden-string number.
+        /// </summary>
+        string this[int hiddenTextID] { get; }
 
         ObservableCollection<LanguageHeaderInformation> AvailableLanguages { get; }
         /// <summary>
