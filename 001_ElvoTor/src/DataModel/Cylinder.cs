@@ -7,6 +7,8 @@ using ElvoTor.Types.Cylinders;
 using ElvoTor.Types.Jobs;
 using System;
 using ElvoTor.CLIQApi.Types;
+using ElvoTor.Managers.Languages.Interfaces;
+using ElvoTor.Utils.DependencyInjection;
 
 namespace ElvoTor.DataModel
 {
@@ -58,7 +60,7 @@ namespace ElvoTor.DataModel
         /// constructed. A later change of UI language does not update it, and Compare treats it as
         /// an ordinary string.
         /// </summary>
-        private string _IDExternal = LocalizationStringUtil.GetString("ss_not_available");
+        private string _IDExternal = ServiceLocator.Current.GetService<ILanguageManager>()["ss_not_available"];
         public string IDExternal
         {
             get => _IDExternal;
@@ -194,7 +196,7 @@ namespace ElvoTor.DataModel
         /// Validate("LengthA") therefore passes that text to ValidateLength on a record whose
         /// length was never set.
         /// </summary>
-        private string _LengthA = LocalizationStringUtil.GetString("ss_not_available");
+        private string _LengthA = ServiceLocator.Current.GetService<ILanguageManager>()["ss_not_available"];
         public string LengthA
         {
             get => _LengthA;
@@ -210,7 +212,7 @@ namespace ElvoTor.DataModel
             }
         }
 
-        private string _LengthB = LocalizationStringUtil.GetString("ss_not_available");
+        private string _LengthB = ServiceLocator.Current.GetService<ILanguageManager>()["ss_not_available"];
         public string LengthB
         {
             get => _LengthB;

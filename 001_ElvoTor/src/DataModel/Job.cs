@@ -154,7 +154,7 @@ namespace ElvoTor.DataModel
 
         /// <summary>
         /// For key jobs IDElement is the key itself. For cylinder jobs IDAuxElement names a key
-        /// only when Reason is issuing or replacing a dynamic key.
+        /// only when Reason adds or removes an electronic key permission.
         /// </summary>
         public ElectronicKey ElectronicKey
         {
@@ -179,7 +179,7 @@ namespace ElvoTor.DataModel
                         return null;
                     }
 
-                    if (this.Reason == JobReason.IssueDynamicKey || this.Reason == JobReason.ReplaceDynamicKey)
+                    if (this.Reason == JobReason.AddElectronicKeyPermission || this.Reason == JobReason.RemoveElectronicKeyPermission)
                     {
                         if (this.electronicKey == null)
                         {
@@ -196,7 +196,7 @@ namespace ElvoTor.DataModel
         }
 
         /// <summary>
-        /// Only cylinder jobs for issuing or replacing restriction rights read IDAuxElement as a
+        /// Only cylinder jobs for adding or removing a key group permission read IDAuxElement as a
         /// key group. Every other combination returns null.
         /// </summary>
         public KeyGroup KeyGroup
@@ -210,7 +210,7 @@ namespace ElvoTor.DataModel
                         return null;
                     }
 
-                    if (this.Reason == JobReason.IssueRestrictionRights || this.Reason == JobReason.ReplaceRestrictionRights)
+                    if (this.Reason == JobReason.AddKeyGroupPermission || this.Reason == JobReason.RemoveKeyGroupPermission)
                     {
                         if (this.keyGroup == null)
                         {

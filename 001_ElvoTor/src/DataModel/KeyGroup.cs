@@ -3,6 +3,8 @@ using ElvoTor.DataModel.Base;
 using ElvoTor.DataModel.Validators.DataModel;
 using ElvoTor.DataModel.Validators;
 using ElvoTor.CLIQApi.Types;
+using ElvoTor.Managers.Languages.Interfaces;
+using ElvoTor.Utils.DependencyInjection;
 
 namespace ElvoTor.DataModel
 {
@@ -23,7 +25,7 @@ namespace ElvoTor.DataModel
         /// <summary>
         /// Each new group starts with the translated default text, not an empty string.
         /// </summary>
-        private string mIDExternal = Texts.Translate(Texts.Key.Key_IDExterne);
+        private string mIDExternal = ServiceLocator.Current.GetService<ILanguageManager>()["Key_IDExterne"];
         private string mName = "";
         private string mNotes = "";
 		private CLIQAPIFCode mCLIQFCode = CLIQAPIFCode.None;

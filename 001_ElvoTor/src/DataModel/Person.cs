@@ -519,10 +519,10 @@ namespace ElvoTor.DataModel {
             if (person1.Department != person2.Department) { return false; }
             if (person1.Office != person2.Office) { return false; }
             if (person1.Notes != person2.Notes) { return false; }
-            if (dateAndTimeUtils.Compare(person1.CreationDateTime, person2.CreationDateTime) == false) { return false; }
-            if (dateAndTimeUtils.Compare(person1.EmployeeValidDateTime, person2.EmployeeValidDateTime) == false) { return false; }
-            if (dateAndTimeUtils.Compare(person1.VisitorInDateTime, person2.VisitorInDateTime) == false) { return false; }
-            if (dateAndTimeUtils.Compare(person1.VisitorOutDateTime, person2.VisitorOutDateTime) == false) { return false; }
+            if (dateAndTimeUtils.Compare(person1.CreationDateTime, person2.CreationDateTime, true) == false) { return false; }
+            if (dateAndTimeUtils.Compare(person1.EmployeeValidDateTime, person2.EmployeeValidDateTime, true) == false) { return false; }
+            if (dateAndTimeUtils.Compare(person1.VisitorInDateTime, person2.VisitorInDateTime, true) == false) { return false; }
+            if (dateAndTimeUtils.Compare(person1.VisitorOutDateTime, person2.VisitorOutDateTime, true) == false) { return false; }
             if (person1.AddressStreet != person2.AddressStreet) { return false; }
             if (person1.AddressCity != person2.AddressCity) { return false; }
             if (person1.AddressZipCode != person2.AddressZipCode) { return false; }

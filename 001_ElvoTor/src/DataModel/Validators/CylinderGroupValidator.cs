@@ -189,7 +189,7 @@ namespace ElvoTor.DataModel.Validators
 
                     {
 
-                        return new CustomValidationResult(LanguageManager[LanguageItems.DATVAE_Error_CylinderGroupNameAlreadyExists]);
+                        return new CustomValidationResult(LanguageManager["DATVAE_Error_CylinderGroupNameAlreadyExists"]);
 
                     }
 

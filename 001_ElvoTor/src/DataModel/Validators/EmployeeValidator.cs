@@ -365,7 +365,7 @@ namespace ElvoTor.DataModel.Validators {
 				// When ignoreNumberForImport is true, the number is not checked at all, neither
 				// its format nor its uniqueness.
 				if (!ignoreNumberForImport) {
-					if (mode == InformationCardMode.NEW) {
+					if (mode == InformationCardMode.Create) {
 						result = ValidateNumber(value.Number, value.ID);
 					}
 					else {

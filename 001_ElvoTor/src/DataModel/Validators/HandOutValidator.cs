@@ -3,7 +3,6 @@ using ElvoTor.DataModel.Validators.DataModel;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Types.HandOutIn;
 using ElvoTor.Utils.DependencyInjection;
-using SentinelLicensing;
 using System;
 
 namespace ElvoTor.DataModel.Validators

@@ -487,7 +487,7 @@ namespace ElvoTor.DataModel.Validators
             // uniqueness checks are all skipped.
             if ((c.Validated && !ignoreNumberForImport))
             {
-                if (mode == ElvoTor.Types.UI.InformationCardMode.New)
+                if (mode == ElvoTor.Types.UI.InformationCardMode.Create)
                 {
                     // In New mode the full number validation runs: mandatory, length, characters,
                     // then uniqueness.

@@ -4,12 +4,11 @@ using ElvoTor.Managers.Database.DataModel;
 using ElvoTor.Managers.Database.Exceptions;
 using ElvoTor.Managers.Database.Interfaces;
 using ElvoTor.Managers.Database.Parameters;
+using ElvoTor.Managers.Database.Resources;
 using ElvoTor.Managers.Database.SQLServer;
 using ElvoTor.Managers.Database.Types;
 using ElvoTor.Managers.Locations.Interfaces;
 using ElvoTor.Managers.Logs.Interfaces;
-using ElvoTor.Managers.Parameters.Base;
-using ElvoTor.Managers.Parameters.Types;
 using ElvoTor.Utils.DependencyInjection;
 using System;
 using System.Collections.Generic;
@@ -71,7 +70,7 @@ namespace ElvoTor.Managers.Database
                 if (m_DatabaseConnectionInformation != null)
                 {
                     DatabaseConnectionFile dbConnectionFile = new DatabaseConnectionFile(LocationManager);
-                    _ = dbConnectionFile.GenerateDatabaseConnectionFile(m_DatabaseConnectionInformation);
+                    dbConnectionFile.GenerateDatabaseConnectionFile(m_DatabaseConnectionInformation);
                 }
             }
         }
@@ -417,10 +416,9 @@ namespace ElvoTor.Managers.Database
             {
                 // The connection is opened here, so callers pass it unopened.
                 connection.Open();
-                IDatabaseQuery query = connection.CreateQuery("INSERT INTO [dbo].[DBUpdates]([DBUpdateId], [Name], [AppliedTimestamp]) VALUES (@dbupate_id, @name, @applied_timestamp)");
+                IDatabaseQuery query = connection.CreateQuery("INSERT INTO [dbo].[DBUpdates]([DBUpdateId], [Name], [AppliedTimestamp]) VALUES (@dbupdate_id, @name, @applied_timestamp)");
 
-                // The parameter names here differ from the placeholders in the SQL text, such as
-                // @dbupate_id.
+                // The parameter names match the placeholders without regard to case.
                 _ = query.AddParameter("DBUpdate_Id", DatabaseParameterFieldType.Integer, idDBUpdate);
                 _ = query.AddParameter("Name", DatabaseParameterFieldType.String, dbUpdateDescription);
                 _ = query.AddParameter("Applied_Timestamp", DatabaseParameterFieldType.DateTime, DateTime.UtcNow);

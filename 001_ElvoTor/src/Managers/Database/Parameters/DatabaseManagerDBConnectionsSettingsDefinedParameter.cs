@@ -1,6 +1,5 @@
 using ElvoTor.Managers.Database.DataModel;
 using ElvoTor.Managers.Parameters.DataModel;
-using ElvoTor.Managers.Parameters.Types;
 
 
 namespace ElvoTor.Managers.Database.Parameters

@@ -246,7 +246,7 @@ namespace ElvoTor.Managers.Database.SQLServer
 				var s = new ServiceController(serviceName);
 				// Only a Disabled service is changed, and only to Manual. A service that is
 				// already Manual or Automatic keeps its mode.
-				if (s.StartType == ServiceStartMode.Disabled)
+				if (s.StartType == System.ServiceProcess.ServiceStartMode.Disabled)
 				{
 					// The service name goes into the WMI path inside single quotes, so a name
 					// containing a quote changes the path.

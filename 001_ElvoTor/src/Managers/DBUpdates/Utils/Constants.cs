@@ -1,0 +1,12 @@
+namespace ElvoTor.Managers.DBUpdates.Utils
+{
+    /// <summary>
+    /// Where the DB updates manager finds the DB update classes: the program's own assembly file,
+    /// and the name of their base class.
+    /// </summary>
+    public static class Constants
+    {
+        public static readonly string MANAGERS_DLL = typeof(Constants).Assembly.ManifestModule.Name;
+        public const string DBUPDATE = "DBUpdateBase";
+    }
+}
