@@ -21,6 +21,11 @@ namespace ElvoTor.Managers.Database.Interfaces
 
         bool Fetch();
 
+        /// <summary>
+        /// The field indexer the query was run with, or null.
+        /// </summary>
+        IDatabaseFieldIndexer FieldIndexer { get; set; }
+
         int GetFieldIndex(string fieldName);
         object GetObject(int fieldIndex);
         short GetShort(int fieldIndex);

@@ -207,6 +207,7 @@ namespace ElvoTor.Managers.Database.SQLServer
         private void InitializeFieldIndexer(IDatabaseRows rows, IDatabaseFieldIndexer fieldIndexer)
         {
             _FieldIndexer = fieldIndexer;
+            rows.FieldIndexer = fieldIndexer;
             if (_FieldIndexer == null)
                 return;
 

@@ -202,6 +202,8 @@ namespace ElvoTor.Managers.Database.SQLServer
         }
 
 
+        public IDatabaseFieldIndexer FieldIndexer { get; set; }
+
         /// <summary>
         /// Column names are read from the reader on the first call and cached. Lookup is
         /// case-sensitive. An unknown name returns -1, and any getter given -1 then throws a

@@ -3,6 +3,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.SubModel.Accesses;
+using ElvoTor.Managers.Database.DBFieldNames;
 using ElvoTor.Managers.Database.DBStoredProcedureNames;
 using ElvoTor.Managers.Database.FieldIndexers;
 using ElvoTor.Managers.Database.Interfaces;

@@ -108,7 +108,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
 
                     // A key with no schedule mode can never use a schedule, so the flag is cleared
                     // whatever its stored value.
-                    if (electronicKey.ScheduleMode == KeyScheduleMode.NoSchedule)
+                    if (electronicKey.ScheduleMode == KeyScheduleMode.None)
                     {
                         electronicKey.UseSchedule = false;
                     }

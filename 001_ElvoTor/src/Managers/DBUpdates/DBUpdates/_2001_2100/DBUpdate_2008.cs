@@ -64,7 +64,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2001_2100
 
                 // Each system gets one controller named "Main" on port 22002, with an empty
                 // marking and IP address. The empty strings satisfy the NOT NULL columns.
-                IDatabaseCommand cmd = connection.CreateCommand(DBStoredProcedureNames.StoredProcedureNames.Controllers.CreateController);
+                IDatabaseCommand cmd = connection.CreateCommand(Database.DBStoredProcedureNames.StoredProcedureNames.Controllers.CreateController);
                 _ = cmd.AddParameter("systemId", DatabaseParameterFieldType.Integer, systemId);
                 // The procedure defined in update 2004 declares no DBUpdate_Id parameter.
                 _ = cmd.AddParameter("DBUpdate_Id", DatabaseParameterFieldType.Integer, 1);
@@ -73,7 +73,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2001_2100
                 _ = cmd.AddParameter("ipAddress", DatabaseParameterFieldType.String, DataModelSizes.Controllers.IPAddress, "");
                 _ = cmd.AddParameter("port", DatabaseParameterFieldType.String, DataModelSizes.Controllers.Port, "22002");
                 // Closing the result releases the command before the next system is processed.
-                _ = cmd.ExecuteQuery().Close();
+                cmd.ExecuteQuery().Close();
             }
         }
     }

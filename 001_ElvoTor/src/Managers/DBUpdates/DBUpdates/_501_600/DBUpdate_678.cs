@@ -92,7 +92,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._501_600
                         accesses.SetAccess(cylinder.AccessesIndex, accessType);
                     }
 
-                    IDatabaseCommand command = connection.CreateCommand(DBStoredProcedureNames.StoredProcedureNames.Accesses.CreateAccesses);
+                    IDatabaseCommand command = connection.CreateCommand(Database.DBStoredProcedureNames.StoredProcedureNames.Accesses.CreateAccesses);
                     command.AddParameter("@IDSystem", DatabaseParameterFieldType.Integer, accesses.IDSystem);
                     command.AddParameter("@KeyType", DatabaseParameterFieldType.Byte, accesses.ID.KeyType);
                     command.AddParameter("@IDKey", DatabaseParameterFieldType.Integer, accesses.ID.IDKey);
