@@ -1,11 +1,12 @@
+using ElvoTor.CLIQApi.CLIQAPICommands.Commands;
 using ElvoTor.CLIQApi.CLIQAPICommands.Information;
+using ElvoTor.CLIQApi.CLIQAPICommands.Programming;
 using ElvoTor.CLIQApi.Interfaces;
 using ElvoTor.CLIQApi.Parts.DataModel.Commands;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.CLIQApi.Utils;
 using ElvoTor.DataModel.SubModel;
 using ElvoTor.Utils.DependencyInjection;
-using ElvoTor.Utils.Diagnostics;
 using System;
 
 namespace ElvoTor.CLIQApi.Parts

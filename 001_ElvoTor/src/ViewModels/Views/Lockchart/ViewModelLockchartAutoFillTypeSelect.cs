@@ -2,7 +2,6 @@ using System.Collections.ObjectModel;
 using System.Windows.Input;
 
 using ElvoTor.Context;
-using ElvoTor.DataModel.Cylinder;
 using ElvoTor.DataModel.Lists.KeyList;
 using ElvoTor.Managers.Views.Commands.CommandsParameters;
 using ElvoTor.Parameters.Lockchart;
@@ -11,7 +10,6 @@ using ElvoTor.Types.Keys;
 using ElvoTor.Utils.Commands;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.ViewModels.Bases;
-using ElvoTor.ViewModels.Helpers;
 using ElvoTor.Views.Lockchart;
 
 namespace ElvoTor.ViewModels.Views.Lockchart
