@@ -7,146 +7,133 @@ namespace ElvoTor.DataModel.Sizes
     public static class DataModelSizes
     {
         public static ControllerDataModelSizes Controllers { get; } = new ControllerDataModelSizes();
-        public static SystemSizes System { get; } = new SystemSizes();
-        public static PersonsSizes Persons { get; } = new PersonsSizes();
-        public static UsersSizes Users { get; } = new UsersSizes();
-        public static CompanyDataSizes CompanyData { get; } = new CompanyDataSizes();
-        public static CylindersSizes Cylinders { get; } = new CylindersSizes();
-        public static CylinderGroupsSizes CylinderGroups { get; } = new CylinderGroupsSizes();
-        public static CKeysSizes CKeys { get; } = new CKeysSizes();
-        public static ElectronicKeysSizes ElectronicKeys { get; } = new ElectronicKeysSizes();
-        public static MechanicalKeysSizes MechanicalKeys { get; } = new MechanicalKeysSizes();
-        public static KeyLinesSizes KeyLines { get; } = new KeyLinesSizes();
-        public static KeyGroupsSizes KeyGroups { get; } = new KeyGroupsSizes();
-        public static HandOutInTextTemplatesSizes HandOutInTextTemplates { get; } = new HandOutInTextTemplatesSizes();
-        public static RemotePDsSizes RemotePDs { get; } = new RemotePDsSizes();
-        public static ScheduleTemplatesSizes ScheduleTemplates { get; } = new ScheduleTemplatesSizes();
 
-        public class SystemSizes
+        public static class System
         {
-            public int SystemNumber => 20;
-            public int Project => 50;
-            public int CustomerName => 50;
-            public int CustomerAddress => 50;
-            public int CustomerCity => 30;
-            public int CustomerZipCode => 10;
-            public int CustomerCountry => 30;
-            public int CustomerPhone => 35;
-            public int CustomerEmail => 100;
+            public const int SystemNumber = 20;
+            public const int Project = 50;
+            public const int CustomerName = 50;
+            public const int CustomerAddress = 50;
+            public const int CustomerCity = 30;
+            public const int CustomerZipCode = 10;
+            public const int CustomerCountry = 30;
+            public const int CustomerPhone = 35;
+            public const int CustomerEmail = 100;
         }
 
-        public class PersonsSizes
+        public static class Persons
         {
-            public int Number => 20;
-            public int Title => 25;
-            public int FirstName => 50;
-            public int MiddleName => 50;
-            public int LastName => 50;
-            public int Suffix => 20;
-            public int Phone => 35;
-            public int Email => 100;
-            public int WorkPlace => 50;
-            public int WorkFax => 35;
-            public int Profession => 50;
-            public int Organization => 50;
-            public int Office => 50;
-            public int Department => 50;
-            public int AddressStreet => 50;
-            public int AddressCity => 30;
-            public int AddressZipCode => 10;
-            public int AddressState => 30;
-            public int AddressCountry => 30;
+            public const int Number = 20;
+            public const int Title = 25;
+            public const int FirstName = 50;
+            public const int MiddleName = 50;
+            public const int LastName = 50;
+            public const int Suffix = 20;
+            public const int Phone = 35;
+            public const int Email = 100;
+            public const int WorkPlace = 50;
+            public const int WorkFax = 35;
+            public const int Profession = 50;
+            public const int Organization = 50;
+            public const int Office = 50;
+            public const int Department = 50;
+            public const int AddressStreet = 50;
+            public const int AddressCity = 30;
+            public const int AddressZipCode = 10;
+            public const int AddressState = 30;
+            public const int AddressCountry = 30;
         }
 
-        public class UsersSizes
+        public static class Users
         {
-            public int Name => 50;
-            public int Password => 50;
+            public const int Name = 50;
+            public const int Password = 50;
         }
 
-        public class CompanyDataSizes
+        public static class CompanyData
         {
-            public int Name => 50;
-            public int Address => 50;
-            public int ZipCode => 10;
-            public int City => 30;
-            public int Province => 30;
-            public int Country => 30;
-            public int Phone => 35;
-            public int Email => 100;
+            public const int Name = 50;
+            public const int Address = 50;
+            public const int ZipCode = 10;
+            public const int City = 30;
+            public const int Province = 30;
+            public const int Country = 30;
+            public const int Phone = 35;
+            public const int Email = 100;
         }
 
-        public class CylindersSizes
+        public static class Cylinders
         {
-            public int Name => 50;
-            public int SecondName => 50;
-            public int Marking => 25;
-            public int AltMarking => 25;
-            public int Color => 25;
-            public int ArticleNumber => 50;
-            public int IDExternal => 36;
+            public const int Name = 50;
+            public const int SecondName = 50;
+            public const int Marking = 25;
+            public const int AltMarking = 25;
+            public const int Color = 25;
+            public const int ArticleNumber = 50;
+            public const int IDExternal = 36;
         }
 
-        public class CylinderGroupsSizes
+        public static class CylinderGroups
         {
-            public int Name => 50;
-            public int IDExternal => 36;
+            public const int Name = 50;
+            public const int IDExternal = 36;
         }
 
-        public class CKeysSizes
+        public static class CKeys
         {
-            public int Name => 50;
-            public int Marking => 25;
-            public int IDExternal => 36;
+            public const int Name = 50;
+            public const int Marking = 25;
+            public const int IDExternal = 36;
         }
 
-        public class ElectronicKeysSizes
+        public static class ElectronicKeys
         {
-            public int Name => 50;
-            public int Marking => 25;
-            public int AltMarking => 25;
-            public int ArticleNumber => 50;
-            public int IDExternal => 36;
+            public const int Name = 50;
+            public const int Marking = 25;
+            public const int AltMarking = 25;
+            public const int ArticleNumber = 50;
+            public const int IDExternal = 36;
         }
 
-        public class MechanicalKeysSizes
+        public static class MechanicalKeys
         {
-            public int Name => 50;
-            public int Marking => 25;
-            public int AltMarking => 25;
-            public int IDExternal => 36;
+            public const int Name = 50;
+            public const int Marking = 25;
+            public const int AltMarking = 25;
+            public const int IDExternal = 36;
         }
 
-        public class KeyLinesSizes
+        public static class KeyLines
         {
-            public int Name => 50;
-            public int Marking => 25;
-            public int AltMarking => 25;
-            public int IDExternal => 36;
+            public const int Name = 50;
+            public const int Marking = 25;
+            public const int AltMarking = 25;
+            public const int IDExternal = 36;
         }
 
-        public class KeyGroupsSizes
+        public static class KeyGroups
         {
-            public int Name => 50;
-            public int IDExternal => 36;
+            public const int Name = 50;
+            public const int IDExternal = 36;
         }
 
-        public class HandOutInTextTemplatesSizes
+        public static class HandOutInTextTemplates
         {
-            public int Name => 50;
+            public const int Name = 50;
         }
 
-        public class RemotePDsSizes
+        public static class RemotePDs
         {
-            public int Name => 50;
-            public int Marking => 25;
-            public int Hostname => 63;
-            public int MACAddress => 17;
+            public const int IDExternal = 36;
+            public const int Name = 50;
+            public const int Marking = 25;
+            public const int Hostname = 63;
+            public const int MACAddress = 17;
         }
-    
-        public class ScheduleTemplatesSizes
+
+        public static class ScheduleTemplates
         {
-            public int Name => 50;
+            public const int Name = 50;
         }
     }
 }
