@@ -46,5 +46,22 @@ namespace ElvoTor.DataModel.Validators
 
             return validationResult;
         }
+
+        /// <summary>
+        /// The fields are checked in order and the first failing rule's message is returned.
+        /// </summary>
+        public CustomValidationResult ValidateCard(Controller value)
+        {
+            if (IgnoreValidations)
+                return new CustomValidationResult();
+
+            CustomValidationResult result = ValidateName(value.Name);
+            if (result.Validated)
+                result = ValidateMarking(value.Marking);
+            if (result.Validated)
+                result = ValidateIPAddress(value.IPAddress);
+
+            return result;
+        }
     }
 }
