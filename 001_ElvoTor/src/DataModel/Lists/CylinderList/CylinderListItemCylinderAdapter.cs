@@ -2,7 +2,6 @@ using ElvoTor.Commands.Updates;
 using ElvoTor.DataModel.SubModel;
 using ElvoTor.DataModel.Validators;
 using ElvoTor.DataModel.Validators.DataModel;
-using ElvoTor.Resources;
 using ElvoTor.Types.Cylinders;
 using ElvoTor.Types.Lists;
 using ElvoTor.Utils.DependencyInjection;

@@ -5,7 +5,6 @@ using ElvoTor.Managers.Messages.Interfaces;
 using ElvoTor.Managers.Parameters.Interfaces;
 using ElvoTor.Messages.List;
 using ElvoTor.Parameters.Lockchart;
-using ElvoTor.Resources;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Types.Lists;
 using ElvoTor.Utils.Commands;

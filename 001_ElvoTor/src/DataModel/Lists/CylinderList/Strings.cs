@@ -1,4 +1,4 @@
-namespace ElvoTor.Resources
+namespace ElvoTor.DataModel.Lists.CylinderList
 {
     /// <summary>
     /// Property names of the data model, as the list items raise them in change notifications and
