@@ -21,6 +21,7 @@ using ElvoTor.Managers.Languages.Interfaces;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.RemoteController.DataModel;
 using ElvoTor.Managers.Locations.Interfaces;
+using ElvoTor.DataModel.Base;
 using ElvoTor.Parameters.Remote;
 using ElvoTor.Actions.Interfaces;
 
