@@ -439,7 +439,7 @@ namespace ElvoTor.Services
                     }
                 }
             }
-            var state = (this.showAllElements) ? SelectionKeyCylinderStates.AllElements : SelectionKeyCylinderStates.HideInstalledCylndrs;
+            var state = (this.showAllElements) ? SelectionKeyCylinderStates.AllElements : SelectionKeyCylinderStates.ActiveElements;
             // Clearing DataLoaded makes the next call rebuild the list from the services instead
             // of the cache.
             this.DataLoaded = false;
@@ -796,7 +796,7 @@ namespace ElvoTor.Services
         public void Reset(int idSystem, bool forceReload)
         {
             this.DataLoaded = false;
-            var state = (this.showAllElements) ? SelectionKeyCylinderStates.AllElements : SelectionKeyCylinderStates.HideInstalledCylndrs;
+            var state = (this.showAllElements) ? SelectionKeyCylinderStates.AllElements : SelectionKeyCylinderStates.ActiveElements;
             if (forceReload)
             {
                 var newEntities = this.GetCylinderListBySystem(idSystem, state, true);

@@ -174,7 +174,7 @@ namespace ElvoTor.Services
 
 							break;
 
-						case KeyListDataMode.Read:
+						case KeyListDataMode.Filtered:
 
 							// Do nothin
 
@@ -251,7 +251,7 @@ namespace ElvoTor.Services
 
 							break;
 
-						case KeyListDataMode.Read:
+						case KeyListDataMode.Filtered:
 
 							// Do nothin
 

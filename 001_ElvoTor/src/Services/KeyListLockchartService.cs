@@ -202,7 +202,7 @@ namespace ElvoTor.Services
                     // in order. Note that the loop bound _masterKeyList.Count is read on every
                     // pass, so electronic keys inserted further down during the walk are visited
                     // later in the same loop.
-                    if (this._previousStructure == SelectionStructure.LockchartElements)
+                    if (this._previousStructure == SelectionStructure.CLIQStructure)
                     {
                         // ClearEntities runs first, so Entities starts empty each time this block
                         // runs.
@@ -281,7 +281,7 @@ namespace ElvoTor.Services
                             {
                                 if (element.ID.ItemType == KeyListItemType.KeyGroup)
                                 {
-                                    if (element.NodeState == ListNodeState.Unknown)
+                                    if (element.NodeState == ListNodeState.None)
                                     {
                                         if (((KeyListItemKeyGroupAdapter)element).UnderlyingKeyGroup.ElectronicKeyQty > 0)
                                         {
@@ -383,7 +383,7 @@ namespace ElvoTor.Services
                     // Electronic and Physical views are flat lists built straight from the
                     // services for the current system. They do not use _masterKeyList and do not
                     // create any hierarchy.
-                    if (this._previousStructure != SelectionStructure.LockchartElements)
+                    if (this._previousStructure != SelectionStructure.CLIQStructure)
                     {
                         this.ClearEntities();
 
@@ -663,7 +663,7 @@ namespace ElvoTor.Services
                 // never been toggled (Unknown).
                 if (kl.MechanicalKeyQty == 0 && kl.KeyGroupQty == 0)
                 {
-                    if (keyLineAdapter.NodeState != ListNodeState.Unknown)
+                    if (keyLineAdapter.NodeState != ListNodeState.None)
                     {
                         keyLineAdapter.NodeState = ListNodeState.None;
                     }

@@ -185,7 +185,7 @@ namespace ElvoTor.Services
             {
                 if (dataMode == KeyListDataMode.Normal)
                 {
-                    if (returnSelectionStructure == SelectionStructure.Tree)
+                    if (returnSelectionStructure == SelectionStructure.CLIQStructure)
                     {
                         this.ClearEntities();
 
@@ -353,7 +353,7 @@ namespace ElvoTor.Services
 
                     // In the flat structures, the keys are read from the current system in
                     // ProgramContext, not from idSystem.
-                    if (returnSelectionStructure != SelectionStructure.Tree)
+                    if (returnSelectionStructure != SelectionStructure.CLIQStructure)
                     {
                         this.ClearEntities();
 

@@ -210,7 +210,7 @@ namespace ElvoTor.Services
 
                         // This is debug output only. Debug.WriteLine calls are compiled out of
                         // release builds.
-                        System.Diagnostics.Debug.WriteLine("system " + systems[n].Name);
+                        System.Diagnostics.Debug.WriteLine("system " + systems[n].SystemNumber);
                     }
 
                     DataLoaded = true;

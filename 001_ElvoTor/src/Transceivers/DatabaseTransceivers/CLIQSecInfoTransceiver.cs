@@ -43,7 +43,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
             {
                 byte[] cliqSecInfo = null;
 
-                using (IDatabaseConnection l_Connection = DatabaseManager.GenerateDatabaseConnection())
+                using (IDatabaseConnection l_Connection = DatabaseManager.GenerateDatabaseConnection(true))
                 {
                     IDatabaseCommand command = l_Connection.CreateCommand(StoredProcedureNames.CLIQSecInfo.GetInfoBySystem);
                     command.AddParameter("IDSystem", DatabaseParameterFieldType.Integer, idSystem);
@@ -81,7 +81,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
         /// </summary>
         public void CreateCLIQSecInfo(int idSystem, string cliqSecInfo)
         {
-            using (IDatabaseConnection l_Connection = DatabaseManager.GenerateDatabaseConnection())
+            using (IDatabaseConnection l_Connection = DatabaseManager.GenerateDatabaseConnection(true))
             {
                 try
                 {
@@ -120,7 +120,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
         /// </summary>
         public void UpdateCLIQSecInfo(int idSystem, string cliqSecInfo)
         {
-            using (IDatabaseConnection l_Connection = DatabaseManager.GenerateDatabaseConnection())
+            using (IDatabaseConnection l_Connection = DatabaseManager.GenerateDatabaseConnection(true))
             {
                 try
                 {
@@ -157,7 +157,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
         /// </summary>
         public void DeleteCLIQSecInfoBySystem(int idSystem)
         {
-            IDatabaseConnection l_Connection = DatabaseManager.GenerateDatabaseConnection();
+            IDatabaseConnection l_Connection = DatabaseManager.GenerateDatabaseConnection(true);
             try
             {
                 IDatabaseCommand l_Command = l_Connection.CreateCommand(StoredProcedureNames.CLIQSecInfo.DeleteInfoBySystem);

@@ -55,7 +55,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
 
             try
             {
-                using (IDatabaseConnection l_Connection = DatabaseManager.GenerateDatabaseConnection())
+                using (IDatabaseConnection l_Connection = DatabaseManager.GenerateDatabaseConnection(true))
                 {
                     /* Get all the HandIn rows from DB */
                     IDatabaseCommand l_Command = l_Connection.CreateCommand(StoredProcedureNames.HandIns.GetHandInsBySystem);
@@ -98,7 +98,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
             {
                 HandIn handIn = null;
 
-                using (IDatabaseConnection l_Connection = DatabaseManager.GenerateDatabaseConnection())
+                using (IDatabaseConnection l_Connection = DatabaseManager.GenerateDatabaseConnection(true))
                 {
                     IDatabaseCommand command = l_Connection.CreateCommand(StoredProcedureNames.HandIns.GetHandInByID);
                     command.AddParameter("IDSystem", DatabaseParameterFieldType.Integer, idSystem);
@@ -137,7 +137,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
         public void CreateHandIn(HandIn handIn)
         {
             // The connection is created outside the try, so a failure to open it is not wrapped.
-            using (IDatabaseConnection l_Connection = DatabaseManager.GenerateDatabaseConnection())
+            using (IDatabaseConnection l_Connection = DatabaseManager.GenerateDatabaseConnection(true))
             {
                 try
                 {
@@ -176,7 +176,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
         /// </summary>
         public void DeleteHandInsBySystem(int idSystem)
         {
-            IDatabaseConnection l_Connection = DatabaseManager.GenerateDatabaseConnection();
+            IDatabaseConnection l_Connection = DatabaseManager.GenerateDatabaseConnection(true);
             try
             {
                 IDatabaseCommand l_Command = l_Connection.CreateCommand(StoredProcedureNames.HandIns.DeleteHandInsBySystem);

@@ -55,7 +55,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
 
             try
             {
-                using (IDatabaseConnection l_Connection = DatabaseManager.GenerateDatabaseConnection())
+                using (IDatabaseConnection l_Connection = DatabaseManager.GenerateDatabaseConnection(true))
                 {
                     /* Get all the NotificationData rows from DB */
                     IDatabaseCommand l_Command = l_Connection.CreateCommand(StoredProcedureNames.OverdueKeysNotifications.GetOverdueKeysNotificationsBySystem);
@@ -120,7 +120,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
             // Here the connection is opened outside the try, so an error from
             // GenerateDatabaseConnection itself is not wrapped and reaches the caller as it was
             // raised.
-            using (IDatabaseConnection l_Connection = DatabaseManager.GenerateDatabaseConnection())
+            using (IDatabaseConnection l_Connection = DatabaseManager.GenerateDatabaseConnection(true))
             {
                 try
                 {
@@ -167,7 +167,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
         {
             // The connection is created outside the try and disposed in finally. A failure while
             // creating it escapes without being wrapped.
-            IDatabaseConnection l_Connection = DatabaseManager.GenerateDatabaseConnection();
+            IDatabaseConnection l_Connection = DatabaseManager.GenerateDatabaseConnection(true);
             try
             {
                 IDatabaseCommand l_Command = l_Connection.CreateCommand(StoredProcedureNames.OverdueKeysNotifications.SetOverdueKeyNotificationsAsSeen);
@@ -197,7 +197,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
         /// </summary>
         public void DeleteOverdueKeysNotificationsBySystem(int idSystem)
         {
-            IDatabaseConnection l_Connection = DatabaseManager.GenerateDatabaseConnection();
+            IDatabaseConnection l_Connection = DatabaseManager.GenerateDatabaseConnection(true);
             try
             {
                 IDatabaseCommand l_Command = l_Connection.CreateCommand(StoredProcedureNames.OverdueKeysNotifications.DeleteOverdueKeysNotificationsBySystem);
@@ -225,7 +225,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
         /// </summary>
         public void DeleteOverdueKeyNotification(OverdueKeyNotification notification)
         {
-            IDatabaseConnection l_Connection = DatabaseManager.GenerateDatabaseConnection();
+            IDatabaseConnection l_Connection = DatabaseManager.GenerateDatabaseConnection(true);
             try
             {
                 IDatabaseCommand l_Command = l_Connection.CreateCommand(StoredProcedureNames.OverdueKeysNotifications.DeleteOverdueKeyNotification);
@@ -256,7 +256,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
         /// </summary>
         public void DeleteOverdueKeyNotifications()
         {
-            IDatabaseConnection l_Connection = DatabaseManager.GenerateDatabaseConnection();
+            IDatabaseConnection l_Connection = DatabaseManager.GenerateDatabaseConnection(true);
             try
             {
                 IDatabaseCommand l_Command = l_Connection.CreateCommand(StoredProcedureNames.OverdueKeysNotifications.DeleteOverdueKeysNotifications);

@@ -44,7 +44,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                 UserConfiguration userConfiguration = null;
                 // Each call opens its own connection through DatabaseManager and disposes it at
                 // the end of the using block.
-                using (IDatabaseConnection cn = DatabaseManager.GenerateDatabaseConnection(t_shareable: true))
+                using (IDatabaseConnection cn = DatabaseManager.GenerateDatabaseConnection(true))
                 {
                     IDatabaseCommand cmd = cn.CreateCommand(StoredProcedureNames.UserConfiguration.GetUserConfiguration);
                     cmd.AddParameter("@idSystem", DatabaseParameterFieldType.Integer, idSystem);
@@ -126,7 +126,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                 // The userConfiguration argument must not be null, and neither may its Lockchart,
                 // CKeysLockchart and Lists parts. Otherwise the parameter step throws, and the
                 // error surfaces as the wrapped DatabaseManagerBaseException below.
-                using (IDatabaseConnection cn = DatabaseManager.GenerateDatabaseConnection(t_shareable: true))
+                using (IDatabaseConnection cn = DatabaseManager.GenerateDatabaseConnection(true))
                 {
                     IDatabaseCommand cmd = cn.CreateCommand(StoredProcedureNames.UserConfiguration.CreateUserConfiguration);
                     cmd.AddParameter("@idSystem", DatabaseParameterFieldType.Integer, idSystem);
@@ -181,7 +181,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
         {
             try
             {
-                using (IDatabaseConnection cn = DatabaseManager.GenerateDatabaseConnection(t_shareable: true))
+                using (IDatabaseConnection cn = DatabaseManager.GenerateDatabaseConnection(true))
                 {
                     // The update expects an existing record for this system and user. If none
                     // exists, no row is affected, the count check below fails, and an error is
@@ -235,7 +235,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
         {
             try 
             {
-                using (IDatabaseConnection cn = DatabaseManager.GenerateDatabaseConnection(t_shareable: true))
+                using (IDatabaseConnection cn = DatabaseManager.GenerateDatabaseConnection(true))
                 {
                     IDatabaseCommand cmd = cn.CreateCommand(StoredProcedureNames.UserConfiguration.DeleteUserConfigurationByUser);
                     cmd.AddParameter("@idSystem", DatabaseParameterFieldType.Integer, idSystem);
@@ -259,7 +259,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
         {
             try
             {
-                using (IDatabaseConnection cn = DatabaseManager.GenerateDatabaseConnection(t_shareable: true))
+                using (IDatabaseConnection cn = DatabaseManager.GenerateDatabaseConnection(true))
                 {
                     IDatabaseCommand cmd = cn.CreateCommand(StoredProcedureNames.UserConfiguration.DeleteUserConfigurationBySystem);
                     cmd.AddParameter("@idSystem", DatabaseParameterFieldType.Integer, idSystem);
