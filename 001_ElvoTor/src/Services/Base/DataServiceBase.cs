@@ -6,7 +6,6 @@ namespace ElvoTor.Services.Base
     using System.Collections.ObjectModel;
 
     using ElvoTor.Messages.List;
-    using ElvoTor.Resources;
     using ElvoTor.Types.UI;
     using ElvoTor.Utils.DependencyInjection;
 
@@ -83,7 +82,7 @@ namespace ElvoTor.Services.Base
                 _LoadingData = value;
                 // Change notifications are raised only on an actual change, so setting the same
                 // value twice notifies once.
-                Changed(CCLIQ.Loading_Data);
+                Changed(nameof(LoadingData));
             }
         }
 
@@ -106,7 +105,7 @@ namespace ElvoTor.Services.Base
                 }
 
                 _DataLoaded = value;
-                Changed(CCLIQ.Data_Loaded);
+                Changed(nameof(DataLoaded));
 
                 // The message goes out only on the switch to true. Setting DataLoaded to true when
                 // it is already true, or to false, sends nothing.

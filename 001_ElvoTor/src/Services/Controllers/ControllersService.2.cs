@@ -12,6 +12,7 @@ using System.Windows;
 using System.Windows.Controls;
 using ElvoTor.Utils;
 using ElvoTor.UIModel;
+using ElvoTor.UIModel.ViewProgressTasks;
 using System.IO;
 using System.IO.Ports;
 using ElvoTor.Utils.DependencyInjection;
@@ -139,7 +140,7 @@ namespace ElvoTor.Services
                 // Controller's software update is available, let's upload and applay this update ...
                 IProgressViewActions progressViewActions = ServiceLocator.Current.GetService<IProgressViewActions>();
                 LogManager.LogRemote("(UpdateController) Starting controller's software update...");
-                progressViewActions.ShowProgressView(ViewProgressTasks.ViewProgressTaskIDs.UploadSecurityUpdate,
+                progressViewActions.ShowProgressView(ViewProgressTaskIDs.UploadSecurityUpdate,
                                                     LanguageManager[LanguageLabelIDs.ProgressMessages.PROGRESS_TITLE],
                                                     false,
                                                     LanguageManager[LanguageLabelIDs.ProgressMessages.PREPARING_SECURITY_UPDATE],
@@ -186,11 +187,11 @@ namespace ElvoTor.Services
                 
 
                 // Start progress bar ...
-                progressViewActions.SetProgressViewBarMode(ViewProgressTasks.ViewProgressTaskIDs.UploadSecurityUpdate,
+                progressViewActions.SetProgressViewBarMode(ViewProgressTaskIDs.UploadSecurityUpdate,
                                                            true,
                                                            false);
 
-                progressViewActions.SetProgressViewTextAndProgressBarData(ViewProgressTasks.ViewProgressTaskIDs.UploadSecurityUpdate,
+                progressViewActions.SetProgressViewTextAndProgressBarData(ViewProgressTaskIDs.UploadSecurityUpdate,
                                                                           LanguageManager[LanguageLabelIDs.ProgressMessages.UPLOADING_APT_PACK_PROGRESS_MESSAGE],
                                                                           0,
                                                                           100,
@@ -210,11 +211,11 @@ namespace ElvoTor.Services
 
 
                 // Set progress bar to indeterminate since Apt pack extraction is in progress ...
-                progressViewActions.SetProgressViewBarMode(ViewProgressTasks.ViewProgressTaskIDs.UploadSecurityUpdate,
+                progressViewActions.SetProgressViewBarMode(ViewProgressTaskIDs.UploadSecurityUpdate,
                                                            true,
                                                            true);
 
-                progressViewActions.SetProgressViewText(ViewProgressTasks.ViewProgressTaskIDs.UploadSecurityUpdate,
+                progressViewActions.SetProgressViewText(ViewProgressTaskIDs.UploadSecurityUpdate,
                                                         LanguageManager[LanguageLabelIDs.ProgressMessages.EXTRACT_APT_PACK_PROGRESS_MESSAGE],
                                                         "");
 
@@ -238,11 +239,11 @@ namespace ElvoTor.Services
                 }
 
                 // Set progress bar to indeterminate since MSI installing is in progress ...
-                progressViewActions.SetProgressViewBarMode(ViewProgressTasks.ViewProgressTaskIDs.UploadSecurityUpdate,
+                progressViewActions.SetProgressViewBarMode(ViewProgressTaskIDs.UploadSecurityUpdate,
                                                            true,
                                                            true);
 
-                progressViewActions.SetProgressViewText(ViewProgressTasks.ViewProgressTaskIDs.UploadSecurityUpdate,
+                progressViewActions.SetProgressViewText(ViewProgressTaskIDs.UploadSecurityUpdate,
                                                         LanguageManager[LanguageLabelIDs.ProgressMessages.APPLY_UPDATE_PROGRESS_MESSAGE],
                                                         "");
 
@@ -267,7 +268,7 @@ namespace ElvoTor.Services
             catch
             {
                 ServiceLocator.Current.GetService<IParameterManager>().AddParameter(new UpdateControllerSoftwareResultParameter(ControllerSoftwareUpdateResult.Error));
-                ServiceLocator.Current.GetService<IProgressViewActions>().CloseViewProgress(ViewProgressTasks.ViewProgressTaskIDs.UploadSecurityUpdate);
+                ServiceLocator.Current.GetService<IProgressViewActions>().CloseViewProgress(ViewProgressTaskIDs.UploadSecurityUpdate);
                 return false;
             }
             finally
@@ -275,7 +276,7 @@ namespace ElvoTor.Services
                 // This runs on every exit path, including the early error returns, so the progress
                 // view for this task is always closed.
                 IProgressViewActions progressViewActions = ServiceLocator.Current.GetService<IProgressViewActions>();
-                progressViewActions.CloseViewProgress(ViewProgressTasks.ViewProgressTaskIDs.UploadSecurityUpdate);
+                progressViewActions.CloseViewProgress(ViewProgressTaskIDs.UploadSecurityUpdate);
             }
         }
     }
