@@ -10,6 +10,7 @@ using ElvoTor.Transceivers.DatabaseTransceivers.Base;
 using ElvoTor.Transceivers.Interfaces;
 using ElvoTor.Utils.Security;
 using ElvoTor.Managers.Database;
+using ElvoTor.Managers.Database.DBStoredProcedureNames;
 
 namespace ElvoTor.Transceivers.DatabaseTransceivers
 {
@@ -54,7 +55,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                 using (IDatabaseConnection connection = DatabaseManager.GenerateDatabaseConnection(true))
                 {
                     // Create the command and its parameters
-                    IDatabaseCommand cmd = connection.CreateCommand(DBStoredProcedureNames.StoredProcedureNames.CLIQAPI.AESSoftware.GetSoftware);
+                    IDatabaseCommand cmd = connection.CreateCommand(StoredProcedureNames.CLIQAPI.AESSoftware.GetSoftware);
                     IDatabaseCommand cmdRIDSystem = cmd.AddParameter("RIDSystem", DatabaseParameterFieldType.Integer, idSystem);
 
                     // Execute the query
@@ -95,7 +96,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                 using (IDatabaseConnection connection = DatabaseManager.GenerateDatabaseConnection(true))
                 {
                     // Create the command and its parameters
-                    IDatabaseCommand cmd = connection.CreateCommand(DBStoredProcedureNames.StoredProcedureNames.CLIQAPI.AESSoftware.CreateSoftware);
+                    IDatabaseCommand cmd = connection.CreateCommand(StoredProcedureNames.CLIQAPI.AESSoftware.CreateSoftware);
                     IDatabaseCommand cmdRIDSystem = cmd.AddParameter("RIDSystem", DatabaseParameterFieldType.Integer, idSystem);
                     IDatabaseCommand cmdRAACompany = cmd.AddParameter("RAACompany", DatabaseParameterFieldType.Byte, (byte)aaCompany);
                     // The FCode is cast to byte but declared as Integer, unlike the group and key
@@ -130,7 +131,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                 using (IDatabaseConnection connection = DatabaseManager.GenerateDatabaseConnection(true))
                 {
                     // Create the command and its parameters
-                    IDatabaseCommand cmd = connection.CreateCommand(DBStoredProcedureNames.StoredProcedureNames.CLIQAPI.AESSoftware.DeleteSoftwareBySystem);
+                    IDatabaseCommand cmd = connection.CreateCommand(StoredProcedureNames.CLIQAPI.AESSoftware.DeleteSoftwareBySystem);
                     IDatabaseCommand cmdRIDSystem = cmd.AddParameter("RIDSystem", DatabaseParameterFieldType.Integer, idSystem);
 
                     // Execute the command
@@ -156,7 +157,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                  using (IDatabaseConnection connection = DatabaseManager.GenerateDatabaseConnection(true))
                  {
                      // Create the command and its parameters
-                     IDatabaseCommand cmd = connection.CreateCommand(DBStoredProcedureNames.StoredProcedureNames.CLIQAPI.AESSoftware.GetKPWD);
+                     IDatabaseCommand cmd = connection.CreateCommand(StoredProcedureNames.CLIQAPI.AESSoftware.GetKPWD);
                      IDatabaseCommand cmdRIDSystem = cmd.AddParameter("RIDSystem", DatabaseParameterFieldType.Integer, idSystem);
 
                      // Execute the query
@@ -196,7 +197,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                 using (IDatabaseConnection connection = DatabaseManager.GenerateDatabaseConnection(true))
                 {
                     // Create the command and its parameters
-                    IDatabaseCommand cmd = connection.CreateCommand(DBStoredProcedureNames.StoredProcedureNames.CLIQAPI.AESSystems.GetSystem);
+                    IDatabaseCommand cmd = connection.CreateCommand(StoredProcedureNames.CLIQAPI.AESSystems.GetSystem);
                     IDatabaseCommand cmdRIDSystem = cmd.AddParameter("RIDSystem", DatabaseParameterFieldType.Integer, idSystem);
 
                     // Execute the query
@@ -249,7 +250,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                 using (IDatabaseConnection connection = DatabaseManager.GenerateDatabaseConnection(true))
                 {
                     // Create the command and its parameters
-                    IDatabaseCommand cmd = connection.CreateCommand(DBStoredProcedureNames.StoredProcedureNames.CLIQAPI.AESSystems.CreateSystem);
+                    IDatabaseCommand cmd = connection.CreateCommand(StoredProcedureNames.CLIQAPI.AESSystems.CreateSystem);
                     IDatabaseCommand cmdRIDSystem = cmd.AddParameter("RIDSystem", DatabaseParameterFieldType.Integer, idSystem);
                     IDatabaseCommand cmdRAACompany = cmd.AddParameter("RAACompany", DatabaseParameterFieldType.Byte, (byte)aaCompany);
                     // MKS is sent as a string of size 15, the same size used by GetIDSystemByMKS.
@@ -295,7 +296,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                 using (IDatabaseConnection connection = DatabaseManager.GenerateDatabaseConnection(true))
                 {
                     // Create the command and its parameters
-                    IDatabaseCommand cmd = connection.CreateCommand(DBStoredProcedureNames.StoredProcedureNames.CLIQAPI.AESSystems.UpdateSystem);
+                    IDatabaseCommand cmd = connection.CreateCommand(StoredProcedureNames.CLIQAPI.AESSystems.UpdateSystem);
                     IDatabaseCommand cmdRIDSystem = cmd.AddParameter("RIDSystem", DatabaseParameterFieldType.Integer, idSystem);
                     // kCommonUpdateKey must not be null here; unlike CreateSystemInformation there
                     // is no empty-array fallback.
@@ -328,7 +329,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                 using (IDatabaseConnection connection = DatabaseManager.GenerateDatabaseConnection(true))
                 {
                     // Create the command and its parameters
-                    IDatabaseCommand cmd = connection.CreateCommand(DBStoredProcedureNames.StoredProcedureNames.CLIQAPI.AESSystems.DeleteSystem);
+                    IDatabaseCommand cmd = connection.CreateCommand(StoredProcedureNames.CLIQAPI.AESSystems.DeleteSystem);
                     IDatabaseCommand cmdRIDSystem = cmd.AddParameter("RIDSystem", DatabaseParameterFieldType.Integer, idSystem);
 
                     // Execute the command
@@ -355,7 +356,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
 				using (IDatabaseConnection connection = DatabaseManager.GenerateDatabaseConnection(true))
 				{
 					// Create the command and its parameters
-					IDatabaseCommand cmd = connection.CreateCommand(DBStoredProcedureNames.StoredProcedureNames.CLIQAPI.AESSystems.GetIDSystemByMKS);
+					IDatabaseCommand cmd = connection.CreateCommand(StoredProcedureNames.CLIQAPI.AESSystems.GetIDSystemByMKS);
 					IDatabaseCommand cmdMKS = cmd.AddParameter("MKS", DatabaseParameterFieldType.String, 15, mks);
 
 					// Execute the query
@@ -413,7 +414,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                 using (IDatabaseConnection connection = DatabaseManager.GenerateDatabaseConnection(true))
                 {
                     // Create the command and its parameters
-                    IDatabaseCommand cmd = connection.CreateCommand(DBStoredProcedureNames.StoredProcedureNames.CLIQAPI.AESGroups.GetGroupsBySystem);
+                    IDatabaseCommand cmd = connection.CreateCommand(StoredProcedureNames.CLIQAPI.AESGroups.GetGroupsBySystem);
                     IDatabaseCommand cmdRIDSystem = cmd.AddParameter("RIDSystem", DatabaseParameterFieldType.Integer, idSystem);
 
                     // Execute the query
@@ -454,7 +455,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                 using (IDatabaseConnection connection = DatabaseManager.GenerateDatabaseConnection(true))
                 {
                     // Create the command and its parameters
-                    IDatabaseCommand cmd = connection.CreateCommand(DBStoredProcedureNames.StoredProcedureNames.CLIQAPI.AESGroups.CreateGroup);
+                    IDatabaseCommand cmd = connection.CreateCommand(StoredProcedureNames.CLIQAPI.AESGroups.CreateGroup);
                     IDatabaseCommand cmdRIDSystem = cmd.AddParameter("RIDSystem", DatabaseParameterFieldType.Integer, idSystem);
                     IDatabaseCommand cmdGroupFCode = cmd.AddParameter("GroupFCode", DatabaseParameterFieldType.Byte, (byte)fCode);
                     IDatabaseCommand cmdGroupNumber = cmd.AddParameter("GroupNumber", DatabaseParameterFieldType.Integer, group);
@@ -494,7 +495,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
 				using (IDatabaseConnection connection = DatabaseManager.GenerateDatabaseConnection(true))
 				{
 					// Create the command and its parameters
-					IDatabaseCommand cmd = connection.CreateCommand(DBStoredProcedureNames.StoredProcedureNames.CLIQAPI.AESGroups.DeleteGroupsBySystem);
+					IDatabaseCommand cmd = connection.CreateCommand(StoredProcedureNames.CLIQAPI.AESGroups.DeleteGroupsBySystem);
 					IDatabaseCommand cmdRIDSystem = cmd.AddParameter("RIDSystem", DatabaseParameterFieldType.Integer, idSystem);
 
 					// Execute the command
@@ -523,7 +524,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                 using (IDatabaseConnection connection = DatabaseManager.GenerateDatabaseConnection(true))
                 {
                     // Create the command and its parameters
-                    IDatabaseCommand cmd = connection.CreateCommand(DBStoredProcedureNames.StoredProcedureNames.CLIQAPI.AESGroups.GetGroup);
+                    IDatabaseCommand cmd = connection.CreateCommand(StoredProcedureNames.CLIQAPI.AESGroups.GetGroup);
                     IDatabaseCommand cmdRIDSystem = cmd.AddParameter("RIDSystem", DatabaseParameterFieldType.Integer, idSystem);
                     IDatabaseCommand cmdGroupFCode = cmd.AddParameter("GroupFCode", DatabaseParameterFieldType.Byte, fCode);
                     IDatabaseCommand cmdGroupNumber = cmd.AddParameter("GroupNumber", DatabaseParameterFieldType.Integer, group);
@@ -562,7 +563,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                 using (IDatabaseConnection connection = DatabaseManager.GenerateDatabaseConnection(true))
                 {
                     // Create the command and its parameters
-                    IDatabaseCommand cmd = connection.CreateCommand(DBStoredProcedureNames.StoredProcedureNames.CLIQAPI.AESGroups.GetGroupsByFCode);
+                    IDatabaseCommand cmd = connection.CreateCommand(StoredProcedureNames.CLIQAPI.AESGroups.GetGroupsByFCode);
                     IDatabaseCommand cmdRIDSystem = cmd.AddParameter("RIDSystem", DatabaseParameterFieldType.Integer, idSystem);
                     IDatabaseCommand cmdGroupFCode = cmd.AddParameter("GroupFCode", DatabaseParameterFieldType.Byte, fCode);                    
 
@@ -607,7 +608,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                 using (IDatabaseConnection connection = DatabaseManager.GenerateDatabaseConnection(true))
                 {
                     // Create the command and its parameters
-                    IDatabaseCommand cmd = connection.CreateCommand(DBStoredProcedureNames.StoredProcedureNames.CLIQAPI.AESSystemKeys.GetSystemKeysBySystem);
+                    IDatabaseCommand cmd = connection.CreateCommand(StoredProcedureNames.CLIQAPI.AESSystemKeys.GetSystemKeysBySystem);
                     IDatabaseCommand cmdRIDSystem = cmd.AddParameter("RIDSystem", DatabaseParameterFieldType.Integer, idSystem);
 
                     // Execute the query
@@ -652,7 +653,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                 using (IDatabaseConnection connection = DatabaseManager.GenerateDatabaseConnection(true))
                 {
                     // Create the command and its parameters
-                    IDatabaseCommand cmd = connection.CreateCommand(DBStoredProcedureNames.StoredProcedureNames.CLIQAPI.AESSystemKeys.CreateSystemKey);
+                    IDatabaseCommand cmd = connection.CreateCommand(StoredProcedureNames.CLIQAPI.AESSystemKeys.CreateSystemKey);
                     IDatabaseCommand cmdRIDSystem = cmd.AddParameter("RIDSystem", DatabaseParameterFieldType.Integer, idSystem);
                     IDatabaseCommand cmdRSystemKey = cmd.AddParameter("RSystemKey", DatabaseParameterFieldType.Integer, idSystemKey);
                     IDatabaseCommand cmdKeyFCode = cmd.AddParameter("KeyFCode", DatabaseParameterFieldType.Byte, (byte)fCode);
@@ -735,7 +736,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
 				using (IDatabaseConnection connection = DatabaseManager.GenerateDatabaseConnection(true))
 				{
 					// Create the command and its parameters
-					IDatabaseCommand cmd = connection.CreateCommand(DBStoredProcedureNames.StoredProcedureNames.CLIQAPI.AESSystemKeys.DeleteSystemKeysBySystem);
+					IDatabaseCommand cmd = connection.CreateCommand(StoredProcedureNames.CLIQAPI.AESSystemKeys.DeleteSystemKeysBySystem);
 					IDatabaseCommand cmdRIDSystem = cmd.AddParameter("RIDSystem", DatabaseParameterFieldType.Integer, idSystem);
 
 					// Execute the command
@@ -763,7 +764,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                 using (IDatabaseConnection connection = DatabaseManager.GenerateDatabaseConnection(true))
                 {
                     // Create the command and its parameters
-                    IDatabaseCommand cmd = connection.CreateCommand(DBStoredProcedureNames.StoredProcedureNames.CLIQAPI.AESSystemKeys.GetKSWIDPWD);
+                    IDatabaseCommand cmd = connection.CreateCommand(StoredProcedureNames.CLIQAPI.AESSystemKeys.GetKSWIDPWD);
                     IDatabaseCommand cmdRIDSystem = cmd.AddParameter("RIDSystem", DatabaseParameterFieldType.Integer, idSystem);
                     IDatabaseCommand cmdKeyFCode = cmd.AddParameter("KeyFCode", DatabaseParameterFieldType.Byte, fCode);
                     IDatabaseCommand cmdKeyGroup = cmd.AddParameter("KeyGroup", DatabaseParameterFieldType.Integer, group);
@@ -801,7 +802,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
 				using (IDatabaseConnection connection = DatabaseManager.GenerateDatabaseConnection(true))
 				{
 					// Create the command and its parameters
-					IDatabaseCommand cmd = connection.CreateCommand(DBStoredProcedureNames.StoredProcedureNames.CLIQAPI.AESSystemKeys.GetSystemKeyByGRUID);
+					IDatabaseCommand cmd = connection.CreateCommand(StoredProcedureNames.CLIQAPI.AESSystemKeys.GetSystemKeyByGRUID);
 					IDatabaseCommand cmdRIDSystem = cmd.AddParameter("RIDSystem", DatabaseParameterFieldType.Integer, idSystem);
 					IDatabaseCommand cmdKeyFCode = cmd.AddParameter("KeyFCode", DatabaseParameterFieldType.Byte, CLIQAPIFCode.Level3CKey);
 					IDatabaseCommand cmdKeyGroup = cmd.AddParameter("KeyGroup", DatabaseParameterFieldType.Integer, group);
@@ -843,7 +844,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                 using (IDatabaseConnection connection = DatabaseManager.GenerateDatabaseConnection(true))
                 {
                     // Create the command and its parameters
-                    IDatabaseCommand cmd = connection.CreateCommand(DBStoredProcedureNames.StoredProcedureNames.CLIQAPI.AESSystemKeys.GetSystemKeyByGRUID);
+                    IDatabaseCommand cmd = connection.CreateCommand(StoredProcedureNames.CLIQAPI.AESSystemKeys.GetSystemKeyByGRUID);
                     IDatabaseCommand cmdRIDSystem = cmd.AddParameter("RIDSystem", DatabaseParameterFieldType.Integer, idSystem);
                     IDatabaseCommand cmdKeyFCode = cmd.AddParameter("KeyFCode", DatabaseParameterFieldType.Byte, CLIQAPIFCode.Level3CKey);
                     IDatabaseCommand cmdKeyGroup = cmd.AddParameter("KeyGroup", DatabaseParameterFieldType.Integer, group);
@@ -879,7 +880,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
 				using (IDatabaseConnection connection = DatabaseManager.GenerateDatabaseConnection(true))
 				{
 					// Create the command and its parameters
-					IDatabaseCommand cmd = connection.CreateCommand(DBStoredProcedureNames.StoredProcedureNames.CLIQAPI.AESSystemKeys.SetSystemKeyState);
+					IDatabaseCommand cmd = connection.CreateCommand(StoredProcedureNames.CLIQAPI.AESSystemKeys.SetSystemKeyState);
 					IDatabaseCommand cmdRIDSystem = cmd.AddParameter("RIDSystem", DatabaseParameterFieldType.Integer, idSystem);
 					IDatabaseCommand cmdRSystemKey = cmd.AddParameter("RSystemKey", DatabaseParameterFieldType.Integer, idSystemKey);
 					// Status 0 is the value written to mark the key disabled; the row stays in the
@@ -909,7 +910,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
 				using (IDatabaseConnection connection = DatabaseManager.GenerateDatabaseConnection(true))
 				{
 					// Create the command and its parameters
-					IDatabaseCommand cmd = connection.CreateCommand(DBStoredProcedureNames.StoredProcedureNames.CLIQAPI.AESSystemKeys.ReplaceSystemKey);
+					IDatabaseCommand cmd = connection.CreateCommand(StoredProcedureNames.CLIQAPI.AESSystemKeys.ReplaceSystemKey);
 					IDatabaseCommand cmdRIDSystem = cmd.AddParameter("RIDSystem", DatabaseParameterFieldType.Integer, idSystem);
 					IDatabaseCommand cmdRSystemKey = cmd.AddParameter("RSystemKey", DatabaseParameterFieldType.Integer, idSystemKey);
 					// Replacing the key writes an empty KSWIDPWD for it.
@@ -948,7 +949,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                 using (IDatabaseConnection connection = DatabaseManager.GenerateDatabaseConnection(true))
                 {
                     // Create the command and its parameters
-                    IDatabaseCommand cmd = connection.CreateCommand(DBStoredProcedureNames.StoredProcedureNames.CLIQAPI.AESSystemKeys.GetSystemKeyByGRUID);
+                    IDatabaseCommand cmd = connection.CreateCommand(StoredProcedureNames.CLIQAPI.AESSystemKeys.GetSystemKeyByGRUID);
                     IDatabaseCommand cmdRIDSystem = cmd.AddParameter("RIDSystem", DatabaseParameterFieldType.Integer, idSystem);
                     IDatabaseCommand cmdKeyFCode = cmd.AddParameter("KeyFCode", DatabaseParameterFieldType.Byte, fCode);
                     IDatabaseCommand cmdKeyGroup = cmd.AddParameter("KeyGroup", DatabaseParameterFieldType.Integer, group);
@@ -992,7 +993,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                 using (IDatabaseConnection connection = DatabaseManager.GenerateDatabaseConnection(true))
                 {
                     // Create the command and its parameters
-                    IDatabaseCommand cmd = connection.CreateCommand(DBStoredProcedureNames.StoredProcedureNames.CLIQAPI.AESRandomModifiers.GetRandomModifiersBySystem);
+                    IDatabaseCommand cmd = connection.CreateCommand(StoredProcedureNames.CLIQAPI.AESRandomModifiers.GetRandomModifiersBySystem);
                     IDatabaseCommand cmdRIDSystem = cmd.AddParameter("RIDSystem", DatabaseParameterFieldType.Integer, idSystem);
 
                     // Execute the query
@@ -1030,7 +1031,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                 using (IDatabaseConnection connection = DatabaseManager.GenerateDatabaseConnection(true))
                 {
                     // Create the command and its parameters
-                    IDatabaseCommand cmd = connection.CreateCommand(DBStoredProcedureNames.StoredProcedureNames.CLIQAPI.AESRandomModifiers.CreateRandomModifier);
+                    IDatabaseCommand cmd = connection.CreateCommand(StoredProcedureNames.CLIQAPI.AESRandomModifiers.CreateRandomModifier);
                     IDatabaseCommand cmdRIDSystem = cmd.AddParameter("RIDSystem", DatabaseParameterFieldType.Integer, idSystem);
                     // RIDFile is declared as Byte, so idFile is meant to fit in one byte.
                     IDatabaseCommand cmdRIDFile = cmd.AddParameter("RIDFile", DatabaseParameterFieldType.Byte, idFile);
@@ -1063,7 +1064,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
 				using (IDatabaseConnection connection = DatabaseManager.GenerateDatabaseConnection(true))
 				{
 					// Create the command and its parameters
-					IDatabaseCommand cmd = connection.CreateCommand(DBStoredProcedureNames.StoredProcedureNames.CLIQAPI.AESRandomModifiers.DeleteRandomModifiersBySystem);
+					IDatabaseCommand cmd = connection.CreateCommand(StoredProcedureNames.CLIQAPI.AESRandomModifiers.DeleteRandomModifiersBySystem);
 					IDatabaseCommand cmdRIDSystem = cmd.AddParameter("RIDSystem", DatabaseParameterFieldType.Integer, idSystem);
 
 					// Execute the command
@@ -1090,7 +1091,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                 using (IDatabaseConnection connection = DatabaseManager.GenerateDatabaseConnection(true))
                 {
                     // Create the command and its parameters
-                    IDatabaseCommand cmd = connection.CreateCommand(DBStoredProcedureNames.StoredProcedureNames.CLIQAPI.AESRandomModifiers.GetRandomModifier);
+                    IDatabaseCommand cmd = connection.CreateCommand(StoredProcedureNames.CLIQAPI.AESRandomModifiers.GetRandomModifier);
                     IDatabaseCommand cmdRIDSystem = cmd.AddParameter("RIDSystem", DatabaseParameterFieldType.Integer, idSystem);
                     IDatabaseCommand cmdRIDFile = cmd.AddParameter("RIDFile", DatabaseParameterFieldType.Byte, idFile);
 
@@ -1133,7 +1134,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                 using (IDatabaseConnection connection = DatabaseManager.GenerateDatabaseConnection(true))
                 {
                     // Create the command
-                    IDatabaseCommand cmd = connection.CreateCommand(DBStoredProcedureNames.StoredProcedureNames.CLIQAPI.AESCryptoKeys.GetCryptoKeysBySystem);
+                    IDatabaseCommand cmd = connection.CreateCommand(StoredProcedureNames.CLIQAPI.AESCryptoKeys.GetCryptoKeysBySystem);
                     IDatabaseCommand cmdRIDSystem = cmd.AddParameter("RIDSystem", DatabaseParameterFieldType.Integer, idSystem);
 
                     // Execute the query
@@ -1170,7 +1171,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                 using (IDatabaseConnection connection = DatabaseManager.GenerateDatabaseConnection(true))
                 {
                     // Create the command and its parameters
-                    IDatabaseCommand cmd = connection.CreateCommand(DBStoredProcedureNames.StoredProcedureNames.CLIQAPI.AESCryptoKeys.CreateCryptoKey);
+                    IDatabaseCommand cmd = connection.CreateCommand(StoredProcedureNames.CLIQAPI.AESCryptoKeys.CreateCryptoKey);
                     IDatabaseCommand cmdRIDSystem = cmd.AddParameter("RIDSystem", DatabaseParameterFieldType.Integer, idSystem);
                     IDatabaseCommand cmdRIDFile = cmd.AddParameter("RIDFile", DatabaseParameterFieldType.Byte, idFile);
                     // RSystemKey is declared as Byte here but as Integer in CreateSystemKey and
@@ -1204,7 +1205,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
 				using (IDatabaseConnection connection = DatabaseManager.GenerateDatabaseConnection(true))
 				{
 					// Create the command and its parameters
-					IDatabaseCommand cmd = connection.CreateCommand(DBStoredProcedureNames.StoredProcedureNames.CLIQAPI.AESCryptoKeys.DeleteCryptoKeysBySystem);
+					IDatabaseCommand cmd = connection.CreateCommand(StoredProcedureNames.CLIQAPI.AESCryptoKeys.DeleteCryptoKeysBySystem);
 					IDatabaseCommand cmdRIDSystem = cmd.AddParameter("RIDSystem", DatabaseParameterFieldType.Integer, idSystem);
 
 					// Execute the command
@@ -1230,7 +1231,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
 				using (IDatabaseConnection connection = DatabaseManager.GenerateDatabaseConnection(true))
 				{
 					// Create the command and its parameters
-					IDatabaseCommand cmd = connection.CreateCommand(DBStoredProcedureNames.StoredProcedureNames.CLIQAPI.AESSystemKeys.DeleteCryptoKeysBySystemKey);
+					IDatabaseCommand cmd = connection.CreateCommand(StoredProcedureNames.CLIQAPI.AESSystemKeys.DeleteCryptoKeysBySystemKey);
 					IDatabaseCommand cmdRIDSystem = cmd.AddParameter("RIDSystem", DatabaseParameterFieldType.Integer, idSystem);
 					IDatabaseCommand cmdRSystemKey = cmd.AddParameter("RSystemKey", DatabaseParameterFieldType.Integer, idSystemKey);
 
@@ -1258,7 +1259,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                 using (IDatabaseConnection connection = DatabaseManager.GenerateDatabaseConnection(true))
                 {
                     // Create the command and its parameters
-                    IDatabaseCommand cmd = connection.CreateCommand(DBStoredProcedureNames.StoredProcedureNames.CLIQAPI.AESCryptoKeys.GetCryptoKey);
+                    IDatabaseCommand cmd = connection.CreateCommand(StoredProcedureNames.CLIQAPI.AESCryptoKeys.GetCryptoKey);
                     IDatabaseCommand cmdRIDSystem = cmd.AddParameter("RIDSystem", DatabaseParameterFieldType.Integer, idSystem);
                     // Here RSystemKey is Byte and RIDFile is Integer, the reverse of the types
                     // used in CreateCryptoKey.

@@ -1,5 +1,6 @@
 using ElvoTor.DataModel;
 using ElvoTor.Managers.Database;
+using ElvoTor.Managers.Database.DBStoredProcedureNames;
 using ElvoTor.Managers.Database.Exceptions.Base;
 using ElvoTor.Managers.Database.FieldIndexers;
 using ElvoTor.Managers.Database.Interfaces;
@@ -40,7 +41,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
             {
                 using (var connection = DatabaseManager.GenerateDatabaseConnection(true))
                 {
-                    var command = connection.CreateCommand(DBStoredProcedureNames.StoredProcedureNames.ControllerTaskReceivedNotifications.GetControllerTaskReceivedNotificationsBySystem);
+                    var command = connection.CreateCommand(StoredProcedureNames.ControllerTaskReceivedNotifications.GetControllerTaskReceivedNotificationsBySystem);
 
                     //parameters
                     command.AddParameter("IDSystem", DatabaseParameterFieldType.Integer, idSystem);
@@ -87,7 +88,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
             {
                 try
                 {
-                    var command = connection.CreateCommand(DBStoredProcedureNames.StoredProcedureNames.ControllerTaskReceivedNotifications.CreateControllerTaskReceivedNotification);
+                    var command = connection.CreateCommand(StoredProcedureNames.ControllerTaskReceivedNotifications.CreateControllerTaskReceivedNotification);
 
                     //parameters
                     command.AddParameter("IDSystem", DatabaseParameterFieldType.Integer, notification.IDSystem)
@@ -129,7 +130,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
             try
             {
                 //create command
-                var command = connection.CreateCommand(DBStoredProcedureNames.StoredProcedureNames.ControllerTaskReceivedNotifications.DeleteControllerTaskReceivedNotificationsBySystem);
+                var command = connection.CreateCommand(StoredProcedureNames.ControllerTaskReceivedNotifications.DeleteControllerTaskReceivedNotificationsBySystem);
 
                 //parameters
                 command.AddParameter("IDSystem", DatabaseParameterFieldType.Integer, idSystem);

@@ -2,6 +2,7 @@ using System;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.Sizes;
 using ElvoTor.Managers.Database;
+using ElvoTor.Managers.Database.DBStoredProcedureNames;
 using ElvoTor.Managers.Database.Exceptions.Base;
 using ElvoTor.Managers.Database.FieldIndexers;
 using ElvoTor.Managers.Database.Interfaces;
@@ -43,7 +44,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                 // the general catch below.
                 using (var connection = DatabaseManager.GenerateDatabaseConnection(true))
                 {
-                    var command = connection.CreateCommand(DBStoredProcedureNames.StoredProcedureNames.Controllers.GetControllersBySystem);
+                    var command = connection.CreateCommand(StoredProcedureNames.Controllers.GetControllersBySystem);
 
                     //parameters
                     command.AddParameter("IDSystem", DatabaseParameterFieldType.Integer, idSystem);
@@ -88,7 +89,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
             {
                 try
                 {
-                    var command = connection.CreateCommand(DBStoredProcedureNames.StoredProcedureNames.Controllers.CreateController);
+                    var command = connection.CreateCommand(StoredProcedureNames.Controllers.CreateController);
 
                     //parameters
                     command.AddParameter("IDSystem", DatabaseParameterFieldType.Integer, controller.IDSystem)
@@ -138,7 +139,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
             {
                 try
                 {
-                    var command = connection.CreateCommand(DBStoredProcedureNames.StoredProcedureNames.Controllers.UpdateController);
+                    var command = connection.CreateCommand(StoredProcedureNames.Controllers.UpdateController);
 
                     //parameters
                     command.AddParameter("IDSystem", DatabaseParameterFieldType.Integer, controller.IDSystem)
@@ -188,7 +189,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
             try
             {
                 //create command
-                var command = connection.CreateCommand(DBStoredProcedureNames.StoredProcedureNames.Controllers.DeleteControllersBySystem);
+                var command = connection.CreateCommand(StoredProcedureNames.Controllers.DeleteControllersBySystem);
 
                 //parameters
                 command.AddParameter("IDSystem", DatabaseParameterFieldType.Integer, idSystem);
