@@ -26,8 +26,6 @@ using ElvoTor.Utils;
 using ElvoTor.Utils.Commands;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.ViewModels.Bases;
-using ElvoTor.Windows;
-using ElvoTor.Windows.Dialog;
 using System;
 using System.Linq;
 using System.Windows.Threading;
@@ -47,7 +45,7 @@ namespace ElvoTor.ViewModels.Bases
     /// Base for screen view models: holds the window-control button flags and commands, the shared
     /// manager services, and a subscription to MainWindowStateChangedMessage that Dispose removes.
     /// </summary>
-    public class ViewModelBase : NotifyPropertyChangedBase, IDisposable
+    public class ViewModelBase : Utils.Base.PropertyChangedNotifier, IDisposable
     {
 
         // Private Variables for Properties
@@ -431,21 +429,21 @@ namespace ElvoTor.ViewModels.Bases
             bool importsResult=systemsActions.ImportSystemExtension();
             // Only the detector that belongs to the fragment now shown in the main slot is
             // resumed; the other paused ones stay paused until their own screens resume them.
-            FragmentSlot fs = ServiceLocator.Current.GetService<IFragmentManager>().GetSlot("MainFragmentSlot");
+            FragmentSlot fs = ServiceLocator.Current.GetService<IFragmentManager>().GetSlot("Main");
             // If the slot or its fragment is missing, nothing is resumed.
             if (fs != null)
             {
                 if (fs.CurrentFragment != null)
                 {
-                    if (ServiceLocator.Current.GetService<IFragmentManager>().GetSlot("MainFragmentSlot").CurrentFragment.FragmentType == FragmentType.Lockchart)
+                    if (ServiceLocator.Current.GetService<IFragmentManager>().GetSlot("Main").CurrentFragment.FragmentType == FragmentType.Lockchart)
                     {
                         MessageManager.Process<ResumeLockchartKeyDetectorRequestMessage>(new ResumeLockchartKeyDetectorRequestMessage());
                     }
-                    if (ServiceLocator.Current.GetService<IFragmentManager>().GetSlot("MainFragmentSlot").CurrentFragment.FragmentType == FragmentType.KeyList)
+                    if (ServiceLocator.Current.GetService<IFragmentManager>().GetSlot("Main").CurrentFragment.FragmentType == FragmentType.KeyList)
                     {
                         MessageManager.Process<ResumeKeyListKeyDetectorRequestMessage>(new ResumeKeyListKeyDetectorRequestMessage());
                     }
-                    if (ServiceLocator.Current.GetService<IFragmentManager>().GetSlot("MainFragmentSlot").CurrentFragment.FragmentType == FragmentType.RemoteList)
+                    if (ServiceLocator.Current.GetService<IFragmentManager>().GetSlot("Main").CurrentFragment.FragmentType == FragmentType.RemoteList)
                     {
                         MessageManager.Process<ResumeConnectionStatusTimerRequestMessage>(new ResumeConnectionStatusTimerRequestMessage());
                     }

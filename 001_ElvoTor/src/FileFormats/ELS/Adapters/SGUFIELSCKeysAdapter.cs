@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using ElvoTor.CLIQ.CLIQObjects;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.CustomExceptions.CKeys;
 using ElvoTor.DataModel;
@@ -119,7 +120,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
 
                 // An unknown type is reported and the record is not saved. It still used up an ID
                 // above.
-                if (cKey.Type == CKeyType.Unknown)
+                if (cKey.Type == CKeyType.None)
                 {
                     SkipElement(FileFormatsImportIssueElementType.CKey, cKey.Marking, cKey.ID.ToString(), FileFormatsImportIssueReason.WrongValue, Language.Type, Language.token_item_1295314);
                 }
@@ -154,11 +155,11 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                     // reported and the record is dropped before anything is stored.
                     if (cKey.ProgrammedMode != CLIQAPIProgrammingMode.Unknown && cKey.ProgrammedMode != CLIQAPIProgrammingMode.Functional)
                     {
-                        SkipElement(FileFormatsImportIssueElementType.CKey, cKey.Marking, cKey.ID.ToString(), FileFormatsImportIssueReason.UnsupportedValue, Language.Programming, cKey.ProgrammedMode.ToString());
+                        SkipElement(FileFormatsImportIssueElementType.CKey, cKey.Marking, cKey.ID.ToString(), FileFormatsImportIssueReason.WrongValue, Language.Programming, cKey.ProgrammedMode.ToString());
                         continue;
                     }
 
-                    cKey.BRISANIAGroup = importedCKey.RefGroup;
+                    cKey.CLIQGroup = importedCKey.RefGroup;
                     // Master and Replacement must sit in the master group, or the whole import
                     // throws. Other types only log a skip issue, and the record is still saved
                     // with its group.
@@ -166,21 +167,21 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                     {
                         case CKeyType.Master:
                         case CKeyType.Replacement:
-                            if (cKey.BRISANIAGroup != MasterCKeyGroup.Value)
+                            if (cKey.CLIQGroup != MasterCKeyGroup.Value)
                             {
-                                throw new CKeysImportingInvalidDataException(cKey.ID.ToString(), Language.groupIsInvalidForThatType, cKey.BRISANIAGroup.ToString());
+                                throw new CKeysImportingInvalidDataException(cKey.ID.ToString(), Language.groupIsInvalidForThatType, cKey.CLIQGroup.ToString());
                             }
                             break;
                         case CKeyType.SubMaster:
-                            if (cKey.BRISANIAGroup != 0 && cKey.BRISANIAGroup != MasterCKeyGroup.Value)
+                            if (cKey.CLIQGroup != 0 && cKey.CLIQGroup != MasterCKeyGroup.Value)
                             {
-                                SkipElement(FileFormatsImportIssueElementType.CKey, cKey.Marking, cKey.ID.ToString(), FileFormatsImportIssueReason.UnsupportedValue, Language.groupIsInvalidForThatType, cKey.BRISANIAGroup.ToString());
+                                SkipElement(FileFormatsImportIssueElementType.CKey, cKey.Marking, cKey.ID.ToString(), FileFormatsImportIssueReason.WrongValue, Language.groupIsInvalidForThatType, cKey.CLIQGroup.ToString());
                             }
                             break;
                         default:
-                            if (cKey.BRISANIAGroup < 0)
+                            if (cKey.CLIQGroup < 0)
                             {
-                                SkipElement(FileFormatsImportIssueElementType.CKey, cKey.Marking, cKey.ID.ToString(), FileFormatsImportIssueReason.UnsupportedValue, Language.groupIsInvalidForThatType, cKey.BRISANIAGroup.ToString());
+                                SkipElement(FileFormatsImportIssueElementType.CKey, cKey.Marking, cKey.ID.ToString(), FileFormatsImportIssueReason.WrongValue, Language.groupIsInvalidForThatType, cKey.CLIQGroup.ToString());
                             }
                             break;
                     }
@@ -200,7 +201,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                         default:
                             if (cKey.CLIQUID <= 0)
                             {
-                                SkipElement(FileFormatsImportIssueElementType.CKey, cKey.Marking, cKey.ID.ToString(), FileFormatsImportIssueReason.UnsupportedValue, Language.UIDIsInvalidForThatType, cKey.CLIQUID.ToString());
+                                SkipElement(FileFormatsImportIssueElementType.CKey, cKey.Marking, cKey.ID.ToString(), FileFormatsImportIssueReason.WrongValue, Language.UIDIsInvalidForThatType, cKey.CLIQUID.ToString());
                             }
                             break;
                     }
@@ -211,7 +212,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                     if (cKey.Status == CKeyStatus.Planned)
                     {
                         if (cKey.ProgrammedMode == CLIQAPIProgrammingMode.Functional &&
-                            cKey.BRISANIAGroup != 0 &&
+                            cKey.CLIQGroup != 0 &&
                             cKey.CLIQUID != 0 &&
                             cKey.Type != CKeyType.Master)
                         {
@@ -308,11 +309,11 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                         }
 
                         ILogManager logManager = ServiceLocator.Current.GetService<ILogManager>();
-                        logManager.LogBusiness(new LogBusinessSGUFIImportMessage(logManager.GetCurrentUserInformation(), AdapterContext.ImportedData.System.SystemNr, Language.Import, LogBusinessEntityType.CKey, new LogBusinessBRISANIAEntityIDInformation(
+                        logManager.LogBusiness(new LogBusinessSGUFIImportMessage(logManager.GetCurrentUserInformation(), AdapterContext.ImportedData.System.SystemNr, Language.Import, LogBusinessEntityType.CKey, new LogBusinessCLIQEntityIDInformation(
                                                    AACode.FromCLIQAACompany(AdapterContext.AACompany).ToLogBusiness(),
                                                    AdapterContext.ImportedData.System.SystemNr,
                                                    LogBusinessEntityFCode.CKey,
-                                                   cKey.BRISANIAGroup,
+                                                   cKey.CLIQGroup,
                                                    cKey.CLIQUID), LogBusinessAction.Import));
 
                         AdapterContext.Issues.ImportedCount++;
@@ -471,7 +472,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                     cKey.ProgrammedMode = GetProgrammingMode(importedCKey.ProgrammedMode);
                     if (cKey.ProgrammedMode != CLIQAPIProgrammingMode.Unknown && cKey.ProgrammedMode != CLIQAPIProgrammingMode.Functional)
                     {
-                        SkipElement(FileFormatsImportIssueElementType.CKey, cKey.Marking, cKey.ID.ToString(), FileFormatsImportIssueReason.UnsupportedValue, Language.Programming, cKey.ProgrammedMode.ToString());
+                        SkipElement(FileFormatsImportIssueElementType.CKey, cKey.Marking, cKey.ID.ToString(), FileFormatsImportIssueReason.WrongValue, Language.Programming, cKey.ProgrammedMode.ToString());
                         continue;
                     }
                 }
@@ -609,36 +610,36 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                 // replaces it and goes through the same type checks as in Save.
                 if (((!isCreation && !isLocallyPlanned) || typeChanging))
                 {
-                    if (cKey.BRISANIAGroup == 0)
+                    if (cKey.CLIQGroup == 0)
                     {
                         if (importedCKey.RefGroup != 0)
                         {
-                            cKey.BRISANIAGroup = importedCKey.RefGroup;
+                            cKey.CLIQGroup = importedCKey.RefGroup;
                         }
                     }
                 }
                 else
                 {
-                    cKey.BRISANIAGroup = importedCKey.RefGroup;
+                    cKey.CLIQGroup = importedCKey.RefGroup;
                     switch (cKey.Type)
                     {
                         case CKeyType.Master:
                         case CKeyType.Replacement:
-                            if (cKey.BRISANIAGroup != MasterCKeyGroup.Value)
+                            if (cKey.CLIQGroup != MasterCKeyGroup.Value)
                             {
-                                throw new CKeysImportingInvalidDataException(cKey.ID.ToString(), Language.groupIsInvalidForThatType, cKey.BRISANIAGroup.ToString());
+                                throw new CKeysImportingInvalidDataException(cKey.ID.ToString(), Language.groupIsInvalidForThatType, cKey.CLIQGroup.ToString());
                             }
                             break;
                         case CKeyType.SubMaster:
-                            if (cKey.BRISANIAGroup != 0 && cKey.BRISANIAGroup != MasterCKeyGroup.Value)
+                            if (cKey.CLIQGroup != 0 && cKey.CLIQGroup != MasterCKeyGroup.Value)
                             {
-                                SkipElement(FileFormatsImportIssueElementType.CKey, cKey.Marking, cKey.ID.ToString(), FileFormatsImportIssueReason.UnsupportedValue, Language.groupIsInvalidForThatType, cKey.BRISANIAGroup.ToString());
+                                SkipElement(FileFormatsImportIssueElementType.CKey, cKey.Marking, cKey.ID.ToString(), FileFormatsImportIssueReason.WrongValue, Language.groupIsInvalidForThatType, cKey.CLIQGroup.ToString());
                             }
                             break;
                         default:
-                            if (cKey.BRISANIAGroup < 0)
+                            if (cKey.CLIQGroup < 0)
                             {
-                                SkipElement(FileFormatsImportIssueElementType.CKey, cKey.Marking, cKey.ID.ToString(), FileFormatsImportIssueReason.UnsupportedValue, Language.groupIsInvalidForThatType, cKey.BRISANIAGroup.ToString());
+                                SkipElement(FileFormatsImportIssueElementType.CKey, cKey.Marking, cKey.ID.ToString(), FileFormatsImportIssueReason.WrongValue, Language.groupIsInvalidForThatType, cKey.CLIQGroup.ToString());
                             }
                             break;
                     }
@@ -671,7 +672,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                         default:
                             if (cKey.CLIQUID <= 0)
                             {
-                                SkipElement(FileFormatsImportIssueElementType.CKey, cKey.Marking, cKey.ID.ToString(), FileFormatsImportIssueReason.UnsupportedValue, Language.UIDIsInvalidForThatType, cKey.CLIQUID.ToString());
+                                SkipElement(FileFormatsImportIssueElementType.CKey, cKey.Marking, cKey.ID.ToString(), FileFormatsImportIssueReason.WrongValue, Language.UIDIsInvalidForThatType, cKey.CLIQUID.ToString());
                             }
                             break;
                     }
@@ -715,7 +716,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                 if (cKey.Status == CKeyStatus.Planned)
                 {
                     if (cKey.ProgrammedMode == CLIQAPIProgrammingMode.Functional &&
-                        cKey.BRISANIAGroup != 0 &&
+                        cKey.CLIQGroup != 0 &&
                         cKey.CLIQUID != 0 &&
                         cKey.Type != CKeyType.Master)
                     {
@@ -793,11 +794,11 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                     {
                         cKeysService.UpdateCKey(cKey);
 
-                        LogManager.LogBusiness(new LogBusinessSGUFIImportMessage(LogManager.GetCurrentUserInformation(), AdapterContext.ImportedData.System.SystemNr, Language.Update, LogBusinessEntityType.CKey, new LogBusinessBRISANIAEntityIDInformation(
+                        LogManager.LogBusiness(new LogBusinessSGUFIImportMessage(LogManager.GetCurrentUserInformation(), AdapterContext.ImportedData.System.SystemNr, Language.Update, LogBusinessEntityType.CKey, new LogBusinessCLIQEntityIDInformation(
                                                    AACode.FromCLIQAACompany(AdapterContext.AACompany).ToLogBusiness(),
                                                    AdapterContext.ImportedData.System.SystemNr,
                                                    LogBusinessEntityFCode.CKey,
-                                                   cKey.BRISANIAGroup,
+                                                   cKey.CLIQGroup,
                                                    cKey.CLIQUID), LogBusinessAction.UpdateExtension));
                     }
                     else
@@ -810,11 +811,11 @@ namespace ElvoTor.FileFormats.ELS.Adapters
 
                         AdapterContext.Issues.ImportedCount++;
 
-                        LogManager.LogBusiness(new LogBusinessSGUFIImportMessage(LogManager.GetCurrentUserInformation(), AdapterContext.ImportedData.System.SystemNr, Language.Update, LogBusinessEntityType.CKey, new LogBusinessBRISANIAEntityIDInformation(
+                        LogManager.LogBusiness(new LogBusinessSGUFIImportMessage(LogManager.GetCurrentUserInformation(), AdapterContext.ImportedData.System.SystemNr, Language.Update, LogBusinessEntityType.CKey, new LogBusinessCLIQEntityIDInformation(
                                                    AACode.FromCLIQAACompany(AdapterContext.AACompany).ToLogBusiness(),
                                                    AdapterContext.ImportedData.System.SystemNr,
                                                    LogBusinessEntityFCode.CKey,
-                                                   cKey.BRISANIAGroup,
+                                                   cKey.CLIQGroup,
                                                    cKey.CLIQUID), LogBusinessAction.ImportExtension));
                     }
 

@@ -106,13 +106,13 @@ namespace ElvoTor.FileFormats.XML.Sections
         {
             get
             {
-                if (this.SideB.PlugType == XMLCylinderPlugType.NoPlug)
+                if (this.SideB.PlugType == XMLCylinderPlugType.None)
                 {
                     return false;
                 }
                 if (this.SideB.PlugType == XMLCylinderPlugType.KeyLess)
                 {
-                    if (this.SideB.Length == Style.CylinderLengthDefault)
+                    if (this.SideB.Length == "")
                     {
                         return false;
                     }
