@@ -11,7 +11,7 @@ using ElvoTor.Transceivers.Interfaces;
 
 using DatabaseManager = ElvoTor.Managers.Database.DatabaseManager;
 
-using DataModelSizes = ElvoTor.DataModel.Sizes.DataModelSizes.RemotePDs;
+using DataModelSizes = ElvoTor.DataModel.Sizes.DataModelSizes;
 
 namespace ElvoTor.Transceivers.DatabaseTransceivers
 {
@@ -123,21 +123,21 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                     IDatabaseCommand createCommand = databaseConnection.CreateCommand(StoredProcedureNames.RemotePDs.CreateRemotePD);
                     createCommand.AddParameter(RemotePDsDBColumnsNames.idSystem, DatabaseParameterFieldType.Integer, remotePD.IDSystem);
                     createCommand.AddParameter(RemotePDsDBColumnsNames.id, DatabaseParameterFieldType.Integer, remotePD.ID);
-                    createCommand.AddParameter(RemotePDsDBColumnsNames.idExternal, DatabaseParameterFieldType.String, DataModelSizes.IDExternal, remotePD.IDExternal);
-                    createCommand.AddParameter(RemotePDsDBColumnsNames.name, DatabaseParameterFieldType.String, DataModelSizes.Name, remotePD.Name);
-                    createCommand.AddParameter(RemotePDsDBColumnsNames.marking, DatabaseParameterFieldType.String, DataModelSizes.Marking, remotePD.Marking);
+                    createCommand.AddParameter(RemotePDsDBColumnsNames.idExternal, DatabaseParameterFieldType.String, DataModelSizes.RemotePDs.IDExternal, remotePD.IDExternal);
+                    createCommand.AddParameter(RemotePDsDBColumnsNames.name, DatabaseParameterFieldType.String, DataModelSizes.RemotePDs.Name, remotePD.Name);
+                    createCommand.AddParameter(RemotePDsDBColumnsNames.marking, DatabaseParameterFieldType.String, DataModelSizes.RemotePDs.Marking, remotePD.Marking);
                     // Type and Status are sent as single-byte values.
                     createCommand.AddParameter(RemotePDsDBColumnsNames.type, DatabaseParameterFieldType.Byte, remotePD.Type);
                     createCommand.AddParameter(RemotePDsDBColumnsNames.cliqGroup, DatabaseParameterFieldType.Integer, remotePD.CLIQGroup);
                     createCommand.AddParameter(RemotePDsDBColumnsNames.cliqUid, DatabaseParameterFieldType.Integer, remotePD.CLIQUID);
-                    createCommand.AddParameter(RemotePDsDBColumnsNames.macAddress, DatabaseParameterFieldType.String, DataModelSizes.MACAddress, remotePD.MACAddress);
+                    createCommand.AddParameter(RemotePDsDBColumnsNames.macAddress, DatabaseParameterFieldType.String, DataModelSizes.RemotePDs.MACAddress, remotePD.MACAddress);
                     // FirmwareVersion must not be null. Its Major, Minor and Stamp parts are
                     // stored as three separate integer columns, for example 2.5 with stamp 17
                     // becomes 2, 5 and 17.
                     createCommand.AddParameter(RemotePDsDBColumnsNames.firmwareVersionMajor, DatabaseParameterFieldType.Integer, remotePD.FirmwareVersion.Major);
                     createCommand.AddParameter(RemotePDsDBColumnsNames.firmwareVersionMinor, DatabaseParameterFieldType.Integer, remotePD.FirmwareVersion.Minor);
                     createCommand.AddParameter(RemotePDsDBColumnsNames.firmwareVersionStamp, DatabaseParameterFieldType.Integer, remotePD.FirmwareVersion.Stamp);
-                    createCommand.AddParameter(RemotePDsDBColumnsNames.hostname, DatabaseParameterFieldType.String, DataModelSizes.Hostname, remotePD.Hostname);
+                    createCommand.AddParameter(RemotePDsDBColumnsNames.hostname, DatabaseParameterFieldType.String, DataModelSizes.RemotePDs.Hostname, remotePD.Hostname);
                     createCommand.AddParameter(RemotePDsDBColumnsNames.lastHeartbeat, DatabaseParameterFieldType.DateTime, remotePD.LastHeartbeat);
                     createCommand.AddParameter(RemotePDsDBColumnsNames.status, DatabaseParameterFieldType.Byte, remotePD.Status);
                     createCommand.AddParameter(RemotePDsDBColumnsNames.version, DatabaseParameterFieldType.Integer, remotePD.Version);
@@ -220,7 +220,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                         DatabaseParameterFieldType.Integer, remotePD.CLIQUID);
                     /* 7. MacAddress */
                     updateCommand.AddParameter(RemotePDsDBColumnsNames.macAddress,
-                        DatabaseParameterFieldType.String, DataModelSizes.MACAddress, remotePD.MACAddress);
+                        DatabaseParameterFieldType.String, DataModelSizes.RemotePDs.MACAddress, remotePD.MACAddress);
                     /* 8. Firmware Major */
                     updateCommand.AddParameter(RemotePDsDBColumnsNames.firmwareVersionMajor,
                         DatabaseParameterFieldType.Integer, remotePD.FirmwareVersion.Major);
