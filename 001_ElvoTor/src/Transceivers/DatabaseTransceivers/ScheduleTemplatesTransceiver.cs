@@ -42,7 +42,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                 // wrapped.
                 using(var databaseConnection = DatabaseManager.GenerateDatabaseConnection(true))
                 {
-                    var command = databaseConnection.CreateCommand(ElvoTor.Managers.Database.StoredProcedureNames.ScheduleTemplates.GetScheduleTemplatesBySystem);
+                    var command = databaseConnection.CreateCommand(ElvoTor.Managers.Database.DBStoredProcedureNames.StoredProcedureNames.ScheduleTemplates.GetScheduleTemplatesBySystem);
 
                     command.AddParameter(DBParameterNames.ParameterNames.IDSystem, DatabaseParameterFieldType.Integer, idSystem);
 
@@ -82,7 +82,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
             {
                 try
                 {
-                    var command = databaseConnection.CreateCommand(ElvoTor.Managers.Database.StoredProcedureNames.ScheduleTemplates.CreateScheduleTemplate);
+                    var command = databaseConnection.CreateCommand(ElvoTor.Managers.Database.DBStoredProcedureNames.StoredProcedureNames.ScheduleTemplates.CreateScheduleTemplate);
 
                     command.AddParameter(DBParameterNames.ParameterNames.IDSystem, DatabaseParameterFieldType.Integer, scheduleTemplate.IDSystem);
                     command.AddParameter(DBParameterNames.ParameterNames.ID, DatabaseParameterFieldType.Integer, scheduleTemplate.ID);
@@ -121,7 +121,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
             {
                 try
                 {
-                    var command = databaseConnection.CreateCommand(ElvoTor.Managers.Database.StoredProcedureNames.ScheduleTemplates.UpdateScheduleTemplate);
+                    var command = databaseConnection.CreateCommand(ElvoTor.Managers.Database.DBStoredProcedureNames.StoredProcedureNames.ScheduleTemplates.UpdateScheduleTemplate);
 
                     command.AddParameter(DBParameterNames.ParameterNames.IDSystem, DatabaseParameterFieldType.Integer, scheduleTemplate.IDSystem);
                     command.AddParameter(DBParameterNames.ParameterNames.ID, DatabaseParameterFieldType.Integer, scheduleTemplate.ID);
@@ -158,7 +158,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
 
             try
             {
-                var command = databaseConnection.CreateCommand(ElvoTor.Managers.Database.StoredProcedureNames.ScheduleTemplates.DeleteScheduleTemplatesBySystem);
+                var command = databaseConnection.CreateCommand(ElvoTor.Managers.Database.DBStoredProcedureNames.StoredProcedureNames.ScheduleTemplates.DeleteScheduleTemplatesBySystem);
 
                 command.AddParameter(DBParameterNames.ParameterNames.IDSystem, DatabaseParameterFieldType.Integer, idSystem);
 
@@ -189,7 +189,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
 
             try
             {
-                var command = databaseConnection.CreateCommand(ElvoTor.Managers.Database.StoredProcedureNames.ScheduleTemplates.DeleteScheduleTemplate);
+                var command = databaseConnection.CreateCommand(ElvoTor.Managers.Database.DBStoredProcedureNames.StoredProcedureNames.ScheduleTemplates.DeleteScheduleTemplate);
 
                 command.AddParameter(DBParameterNames.ParameterNames.IDSystem, DatabaseParameterFieldType.Integer, scheduleTemplate.IDSystem);
                 // The template is identified by both IDSystem and ID. The name and data are not
