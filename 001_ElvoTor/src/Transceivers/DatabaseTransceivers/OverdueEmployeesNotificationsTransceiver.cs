@@ -6,7 +6,6 @@ using ElvoTor.Managers.Database;
 using ElvoTor.Managers.Database.DBStoredProcedureNames;
 using ElvoTor.Managers.Database.Exceptions.Base;
 using ElvoTor.Managers.Database.FieldIndexers;
-using ElvoTor.Managers.Database.FieldIndexers.Base;
 using ElvoTor.Managers.Database.Interfaces;
 using ElvoTor.Managers.Database.Types;
 using ElvoTor.Transceivers.DatabaseTransceivers.Base;

@@ -10,7 +10,6 @@ using ElvoTor.Managers.Database.Exceptions.Base;
 using ElvoTor.Managers.Database.Interfaces;
 using ElvoTor.Managers.Database.DBStoredProcedureNames;
 using ElvoTor.Managers.Database.FieldIndexers;
-using ElvoTor.Managers.Database.FieldIndexers.Base;
 
 using ElvoTor.Transceivers.Interfaces;
 using ElvoTor.Transceivers.DatabaseTransceivers.Base;
