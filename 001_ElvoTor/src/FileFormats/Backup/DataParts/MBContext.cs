@@ -2,7 +2,7 @@ using ElvoTor.CLIQApi.Types;
 using ElvoTor.CLIQApi.Utils.Encryption;
 using ElvoTor.DataModel;
 using ElvoTor.FileFormats.Backup.Types;
-using ElvoTor.Utils;
+using ElvoTor.Utils.Arrays;
 using ElvoTor.Utils.Compression;
 using ElvoTor.Utils.Security;
 using System;

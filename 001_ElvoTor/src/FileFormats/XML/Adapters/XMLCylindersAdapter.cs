@@ -142,7 +142,7 @@ namespace ElvoTor.FileFormats.XML.Adapters
                         new LogBusinessSGUFIImportMechanicalElementMessage(
                             logger.GetCurrentUserInformation(),
                             AdapterContext.Data.MKSInfo.MKSName,
-                            AdapterContext.XMLFileName,
+                            "Cylinder",
                             LogBusinessEntityType.Cylinder,
                             new LogBusinessMechanicalEntityIDInformation(AdapterContext.Data.MKSInfo.MKSName,
                             cylinderDB.Name,
@@ -156,7 +156,7 @@ namespace ElvoTor.FileFormats.XML.Adapters
                         new LogBusinessSGUFIImportMessage(
                             logger.GetCurrentUserInformation(),
                             AdapterContext.Data.MKSInfo.MKSName,
-                            AdapterContext.XMLFileName,
+                            "Cylinder",
                             LogBusinessEntityType.Cylinder,
                             new LogBusinessCLIQEntityIDInformation(AACode.FromCLIQAACompany(AdapterContext.AACompany).ToLogBusiness(),
                             AdapterContext.Data.MKSInfo.MKSName,
@@ -336,7 +336,7 @@ namespace ElvoTor.FileFormats.XML.Adapters
                             new LogBusinessSGUFIImportMechanicalElementMessage(
                                 logger.GetCurrentUserInformation(),
                                 AdapterContext.Data.MKSInfo.MKSName,
-                                AdapterContext.XMLFileName,
+                                "Cylinder",
                                 LogBusinessEntityType.Cylinder,
                                 new LogBusinessMechanicalEntityIDInformation(AdapterContext.Data.MKSInfo.MKSName,
                                 cylinderDB.Name,
@@ -350,7 +350,7 @@ namespace ElvoTor.FileFormats.XML.Adapters
                             new LogBusinessSGUFIImportMessage(
                                 logger.GetCurrentUserInformation(),
                                 AdapterContext.Data.MKSInfo.MKSName,
-                                AdapterContext.XMLFileName,
+                                "Cylinder",
                                 LogBusinessEntityType.Cylinder,
                                 new LogBusinessCLIQEntityIDInformation(AACode.FromCLIQAACompany(AdapterContext.AACompany).ToLogBusiness(),
                                 AdapterContext.Data.MKSInfo.MKSName,
@@ -372,7 +372,7 @@ namespace ElvoTor.FileFormats.XML.Adapters
                             new LogBusinessSGUFIImportMechanicalElementMessage(
                                 logger.GetCurrentUserInformation(),
                                 AdapterContext.Data.MKSInfo.MKSName,
-                                AdapterContext.XMLFileName,
+                                "Cylinder",
                                 LogBusinessEntityType.Cylinder,
                                 new LogBusinessMechanicalEntityIDInformation(AdapterContext.Data.MKSInfo.MKSName,
                                 cylinderDB.Name,
@@ -386,7 +386,7 @@ namespace ElvoTor.FileFormats.XML.Adapters
                             new LogBusinessSGUFIImportMessage(
                                 logger.GetCurrentUserInformation(),
                                 AdapterContext.Data.MKSInfo.MKSName,
-                                AdapterContext.XMLFileName,
+                                "Cylinder",
                                 LogBusinessEntityType.Cylinder,
                                 new LogBusinessCLIQEntityIDInformation(AACode.FromCLIQAACompany(AdapterContext.AACompany).ToLogBusiness(),
                                 AdapterContext.Data.MKSInfo.MKSName,
