@@ -19,9 +19,9 @@ namespace ElvoTor.FileFormats.Backup.DataParts
     /// Reading and writing context of a Manager Backup (MB) file. It holds the header, the data
     /// sections and the photos of the file, and is handed to every section while it collects or
     /// restores its data.
-    /// File layout: header length and XML header, SHA-256 hash of the XML data, length of the
-    /// stored data and the stored data (XML, GZip compressed, AES encrypted when a password is
-    /// given). The exporters append the person photo records after it.
+    /// File layout: header length and XML header, SHA-256 hash of the XML data, compressed
+    /// length, stored length and the stored data (XML, GZip compressed, AES encrypted when a
+    /// password is given). The exporters append the person photo records after it.
     /// </summary>
     public class MBContext
     {
@@ -130,6 +130,8 @@ namespace ElvoTor.FileFormats.Backup.DataParts
             byte[] hash = SHA256.Create().ComputeHash(content);
 
             content = new ZipCompression().Compress(content, false);
+            // The encrypter fills the last block with zeros, so the compressed length is kept too.
+            int compressedLength = content.Length;
             if (password != null)
             {
                 content = CreateEncrypter(password).Encrypt(content);
@@ -139,6 +141,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts
             writer.Write(header.Length);
             writer.Write(header);
             writer.Write(hash);
+            writer.Write(compressedLength);
             writer.Write(content.Length);
             writer.Write(content);
             writer.Flush();
@@ -217,13 +220,14 @@ namespace ElvoTor.FileFormats.Backup.DataParts
 
             ReadHeader(reader);
             byte[] hash = reader.ReadBytes(32);
+            int compressedLength = reader.ReadInt32();
             byte[] content = reader.ReadBytes(reader.ReadInt32());
 
             if (password != null)
             {
                 content = CreateEncrypter(password).Decrypt(content);
             }
-            content = new ZipCompression().Uncompress(content);
+            content = new ZipCompression().Uncompress(content.Take(compressedLength).ToArray());
 
             if (!hash.SequenceEqual(SHA256.Create().ComputeHash(content)))
             {
@@ -232,13 +236,15 @@ namespace ElvoTor.FileFormats.Backup.DataParts
 
             Data = Deserialize<MBData>(content);
 
-            // Photo records: a 4-byte length followed by the encrypted photo
+            // Photo records: a 4-byte length followed by the encrypted photo, whose last block the
+            // encrypter filled with zeros
             CLIQAPIEncrypter photoDecrypter = BackupType == ManagerBackupType.Full ? CreateEncrypter(password) : CreateSystemPhotoEncrypter();
             XmlSerializer photoSerializer = new XmlSerializer(typeof(PersonPhoto));
             while (stream.Position < stream.Length)
             {
                 byte[] photo = photoDecrypter.Decrypt(reader.ReadBytes(reader.ReadInt32()));
-                PersonPhotos.Add((PersonPhoto)photoSerializer.Deserialize(new MemoryTributary(photo)));
+                int photoLength = Array.FindLastIndex(photo, b => b != 0) + 1;
+                PersonPhotos.Add((PersonPhoto)photoSerializer.Deserialize(new MemoryTributary(photo.Take(photoLength).ToArray())));
             }
         }
 
