@@ -63,15 +63,15 @@ namespace ElvoTor.FileFormats.A2B.Adapters
             // afterwards sees this order too.
             AdapterContext.ImportedData.ElectronicKeys.Sort((x, y) => x.KeyPosition.CompareTo(y.KeyPosition));
 
-            ProgressViewActions.SetProgressViewProgressBarData(ViewProgressTasks.ViewProgressTaskIDs.SaveA2B, 0, fromValue, 0);
+            ProgressViewActions.SetProgressViewProgressBarData(UIModel.ViewProgressTasks.ViewProgressTaskIDs.SaveA2B, 0, fromValue, 0);
 
             for (int loop = 0; loop < fromValue; loop++)
             {
                 // Cancellation is checked before any work on a key, so the import stops between
                 // keys.
-                ProgressViewActions.CancelIfNeeded(ViewProgressTasks.ViewProgressTaskIDs.SaveA2B);
+                ProgressViewActions.CancelIfNeeded(UIModel.ViewProgressTasks.ViewProgressTaskIDs.SaveA2B);
                 // The bar reports loop + 1, so it reaches fromValue on the last key.
-                ProgressViewActions.SetProgressViewProgressBarData(ViewProgressTasks.ViewProgressTaskIDs.SaveA2B, 0, fromValue, loop + 1);
+                ProgressViewActions.SetProgressViewProgressBarData(UIModel.ViewProgressTasks.ViewProgressTaskIDs.SaveA2B, 0, fromValue, loop + 1);
 
                 SGUFISectionElectronicKeys_1_21 sguElectronicKey = AdapterContext.ImportedData.ElectronicKeys[loop];
 

@@ -73,7 +73,7 @@ namespace ElvoTor.FileFormats.XML.Adapters
             int currentValue = 0;
 
             // Update progress bar
-            ProgressViewActions.SetProgressViewProgressBarData(ViewProgressTasks.ViewProgressTaskIDs.SaveXML, 0, ckeysProcessed + unprogrammedCKeysProcessed, 0);
+            ProgressViewActions.SetProgressViewProgressBarData(UIModel.ViewProgressTasks.ViewProgressTaskIDs.SaveXML, 0, ckeysProcessed + unprogrammedCKeysProcessed, 0);
 
             bool containsMasterOrReplacement = false;
             // A single index runs over both lists, so i below ckeysProcessed means a programmed
@@ -82,10 +82,10 @@ namespace ElvoTor.FileFormats.XML.Adapters
             for (int i = 0; i < ckeysProcessed + unprogrammedCKeysProcessed; i++)
             {
                 // Cancel view process is needed
-                ProgressViewActions.CancelIfNeeded(ViewProgressTasks.ViewProgressTaskIDs.SaveXML);
+                ProgressViewActions.CancelIfNeeded(UIModel.ViewProgressTasks.ViewProgressTaskIDs.SaveXML);
 
                 // Update progress bar
-                ProgressViewActions.SetProgressViewProgressBarData(ViewProgressTasks.ViewProgressTaskIDs.SaveXML, 0, ckeysProcessed + unprogrammedCKeysProcessed, i + 1);
+                ProgressViewActions.SetProgressViewProgressBarData(UIModel.ViewProgressTasks.ViewProgressTaskIDs.SaveXML, 0, ckeysProcessed + unprogrammedCKeysProcessed, i + 1);
 
                 XMLElectronicKey k;
                 if (i < ckeysProcessed)
@@ -272,16 +272,16 @@ namespace ElvoTor.FileFormats.XML.Adapters
             int currentValue = GetCKeysCount(AdapterContext.IDSystem);
 
             // Update progress bar
-            ProgressViewActions.SetProgressViewProgressBarData(ViewProgressTasks.ViewProgressTaskIDs.UpdateXML, 0, ckeysProcessed + unprogrammedCKeysProcessed, 0);
+            ProgressViewActions.SetProgressViewProgressBarData(UIModel.ViewProgressTasks.ViewProgressTaskIDs.UpdateXML, 0, ckeysProcessed + unprogrammedCKeysProcessed, 0);
 
             bool containsMasterOrReplacement = false;
             for (int i = 0; i < ckeysProcessed + unprogrammedCKeysProcessed; i++)
             {
                 // Cancel view process is needed
-                ProgressViewActions.CancelIfNeeded(ViewProgressTasks.ViewProgressTaskIDs.SaveXML);
+                ProgressViewActions.CancelIfNeeded(UIModel.ViewProgressTasks.ViewProgressTaskIDs.SaveXML);
 
                 // Update progress bar
-                ProgressViewActions.SetProgressViewProgressBarData(ViewProgressTasks.ViewProgressTaskIDs.UpdateXML, 0, ckeysProcessed + unprogrammedCKeysProcessed, i + 1);
+                ProgressViewActions.SetProgressViewProgressBarData(UIModel.ViewProgressTasks.ViewProgressTaskIDs.UpdateXML, 0, ckeysProcessed + unprogrammedCKeysProcessed, i + 1);
 
                 XMLElectronicKey k;
                 if (i < ckeysProcessed)
