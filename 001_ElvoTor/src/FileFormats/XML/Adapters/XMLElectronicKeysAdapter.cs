@@ -5,7 +5,7 @@ using ElvoTor.CustomExceptions.ElectronicKeys;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.SubModel;
 using ElvoTor.DataModel.SubModel.Schedules;
-using static ElvoTor.DataModel.Sizes.DataModelSizes.ElectronicKeys;
+using ElvoTor.DataModel.Sizes;
 using ElvoTor.Managers.Logs.Interfaces;
 using ElvoTor.Managers.Logs.LogBusinessMessages.SGUFI;
 using ElvoTor.Managers.Logs.Types;
@@ -148,11 +148,11 @@ namespace ElvoTor.FileFormats.XML.Adapters
                 // The key line always comes from the key group, never from the XML key.
                 electronicKey.IDKeyLine = keyGroup.IDKeyLine;
 
-                // GetString is given the field-size constant imported statically from
+                // GetString is given the field size from
                 // DataModelSizes.ElectronicKeys.
-                electronicKey.Name = GetString(xmlElectronicKey.Name, Name);
-                electronicKey.Marking = GetString(xmlElectronicKey.Marking, Marking);
-                electronicKey.AltMarking = GetString(xmlElectronicKey.SecondMarking, AltMarking);
+                electronicKey.Name = GetString(xmlElectronicKey.Name, DataModelSizes.ElectronicKeys.Name);
+                electronicKey.Marking = GetString(xmlElectronicKey.Marking, DataModelSizes.ElectronicKeys.Marking);
+                electronicKey.AltMarking = GetString(xmlElectronicKey.SecondMarking, DataModelSizes.ElectronicKeys.AltMarking);
                 electronicKey.Notes = "";
                 electronicKey.IDKeyHolder = 0;
                 electronicKey.IDHandOut = 0;
@@ -644,17 +644,17 @@ namespace ElvoTor.FileFormats.XML.Adapters
                 // so local edits survive re-import.
                 if (IsEmptyField(electronicKey.Name))
                 {
-                    electronicKey.Name = GetString(xmlElectronicKey.Name, Name);
+                    electronicKey.Name = GetString(xmlElectronicKey.Name, DataModelSizes.ElectronicKeys.Name);
                 }
 
                 if (IsEmptyField(electronicKey.Marking))
                 {
-                    electronicKey.Marking = GetString(xmlElectronicKey.Marking, Marking);
+                    electronicKey.Marking = GetString(xmlElectronicKey.Marking, DataModelSizes.ElectronicKeys.Marking);
                 }
 
                 if (IsEmptyField(electronicKey.AltMarking))
                 {
-                    electronicKey.AltMarking = GetString(xmlElectronicKey.SecondMarking, AltMarking);
+                    electronicKey.AltMarking = GetString(xmlElectronicKey.SecondMarking, DataModelSizes.ElectronicKeys.AltMarking);
                 }
 
                 if (isNewElectronicKey)
