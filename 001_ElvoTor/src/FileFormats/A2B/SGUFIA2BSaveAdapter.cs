@@ -9,7 +9,6 @@ using ElvoTor.CustomExceptions.ElectronicKeys;
 using ElvoTor.FileFormats.A2B.Adapters;
 using ElvoTor.FileFormats.ELS.AdapterUtils;
 using ElvoTor.FileFormats.SGUFIEngine.DataModel;
-using ElvoTor.Languages;
 using ElvoTor.Managers.BackwardsStorage.Interfaces;
 using ElvoTor.Managers.BackwardsStorage.Types;
 using ElvoTor.Managers.Database.Interfaces;

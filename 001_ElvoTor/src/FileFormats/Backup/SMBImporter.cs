@@ -116,9 +116,9 @@ namespace ElvoTor.FileFormats.Backup
             try
             {
                 this.progressViewActions.ShowProgressView(ViewProgressTaskIDs.ImportBackup,
-                    this.languageManager[(long)LanguageKeys.TaskProgressRestoringBackup],
+                    this.languageManager[LanguageKeys.TaskProgressRestoringBackup],
                     true,
-                    this.languageManager[(long)LanguageKeys.LoadingBackupRestoring], () =>
+                    this.languageManager[LanguageKeys.LoadingBackupRestoring], () =>
                         this.ImportInTask(filePath, systemMustExist),
                     true);
 
@@ -251,7 +251,7 @@ namespace ElvoTor.FileFormats.Backup
 
                 // Parsing file
                 this.progressViewActions.SetProgressViewText(ViewProgressTaskIDs.ImportBackup,
-                    this.languageManager[(long)LanguageKeys.LoadingBackupParsingFile], "");
+                    this.languageManager[LanguageKeys.LoadingBackupParsingFile], "");
                 // Each CancelIfNeeded between steps lets a user cancel stop the import before the
                 // next step starts.
                 this.progressViewActions.CancelIfNeeded(ViewProgressTaskIDs.ImportBackup);
@@ -432,7 +432,7 @@ namespace ElvoTor.FileFormats.Backup
             {
                 this.logManager.LogTechnical("La llave insertada no es master");
                 this.messageDialogManager.ShowInformation(
-                    this.languageManager[(long)LanguageKeys.LoadingBackupWrongCkeyMaster]);
+                    this.languageManager[LanguageKeys.LoadingBackupWrongCkeyMaster]);
                 return false;
             }
 
@@ -449,7 +449,7 @@ namespace ElvoTor.FileFormats.Backup
                 if ((int)cmdResultELID.AACompany != (int)configurationService.Configuration.AACode.Value)
                 {
                     this.messageDialogManager.ShowInformation(
-                        this.languageManager[(long)LanguageKeys.LoadingBackupWrongCkeyAANotAllowed]);
+                        this.languageManager[LanguageKeys.LoadingBackupWrongCkeyAANotAllowed]);
                     return false;
                 }
             }
@@ -457,7 +457,7 @@ namespace ElvoTor.FileFormats.Backup
             if (cmdResultELID.MKS != backupManager.Data.Systems.Systems[0].SystemNumber)
             {
                 this.messageDialogManager.ShowInformation(
-                    this.languageManager[(long)LanguageKeys.LoadingBackupWrongCkeyMKSNotAllowed]);
+                    this.languageManager[LanguageKeys.LoadingBackupWrongCkeyMKSNotAllowed]);
                 return false;
             }
 

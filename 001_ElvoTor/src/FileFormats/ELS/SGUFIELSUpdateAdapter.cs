@@ -9,7 +9,6 @@ namespace ElvoTor.FileFormats.ELS
     using ElvoTor.CLIQApi.Types;
     using ElvoTor.CustomExceptions.Cylinders;
     using ElvoTor.CustomExceptions.ElectronicKeys;
-    using ElvoTor.Dictionaries.CLIQBaseUI;
     using ElvoTor.FileFormats.ELS.AdapterUtils;
     using ElvoTor.FileFormats.ELS.Adapters;
     using ElvoTor.FileFormats.SGUFIEngine.DataModel;

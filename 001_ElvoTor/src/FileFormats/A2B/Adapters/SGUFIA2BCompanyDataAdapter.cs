@@ -48,7 +48,7 @@ namespace ElvoTor.FileFormats.A2B.Adapters
                     return;
                 }
 
-                if (MessageDialogManager.ShowQuestion_No_Yes(LanguageManager.Strings[StringID.CompanyData_ReplaceQuestion]) != MessageDialogButtonType.Yes)
+                if (MessageDialogManager.ShowQuestion_No_Yes(LanguageManager[StringID.CompanyData_ReplaceQuestion]) != MessageDialogButtonType.Yes)
                 {
                     return;
                 }

@@ -664,11 +664,11 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 
                 if (ModelIsElectronic(c))
                 {
-                    logManager.LogBusiness(new LogBusinessSGUFIImportMechanicalElementMessage(logManager.GetCurrentUserInformation(), AdapterContext.ImportedData.System.SystemNr, LogGetSGFUIEventData((int)FileFormatActionType.Import), LogBusinessEntityType.Cylinder, new LogBusinessMechanicalEntityIDInformation(AdapterContext.MKS, c.Name, c.Marking), LogBusinessAction.MigrateSystem));
+                    logManager.LogBusiness(new LogBusinessSGUFIImportMechanicalElementMessage(logManager.GetCurrentUserInformation(), AdapterContext.ImportedData.System.SystemNr, "Import", LogBusinessEntityType.Cylinder, new LogBusinessMechanicalEntityIDInformation(AdapterContext.MKS, c.Name, c.Marking), LogBusinessAction.MigrateSystem));
                 }
                 else
                 {
-                    logManager.LogBusiness(new LogBusinessSGUFIImportMessage(logManager.GetCurrentUserInformation(), AdapterContext.ImportedData.System.SystemNr, LogGetSGFUIEventData((int)FileFormatActionType.Import), LogBusinessEntityType.Cylinder, new LogBusinessCLIQEntityIDInformation(AACode.FromCLIQAACompany(AdapterContext.AACompany).ToLogBusiness(), AdapterContext.ImportedData.System.SystemNr, FCode.FromCLIQAPIFCode(c.CLIQFCode).ToLogBusiness(), c.CLIQGroupA, c.CLIQGroupB, c.CLIQUIDA, c.CLIQUIDB), LogBusinessAction.MigrateSystem));
+                    logManager.LogBusiness(new LogBusinessSGUFIImportMessage(logManager.GetCurrentUserInformation(), AdapterContext.ImportedData.System.SystemNr, "Import", LogBusinessEntityType.Cylinder, new LogBusinessCLIQEntityIDInformation(AACode.FromCLIQAACompany(AdapterContext.AACompany).ToLogBusiness(), AdapterContext.ImportedData.System.SystemNr, FCode.FromCLIQAPIFCode(c.CLIQFCode).ToLogBusiness(), c.CLIQGroupA, c.CLIQGroupB, c.CLIQUIDA, c.CLIQUIDB), LogBusinessAction.MigrateSystem));
                 }
 
                 // Calulate the processed elements

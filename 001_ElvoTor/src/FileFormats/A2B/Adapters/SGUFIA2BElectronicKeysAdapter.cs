@@ -92,7 +92,7 @@ namespace ElvoTor.FileFormats.A2B.Adapters
                         // before an internal ID is taken, so no ID is used up.
                         if (sguElectronicKey.IDElec <= 0)
                         {
-                            SkipElement(FileFormatsImportIssueElementType.ElectronicKey, sguElectronicKey.KeyMark, sguElectronicKey.IDElec.ToString(), FileFormatsImportIssueReason.WrongValue, LanguageResourcesManager.Current.Value("XID_ELECTRONIC_KEY_EXTERNALNUMBER"), sguElectronicKey.IDElec.ToString());
+                            SkipElement(FileFormatsImportIssueElementType.ElectronicKey, sguElectronicKey.KeyMark, sguElectronicKey.IDElec.ToString(), FileFormatsImportIssueReason.WrongValue, LanguageManager["XID_ELECTRONIC_KEY_EXTERNALNUMBER"], sguElectronicKey.IDElec.ToString());
                         }
                         else
                         {
@@ -107,8 +107,8 @@ namespace ElvoTor.FileFormats.A2B.Adapters
                             // logged and thrown, which ends the whole loop.
                             if (AdapterContext.ImportedData.Lookups.IDs.IDKeyLines.TryGetValue(sguElectronicKey.PIDMechPos, out keyLineID) == false)
                             {
-                                LogManager.LogException(new ElectronicKeysImportingInvalidDataException(sguElectronicKey.PIDMechPos.ToString(), LanguageResourcesManager.Current.Value("XID_KEYLINE_ID"), sguElectronicKey.PIDMechPos.ToString()));
-                                throw new ElectronicKeysImportingInvalidDataException(sguElectronicKey.PIDMechPos.ToString(), LanguageResourcesManager.Current.Value("XID_KEYLINE_ID"), sguElectronicKey.PIDMechPos.ToString());
+                                LogManager.LogException(new ElectronicKeysImportingInvalidDataException(sguElectronicKey.PIDMechPos.ToString(), LanguageManager["XID_KEYLINE_ID"], sguElectronicKey.PIDMechPos.ToString()));
+                                throw new ElectronicKeysImportingInvalidDataException(sguElectronicKey.PIDMechPos.ToString(), LanguageManager["XID_KEYLINE_ID"], sguElectronicKey.PIDMechPos.ToString());
                             }
 
                             electronicKey.IDKeyLine = keyLineID;

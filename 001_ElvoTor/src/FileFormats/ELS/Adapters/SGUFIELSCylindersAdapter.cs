@@ -461,11 +461,11 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                     ILogManager lLogManager = lServiceLocator.GetService<ILogManager>();
                     if (IsMechanicalCylinder(lCylinder))
                     {
-                        lLogManager.LogBusiness(new LogBusinessSGUFIImportMechanicalElementMessage(lLogManager.GetCurrentUserInformation(), AdapterContext.ImportedData.System.SystemNr, FileFormatsTypesConvert.AdapterToLogger(FileFormatsElementTypes.ELS), LogBusinessEntityType.Cylinder, new LogBusinessMechanicalEntityIDInformation(AdapterContext.MKS, lCylinder.Name, lCylinder.Marking), LogBusinessAction.Import));
+                        lLogManager.LogBusiness(new LogBusinessSGUFIImportMechanicalElementMessage(lLogManager.GetCurrentUserInformation(), AdapterContext.ImportedData.System.SystemNr, "ELS", LogBusinessEntityType.Cylinder, new LogBusinessMechanicalEntityIDInformation(AdapterContext.MKS, lCylinder.Name, lCylinder.Marking), LogBusinessAction.Import));
 				    }
                     else
 					{
-                        lLogManager.LogBusiness(new LogBusinessSGUFIImportMessage(lLogManager.GetCurrentUserInformation(), AdapterContext.ImportedData.System.SystemNr, FileFormatsTypesConvert.AdapterToLogger(FileFormatsElementTypes.ELS), LogBusinessEntityType.Cylinder, new LogBusinessCLIQEntityIDInformation(AACode.FromCLIQAACompany(AdapterContext.AACompany).ToLogBusiness(), AdapterContext.ImportedData.System.SystemNr, FCode.FromCLIQAPIFCode(lCylinder.CLIQFCode).ToLogBusiness(), lCylinder.CLIQGroupA, lCylinder.CLIQGroupB, lCylinder.CLIQUIDA, lCylinder.CLIQUIDB), LogBusinessAction.Import));
+                        lLogManager.LogBusiness(new LogBusinessSGUFIImportMessage(lLogManager.GetCurrentUserInformation(), AdapterContext.ImportedData.System.SystemNr, "ELS", LogBusinessEntityType.Cylinder, new LogBusinessCLIQEntityIDInformation(AACode.FromCLIQAACompany(AdapterContext.AACompany).ToLogBusiness(), AdapterContext.ImportedData.System.SystemNr, FCode.FromCLIQAPIFCode(lCylinder.CLIQFCode).ToLogBusiness(), lCylinder.CLIQGroupA, lCylinder.CLIQGroupB, lCylinder.CLIQUIDA, lCylinder.CLIQUIDB), LogBusinessAction.Import));
                     }
 
                     // Count this import on sucessfull elements
@@ -1158,11 +1158,11 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                     }
                     if (IsMechanicalCylinder(lCylinder))
                     {
-                        lLogManager.LogBusiness(new LogBusinessSGUFIImportMechanicalElementMessage(lLogManager.GetCurrentUserInformation(), AdapterContext.ImportedData.System.SystemNr, FileFormatsTypesConvert.AdapterToLogger(FileFormatsElementTypes.ELS), LogBusinessEntityType.Cylinder, new LogBusinessMechanicalEntityIDInformation(AdapterContext.MKS, lCylinder.Name, lCylinder.Marking), lLogAction));
+                        lLogManager.LogBusiness(new LogBusinessSGUFIImportMechanicalElementMessage(lLogManager.GetCurrentUserInformation(), AdapterContext.ImportedData.System.SystemNr, "ELS", LogBusinessEntityType.Cylinder, new LogBusinessMechanicalEntityIDInformation(AdapterContext.MKS, lCylinder.Name, lCylinder.Marking), lLogAction));
                     }
                     else
                     {
-                        lLogManager.LogBusiness(new LogBusinessSGUFIImportMessage(lLogManager.GetCurrentUserInformation(), AdapterContext.ImportedData.System.SystemNr, FileFormatsTypesConvert.AdapterToLogger(FileFormatsElementTypes.ELS), LogBusinessEntityType.Cylinder, new LogBusinessCLIQEntityIDInformation(AACode.FromCLIQAACompany(AdapterContext.AACompany).ToLogBusiness(), AdapterContext.ImportedData.System.SystemNr, FCode.FromCLIQAPIFCode(lCylinder.CLIQFCode).ToLogBusiness(), lCylinder.CLIQGroupA, lCylinder.CLIQGroupB, lCylinder.CLIQUIDA, lCylinder.CLIQUIDB), lLogAction));
+                        lLogManager.LogBusiness(new LogBusinessSGUFIImportMessage(lLogManager.GetCurrentUserInformation(), AdapterContext.ImportedData.System.SystemNr, "ELS", LogBusinessEntityType.Cylinder, new LogBusinessCLIQEntityIDInformation(AACode.FromCLIQAACompany(AdapterContext.AACompany).ToLogBusiness(), AdapterContext.ImportedData.System.SystemNr, FCode.FromCLIQAPIFCode(lCylinder.CLIQFCode).ToLogBusiness(), lCylinder.CLIQGroupA, lCylinder.CLIQGroupB, lCylinder.CLIQUIDA, lCylinder.CLIQUIDB), lLogAction));
                     }
                 }
             }

@@ -9,7 +9,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections {
         public MBSectionKeyLine() {
             IDSystem = 0;
             ID = 0;
-            IDExternal = StringResources.UnknownName;
+            IDExternal = A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(75196);
             Name = "";
             Marking = "";
             AltMarking = "";

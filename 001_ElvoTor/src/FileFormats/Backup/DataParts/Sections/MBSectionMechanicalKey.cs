@@ -11,7 +11,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections {
             ID = 0;
             // IDExternal starts as the unknown-name placeholder, so a key element without one
             // still restores with that value instead of null.
-            IDExternal = StringResources.UnknownName;
+            IDExternal = A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(75196);
             IDKeyLine = 0;
             Name = "";
             Marking = "";

@@ -71,9 +71,9 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
         public void GetData(MBContext context)
         {
             ProgressView.SetProgressViewBarMode(UIModel.ViewProgressTasks.ViewProgressTaskIDs.ExportBackup, true, false);
-            ProgressView.SetProgressViewText(UIModel.ViewProgressTasks.ViewProgressTaskIDs.ExportBackup, LanguageManager[(int)LanguageConstants.Wait], "");
+            ProgressView.SetProgressViewText(UIModel.ViewProgressTasks.ViewProgressTaskIDs.ExportBackup, LanguageManager[LanguageConstants.Wait], "");
 
-            string format = LanguageManager[(int)LanguageConstants.CollectingSystemsFormat];
+            string format = LanguageManager[LanguageConstants.CollectingSystemsFormat];
 
             var allSystems = SystemsTransceiver.GetSystems();
             int systemCount = allSystems.Count;
@@ -114,7 +114,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
         /// </summary>
         public void GetData(MBContext context, int idSystem)
         {
-            ProgressView.SetProgressViewText(UIModel.ViewProgressTasks.ViewProgressTaskIDs.ExportBackup, LanguageManager[(int)LanguageConstants.GettingSystemData], "");
+            ProgressView.SetProgressViewText(UIModel.ViewProgressTasks.ViewProgressTaskIDs.ExportBackup, LanguageManager[LanguageConstants.GettingSystemData], "");
             ProgressView.CancelIfNeeded(UIModel.ViewProgressTasks.ViewProgressTaskIDs.ExportBackup);
 
             var system = ServiceLocator.Current.GetService<ISystemsService>().GetSystemByID(idSystem);
@@ -131,7 +131,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
         {
             if (context.BackupType == Types.ManagerBackupType.System)
             {
-                ProgressView.SetProgressViewText(UIModel.ViewProgressTasks.ViewProgressTaskIDs.ImportBackup, LanguageManager[(int)LanguageConstants.Wait], "");
+                ProgressView.SetProgressViewText(UIModel.ViewProgressTasks.ViewProgressTaskIDs.ImportBackup, LanguageManager[LanguageConstants.Wait], "");
                 ProgressView.CancelIfNeeded(UIModel.ViewProgressTasks.ViewProgressTaskIDs.ImportBackup);
 
                 // A system backup is expected to hold exactly one system; an empty list throws
@@ -142,9 +142,9 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
             if (context.BackupType == Types.ManagerBackupType.Full)
             {
                 ProgressView.SetProgressViewBarMode(UIModel.ViewProgressTasks.ViewProgressTaskIDs.ImportBackup, true, false);
-                ProgressView.SetProgressViewText(UIModel.ViewProgressTasks.ViewProgressTaskIDs.ImportBackup, LanguageManager[(int)LanguageConstants.Wait], "");
+                ProgressView.SetProgressViewText(UIModel.ViewProgressTasks.ViewProgressTaskIDs.ImportBackup, LanguageManager[LanguageConstants.Wait], "");
 
-                string format = LanguageManager[(int)LanguageConstants.ImportingSystemsFormat];
+                string format = LanguageManager[LanguageConstants.ImportingSystemsFormat];
 
                 int systemCount = Systems.Count;
                 ProgressView.SetProgressViewProgressBarData(UIModel.ViewProgressTasks.ViewProgressTaskIDs.ImportBackup, 0, systemCount, 0);
