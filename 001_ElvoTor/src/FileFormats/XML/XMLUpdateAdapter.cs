@@ -56,10 +56,10 @@ namespace ElvoTor.FileFormats.XML
             {
                 ViewProgressAction.ShowProgressView(ViewProgressTaskIDs.UpdateXML,
                     LanguageManager[LanguageStrings.xmluiadapter_message_import_backup],
-                    synchronizeData:true,
-                    synchronizeActionStartedText: LanguageManager[LanguageStrings.label_Import],
-                    synchronizeAction: UpdateAsync,
-                    cancellable:true);
+                    true,
+                    LanguageManager[LanguageStrings.label_Import],
+                    UpdateAsync,
+                    true);
 
                 return true;
             }

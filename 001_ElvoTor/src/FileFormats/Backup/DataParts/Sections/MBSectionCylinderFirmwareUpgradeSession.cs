@@ -88,7 +88,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 
 			// The session row is created before its items are restored. The items are saved with
 			// their own stored IDSystem and IDSession, not with the values set on this session.
-			CylinderFirmwareUpgradeSession dbCylinderFirmwareUpgradeSession = CylinderFirmwareUpgradeSessionsTransceiver.CreateCylinderFirmwareUpgradeSession(session);
+			CylinderFirmwareUpgradeSessionsTransceiver.CreateCylinderFirmwareUpgradeSession(session);
 
 			this.SessionItems.SaveData(context, session);
 		}

@@ -19,7 +19,7 @@ namespace ElvoTor.FileFormats.SGUFIEngine.DataModel.Sections.CKeysMissingWithTas
         public void PostRead(SGUFIImportContext importContext, dynamic cKeyMissingWithTasksData, int index)
         {
             // Records pile up in file order, and the index argument is not used.
-            importContext.Data.CKeysMissingWithTasks.AddSafe(cKeyMissingWithTasksData);
+            importContext.Data.CKeysMissingWithTasks.AddSafe((SGUFISectionCKeyMissingWithTasks_1_0)cKeyMissingWithTasksData);
         }
 
     }

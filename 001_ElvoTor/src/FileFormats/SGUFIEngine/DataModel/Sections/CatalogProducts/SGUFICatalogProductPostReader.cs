@@ -18,7 +18,7 @@ namespace ElvoTor.FileFormats.SGUFIEngine.DataModel.Sections.CatalogProducts
         public void PostRead(SGUFIImportContext importContext, dynamic catalogProductData, int index)
         {
             // Products are appended in file order, and the index argument is ignored.
-            importContext.Data.CatalogProducts.AddSafe(catalogProductData);
+            importContext.Data.CatalogProducts.AddSafe((CatalogFamilies.SGUFISectionCatalogProducts_1_2)catalogProductData);
         }
 
     }

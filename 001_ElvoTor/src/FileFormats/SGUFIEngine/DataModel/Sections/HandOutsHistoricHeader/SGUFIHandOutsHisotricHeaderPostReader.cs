@@ -18,7 +18,7 @@ namespace ElvoTor.FileFormats.SGUFIEngine.DataModel.Sections.HandOutsHistoricHea
         public void PostRead(SGUFIImportContext importContext, dynamic handOutHistoricHeaderData, int index)
         {
             // Each record is appended in file order; the index argument is not used.
-            importContext.Data.HandOutsHistoricHeaders.AddSafe(handOutHistoricHeaderData);
+            importContext.Data.HandOutsHistoricHeaders.AddSafe((SGUFISectionHandOutsHistoricHeader_1_1)handOutHistoricHeaderData);
         }
 
     }
