@@ -981,7 +981,7 @@ namespace ElvoTor.FileFormats.SGUFIEngine {
 				{
                     if (SGUFIImportContext.Data.PreviousTaskLists.Count > 0)
                     {
-                        var result = ServiceLocator.Current.GetService<IMessageDialogManager>().ShowInformation_No_Yes(ServiceLocator.Current.GetService<ILanguageManager>()[(int)SprachIndex.sidGeraetetausch_Meldung1]);
+                        var result = ServiceLocator.Current.GetService<IMessageDialogManager>().ShowInformation_No_Yes(ServiceLocator.Current.GetService<ILanguageManager>()[SprachIndex.sidGeraetetausch_Meldung1]);
                         if (result == MessageDialogButtonType.Yes)
                         {
                         }
