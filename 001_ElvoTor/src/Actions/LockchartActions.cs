@@ -98,7 +98,7 @@ namespace ElvoTor.Actions {
                 if (columnsSection == ColumnsSection.LockchartCylinders) {
                     _columnsActions.ShowColumnsView(ColumnsSection.LockchartCylinders, fieldsAffected);
                 } else {
-                    _columnsActions.ShowColumnsView(ColumnsSection.LockchartCylinders);
+                    _columnsActions.ShowColumnsView(ColumnsSection.LockchartCylinders, null);
                 }
             }
             // Keys
@@ -106,7 +106,7 @@ namespace ElvoTor.Actions {
                 if (columnsSection == ColumnsSection.LockchartKeys) {
                     _columnsActions.ShowColumnsView(ColumnsSection.LockchartKeys, fieldsAffected);
                 } else {
-                    _columnsActions.ShowColumnsView(ColumnsSection.LockchartKeys);
+                    _columnsActions.ShowColumnsView(ColumnsSection.LockchartKeys, null);
                 }
             }
             // CKey = C-Cylinders
@@ -114,7 +114,7 @@ namespace ElvoTor.Actions {
                 if (columnsSection == ColumnsSection.LockchartCKeys) {
                     _columnsActions.ShowColumnsView(ColumnsSection.LockchartCKeys, fieldsAffected);
                 } else {
-                    _columnsActions.ShowColumnsView(ColumnsSection.LockchartCKeys);
+                    _columnsActions.ShowColumnsView(ColumnsSection.LockchartCKeys, null);
                 }
             }
         }
@@ -550,7 +550,7 @@ namespace ElvoTor.Actions {
                     // The C-Key is authenticated first and the indirect authentication on the key
                     // port comes second. If either fails, the method returns without writing and
                     // without adding ChangesAppliedToDynamicKeyParameter.
-                    if (authenticationActions.AuthenticateCurrentCKey(CLIQAPIPDPort.SystemKey) != CLIQAPICKeyAuthenticationResult.Authenticated) {
+                    if (authenticationActions.AuthenticateCurrentCKey(CLIQAPIPDPort.SystemKey, false) != CLIQAPICKeyAuthenticationResult.Authenticated) {
                         return;
                     }
                     if (authenticationActions.AuthenticateIndirect(CLIQAPIPDPort.Key, true) != CLIQAPIIndirectAuthenticationResult.Authenticated) {
