@@ -3,14 +3,14 @@ using ElvoTor.Managers.ViewModels.Interfaces;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.ViewModels.Views.PIN;
 
-namespace ElvoTor.Views.PIN
+namespace ElvoTor.Views.General
 {
-    public partial class ViewUserLogin : MoveableWindow
+    public partial class ViewTypePIN : MoveableWindow
     {
-        public ViewUserLogin()
+        public ViewTypePIN()
         {
             InitializeComponent();
-            this.DataContext = ServiceLocator.Current.GetService<IViewModelManager>().CreateViewModel<ViewModelUserLogin>();
+            this.DataContext = ServiceLocator.Current.GetService<IViewModelManager>().CreateViewModel<ViewModelTypePIN>();
         }
 
         public override void Dispose()

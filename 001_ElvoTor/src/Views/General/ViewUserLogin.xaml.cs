@@ -3,14 +3,14 @@ using ElvoTor.Managers.ViewModels.Interfaces;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.ViewModels.Views.PIN;
 
-namespace ElvoTor.Views.PIN
+namespace ElvoTor.Views.General
 {
-    public partial class ViewTypePIN : MoveableWindow
+    public partial class ViewUserLogin : MoveableWindow
     {
-        public ViewTypePIN()
+        public ViewUserLogin()
         {
             InitializeComponent();
-            this.DataContext = ServiceLocator.Current.GetService<IViewModelManager>().CreateViewModel<ViewModelTypePIN>();
+            this.DataContext = ServiceLocator.Current.GetService<IViewModelManager>().CreateViewModel<ViewModelUserLogin>();
         }
 
         public override void Dispose()
