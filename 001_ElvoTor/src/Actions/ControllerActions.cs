@@ -12,7 +12,6 @@ using ElvoTor.RestUtils;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.UIModel.ViewProgressTasks;
 using ElvoTor.Utils.DependencyInjection;
-using ElvoTor.Utils.System;
 using ElvoTor.Views.Controller;
 using ElvoTor.Views.Remote;
 using System;
@@ -269,7 +268,7 @@ namespace ElvoTor.Actions
             finally
             {
                 semaphore.Release();
-                MessageManager.Send(new JobsUpdatedMessage());
+                MessageManager.Send(new RefreshJobListRequestMessage());
 
             }
         }
@@ -322,7 +321,7 @@ namespace ElvoTor.Actions
             {
                 semaphore.Release();
 
-                MessageManager.Send(new JobsUpdatedMessage());
+                MessageManager.Send(new RefreshJobListRequestMessage());
 
             }
             return controllerJobs;
