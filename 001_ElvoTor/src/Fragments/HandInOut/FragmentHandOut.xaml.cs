@@ -6,7 +6,6 @@ using ElvoTor.ViewModels.Fragments.HandInOut;
 using System.Windows.Controls;
 using System;
 using Telerik.Windows.Controls;
-using Telerik.Windows.Documents.Proofing;
 using Telerik.Windows.Documents.RichTextBoxCommands;
 using System.Windows.Input;
 using Telerik.Windows.Controls.RichTextBoxUI;

@@ -9,8 +9,6 @@ using ElvoTor.ViewModels.Bases;
 using System;
 using System.Windows.Input;
 using Telerik.Windows.Controls;
-using Telerik.Windows.Documents.Fixed.Model;
-using Telerik.Windows.Documents.Fixed.Model.Search;
 using Telerik.Windows.Documents.Fixed.Search;
 
 

@@ -5,7 +5,6 @@ using ElvoTor.Managers.ViewModels.Interfaces;
 using ElvoTor.ViewModels.Views.Cylinders;
 using Telerik.Windows.Controls;
 using Telerik.Windows.Controls.GridView;
-using Telerik.Windows.DragDrop.Behaviors;
 
 namespace ElvoTor.Views.Cylinders
 {
