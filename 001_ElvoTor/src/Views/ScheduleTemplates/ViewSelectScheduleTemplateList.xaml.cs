@@ -1,0 +1,25 @@
+using ElvoTor.CustomControls.Windows;
+using ElvoTor.Managers.ViewModels.Interfaces;
+using ElvoTor.Utils.DependencyInjection;
+using ElvoTor.ViewModels.Views.ScheduleTemplates;
+
+namespace ElvoTor.Views.ScheduleTemplates
+{
+    public partial class ViewSelectScheduleTemplateList : MoveableWindow
+    {
+        public ViewSelectScheduleTemplateList()
+        {
+            InitializeComponent();
+            this.DataContext = ServiceLocator.Current.GetService<IViewModelManager>().CreateViewModel<ViewModelSelectScheduleTemplateList>();
+        }
+
+        public override void Dispose()
+        {
+            object viewModel = this.DataContext;
+            ServiceLocator.Current.GetService<IViewModelManager>().DestroyViewModel(ref viewModel);
+            this.DataContext = null;
+
+            base.Dispose();
+        }
+    }
+}
