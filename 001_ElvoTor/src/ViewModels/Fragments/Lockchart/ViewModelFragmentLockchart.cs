@@ -154,12 +154,12 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
 
         private void OnPauseLockchartKeyDetectorRequest(PauseLockchartKeyDetectorRequestMessage message)
         {
-            this.c06d4329707052e752ceeb2155eeeb2fa();
+            this.PauseKeyDetection();
         }
 
         private void OnResumeLockchartKeyDetectorRequest(ResumeLockchartKeyDetectorRequestMessage message)
         {
-            this.ca4db02fac430aa23820db7a0527e3d4f();
+            this.ResumeKeyDetection();
         }
 
         private void OnKeyDetectedInKeyList(KeyDetectedInKeyListMessage message)

@@ -19,7 +19,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart {
             context.cb50ef4aab5a3a14f6769e2202fc8f45f = this;
             try {
                 PauseKeyDetection();
-                if (!c2aee2e2a28b187800a3f622359563d16(parameter)) {
+                if (!CanExecuteApplyDKChangesCommand(parameter)) {
                     return;
                 }
                 // Takes the remote path when remote licensing is on and either no key is being
