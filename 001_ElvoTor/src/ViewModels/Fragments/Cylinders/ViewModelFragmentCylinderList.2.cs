@@ -29,6 +29,7 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
 {
     public partial class ViewModelFragmentCylinderList : ViewModelSearchable<CylinderListItemAdapter>
     {
+        private ICommand c9942907c7d3a8e611b8135be5de8f755;
         public ICommand ShowCylinderFirmwareUpgradeSessionsCommand
         {
             get
@@ -41,6 +42,7 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
             }
         }
 
+        private ICommand c585a2cce0c5fe6400c5c2fd3ab215c3c;
         public ICommand RemakeCylinderListCommand
         {
             get
@@ -53,6 +55,7 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
             }
         }
 
+        private ICommand cd3852971749612c57d3dc0d76fe1e5fd;
         public ICommand FixCylinderExternalID
         {
             get
@@ -65,6 +68,7 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
             }
         }
 
+        private ICommand c0de0baec7d6fb72cf952704dc478e0fc;
         public ICommand OpenCloseNodesCommand
         {
             get
@@ -77,6 +81,7 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
             }
         }
 
+        private ICommand cab1c939020cde2d4018da8a596830788;
         public ICommand OpenNodesCommand
         {
             get
@@ -89,6 +94,7 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
             }
         }
 
+        private ICommand cf43cebef241f3d8cd219c5eab3e29dec;
         public ICommand CloseNodesCommand
         {
             get
@@ -101,6 +107,7 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
             }
         }
 
+        private ICommand cb332660459f04590b5a3f79e9114cfec;
         public ICommand SetFilterCommand
         {
             get
@@ -113,6 +120,7 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
             }
         }
 
+        private ICommand c42080502d56cc9b92985f650006135c2;
         public ICommand ResetFilterCommand
         {
             get
@@ -178,7 +186,7 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
 
         private void GetCylinderListShowAllConfiguration()
         {
-            ca0a105b47a2c4de0cf4047ec82efeeb9 = UserConfigurationService.UserConfiguration.Lists.CylinderListShowAll;
+            _showAll = UserConfigurationService.UserConfiguration.Lists.CylinderListShowAll;
         }
 
         /// <summary>

@@ -342,7 +342,7 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
 
         private void On_EncryptedFirmwaresChangedMessage(EncryptedFirmwaresChangedMessage cefM)
         {
-            cb32d7fc01f880fe9deb4efe2b4a330c2 = false;
+            _updateFirmwareVisbilityIsSet = false;
             // Tells bindings to read UpdateFirwareVisible again after the firmware set has
             // changed.
             Changed("UpdateFirwareVisible");
