@@ -1,16 +1,16 @@
 using ElvoTor.CustomControls.Windows;
 using ElvoTor.Managers.ViewModels.Interfaces;
 using ElvoTor.Utils.DependencyInjection;
-using ElvoTor.ViewModels.Views.PIN;
+using ElvoTor.ViewModels.Views.Keys;
 
-namespace ElvoTor.Views.PIN
+namespace ElvoTor.Views.Keys
 {
-    public partial class ViewUserLogin : MoveableWindow
+    public partial class ViewContextMenuElectronicKey : MoveableWindow
     {
-        public ViewUserLogin()
+        public ViewContextMenuElectronicKey()
         {
             InitializeComponent();
-            this.DataContext = ServiceLocator.Current.GetService<IViewModelManager>().CreateViewModel<ViewModelUserLogin>();
+            this.DataContext = ServiceLocator.Current.GetService<IViewModelManager>().CreateViewModel<ViewModelContextMenuElectronicKey>();
         }
 
         public override void Dispose()
