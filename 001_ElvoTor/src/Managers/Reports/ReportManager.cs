@@ -6,7 +6,6 @@ using System.Linq;
 using System.Security.Principal;
 using ElvoTor.Context;
 using ElvoTor.DataModel;
-using ElvoTor.DataModel.Controller.ControllerChannel;
 using ElvoTor.Managers.Locations.Interfaces;
 using ElvoTor.Managers.Views.Interfaces;
 using ElvoTor.Managers.Reports.Interfaces;
@@ -21,6 +20,7 @@ using ElvoTor.Managers.MessageDialogs.Interfaces;
 using ElvoTor.Managers.Parameters.Interfaces;
 using ElvoTor.Types;
 using ElvoTor.Types.UserRights;
+using ElvoTor.Types.HandOutIn;
 using ElvoTor.UIModel.AuditTrail;
 using ElvoTor.UIModel.Events;
 using ElvoTor.UIModel.KeyPersonAccesses;
@@ -1499,17 +1499,17 @@ namespace ElvoTor.Managers.Reports
             if (Title.Contains(LanguageManager["102073"]))
             {
                 Person person = ServiceLocator.Current.GetService<IPersonsService>().GetPersonByID(handOuts[0].IDSystem, handOuts[0].IDPerson);
-                if (handOuts[0].KeyType == HandOutIn.HandOutKeyType.ElectronicKey)
+                if (handOuts[0].KeyType == HandOutKeyType.ElectronicKey)
                 {
                     ElectronicKey key = ServiceLocator.Current.GetService<IElectronicKeysService>().GetElectronicKeyByID(handOuts[0].IDSystem, handOuts[0].IDKey);
                     return UpdateReportTitle(ProgramContext.Current.System.CurrentSystem.SystemNumber, LanguageManager["102073"], LanguageManager["102066"] + ": " + key.Marking + ": " + new PersonUtils().GetPersonCompleteName(person)).Replace(' ', '_');
                 }
-                if (handOuts[0].KeyType == HandOutIn.HandOutKeyType.MechanicalKey)
+                if (handOuts[0].KeyType == HandOutKeyType.MechanicalKey)
                 {
                     MechanicalKey key = ServiceLocator.Current.GetService<IMechanicalKeysService>().GetMechanicalKeyByID(handOuts[0].IDSystem, handOuts[0].IDKey);
                     return UpdateReportTitle(ProgramContext.Current.System.CurrentSystem.SystemNumber, LanguageManager["102073"], LanguageManager["102066"] + ": " + key.Marking + ": " + new PersonUtils().GetPersonCompleteName(person)).Replace(' ', '_');
                 }
-                if (handOuts[0].KeyType == HandOutIn.HandOutKeyType.CKey)
+                if (handOuts[0].KeyType == HandOutKeyType.CKey)
                 {
                     CKey key = ServiceLocator.Current.GetService<ICKeysService>().GetCKeyByID(handOuts[0].IDSystem, handOuts[0].IDKey);
                     return UpdateReportTitle(ProgramContext.Current.System.CurrentSystem.SystemNumber, LanguageManager["102073"], LanguageManager["102066"] + ": " + key.Marking + ": " + new PersonUtils().GetPersonCompleteName(person)).Replace(' ', '_');
@@ -1518,17 +1518,17 @@ namespace ElvoTor.Managers.Reports
             if (Title.Contains(LanguageManager["102074"]))
             {
                 Person person = ServiceLocator.Current.GetService<IPersonsService>().GetPersonByID(handIns[0].HandOut.IDSystem, handIns[0].HandOut.IDPerson);
-                if (handIns[0].HandOut.KeyType == HandOutIn.HandOutKeyType.ElectronicKey)
+                if (handIns[0].HandOut.KeyType == HandOutKeyType.ElectronicKey)
                 {
                     ElectronicKey key = ServiceLocator.Current.GetService<IElectronicKeysService>().GetElectronicKeyByID(handIns[0].HandOut.IDSystem, handIns[0].HandOut.IDKey);
                     return UpdateReportTitle(ProgramContext.Current.System.CurrentSystem.SystemNumber, LanguageManager["102074"], LanguageManager["102066"] + ": " + key.Marking + ": " + new PersonUtils().GetPersonCompleteName(person)).Replace(' ', '_');
                 }
-                if (handIns[0].HandOut.KeyType == HandOutIn.HandOutKeyType.MechanicalKey)
+                if (handIns[0].HandOut.KeyType == HandOutKeyType.MechanicalKey)
                 {
                     MechanicalKey key = ServiceLocator.Current.GetService<IMechanicalKeysService>().GetMechanicalKeyByID(handIns[0].HandOut.IDSystem, handIns[0].HandOut.IDKey);
                     return UpdateReportTitle(ProgramContext.Current.System.CurrentSystem.SystemNumber, LanguageManager["102074"], LanguageManager["102066"] + ": " + key.Marking + ": " + new PersonUtils().GetPersonCompleteName(person)).Replace(' ', '_');
                 }
-                if (handIns[0].HandOut.KeyType == HandOutIn.HandOutKeyType.CKey)
+                if (handIns[0].HandOut.KeyType == HandOutKeyType.CKey)
                 {
                     CKey key = ServiceLocator.Current.GetService<ICKeysService>().GetCKeyByID(handIns[0].HandOut.IDSystem, handIns[0].HandOut.IDKey);
                     return UpdateReportTitle(ProgramContext.Current.System.CurrentSystem.SystemNumber, LanguageManager["102074"], LanguageManager["102066"] + ": " + key.Marking + ": " + new PersonUtils().GetPersonCompleteName(person)).Replace(' ', '_');

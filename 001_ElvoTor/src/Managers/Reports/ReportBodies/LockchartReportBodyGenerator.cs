@@ -12,6 +12,7 @@ using ElvoTor.Managers.Parameters.Interfaces;
 using ElvoTor.Managers.Reports.DataModel;
 using ElvoTor.Managers.Reports.DataModel.Lockchart;
 using ElvoTor.Managers.Views.Interfaces;
+using ElvoTor.Parameters.Lockchart;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Types.Accesses;
 using ElvoTor.Types.Cylinders;
