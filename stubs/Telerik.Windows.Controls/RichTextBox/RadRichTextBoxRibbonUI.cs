@@ -2,6 +2,7 @@
 // calls, on WPF's tab control.
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Documents;
 using System.Windows.Input;
 
 namespace Telerik.Windows.Controls
@@ -25,7 +26,19 @@ namespace Telerik.Windows.Controls
 
 namespace Telerik.Windows.Controls.RichTextBoxUI
 {
+    /// <summary>
+    /// One tab of formatting buttons; their editing commands go to the rich text box that has
+    /// the keyboard focus.
+    /// </summary>
     public class RadRichTextBoxRibbonUI : TabControl
     {
+        public RadRichTextBoxRibbonUI()
+        {
+            var bar = new ToolBar();
+            bar.Items.Add(new Button { Content = "B", FontWeight = FontWeights.Bold, Command = EditingCommands.ToggleBold });
+            bar.Items.Add(new Button { Content = "I", FontStyle = FontStyles.Italic, Command = EditingCommands.ToggleItalic });
+            bar.Items.Add(new Button { Content = new TextBlock(new Run("U")) { TextDecorations = TextDecorations.Underline }, Command = EditingCommands.ToggleUnderline });
+            Items.Add(new RadRibbonTab { Content = bar });
+        }
     }
 }
