@@ -226,7 +226,7 @@ namespace Telerik.Windows.Controls.GridView
             base.SelectionChanged += (s, e) => SelectionChanged?.Invoke(this, new SelectionChangeEventArgs(e.AddedItems.Cast<object>().ToList(), e.RemovedItems.Cast<object>().ToList()));
             base.BeginningEdit += (s, e) =>
             {
-                var args = new GridViewBeginningEditRoutedEventArgs(null);
+                var args = new GridViewBeginningEditRoutedEventArgs((e.Column?.GetCellContent(e.Row) as FrameworkElement)?.Parent as GridViewCell);
                 BeginningEdit?.Invoke(this, args);
                 e.Cancel = args.Cancel == true;
             };
