@@ -1,12 +1,14 @@
 namespace ElvoTor.Types.Views
 {
     /// <summary>
-    /// Dialog ids used by the licence and schedule template actions; each id is its own name.
+    /// View identifiers the actions open dialogs under (the view manager keys its open views by
+    /// them).
     /// </summary>
     public static class ViewName
     {
-        public const string LICENSE_FEATURES = nameof(LICENSE_FEATURES);
-        public const string SCHEDULETEMPLATES_CARD = nameof(SCHEDULETEMPLATES_CARD);
-        public const string SCHEDULETEMPLATES_LIST_SELECT = nameof(SCHEDULETEMPLATES_LIST_SELECT);
+        public const string LICENSE_FEATURES = "ViewLicenseFeatures";
+        public const string SCHEDULETEMPLATES_CARD = "ViewScheduleTemplateCard";
+        public const string SCHEDULETEMPLATES_LIST_SELECT = "ViewSelectScheduleTemplateList";
+        public const string ViewDocumentViewer = "ViewDocumentViewer";
     }
 }

@@ -1,16 +1,16 @@
 using ElvoTor.CustomControls.Windows;
 using ElvoTor.Managers.ViewModels.Interfaces;
 using ElvoTor.Utils.DependencyInjection;
-using ElvoTor.ViewModels.Views.PIN;
+using ElvoTor.ViewModels.Views.Keys;
 
-namespace ElvoTor.Views.PIN
+namespace ElvoTor.Views.Keys
 {
-    public partial class ViewTypePIN : MoveableWindow
+    public partial class ViewElectronicKeyCard : MoveableWindow
     {
-        public ViewTypePIN()
+        public ViewElectronicKeyCard()
         {
             InitializeComponent();
-            this.DataContext = ServiceLocator.Current.GetService<IViewModelManager>().CreateViewModel<ViewModelTypePIN>();
+            this.DataContext = ServiceLocator.Current.GetService<IViewModelManager>().CreateViewModel<ViewModelElectronicKeyCard>();
         }
 
         public override void Dispose()
