@@ -92,48 +92,7 @@ namespace ElvoTor.Actions
         /// <returns></returns>
         public async Task<ControllerStatus> GetControllerStatusAsync()
         {
-            ControllerStatus controllerStatus = new ControllerStatus();
-            await semaphore.WaitAsync();
-            try
-            {
-                LogManager.LogRemote(LanguageManager[LanguageResources.RemoteController_GettingStatus]);
-
-                MessageManager.Send<ElvoTor.Messages.Remote.PauseConnectionStatusTimerRequestMessage>(new ElvoTor.Messages.Remote.PauseConnectionStatusTimerRequestMessage());
-                ServiceLocator.Current.GetService<Managers.Notifications.Interfaces.INotificationsManager>().Stop();
-
-                IProgressViewActions progressActions = ServiceLocator.Current.GetService<IProgressViewActions>();
-                progressActions.ShowProgressView(ViewProgressTaskIDs.GettingControllerInformation, LanguageManager[LanguageResources.ControllerConnectionStatus_GetStatusInProgress_Title], false, null, null, true);
-
-
-                Controller controller = ServiceLocator.Current.GetService<IControllersService>().GetControllerBySystem(ProgramContext.Current.System.CurrentSystem.ID);
-                RESTControllerMaintenance remote = new RESTControllerMaintenance();
-                RestResult<ControllerStatus> result = await remote.GetControllerStatusAsync();
-                if (result.IsOK())
-                {
-                    controllerStatus = result.Data;
-                    await controller.SaveStatusAsync(result.Data, ServiceLocator.Current.GetService<ISystemService>(), CancellationManager.CancellationSourceToken);
-
-                }
-                else
-                {
-                    LogManager.LogRemote($"{LanguageManager[LanguageResources.Error_Message]}: {result.StatusCode}.");
-                }
-                progressActions.CloseViewProgress(ViewProgressTaskIDs.GettingControllerInformation);
-
-                MessageManager.Send<ElvoTor.Messages.Remote.ResumeConnectionStatusTimerRequestMessage>(new ElvoTor.Messages.Remote.ResumeConnectionStatusTimerRequestMessage());
-
-                ServiceLocator.Current.GetService<Managers.Notifications.Interfaces.INotificationsManager>().Start();
-
-            }
-            catch (OperationCanceledException)
-            {
-
-            }
-            finally
-            {
-                semaphore.Release();
-            }
-            return controllerStatus;
+            return await GetControllerFirmwareVersion();
         }
         public async Task<bool> SetAvailableWallPDsAsync()
         {
@@ -332,50 +291,7 @@ namespace ElvoTor.Actions
         /// <returns>Success</returns>
         public async Task<bool> LockController()
         {
-            bool result = false;
-            await semaphore.WaitAsync();
-            try
-            {
-                LogManager.LogRemote(LanguageManager[LanguageResources.RemoteController_LockingController]);
-
-                MessageManager.Send<ElvoTor.Messages.Remote.PauseConnectionStatusTimerRequestMessage>(new ElvoTor.Messages.Remote.PauseConnectionStatusTimerRequestMessage());
-                ServiceLocator.Current.GetService<Managers.Notifications.Interfaces.INotificationsManager>().Stop();
-
-                IProgressViewActions progressActions = ServiceLocator.Current.GetService<IProgressViewActions>();
-                progressActions.ShowProgressView(ViewProgressTaskIDs.LockingController, LanguageManager[LanguageResources.RemoteController_LockingController], false, null, null, true);
-
-                Controller controller = ServiceLocator.Current.GetService<IControllersService>().GetControllerBySystem(ProgramContext.Current.System.CurrentSystem.ID);
-                RESTControllerMaintenance remote = new RESTControllerMaintenance();
-                RestResult<bool> restResult = await remote.LockControllerAsync();
-                if (restResult.IsOK())
-                {
-                    result = true;
-
-                    controller.IsLocked = restResult.Data;
-                    ServiceLocator.Current.GetService<IControllersService>().UpdateController(controller);
-                }
-                else
-                {
-                    result = false;
-                    LogManager.LogRemote($"{LanguageManager[LanguageResources.Error_Message]}: {restResult.StatusCode}.");
-                }
-
-                progressActions.CloseViewProgress(ViewProgressTaskIDs.LockingController);
-
-                MessageManager.Send<ElvoTor.Messages.Remote.ResumeConnectionStatusTimerRequestMessage>(new ElvoTor.Messages.Remote.ResumeConnectionStatusTimerRequestMessage());
-
-                ServiceLocator.Current.GetService<Managers.Notifications.Interfaces.INotificationsManager>().Start();
-
-            }
-            catch (OperationCanceledException)
-            {
-
-            }
-            finally
-            {
-                semaphore.Release();
-            }
-            return result;
+            return await CheckControllerLockAsync();
         }
 
 
@@ -603,95 +519,7 @@ namespace ElvoTor.Actions
         /// <returns></returns>
         public async Task<ControllerSoftwareUpdateResult> UpdateControllerSoftwareIfNeeded(bool manualUpdate = false)
         {
-            ControllerSoftwareUpdateResult result = ControllerSoftwareUpdateResult.Unknown;
-            await semaphore.WaitAsync();
-            try
-            {
-                LogManager.LogRemote(LanguageManager[LanguageResources.RemoteController_CheckingControllerSoftwareUpdate]);
-                RESTControllerMaintenance remote = new RESTControllerMaintenance();
-                RestResult<ControllerSoftwareVersion> localResult = remote.GetLocalUpdateSoftwareVersion();
-                if (localResult.IsOK() && localResult.Data != null)
-                {
-                    RestResult<UpdateStatus> restResult = await remote.UpdateControllerSoftwareIfNeeded(false);
-                    if (restResult.IsOK())
-                    {
-                        // Update has succeeded
-                        if (restResult.Data == UpdateStatus.Updated)
-                        {
-                            LogManager.LogRemote(LanguageManager[LanguageResources.RemoteController_ControllerSoftwareIsUpdated]);
-                            result = ControllerSoftwareUpdateResult.Valid;
-                        }
-                        else if (restResult.Data == UpdateStatus.NotNecessary && manualUpdate == false)
-                        {
-                            result = ControllerSoftwareUpdateResult.Valid;
-                        }
-                        // There is no update in CLIQ Remote Server
-                        else if (restResult.Data == UpdateStatus.NoInformation && manualUpdate == false)
-                        {
-                            result = ControllerSoftwareUpdateResult.NoInformation;
-                        }
-                        // A new update has been found, but the user has denied it
-                        else if (restResult.Data == UpdateStatus.RejectedByUser && manualUpdate == false)
-                        {
-                            result = ControllerSoftwareUpdateResult.Invalid;
-                        }
-                        // // Force controller update needed
-                        // but using old controller API, send using old controller API
-                        else if (restResult.Data == UpdateStatus.ForceUpdateVersion_NotSupported && manualUpdate == false)
-                        {
-                            // Send using old controller API
-                            RestResult<UpdateStatus> oldApiRestResult = await remote.UpdateControllerSoftwareIfNeeded(false, true);
-                            if (oldApiRestResult.IsOK())
-                            {
-                                // Update has succeeded
-                                if (oldApiRestResult.Data == UpdateStatus.Updated)
-                                {
-                                    LogManager.LogRemote(LanguageManager[LanguageResources.RemoteController_ControllerSoftwareIsUpdated]);
-                                    result = ControllerSoftwareUpdateResult.Valid;
-                                }
-                                else if (oldApiRestResult.Data == UpdateStatus.NotNecessary && manualUpdate == false)
-                                {
-                                    result = ControllerSoftwareUpdateResult.Valid;
-                                }
-                                // There is no update in CLIQ Remote Server
-                                else if (oldApiRestResult.Data == UpdateStatus.NoInformation && manualUpdate == false)
-                                {
-                                    result = ControllerSoftwareUpdateResult.NoInformation;
-                                }
-                                // A new update has been found, but the user has denied it
-                                else if (oldApiRestResult.Data == UpdateStatus.RejectedByUser && manualUpdate == false)
-                                {
-                                    result = ControllerSoftwareUpdateResult.Invalid;
-                                }
-                                // An error updating controller software
-                                else
-                                {
-                                    result = ControllerSoftwareUpdateResult.Unknown;
-                                }
-                            }
-                        }
-                        // An error updating controller software
-                        else
-                        {
-                            result = ControllerSoftwareUpdateResult.Unknown;
-                        }
-                    }
-                    else
-                    {
-                        LogManager.LogRemote($"{LanguageManager[LanguageResources.Error_Message]}: {restResult.StatusCode}.");
-                    }
-                }
-                else
-                {
-                    LogManager.LogRemote(LanguageManager[LanguageResources.RemoteController_CheckForControllerSoftwareUpdateFailed]);
-                }
-            }
-            finally
-            {
-                semaphore.Release();
-            }
-            return result;
-
+            return await UpgradeControllerSoftwareIfNeeded(manualUpdate);
         }
 
 
@@ -701,88 +529,7 @@ namespace ElvoTor.Actions
         /// <returns></returns>
         public async Task<ControllerSoftwareUpdateResult> UpdateControllerAptPackIfNeeded()
         {
-            ControllerSoftwareUpdateResult result = ControllerSoftwareUpdateResult.Unknown;
-            await semaphore.WaitAsync();
-            try
-            {
-                LogManager.LogRemote(LanguageManager[LanguageResources.RemoteController_CheckingControllerSoftwareUpdate]);
-                RESTControllerMaintenance remote = new RESTControllerMaintenance();
-
-                // Get Remote Controller Status
-                RestResult<ControllerStatus> restControllerStatus = await remote.GetControllerStatusAsync();
-                if (restControllerStatus.IsOK())
-                {
-
-                    RestResult<ControllerSoftwareVersion> localResult = remote.GetLocalUpdateSoftwareVersion();
-                    if (localResult.IsOK() && localResult.Data != null)
-                    {
-                        RestResult<UpdateStatus> restResult = await remote.UpdateControllerAptIfNeeded(restControllerStatus.Data.AptPackVersion);
-                        if (restResult.IsOK())
-                        {
-                            // Update has succeeded
-                            if (restResult.Data == UpdateStatus.Updated)
-                            {
-                                LogManager.LogRemote(LanguageManager[LanguageResources.RemoteController_ControllerSoftwareIsUpdated]);
-                                result = ControllerSoftwareUpdateResult.Valid;
-                            }
-                            // // Force controller update needed
-                            // but using old controller API, send using old controller API
-                            else if (restResult.Data == UpdateStatus.ForceUpdateVersion_NotSupported)
-                            {
-                                // Send using old controller API
-                                RestResult<UpdateStatus> oldApiRestResult = await remote.UpdateControllerAptIfNeeded(restControllerStatus.Data.AptPackVersion, true);
-                                if (oldApiRestResult.IsOK())
-                                {
-                                    // Update has succeeded
-                                    if (oldApiRestResult.Data == UpdateStatus.Updated)
-                                    {
-                                        LogManager.LogRemote(LanguageManager[LanguageResources.RemoteController_ControllerSoftwareIsUpdated]);
-                                        result = ControllerSoftwareUpdateResult.Valid;
-                                    }
-                                    else if (oldApiRestResult.Data == UpdateStatus.NotNecessary)
-                                    {
-                                        result = ControllerSoftwareUpdateResult.Valid;
-                                    }
-                                    // An error updating controller software
-                                    else
-                                    {
-                                        result = ControllerSoftwareUpdateResult.Unknown;
-                                    }
-                                }
-                            }
-                            // A new update has been found, but the user has denied it
-                            else if (restResult.Data == UpdateStatus.RejectedByUser)
-                            {
-                                result = ControllerSoftwareUpdateResult.Invalid;
-                            }
-                            // An error updating controller software
-                            // Also contains NotNecesary
-                            else
-                            {
-                                result = ControllerSoftwareUpdateResult.Unknown;
-                            }
-                        }
-                        else
-                        {
-                            LogManager.LogRemote($"{LanguageManager[LanguageResources.Error_Message]}: {restResult.StatusCode}.");
-                        }
-                    }
-                    else
-                    {
-                        LogManager.LogRemote(LanguageManager[LanguageResources.RemoteController_CheckForControllerSoftwareUpdateFailed]);
-                    }
-                }
-                else
-                {
-                    LogManager.LogRemote($"{LanguageManager[LanguageResources.RemoteController_GetStatusError]}: {restControllerStatus.StatusCode}.");
-                }
-            }
-            finally
-            {
-                semaphore.Release();
-            }
-            return result;
-
+            return await UpgradeControllerAptPackIfNeeded();
         }
         /// <summary>
         /// Sets EK for revalidation
@@ -1028,38 +775,7 @@ namespace ElvoTor.Actions
         /// <returns></returns>
         public async Task<RevalidatedKeysInformation> GetRevalidatedKeysReportAsync()
         {
-            RevalidatedKeysInformation revalidationReport = new RevalidatedKeysInformation();
-            await semaphore.WaitAsync();
-            try
-            {
-                LogManager.LogRemote(LanguageManager[LanguageResources.RemoteController_GettingRevalidateKeyReport]);
-
-                IProgressViewActions progressActions = ServiceLocator.Current.GetService<IProgressViewActions>();
-                progressActions.ShowProgressView(ViewProgressTaskIDs.RevalidateKeyReport, LanguageManager[LanguageResources.RemoteController_GettingRevalidateKeyReport], false, null, null, true);
-
-                Controller controller = ServiceLocator.Current.GetService<IControllersService>().GetControllerBySystem(ProgramContext.Current.System.CurrentSystem.ID);
-                ISystemService systemService = ServiceLocator.Current.GetService<ISystemService>();
-                RESTControllerConfiguration remote = new RESTControllerConfiguration();
-                RestResult<RevalidatedKeysInformation> restResult = await remote.GetValidatedKeysReport();
-                if (restResult.IsOK())
-                {
-                    revalidationReport = restResult.Data;
-                }
-                else
-                {
-                    LogManager.LogRemote($"{LanguageManager[LanguageResources.Error_Message]}: {restResult.StatusCode}.");
-                }
-                progressActions.CloseViewProgress(ViewProgressTaskIDs.RevalidateKeyReport);
-            }
-            catch (OperationCanceledException)
-            {
-
-            }
-            finally
-            {
-                semaphore.Release();
-            }
-            return revalidationReport;
+            return await GetRevalidatedKeysInformation();
         }
 
         /// <summary>
@@ -1069,39 +785,7 @@ namespace ElvoTor.Actions
         /// <returns></returns>
         public async Task<bool> ConfirmRevalidatedKeysAsync(string transactionID)
         {
-            bool result = false;
-
-            await semaphore.WaitAsync();
-            try
-            {
-                LogManager.LogRemote(LanguageManager[LanguageResources.RemoteController_ConfirmingReceivedRevalidatedKeyInformation]);
-
-                IProgressViewActions progressActions = ServiceLocator.Current.GetService<IProgressViewActions>();
-                progressActions.ShowProgressView(ViewProgressTaskIDs.ReceiveRevalidatedElectronicKeysFromController, LanguageManager[LanguageResources.RemoteController_ConfirmingReceivedRevalidatedKeyInformation], false, null, null, true);
-
-                Controller controller = ServiceLocator.Current.GetService<IControllersService>().GetControllerBySystem(ProgramContext.Current.System.CurrentSystem.ID);
-                ISystemService systemService = ServiceLocator.Current.GetService<ISystemService>();
-                RESTControllerConfiguration remote = new RESTControllerConfiguration();
-                RestResult<bool> restResult = await remote.ConfirmValidatedKeysAsync(transactionID);
-                if (restResult.IsOK())
-                {
-                    result = restResult.Data;
-                }
-                else
-                {
-                    result = false;
-                    LogManager.LogRemote($"{LanguageManager[LanguageResources.Error_Message]}: {restResult.StatusCode}.");
-                }
-                progressActions.CloseViewProgress(ViewProgressTaskIDs.ReceiveRevalidatedElectronicKeysFromController);
-            }
-            catch (Exception)
-            {
-            }
-            finally
-            {
-                semaphore.Release();
-            }
-            return result;
+            return await ConfirmRevalidatedKeys(transactionID);
         }
 
         /// <summary>
@@ -1147,10 +831,7 @@ namespace ElvoTor.Actions
 
             IProgressViewActions progressActions = ServiceLocator.Current.GetService<IProgressViewActions>();
             LogManager.LogRemote(LanguageResources.RemoteController_ValidatingControllerCertificates);
-            progressActions.ShowProgressView(ViewProgressTaskIDs.CheckCertificates, LanguageManager[LanguageResources.Loading_Message], false, LanguageManager[LanguageResources.RemoteController_ValidatingControllerCertificates], () =>
-            {
-                LogManager.LogRemote(LanguageManager[LanguageResources.RemoteController_CertificatesAreValid]);
-            }, true);
+            progressActions.ShowProgressView(ViewProgressTaskIDs.CheckCertificates, LanguageManager[LanguageResources.Loading_Message], false, LanguageManager[LanguageResources.RemoteController_ValidatingControllerCertificates], () => RenewCertificateIfNeeded(), true);
 
             MessageManager.Send<ElvoTor.Messages.Remote.ResumeConnectionStatusTimerRequestMessage>(new ElvoTor.Messages.Remote.ResumeConnectionStatusTimerRequestMessage());
 
