@@ -58,7 +58,7 @@ namespace ElvoTor.Actions
                LanguageManager[LanguageSupport.ID.Please_wait_while_the_cylinder_authorizations_are_copied],
                () =>
                {
-                  ProgramContext.Current.Lockchart.CopyCylinderAuthorizations(cylinder, selectedCylinder.Cylinder, selectedCylinder.AuthFile);
+                  CopyCylinderAuthorizations(cylinder, selectedCylinder.Cylinder);
                }, true);
          }
          catch (TargetInvocationException ex)
