@@ -174,11 +174,11 @@ namespace ElvoTor.Actions
 
                             // The last argument tells UpdateJob whether a job for this key already
                             // existed (false) or is a new one (true).
-                            UpdateJob(electronicKey, parameter, false);
+                            addReadAuditTraceJob(electronicKey, parameter, false);
                         }
                         else
                         {
-                            UpdateJob(electronicKey, parameter, true);
+                            addReadAuditTraceJob(electronicKey, parameter, true);
                         }
                         
 
@@ -187,15 +187,15 @@ namespace ElvoTor.Actions
                         // edited, gets the plain pending status.
                         if (ElvoTor.Context.ProgramContext.Current.Lockchart.KeyBeingEdited == null)
                         {
-                            UpdateElectronicKeyJobStatus(electronicKey, JobElementStatus.DynamicKeyPending);
+                            setElectronicKeyJobStatus(electronicKey, JobElementStatus.DynamicKeyPending);
                         }
                         else if (ElvoTor.Context.ProgramContext.Current.Lockchart.KeyBeingEdited.ID == electronicKey.ID)
                         {
-                            UpdateElectronicKeyJobStatus(electronicKey, JobElementStatus.CurrentDynamicKeyPending);
+                            setElectronicKeyJobStatus(electronicKey, JobElementStatus.CurrentDynamicKeyPending);
                         }
                         else
                         {
-                            UpdateElectronicKeyJobStatus(electronicKey, JobElementStatus.DynamicKeyPending);
+                            setElectronicKeyJobStatus(electronicKey, JobElementStatus.DynamicKeyPending);
                         }
                         
                         ObservableCollection<ElvoTor.DataModel.Job> jobsToSend = ElvoTor.Utils.DependencyInjection.ServiceLocator.Current.GetService<ElvoTor.Services.Interfaces.IDynamicKeyJobsService>().GetKeyJobsNotInControllerByKey(electronicKey, true);

@@ -13,8 +13,6 @@ using ElvoTor.DataModel.SubModel.AuditTrails;
 using ElvoTor.DataModel.SubModel.Schedules;
 using ElvoTor.Messages;
 using ElvoTor.Messages.Lockchart;
-using ElvoTor.Exceptions;
-using ElvoTor.Extensions;
 using ElvoTor.Parameters.AuditTrail;
 using ElvoTor.CLIQApi.Parts.DataModel.Commands;
 using ElvoTor.Services.Interfaces;

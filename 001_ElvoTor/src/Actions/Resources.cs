@@ -1,11 +1,18 @@
 namespace ElvoTor.Actions
 {
     /// <summary>
-    /// Language keys, log texts and the recommendations file name parts used by CylinderActions.6
-    /// and MigrationImportRestoreActions; each key and text is its own name.
+    /// Language keys, log texts and the recommendations file name parts used by CylinderActions.6,
+    /// ElectronicKeyActions.8 and MigrationImportRestoreActions; each key and text is its own name.
     /// </summary>
     public static class Resources
     {
+        public const string IDS_CopyKeyScheduleNotSupported = nameof(IDS_CopyKeyScheduleNotSupported);
+        public const string IDS_CopyKeyStatus005KeyScheduleInfoTransfer = nameof(IDS_CopyKeyStatus005KeyScheduleInfoTransfer);
+        public const string IDS_InconsistentScheduleMode = nameof(IDS_InconsistentScheduleMode);
+        public const string IDS_KeyCommandFailed = nameof(IDS_KeyCommandFailed);
+        public const string IDS_KeyNotAuthenticated = nameof(IDS_KeyNotAuthenticated);
+        public const string IDS_KeyScheduleJobAlreadyExistLonger = nameof(IDS_KeyScheduleJobAlreadyExistLonger);
+        public const string IDS_NotACLIQAuthorizationSoftwareKey = nameof(IDS_NotACLIQAuthorizationSoftwareKey);
         public const string Log_CreateMultipleCylinders = nameof(Log_CreateMultipleCylinders);
         public const string View_MessageDialog_UnhandledDeletedCylinderError = nameof(View_MessageDialog_UnhandledDeletedCylinderError);
         public const string View_MessageDialog_UnhandledFixCylinderExternalIDError = nameof(View_MessageDialog_UnhandledFixCylinderExternalIDError);
