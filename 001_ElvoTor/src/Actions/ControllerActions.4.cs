@@ -85,7 +85,7 @@ namespace ElvoTor.Actions
             // With no earlier audit trail reading the start date falls back to DateTime.MinValue,
             // so all available audits are requested.
             DateTime LatestAuditTrail = audit.GetLatestAuditTrailDatetimeByKey(ParentElectronicKey.IDSystem, idElectronicKey).ToDate ?? DateTime.MinValue;
-            return ProcessControllerAudits(ParentElectronicKey, LatestAuditTrail);
+            return GetElectronicKeyAuditTrail(ParentElectronicKey, LatestAuditTrail);
         }
 
         /// <summary>
