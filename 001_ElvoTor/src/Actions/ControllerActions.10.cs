@@ -110,7 +110,7 @@ namespace ElvoTor.Actions
                     var pendingJobs = jobsService.GetKeyJobsNotInControllerByKey(currentJob.ElectronicKey, false).ToList();
                     pendingJobs.Sort(this.CompareJobByDateFrom);
 
-                    var openSession = HasControllerSendMessage(pendingJobs);
+                    var openSession = ContainsRemotePDJob(pendingJobs);
                     var openedSession = false;
                     int openSessionCount = 0;
                     var sessionDateTime = DateTime.MinValue;
@@ -232,7 +232,7 @@ namespace ElvoTor.Actions
                                 }
 
                                 // The count starts at 1 for the open command. It is passed by ref
-                                // to CreateJobRunningJsonData, which may change it, and the close
+                                // to GenerateJobCommands, which may change it, and the close
                                 // command receives the final value.
                                 openSessionCount++;
                                 openedSession = true;
@@ -244,7 +244,7 @@ namespace ElvoTor.Actions
                         List<byte[]> jobData = null;
                         if (sendJob && isAnAuthorization)
                         {
-                            jobData = CreateJobRunningJsonData(pendingJobs[j], sessionDateTime, sealingKey, ref openSessionCount);
+                            jobData = GenerateJobCommands(pendingJobs[j], sessionDateTime, sealingKey, ref openSessionCount);
                         }
 
                         if (jobData != null)
@@ -263,7 +263,7 @@ namespace ElvoTor.Actions
                         {
                             if (localScheduleJobs.Count > 0)
                             {
-                                jobData = CreateJobRunningJsonData(localScheduleJobs[localScheduleJobs.Count - 1], sessionDateTime, sealingKey, ref openSessionCount);
+                                jobData = GenerateJobCommands(localScheduleJobs[localScheduleJobs.Count - 1], sessionDateTime, sealingKey, ref openSessionCount);
                                 if (jobData != null)
                                 {
                                     for (int jsonJobCount = jobData.Count, jj = 0; jj < jsonJobCount; jj++)
@@ -278,7 +278,7 @@ namespace ElvoTor.Actions
                         {
                             if (localValidityJobs.Count > 0)
                             {
-                                jobData = CreateJobRunningJsonData(localValidityJobs[localValidityJobs.Count - 1], sessionDateTime, sealingKey, ref openSessionCount);
+                                jobData = GenerateJobCommands(localValidityJobs[localValidityJobs.Count - 1], sessionDateTime, sealingKey, ref openSessionCount);
                                 if (jobData != null)
                                 {
                                     for (int jsonJobCount = jobData.Count, jj = 0; jj < jsonJobCount; jj++)
@@ -296,7 +296,7 @@ namespace ElvoTor.Actions
                                 // This flag is set whenever the key has an audit trail job, even
                                 // if encoding it returns no data.
                                 hasAuditTrails = true;
-                                jobData = CreateJobRunningJsonData(localAuditTrailJobs[localAuditTrailJobs.Count - 1], sessionDateTime, sealingKey, ref openSessionCount);
+                                jobData = GenerateJobCommands(localAuditTrailJobs[localAuditTrailJobs.Count - 1], sessionDateTime, sealingKey, ref openSessionCount);
                                 if (jobData != null)
                                 {
                                     for (int jsonJobCount = jobData.Count, jj = 0; jj < jsonJobCount; jj++)
@@ -332,7 +332,7 @@ namespace ElvoTor.Actions
                             // The representative job carries the whole sequence of open session,
                             // commands and close session, along with the sealing key used to
                             // encode it.
-                            realJob.RemoteCommandData = CombineRemoteCommandGroups(openSessionData, remoteCommandsData, closeSessionData);
+                            realJob.RemoteCommandData = BuildCommandPayload(openSessionData, remoteCommandsData, closeSessionData);
                             realJob.JobKey = sealingKey.GetData();
                             realJob.HasAuditTrails = hasAuditTrails;
                         }
@@ -393,7 +393,7 @@ namespace ElvoTor.Actions
 
                 LogManager.LogRemote(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(1415629));
                 // A single request sends the representative jobs of all keys.
-                var result = await controllersService.SendJobsToController(configurationService.GetConfigurationAACode(), ProgramContext.Current.System.CurrentSystem.SystemNumber, sendAllowedJobs);
+                var result = await controllersService.SendJobsToController(ServiceLocator.Current.GetService<IConfigurationService>().GetConfigurationAACode(), ProgramContext.Current.System.CurrentSystem.SystemNumber, sendAllowedJobs);
                 LogManager.LogRemote(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(1415682) + result.StatusCode.ToString());
 
                 // Statuses are saved only after the controller accepts the request. When it does

@@ -279,7 +279,7 @@ namespace ElvoTor.Actions
         /// </summary>
         private async void CheckController()
         {
-            var result = await LockControllerAsync((byte)configurationService.GetConfigurationAACode().Value, ProgramContext.Current.System.CurrentSystem.SystemNumber);
+            var result = await LockControllerAsync((byte)ServiceLocator.Current.GetService<IConfigurationService>().GetConfigurationAACode().Value, ProgramContext.Current.System.CurrentSystem.SystemNumber);
         }
 
         #endregion
