@@ -60,7 +60,7 @@ namespace ElvoTor.DataModel
         /// constructed. A later change of UI language does not update it, and Compare treats it as
         /// an ordinary string.
         /// </summary>
-        private string _IDExternal = ServiceLocator.Current.GetService<ILanguageManager>()["ss_not_available"];
+        private string _IDExternal = ServiceLocator.Current.GetService<ILanguageManager>()?["ss_not_available"] ?? "";
         public string IDExternal
         {
             get => _IDExternal;
@@ -196,7 +196,7 @@ namespace ElvoTor.DataModel
         /// Validate("LengthA") therefore passes that text to ValidateLength on a record whose
         /// length was never set.
         /// </summary>
-        private string _LengthA = ServiceLocator.Current.GetService<ILanguageManager>()["ss_not_available"];
+        private string _LengthA = ServiceLocator.Current.GetService<ILanguageManager>()?["ss_not_available"] ?? "";
         public string LengthA
         {
             get => _LengthA;
@@ -212,7 +212,7 @@ namespace ElvoTor.DataModel
             }
         }
 
-        private string _LengthB = ServiceLocator.Current.GetService<ILanguageManager>()["ss_not_available"];
+        private string _LengthB = ServiceLocator.Current.GetService<ILanguageManager>()?["ss_not_available"] ?? "";
         public string LengthB
         {
             get => _LengthB;

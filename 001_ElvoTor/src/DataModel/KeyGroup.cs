@@ -25,7 +25,7 @@ namespace ElvoTor.DataModel
         /// <summary>
         /// Each new group starts with the translated default text, not an empty string.
         /// </summary>
-        private string mIDExternal = ServiceLocator.Current.GetService<ILanguageManager>()["Key_IDExterne"];
+        private string mIDExternal = ServiceLocator.Current.GetService<ILanguageManager>()?["Key_IDExterne"] ?? "";
         private string mName = "";
         private string mNotes = "";
 		private CLIQAPIFCode mCLIQFCode = CLIQAPIFCode.None;
