@@ -1,7 +1,7 @@
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.Context;
 using ElvoTor.DataModel;
-using ElvoTor.DataModel.Lists;
+using KeyList = ElvoTor.DataModel.Lists.KeyList;
 using ElvoTor.DataModel.SubModel.Accesses;
 using ElvoTor.Languages;
 using ElvoTor.Managers.Database.Interfaces;
@@ -175,7 +175,7 @@ namespace ElvoTor.Actions
                     var sideCount = 1;
                     if (cylinderToCopy.Type == CylinderType.EE) sideCount = 2;
                     // Only an EE source is walked twice. Pass 1 uses each cylinder's own side from
-                    // GetAccessSide, and pass 2 forces side B on both cylinders. Any other type
+                    // DetermineLockchartAccessSideByCylinderType, and pass 2 forces side B on both cylinders. Any other type
                     // gets a single pass.
                     for (int j = 1; j <= sideCount; j++) //A-Side and B-Side
                     {
@@ -183,9 +183,9 @@ namespace ElvoTor.Actions
                         var targetSide = LockchartAccessSide.None;
                         if (j == 1)
                         {
-                            cylinderSide = GetAccessSide(cylinderToCopy);
+                            cylinderSide = DetermineLockchartAccessSideByCylinderType(cylinderToCopy);
 
-                            targetSide = GetAccessSide(target);
+                            targetSide = DetermineLockchartAccessSideByCylinderType(target);
                         }
                         else
                         {

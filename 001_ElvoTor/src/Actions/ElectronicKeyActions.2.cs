@@ -196,7 +196,7 @@ namespace ElvoTor.Actions
                 {
                     ParameterManager.AddParameter(new SetupHandInReportParameter(false));
 
-                    bool handedIn = ServiceLocator.Current.GetService<IHandInActions>().HandInElectronicKey(PrepareElectronicKeyForHandIn(electronicKey), false, true);
+                    bool handedIn = ServiceLocator.Current.GetService<IHandInActions>().HandInElectronicKey(CreateHandInForChangeElectronicKey(electronicKey), false, true);
                 }
 
                 // Remote controllers are notified only with a remote license. The lost-key list
@@ -208,7 +208,7 @@ namespace ElvoTor.Actions
 
                     // The current key is added only when the system list already contains an entry
                     // with the same id.
-                    if (electronicKeys.Exists((lostKey => lostKey.IDElectronicKey == electronicKey.IDElectronicKey)))
+                    if (electronicKeys.Exists((lostKey => lostKey.ID == electronicKey.ID)))
                     {
                         electronicKeys.Add(electronicKey);
                     }

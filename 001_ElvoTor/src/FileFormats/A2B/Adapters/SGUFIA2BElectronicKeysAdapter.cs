@@ -63,15 +63,15 @@ namespace ElvoTor.FileFormats.A2B.Adapters
             // afterwards sees this order too.
             AdapterContext.ImportedData.ElectronicKeys.Sort((x, y) => x.KeyPosition.CompareTo(y.KeyPosition));
 
-            ProgressViewActions.SetProgressViewProgressBarData(ViewProgressTasks.ViewProgressTaskIDs.SaveA2B, 0, fromValue, 0);
+            ProgressViewActions.SetProgressViewProgressBarData(UIModel.ViewProgressTasks.ViewProgressTaskIDs.SaveA2B, 0, fromValue, 0);
 
             for (int loop = 0; loop < fromValue; loop++)
             {
                 // Cancellation is checked before any work on a key, so the import stops between
                 // keys.
-                ProgressViewActions.CancelIfNeeded(ViewProgressTasks.ViewProgressTaskIDs.SaveA2B);
+                ProgressViewActions.CancelIfNeeded(UIModel.ViewProgressTasks.ViewProgressTaskIDs.SaveA2B);
                 // The bar reports loop + 1, so it reaches fromValue on the last key.
-                ProgressViewActions.SetProgressViewProgressBarData(ViewProgressTasks.ViewProgressTaskIDs.SaveA2B, 0, fromValue, loop + 1);
+                ProgressViewActions.SetProgressViewProgressBarData(UIModel.ViewProgressTasks.ViewProgressTaskIDs.SaveA2B, 0, fromValue, loop + 1);
 
                 SGUFISectionElectronicKeys_1_21 sguElectronicKey = AdapterContext.ImportedData.ElectronicKeys[loop];
 
@@ -92,7 +92,7 @@ namespace ElvoTor.FileFormats.A2B.Adapters
                         // before an internal ID is taken, so no ID is used up.
                         if (sguElectronicKey.IDElec <= 0)
                         {
-                            SkipElement(FileFormatsImportIssueElementType.ElectronicKey, sguElectronicKey.KeyMark, sguElectronicKey.IDElec.ToString(), FileFormatsImportIssueReason.WrongValue, LanguageResourcesManager.Current.Value("XID_ELECTRONIC_KEY_EXTERNALNUMBER"), sguElectronicKey.IDElec.ToString());
+                            SkipElement(FileFormatsImportIssueElementType.ElectronicKey, sguElectronicKey.KeyMark, sguElectronicKey.IDElec.ToString(), FileFormatsImportIssueReason.WrongValue, LanguageManager["XID_ELECTRONIC_KEY_EXTERNALNUMBER"], sguElectronicKey.IDElec.ToString());
                         }
                         else
                         {
@@ -107,8 +107,8 @@ namespace ElvoTor.FileFormats.A2B.Adapters
                             // logged and thrown, which ends the whole loop.
                             if (AdapterContext.ImportedData.Lookups.IDs.IDKeyLines.TryGetValue(sguElectronicKey.PIDMechPos, out keyLineID) == false)
                             {
-                                LogManager.LogException(new ElectronicKeysImportingInvalidDataException(sguElectronicKey.PIDMechPos.ToString(), LanguageResourcesManager.Current.Value("XID_KEYLINE_ID"), sguElectronicKey.PIDMechPos.ToString()));
-                                throw new ElectronicKeysImportingInvalidDataException(sguElectronicKey.PIDMechPos.ToString(), LanguageResourcesManager.Current.Value("XID_KEYLINE_ID"), sguElectronicKey.PIDMechPos.ToString());
+                                LogManager.LogException(new ElectronicKeysImportingInvalidDataException(sguElectronicKey.PIDMechPos.ToString(), LanguageManager["XID_KEYLINE_ID"], sguElectronicKey.PIDMechPos.ToString()));
+                                throw new ElectronicKeysImportingInvalidDataException(sguElectronicKey.PIDMechPos.ToString(), LanguageManager["XID_KEYLINE_ID"], sguElectronicKey.PIDMechPos.ToString());
                             }
 
                             electronicKey.IDKeyLine = keyLineID;

@@ -13,7 +13,6 @@ using Telerik.Windows.Controls;
 using Telerik.Windows.Controls.GridView;
 using ElvoTor.Types.Lockchart;
 using ElvoTor.Types.Keys;
-using Telerik.Windows.Documents.Fixed.Model;
 using Telerik.Reporting;
 using Telerik.Reporting.Processing;
 using Image = System.Windows.Controls.Image;
@@ -23,7 +22,6 @@ using System.Windows;
 using ElvoTor.CustomControls.Interfaces;
 using System.Collections.ObjectModel;
 using System.Xml.Serialization;
-using Telerik.Windows.Controls.Navigation;
 using System.Linq;
 using ElvoTor.DataModel.Lists.KeyList;
 using ElvoTor.DataModel.Lists.CylinderList;
@@ -156,12 +154,12 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
 
         private void OnPauseLockchartKeyDetectorRequest(PauseLockchartKeyDetectorRequestMessage message)
         {
-            this.c06d4329707052e752ceeb2155eeeb2fa();
+            this.PauseKeyDetection();
         }
 
         private void OnResumeLockchartKeyDetectorRequest(ResumeLockchartKeyDetectorRequestMessage message)
         {
-            this.ca4db02fac430aa23820db7a0527e3d4f();
+            this.ResumeKeyDetection();
         }
 
         private void OnKeyDetectedInKeyList(KeyDetectedInKeyListMessage message)
