@@ -1,5 +1,5 @@
 using ElvoTor.Actions.Interfaces;
-using ElvoTor.BRISANIAApi.Types;
+using ElvoTor.CLIQApi.Types;
 using ElvoTor.Commands;
 using ElvoTor.Context;
 using ElvoTor.DataModel;

@@ -2,7 +2,7 @@ using ElvoTor.DataModel;
 using ElvoTor.Types.Jobs;
 using ElvoTor.Types.Lockchart;
 
-namespace ElvoTor.UIModel.Jobs
+namespace ElvoTor.UIModel.Cylinders
 {
     /// <summary>
     /// A cylinder job in the job list, keyed by cylinder, side and status to find repeats.
