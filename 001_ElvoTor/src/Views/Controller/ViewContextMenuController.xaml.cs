@@ -3,14 +3,14 @@ using ElvoTor.Managers.ViewModels.Interfaces;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.ViewModels.Views.Remote;
 
-namespace ElvoTor.Views.Remote
+namespace ElvoTor.Views.Controller
 {
-    public partial class ViewControllerCard : MoveableWindow
+    public partial class ViewContextMenuController : MoveableWindow
     {
-        public ViewControllerCard()
+        public ViewContextMenuController()
         {
             InitializeComponent();
-            this.DataContext = ServiceLocator.Current.GetService<IViewModelManager>().CreateViewModel<ViewModelControllerCard>();
+            this.DataContext = ServiceLocator.Current.GetService<IViewModelManager>().CreateViewModel<ViewModelContextMenuController>();
         }
 
         public override void Dispose()

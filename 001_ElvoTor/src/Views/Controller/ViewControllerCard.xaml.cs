@@ -3,14 +3,14 @@ using ElvoTor.Managers.ViewModels.Interfaces;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.ViewModels.Views.Remote;
 
-namespace ElvoTor.Views.Remote
+namespace ElvoTor.Views.Controller
 {
-    public partial class ViewContextMenuController : MoveableWindow
+    public partial class ViewControllerCard : MoveableWindow
     {
-        public ViewContextMenuController()
+        public ViewControllerCard()
         {
             InitializeComponent();
-            this.DataContext = ServiceLocator.Current.GetService<IViewModelManager>().CreateViewModel<ViewModelContextMenuController>();
+            this.DataContext = ServiceLocator.Current.GetService<IViewModelManager>().CreateViewModel<ViewModelControllerCard>();
         }
 
         public override void Dispose()
