@@ -11,20 +11,10 @@ namespace Telerik.Reporting
 
     public class ReportItemCollection : Collection<ReportItemBase>
     {
-        private readonly ReportItemBase owner;
-
-        internal ReportItemCollection(ReportItemBase owner) { this.owner = owner; }
-
         public void AddRange(IEnumerable<ReportItemBase> items)
         {
             foreach (ReportItemBase item in items)
                 Add(item);
-        }
-
-        protected override void InsertItem(int index, ReportItemBase item)
-        {
-            item.Parent = owner;
-            base.InsertItem(index, item);
         }
     }
 
@@ -46,22 +36,13 @@ namespace Telerik.Reporting
 
     public abstract class ReportItemBase
     {
-        protected ReportItemBase()
-        {
-            Items = new ReportItemCollection(this);
-        }
-
         public string Name { get; set; }
 
-        public ReportItemCollection Items { get; }
-
-        public ReportItemBase Parent { get; internal set; }
+        public ReportItemCollection Items { get; } = new ReportItemCollection();
 
         public Style Style { get; } = new Style();
 
         public List<Binding> Bindings { get; } = new List<Binding>();
-
-        public bool Visible { get; set; } = true;
     }
 
     public abstract class ReportItem : ReportItemBase
@@ -106,8 +87,6 @@ namespace Telerik.Reporting
         public bool CanGrow { get; set; } = true;
 
         public bool CanShrink { get; set; }
-
-        public string Format { get; set; }
     }
 
     public class HtmlTextBox : TextBox
@@ -156,8 +135,6 @@ namespace Telerik.Reporting
 
     public class ReportHeaderSection : ReportSection { }
 
-    public class ReportFooterSection : ReportSection { }
-
     public class ObjectDataSource
     {
         public ObjectDataSource() { }
@@ -191,8 +168,6 @@ namespace Telerik.Reporting
         public ReportItem ReportItem { get; set; }
 
         public List<Grouping> Groupings { get; } = new List<Grouping>();
-
-        public List<TableGroup> ChildGroups { get; } = new List<TableGroup>();
     }
 
     public class TableBodyColumn

@@ -19,13 +19,8 @@ namespace Telerik.Windows.Controls
 
     public class RadDateTimePicker : DatePicker
     {
-        public static readonly DependencyProperty SelectedValueProperty = DependencyProperty.Register(
-            nameof(SelectedValue), typeof(DateTime?), typeof(RadDateTimePicker),
-            new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, (d, e) => ((DatePicker)d).SelectedDate = (DateTime?)e.NewValue));
-
         public RadDateTimePicker()
         {
-            SelectedDateChanged += (s, e) => SetCurrentValue(SelectedValueProperty, SelectedDate);
             DateValidationError += (s, e) =>
             {
                 var args = new ParseDateTimeEventArgs(e.Text);
@@ -33,12 +28,6 @@ namespace Telerik.Windows.Controls
                 if (args.IsParsingSuccessful)
                     SelectedDate = args.Result;
             };
-        }
-
-        public DateTime? SelectedValue
-        {
-            get { return (DateTime?)GetValue(SelectedValueProperty); }
-            set { SetValue(SelectedValueProperty, value); }
         }
 
         public event EventHandler<ParseDateTimeEventArgs> ParseDateTimeValue;

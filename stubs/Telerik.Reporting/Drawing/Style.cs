@@ -48,8 +48,6 @@ namespace Telerik.Reporting.Drawing
 
     public class BorderWidth : Sides<Unit> { }
 
-    public class BorderColor : Sides<Color> { }
-
     public class Padding : Sides<Unit> { }
 
     public class Style
@@ -64,15 +62,9 @@ namespace Telerik.Reporting.Drawing
 
         public BorderWidth BorderWidth { get; } = new BorderWidth();
 
-        public BorderColor BorderColor { get; } = new BorderColor();
-
         public Padding Padding { get; } = new Padding();
 
         public Color BackgroundColor { get; set; }
-
-        public Color Color { get; set; }
-
-        public bool Visible { get; set; } = true;
     }
 
     public interface ISelector

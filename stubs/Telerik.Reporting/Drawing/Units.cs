@@ -1,6 +1,4 @@
 // Stand-in for Telerik Reporting's measures: only the members this project calls.
-using System;
-using System.Globalization;
 
 namespace Telerik.Reporting.Drawing
 {
@@ -21,37 +19,21 @@ namespace Telerik.Reporting.Drawing
             Type = type;
         }
 
-        public static readonly Unit Zero = new Unit(0, UnitType.Pixel);
-
         public double Value { get; }
 
         public UnitType Type { get; }
 
         public static Unit Cm(double value) => new Unit(value, UnitType.Cm);
 
-        public static Unit Mm(double value) => new Unit(value, UnitType.Mm);
-
-        public static Unit Inch(double value) => new Unit(value, UnitType.Inch);
-
         public static Unit Point(double value) => new Unit(value, UnitType.Point);
 
         public static Unit Pixel(double value) => new Unit(value, UnitType.Pixel);
 
-        public Unit To(UnitType type) => new Unit(Value * PointsPerUnit[(int)Type] / PointsPerUnit[(int)type], type);
+        private Unit To(UnitType type) => new Unit(Value * PointsPerUnit[(int)Type] / PointsPerUnit[(int)type], type);
 
         public static Unit operator +(Unit a, Unit b) => new Unit(a.Value + b.To(a.Type).Value, a.Type);
 
         public static Unit operator -(Unit a, Unit b) => new Unit(a.Value - b.To(a.Type).Value, a.Type);
-
-        public static Unit operator *(Unit a, double b) => new Unit(a.Value * b, a.Type);
-
-        public static Unit operator /(Unit a, double b) => new Unit(a.Value / b, a.Type);
-
-        public static bool operator <(Unit a, Unit b) => a.Value < b.To(a.Type).Value;
-
-        public static bool operator >(Unit a, Unit b) => a.Value > b.To(a.Type).Value;
-
-        public override string ToString() => Value.ToString(CultureInfo.InvariantCulture) + Type.ToString().ToLowerInvariant();
     }
 
     public struct PointU

@@ -1,33 +1,15 @@
 // Stand-in for the Telerik PDF viewer and its find commands: only the members this project
-// calls. No PDF is drawn: the viewer keeps its source, scale and page number, and finds nothing.
+// calls. No PDF is drawn: the viewer keeps its scale and page number, and finds nothing.
 using System;
-using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Telerik.Windows.Documents.Fixed;
 using Telerik.Windows.Documents.Fixed.Search;
 
 namespace Telerik.Windows.Controls
 {
     public class FixedDocumentViewerBase : Control
     {
-        public static readonly DependencyProperty DocumentSourceProperty =
-            DependencyProperty.Register(nameof(DocumentSource), typeof(PdfDocumentSource), typeof(FixedDocumentViewerBase));
-
-        public static readonly DependencyProperty ScaleFactorProperty =
-            DependencyProperty.Register(nameof(ScaleFactor), typeof(double), typeof(FixedDocumentViewerBase), new PropertyMetadata(1.0));
-
-        public PdfDocumentSource DocumentSource
-        {
-            get { return (PdfDocumentSource)GetValue(DocumentSourceProperty); }
-            set { SetValue(DocumentSourceProperty, value); }
-        }
-
-        public double ScaleFactor
-        {
-            get { return (double)GetValue(ScaleFactorProperty); }
-            set { SetValue(ScaleFactorProperty, value); }
-        }
+        public double ScaleFactor { get; set; } = 1;
 
         public int PagesCount => 0;
 

@@ -16,29 +16,26 @@ namespace Telerik.Windows.Controls
         public GridViewLength(double value) : this(value, GridViewLengthUnitType.Pixel) { }
 
         public GridViewLength(double value, GridViewLengthUnitType unitType)
-            : this(value, unitType, value, value) { }
+            : this(value, unitType, value) { }
 
-        internal GridViewLength(double value, GridViewLengthUnitType unitType, double desiredValue, double displayValue)
+        private GridViewLength(double value, GridViewLengthUnitType unitType, double displayValue)
         {
             Value = value;
             UnitType = unitType;
-            DesiredValue = desiredValue;
             DisplayValue = displayValue;
         }
 
         public static implicit operator GridViewLength(double value) => new GridViewLength(value);
 
-        public double Value { get; }
+        private double Value { get; }
 
-        public GridViewLengthUnitType UnitType { get; }
-
-        public double DesiredValue { get; }
+        private GridViewLengthUnitType UnitType { get; }
 
         public double DisplayValue { get; }
 
         internal static GridViewLength FromDataGridLength(DataGridLength length)
         {
-            return new GridViewLength(length.Value, (GridViewLengthUnitType)(int)length.UnitType, length.DesiredValue, length.DisplayValue);
+            return new GridViewLength(length.Value, (GridViewLengthUnitType)(int)length.UnitType, length.DisplayValue);
         }
 
         internal DataGridLength ToDataGridLength()
@@ -56,15 +53,7 @@ namespace Telerik.Windows.Controls
     /// </summary>
     public class GridViewColumn : DataGridTemplateColumn
     {
-        public string UniqueName { get; set; }
-
         public object Tag { get; set; }
-
-        public bool IsVisible
-        {
-            get { return Visibility == Visibility.Visible; }
-            set { Visibility = value ? Visibility.Visible : Visibility.Collapsed; }
-        }
 
         public SortingState SortingState
         {
@@ -162,23 +151,11 @@ namespace Telerik.Windows.Controls
 
         protected override FrameworkElement GenerateEditingElement(DataGridCell cell, object dataItem)
         {
-            if (CellEditTemplate != null || CellEditTemplateSelector != null || DataMemberBinding == null)
+            if (CellEditingTemplate != null || CellEditingTemplateSelector != null || DataMemberBinding == null)
                 return base.GenerateEditingElement(cell, dataItem);
             var text = new TextBox { Style = EditorStyle };
             text.SetBinding(TextBox.TextProperty, DataMemberBinding);
             return text;
-        }
-
-        public DataTemplate CellEditTemplate
-        {
-            get { return CellEditingTemplate; }
-            set { CellEditingTemplate = value; }
-        }
-
-        public DataTemplateSelector CellEditTemplateSelector
-        {
-            get { return CellEditingTemplateSelector; }
-            set { CellEditingTemplateSelector = value; }
         }
     }
 
@@ -195,8 +172,6 @@ namespace Telerik.Windows.Controls
         private readonly GridView.GridViewDataControl owner;
 
         internal GridViewColumnCollection(GridView.GridViewDataControl owner) { this.owner = owner; }
-
-        public GridViewColumn this[string uniqueName] => this.FirstOrDefault(c => c.UniqueName == uniqueName);
 
         protected override void InsertItem(int index, GridViewColumn item)
         {

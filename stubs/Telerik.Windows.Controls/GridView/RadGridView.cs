@@ -21,15 +21,6 @@ namespace Telerik.Windows.Controls
 
     public class SelectionChangeEventArgs : EventArgs
     {
-        public SelectionChangeEventArgs(IList<object> addedItems, IList<object> removedItems)
-        {
-            AddedItems = addedItems;
-            RemovedItems = removedItems;
-        }
-
-        public IList<object> AddedItems { get; }
-
-        public IList<object> RemovedItems { get; }
     }
 
     public class GridViewSortingEventArgs : CancelEventArgs
@@ -158,10 +149,6 @@ namespace Telerik.Windows.Controls.GridView
 
         public GridViewRowItem ParentRow => this.ParentOfType<GridViewRowItem>();
 
-        public object Value => Column is GridViewBoundColumnBase bound && bound.DataMemberBinding?.Path != null
-            ? DataContext?.GetType().GetProperty(bound.DataMemberBinding.Path.Path)?.GetValue(DataContext, null)
-            : null;
-
         public bool CommitEdit()
         {
             return this.ParentOfType<DataGrid>()?.CommitEdit(DataGridEditingUnit.Cell, true) ?? true;
@@ -223,7 +210,7 @@ namespace Telerik.Windows.Controls.GridView
             Columns = new GridViewColumnCollection(this);
             Items = new Telerik.Windows.Data.DataItemCollection(base.Items);
             CornerPanel = new Border();
-            base.SelectionChanged += (s, e) => SelectionChanged?.Invoke(this, new SelectionChangeEventArgs(e.AddedItems.Cast<object>().ToList(), e.RemovedItems.Cast<object>().ToList()));
+            base.SelectionChanged += (s, e) => SelectionChanged?.Invoke(this, new SelectionChangeEventArgs());
             base.BeginningEdit += (s, e) =>
             {
                 var args = new GridViewBeginningEditRoutedEventArgs((e.Column?.GetCellContent(e.Row) as FrameworkElement)?.Parent as GridViewCell);

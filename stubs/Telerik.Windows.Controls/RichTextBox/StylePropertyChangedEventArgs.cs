@@ -5,8 +5,5 @@ namespace Telerik.Windows.Documents.RichTextBoxCommands
 {
     public class StylePropertyChangedEventArgs<T> : EventArgs
     {
-        public StylePropertyChangedEventArgs(T newValue) { NewValue = newValue; }
-
-        public T NewValue { get; }
     }
 }

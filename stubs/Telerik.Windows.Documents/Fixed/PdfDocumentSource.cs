@@ -1,5 +1,5 @@
 // Stand-in for the Telerik fixed (PDF) document types: only the members this project calls. No
-// PDF is parsed: the source keeps the bytes it was given.
+// PDF is read.
 using System.IO;
 using Telerik.Windows.Documents.Fixed.FormatProviders;
 
@@ -9,13 +9,7 @@ namespace Telerik.Windows.Documents.Fixed
     {
         public PdfDocumentSource(Stream stream, FormatProviderSettings settings)
         {
-            Stream = stream;
-            Settings = settings;
         }
-
-        public Stream Stream { get; }
-
-        public FormatProviderSettings Settings { get; }
     }
 }
 
@@ -25,9 +19,9 @@ namespace Telerik.Windows.Documents.Fixed.FormatProviders
 
     public class FormatProviderSettings
     {
-        public FormatProviderSettings(ReadingMode readingMode) { ReadingMode = readingMode; }
-
-        public ReadingMode ReadingMode { get; }
+        public FormatProviderSettings(ReadingMode readingMode)
+        {
+        }
     }
 }
 

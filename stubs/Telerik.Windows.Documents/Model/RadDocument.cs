@@ -13,15 +13,6 @@ namespace Telerik.Windows.Documents.Model
         }
 
         public SectionCollection Sections { get; }
-
-        /// <summary>
-        /// The document's text, one line per paragraph.
-        /// </summary>
-        public string GetPlainText()
-        {
-            var range = new System.Windows.Documents.TextRange(ContentStart, ContentEnd);
-            return range.Text;
-        }
     }
 
     /// <summary>
