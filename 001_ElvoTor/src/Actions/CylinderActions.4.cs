@@ -2,12 +2,10 @@ using ElvoTor.Actions.Interfaces;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.Context;
 using ElvoTor.DataModel;
-using ElvoTor.DataModel.Lists;
+using KeyList = ElvoTor.DataModel.Lists.KeyList;
 using ElvoTor.DataModel.SubModel.Accesses;
 using ElvoTor.DataModel.SubModel.AuditTrails;
 using ElvoTor.DataModel.SubModel.Person;
-using ElvoTor.Extensions;
-using ElvoTor.Managers.Configuration;
 using ElvoTor.Managers.License.Interfaces;
 using ElvoTor.Managers.MessageDialogs.Types;
 using ElvoTor.Messages.Lockchart;
@@ -170,14 +168,14 @@ public partial class CylinderActions : Base.ActionsBase, Interfaces.ICylinderAct
             // action ends only if the key may access neither side.
             if (lockchartAccessSide == LockchartAccessSide.Both)
             {
-                if (!CurrentCKeyHasAccessToLockchartAccessesSide(ProgramContext.Current.Authentication.AuthenticatedCKey, cylinder, LockchartAccessSide.A, true))
+                if (!CheckCKeyAccess(ProgramContext.Current.Authentication.AuthenticatedCKey, cylinder, LockchartAccessSide.A, true))
                 {
-                    if (!CurrentCKeyHasAccessToLockchartAccessesSide(ProgramContext.Current.Authentication.AuthenticatedCKey, cylinder, LockchartAccessSide.B, false)) { return; }
+                    if (!CheckCKeyAccess(ProgramContext.Current.Authentication.AuthenticatedCKey, cylinder, LockchartAccessSide.B, false)) { return; }
                 }
             }
             else
             {
-                if (!CurrentCKeyHasAccessToLockchartAccessesSide(ProgramContext.Current.Authentication.AuthenticatedCKey, cylinder, lockchartAccessSide, false)) { return; }
+                if (!CheckCKeyAccess(ProgramContext.Current.Authentication.AuthenticatedCKey, cylinder, lockchartAccessSide, false)) { return; }
             }
 
             // Side A values are the default. They are replaced only when side B alone was chosen,
@@ -230,7 +228,7 @@ public partial class CylinderActions : Base.ActionsBase, Interfaces.ICylinderAct
             }
 
             // Unlike the double-sided path, this check shows a message before ending.
-            if (!CurrentCKeyHasAccessToLockchartAccessesSide(ProgramContext.Current.Authentication.AuthenticatedCKey, cylinder, lockchartAccessSide, true))
+            if (!CheckCKeyAccess(ProgramContext.Current.Authentication.AuthenticatedCKey, cylinder, lockchartAccessSide, true))
             {
                 MessageDialogManager.ShowInformation(LanguageManager[38332]);
                 return;
@@ -281,7 +279,7 @@ public partial class CylinderActions : Base.ActionsBase, Interfaces.ICylinderAct
             using (var ts = DatabaseManager.GenerateTransactionScope())
             {
                 var parameter = ParameterManager.GetParameter<AuditTrailOptionsParameter>();
-                var filter = GetJobExtraDataAuditTrailFilter(parameter);
+                var filter = GetAuditTrailDataFilter(parameter);
 
                 // An existing job for the same side is deleted before a new one is created. A
                 // repeat request replaces the old filter instead of adding a second job.
@@ -320,7 +318,7 @@ public partial class CylinderActions : Base.ActionsBase, Interfaces.ICylinderAct
             // writes happen inside it.
             var existingJob = service.GetCylinderJob(cylinder.IDSystem, cylinder.ID, JobType.AuditTrail, JobReason.ReadAuditTrail, 0, lockchartAccessSide);
             var parameter = ParameterManager.GetParameter<AuditTrailOptionsParameter>();
-            var filter = GetJobExtraDataAuditTrailFilter(parameter);
+            var filter = GetAuditTrailDataFilter(parameter);
 
             using (var ts = DatabaseManager.GenerateTransactionScope())
             {
@@ -442,7 +440,7 @@ public partial class CylinderActions : Base.ActionsBase, Interfaces.ICylinderAct
 
                 // Only keys that cannot open the lock are left out. Every other result, including
                 // Yes, is listed.
-                if (canOpen != CanKeyOpenCylinderType.NO)
+                if (canOpen != CanKeyOpenCylinderType.No)
                 {
                     var item = new KeyPersonAccessItem();
                     item.IDKey = ekey.ID;
@@ -487,7 +485,7 @@ public partial class CylinderActions : Base.ActionsBase, Interfaces.ICylinderAct
                     case CanKeyOpenCylinderType.BSide: keySide = CylinderSide.BSide; break;
                 }
 
-                if (canOpen != CanKeyOpenCylinderType.NO)
+                if (canOpen != CanKeyOpenCylinderType.No)
                 {
                     var item = new KeyPersonAccessItem();
                     item.IDKey = mkey.ID;

@@ -19,9 +19,9 @@ using ElvoTor.Managers.Logs.LogBusinessMessages.Keys;
 using ElvoTor.Managers.Logs.Types;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Types.Accesses;
+using ElvoTor.Types.Lockchart;
 using ElvoTor.Utils.Lockchart;
 using ElvoTor.Utils.Cylinders;
-using EventLog = ElvoTor.Utils.Events.EventLog;
 using ElvoTor.UIModel;
 using ElvoTor.UIModel.ViewProgressTasks;
 using ElvoTor.Utils.Validations;
@@ -559,7 +559,7 @@ namespace ElvoTor.Actions
 
                                         electronicKeyTargetAccesses.SetAccessA(cylinder.AccessesIndex, newAccess);
 
-                                        LogChanges(electronicKeyTarget, cylinder,
+                                        AddDynamicKeyChangeEvent(electronicKeyTarget, cylinder,
                                             LockchartAccessSide.Both,
                                             sourceAccessSideA, targetAccessSideA, newAccess);
                                     }
@@ -594,7 +594,7 @@ namespace ElvoTor.Actions
                                             {
                                                 electronicKeyTargetAccesses.SetAccessA(cylinder.AccessesIndex, newAccess);
 
-                                                LogChanges(electronicKeyTarget, cylinder,
+                                                AddDynamicKeyChangeEvent(electronicKeyTarget, cylinder,
                                                     LockchartAccessSide.A,
                                                     sourceAccessSideA, targetAccessSideA, newAccess);
                                             }
@@ -613,7 +613,7 @@ namespace ElvoTor.Actions
                                             {
                                                 electronicKeyTargetAccesses.SetAccessB(cylinder.AccessesIndex, newAccess);
 
-                                                LogChanges(electronicKeyTarget, cylinder,
+                                                AddDynamicKeyChangeEvent(electronicKeyTarget, cylinder,
                                                     LockchartAccessSide.B,
                                                     sourceAccessSideA, targetAccessSideA, newAccess);
                                             }
