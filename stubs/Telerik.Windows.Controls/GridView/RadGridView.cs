@@ -207,6 +207,10 @@ namespace Telerik.Windows.Controls.GridView
     {
         public GridViewDataControl()
         {
+            // Rows are neither added nor removed by the grid itself: items change through the
+            // program's own commands.
+            CanUserAddRows = false;
+            CanUserDeleteRows = false;
             Columns = new GridViewColumnCollection(this);
             Items = new Telerik.Windows.Data.DataItemCollection(base.Items);
             CornerPanel = new Border();
