@@ -225,53 +225,12 @@ namespace ElvoTor.Actions
         /// </summary>
         private async void SendHearBeat()
         {
-            var result = await LockControllerAsync();
+            var result = await LockControllerAsync((byte)ServiceLocator.Current.GetService<IConfigurationService>().GetConfigurationAACode().Value, ProgramContext.Current.System.CurrentSystem.SystemNumber);
         }
 
         #endregion
 
         #region Validate Keys
-
-        /// <summary>
-        /// Revalidates each key in turn, awaiting one before the next. Whether it succeeds or
-        /// fails, the key's job is taken out of the dynamic job list, except when a success needs
-        /// no search-key update.
-        /// </summary>
-        private async void ValidateKeys(List<RevalidableElectronicKey> revalidableKeys)
-        {
-            if (revalidableKeys.Count > 0)
-            {
-                foreach (var keyHeader in revalidableKeys)
-                {
-                    var result = await ValidateKeysAsync(keyHeader);
-
-                    if (result.IsSuccessful)
-                    {
-                        if (result.UpdateSearchKeyInformation)
-                        {
-                            // The key history job is only marked done once the search-key job has
-                            // been marked done.
-                            var setJobResult = ServiceLocator.Current.GetService<IBusinessActions>().SetJobResult(result.UpdateSearchKeyInformationJob, true, string.Empty);
-
-                            if (setJobResult)
-                            {
-                                setJobResult = ServiceLocator.Current.GetService<IBusinessActions>().SetJobResult(result.UpdateKeyHistoryJob, true, string.Empty);
-                            }
-
-
-                            ServiceLocator.Current.GetService<IDynamicKeyJobsService>().RemoveJobFromList(keyHeader.Job);
-                        }
-                    }
-                    else
-                    {
-                        // On failure, the key's own job is marked failed with a fixed message.
-                        var setJobResult = ServiceLocator.Current.GetService<IBusinessActions>().SetJobResult(keyHeader.Job.ID, false, "Failed To Revalidate");
-
-                        ServiceLocator.Current.GetService<IDynamicKeyJobsService>().RemoveJobFromList(keyHeader.Job);
-                    }
-                }
-            }
-        }
 
         /// <summary>
         /// Contacts the controller with the configuration AA code as a byte and the current system
@@ -280,15 +239,6 @@ namespace ElvoTor.Actions
         private async void CheckController()
         {
             var result = await LockControllerAsync((byte)ServiceLocator.Current.GetService<IConfigurationService>().GetConfigurationAACode().Value, ProgramContext.Current.System.CurrentSystem.SystemNumber);
-        }
-
-        #endregion
-
-        #region Jobs
-
-        private async void SendPendingJobsToController()
-        {
-            var result = await SendPendingJobsToControllerAsync();
         }
 
         #endregion
