@@ -2,6 +2,7 @@ using ElvoTor.Actions.Base;
 using ElvoTor.Context;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.Lists.KeyList;
+using ElvoTor.DataModel.SubModel.Accesses;
 using ElvoTor.Managers.MessageDialogs.Types;
 using ElvoTor.Messages.KeyLines;
 using ElvoTor.Parameters.Cylinders;
@@ -16,6 +17,7 @@ using ElvoTor.Views.Cylinders;
 using ElvoTor.Views.KeyBrokenLost;
 using CsvHelper;
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Globalization;
 using System.IO;
@@ -137,6 +139,17 @@ namespace ElvoTor.Actions
             {
                 LogManager.LogException(e);
                 MessageDialogManager.ShowException(e);
+            }
+        }
+
+        /// <summary>
+        /// Puts the old access types back at the indexes they were changed at, in memory only.
+        /// </summary>
+        private void RestorePreviousAccesses(Accesses accesses, List<int> accessIndexes, List<AccessTypes> oldAccessTypes)
+        {
+            for (int i = 0; i < accessIndexes.Count; i++)
+            {
+                accesses.SetAccess(accessIndexes[i], oldAccessTypes[i]);
             }
         }
     }
