@@ -20,6 +20,7 @@ using ElvoTor.Managers.MessageDialogs.Interfaces;
 using ElvoTor.Managers.Parameters.Interfaces;
 using ElvoTor.Types;
 using ElvoTor.Types.UserRights;
+using ElvoTor.Types.Views;
 using ElvoTor.Types.HandOutIn;
 using ElvoTor.UIModel.AuditTrail;
 using ElvoTor.UIModel.Events;

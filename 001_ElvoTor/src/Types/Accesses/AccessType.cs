@@ -61,6 +61,11 @@ namespace ElvoTor.Types.Accesses
 		Minus_LOT,
 		Minus_LOTMinus,
 		Plus_LOT,
-		Plus_LOTMinus
+		Plus_LOTMinus,
+
+		/// <summary>
+		/// A lockchart report cell drawn blank.
+		/// </summary>
+		DUMMY = 255
 	}
 }

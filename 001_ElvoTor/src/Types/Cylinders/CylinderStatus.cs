@@ -14,5 +14,6 @@ public enum CylinderStatus
     /// </summary>
     Installed = 3,
     Broken =    4,
-    Lost =      5
+    Lost =      5,
+    Archived =  6
 }

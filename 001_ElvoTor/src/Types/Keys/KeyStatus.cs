@@ -11,5 +11,6 @@ namespace ElvoTor.Types.Keys
         Broken = 3,
         Lost = 4,
         Planned = 5,
+        Archived = 6,
     }
 }
