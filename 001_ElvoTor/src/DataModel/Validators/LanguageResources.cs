@@ -5,6 +5,7 @@ namespace ElvoTor.DataModel.Validators
     /// </summary>
     public static class LanguageResources
     {
+        public const string NV = "NV";
         public const string FROM_TO_VALUE_MUST_BE_SMALLER = "FROM_TO_VALUE_MUST_BE_SMALLER";
         public const string INCORRECT_VALIDITY_DATE = "INCORRECT_VALIDITY_DATE";
         public const string KEY_ADVANCED_SCHEDULE_SLOT_ALREADY_USED = "KEY_ADVANCED_SCHEDULE_SLOT_ALREADY_USED";

@@ -35,12 +35,14 @@ namespace ElvoTor.Types.Accesses
 
 		/// <summary>
 		/// Explicit values set the blocks apart: 0 to 21 for plain and paired codes, 50 to 59 for
-		/// LOT, 100 to 103 for C-key and 201 to 205 for PPlus.
+		/// LOT, 60 to 63 for set-time and obsolete-group codes, 100 to 104 for C-key
+		/// and 201 to 205 for PPlus.
 		/// </summary>
 		MasterCKeyON = 100,
 		SubMasterCKeyON,
 		NormalCKeyON,
 		CKeyOFF,
+		CKeyPlus,
 
 		PPlus = 201,
 		ON_PPlus,
@@ -49,7 +51,7 @@ namespace ElvoTor.Types.Accesses
 		Minus_PPlus,
 
 		/// <summary>
-		/// LOT is declared last but numbered from 50; inserting anything before it would not shift
+		/// LOT is declared after PPlus but numbered from 50; inserting anything before it would not shift
 		/// the LOT values.
 		/// </summary>
 		LOT = 50,
@@ -62,6 +64,15 @@ namespace ElvoTor.Types.Accesses
 		Minus_LOTMinus,
 		Plus_LOT,
 		Plus_LOTMinus,
+
+		SetTimeON = 60,
+		SetTimeOFF,
+		SetTimeONOFF,
+
+		/// <summary>
+		/// Set on a key line's cylinder group entry while only some cylinders of the group have access.
+		/// </summary>
+		Obsolete,
 
 		/// <summary>
 		/// A lockchart report cell drawn blank.

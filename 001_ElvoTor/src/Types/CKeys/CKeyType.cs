@@ -11,6 +11,7 @@ namespace ElvoTor.Types.CKeys
         Replacement,
         SubMaster,
         Normal,
-        OldMaster
+        OldMaster,
+        MasterLocalFunction
     }
 }

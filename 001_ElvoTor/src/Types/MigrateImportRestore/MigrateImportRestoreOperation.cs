@@ -11,6 +11,7 @@ namespace ElvoTor.Types.MigrateImportRestore
         Restore = 3,
         RestoreFull = 4,
         Update = 5,
-        Cancel = 6
+        Cancel = 6,
+        NewSystem = 7
     }
 }

@@ -8,6 +8,7 @@ namespace ElvoTor.Types.User
         None        = 0,
         Supervisor  = 1,
         Approver    = 2,
-        User        = 3
+        User        = 3,
+        Administrator = 4
     }
 }
