@@ -54,6 +54,16 @@ namespace ElvoTor.DataModel.Lists.CylinderList
         }
 
         /// <summary>
+        /// Takes the given cylinder as the underlying one and tells the row that every value
+        /// changed.
+        /// </summary>
+        public void UpdateValues(Cylinder cylinder)
+        {
+            underlyingCylinder = cylinder;
+            Changed(string.Empty);
+        }
+
+        /// <summary>
         /// Property that gets or sets name of the cylinder. Setter also updates 
         /// value in the underlying cylinder.
         /// </summary>
