@@ -24,7 +24,7 @@ namespace ElvoTor.Services
 			// A failed call keeps only the status code. Data stays unset, so callers must check
 			// the status before using the list.
 			if (!caller.IsResultOK(getResult))
-				return new RestResult<List<WallPDCertificateRenewalInformation>>(getResult.StatusCode);
+				return new RestResult<List<WallPDCertificateRenewalInformation>>(getResult.StatusCode, default);
 
 		 
 			return new RestResult<List<WallPDCertificateRenewalInformation>>(getResult.StatusCode, getResult.Data);
@@ -51,7 +51,7 @@ namespace ElvoTor.Services
 
 			var caResult = await caller.GetAsync<GetWallPDCertificatesResult>(uriMethodSubRoute);
 			if (!caller.IsResultOK(caResult))
-				return new RestResult<GetWallPDCertificatesResult>(caResult.StatusCode);
+				return new RestResult<GetWallPDCertificatesResult>(caResult.StatusCode, default);
 
 
 			return new RestResult<GetWallPDCertificatesResult>(caResult.StatusCode, caResult.Data);
@@ -68,7 +68,7 @@ namespace ElvoTor.Services
 			var wpdStatusesResult = await caller.GetAsync<WallPDStatus[]>(uriMethodSubRoute);
 
 			if (!caller.IsResultOK(wpdStatusesResult))
-				return new RestResult<List<WallPDStatus>>(wpdStatusesResult.StatusCode);
+				return new RestResult<List<WallPDStatus>>(wpdStatusesResult.StatusCode, default);
 
 			// The response is read as an array and copied into a list. If a successful response
 			// carries no body, Data is null and this constructor throws ArgumentNullException.

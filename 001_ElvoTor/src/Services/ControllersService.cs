@@ -144,8 +144,7 @@ namespace ElvoTor.Services
         /// <returns>Awaitable task returning a Boolean value indicating if the jobs have been cleared</returns>
         public async Task<RestResult<bool>> ClearExecutedJobsFromController(string transactionID)
         {
-            RestResult<bool> result = new RestResult<bool>();
-            result.OperationCompleted = false;
+            RestResult<bool> result = new RestResult<bool>(default, default);
 
             // The local result only supplies a default; it is always replaced by the transceiver's
             // result.
@@ -160,7 +159,7 @@ namespace ElvoTor.Services
         /// <returns>Awaitable task returning a collection with the jobs statuses</returns>
         public async Task<RestResult<List<ControllerJobStatusInformation>>> GetJobStatusesFromController()
         {
-            RestResult<List<ControllerJobStatusInformation>> result = new RestResult<List<ControllerJobStatusInformation>>();
+            RestResult<List<ControllerJobStatusInformation>> result = new RestResult<List<ControllerJobStatusInformation>>(default, default);
 
             result = await GetControllerJobsStatus();
 
@@ -175,8 +174,7 @@ namespace ElvoTor.Services
         /// <returns>Information on the remotely updated keys</returns>
         public async Task<RestResult<List<KeyRemoteUpdatedInformation>>> GetRemoteUpdatedKeys(AACode aaCode, String mks)
         {
-            RestResult<List<KeyRemoteUpdatedInformation>> result = new RestResult<List<KeyRemoteUpdatedInformation>>();
-            result.OperationCompleted = false;
+            RestResult<List<KeyRemoteUpdatedInformation>> result = new RestResult<List<KeyRemoteUpdatedInformation>>(default, default);
 
             result = await RequestGetKeyUpdatedLocalcoyCloud(aaCode, mks);
 
@@ -191,8 +189,7 @@ namespace ElvoTor.Services
         /// <returns>Awaitable task returning a Boolean value indicating if the operation has been carried out</returns>
         public async Task<RestResult<bool>> SetElectronicKeysForRevalidationAsync(List<RevalidableElectronicKey> revalidableKeys)
         {
-            RestResult<bool> result = new RestResult<bool>();
-            result.OperationCompleted = false;
+            RestResult<bool> result = new RestResult<bool>(default, default);
 
             result = await RevalidateRemoteElectronicKeysAsync(revalidableKeys);
 
@@ -216,8 +213,7 @@ namespace ElvoTor.Services
             CLIQAPIFCode fCode, int cliqGroup, int cliqUID,
             bool revalidable, DateTime endRevalidation, string wallPDTransactionID, string revalidationCommand)
         {
-            RestResult<bool> result = new RestResult<bool>();
-            result.OperationCompleted = false;
+            RestResult<bool> result = new RestResult<bool>(default, default);
 
             result = await SetElectronicKey(revalidable, endRevalidation, aaCode, mks, fCode, cliqGroup, cliqUID,
                 wallPDTransactionID, revalidationCommand);
@@ -231,8 +227,7 @@ namespace ElvoTor.Services
         /// <returns>Awaitable task returning the Revalidated Keys Report List of Objects of managed controllers</returns>
         public async Task<RestResult<RevalidatedKeysControllerInformation>> GetRevalidatedKeysReportAsync()
         {
-            RestResult<RevalidatedKeysControllerInformation> result = new RestResult<RevalidatedKeysControllerInformation>();
-            result.OperationCompleted = false;
+            RestResult<RevalidatedKeysControllerInformation> result = new RestResult<RevalidatedKeysControllerInformation>(default, default);
 
             result = await GetRevalidatedKeysController();
 
@@ -245,8 +240,7 @@ namespace ElvoTor.Services
         /// <returns>Awaitable task returning a Boolean value indicating if the confirmation has been carried out</returns>
         public async Task<RestResult<bool>> ConfirmRevalidatedKeysAsync(string transactionID)
         {
-            RestResult<bool> result = new RestResult<bool>();
-            result.OperationCompleted = false;
+            RestResult<bool> result = new RestResult<bool>(default, default);
 
             result = await ConfirmRevalidatedKeysController(transactionID);
 
@@ -259,8 +253,7 @@ namespace ElvoTor.Services
         /// <returns>Awaitable task returning a Boolean value indicating if the jobs have been correctly deleted</returns>
         public async Task<RestResult<bool>> DeleteRevalidationJobs()
         {
-            RestResult<bool> result = new RestResult<bool>();
-            result.OperationCompleted = false;
+            RestResult<bool> result = new RestResult<bool>(default, default);
 
             result = await DeleteRevalidatedKeysController();
 
@@ -275,8 +268,7 @@ namespace ElvoTor.Services
         /// <returns>Awaitable task returning a Boolean value indicating if the KRL has been correctly sent</returns>
         public async Task<RestResult<bool>> SendLostKeysAsync(byte[] krlHeader, byte[] krlBody, List<KRLKey> keys)
         {
-            RestResult<bool> result = new RestResult<bool>();
-            result.OperationCompleted = false;
+            RestResult<bool> result = new RestResult<bool>(default, default);
 
             result = await SendKRLData(krlHeader, krlBody, keys);
 

@@ -63,10 +63,10 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
 
                     var dbc = dc.CreateCommand(StoredProcedureNames.Columns.CreateUserColumns);
 
-                    dbc.AddParameter("@ID_System", Types.DatabaseParameterFieldType.Integer, idSystem);
-                    dbc.AddParameter("@ID_User", Types.DatabaseParameterFieldType.Integer, userID);
-                    dbc.AddParameter("@Collection", Types.DatabaseParameterFieldType.Integer, (int)pickedFields.Collection);
-                    dbc.AddParameter("@ColumnsData", Types.DatabaseParameterFieldType.ByteArray, byteArray);
+                    dbc.AddParameter("@ID_System", Managers.Database.Types.DatabaseParameterFieldType.Integer, idSystem);
+                    dbc.AddParameter("@ID_User", Managers.Database.Types.DatabaseParameterFieldType.Integer, userID);
+                    dbc.AddParameter("@Collection", Managers.Database.Types.DatabaseParameterFieldType.Integer, (int)pickedFields.Collection);
+                    dbc.AddParameter("@ColumnsData", Managers.Database.Types.DatabaseParameterFieldType.ByteArray, byteArray);
 
                     if (dbc.Execute() != 1)
                     {
@@ -102,10 +102,10 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
 
                     var dbc = dc.CreateCommand(StoredProcedureNames.Columns.CreateUserColumns);
 
-                    dbc.AddParameter("@ID_System", Types.DatabaseParameterFieldType.Integer, idSystem);
-                    dbc.AddParameter("@ID_User", Types.DatabaseParameterFieldType.Integer, userID);
-                    dbc.AddParameter("@Collection", Types.DatabaseParameterFieldType.Integer, idList);
-                    dbc.AddParameter("@ColumnsData", Types.DatabaseParameterFieldType.ByteArray, columnsData);
+                    dbc.AddParameter("@ID_System", Managers.Database.Types.DatabaseParameterFieldType.Integer, idSystem);
+                    dbc.AddParameter("@ID_User", Managers.Database.Types.DatabaseParameterFieldType.Integer, userID);
+                    dbc.AddParameter("@Collection", Managers.Database.Types.DatabaseParameterFieldType.Integer, idList);
+                    dbc.AddParameter("@ColumnsData", Managers.Database.Types.DatabaseParameterFieldType.ByteArray, columnsData);
 
                     if (dbc.Execute() != 1)
                     {
@@ -138,8 +138,8 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                 {
                     var dbc = dc.CreateCommand(StoredProcedureNames.Columns.DeleteColumnsByUser);
 
-                    dbc.AddParameter("@ID_System", Types.DatabaseParameterFieldType.Integer, idSystem);
-                    dbc.AddParameter("@ID_User", Types.DatabaseParameterFieldType.Integer, userID);
+                    dbc.AddParameter("@ID_System", Managers.Database.Types.DatabaseParameterFieldType.Integer, idSystem);
+                    dbc.AddParameter("@ID_User", Managers.Database.Types.DatabaseParameterFieldType.Integer, userID);
 
                     var r = dbc.Execute();
 
@@ -169,9 +169,9 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                     {
                         var dbc = dc.CreateCommand(StoredProcedureNames.Columns.GetColumnsByUser);
 
-                        dbc.AddParameter("@ID_System", Types.DatabaseParameterFieldType.Integer, idSystem);
-                        dbc.AddParameter("@ID_User", Types.DatabaseParameterFieldType.Integer, userID);
-                        dbc.AddParameter("@Collection", Types.DatabaseParameterFieldType.Integer, (int)section);
+                        dbc.AddParameter("@ID_System", Managers.Database.Types.DatabaseParameterFieldType.Integer, idSystem);
+                        dbc.AddParameter("@ID_User", Managers.Database.Types.DatabaseParameterFieldType.Integer, userID);
+                        dbc.AddParameter("@Collection", Managers.Database.Types.DatabaseParameterFieldType.Integer, (int)section);
                         var r = dbc.ExecuteQuery();
                         // No stored layout for this user, system and list, or a failed query,
                         // clears the flag, so defaults are built, saved and returned; a stored row
@@ -264,10 +264,10 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
 
                     var dbc = dc.CreateCommand(StoredProcedureNames.Columns.UpdateUserColumns);
 
-                    dbc.AddParameter("@ID_System", Types.DatabaseParameterFieldType.Integer, idSystem);
-                    dbc.AddParameter("@ID_User", Types.DatabaseParameterFieldType.Integer, userID);
-                    dbc.AddParameter("@Collection", Types.DatabaseParameterFieldType.Integer, (int)pickedFields.Collection);
-                    dbc.AddParameter("@ColumnsData", Types.DatabaseParameterFieldType.ByteArray, byteArray);
+                    dbc.AddParameter("@ID_System", Managers.Database.Types.DatabaseParameterFieldType.Integer, idSystem);
+                    dbc.AddParameter("@ID_User", Managers.Database.Types.DatabaseParameterFieldType.Integer, userID);
+                    dbc.AddParameter("@Collection", Managers.Database.Types.DatabaseParameterFieldType.Integer, (int)pickedFields.Collection);
+                    dbc.AddParameter("@ColumnsData", Managers.Database.Types.DatabaseParameterFieldType.ByteArray, byteArray);
 
                     if (dbc.Execute() != 1)
                     {
@@ -292,7 +292,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                 {
                     var dbc = dc.CreateCommand(StoredProcedureNames.Columns.DeleteColumnsBySystem);
 
-                    dbc.AddParameter("@ID_System", Types.DatabaseParameterFieldType.Integer, idSystem);
+                    dbc.AddParameter("@ID_System", Managers.Database.Types.DatabaseParameterFieldType.Integer, idSystem);
 
                     var r = dbc.Execute();
 
