@@ -413,6 +413,26 @@ namespace ElvoTor.Services
         }
 
         /// <summary>
+        /// The first Pending job of the dynamic key in cache order, or null when it has none.
+        /// </summary>
+        public Job GetDynamicKeyPendingJob(int idSystem, int idDynamicKey)
+        {
+            LoadJobsIfNecessary(idSystem);
+
+            int count = Entities.Count;
+
+            for (int i = 0; i < count; i++)
+            {
+                if (Entities[i].IDElement == idDynamicKey && Entities[i].Status == JobStatus.Pending)
+                {
+                    return Entities[i];
+                }
+            }
+
+            return null;
+        }
+
+        /// <summary>
         /// Loads once per Reset. After that, a different idSystem is ignored and the cached jobs
         /// are returned.
         /// </summary>

@@ -1,12 +1,15 @@
 namespace ElvoTor.RemoteController.DataModel
 {
     /// <summary>
-    /// One page of the certificates of a wall PD; SeqNo is where the next page starts.
+    /// The certificates of a wall PD as the controller sends them: CA certificate, private key and
+    /// certificate, each as Base64 text.
     /// </summary>
     public class GetWallPDCertificatesResult
     {
-        public int SeqNo { get; set; }
+        public string CAContent { get; set; }
 
-        public string[] Certificates { get; set; }
+        public string PrivateContent { get; set; }
+
+        public string CertContent { get; set; }
     }
 }

@@ -44,7 +44,7 @@ namespace ElvoTor.Services.Interfaces
 
         bool AreThereJobsInControllerForDynamicKeys(int idSystem);
 
-        Job GetDynamicKeyJob(int idSystem, int idDynamicKey, JobType type, JobReason reason, int idAuxElement, LockchartAccessSide cylinderSide);
+        Job GetDynamicKeyJob(int idSystem, int idDynamicKey, JobType type, JobReason reason, int idAuxElement = 0, LockchartAccessSide cylinderSide = LockchartAccessSide.None);
 
         void DeleteJob(Job job);
 
@@ -61,5 +61,7 @@ namespace ElvoTor.Services.Interfaces
         /// Unlike GetDynamicKeyJob, this looks the job up by its ID.
         /// </summary>
         Job GetDynamicKeyJobByID(int idSystem, int idJob);
+
+        Job GetDynamicKeyPendingJob(int idSystem, int idDynamicKey);
     }
 }
