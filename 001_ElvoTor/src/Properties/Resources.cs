@@ -53,5 +53,7 @@ namespace ElvoTor.Properties
         public const string Version = "Version";
         public const string STR_UNKNOWN_KEY_JOB_REASON = "STR_UNKNOWN_KEY_JOB_REASON";
         public const string STR_UNKNOWN_CYL_JOB_REASON = "STR_UNKNOWN_CYL_JOB_REASON";
+        public const string SGUFI_FILE_SIGNATURE = "SGUFI_FILE_SIGNATURE";
+        public const string NewWindowsForTaskKeyIDExternal = "NewWindowsForTaskKeyIDExternal";
     }
 }

@@ -128,8 +128,8 @@ namespace ElvoTor.FileFormats.A2B.Adapters
                     // An ID of zero or less can only come from the MaxIDCKey counter starting at
                     // or below zero, or from integer overflow; it stops the whole import instead
                     // of skipping the key.
-                    LogManager.LogException(new CKeysImportingInvalidDataException(CKey.ID.ToString(), LanguageManager.CKeys[10], CKey.ID.ToString()));
-                    throw new CKeysImportingInvalidDataException(CKey.ID.ToString(), LanguageManager.CKeys[10], CKey.ID.ToString());
+                    LogManager.LogException(new CKeysImportingInvalidDataException(CKey.ID.ToString(), LanguageManager[LanguageTexts.CKeys10], CKey.ID.ToString()));
+                    throw new CKeysImportingInvalidDataException(CKey.ID.ToString(), LanguageManager[LanguageTexts.CKeys10], CKey.ID.ToString());
                 }
                     // Fills the data module using specific converters.
                     CKey.Name = GetString(item.CKeyName, DataModelSizes.CKeys.Name);
@@ -141,7 +141,7 @@ namespace ElvoTor.FileFormats.A2B.Adapters
                 {
                     // SuperCylinder keys are never imported; each one is recorded as skipped.
                     SkipElement(FileFormatsImportIssueElementType.CKey, CKey.Marking,
-                        CKey.ID.ToString(), FileFormatsImportIssueReason.WrongValue, LanguageManager.General[50], LanguageManager.CKeys[19]);
+                        CKey.ID.ToString(), FileFormatsImportIssueReason.WrongValue, LanguageManager[LanguageTexts.General50], LanguageManager[LanguageTexts.CKeys19]);
                     continue;
                 }
 
@@ -168,7 +168,7 @@ namespace ElvoTor.FileFormats.A2B.Adapters
                     // Only the Unknown and Functional programming modes are accepted; any other mode
                     // skips the key.
                     SkipElement(FileFormatsImportIssueElementType.CKey, CKey.Marking,
-                       CKey.ID.ToString(), FileFormatsImportIssueReason.WrongValue, LanguageManager.CKeys[39], CKey.ProgrammedMode.ToString());
+                       CKey.ID.ToString(), FileFormatsImportIssueReason.WrongValue, LanguageManager[LanguageTexts.CKeys39], CKey.ProgrammedMode.ToString());
                     continue;
                 }
 
@@ -182,8 +182,8 @@ namespace ElvoTor.FileFormats.A2B.Adapters
                         // while other key types are only recorded as issues.
                         if (CKey.CLIQGroup != CLIQ.CLIQObjects.MasterCKeyGroup.Value)
                         {
-                            LogManager.LogException(new CKeysImportingInvalidDataException(CKey.ID.ToString(), LanguageManager.CKeys[40], CKey.CLIQGroup.ToString()));
-                            throw new CKeysImportingInvalidDataException(CKey.ID.ToString(), LanguageManager.CKeys[40], CKey.CLIQGroup.ToString());
+                            LogManager.LogException(new CKeysImportingInvalidDataException(CKey.ID.ToString(), LanguageManager[LanguageTexts.CKeys40], CKey.CLIQGroup.ToString()));
+                            throw new CKeysImportingInvalidDataException(CKey.ID.ToString(), LanguageManager[LanguageTexts.CKeys40], CKey.CLIQGroup.ToString());
                         }
                         break;
                     case CKeyType.SubMaster:
@@ -191,13 +191,13 @@ namespace ElvoTor.FileFormats.A2B.Adapters
                         // group is recorded as skipped, but there is no continue here, so the key
                         // is still created.
                         if (CKey.CLIQGroup != 0 && CKey.CLIQGroup != CLIQ.CLIQObjects.MasterCKeyGroup.Value) SkipElement(FileFormatsImportIssueElementType.CKey, CKey.Marking,
-                            CKey.ID.ToString(), FileFormatsImportIssueReason.WrongValue, LanguageManager.CKeys[40], CKey.CLIQGroup.ToString());
+                            CKey.ID.ToString(), FileFormatsImportIssueReason.WrongValue, LanguageManager[LanguageTexts.CKeys40], CKey.CLIQGroup.ToString());
                         break;
                     default:
                         // Negative groups are recorded as issues, but the key is still imported,
                         // because the switch falls through to the rest of the loop.
                         if (CKey.CLIQGroup < 0) SkipElement(FileFormatsImportIssueElementType.CKey, CKey.Marking,
-                            CKey.ID.ToString(), FileFormatsImportIssueReason.WrongValue, LanguageManager.CKeys[40], CKey.CLIQGroup.ToString());
+                            CKey.ID.ToString(), FileFormatsImportIssueReason.WrongValue, LanguageManager[LanguageTexts.CKeys40], CKey.CLIQGroup.ToString());
                         break;
                 }
                 
@@ -210,13 +210,13 @@ namespace ElvoTor.FileFormats.A2B.Adapters
                         // other types a bad UID is only recorded and the key is still saved.
                         if (CKey.CLIQUID <= 0)
                         {
-                            LogManager.LogException(new CKeysImportingInvalidDataException(CKey.ID.ToString(), LanguageManager.CKeys[41], CKey.CLIQUID.ToString()));
-                            throw new CKeysImportingInvalidDataException(CKey.ID.ToString(), LanguageManager.CKeys[41], CKey.CLIQUID.ToString());
+                            LogManager.LogException(new CKeysImportingInvalidDataException(CKey.ID.ToString(), LanguageManager[LanguageTexts.CKeys41], CKey.CLIQUID.ToString()));
+                            throw new CKeysImportingInvalidDataException(CKey.ID.ToString(), LanguageManager[LanguageTexts.CKeys41], CKey.CLIQUID.ToString());
                         }
                         break;
                     default:
                         if (CKey.CLIQUID <= 0) SkipElement(FileFormatsImportIssueElementType.CKey, CKey.Marking,
-                             CKey.ID.ToString(), FileFormatsImportIssueReason.WrongValue, LanguageManager.CKeys[41], CKey.CLIQUID.ToString());
+                             CKey.ID.ToString(), FileFormatsImportIssueReason.WrongValue, LanguageManager[LanguageTexts.CKeys41], CKey.CLIQUID.ToString());
                         break;
                 }
                 if (CKey.Status == CKeyStatus.Planned)
@@ -283,7 +283,7 @@ namespace ElvoTor.FileFormats.A2B.Adapters
                         // key. The ID counter has already advanced, so there is a gap in the
                         // numbering.
                         SkipElement(FileFormatsImportIssueElementType.CKey, CKey.Marking,
-                            CKey.ID.ToString(), FileFormatsImportIssueReason.CannotFindElectronicProduct, LanguageManager.Systems[10], eHW.ToString());
+                            CKey.ID.ToString(), FileFormatsImportIssueReason.CannotFindElectronicProduct, LanguageManager[LanguageTexts.Systems10], eHW.ToString());
                         // The key is not saved, so it is not added to DictionaryOldIDCKeys and
                         // does not count as imported.
                         continue;

@@ -545,7 +545,7 @@ namespace ElvoTor.FileFormats.A2B.Adapters
             // For PRIDARIX the mode is Advanced as soon as any extended schedule row belongs to
             // this key. For other companies it is Advanced when the key's product has a schedule
             // buffer size above zero.
-            if (AdapterContext.AACompany == CLIQAPIAACompany.PRIDARIX)
+            if (AdapterContext.AACompany == CLIQAPIAACompany.None)
             {
                 int idElectronicKey = key.PID;
                 int extendedSchedulesCount = AdapterContext.ImportedData.ExtendedSchedules.Count;
@@ -599,7 +599,7 @@ namespace ElvoTor.FileFormats.A2B.Adapters
             // PRIDARIX keys get up to two slots per day, Sunday first: one from the key's own day
             // fields and one from its extended schedule row. Both slots start and end on the same
             // day.
-            if (AdapterContext.AACompany == CLIQAPIAACompany.PRIDARIX)
+            if (AdapterContext.AACompany == CLIQAPIAACompany.None)
             {
                 // Only the first extended row for the key is used. When there is none, each day
                 // has at most the key's own slot.

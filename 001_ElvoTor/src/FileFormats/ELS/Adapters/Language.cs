@@ -1,11 +1,14 @@
 namespace ElvoTor.FileFormats.ELS.Adapters
 {
     /// <summary>
-    /// Language keys used by SGUFIELSCKeysAdapter, SGUFIELSEncryptedFirmwaresAdapter; each key is its own name.
+    /// Language keys used by SGUFIELSCKeysAdapter, SGUFIELSEncryptedFirmwaresAdapter, SGUFIELSKeyGroupsAdapter; each key is its own name.
     /// </summary>
     public static class Language
     {
         public const string Import = nameof(Import);
+        public const string Keys_Groups_ImportIssues_InvalidKeyGroupId = nameof(Keys_Groups_ImportIssues_InvalidKeyGroupId);
+        public const string Keys_Groups_ImportIssues_InvalidKeyLine = nameof(Keys_Groups_ImportIssues_InvalidKeyLine);
+        public const string Keys_Groups_Import_Messages_InvalidKeyGroupFCode = nameof(Keys_Groups_Import_Messages_InvalidKeyGroupFCode);
         public const string Programming = nameof(Programming);
         public const string Type = nameof(Type);
         public const string UIDIsInvalidForThatType = nameof(UIDIsInvalidForThatType);

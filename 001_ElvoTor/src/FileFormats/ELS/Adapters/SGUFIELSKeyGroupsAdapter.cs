@@ -63,8 +63,8 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                 // in this loop stays created.
                 if (group.PID <= 0)
                 {
-                    LogManager.LogException(new KeyGroupsImportingInvalidDataException(group.PID.ToString(), Resources.ElvoTor.Language.LanguageResourceIdentifiers.Keys_Groups_ImportIssues_InvalidKeyGroupId, group.PID.ToString()));
-                    throw new KeyGroupsImportingInvalidDataException(group.PID.ToString(), Resources.ElvoTor.Language.LanguageResourceIdentifiers.Keys_Groups_ImportIssues_InvalidKeyGroupId, group.PID.ToString());
+                    LogManager.LogException(new KeyGroupsImportingInvalidDataException(group.PID.ToString(), Language.Keys_Groups_ImportIssues_InvalidKeyGroupId, group.PID.ToString()));
+                    throw new KeyGroupsImportingInvalidDataException(group.PID.ToString(), Language.Keys_Groups_ImportIssues_InvalidKeyGroupId, group.PID.ToString());
                 }
                 keyGroup.ID = group.PID;
                 keyGroup.IDExternal = group.PID.ToString();
@@ -72,8 +72,8 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                 //Se obtiene el id de línea
                 if (!AdapterContext.ImportedData.Lookups.IDs.IDKeyLines.TryGetValue(group.PIDMechPos, out int idKeyLine))
                 {
-                    LogManager.LogException(new KeyGroupsImportingInvalidDataException(group.PIDMechPos.ToString(), Resources.ElvoTor.Language.LanguageResourceIdentifiers.Keys_Groups_ImportIssues_InvalidKeyLine, group.PIDMechPos.ToString()));
-                    throw new KeyGroupsImportingInvalidDataException(group.PIDMechPos.ToString(), Resources.ElvoTor.Language.LanguageResourceIdentifiers.Keys_Groups_ImportIssues_InvalidKeyLine, group.PIDMechPos.ToString());
+                    LogManager.LogException(new KeyGroupsImportingInvalidDataException(group.PIDMechPos.ToString(), Language.Keys_Groups_ImportIssues_InvalidKeyLine, group.PIDMechPos.ToString()));
+                    throw new KeyGroupsImportingInvalidDataException(group.PIDMechPos.ToString(), Language.Keys_Groups_ImportIssues_InvalidKeyLine, group.PIDMechPos.ToString());
                 }
                 keyGroup.IDKeyLine = idKeyLine;
 
@@ -96,7 +96,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                 if ((keyGroup.CLIQFCode != CLIQAPIFCode.NormalKey) && (keyGroup.CLIQFCode != CLIQAPIFCode.DynamicKey))
                 {
                     //El deviceType es incorrecto
-                    SkipElement(FileFormatsImportIssueElementType.KeyGroup, keyGroup.Name, keyGroup.ID.ToString(), FileFormatsImportIssueReason.WrongValue, LanguageManager[Resources.ElvoTor.Language.LanguageResourceIdentifiers.Keys_Groups_Import_Messages_InvalidKeyGroupFCode], keyGroup.CLIQFCode.ToString());
+                    SkipElement(FileFormatsImportIssueElementType.KeyGroup, keyGroup.Name, keyGroup.ID.ToString(), FileFormatsImportIssueReason.WrongValue, LanguageManager[Language.Keys_Groups_Import_Messages_InvalidKeyGroupFCode], keyGroup.CLIQFCode.ToString());
                     // A skipped group is not created, not logged as imported and not counted in
                     // ImportedCount.
                     continue;
@@ -186,8 +186,8 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                     // this check.
                     if (group.PID <= 0)
                     {
-                        LogManager.LogException(new KeyGroupsImportingInvalidDataException(group.PID.ToString(), Resources.ElvoTor.Language.LanguageResourceIdentifiers.Keys_Groups_ImportIssues_InvalidKeyGroupId, group.PID.ToString()));
-                        throw new KeyGroupsImportingInvalidDataException(group.PID.ToString(), Resources.ElvoTor.Language.LanguageResourceIdentifiers.Keys_Groups_ImportIssues_InvalidKeyGroupId, group.PID.ToString());
+                        LogManager.LogException(new KeyGroupsImportingInvalidDataException(group.PID.ToString(), Language.Keys_Groups_ImportIssues_InvalidKeyGroupId, group.PID.ToString()));
+                        throw new KeyGroupsImportingInvalidDataException(group.PID.ToString(), Language.Keys_Groups_ImportIssues_InvalidKeyGroupId, group.PID.ToString());
                     }
                     keyGroup.ID = group.PID;
                 }
@@ -199,8 +199,8 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                 //Se obtiene el id de línea
                 if (!AdapterContext.ImportedData.Lookups.IDs.IDKeyLines.TryGetValue(group.PIDMechPos, out int idKeyLine))
                 {
-                    LogManager.LogException(new KeyGroupsImportingInvalidDataException(group.PIDMechPos.ToString(), Resources.ElvoTor.Language.LanguageResourceIdentifiers.Keys_Groups_ImportIssues_InvalidKeyLine, group.PIDMechPos.ToString()));
-                    throw new KeyGroupsImportingInvalidDataException(group.PIDMechPos.ToString(), Resources.ElvoTor.Language.LanguageResourceIdentifiers.Keys_Groups_ImportIssues_InvalidKeyLine, group.PIDMechPos.ToString());
+                    LogManager.LogException(new KeyGroupsImportingInvalidDataException(group.PIDMechPos.ToString(), Language.Keys_Groups_ImportIssues_InvalidKeyLine, group.PIDMechPos.ToString()));
+                    throw new KeyGroupsImportingInvalidDataException(group.PIDMechPos.ToString(), Language.Keys_Groups_ImportIssues_InvalidKeyLine, group.PIDMechPos.ToString());
                 }
                 keyGroup.IDKeyLine = idKeyLine;
 
@@ -244,7 +244,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                     if ((keyGroup.CLIQFCode != CLIQAPIFCode.NormalKey) && (keyGroup.CLIQFCode != CLIQAPIFCode.DynamicKey))
                     {
                         //El deviceType es incorrecto
-                        SkipElement(FileFormatsImportIssueElementType.KeyGroup, keyGroup.Name, keyGroup.ID.ToString(), FileFormatsImportIssueReason.WrongValue, LanguageManager[Resources.ElvoTor.Language.LanguageResourceIdentifiers.Keys_Groups_Import_Messages_InvalidKeyGroupFCode], keyGroup.CLIQFCode.ToString());
+                        SkipElement(FileFormatsImportIssueElementType.KeyGroup, keyGroup.Name, keyGroup.ID.ToString(), FileFormatsImportIssueReason.WrongValue, LanguageManager[Language.Keys_Groups_Import_Messages_InvalidKeyGroupFCode], keyGroup.CLIQFCode.ToString());
                         // A wrong device type skips only this group and the import goes on. The
                         // key line lookup has already run, and its failure would have aborted the
                         // whole import.

@@ -61,8 +61,8 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                 // as they are.
                 if (importMechanicalKey.PID <= 0)
                 {
-                    LogManager.LogException(new MechanicalKeysImportingInvalidDataException(importMechanicalKey.PID.ToString(), Resources.Dictionary.DictionaryTranslation.GetResourceTranslation(2067, "Mechanical key") + " " + Resources.Dictionary.DictionaryTranslation.GetResourceTranslation(2040, "ELS PID") + " >= 1", importMechanicalKey.PID.ToString()));
-                    throw new MechanicalKeysImportingInvalidDataException(importMechanicalKey.PID.ToString(), Resources.Dictionary.DictionaryTranslation.GetResourceTranslation(2067, "Mechanical key") + " " + Resources.Dictionary.DictionaryTranslation.GetResourceTranslation(2040, "ELS PID") + " >= 1", importMechanicalKey.PID.ToString());
+                    LogManager.LogException(new MechanicalKeysImportingInvalidDataException(importMechanicalKey.PID.ToString(), LanguageManager[2067] + " " + LanguageManager[2040] + " >= 1", importMechanicalKey.PID.ToString()));
+                    throw new MechanicalKeysImportingInvalidDataException(importMechanicalKey.PID.ToString(), LanguageManager[2067] + " " + LanguageManager[2040] + " >= 1", importMechanicalKey.PID.ToString());
                 }
 
                 // Post-increment hands out the old maximum and advances the shared counter in one
@@ -77,8 +77,8 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                 // creating a key with no key line.
                 if (!AdapterContext.ImportedData.Lookups.IDs.IDKeyLines.TryGetValue(importMechanicalKey.PIDMechPos, out idKeyLine))
                 {
-                    LogManager.LogException(new MechanicalKeysImportingInvalidDataException(importMechanicalKey.PIDMechPos.ToString(), Resources.Dictionary.DictionaryTranslation.GetResourceTranslation(2067, "Mechanical key") + " " + Resources.Dictionary.DictionaryTranslation.GetResourceTranslation(2060, "key line") + " **need translation** (PIDMechPos)", importMechanicalKey.PIDMechPos.ToString()));
-                    throw new MechanicalKeysImportingInvalidDataException(importMechanicalKey.PIDMechPos.ToString(), Resources.Dictionary.DictionaryTranslation.GetResourceTranslation(2067, "Mechanical key") + " " + Resources.Dictionary.DictionaryTranslation.GetResourceTranslation(2060, "key line") + " **need translation** (PIDMechPos)", importMechanicalKey.PIDMechPos.ToString());
+                    LogManager.LogException(new MechanicalKeysImportingInvalidDataException(importMechanicalKey.PIDMechPos.ToString(), LanguageManager[2067] + " " + LanguageManager[2060] + " **need translation** (PIDMechPos)", importMechanicalKey.PIDMechPos.ToString()));
+                    throw new MechanicalKeysImportingInvalidDataException(importMechanicalKey.PIDMechPos.ToString(), LanguageManager[2067] + " " + LanguageManager[2060] + " **need translation** (PIDMechPos)", importMechanicalKey.PIDMechPos.ToString());
                 }
                 else
                 {
@@ -106,7 +106,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                 eventActions.GenerateMechanicalKeyImportCreationEvent(mechanicalKey, DateTime.Now, AdapterContext.MasterCKey);
 
                 ILogManager logManager = (ILogManager)ServiceLocator.Current.GetService<ILogManager>();
-                logManager.LogBusiness(new LogBusinessSGUFIImportMechanicalElementMessage(logManager.GetCurrentUserInformation(), AdapterContext.ImportedData.System.SystemNr, Resources.Dictionary.DictionaryTranslation.GetResourceTranslation(2067, "Mechanical key"), LogBusinessEntityType.MechanicalKey, new LogBusinessMechanicalEntityIDInformation(AdapterContext.MKS, mechanicalKey.Name, mechanicalKey.Marking), LogBusinessAction.Import));
+                logManager.LogBusiness(new LogBusinessSGUFIImportMechanicalElementMessage(logManager.GetCurrentUserInformation(), AdapterContext.ImportedData.System.SystemNr, LanguageManager[2067], LogBusinessEntityType.MechanicalKey, new LogBusinessMechanicalEntityIDInformation(AdapterContext.MKS, mechanicalKey.Name, mechanicalKey.Marking), LogBusinessAction.Import));
 
                 AdapterContext.Issues.ImportedCount++;
             }
@@ -168,8 +168,8 @@ namespace ElvoTor.FileFormats.ELS.Adapters
 
                     if (importMechanicalKey.PID <= 0)
                     {
-                        LogManager.LogException(new MechanicalKeysImportingInvalidDataException(importMechanicalKey.PID.ToString(), Resources.Dictionary.DictionaryTranslation.GetResourceTranslation(2067, "Mechanical key") + " " + Resources.Dictionary.DictionaryTranslation.GetResourceTranslation(2040, "ELS PID") + " >= 1", importMechanicalKey.PID.ToString()));
-                        throw new MechanicalKeysImportingInvalidDataException(importMechanicalKey.PID.ToString(), Resources.Dictionary.DictionaryTranslation.GetResourceTranslation(2067, "Mechanical key") + " " + Resources.Dictionary.DictionaryTranslation.GetResourceTranslation(2040, "ELS PID") + " >= 1", importMechanicalKey.PID.ToString());
+                        LogManager.LogException(new MechanicalKeysImportingInvalidDataException(importMechanicalKey.PID.ToString(), LanguageManager[2067] + " " + LanguageManager[2040] + " >= 1", importMechanicalKey.PID.ToString()));
+                        throw new MechanicalKeysImportingInvalidDataException(importMechanicalKey.PID.ToString(), LanguageManager[2067] + " " + LanguageManager[2040] + " >= 1", importMechanicalKey.PID.ToString());
                     }
 
                     // This keeps the lookup maximum in step with the stored counter, for code that
@@ -187,8 +187,8 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                     int idKeyLine = 0;
                     if (!AdapterContext.ImportedData.Lookups.IDs.IDKeyLines.TryGetValue(importMechanicalKey.PIDMechPos, out idKeyLine))
                     {
-                        LogManager.LogException(new MechanicalKeysImportingInvalidDataException(importMechanicalKey.PIDMechPos.ToString(), Resources.Dictionary.DictionaryTranslation.GetResourceTranslation(2067, "Mechanical key") + " " + Resources.Dictionary.DictionaryTranslation.GetResourceTranslation(2060, "key line") + " **need translation** (PIDMechPos)", importMechanicalKey.PIDMechPos.ToString()));
-                        throw new MechanicalKeysImportingInvalidDataException(importMechanicalKey.PIDMechPos.ToString(), Resources.Dictionary.DictionaryTranslation.GetResourceTranslation(2067, "Mechanical key") + " " + Resources.Dictionary.DictionaryTranslation.GetResourceTranslation(2060, "key line") + " **need translation** (PIDMechPos)", importMechanicalKey.PIDMechPos.ToString());
+                        LogManager.LogException(new MechanicalKeysImportingInvalidDataException(importMechanicalKey.PIDMechPos.ToString(), LanguageManager[2067] + " " + LanguageManager[2060] + " **need translation** (PIDMechPos)", importMechanicalKey.PIDMechPos.ToString()));
+                        throw new MechanicalKeysImportingInvalidDataException(importMechanicalKey.PIDMechPos.ToString(), LanguageManager[2067] + " " + LanguageManager[2060] + " **need translation** (PIDMechPos)", importMechanicalKey.PIDMechPos.ToString());
                     }
                     else
                     {
@@ -306,7 +306,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                     IEventActions eventActions = (IEventActions)ServiceLocator.Current.GetService<IEventActions>();
                     eventActions.GenerateMechanicalKeyImportCreationEvent(mechanicalKey, DateTime.Now, AdapterContext.MasterCKey);
 
-                    logManager.LogBusiness(new LogBusinessSGUFIImportMechanicalElementMessage(logManager.GetCurrentUserInformation(), AdapterContext.ImportedData.System.SystemNr, Resources.Dictionary.DictionaryTranslation.GetResourceTranslation(2067, "Mechanical key"), LogBusinessEntityType.MechanicalKey, new LogBusinessMechanicalEntityIDInformation(AdapterContext.MKS, mechanicalKey.Name, mechanicalKey.Marking), LogBusinessAction.ImportExtension));
+                    logManager.LogBusiness(new LogBusinessSGUFIImportMechanicalElementMessage(logManager.GetCurrentUserInformation(), AdapterContext.ImportedData.System.SystemNr, LanguageManager[2067], LogBusinessEntityType.MechanicalKey, new LogBusinessMechanicalEntityIDInformation(AdapterContext.MKS, mechanicalKey.Name, mechanicalKey.Marking), LogBusinessAction.ImportExtension));
 
                     AdapterContext.Issues.ImportedCount++;
                 }
@@ -323,7 +323,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
 
                     // Existing keys are logged as updated but not added to ImportedCount or
                     // ImportedMechanicalKeys, which count only created keys.
-                    logManager.LogBusiness(new LogBusinessSGUFIImportMechanicalElementMessage(logManager.GetCurrentUserInformation(), AdapterContext.ImportedData.System.SystemNr, Resources.Dictionary.DictionaryTranslation.GetResourceTranslation(2067, "Mechanical key"), LogBusinessEntityType.MechanicalKey, new LogBusinessMechanicalEntityIDInformation(AdapterContext.MKS, mechanicalKey.Name, mechanicalKey.Marking), LogBusinessAction.UpdateExtension));
+                    logManager.LogBusiness(new LogBusinessSGUFIImportMechanicalElementMessage(logManager.GetCurrentUserInformation(), AdapterContext.ImportedData.System.SystemNr, LanguageManager[2067], LogBusinessEntityType.MechanicalKey, new LogBusinessMechanicalEntityIDInformation(AdapterContext.MKS, mechanicalKey.Name, mechanicalKey.Marking), LogBusinessAction.UpdateExtension));
                 }
             }
 

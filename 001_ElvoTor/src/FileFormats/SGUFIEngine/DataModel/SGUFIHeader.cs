@@ -39,14 +39,14 @@ namespace ElvoTor.FileFormats.SGUFIEngine.DataModel
         #region Properties
 
         /// <summary>
-        /// The expected signature comes from application resources on every get, so a file's
+        /// The expected signature comes from the program's resources on every get, so a file's
         /// FileSignature is compared against it rather than against a literal.
         /// </summary>
         public static string SGUFIFileSignature
         {
             get
             {
-                return ApplicationResources.Instance.GetResource<string>(Constants.SGUFI_FILE_SIGNATURE);
+                return Properties.Resources.SGUFI_FILE_SIGNATURE;
             }
         }
 

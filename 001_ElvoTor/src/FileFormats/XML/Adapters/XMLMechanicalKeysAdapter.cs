@@ -45,8 +45,8 @@ namespace ElvoTor.FileFormats.XML.Adapters
                 // the loop are already created.
                 if (!AdapterContext.DataLookups.ImportedKeyLines.TryGetValue(xmlRef, out ElvoTor.DataModel.KeyLine xmlMatch))
                 {
-                    LogManager.LogException(new CustomExceptions.MechanicalKeys.MechanicalKeysImportingInvalidDataException(xmlMechanicalKey.ID, Resources.FileFormats.FileFormatsIssues.Import.KeyLineIDDoesntMatch, xmlMechanicalKey.KeyCuttingReference.Ref));
-                    throw new CustomExceptions.MechanicalKeys.MechanicalKeysImportingInvalidDataException(xmlMechanicalKey.ID, Resources.FileFormats.FileFormatsIssues.Import.KeyLineIDDoesntMatch, xmlMechanicalKey.KeyCuttingReference.Ref);
+                    LogManager.LogException(new CustomExceptions.MechanicalKeys.MechanicalKeysImportingInvalidDataException(xmlMechanicalKey.ID, TranslationKeys.KeyLineIDDoesntMatch, xmlMechanicalKey.KeyCuttingReference.Ref));
+                    throw new CustomExceptions.MechanicalKeys.MechanicalKeysImportingInvalidDataException(xmlMechanicalKey.ID, TranslationKeys.KeyLineIDDoesntMatch, xmlMechanicalKey.KeyCuttingReference.Ref);
                 }
 
                 mechanicalKey.IDKeyLine = xmlMatch.ID;
@@ -81,7 +81,7 @@ namespace ElvoTor.FileFormats.XML.Adapters
                 // the adapter context.
                 Utils.DependencyInjection.ServiceLocator.Current.GetService<ElvoTor.Actions.Interfaces.IEventActions>().GenerateMechanicalKeyImportCreationEvent(mechanicalKey, System.DateTime.Now, AdapterContext.MasterCKey);
                 Managers.Logs.Interfaces.ILogManager logManager = Utils.DependencyInjection.ServiceLocator.Current.GetService<ElvoTor.Managers.Logs.Interfaces.ILogManager>();
-                logManager.LogBusiness(new Managers.Logs.LogBusinessMessages.SGUFI.LogBusinessSGUFIImportMechanicalElementMessage(logManager.GetCurrentUserInformation(), AdapterContext.Data.MKSInfo.MKSName, Resources.Logs.LogMethods.Import.XMLMechanicalKeysAdapter_Save, Managers.Logs.Types.LogBusinessEntityType.MechanicalKey, new Managers.Logs.LogBusinessDataModel.LogBusinessMechanicalEntityIDInformation(AdapterContext.Data.MKSInfo.MKSName, mechanicalKey.Name, mechanicalKey.Marking), Managers.Logs.Types.LogBusinessAction.Import));
+                logManager.LogBusiness(new Managers.Logs.LogBusinessMessages.SGUFI.LogBusinessSGUFIImportMechanicalElementMessage(logManager.GetCurrentUserInformation(), AdapterContext.Data.MKSInfo.MKSName, TranslationKeys.XMLMechanicalKeysAdapter_Save, Managers.Logs.Types.LogBusinessEntityType.MechanicalKey, new Managers.Logs.LogBusinessDataModel.LogBusinessMechanicalEntityIDInformation(AdapterContext.Data.MKSInfo.MKSName, mechanicalKey.Name, mechanicalKey.Marking), Managers.Logs.Types.LogBusinessAction.Import));
                 AdapterContext.Issues.ImportedCount++;
             }
         }
@@ -140,8 +140,8 @@ namespace ElvoTor.FileFormats.XML.Adapters
                     string xmlRef = xmlMechanicalKey.KeyCuttingReference.Ref;
                     if (!AdapterContext.DataLookups.ImportedKeyLines.TryGetValue(xmlRef, out ElvoTor.DataModel.KeyLine xmlMatch))
                     {
-                        LogManager.LogException(new CustomExceptions.MechanicalKeys.MechanicalKeysImportingInvalidDataException(xmlMechanicalKey.ID, Resources.FileFormats.FileFormatsIssues.Import.KeyLineIDDoesntMatch, xmlMechanicalKey.KeyCuttingReference.Ref));
-                        throw new CustomExceptions.MechanicalKeys.MechanicalKeysImportingInvalidDataException(xmlMechanicalKey.ID, Resources.FileFormats.FileFormatsIssues.Import.KeyLineIDDoesntMatch, xmlMechanicalKey.KeyCuttingReference.Ref);
+                        LogManager.LogException(new CustomExceptions.MechanicalKeys.MechanicalKeysImportingInvalidDataException(xmlMechanicalKey.ID, TranslationKeys.KeyLineIDDoesntMatch, xmlMechanicalKey.KeyCuttingReference.Ref));
+                        throw new CustomExceptions.MechanicalKeys.MechanicalKeysImportingInvalidDataException(xmlMechanicalKey.ID, TranslationKeys.KeyLineIDDoesntMatch, xmlMechanicalKey.KeyCuttingReference.Ref);
                     }
 
                     mechanicalKey.IDKeyLine = xmlMatch.ID;
@@ -215,14 +215,14 @@ namespace ElvoTor.FileFormats.XML.Adapters
                 Managers.Logs.Interfaces.ILogManager logManager = ElvoTor.Utils.DependencyInjection.ServiceLocator.Current.GetService<ElvoTor.Managers.Logs.Interfaces.ILogManager>();
                 if (wasKeyAdded)
                 {
-                    logManager.LogBusiness(new Managers.Logs.LogBusinessMessages.SGUFI.LogBusinessSGUFIImportMechanicalElementMessage(logManager.GetCurrentUserInformation(), AdapterContext.Data.MKSInfo.MKSName, Resources.Logs.LogMethods.Import.XMLMechanicalKeysAdapter_Save, Managers.Logs.Types.LogBusinessEntityType.MechanicalKey, new Managers.Logs.LogBusinessDataModel.LogBusinessMechanicalEntityIDInformation(AdapterContext.Data.MKSInfo.MKSName, mechanicalKey.Name, mechanicalKey.Marking), Managers.Logs.Types.LogBusinessAction.ImportExtension));
+                    logManager.LogBusiness(new Managers.Logs.LogBusinessMessages.SGUFI.LogBusinessSGUFIImportMechanicalElementMessage(logManager.GetCurrentUserInformation(), AdapterContext.Data.MKSInfo.MKSName, TranslationKeys.XMLMechanicalKeysAdapter_Save, Managers.Logs.Types.LogBusinessEntityType.MechanicalKey, new Managers.Logs.LogBusinessDataModel.LogBusinessMechanicalEntityIDInformation(AdapterContext.Data.MKSInfo.MKSName, mechanicalKey.Name, mechanicalKey.Marking), Managers.Logs.Types.LogBusinessAction.ImportExtension));
                     // Only keys created here raise ImportedCount. Updated keys are logged as
                     // UpdateExtension but are not counted.
                     AdapterContext.Issues.ImportedCount++;
                 }
                 else
                 {
-                    logManager.LogBusiness(new Managers.Logs.LogBusinessMessages.SGUFI.LogBusinessSGUFIImportMechanicalElementMessage(logManager.GetCurrentUserInformation(), AdapterContext.Data.MKSInfo.MKSName, Resources.Logs.LogMethods.Import.XMLMechanicalKeysAdapter_Save, Managers.Logs.Types.LogBusinessEntityType.MechanicalKey, new Managers.Logs.LogBusinessDataModel.LogBusinessMechanicalEntityIDInformation(AdapterContext.Data.MKSInfo.MKSName, mechanicalKey.Name, mechanicalKey.Marking), Managers.Logs.Types.LogBusinessAction.UpdateExtension));
+                    logManager.LogBusiness(new Managers.Logs.LogBusinessMessages.SGUFI.LogBusinessSGUFIImportMechanicalElementMessage(logManager.GetCurrentUserInformation(), AdapterContext.Data.MKSInfo.MKSName, TranslationKeys.XMLMechanicalKeysAdapter_Save, Managers.Logs.Types.LogBusinessEntityType.MechanicalKey, new Managers.Logs.LogBusinessDataModel.LogBusinessMechanicalEntityIDInformation(AdapterContext.Data.MKSInfo.MKSName, mechanicalKey.Name, mechanicalKey.Marking), Managers.Logs.Types.LogBusinessAction.UpdateExtension));
                 }
             }
         }

@@ -29,7 +29,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
             StatusChangedNotes = "";
             // Starts as the not-retrieved marker, not an empty string, so a record lacking this
             // element keeps that meaning.
-            IDExternal = CKey.IDExternalNotRetrieved;
+            IDExternal = Properties.Resources.NewWindowsForTaskKeyIDExternal;
             GroupSIDWrong = false;
             TotalMemorySize = 0;
             UpgradeCylinderFirmwaresMode = false;
