@@ -3,7 +3,7 @@ namespace ElvoTor
     /// <summary>
     /// Language keys of the message and dialog texts; each holds its own name.
     /// </summary>
-    public static class LanguageConstants
+    public static partial class LanguageConstants
     {
         public const string A = "A";
         public const string ADMIN_NEW_CKEY_PROFILE_SUBMASTER_TEXT = "ADMIN_NEW_CKEY_PROFILE_SUBMASTER_TEXT";
