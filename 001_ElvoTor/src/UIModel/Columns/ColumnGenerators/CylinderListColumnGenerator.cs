@@ -22,18 +22,18 @@ namespace ElvoTor.UIModel.Columns.ColumnGenerators
             // FirmwareVersionA and B share FirmwareVersionToStringConverter.
             return new ObservableCollection<ColumnsInformation>
             {
-                new ColumnsInformation(Columns.CylinderList_Type, Columns.Type, 80, LanguageManager[LocalizationKeys.CylinderList_TypeKey], visible: true, hideable: true, sortable: false),
-                new ColumnsInformation(Columns.CylinderList_Name, Columns.Name, 150, LanguageManager[LocalizationKeys.Name_Key ], null, null, false, true, true, true),
-                new ColumnsInformation(Columns.CylinderList_SecondName, Columns.SecondName, 150, LanguageManager[LocalizationKeys.CylinderList_SecondNameKey], null, typeof(CylinderSecondNameCellEditionHandler), false, true, false, true),
-                new ColumnsInformation(Columns.CylinderList_Marking, Columns.Marking, 150, LanguageManager[LocalizationKeys.CylinderList_MarkingKey], null, typeof(CylinderMarkingCellEditionHandler), false, true, false, true),
-                new ColumnsInformation(Columns.CylinderList_AltMarking, Columns.AltMarking, 150, LanguageManager[LocalizationKeys.CylinderList_AltMarkingKey], null, typeof(CylinderAltMarkingCellEditionHandler), false, true, false, true),
-                new ColumnsInformation(Columns.CylinderList_Status, Columns.Status, 100, LanguageManager[LocalizationKeys.LastStatusKey], typeof(ValueConverters.Cylinders.CylinderStatusToStringConverter), visible: true, hideable: false, sortable: true),
-                new ColumnsInformation(Columns.CylinderList_Color, Columns.CylinderColor, 150, LanguageManager[LocalizationKeys.CylinderList_CylinderColorKey], null, typeof(CylinderColorCellEditionHandler), false, true, false, true),
-                new ColumnsInformation(Columns.CylinderList_LengthA, Columns.CylinderLengthA, 100, LanguageManager[LocalizationKeys.CylinderList_CylinderLengthKey], null, typeof(CylinderLengthCellEditionHandler), false, true, false, true),
-                new ColumnsInformation(Columns.CylinderList_LengthB, Columns.CylinderLengthB, 100, LanguageManager[LocalizationKeys.CylinderList_CylinderLength_02Key], null, typeof(CylinderLengthCellEditionHandler), false, true, false, true),
-                new ColumnsInformation(Columns.CylinderList_ArticleNumber, Columns.CylinderArticleNumber, 150, LanguageManager[LocalizationKeys.Article_Key], null, typeof(CylinderArticleNumberCellEditionHandler), false, true, false, true),
-                                new ColumnsInformation(Columns.CylinderList_FirmwareVersionA, Columns.CylinderFirmwareVersionA, 200, LanguageManager[LocalizationKeys.CylinderList_FirmwareVersionKey], typeof(ValueConverters.Firmwares.FirmwareVersionToStringConverter ), visible: true, hideable: false, sortable: true),
-                new ColumnsInformation(Columns.CylinderList_FirmwareVersionB, Columns.CylinderFirmwareVersionB, 200, LanguageManager[LocalizationKeys.CylinderList_FirmwareVersion_02Key], typeof(ValueConverters.Firmwares.FirmwareVersionToStringConverter ), visible: true, hideable: false, sortable: true)
+                new ColumnsInformation(Columns.CylinderList_Type, "Type", 80, LanguageManager[LocalizationKeys.CylinderList_TypeKey], visible: true, hideable: true, sortable: false),
+                new ColumnsInformation(Columns.CylinderList_Name, "Name", 150, LanguageManager[LocalizationKeys.Name_Key ], null, null, false, true, true, true),
+                new ColumnsInformation(Columns.CylinderList_SecondName, "SecondName", 150, LanguageManager[LocalizationKeys.CylinderList_SecondNameKey], null, typeof(CylinderSecondNameCellEditionHandler), false, true, false, true),
+                new ColumnsInformation(Columns.CylinderList_Marking, "Marking", 150, LanguageManager[LocalizationKeys.CylinderList_MarkingKey], null, typeof(CylinderMarkingCellEditionHandler), false, true, false, true),
+                new ColumnsInformation(Columns.CylinderList_AltMarking, "AltMarking", 150, LanguageManager[LocalizationKeys.CylinderList_AltMarkingKey], null, typeof(CylinderAltMarkingCellEditionHandler), false, true, false, true),
+                new ColumnsInformation(Columns.CylinderList_Status, "Status", 100, LanguageManager[LocalizationKeys.LastStatusKey], typeof(ValueConverters.Cylinders.CylinderStatusToStringConverter), visible: true, hideable: false, sortable: true),
+                new ColumnsInformation(Columns.CylinderList_Color, "CylinderColor", 150, LanguageManager[LocalizationKeys.CylinderList_CylinderColorKey], null, typeof(CylinderColorCellEditionHandler), false, true, false, true),
+                new ColumnsInformation(Columns.CylinderList_LengthA, "CylinderLengthA", 100, LanguageManager[LocalizationKeys.CylinderList_CylinderLengthKey], null, typeof(CylinderLengthCellEditionHandler), false, true, false, true),
+                new ColumnsInformation(Columns.CylinderList_LengthB, "CylinderLengthB", 100, LanguageManager[LocalizationKeys.CylinderList_CylinderLength_02Key], null, typeof(CylinderLengthCellEditionHandler), false, true, false, true),
+                new ColumnsInformation(Columns.CylinderList_ArticleNumber, "CylinderArticleNumber", 150, LanguageManager[LocalizationKeys.Article_Key], null, typeof(CylinderArticleNumberCellEditionHandler), false, true, false, true),
+                                new ColumnsInformation(Columns.CylinderList_FirmwareVersionA, "CylinderFirmwareVersionA", 200, LanguageManager[LocalizationKeys.CylinderList_FirmwareVersionKey], typeof(ValueConverters.Firmwares.FirmwareVersionToStringConverter ), visible: true, hideable: false, sortable: true),
+                new ColumnsInformation(Columns.CylinderList_FirmwareVersionB, "CylinderFirmwareVersionB", 200, LanguageManager[LocalizationKeys.CylinderList_FirmwareVersion_02Key], typeof(ValueConverters.Firmwares.FirmwareVersionToStringConverter ), visible: true, hideable: false, sortable: true)
             };
         }
 
@@ -47,10 +47,10 @@ namespace ElvoTor.UIModel.Columns.ColumnGenerators
             // handler. Change both together.
             return new ObservableCollection<ColumnsInformation>
             {
-                new ColumnsInformation(Columns.CylinderList_Type, Columns.Type, 80, LanguageManager[LocalizationKeys.CylinderList_TypeKey], visible: true, hideable: true, sortable: false),
-                new ColumnsInformation(Columns.CylinderList_Name, Columns.Name, 150, LanguageManager[LocalizationKeys.Name_Key ], null, null, false, true, true, true),
-                new ColumnsInformation(Columns.CylinderList_Marking, Columns.Marking, 150, LanguageManager[LocalizationKeys.CylinderList_MarkingKey], null, typeof(CylinderMarkingCellEditionHandler), false, true, false, true),
-                new ColumnsInformation(Columns.CylinderList_Status, Columns.Status, 100, LanguageManager[LocalizationKeys.LastStatusKey], typeof(ValueConverters.Cylinders.CylinderStatusToStringConverter), visible: true, hideable: false, sortable: true)
+                new ColumnsInformation(Columns.CylinderList_Type, "Type", 80, LanguageManager[LocalizationKeys.CylinderList_TypeKey], visible: true, hideable: true, sortable: false),
+                new ColumnsInformation(Columns.CylinderList_Name, "Name", 150, LanguageManager[LocalizationKeys.Name_Key ], null, null, false, true, true, true),
+                new ColumnsInformation(Columns.CylinderList_Marking, "Marking", 150, LanguageManager[LocalizationKeys.CylinderList_MarkingKey], null, typeof(CylinderMarkingCellEditionHandler), false, true, false, true),
+                new ColumnsInformation(Columns.CylinderList_Status, "Status", 100, LanguageManager[LocalizationKeys.LastStatusKey], typeof(ValueConverters.Cylinders.CylinderStatusToStringConverter), visible: true, hideable: false, sortable: true)
             };
         }
     }

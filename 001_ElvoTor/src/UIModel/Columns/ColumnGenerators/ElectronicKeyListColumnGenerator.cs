@@ -22,11 +22,11 @@ namespace ElvoTor.UIModel.Columns.ColumnGenerators
             // available set.
             return new ObservableCollection<ColumnsInformation>
             {
-                new ColumnsInformation(Columns.ElectronicKeyList_Name, Columns.Name, 150, LanguageManager[LocalizationKeys.Description_Key], visible: true, hideable: true, sortable: true),
-                new ColumnsInformation(Columns.ElectronicKeyList_Marking, Columns.Marking, 150, LanguageManager[LocalizationKeys.Marking_Key], visible: true, hideable: true, sortable: true),
-                new ColumnsInformation(Columns.ElectronicKeyList_Status, Columns.Status, 150, LanguageManager[LocalizationKeys.LastStatusKey], typeof(ValueConverters.Keys.KeyStatusToStringConverter), visible: true, hideable: false, sortable: true),
-                new ColumnsInformation(Columns.ElectronicKeyList_KeyType, Columns.DeviceType, 150, LanguageManager[LocalizationKeys.DeviceType_Key], typeof(ValueConverters.Keys.KeyDeviceTypeToStringConverter), visible: true, hideable: false, sortable: true),
-                new ColumnsInformation(Columns.ElectronicKeyList_KeyHolder, Columns.KeyHolder, 150, LanguageManager[LocalizationKeys.KeyHolder_Key], typeof(ValueConverters.Keys.KeyHolderToStringConverter), visible: true, hideable: false, sortable: true)
+                new ColumnsInformation(Columns.ElectronicKeyList_Name, "Name", 150, LanguageManager[LocalizationKeys.Description_Key], visible: true, hideable: true, sortable: true),
+                new ColumnsInformation(Columns.ElectronicKeyList_Marking, "Marking", 150, LanguageManager[LocalizationKeys.Marking_Key], visible: true, hideable: true, sortable: true),
+                new ColumnsInformation(Columns.ElectronicKeyList_Status, "Status", 150, LanguageManager[LocalizationKeys.LastStatusKey], typeof(ValueConverters.Keys.KeyStatusToStringConverter), visible: true, hideable: false, sortable: true),
+                new ColumnsInformation(Columns.ElectronicKeyList_KeyType, "DeviceType", 150, LanguageManager[LocalizationKeys.DeviceType_Key], typeof(ValueConverters.Keys.KeyDeviceTypeToStringConverter), visible: true, hideable: false, sortable: true),
+                new ColumnsInformation(Columns.ElectronicKeyList_KeyHolder, "KeyHolder", 150, LanguageManager[LocalizationKeys.KeyHolder_Key], typeof(ValueConverters.Keys.KeyHolderToStringConverter), visible: true, hideable: false, sortable: true)
             };
         }
 
@@ -40,11 +40,11 @@ namespace ElvoTor.UIModel.Columns.ColumnGenerators
             // column.
             return new ObservableCollection<ColumnsInformation>
             {
-                new ColumnsInformation(Columns.ElectronicKeyList_Name, Columns.Name, 150, LanguageManager[LocalizationKeys.Description_Key], visible: true, hideable: true, sortable: true),
-                new ColumnsInformation(Columns.ElectronicKeyList_Marking, Columns.Marking, 150, LanguageManager[LocalizationKeys.Marking_Key], visible: true, hideable: true, sortable: true),
-                new ColumnsInformation(Columns.ElectronicKeyList_Status, Columns.Status, 150, LanguageManager[LocalizationKeys.LastStatusKey], typeof(ValueConverters.Keys.KeyStatusToStringConverter), visible: true, hideable: false, sortable: true),
-                new ColumnsInformation(Columns.ElectronicKeyList_KeyType, Columns.DeviceType, 150, LanguageManager[LocalizationKeys.DeviceType_Key], typeof(ValueConverters.Keys.KeyDeviceTypeToStringConverter), visible: true, hideable: false, sortable: true),
-                new ColumnsInformation(Columns.ElectronicKeyList_KeyHolder, Columns.KeyHolder, 150, LanguageManager[LocalizationKeys.KeyHolder_Key], typeof(ValueConverters.Keys.KeyHolderToStringConverter), visible: true, hideable: false, sortable: true)
+                new ColumnsInformation(Columns.ElectronicKeyList_Name, "Name", 150, LanguageManager[LocalizationKeys.Description_Key], visible: true, hideable: true, sortable: true),
+                new ColumnsInformation(Columns.ElectronicKeyList_Marking, "Marking", 150, LanguageManager[LocalizationKeys.Marking_Key], visible: true, hideable: true, sortable: true),
+                new ColumnsInformation(Columns.ElectronicKeyList_Status, "Status", 150, LanguageManager[LocalizationKeys.LastStatusKey], typeof(ValueConverters.Keys.KeyStatusToStringConverter), visible: true, hideable: false, sortable: true),
+                new ColumnsInformation(Columns.ElectronicKeyList_KeyType, "DeviceType", 150, LanguageManager[LocalizationKeys.DeviceType_Key], typeof(ValueConverters.Keys.KeyDeviceTypeToStringConverter), visible: true, hideable: false, sortable: true),
+                new ColumnsInformation(Columns.ElectronicKeyList_KeyHolder, "KeyHolder", 150, LanguageManager[LocalizationKeys.KeyHolder_Key], typeof(ValueConverters.Keys.KeyHolderToStringConverter), visible: true, hideable: false, sortable: true)
             };
         }
     }

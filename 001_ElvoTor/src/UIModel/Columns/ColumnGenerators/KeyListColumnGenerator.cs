@@ -24,25 +24,25 @@ namespace ElvoTor.UIModel.Columns.ColumnGenerators
             // columns use DateTimeToStringConverter, except LastDSTUpdate, which drops seconds.
             return new ObservableCollection<ColumnsInformation>
             {
-                new ColumnsInformation(Columns.KeyList_Type, Columns.Type, ColumnsMinWidth.KeyTypeMinWidth, LanguageManager[LocalizationKeys.KeyList_TypeKey], visible: true, hideable: true, sortable: false),
-                new ColumnsInformation(Columns.KeyList_Name, Columns.Name, 150, LanguageManager[LocalizationKeys.KeyList_NamKey ], null, null, false, true, true, true),
-                new ColumnsInformation(Columns.KeyList_Marking, Columns.Marking, 150, LanguageManager[LocalizationKeys.KeyList_MarkingKey], null, typeof(KeyMarkingCellEditionHandler), false, true, true, true),
-                new ColumnsInformation(Columns.KeyList_AltMarking, Columns.AltMarking, 150, LanguageManager[LocalizationKeys.KeyList_AltMarkingKey], null, typeof(KeyAltMarkingCellEditionHandler), false, true, false, true),
-                new ColumnsInformation(Columns.KeyList_KeyHolderFirstName, Columns.KeyHolderFirstName, 200, LanguageManager[LocalizationKeys.KeyList_KeyHolderFirstNameKey], null, null, true, true, false, true),
-                new ColumnsInformation(Columns.KeyList_KeyHolderLastName, Columns.KeyHolderLastName, 200, LanguageManager[LocalizationKeys.KeyList_KeyHolderLastNameKey], null, null, true, true, false, true),
-                new ColumnsInformation(Columns.KeyList_KeyHolderFullName, Columns.KeyHolderFullName, 200, LanguageManager[LocalizationKeys.KeyList_KeyHolderFullNameKey], null, null, true, true, false, true),
-                new ColumnsInformation(Columns.KeyList_Status, Columns.Status, 100, LanguageManager[LocalizationKeys.LastStatusKey], typeof(ValueConverters.Keys.KeyStatusToStringConverter), visible: true, hideable: false, sortable: true),
-                new ColumnsInformation(Columns.KeyList_HandOutDateTime, Columns.HandOutDateTime, 150, LanguageManager[LocalizationKeys.KeyList_HandOutDateTimeKey], typeof(ValueConverters.DateAndTime.DateTimeToStringConverter), visible: true, hideable: false, sortable: true),
-                new ColumnsInformation(Columns.KeyList_HandInDateTime, Columns.HandInDateTime, 150, LanguageManager[LocalizationKeys.KeyList_HandInDateTimeKey], visible: true, hideable: false, sortable: true),
-                new ColumnsInformation(Columns.KeyList_DeviceType, Columns.KeyDeviceType, 200, LanguageManager[LocalizationKeys.DeviceType_Key], typeof(ValueConverters.Keys.KeyDeviceTypeToStringConverter), visible: true, hideable: false, sortable: true),
-                new ColumnsInformation(Columns.KeyList_LastDSTUpdate, Columns.LastDSTUpdate, 200, LanguageManager[LocalizationKeys.KeyList_LastDstUpdateKey], typeof(ValueConverters.DateAndTime.DateTimeNoSecondsToStringConverter), visible: true, hideable: false, sortable: true),
-                new ColumnsInformation(Columns.KeyList_ArticleNumber, Columns.KeyArticleNumber, 150, LanguageManager[LocalizationKeys.Article_Key], null, null, true, true, false, true),
-                new ColumnsInformation(Columns.KeyList_ValidityMode, Columns.ValidityMode, 150, LanguageManager[LocalizationKeys.KeyList_ValidityModeKey], typeof(ValueConverters.Keys.KeyValidityTypeToStringConverter), visible: true, hideable: false, sortable: true),
-                new ColumnsInformation(Columns.KeyList_ValidityFrom, Columns.ValidityFrom, 150, LanguageManager[LocalizationKeys.KeyList_ValidityFromKey], typeof(ValueConverters.DateAndTime.DateTimeToStringConverter), visible: true, hideable: false, sortable: true),
-                new ColumnsInformation(Columns.KeyList_ValidityTo, Columns.ValidityTo, 150, LanguageManager[LocalizationKeys.KeyList_ValidityToKey], typeof(ValueConverters.DateAndTime.DateTimeToStringConverter), visible: true, hideable: false, sortable: true),
-                new ColumnsInformation(Columns.KeyList_LastRemoteUpdate, Columns.LastRemoteUpdate, 150, LanguageManager[LocalizationKeys.KeyList_LastRemoteUpdateKey], typeof(ValueConverters.DateAndTime.DateTimeToStringConverter), visible: true, hideable: false, sortable: true),
-                new ColumnsInformation(Columns.KeyList_RevalidationTo, Columns.RevalidationTo, 150, LanguageManager[LocalizationKeys.KeyList_RevalidationDateKey], typeof(ValueConverters.DateAndTime.DateTimeToStringConverter), visible: true, hideable: false, sortable: true),
-                new ColumnsInformation(Columns.KeyList_FirmwareVersion, Columns.KeyFirmwareVersion,  200, LanguageManager[LocalizationKeys.KeyList_FirmwareVersionKey],typeof(ValueConverters.Firmwares.FirmwareVersionToStringConverter), visible: true, hideable: false, sortable: true)
+                new ColumnsInformation(Columns.KeyList_Type, "Type", ColumnsMinWidth.KeyTypeMinWidth, LanguageManager[LocalizationKeys.KeyList_TypeKey], visible: true, hideable: true, sortable: false),
+                new ColumnsInformation(Columns.KeyList_Name, "Name", 150, LanguageManager[LocalizationKeys.KeyList_NamKey ], null, null, false, true, true, true),
+                new ColumnsInformation(Columns.KeyList_Marking, "Marking", 150, LanguageManager[LocalizationKeys.KeyList_MarkingKey], null, typeof(KeyMarkingCellEditionHandler), false, true, true, true),
+                new ColumnsInformation(Columns.KeyList_AltMarking, "AltMarking", 150, LanguageManager[LocalizationKeys.KeyList_AltMarkingKey], null, typeof(KeyAltMarkingCellEditionHandler), false, true, false, true),
+                new ColumnsInformation(Columns.KeyList_KeyHolderFirstName, "KeyHolderFirstName", 200, LanguageManager[LocalizationKeys.KeyList_KeyHolderFirstNameKey], null, null, true, true, false, true),
+                new ColumnsInformation(Columns.KeyList_KeyHolderLastName, "KeyHolderLastName", 200, LanguageManager[LocalizationKeys.KeyList_KeyHolderLastNameKey], null, null, true, true, false, true),
+                new ColumnsInformation(Columns.KeyList_KeyHolderFullName, "KeyHolderFullName", 200, LanguageManager[LocalizationKeys.KeyList_KeyHolderFullNameKey], null, null, true, true, false, true),
+                new ColumnsInformation(Columns.KeyList_Status, "Status", 100, LanguageManager[LocalizationKeys.LastStatusKey], typeof(ValueConverters.Keys.KeyStatusToStringConverter), visible: true, hideable: false, sortable: true),
+                new ColumnsInformation(Columns.KeyList_HandOutDateTime, "HandOutDateTime", 150, LanguageManager[LocalizationKeys.KeyList_HandOutDateTimeKey], typeof(ValueConverters.DateAndTime.DateTimeToStringConverter), visible: true, hideable: false, sortable: true),
+                new ColumnsInformation(Columns.KeyList_HandInDateTime, "HandInDateTime", 150, LanguageManager[LocalizationKeys.KeyList_HandInDateTimeKey], visible: true, hideable: false, sortable: true),
+                new ColumnsInformation(Columns.KeyList_DeviceType, "KeyDeviceType", 200, LanguageManager[LocalizationKeys.DeviceType_Key], typeof(ValueConverters.Keys.KeyDeviceTypeToStringConverter), visible: true, hideable: false, sortable: true),
+                new ColumnsInformation(Columns.KeyList_LastDSTUpdate, "LastDSTUpdate", 200, LanguageManager[LocalizationKeys.KeyList_LastDstUpdateKey], typeof(ValueConverters.DateAndTime.DateTimeNoSecondsToStringConverter), visible: true, hideable: false, sortable: true),
+                new ColumnsInformation(Columns.KeyList_ArticleNumber, "KeyArticleNumber", 150, LanguageManager[LocalizationKeys.Article_Key], null, null, true, true, false, true),
+                new ColumnsInformation(Columns.KeyList_ValidityMode, "ValidityMode", 150, LanguageManager[LocalizationKeys.KeyList_ValidityModeKey], typeof(ValueConverters.Keys.KeyValidityTypeToStringConverter), visible: true, hideable: false, sortable: true),
+                new ColumnsInformation(Columns.KeyList_ValidityFrom, "ValidityFrom", 150, LanguageManager[LocalizationKeys.KeyList_ValidityFromKey], typeof(ValueConverters.DateAndTime.DateTimeToStringConverter), visible: true, hideable: false, sortable: true),
+                new ColumnsInformation(Columns.KeyList_ValidityTo, "ValidityTo", 150, LanguageManager[LocalizationKeys.KeyList_ValidityToKey], typeof(ValueConverters.DateAndTime.DateTimeToStringConverter), visible: true, hideable: false, sortable: true),
+                new ColumnsInformation(Columns.KeyList_LastRemoteUpdate, "LastRemoteUpdate", 150, LanguageManager[LocalizationKeys.KeyList_LastRemoteUpdateKey], typeof(ValueConverters.DateAndTime.DateTimeToStringConverter), visible: true, hideable: false, sortable: true),
+                new ColumnsInformation(Columns.KeyList_RevalidationTo, "RevalidationTo", 150, LanguageManager[LocalizationKeys.KeyList_RevalidationDateKey], typeof(ValueConverters.DateAndTime.DateTimeToStringConverter), visible: true, hideable: false, sortable: true),
+                new ColumnsInformation(Columns.KeyList_FirmwareVersion, "KeyFirmwareVersion",  200, LanguageManager[LocalizationKeys.KeyList_FirmwareVersionKey],typeof(ValueConverters.Firmwares.FirmwareVersionToStringConverter), visible: true, hideable: false, sortable: true)
             };
         }
 
@@ -56,11 +56,11 @@ namespace ElvoTor.UIModel.Columns.ColumnGenerators
             // argument. Keep widths, handlers and converters identical in both places.
             return new ObservableCollection<ColumnsInformation>
             {
-                new ColumnsInformation(Columns.KeyList_Type, Columns.Type, ColumnsMinWidth.KeyTypeMinWidth, LanguageManager[LocalizationKeys.KeyList_TypeKey], visible: true, hideable: true, sortable: false),
-                new ColumnsInformation(Columns.KeyList_Name, Columns.Name, 150, LanguageManager[LocalizationKeys.KeyList_NamKey ], null, null, false, true, true, true),
-                new ColumnsInformation(Columns.KeyList_Marking, Columns.Marking, 150, LanguageManager[LocalizationKeys.KeyList_MarkingKey], null, typeof(KeyMarkingCellEditionHandler), false, true, true, true),
-                new ColumnsInformation(Columns.KeyList_Status, Columns.Status, 100, LanguageManager[LocalizationKeys.LastStatusKey], typeof(ValueConverters.Keys.KeyStatusToStringConverter), visible: true, hideable: false, sortable: true),
-                new ColumnsInformation(Columns.KeyList_DeviceType, Columns.KeyDeviceType, 200, LanguageManager[LocalizationKeys.DeviceType_Key], typeof(ValueConverters.Keys.KeyDeviceTypeToStringConverter), visible: true, hideable: false, sortable: true),
+                new ColumnsInformation(Columns.KeyList_Type, "Type", ColumnsMinWidth.KeyTypeMinWidth, LanguageManager[LocalizationKeys.KeyList_TypeKey], visible: true, hideable: true, sortable: false),
+                new ColumnsInformation(Columns.KeyList_Name, "Name", 150, LanguageManager[LocalizationKeys.KeyList_NamKey ], null, null, false, true, true, true),
+                new ColumnsInformation(Columns.KeyList_Marking, "Marking", 150, LanguageManager[LocalizationKeys.KeyList_MarkingKey], null, typeof(KeyMarkingCellEditionHandler), false, true, true, true),
+                new ColumnsInformation(Columns.KeyList_Status, "Status", 100, LanguageManager[LocalizationKeys.LastStatusKey], typeof(ValueConverters.Keys.KeyStatusToStringConverter), visible: true, hideable: false, sortable: true),
+                new ColumnsInformation(Columns.KeyList_DeviceType, "KeyDeviceType", 200, LanguageManager[LocalizationKeys.DeviceType_Key], typeof(ValueConverters.Keys.KeyDeviceTypeToStringConverter), visible: true, hideable: false, sortable: true),
             };
         }
     }

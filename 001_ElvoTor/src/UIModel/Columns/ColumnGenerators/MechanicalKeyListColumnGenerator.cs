@@ -21,10 +21,10 @@ namespace ElvoTor.UIModel.Columns.ColumnGenerators
             // LastStatusKey.
             return new ObservableCollection<ColumnsInformation>
             {
-                new ColumnsInformation(Columns.MechanicalKeyList_Name, Columns.Name, 150, LanguageManager[LocalizationKeys.Description_Key], visible: true, hideable: true, sortable: true),
-                new ColumnsInformation(Columns.MechanicalKeyList_Marking, Columns.Marking, 150, LanguageManager[LocalizationKeys.Authorization_Key], visible: true, hideable: true, sortable: true),
-                new ColumnsInformation(Columns.MechanicalKeyList_Status, Columns.Status, 150, LanguageManager[LocalizationKeys.Status_Key], typeof(ValueConverters.Keys.KeyStatusToStringConverter), visible: true, hideable: false, sortable: true),
-                new ColumnsInformation(Columns.MechanicalKeyList_KeyHolder, Columns.KeyHolder, 150, LanguageManager[LocalizationKeys.KeyHolder_Key], typeof(ValueConverters.Keys.KeyHolderToStringConverter), visible: true, hideable: false, sortable: true)
+                new ColumnsInformation(Columns.MechanicalKeyList_Name, "Name", 150, LanguageManager[LocalizationKeys.Description_Key], visible: true, hideable: true, sortable: true),
+                new ColumnsInformation(Columns.MechanicalKeyList_Marking, "Marking", 150, LanguageManager[LocalizationKeys.Authorization_Key], visible: true, hideable: true, sortable: true),
+                new ColumnsInformation(Columns.MechanicalKeyList_Status, "Status", 150, LanguageManager[LocalizationKeys.Status_Key], typeof(ValueConverters.Keys.KeyStatusToStringConverter), visible: true, hideable: false, sortable: true),
+                new ColumnsInformation(Columns.MechanicalKeyList_KeyHolder, "KeyHolder", 150, LanguageManager[LocalizationKeys.KeyHolder_Key], typeof(ValueConverters.Keys.KeyHolderToStringConverter), visible: true, hideable: false, sortable: true)
             };
         }
 
@@ -37,10 +37,10 @@ namespace ElvoTor.UIModel.Columns.ColumnGenerators
             // Must mirror AvailableColumns. An edit made to only one list makes the two disagree.
             return new ObservableCollection<ColumnsInformation>
             {
-                new ColumnsInformation(Columns.MechanicalKeyList_Name, Columns.Name, 150, LanguageManager[LocalizationKeys.Description_Key], visible: true, hideable: true, sortable: true),
-                new ColumnsInformation(Columns.MechanicalKeyList_Marking, Columns.Marking, 150, LanguageManager[LocalizationKeys.Authorization_Key], visible: true, hideable: true, sortable: true),
-                new ColumnsInformation(Columns.MechanicalKeyList_Status, Columns.Status, 150, LanguageManager[LocalizationKeys.Status_Key], typeof(ValueConverters.Keys.KeyStatusToStringConverter), visible: true, hideable: false, sortable: true),
-                new ColumnsInformation(Columns.MechanicalKeyList_KeyHolder, Columns.KeyHolder, 150, LanguageManager[LocalizationKeys.KeyHolder_Key], typeof(ValueConverters.Keys.KeyHolderToStringConverter), visible: true, hideable: false, sortable: true)
+                new ColumnsInformation(Columns.MechanicalKeyList_Name, "Name", 150, LanguageManager[LocalizationKeys.Description_Key], visible: true, hideable: true, sortable: true),
+                new ColumnsInformation(Columns.MechanicalKeyList_Marking, "Marking", 150, LanguageManager[LocalizationKeys.Authorization_Key], visible: true, hideable: true, sortable: true),
+                new ColumnsInformation(Columns.MechanicalKeyList_Status, "Status", 150, LanguageManager[LocalizationKeys.Status_Key], typeof(ValueConverters.Keys.KeyStatusToStringConverter), visible: true, hideable: false, sortable: true),
+                new ColumnsInformation(Columns.MechanicalKeyList_KeyHolder, "KeyHolder", 150, LanguageManager[LocalizationKeys.KeyHolder_Key], typeof(ValueConverters.Keys.KeyHolderToStringConverter), visible: true, hideable: false, sortable: true)
             };
         }
     }

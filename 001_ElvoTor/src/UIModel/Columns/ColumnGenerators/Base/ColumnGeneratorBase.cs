@@ -11,6 +11,11 @@ namespace ElvoTor.UIModel.Columns.ColumnGenerators.Base
 	public class ColumnGeneratorBase
 	{
 		/// <summary>
+		/// Cell kind named by the generators whose columns show plain text.
+		/// </summary>
+		protected const string TextBoxItem = "TextBoxItem";
+
+		/// <summary>
 		/// Resolved from the ServiceLocator on first access and cached afterwards. This lets
 		/// generators be constructed before the service is registered.
 		/// </summary>
