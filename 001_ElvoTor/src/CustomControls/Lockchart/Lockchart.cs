@@ -30,6 +30,11 @@ namespace ElvoTor.CustomControls.Lockchart
 	public partial class Lockchart : System.Windows.Controls.Control, ILockchartController
 	{
 		/// <summary>
+		/// Names of the routed events and properties below, held behind the program's hidden strings.
+		/// </summary>
+		private static string nameoff(int id) => A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(id);
+
+		/// <summary>
 		/// Top offset passed to the info lines when the template is applied.
 		/// </summary>
 		private const int offsetSuperiorLine = 35;
