@@ -30,8 +30,16 @@ namespace ElvoTor.UIModel.Columns
             IsResizable = true;
         }
 
-        public ColumnsInformation(Columns field, string bindingPath, int width, string name, Type valueConverterType = null, bool visible = true, bool hideable = true, bool sortable = true)
-            : this(field, bindingPath, width, name, valueConverterType, null, false, sortable, false, visible)
+        public ColumnsInformation(Columns field, string bindingPath, int width, string header, Type valueConverter = null, bool visible = true, bool hideable = true, bool sortable = true, bool IsVisible = true, bool selectable = true, bool visibilitySelectable = true)
+            : this(field, bindingPath, width, header, valueConverter, null, false, sortable, false, visible && IsVisible)
+        {
+        }
+
+        /// <summary>
+        /// The generators that name the bound field as a column give its name as the binding path.
+        /// </summary>
+        public ColumnsInformation(Columns field, Columns bindingField, int width, string header, Type valueConverter = null, bool visible = true, bool selectable = true, bool visibilitySelectable = true)
+            : this(field, bindingField.ToString(), width, header, valueConverter, visible)
         {
         }
 
