@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.Windows;
+using System.Windows.Media;
 using System.Windows.Input;
 using ElvoTor.ViewModels.Bases;
 
@@ -34,6 +36,26 @@ namespace ElvoTor.CustomControls.Windows
 
         public virtual void Dispose()
         {
+        }
+
+        /// <summary>
+        /// Every visual below the given one that is of type T, depth first.
+        /// </summary>
+        protected static IEnumerable<T> FindVisualChildren<T>(DependencyObject parent) where T : DependencyObject
+        {
+            int count = VisualTreeHelper.GetChildrenCount(parent);
+            for (int i = 0; i < count; i++)
+            {
+                DependencyObject child = VisualTreeHelper.GetChild(parent, i);
+                if (child is T found)
+                {
+                    yield return found;
+                }
+                foreach (T descendant in FindVisualChildren<T>(child))
+                {
+                    yield return descendant;
+                }
+            }
         }
     }
 }

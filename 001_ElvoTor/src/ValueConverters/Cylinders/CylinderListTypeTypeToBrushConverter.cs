@@ -61,23 +61,23 @@ namespace ElvoTor.ValueConverters.Cylinders
             // CylinderListItemTypeType reaches the switch.
             if (value != null && value.GetType() == typeof(CylinderType))
             {
-                value = (CylinderList.CylinderListItemTypeType)value;
+                value = (CylinderListItemTypeType)value;
             }
 
             // A null value or any value of another type draws as Electronic.
-            if (value == null || value.GetType() == typeof(CylinderList.CylinderListItemTypeType) == false)
+            if (value == null || value.GetType() == typeof(CylinderListItemTypeType) == false)
             {
                 return ElectronicType;
             }
             
-            var cylinderType = (CylinderList.CylinderListItemTypeType)value;
+            var cylinderType = (CylinderListItemTypeType)value;
            
 
             switch (cylinderType)
             {
                 // Mixed types with no parameter return null, which leaves the brush unset. A null
                 // parameter throws here, so every binding needs a parameter.
-                case CylinderList.CylinderListItemTypeType.E_: 
+                case CylinderListItemTypeType.E_: 
                     {
                         if (parameter.ToString() == "FirstPosition")
                         {
@@ -91,7 +91,7 @@ namespace ElvoTor.ValueConverters.Cylinders
                     }
                 // Here "FirstPosition" gives Mechanical: _E shows the electronic half second and
                 // the mechanical colour first. _M and M_ below mirror this.
-                case CylinderList.CylinderListItemTypeType._E:
+                case CylinderListItemTypeType._E:
                     {
                         if (parameter.ToString() == "FirstPosition")
                         {
@@ -105,12 +105,12 @@ namespace ElvoTor.ValueConverters.Cylinders
                     }
                 // Single-kind and group types ignore the parameter, so they are the only cases
                 // that work without one.
-                case CylinderList.CylinderListItemTypeType.EE: 
+                case CylinderListItemTypeType.EE: 
                     {
                         return ElectronicType; 
                         
                     }
-                case CylinderList.CylinderListItemTypeType.M_: 
+                case CylinderListItemTypeType.M_: 
                     {
                         if (parameter.ToString() == "FirstPosition")
                         {
@@ -122,7 +122,7 @@ namespace ElvoTor.ValueConverters.Cylinders
                         }
                         return null;
                     }
-                case CylinderList.CylinderListItemTypeType._M:
+                case CylinderListItemTypeType._M:
                     {
                         if (parameter.ToString() == "FirstPosition")
                         {
@@ -134,11 +134,11 @@ namespace ElvoTor.ValueConverters.Cylinders
                         }
                         return null;
                     }
-                case CylinderList.CylinderListItemTypeType.MM:
+                case CylinderListItemTypeType.MM:
                     {
                         return MechanicalType;
                     }
-                case CylinderList.CylinderListItemTypeType.EM:
+                case CylinderListItemTypeType.EM:
                     {
                         if (parameter.ToString() == "FirstPosition")
                         {
@@ -152,7 +152,7 @@ namespace ElvoTor.ValueConverters.Cylinders
                         // letter.
                         return MechanicalType; //Falls back to E-M
                     }
-                case CylinderList.CylinderListItemTypeType.ME: 
+                case CylinderListItemTypeType.ME: 
                     {
                         if (parameter.ToString() == "FirstPosition")
                         {
@@ -164,11 +164,11 @@ namespace ElvoTor.ValueConverters.Cylinders
                         }
                         return ElectronicType; //Falls Back to E-M
                     }
-                case CylinderList.CylinderListItemTypeType.G:
+                case CylinderListItemTypeType.G:
                     {
                         return GroupType;
                     }
-                case CylinderList.CylinderListItemTypeType.None:
+                case CylinderListItemTypeType.None:
                     {
                         return ElectronicType;
                     }

@@ -43,22 +43,22 @@ namespace ElvoTor.ValueConverters.Cylinders
             // the next check returns an empty string for it.
             if (value != null && value.GetType() == typeof(CylinderType))
             {
-                value = (CylinderList.CylinderListItemTypeType)value;
+                value = (CylinderListItemTypeType)value;
             }
 
-            if (value == null || value.GetType() == typeof(CylinderList.CylinderListItemTypeType) == false)
+            if (value == null || value.GetType() == typeof(CylinderListItemTypeType) == false)
             {
                 return "";
             }
 
-            var cylinderType = (CylinderList.CylinderListItemTypeType)value;
+            var cylinderType = (CylinderListItemTypeType)value;
 
 
             switch (cylinderType)
             {
                 // A half with no letter, such as the second slot of E_, yields an empty string
                 // rather than a letter. A null parameter throws in the mixed and group cases.
-                case CylinderList.CylinderListItemTypeType.E_:
+                case CylinderListItemTypeType.E_:
                     {
                         if (parameter.ToString() == "FirstPosition")
                         {
@@ -66,7 +66,7 @@ namespace ElvoTor.ValueConverters.Cylinders
                         }
                         return ""; ;
                     }
-                case CylinderList.CylinderListItemTypeType._E:
+                case CylinderListItemTypeType._E:
                     {
                         if (parameter.ToString() == "SecondPosition")
                         {
@@ -75,12 +75,12 @@ namespace ElvoTor.ValueConverters.Cylinders
                         return "";
                     }
                 // EE and MM show their letter in both positions and ignore the parameter.
-                case CylinderList.CylinderListItemTypeType.EE:
+                case CylinderListItemTypeType.EE:
                     {
                         return LanguageManager["String_Electronic_One_Letter"];
 
                     }
-                case CylinderList.CylinderListItemTypeType.M_:
+                case CylinderListItemTypeType.M_:
                     {
                         if (parameter.ToString() == "FirstPosition")
                         {
@@ -88,7 +88,7 @@ namespace ElvoTor.ValueConverters.Cylinders
                         }
                         return "";
                     }
-                case CylinderList.CylinderListItemTypeType._M:
+                case CylinderListItemTypeType._M:
                     {
                         if (parameter.ToString() == "SecondPosition")
                         {
@@ -96,11 +96,11 @@ namespace ElvoTor.ValueConverters.Cylinders
                         }
                         return "";
                     }
-                case CylinderList.CylinderListItemTypeType.MM:
+                case CylinderListItemTypeType.MM:
                     {
                         return LanguageManager["String_Mechanical_One_Letter"];
                     }
-                case CylinderList.CylinderListItemTypeType.EM:
+                case CylinderListItemTypeType.EM:
                     {
                         if (parameter.ToString() == "FirstPosition")
                         {
@@ -114,7 +114,7 @@ namespace ElvoTor.ValueConverters.Cylinders
                         // gives the electronic letter followed by the mechanical one.
                         return LanguageManager["String_Electronic_One_Letter"] + LanguageManager["String_Mechanical_One_Letter"]; //Falls back to E-M
                     }
-                case CylinderList.CylinderListItemTypeType.ME:
+                case CylinderListItemTypeType.ME:
                     {
                         if (parameter.ToString() == "FirstPosition")
                         {
@@ -128,7 +128,7 @@ namespace ElvoTor.ValueConverters.Cylinders
                         // its own order.
                         return LanguageManager["String_Electronic_One_Letter"] + LanguageManager["String_Mechanical_One_Letter"]; //Falls back to E-M
                     }
-                case CylinderList.CylinderListItemTypeType.G:
+                case CylinderListItemTypeType.G:
                     {
                         if (parameter.ToString() == "FirstPosition")
                         {

@@ -578,7 +578,7 @@ namespace ElvoTor.ViewModels.Views.CKeys
             // names whoever received the key.
             DataModel.User user = ServiceLocator.Current.GetService<IUsersService>().GetUserByID(CKey.IDSystem, CKey.HandOut.IDUser);
             DataModel.Person per = ServiceLocator.Current.GetService<IEmployeesService>().GetEmployeeByID(user.IDSystem, user.IDEmployee);
-            ObservableCollection<HandIn> handIns = new ObservableCollection<HandIn>();
+            ObservableCollection<DataModel.HandIn> handIns = new ObservableCollection<DataModel.HandIn>();
             ObservableCollection<PersonKeyItem> keys = new ObservableCollection<PersonKeyItem>();
 
             PersonKeyItem pk = new PersonKeyItem()

@@ -891,7 +891,7 @@ namespace ElvoTor.ViewModels.Views.Keys
             // holder, since after hand-in the key may have no holder.
             Person person = ServiceLocator.Current.GetService<IPersonsService>().GetPersonByID(ElectronicKey.IDSystem, ElectronicKey.HandOut.IDPerson);
 
-            ObservableCollection<HandIn> list_HandIns = new ObservableCollection<HandIn>();
+            ObservableCollection<DataModel.HandIn> list_HandIns = new ObservableCollection<DataModel.HandIn>();
             ObservableCollection<PersonKeyItem> list_PersonCylinderItems = new ObservableCollection<PersonKeyItem>();
             
             PersonKeyItem item = new PersonKeyItem
