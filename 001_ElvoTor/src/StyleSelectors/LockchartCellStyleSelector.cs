@@ -106,7 +106,7 @@ namespace ElvoTor.StyleSelectors
                         // with a matching 20 on the right, so cell content lines up under it. With
                         // the Type column hidden, the margin is zero. The same settings lookup
                         // runs for every cell, so it costs a service call per cell.
-                        if (DependencyInjection.ServiceLocator.Current.GetService<IColumnsService>().GetColumnsByUser(ColumnsSection.LockchartKeys, ProgramContext.Current.System.CurrentSystem.ID, ProgramContext.Current.Authentication.AuthenticatedUser.ID).Fields.ToList().Find(x => x.Field == Columns.KeyList_Type) == null)
+                        if (Utils.DependencyInjection.ServiceLocator.Current.GetService<IColumnsService>().GetColumnsByUser(ColumnsSection.LockchartKeys, ProgramContext.Current.System.CurrentSystem.ID, ProgramContext.Current.Authentication.AuthenticatedUser.ID).Fields.ToList().Find(x => x.Field == Columns.KeyList_Type) == null)
                         {
                             cell.Margin = new Thickness(0, 0, 0, 0);
                         }
@@ -127,7 +127,7 @@ namespace ElvoTor.StyleSelectors
                             cell.Width = column.ActualWidth;
                         }
 
-                        if (DependencyInjection.ServiceLocator.Current.GetService<IColumnsService>().GetColumnsByUser(ColumnsSection.LockchartKeys, ProgramContext.Current.System.CurrentSystem.ID, ProgramContext.Current.Authentication.AuthenticatedUser.ID).Fields.ToList().Find(x => x.Field == Columns.KeyList_Type) == null)
+                        if (Utils.DependencyInjection.ServiceLocator.Current.GetService<IColumnsService>().GetColumnsByUser(ColumnsSection.LockchartKeys, ProgramContext.Current.System.CurrentSystem.ID, ProgramContext.Current.Authentication.AuthenticatedUser.ID).Fields.ToList().Find(x => x.Field == Columns.KeyList_Type) == null)
                         {
                             cell.Margin = new Thickness(0, 0, 0, 0);
                         }
@@ -141,7 +141,7 @@ namespace ElvoTor.StyleSelectors
                     {
                         // On the hand-out screen, electronic key cells are left untouched here, so
                         // they keep whatever width and margin they already had.
-                        if (DependencyInjection.ServiceLocator.Current.GetService<IFragmentManager>().GetSlot("Main").CurrentFragment.FragmentType != FragmentType.HandOut)
+                        if (Utils.DependencyInjection.ServiceLocator.Current.GetService<IFragmentManager>().GetSlot("Main").CurrentFragment.FragmentType != FragmentType.HandOut)
                         {
                             if (column.ActualWidth != _pickedFieldInfo.Width)
                             {
@@ -160,7 +160,7 @@ namespace ElvoTor.StyleSelectors
                                 // and 3, 5 and 8 mean electronic elements for keys. Any other
                                 // value keeps the CLIQ structure. This mapping differs from the
                                 // cylinder mapping further down.
-                                int listType = DependencyInjection.ServiceLocator.Current.GetService<IUserConfigurationService>().UserConfiguration.Lists.LockchartShowStructure;
+                                int listType = Utils.DependencyInjection.ServiceLocator.Current.GetService<IUserConfigurationService>().UserConfiguration.Lists.LockchartShowStructure;
                                 if (listType == 1 || listType == 2 || listType == 7)
                                 {
                                     structure = SelectionStructure.PhysicalElements;
@@ -170,7 +170,7 @@ namespace ElvoTor.StyleSelectors
                                     structure = SelectionStructure.ElectronicElements;
                                 }
 
-                                if (DependencyInjection.ServiceLocator.Current.GetService<IColumnsService>().GetColumnsByUser(ColumnsSection.LockchartKeys, ProgramContext.Current.System.CurrentSystem.ID, ProgramContext.Current.Authentication.AuthenticatedUser.ID).Fields.ToList().Find(x => x.Field == Columns.KeyList_Type) == null)
+                                if (Utils.DependencyInjection.ServiceLocator.Current.GetService<IColumnsService>().GetColumnsByUser(ColumnsSection.LockchartKeys, ProgramContext.Current.System.CurrentSystem.ID, ProgramContext.Current.Authentication.AuthenticatedUser.ID).Fields.ToList().Find(x => x.Field == Columns.KeyList_Type) == null)
                                 {
                                     cell.Margin = new Thickness(0, 0, 0, 0);
                                 }
@@ -201,7 +201,7 @@ namespace ElvoTor.StyleSelectors
                             cell.Width = column.ActualWidth;
                         }
 
-                        if (DependencyInjection.ServiceLocator.Current.GetService<IColumnsService>().GetColumnsByUser(ColumnsSection.LockchartKeys, ProgramContext.Current.System.CurrentSystem.ID, ProgramContext.Current.Authentication.AuthenticatedUser.ID).Fields.ToList().Find(x => x.Field == Columns.KeyList_Type) == null)
+                        if (Utils.DependencyInjection.ServiceLocator.Current.GetService<IColumnsService>().GetColumnsByUser(ColumnsSection.LockchartKeys, ProgramContext.Current.System.CurrentSystem.ID, ProgramContext.Current.Authentication.AuthenticatedUser.ID).Fields.ToList().Find(x => x.Field == Columns.KeyList_Type) == null)
                         {
                             cell.Margin = new Thickness(0, 0, 0, 0);
                         }
@@ -259,7 +259,7 @@ namespace ElvoTor.StyleSelectors
                         {
                             var vm = (ViewModelFragmentLockchart)column.DataContext;
                             SelectionStructure structure = SelectionStructure.CLIQStructure;
-                            int listType = DependencyInjection.ServiceLocator.Current.GetService<IUserConfigurationService>().UserConfiguration.Lists.LockchartShowStructure;
+                            int listType = Utils.DependencyInjection.ServiceLocator.Current.GetService<IUserConfigurationService>().UserConfiguration.Lists.LockchartShowStructure;
                             // For cylinders, values 4, 5 and 7 mean physical elements, and 2, 6
                             // and 8 mean electronic elements. Value 2 therefore groups keys
                             // physically but cylinders electronically.
@@ -314,7 +314,7 @@ namespace ElvoTor.StyleSelectors
 
                         if (cell.DataContext is KeyListItemElectronicKeyAdapter)
                         {
-                            if (DependencyInjection.ServiceLocator.Current.GetService<IFragmentManager>().GetSlot("Main").CurrentFragment.FragmentType != FragmentType.HandOut)
+                            if (Utils.DependencyInjection.ServiceLocator.Current.GetService<IFragmentManager>().GetSlot("Main").CurrentFragment.FragmentType != FragmentType.HandOut)
                             {
                                 cell.Width = column.ActualWidth - 40;
                                 if (cell.Margin != new Thickness(0))
@@ -360,7 +360,7 @@ namespace ElvoTor.StyleSelectors
 
                         if (cell.DataContext is KeyListItemElectronicKeyAdapter)
                         {
-                            if (DependencyInjection.ServiceLocator.Current.GetService<IFragmentManager>().GetSlot("Main").CurrentFragment.FragmentType != FragmentType.HandOut)
+                            if (Utils.DependencyInjection.ServiceLocator.Current.GetService<IFragmentManager>().GetSlot("Main").CurrentFragment.FragmentType != FragmentType.HandOut)
                             {
                                 if (cell.Margin != new Thickness(0))
                                 {
