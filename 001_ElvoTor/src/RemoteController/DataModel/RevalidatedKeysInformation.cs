@@ -3,8 +3,8 @@ using System.Collections.Generic;
 namespace ElvoTor.RemoteController.DataModel
 {
     /// <summary>
-    /// The revalidated keys report of the controller as the actions hand it on: the transaction to
-    /// confirm and the keys it holds.
+    /// Keys the remote controller reported as revalidated, as a list, with the transaction ID
+    /// that the confirm call takes back.
     /// </summary>
     public class RevalidatedKeysInformation
     {
