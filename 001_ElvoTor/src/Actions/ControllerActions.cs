@@ -661,9 +661,8 @@ namespace ElvoTor.Actions
         {
             bool result = true;
 
-            ISystemService systemService = ServiceLocator.Current.GetService<ISystemService>();
             Controller controller = ServiceLocator.Current.GetService<IControllersService>().GetControllerBySystem(ProgramContext.Current.System.CurrentSystem.ID);
-            ElectronicKey electronicKey = systemService.GetElectronicKey(idElectronicKey);
+            ElectronicKey electronicKey = ServiceLocator.Current.GetService<IElectronicKeysService>().GetElectronicKeyByID(ProgramContext.Current.System.CurrentSystem.ID, idElectronicKey);
             return result;
         }
 
@@ -912,82 +911,6 @@ namespace ElvoTor.Actions
             return false;
         }
 
-        /// <summary>
-        /// Updates controller info
-        /// </summary>
-        /// <param name="restResult"></param>
-        /// <param name="controller"></param>
-        private void UpdateControlerFromRemoteStatus(RestResult<ControllerStatus> restResult, Controller controller)
-        {
-            MessageManager.Send<ElvoTor.Messages.Remote.PauseConnectionStatusTimerRequestMessage>(new ElvoTor.Messages.Remote.PauseConnectionStatusTimerRequestMessage());
-            ServiceLocator.Current.GetService<Managers.Notifications.Interfaces.INotificationsManager>().Stop();
-
-            IProgressViewActions progressActions = ServiceLocator.Current.GetService<IProgressViewActions>();
-            LogManager.LogRemote(LanguageResources.RemoteController_RenewingCertificates);
-            progressActions.ShowProgressView(ViewProgressTaskIDs.RenewCertificates, LanguageManager[LanguageResources.Loading_Message], false, LanguageManager[LanguageResources.RemoteController_RenewingCertificates], async () =>
-            {
-                RESTControllerMaintenance remote = new RESTControllerMaintenance();
-                ISystemService systemService = ServiceLocator.Current.GetService<ISystemService>();
-                RestResult<byte[]> result = await remote.DownloadControllerCertificateAsync();
-                if (result.IsOK())
-                {
-                    controller.ServerCertificateThumbprint = restResult.Data.ServerCertificateThumbprint;
-                    controller.ServerCertificateExpirationDate = restResult.Data.ServerCertificateExpirationDate;
-
-                    string directory = ServiceLocator.Current.GetService<ILocationManager>().GetRemoteCertificatesLocation();
-                    string fileName = "system_" + (byte)(int)ContextContainer.SystemContext.CurrentSystem.AACode.Value + "_" + ProgramContext.Current.System.CurrentSystem.SystemNumber + DataModel.Constants.RemoteControllerSelfSignedCertificateFileExtension;
-                    if (!Directory.Exists(directory))
-                    {
-                        Directory.CreateDirectory(directory);
-                    }
-                    string filePath = Path.Combine(directory, fileName);
-                    File.WriteAllBytes(filePath, result.Data);
-                    LogManager.LogRemote(LanguageManager[LanguageResources.RemoteController_RemoteCertificateSavedAt] + " " + filePath);
-
-                    if (controller.UseCustomIP == null || controller.UseCustomIP == false)
-                    {
-                        if (!string.IsNullOrEmpty(controller.IPAddress))
-                        {
-                            RESTConfiguration restConfig = new RESTConfiguration();
-                            await restConfig.SaveServerCertificateAsync(result.Data, controller.IPAddress);
-                        }
-                        else
-                        {
-                            controller.IPAddress = "";
-                            controller.ControllerName = Controller.ControllerNameDefault;
-                            LogManager.LogRemote(LanguageManager[LanguageResources.RemoteController_ScanningController]);
-                            await ScanNetworkForController();
-                        }
-                    }
-                    else
-                    {
-                        if (!string.IsNullOrEmpty(controller.IPAddress))
-                        {
-                            RESTConfiguration restConfig = new RESTConfiguration();
-                            await restConfig.SaveServerCertificateAsync(result.Data, controller.IPAddress);
-                        }
-                        else
-                        {
-                            LogManager.LogRemote(LanguageManager[LanguageResources.RemoteController_SettingLocalCertificate]);
-                            controller.IPAddress = "";
-                            controller.ControllerName = Controller.ControllerNameDefault;
-                        }
-                        ServiceLocator.Current.GetService<IControllersService>().UpdateController(controller);
-
-                    }
-                }
-                else
-                {
-                    LogManager.LogRemote($"{LanguageManager[LanguageResources.Error_Message]}: {result.StatusCode}.");
-                }
-            }, true);
-
-            ServiceLocator.Current.GetService<Actions.Interfaces.IBackupActions>().DoSystemBackup(true, "");
-
-            MessageManager.Send<ElvoTor.Messages.Remote.ResumeConnectionStatusTimerRequestMessage>(new ElvoTor.Messages.Remote.ResumeConnectionStatusTimerRequestMessage());
-
-            ServiceLocator.Current.GetService<Managers.Notifications.Interfaces.INotificationsManager>().Start();
-        }
         #endregion
     }
 }
