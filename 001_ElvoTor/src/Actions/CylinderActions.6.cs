@@ -119,7 +119,7 @@ namespace ElvoTor.Actions
                     // When no group follows, the next row must be a single cylinder at Position +
                     // 1; if none exists, Find returns null and the dereference throws, so the
                     // transaction is never completed.
-                    cylinderBellow = (currentCylinderList.Find(i => i.Type == CylinderListItemTypeType.C && i.Position == cylinderGroupAdapter.Position + 1) as CylinderListItemCylinderAdapter).UnderlyingCylinder;
+                    cylinderBellow = (currentCylinderList.Find(i => i.Type != CylinderListItemTypeType.G && i.Position == cylinderGroupAdapter.Position + 1) as CylinderListItemCylinderAdapter).UnderlyingCylinder;
 
                     // The lone cylinder below is parked far away so the group and its cylinders
                     // can each move down by one without clashing with it.

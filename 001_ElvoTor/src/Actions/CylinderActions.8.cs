@@ -331,7 +331,7 @@ namespace ElvoTor.Actions
                             // even when the access table has an entry for them.
                             if (electronicKey.Status != KeyStatus.Planned)
                             {
-                                if (electronicKey.ProgrammedMode != CLIQAPIProgrammingMode.NotProgrammed)
+                                if (electronicKey.ProgrammedMode != CLIQAPIProgrammingMode.Unprogrammed)
                                 {
                                     var result = lockchartAccesses.CanElectronicKeyOpenCylinderForReports(cylinder, accessType, filterOnOrOffState, hasSideA, trueIsOn, hasSideB);
                                     var existSide = CylinderSide.None;
