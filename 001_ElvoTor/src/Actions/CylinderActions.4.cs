@@ -44,7 +44,7 @@ public partial class CylinderActions : Base.ActionsBase, Interfaces.ICylinderAct
     {
         // Any pending read-log job for this lock blocks a new request, whatever side it targets,
         // so two read-log jobs for one lock are never queued from here.
-        var existingJobs = CylinderJobsService.GetCylinderJobsBySystem(cylinder.IDSystem).ToList().FindAll(job => job.IDCylinder == cylinder.ID && job.ElementType == Managers.Jobs.Types.JobElementType.Cylinder && job.Reason == Managers.Jobs.Types.JobReason.ReadAuditTrail);
+        var existingJobs = CylinderJobsService.GetCylinderJobsBySystem(cylinder.IDSystem).ToList().FindAll(job => job.IDElement == cylinder.ID && job.ElementType == JobElement.Cylinder && job.Reason == JobReason.ReadAuditTrail);
         if (existingJobs.Count > 0)
         {
             MessageDialogManager.ShowInformation(LanguageManager[384615]);
