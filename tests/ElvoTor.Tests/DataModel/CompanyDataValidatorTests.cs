@@ -8,6 +8,7 @@ using Xunit;
 
 namespace ElvoTor.Tests.DataModel
 {
+    [Collection("ServiceLocator")] // the program's service registry is shared and not thread-safe
     public class CompanyDataValidatorTests
     {
         [Fact]

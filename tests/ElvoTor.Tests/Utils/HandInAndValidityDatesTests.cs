@@ -11,6 +11,7 @@ using Xunit;
 
 namespace ElvoTor.Tests.Utils
 {
+    [Collection("ServiceLocator")] // the program's service registry is shared and not thread-safe
     public class HandInAndValidityDatesTests
     {
         // Holds the configuration the date rules read; nothing else is called.
