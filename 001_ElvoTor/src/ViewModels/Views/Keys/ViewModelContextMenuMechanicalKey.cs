@@ -192,7 +192,7 @@ namespace ElvoTor.ViewModels.Views.Keys
 
             // The UI source tells the hand-out view whether the menu came from the lock chart's
             // key list or from the plain key list.
-            if (ServiceLocator.Current.GetService<IFragmentManager>().GetSlot(SlotNames.LoadArea).CurrentFragment.FragmentType == FragmentType.Lockchart)
+            if (ServiceLocator.Current.GetService<IFragmentManager>().GetSlot("Main").CurrentFragment.FragmentType == FragmentType.Lockchart)
                 ParameterManager.AddParameter(new SetupHandOutParameter(HandOutOperation.New, HandOutUISource.LockchartKeyListContextOptions, this.MechanicalKey));
             else
                 ParameterManager.AddParameter(new SetupHandOutParameter(HandOutOperation.New, HandOutUISource.KeyListContextOptions, this.MechanicalKey));
@@ -237,7 +237,7 @@ namespace ElvoTor.ViewModels.Views.Keys
 
             this.ViewManager.CloseView(this.ViewID);
 
-            if (ServiceLocator.Current.GetService<IFragmentManager>().GetSlot(SlotNames.LoadArea).CurrentFragment.FragmentType == FragmentType.Lockchart)
+            if (ServiceLocator.Current.GetService<IFragmentManager>().GetSlot("Main").CurrentFragment.FragmentType == FragmentType.Lockchart)
                 ParameterManager.AddParameter(new SetupHandOutParameter(HandOutOperation.Edit, HandOutUISource.LockchartKeyListContextOptions, this.MechanicalKey));
             else
                 ParameterManager.AddParameter(new SetupHandOutParameter(HandOutOperation.Edit, HandOutUISource.KeyListContextOptions, this.MechanicalKey));
@@ -276,7 +276,7 @@ namespace ElvoTor.ViewModels.Views.Keys
 
             this.ViewManager.CloseView(this.ViewID);
 
-            if (ServiceLocator.Current.GetService<IFragmentManager>().GetSlot(SlotNames.LoadArea).CurrentFragment.FragmentType == FragmentType.Lockchart)
+            if (ServiceLocator.Current.GetService<IFragmentManager>().GetSlot("Main").CurrentFragment.FragmentType == FragmentType.Lockchart)
                 ParameterManager.AddParameter(new SetupHandInParameter(HandInUISource.LockchartKeyListContextOptions, MechanicalKey));
             else
                 ParameterManager.AddParameter(new SetupHandInParameter(HandInUISource.KeyListContextOptions, MechanicalKey));

@@ -16,6 +16,11 @@ namespace ElvoTor.UIModel.Columns.ColumnGenerators.Base
 		protected const string TextBoxItem = "TextBoxItem";
 
 		/// <summary>
+		/// Cell kind named by the generators whose columns show a check box.
+		/// </summary>
+		protected const string CheckBoxItem = "CheckBoxItem";
+
+		/// <summary>
 		/// Resolved from the ServiceLocator on first access and cached afterwards. This lets
 		/// generators be constructed before the service is registered.
 		/// </summary>
