@@ -365,7 +365,7 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
             // ViewMain.
             if (Application.Current.Windows[0] != null)
             {
-                if (Application.Current.Windows[0] is Views.General.ViewMain)
+                if (Application.Current.Windows[0] is ElvoTor.Views.General.ViewMain)
                 {
                     // Non-English languages lower the threshold by 50, so for example with
                     // MinResolution 1000 a width of 960 is low resolution in English but not in

@@ -97,7 +97,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         /// </summary>
         private void LockchartManager_MainWindowSizeChanged(ElvoTor.Messages.Windows.MainWindowSizeChangedMessage message)
         {
-            if (message.Window is Views.General.ViewMain)
+            if (message.Window is ElvoTor.Views.General.ViewMain)
             {
                 if (FragmentManager.GetSlot("Main").CurrentFragment.FragmentType == Types.Fragments.FragmentType.Lockchart)
                 {
