@@ -9,6 +9,7 @@ using ElvoTor.UIModel.Columns;
 using ElvoTor.Utils.Commands;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.ViewModels.Bases;
+using ElvoTor.Views.Reports;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
