@@ -57,6 +57,50 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
 
         #endregion
 
+        #region Properties
+
+        private ElvoTor.Services.Interfaces.IUserConfigurationService _userConfigurationService;
+        private ElvoTor.Services.Interfaces.IUserConfigurationService UserConfigurationService
+        {
+            get
+            {
+                if (this._userConfigurationService == null)
+                    this._userConfigurationService = ElvoTor.Utils.DependencyInjection.ServiceLocator.Current.GetService<ElvoTor.Services.Interfaces.IUserConfigurationService>();
+
+                return this._userConfigurationService;
+            }
+        }
+
+        private double _splitterLeft;
+        /// <summary>
+        /// Position of the lockchart's vertical splitter, saved in the user configuration.
+        /// </summary>
+        public double SplitterLeft
+        {
+            get { return this._splitterLeft; }
+            set
+            {
+                this._splitterLeft = value;
+                this.Changed(nameof(this.SplitterLeft));
+            }
+        }
+
+        private double _splitterTop;
+        /// <summary>
+        /// Position of the lockchart's horizontal splitter, saved in the user configuration.
+        /// </summary>
+        public double SplitterTop
+        {
+            get { return this._splitterTop; }
+            set
+            {
+                this._splitterTop = value;
+                this.Changed(nameof(this.SplitterTop));
+            }
+        }
+
+        #endregion
+
         #region Methods
 
         public override void DeferredConstructor()
