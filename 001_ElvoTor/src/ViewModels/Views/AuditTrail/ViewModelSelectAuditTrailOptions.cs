@@ -15,6 +15,9 @@ namespace ElvoTor.ViewModels.Views.AuditTrail
     public partial class ViewModelSelectAuditTrailOptions : ViewModelBase
     {
         #region Member Variables
+		private const string c_CompleteChecked = nameof(CompleteChecked);
+		private const string c_SpecificLinesChecked = nameof(SpecificLinesChecked);
+		private const string c_SpecificDatesChecked = nameof(SpecificDatesChecked);
 		/// <summary>
 		/// Built lazily by CultureToUse on first read, then reused for the life of the view model.
 		/// </summary>

@@ -141,7 +141,7 @@ namespace ElvoTor.ViewModels.Views.Columns
                 var parameter = ParameterManager.GetParameter<ColumnsSectionParameter>();
                 // The section parameter is added back after being read, along with the fields it
                 // affects.
-                ParameterManager.AddParameter<ColumnsSectionParameter>(parameter);
+                ParameterManager.AddParameter(parameter);
                 _currentSection = parameter.Section;
                 _fieldsAfected = parameter.FieldsAfected;
 

@@ -265,8 +265,8 @@ namespace ElvoTor.ViewModels.Views.General
             MessageManager.Subscribe<ProgressViewChangeTextAndProgressMessage>(Process_ProgressViewChangeTextAndProgressMessage);
             MessageManager.Subscribe<ProgressViewChangeProgressMessage>(Process_ProgressViewChangeProgressMessage);
             MessageManager.Subscribe<ProgressViewChangeProgressBarVisibilityMessage>(Process_ProgressViewChangeProgressBarVisibilityMessage);
-            // Exception messages are posted immediately, unlike the text and progress updates.
-            MessageManager.Subscribe<ProgressViewExceptionThrownMessage>(Process_ProgressViewExceptionThrownMessage,immediatePost: true);
+            // Exception messages are handled on the UI dispatcher, unlike the text and progress updates.
+            MessageManager.Subscribe<ProgressViewExceptionThrownMessage>(Process_ProgressViewExceptionThrownMessage, useForUI: true);
         }
 
         private void UnregisterForMessages()

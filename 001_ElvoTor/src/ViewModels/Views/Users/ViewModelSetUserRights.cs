@@ -17,6 +17,7 @@ namespace ElvoTor.ViewModels.Views.Users
     public class ViewModelSetUserRights : ViewModelBase
     {
         private UserRightItems _userRights;
+        private const string c_Resource = nameof(c_Resource);
         private UserRightItem _selectedItem;
         private User _user;
 
