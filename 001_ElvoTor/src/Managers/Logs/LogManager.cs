@@ -154,7 +154,7 @@ namespace ElvoTor.Managers.Logs
         /// Without a timestamp the entry starts with a line break. It then sits on its own line
         /// under the previous command entry.
         /// </summary>
-        public void LogCommand(string text, bool showTime)
+        public void LogCommand(string text, bool showTime = true, bool doNotShortContent = false)
         {
             StringBuilder sbLog = new StringBuilder();
 

@@ -23,9 +23,10 @@ namespace ElvoTor.Managers.Logs.Interfaces
         void LogError(string text);
         void LogException(Exception e);
         /// <summary>
-        /// showTime decides whether a timestamp is written before the command text.
+        /// showTime decides whether a timestamp is written before the command text. Entries are
+        /// always written whole, so doNotShortContent asks for nothing more.
         /// </summary>
-        void LogCommand(string text, bool showTime);
+        void LogCommand(string text, bool showTime = true, bool doNotShortContent = false);
         void LogRemote(string text);
         void LogSystemSpecs();
         List<string> GetLogTechnicalFiles();
