@@ -176,10 +176,10 @@ namespace ElvoTor.Actions
 
         private async Task PingAddressAsync(int progressMaximum, int progressValue, string address)
         {
-            await scanNetworkSemaphore.WaitAsync();
+            await semaphore.WaitAsync();
 
-            progressViewHelper.CancelIfNeeded(ViewProgressTaskIDs.ScanNetwork);
-            progressViewHelper.SetProgressViewProgressBarData(ViewProgressTaskIDs.ScanNetwork, 0, progressMaximum, progressValue);
+            ServiceLocator.Current.GetService<IProgressViewActions>().CancelIfNeeded(ViewProgressTaskIDs.ScanNetwork);
+            ServiceLocator.Current.GetService<IProgressViewActions>().SetProgressViewProgressBarData(ViewProgressTaskIDs.ScanNetwork, 0, progressMaximum, progressValue);
 
             try
             {
@@ -196,7 +196,7 @@ namespace ElvoTor.Actions
             }
             finally
             {
-                scanNetworkSemaphore.Release();
+                semaphore.Release();
             }
         }
     }
