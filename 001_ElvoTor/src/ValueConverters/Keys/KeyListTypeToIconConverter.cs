@@ -115,7 +115,7 @@ namespace ElvoTor.ValueConverters.Keys
                 // In the lockchart, key line and group rows show no letter icon unless the user's
                 // LockchartKeys column set contains KeyList_Type. Electronic and mechanical rows
                 // keep their icons.
-                if(ServiceLocator.Current.GetService<IColumnsService>().GetColumnsByUser(ColumnsSection.LockchartKeys, ProgramContext.Current.System.CurrentSystem.ID, ProgramContext.Current.Authentication.AuthenticatedUser.ID).Fields.ToList().Find(c => c.Field == Columns.KeyList_Type) == null)
+                if(ServiceLocator.Current.GetService<IColumnsService>().GetColumnsByUser(ColumnsSection.LockchartKeys, ProgramContext.Current.System.CurrentSystem.ID, ProgramContext.Current.Authentication.AuthenticatedUser.ID).Fields.ToList().Find(c => c.Field == UIModel.Columns.Columns.KeyList_Type) == null)
                 {
                     if (value is KeyListItemKeyLineAdapter || value is KeyListItemKeyGroupAdapter)
                         return null;

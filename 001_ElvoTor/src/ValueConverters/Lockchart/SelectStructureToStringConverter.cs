@@ -82,7 +82,7 @@ namespace ElvoTor.ValueConverters.Lockchart
             // SelectionStructure member needs its own case and language key.
             switch ((SelectionStructure)value)
             {
-                case SelectionStructure.LockingDevices:
+                case SelectionStructure.CLIQStructure:
 
                     return LanguageManager["OptionsLockchart_SelectStructure_LockingDevices_TXT"];
 
