@@ -1,4 +1,5 @@
 using ElvoTor.Types.Accesses;
+using ElvoTor.Types.Lockchart;
 
 namespace ElvoTor.DataModel.SubModel.Accesses
 {
@@ -27,6 +28,16 @@ namespace ElvoTor.DataModel.SubModel.Accesses
         public static AccessTypes Get(AccessType a, AccessType b)
         {
             return new AccessTypes(a, b);
+        }
+
+        /// <summary>
+        /// A copy of the given access with the given side (A, B or both) set to the type.
+        /// </summary>
+        public static AccessTypes Get(AccessTypes access, LockchartAccessSide side, AccessType type)
+        {
+            if ((side & LockchartAccessSide.A) != 0) { access.A = type; }
+            if ((side & LockchartAccessSide.B) != 0) { access.B = type; }
+            return access;
         }
 
         public static AccessTypes GetEmpty()
