@@ -294,6 +294,8 @@ namespace ElvoTor.Managers.Locations
         private const string HELP_CONST = "Help";
         private const string SECURITY_DOCUMENT_DEFAULT_CREATEHANDOUTIN_TEMPLATES_CONST = "DefaultHandOutInTemplates";
         private const string CREATEPERSONTEMPLATES_CONST = "PersonTemplates";
+        // The hand out/in template files in the default templates folder are RTF files.
+        public const string HandOutInTemplateDefaultExtension = "*.rtf";
         private const string CONTROLLER_CONST = "Controller";
         private const string REMOTE_CERTIFICATES_CONST = "RemoteCertificates";
         private const string CONTROLLER_OS_CONST = "ControllerOS";

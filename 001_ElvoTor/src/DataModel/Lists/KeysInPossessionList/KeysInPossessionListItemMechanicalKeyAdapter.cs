@@ -1,0 +1,28 @@
+using ElvoTor.Types.Keys;
+using System;
+
+namespace ElvoTor.DataModel.Lists.KeysInPossessionList
+{
+    /// <summary>
+    /// Representation of a MechanicalKey in the list of keys a person holds.
+    /// </summary>
+    public class KeysInPossessionListItemMechanicalKeyAdapter : KeysInPossessionListItemAdapter
+    {
+        private readonly MechanicalKey key;
+
+        public KeysInPossessionListItemMechanicalKeyAdapter(MechanicalKey key)
+        {
+            this.key = key;
+            IDSystem = key.IDSystem;
+            ID = new KeysInPossessionListItemID(KeysInPossessionListItemType.MechanicalKey, key.ID);
+        }
+
+        public override string Name => key.Name;
+
+        public override string Marking => key.Marking;
+
+        public override KeyStatus Status => key.Status;
+
+        public override DateTime HandInDateTime => key.HandOut?.HandInDateTime ?? DateTime.MinValue;
+    }
+}
