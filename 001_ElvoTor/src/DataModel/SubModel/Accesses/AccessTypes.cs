@@ -29,6 +29,8 @@ namespace ElvoTor.DataModel.SubModel.Accesses
             return new AccessTypes(a, b);
         }
 
+        public static AccessTypes Get(AccessTypes accessTypes, Types.Lockchart.LockchartAccessSide side, AccessType accessType) => side == Types.Lockchart.LockchartAccessSide.B ? new AccessTypes(accessTypes.A, accessType) : new AccessTypes(accessType, accessTypes.B);
+
         public static AccessTypes GetEmpty()
         {
             return new AccessTypes(AccessType.None, AccessType.None);

@@ -28,7 +28,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         {
             ObservableCollection<CylinderListItemAdapter> items = new ObservableCollection<CylinderListItemAdapter>();
             //items to search
-            if (!lockchartController.Flipped)
+            if (!LockchartController.Flipped)
             {
                 ObservableCollection<KeyListItemAdapter> tempWhereSearch = new ObservableCollection<KeyListItemAdapter>();
 
@@ -47,7 +47,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                 // The cast to UnloackSphereListItemAdapter reads the same ID as updateExtra.ID, so
                 // this swaps the stale entry for the updated instance at the position found by the
                 // check above.
-                tempWhereSearch[tempWhereSearch.IndexOf(tempWhereSearch.FirstOrDefault(t => t.ID.ID == ((UnloackSphereListItemAdapter)updateExtra).ID.ID))] = updateExtra;
+                tempWhereSearch[tempWhereSearch.IndexOf(tempWhereSearch.FirstOrDefault(t => t.ID.ID == updateExtra.ID.ID))] = updateExtra;
                 verticalItems = new ObservableCollection<object>(tempWhereSearch);
 
                 // Captured before the search runs, because the search rebuilds the cylinder list
@@ -114,7 +114,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                     return;
                 }
 
-                tempWhereSearch[tempWhereSearch.IndexOf(tempWhereSearch.FirstOrDefault(t => t.ID.ID == ((UnloackSphereListItemAdapter)updateExtra).ID.ID))] = updateExtra;
+                tempWhereSearch[tempWhereSearch.IndexOf(tempWhereSearch.FirstOrDefault(t => t.ID.ID == updateExtra.ID.ID))] = updateExtra;
                 horizontalItems = new ObservableCollection<object>(tempWhereSearch);
 
                 // The cast to CylinderListItemAdapter assumes that in flipped mode the vertical
@@ -215,7 +215,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
             KeyListItemAdapter keyListItemAdapter = (refreshListLockchartMessage as RefreshListLockchartMessage).KeyListItemAdapter;
 
             //update collection
-            temporalCollection = (KeyListLockchartService.GetKeyListBySystem(
+            KeyList = (KeyListLockchartService.GetKeyListBySystem(
                 ProgramContext.Current.System.CurrentSystem.ID,
                 stateToShow,
                 false,
@@ -229,7 +229,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
             {
                 //assign horizontalElements
                 ObservableCollection<object> horizontalElements = new ObservableCollection<object>();
-                if (!lockchartController.Flipped)
+                if (!LockchartController.Flipped)
                 {
                     // Holds a reference to the live key list, not a copy, so the inserts and
                     // removals below change the displayed list in place.
@@ -240,7 +240,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                     horizontalElements = horizontalItems;
                 }
                 //get index in collection slim
-                indexToScroll = temporalCollection.IndexOf(keyListItemAdapter);
+                indexToScroll = KeyList.IndexOf(keyListItemAdapter);
 
                 //if it's a key line to open up childrens
                 if (originalType == KeyListItemType.KeyLine)
@@ -255,14 +255,14 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                         // at 5 and 6.
                         int iterator = indexToScroll + 1;
 
-                        while (iterator < temporalCollection.Count)
+                        while (iterator < KeyList.Count)
                         {
-                            if (temporalCollection[iterator].ID.ItemType == KeyListItemType.KeyLine)
+                            if (KeyList[iterator].ID.ItemType == KeyListItemType.KeyLine)
                             {
                                 break;
                             }
 
-                            horizontalElements.Insert(iterator, temporalCollection[iterator]);
+                            horizontalElements.Insert(iterator, KeyList[iterator]);
 
                             iterator++;
                         }
@@ -304,16 +304,16 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                     if (!sameState)
                     {
                         int iterator = indexToScroll + 1;
-                        while (iterator < temporalCollection.Count)
+                        while (iterator < KeyList.Count)
                         {
                             // A group's children end at the next key line or key group, so nested
                             // groups are never expanded with it.
-                            if (temporalCollection[iterator].ID.ItemType == KeyListItemType.KeyLine || temporalCollection[iterator].ID.ItemType == KeyListItemType.KeyGroup)
+                            if (KeyList[iterator].ID.ItemType == KeyListItemType.KeyLine || KeyList[iterator].ID.ItemType == KeyListItemType.KeyGroup)
                             {
                                 break;
                             }
 
-                            horizontalElements.Insert(iterator, temporalCollection[iterator]);
+                            horizontalElements.Insert(iterator, KeyList[iterator]);
 
                             iterator++;
                         }
@@ -353,11 +353,11 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                             // With active elements only, lost and scrapped keys are dropped before
                             // counting, because the active filter hid them when the group was
                             // expanded.
-                            list = list.FindAll(s => s.UnderlyingItem.ProductionState != SystemStructureState.Lost && s.UnderlyingItem.ProductionState != SystemStructureState.Scrapped);
+                            list = list.FindAll(s => s.Status != ElvoTor.Types.Keys.KeyStatus.Lost && s.Status != ElvoTor.Types.Keys.KeyStatus.Broken);
 
                             // The count is taken over every electronic key in the displayed list,
                             // not only the keys of this group.
-                            count = list.FindAll(s => s.Configurations.FindAll(i => !(s.Configurations.Count == 1 && s.Configurations.First().LogicalState == KeyConfigurationLogicalState.Synthetic)).Count == 0).Count;
+                            count = list.Count;
                         }
 
                         for (int i = 0; i < count; i++)
@@ -372,7 +372,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                 // Reset so a later refresh does not replay this expand or collapse.
                 originalType = KeyListItemType.None;
 
-                if (!lockchartController.Flipped)
+                if (!LockchartController.Flipped)
                 {
                     if (!isBack)
                     {
@@ -398,7 +398,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
             //if element not exists
             else
             {
-                if (!lockchartController.Flipped)
+                if (!LockchartController.Flipped)
                 {
                     // No item given: the whole list is rebuilt from the service result, but only
                     // when an electronic key is given.
@@ -407,11 +407,11 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                     if (refreshListLockchartMessage.ElectronicKey != null)
                     {
                         //if elements are not equales and dont exists element
-                        if (isBack == false || (isBack == true && collections.ToList().Find(t => t.ID.ID == refreshListLockchartMessage.ElectronicKey.ID.ID) == null))
+                        if (isBack == false || (isBack == true && collections.ToList().Find(t => t.ID.ID == refreshListLockchartMessage.ElectronicKey.ID) == null))
                         {
                             ObservableCollection<object> collVertical = new ObservableCollection<object>();
                             int count = 0;
-                            foreach (var item in temporalCollection)
+                            foreach (var item in KeyList)
                             {
                                 collVertical.Add(item);
                                 // IndexToSelect is compared with item IDs here, and the type must
@@ -434,7 +434,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                             // text does not restore the old list; the search source is then reset
                             // to the fresh data.
                             ClearTextButtonCommand.Execute(false);
-                            this.SearchContext1.SetSourceData(temporalCollection);
+                            this.SearchContext.SetSourceData(KeyList);
                             originalType = KeyListItemType.None;
 
                             if (verticalItems.Count > 0)
@@ -461,12 +461,12 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                     if (refreshListLockchartMessage.ElectronicKey != null)
                     {
                         //if elements are not equales and dont exists element
-                        if (isBack == false || (isBack == true && collections.ToList().Find(t => t.ID.ID == refreshListLockchartMessage.ElectronicKey.ID.ID) == null))
+                        if (isBack == false || (isBack == true && collections.ToList().Find(t => t.ID.ID == refreshListLockchartMessage.ElectronicKey.ID) == null))
                         {
 
                             ObservableCollection<object> collHorizontal = new ObservableCollection<object>();
                             int count = 0;
-                            foreach (var item in temporalCollection)
+                            foreach (var item in KeyList)
                             {
                                 collHorizontal.Add(item);
                                 if (item.ID.ID == refreshListLockchartMessage.IndexToSelect)
@@ -483,7 +483,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                             isClearTextButtonEnabled = false;
 
                             ClearTextButtonCommand.Execute(false);
-                            this.SearchContext1.SetSourceData(temporalCollection);
+                            this.SearchContext.SetSourceData(KeyList);
                             originalType = KeyListItemType.None;
 
                             if (horizontalItems.Count > 0)
@@ -508,7 +508,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
 
             // Always runs last, including on early no-op paths of the branches above, so the
             // search state matches the lists shown.
-            OnResetSearch(new ResetSearchEventArgs<KeyListItemAdapter>());
+            OnResetSearch();
         }
 
 

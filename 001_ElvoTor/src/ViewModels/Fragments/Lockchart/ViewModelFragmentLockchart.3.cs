@@ -90,7 +90,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
             // Each cylinder or group change returns the list to normal data mode before the
             // service modifies it, and ends with a full list rebuild so the chart and the
             // selection match the service data.
-            CylinderListLockchartService.SetDataMode(c9c2e7cab44dfb8ad53f02f48f009f548, CylinderListDataMode.Normal);
+            CylinderListLockchartService.SetDataMode(CylinderList, CylinderListDataMode.Normal);
             CylinderListItemCylinderGroupAdapter CylinderGroup = new CylinderListItemCylinderGroupAdapter(message.CylinderGroup);
             CylinderListLockchartService.CreateCylinderGroup(CylinderGroup);
             OnRefreshCylinderListForLockchartMesage(new RefreshCylinderListLockchartMessage());
@@ -101,7 +101,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         /// <param name="message"></param>
         private void OnCylinderGroupUpdated(CylinderGroupUpdatedMessage message)
         {
-            CylinderListLockchartService.SetDataMode(c9c2e7cab44dfb8ad53f02f48f009f548, CylinderListDataMode.Normal);
+            CylinderListLockchartService.SetDataMode(CylinderList, CylinderListDataMode.Normal);
             CylinderListItemCylinderGroupAdapter CylinderGroup = new CylinderListItemCylinderGroupAdapter(message.CylinderGroup);
             CylinderListLockchartService.UpdateCylinderGroup(CylinderGroup);
             OnRefreshCylinderListForLockchartMesage(new RefreshCylinderListLockchartMessage());
@@ -112,7 +112,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         /// <param name="message"></param>
         private void OnCylinderGroupDeleted(CylinderGroupDeletedMessage message)
         {
-            CylinderListLockchartService.SetDataMode(c9c2e7cab44dfb8ad53f02f48f009f548, CylinderListDataMode.Normal);
+            CylinderListLockchartService.SetDataMode(CylinderList, CylinderListDataMode.Normal);
             CylinderListLockchartService.DeleteCylinderGroup(message.CylinderGroup);
             OnRefreshCylinderListForLockchartMesage(new RefreshCylinderListLockchartMessage());
         }
@@ -148,47 +148,47 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
             // A system ID of 0 means the message carries no usable cylinder, so nothing is
             // changed.
             if (newSelectedItem.IDSystem == 0) return;
-            CylinderListLockchartService.SetDataMode(c9c2e7cab44dfb8ad53f02f48f009f548, CylinderListDataMode.Normal);
+            CylinderListLockchartService.SetDataMode(CylinderList, CylinderListDataMode.Normal);
             ObservableCollection<KeyListItemAdapter> keyList = new();
             UpdateRepresentationSearchFilter(false);
             // The cylinder list sits on the horizontal axis when the chart is not flipped and on
             // the vertical axis when it is, so each branch swaps which collection holds cylinders
             // and which holds keys.
-            if (c8d2dec20c00a02203be0399e59fbcead.Flipped == false)
+            if (LockchartController.Flipped == false)
             {
                 var cylindersList = new ObservableCollection<CylinderListItemAdapter>();
-                for (int i = 0; i < cd388179998ecf94a284332683417c332.Count; i++)
-                    cylindersList.Add(cd388179998ecf94a284332683417c332[i] as CylinderListItemAdapter);
+                for (int i = 0; i < horizontalItems.Count; i++)
+                    cylindersList.Add(horizontalItems[i] as CylinderListItemAdapter);
                 if (cylindersList.FirstOrDefault(x => x.ID.ID == newSelectedItem.ID.ID) == null)
                     return;
                 // The new adapter replaces the existing entry at the same index, so list order and
                 // length stay unchanged before the search is re-run. The lookup cannot miss here
                 // because of the check above.
                 cylindersList[cylindersList.IndexOf(cylindersList.FirstOrDefault(d => d.ID.ID == newSelectedItem.ID.ID && newSelectedItem.Type != CylinderListItemTypeType.G))] = newSelectedItem;
-                cd388179998ecf94a284332683417c332 = new ObservableCollection<object>(cylindersList);
+                horizontalItems = new ObservableCollection<object>(cylindersList);
                 KeyListItemAdapter selectedKey = (KeyListItemAdapter)SelectedVerticalItem;
 
                 // Re-running the search rebuilds the item collections, so the lists are copied
                 // again afterwards instead of reusing the ones built before the search.
                 SearchButtonCommand.Execute(null);
                 cylindersList.Clear();
-                for (int i = 0; i < cd388179998ecf94a284332683417c332.Count; i++)
-                    cylindersList.Add(cd388179998ecf94a284332683417c332[i] as CylinderListItemAdapter);
-                for (int i = 0; i < c04bec9ba26690552d8516bfc25586fdf.Count; i++)
-                    keyList.Add(c04bec9ba26690552d8516bfc25586fdf[i] as KeyListItemAdapter);
+                for (int i = 0; i < horizontalItems.Count; i++)
+                    cylindersList.Add(horizontalItems[i] as CylinderListItemAdapter);
+                for (int i = 0; i < verticalItems.Count; i++)
+                    keyList.Add(verticalItems[i] as KeyListItemAdapter);
                 // Focus moves to the cylinder's group when that group is in the rebuilt list;
                 // otherwise it moves to the first item.
                 if (cylindersList.FirstOrDefault(d => d.ID.ID == message.Cylinder.IDCylinderGroup) != null)
-                    c3c11a755b3350316ccc425a5d2b888fe = cylindersList.FirstOrDefault(d => d.ID.ID == message.Cylinder.IDCylinderGroup);
+                    selectedHorizontalItem = cylindersList.FirstOrDefault(d => d.ID.ID == message.Cylinder.IDCylinderGroup);
                 else
-                    c3c11a755b3350316ccc425a5d2b888fe = cd388179998ecf94a284332683417c332[0];
+                    selectedHorizontalItem = horizontalItems[0];
 
                 // The key selected before the search is found again by ID. With no prior selection
                 // the first key is used, which throws if the key list is empty.
                 if (selectedKey != null)
-                    c41ced6843a9c686733d67efccef33b4d = keyList.FirstOrDefault(d => d.ID == selectedKey.ElectronicKey.ID);
+                    selectedVerticalItem = keyList.FirstOrDefault(d => d.ID.ID == selectedKey.ID.ID);
                 else
-                    c41ced6843a9c686733d67efccef33b4d = keyList[0];
+                    selectedVerticalItem = keyList[0];
 
                 Changed(() => VerticalItems);
                 Changed(() => HorizontalItems);
@@ -197,27 +197,27 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
             else
             {
                 var cylindersList = new ObservableCollection<CylinderListItemAdapter>();
-                for (int i = 0; i < c04bec9ba26690552d8516bfc25586fdf.Count; i++)
-                    cylindersList.Add(c04bec9ba26690552d8516bfc25586fdf[i] as CylinderListItemAdapter);
+                for (int i = 0; i < verticalItems.Count; i++)
+                    cylindersList.Add(verticalItems[i] as CylinderListItemAdapter);
                 if (cylindersList.FirstOrDefault(x => x.ID.ID == newSelectedItem.ID.ID) == null)
                     return;
                 cylindersList[cylindersList.IndexOf(cylindersList.FirstOrDefault(d => d.ID.ID == newSelectedItem.ID.ID && newSelectedItem.Type != CylinderListItemTypeType.G))] = newSelectedItem;
-                c04bec9ba26690552d8516bfc25586fdf = new ObservableCollection<object>(cylindersList);
+                verticalItems = new ObservableCollection<object>(cylindersList);
                 KeyListItemAdapter selectedKey = (KeyListItemAdapter)SelectedHorizontalItem;
                 SearchButtonCommand.Execute(null);
                 cylindersList.Clear();
-                for (int i = 0; i < c04bec9ba26690552d8516bfc25586fdf.Count; i++)
-                    cylindersList.Add(c04bec9ba26690552d8516bfc25586fdf[i] as CylinderListItemAdapter);
-                for (int i = 0; i < cd388179998ecf94a284332683417c332.Count; i++)
-                    keyList.Add(cd388179998ecf94a284332683417c332[i] as KeyListItemAdapter);
+                for (int i = 0; i < verticalItems.Count; i++)
+                    cylindersList.Add(verticalItems[i] as CylinderListItemAdapter);
+                for (int i = 0; i < horizontalItems.Count; i++)
+                    keyList.Add(horizontalItems[i] as KeyListItemAdapter);
                 if (cylindersList.FirstOrDefault(d => d.ID.ID == message.Cylinder.IDCylinderGroup) != null)
-                    c41ced6843a9c686733d67efccef33b4d = cylindersList.FirstOrDefault(d => d.ID.ID == message.Cylinder.IDCylinderGroup);
+                    selectedVerticalItem = cylindersList.FirstOrDefault(d => d.ID.ID == message.Cylinder.IDCylinderGroup);
                 else
-                    c41ced6843a9c686733d67efccef33b4d = c04bec9ba26690552d8516bfc25586fdf[0];
+                    selectedVerticalItem = verticalItems[0];
                 if (selectedKey != null)
-                    c3c11a755b3350316ccc425a5d2b888fe = keyList.FirstOrDefault(d => d.ID == selectedKey.ElectronicKey.ID);
+                    selectedHorizontalItem = keyList.FirstOrDefault(d => d.ID.ID == selectedKey.ID.ID);
                 else
-                    c3c11a755b3350316ccc425a5d2b888fe = keyList[0];
+                    selectedHorizontalItem = keyList[0];
                 Changed(() => HorizontalItems);
                 Changed(() => VerticalItems);
                 Changed(() => SelectedVerticalItem);
@@ -234,7 +234,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
             // This marks the follow-up CylinderUpdatedMessage as already handled, so
             // OnCylinderUpdated skips it instead of patching the list a second time.
             this.cab0884f1ef864e991d81eb9498659fed = true;
-            CylinderListLockchartService.SetDataMode(c9c2e7cab44dfb8ad53f02f48f009f548, CylinderListDataMode.Normal);
+            CylinderListLockchartService.SetDataMode(CylinderList, CylinderListDataMode.Normal);
             CylinderListItemType type = CylinderListItemType.Cylinder;
             // A nonzero old group ID means the cylinder was grouped before the change, so the
             // update uses the grouped item type.
@@ -252,7 +252,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
 
         private void OnCylinderCreated(CylinderCreatedMessage message)
         {
-            CylinderListLockchartService.SetDataMode(c9c2e7cab44dfb8ad53f02f48f009f548, CylinderListDataMode.Normal);
+            CylinderListLockchartService.SetDataMode(CylinderList, CylinderListDataMode.Normal);
             var cylinder = new CylinderListItemCylinderAdapter(message.Cylinder);
             CylinderListLockchartService.CreateCylinder(cylinder);
             OnRefreshCylinderListForLockchartMesage(new RefreshCylinderListLockchartMessage());
@@ -260,7 +260,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
 
         private void OnCylinderDeleted(CylinderDeletedMessage message)
         {
-            CylinderListLockchartService.SetDataMode(c9c2e7cab44dfb8ad53f02f48f009f548, CylinderListDataMode.Normal);
+            CylinderListLockchartService.SetDataMode(CylinderList, CylinderListDataMode.Normal);
             CylinderListLockchartService.DeleteCylinder(message.Cylinder);
             OnRefreshCylinderListForLockchartMesage(new RefreshCylinderListLockchartMessage());
 
@@ -269,7 +269,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
 
         private void OnMultipleCylinderCreated(MultipleCylinderCreatedMessage message)
         {
-            CylinderListLockchartService.SetDataMode(c9c2e7cab44dfb8ad53f02f48f009f548, CylinderListDataMode.Normal);
+            CylinderListLockchartService.SetDataMode(CylinderList, CylinderListDataMode.Normal);
             var cylinder = CylinderListLockchartService.CreateMultipleCylinder(message.Cylinders);
             // A grouped result means a group row already shown in the chart must be refreshed.
             // Only the first group row with a matching ID and type G is updated.
@@ -320,39 +320,39 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
             cba9a9a2b14d51ed64de0f8145a6d54e3 = message.Closed;
             // The cylinder list is reloaded for the current system with the active state and
             // structure filters before the visible collection is rebuilt.
-            c9c2e7cab44dfb8ad53f02f48f009f548 = CylinderListLockchartService.GetCylinderListBySystem(ProgramContext.Current.System.CurrentSystem.ID, SelectedFilterStates, true, SelectedFilterStructure);
+            CylinderList = CylinderListLockchartService.GetCylinderListBySystem(ProgramContext.Current.System.CurrentSystem.ID, SelectedFilterStates, true, SelectedFilterStructure);
 
-            if (c8d2dec20c00a02203be0399e59fbcead.Flipped == false)
+            if (LockchartController.Flipped == false)
             {
                 // The position of the current selection is taken before the collection is
                 // replaced, so focus can stay near the same row. IndexOf returns -1 when the item
                 // is no longer present.
-                index = cd388179998ecf94a284332683417c332.IndexOf(c3c11a755b3350316ccc425a5d2b888fe);
+                index = horizontalItems.IndexOf(selectedHorizontalItem);
 
-                cd388179998ecf94a284332683417c332 = new ObservableCollection<object>();
-                for (int i = 0; i < c9c2e7cab44dfb8ad53f02f48f009f548.Count; i++)
+                horizontalItems = new ObservableCollection<object>();
+                for (int i = 0; i < CylinderList.Count; i++)
                 {
-                    cd388179998ecf94a284332683417c332.Add(c9c2e7cab44dfb8ad53f02f48f009f548[i]);
+                    horizontalItems.Add(CylinderList[i]);
                     // The requested group is recorded only when its row has the CylinderGroup item
                     // type, so a plain cylinder with the same ID is not picked.
                     if (message.IDCylGroup != 0)
                     {
-                        if (c9c2e7cab44dfb8ad53f02f48f009f548[i].ID.ID == message.IDCylGroup)
+                        if (CylinderList[i].ID.ID == message.IDCylGroup)
                         {
-                            if (c9c2e7cab44dfb8ad53f02f48f009f548[i].ID.ItemType == CylinderListItemType.CylinderGroup)
+                            if (CylinderList[i].ID.ItemType == CylinderListItemType.CylinderGroup)
                                 iDCylinderGroupIsInList = i;
                         }
                     }
                 }
 
-                if (cd388179998ecf94a284332683417c332.Count > 0)
+                if (horizontalItems.Count > 0)
                 {
                     // The old index is clamped into range. For example, if the index was 7 and
                     // only 5 rows remain, it becomes 4, and -1 becomes 0.
                     if (index > 0)
                     {
-                        if (index >= cd388179998ecf94a284332683417c332.Count)
-                            index = cd388179998ecf94a284332683417c332.Count - 1;
+                        if (index >= horizontalItems.Count)
+                            index = horizontalItems.Count - 1;
                     }
                     if (index < 0) index = 0;
                 }
@@ -363,13 +363,13 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
 
 
                 c99fcba782d201815ad8567dc0147d90f = index;
-                SearchContext2.SetSourceData(c9c2e7cab44dfb8ad53f02f48f009f548);
+                SearchContext2.SetSourceData(CylinderList);
                 // The flag set at the start is cleared only after the search source is replaced
                 // and before the selection is assigned.
                 c9250cd9e5b7706751ffff5bc90cb5e69 = false;
                 // This throws when the filtered list is empty, because index stays 0 on an empty
                 // collection.
-                c3c11a755b3350316ccc425a5d2b888fe = cd388179998ecf94a284332683417c332[index];
+                selectedHorizontalItem = horizontalItems[index];
 
                 Changed(() => HorizontalItems);
             }
@@ -377,28 +377,28 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
             {
                 // This is the same rebuild as above, applied to the vertical axis when the chart
                 // is flipped.
-                index = c04bec9ba26690552d8516bfc25586fdf.IndexOf(c41ced6843a9c686733d67efccef33b4d);
+                index = verticalItems.IndexOf(selectedVerticalItem);
 
-                c04bec9ba26690552d8516bfc25586fdf = new ObservableCollection<object>();
-                for (int i = 0; i < c9c2e7cab44dfb8ad53f02f48f009f548.Count; i++)
+                verticalItems = new ObservableCollection<object>();
+                for (int i = 0; i < CylinderList.Count; i++)
                 {
-                    c04bec9ba26690552d8516bfc25586fdf.Add(c9c2e7cab44dfb8ad53f02f48f009f548[i]);
+                    verticalItems.Add(CylinderList[i]);
                     if (message.IDCylGroup != 0)
                     {
-                        if (c9c2e7cab44dfb8ad53f02f48f009f548[i].ID.ID == message.IDCylGroup)
+                        if (CylinderList[i].ID.ID == message.IDCylGroup)
                         {
-                            if (c9c2e7cab44dfb8ad53f02f48f009f548[i].ID.ItemType == CylinderListItemType.CylinderGroup)
+                            if (CylinderList[i].ID.ItemType == CylinderListItemType.CylinderGroup)
                                 iDCylinderGroupIsInList = i;
                         }
                     }
                 }
 
-                if (c04bec9ba26690552d8516bfc25586fdf.Count > 0)
+                if (verticalItems.Count > 0)
                 {
                     if (index > 0)
                     {
-                        if (index >= c04bec9ba26690552d8516bfc25586fdf.Count)
-                            index = c04bec9ba26690552d8516bfc25586fdf.Count - 1;
+                        if (index >= verticalItems.Count)
+                            index = verticalItems.Count - 1;
                     }
                     if (index < 0) index = 0;
                 }
@@ -408,16 +408,16 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
 
 
                 c99fcba782d201815ad8567dc0147d90f = index;
-                SearchContext2.SetSourceData(c9c2e7cab44dfb8ad53f02f48f009f548);
+                SearchContext2.SetSourceData(CylinderList);
                 c9250cd9e5b7706751ffff5bc90cb5e69 = false;
                 // Like the horizontal case, this fails if the filtered list is empty.
-                c41ced6843a9c686733d67efccef33b4d = c04bec9ba26690552d8516bfc25586fdf[index];
+                selectedVerticalItem = verticalItems[index];
                 Changed(() => VerticalItems);
             }
 
             // The search is reset after every rebuild so that results never point into the
             // replaced collection.
-            OnResetSearch(new ResetSearchEventArgs<CylinderListItemAdapter>());
+            OnResetSearch();
         }
 
         /// <summary>

@@ -20,6 +20,7 @@ using System.Windows.Input;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.ViewModels.Bases;
 using System;
+using System.Linq;
 
 namespace ElvoTor.ViewModels.Fragments.Lockchart
 {
@@ -106,22 +107,22 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                     // matching check sets the value. With Spanish, for example, the threshold is
                     // MinResolution + 620.
                     int MinWidth = MainButtonsMinWidth.MinResolution + 375;
-                    if (ElvoTor.UI.Languages.LanguageManager.IDLanguage == ElvoTor.Types.Languages.LanguageID.Spanish_Es)
+                    if (LanguageManager.IDLanguage == ElvoTor.Types.Languages.LanguageID.Spanish_Es)
                     {
                         MinWidth = MainButtonsMinWidth.MinResolution + 620;
                     }
-                    if (ElvoTor.UI.Languages.LanguageManager.IDLanguage == ElvoTor.Types.Languages.LanguageID.French_fr)
+                    if (LanguageManager.IDLanguage == ElvoTor.Types.Languages.LanguageID.French_fr)
                     {
                         MinWidth = MainButtonsMinWidth.MinResolution + 450;
                     }
-                    if (ElvoTor.UI.Languages.LanguageManager.IDLanguage == ElvoTor.Types.Languages.LanguageID.Portuguese_Pt ||
-                        ElvoTor.UI.Languages.LanguageManager.IDLanguage == ElvoTor.Types.Languages.LanguageID.Portuguese_Br_Pt ||
-                        ElvoTor.UI.Languages.LanguageManager.IDLanguage == ElvoTor.Types.Languages.LanguageID.Danish_da)
+                    if (LanguageManager.IDLanguage == ElvoTor.Types.Languages.LanguageID.Portuguese_Pt ||
+                        LanguageManager.IDLanguage == ElvoTor.Types.Languages.LanguageID.Portuguese_Br_Pt ||
+                        LanguageManager.IDLanguage == ElvoTor.Types.Languages.LanguageID.Danish_da)
                     {
                         MinWidth = MainButtonsMinWidth.MinResolution + 660;
                     }
-                    if (ElvoTor.UI.Languages.LanguageManager.IDLanguage == ElvoTor.Types.Languages.LanguageID.Italian_It ||
-                        ElvoTor.UI.Languages.LanguageManager.IDLanguage == ElvoTor.Types.Languages.LanguageID.Dutch_Nl)
+                    if (LanguageManager.IDLanguage == ElvoTor.Types.Languages.LanguageID.Italian_It ||
+                        LanguageManager.IDLanguage == ElvoTor.Types.Languages.LanguageID.Dutch_Nl)
                     {
                         MinWidth = MainButtonsMinWidth.MinResolution + 520;
                     }
@@ -222,13 +223,13 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                 // are kept.
                 if (!(obj is bool))
                 {
-                    if(cd388179998ecf94a284332683417c332.Count > 0)
+                    if(horizontalItems.Count > 0)
                     {
-                        c3c11a755b3350316ccc425a5d2b888fe = cd388179998ecf94a284332683417c332[0];
+                        selectedHorizontalItem = horizontalItems[0];
                     }
-                    if(c04bec9ba26690552d8516bfc25586fdf.Count > 0)
+                    if(verticalItems.Count > 0)
                     {
-                        c41ced6843a9c686733d67efccef33b4d = c04bec9ba26690552d8516bfc25586fdf[0];
+                        selectedVerticalItem = verticalItems[0];
                     }
                     Changed("CylinderColumn");
                     Changed("KeyColumn");
@@ -275,7 +276,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         private void OnOpenCloseKeyNodesCommand(object obj)
         {
             bool AreAllClosed = true;
-            foreach (KeyListItemAdapter adapter in c751bd073dd4d8598a63efaa7af543bda)
+            foreach (KeyListItemAdapter adapter in KeyList)
             {
                 if (adapter.ID.ItemType == KeyListItemType.KeyLine)
                 {
@@ -296,17 +297,18 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                 OnCloseKeyNodesCommand(obj);
         }
         /// <summary>
-        /// async void is used so the command handler can await the service. Exceptions raised there
-        /// are not passed back to the command caller.
+        /// Opens or closes every key line in the service, then shows the key list again.
         /// </summary>
-        private async void OnOpenKeyNodesCommand(object obj)
+        private void OnOpenKeyNodesCommand(object obj)
         {
-            await KeyListLockchartService.OpenKeyNodes(KeyList);
+            foreach (KeyListItemKeyLineAdapter keyLine in KeyList.OfType<KeyListItemKeyLineAdapter>().ToList()) KeyListLockchartService.OpenNode(keyLine);
+            RefreshKeyList();
         }
 
-        private async void OnCloseKeyNodesCommand(object obj)
+        private void OnCloseKeyNodesCommand(object obj)
         {
-            await KeyListLockchartService.CloseKeyNodes(KeyList);
+            foreach (KeyListItemKeyLineAdapter keyLine in KeyList.OfType<KeyListItemKeyLineAdapter>().ToList()) KeyListLockchartService.CloseNode(keyLine);
+            RefreshKeyList();
         }
 
         /// <summary>
@@ -316,7 +318,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         private void OnOpenCloseCylinderNodesCommand(object obj)
         {
             bool AreAllClosed = true;
-            foreach (CylinderListItemAdapter adapter in c9c2e7cab44dfb8ad53f02f48f009f548)
+            foreach (CylinderListItemAdapter adapter in CylinderList)
             {
                 if (adapter.ID.ItemType == CylinderListItemType.CylinderGroup)
                 {
@@ -333,13 +335,15 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
             else
                 OnCloseCylinderNodesCommand(obj);
         }
-        private async void OnOpenCylinderNodesCommand(object obj)
+        private void OnOpenCylinderNodesCommand(object obj)
         {
-            await KeyListLockchartService.OpenCylinderNodes(CylinderList);
+            foreach (CylinderListItemCylinderGroupAdapter group in CylinderList.OfType<CylinderListItemCylinderGroupAdapter>().ToList()) CylinderListLockchartService.OpenNode(group);
+            OnRefreshCylinderListForLockchartMesage(new ElvoTor.Messages.List.RefreshCylinderListLockchartMessage());
         }
-        private async void OnCloseCylinderNodesCommand(object obj)
+        private void OnCloseCylinderNodesCommand(object obj)
         {
-            await KeyListLockchartService.CloseCylinderNodes(CylinderList);
+            foreach (CylinderListItemCylinderGroupAdapter group in CylinderList.OfType<CylinderListItemCylinderGroupAdapter>().ToList()) CylinderListLockchartService.CloseNode(group);
+            OnRefreshCylinderListForLockchartMesage(new ElvoTor.Messages.List.RefreshCylinderListLockchartMessage());
         }
 
         /// <summary>
@@ -350,14 +354,11 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         {
             switch(adapter.Type)
             {
-                case CylinderListItemTypeType.Cylinder:
-                case CylinderListItemTypeType.CylinderSpare:
-                case CylinderListItemTypeType.CylinderReplaced:
-                case CylinderListItemTypeType.CylinderLost:
-                case CylinderListItemTypeType.CylinderClosed:
-                    return true;
-                default:
+                case CylinderListItemTypeType.None:
+                case CylinderListItemTypeType.G:
                     return false;
+                default:
+                    return true;
             }
         }
 

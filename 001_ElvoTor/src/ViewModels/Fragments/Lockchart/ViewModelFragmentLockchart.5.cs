@@ -75,8 +75,8 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart {
 
                     // Whether the chart is flipped decides which axis lists keys, and so whether
                     // the vertical or the horizontal selection is set.
-                    if (!c8d2dec20c00a02203be0399e59fbcead.Flipped) {
-                        var verticalIndex = FindElectronicKeyIndex(c04bec9ba26690552d8516bfc25586fdf, scannedKey);
+                    if (!LockchartController.Flipped) {
+                        var verticalIndex = FindElectronicKeyIndex(verticalItems, scannedKey);
 
                         // The flag is cleared before the selected item is assigned, so the setter
                         // can react to the scanned key. The finally block clears it again on every
@@ -84,16 +84,16 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart {
                         c04f025c2b5c0da2e733d67500ae42c6f = false;
 
                         if (verticalIndex != -1) {
-                            SelectedVerticalItem = c04bec9ba26690552d8516bfc25586fdf[verticalIndex];
+                            SelectedVerticalItem = verticalItems[verticalIndex];
                         }
                     }
                     else {
-                        var horizontalIndex = FindElectronicKeyIndex(cd388179998ecf94a284332683417c332, scannedKey);
+                        var horizontalIndex = FindElectronicKeyIndex(horizontalItems, scannedKey);
 
                         c04f025c2b5c0da2e733d67500ae42c6f = false;
 
                         if (horizontalIndex != -1) {
-                            SelectedHorizontalItem = cd388179998ecf94a284332683417c332[horizontalIndex];
+                            SelectedHorizontalItem = horizontalItems[horizontalIndex];
                         }
                     }
                 }
@@ -176,7 +176,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart {
                         // For a key without access programming, the pending job is sent with no
                         // lockchart access side.
                         if (!key.AllowAccessProgramming) {
-                            pendingJob.LockchartAccessSide = LockchartAccessSide.None;
+                            pendingJob.CylinderSide = LockchartAccessSide.None;
                         }
 
                         c749f7a936815b5be278450e9befc9ffd(pendingJob);

@@ -29,6 +29,7 @@ using ElvoTor.Messages.Jobs;
 using System.ComponentModel.DataAnnotations;
 using ElvoTor.Messages;
 using ElvoTor.Messages.Windows;
+using ElvoTor.UIModel.Columns;
 
 namespace ElvoTor.ViewModels.Fragments.Lockchart
 {
@@ -49,11 +50,37 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         private bool cec107f51734667120bc9900d778d6acb;
         private System.Timers.Timer c10931e4b4745775d5b40c6a67eae57fd;
         private System.Timers.Timer ce8a2e839afe58505247c54cafedda727;
-        private ObservableCollection<object> c04bec9ba26690552d8516bfc25586fdf;
-        private ObservableCollection<object> cd388179998ecf94a284332683417c332;
+        private ObservableCollection<object> verticalItems;
+        private ObservableCollection<object> horizontalItems;
         private int c77aa77e1c09715a402eb2b68d68245fb;
         private int c99fcba782d201815ad8567dc0147d90f;
         private ElvoTor.Types.Keys.KeyDetectorStatus c06bcf05d8a9382e1067cc7d0fea5c925;
+        private bool cb91b394aea93e4cea94338ccff222b02;
+        private bool c21fdee059fdaeb156f67a195d0a308d0;
+        private bool cd3a91ebcf177c97410f1f52482ffd4d8;
+        private bool cb4e7f6145bc86bac20ad2901483d6cd7;
+        private bool cba9a9a2b14d51ed64de0f8145a6d54e3;
+        private int c5285e5967c39c827a1c129868135ab90;
+        private KeyListItemAdapter c46ee75ffcf2ac64e8c2595f93e5657d7;
+        private System.Timers.Timer c54c87156a22824da7f8dde81012b384d;
+        private object selectedVerticalItem;
+        private object selectedHorizontalItem;
+        private bool isUpdating;
+        private bool isClearTextButtonEnabled;
+        private bool isSearchButtonEnabled;
+        private bool isBack;
+        private bool sameState;
+        private int proposedIndexToScroll;
+        private int proposedIndex;
+        private KeyListItemType originalType;
+        private bool editModeKeys;
+        private bool blinkingEditMode;
+        private bool headerLegendExpanded;
+        private bool topButtonsVisible = true;
+        private bool isLowResolution;
+        private ColumnsDataModel verticalColumns;
+        private ColumnsDataModel horizontalColumns;
+        private ILockchartController lockchartController;
 
         #endregion
 
@@ -99,6 +126,68 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
             }
         }
 
+        private IKeyListLockchartService KeyListLockchartService => ElvoTor.Utils.DependencyInjection.ServiceLocator.Current.GetService<IKeyListLockchartService>();
+        private ICylinderListLockchartService CylinderListLockchartService => ElvoTor.Utils.DependencyInjection.ServiceLocator.Current.GetService<ICylinderListLockchartService>();
+        private ElvoTor.Actions.Interfaces.ILockchartActions LockchartActions => ElvoTor.Utils.DependencyInjection.ServiceLocator.Current.GetService<ElvoTor.Actions.Interfaces.ILockchartActions>();
+        private ElvoTor.Actions.Interfaces.ICLIQAPIActions CLIQAPIActions => ElvoTor.Utils.DependencyInjection.ServiceLocator.Current.GetService<ElvoTor.Actions.Interfaces.ICLIQAPIActions>();
+        private IConfigurationService ConfigurationService => ElvoTor.Utils.DependencyInjection.ServiceLocator.Current.GetService<IConfigurationService>();
+        private ElvoTor.Utils.Keys.KeyDetector KeyDetector { get; } = new ElvoTor.Utils.Keys.KeyDetector();
+
+        /// <summary>
+        /// Full key and cylinder lists of the current system, as the services return them; the
+        /// axes show these items (or the part the open nodes and the search leave visible).
+        /// </summary>
+        private ObservableCollection<KeyListItemAdapter> KeyList { get; set; } = new ObservableCollection<KeyListItemAdapter>();
+        private ObservableCollection<CylinderListItemAdapter> CylinderList { get; set; } = new ObservableCollection<CylinderListItemAdapter>();
+
+        /// <summary>
+        /// Set by the lockchart control once it is ready. The first time, the saved flipped state is
+        /// given to it and both lists are loaded, and key detection starts.
+        /// </summary>
+        public ILockchartController LockchartController
+        {
+            get { return this.lockchartController; }
+            set
+            {
+                bool first = this.lockchartController == null;
+                this.lockchartController = value;
+                if (!first || value == null) return;
+                value.SetInitialFlippedState(UserConfigurationService.UserConfiguration.Lockchart.Flipped);
+                this.RefreshListColumns();
+                this.c709c4bf4e29930009bbc630b696a2db6();
+                this.ResumeKeyDetection();
+            }
+        }
+
+        public ObservableCollection<object> VerticalItems { get { return this.verticalItems; } set { this.verticalItems = value; this.Changed(nameof(this.VerticalItems)); } }
+        public ObservableCollection<object> HorizontalItems { get { return this.horizontalItems; } set { this.horizontalItems = value; this.Changed(nameof(this.HorizontalItems)); } }
+        public object SelectedVerticalItem { get { return this.selectedVerticalItem; } set { this.selectedVerticalItem = value; this.Changed(nameof(this.SelectedVerticalItem)); } }
+        public object SelectedHorizontalItem { get { return this.selectedHorizontalItem; } set { this.selectedHorizontalItem = value; this.Changed(nameof(this.SelectedHorizontalItem)); } }
+        public ColumnsDataModel VerticalColumns { get { return this.verticalColumns; } set { this.verticalColumns = value; this.Changed(nameof(this.VerticalColumns)); } }
+        public ColumnsDataModel HorizontalColumns { get { return this.horizontalColumns; } set { this.horizontalColumns = value; this.Changed(nameof(this.HorizontalColumns)); } }
+
+        /// <summary>
+        /// The lockchart has two edit modes, so cylinder edit mode is the opposite of key edit mode.
+        /// </summary>
+        public bool EditModeKeys { get { return this.editModeKeys; } set { this.editModeKeys = value; this.Changed(nameof(this.EditModeKeys)); this.Changed(nameof(this.EditModeCylinders)); this.Changed(nameof(this.ApplyDKChangesVisible)); this.Changed(nameof(this.ApplyDKChangesVisible2)); } }
+        public bool EditModeCylinders { get { return !this.editModeKeys; } set { this.EditModeKeys = !value; } }
+        public bool BlinkingEditMode { get { return this.blinkingEditMode; } set { this.blinkingEditMode = value; this.Changed(nameof(this.BlinkingEditMode)); } }
+        public bool HeaderLegendExpanded { get { return this.headerLegendExpanded; } set { this.headerLegendExpanded = value; this.Changed(nameof(this.HeaderLegendExpanded)); } }
+        public bool TopButtonsVisible { get { return this.topButtonsVisible; } set { this.topButtonsVisible = value; this.Changed(nameof(this.TopButtonsVisible)); } }
+        public bool IsLowResolution { get { return this.isLowResolution; } set { this.isLowResolution = value; this.Changed(nameof(this.IsLowResolution)); } }
+
+        /// <summary>
+        /// The apply-dynamic-key button shows in key edit mode: in the header row at normal
+        /// resolution, in the second row at low resolution.
+        /// </summary>
+        public bool ApplyDKChangesVisible => this.EditModeKeys && !this.IsLowResolution;
+        public bool ApplyDKChangesVisible2 => this.EditModeKeys && this.IsLowResolution;
+
+        private SelectionKeyCylinderType selectedFilterTarget = SelectionKeyCylinderType.All;
+        public SelectionKeyCylinderType SelectedFilterTarget { get { return this.selectedFilterTarget; } set { this.selectedFilterTarget = value; this.Changed(nameof(this.SelectedFilterTarget)); } }
+        public SelectionKeyCylinderStates SelectedFilterStates { get; set; } = SelectionKeyCylinderStates.AllElements;
+        public SelectionStructure SelectedFilterStructure { get; set; } = SelectionStructure.CLIQStructure;
+
         #endregion
 
         #region Methods
@@ -113,6 +202,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         public override void Dispose()
         {
             UnsubscribeFromMessages();
+            PauseKeyDetection();
             base.Dispose();
         }
 
@@ -208,7 +298,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
 
         private void OnKeyDetectedInKeyList(KeyDetectedInKeyListMessage message)
         {
-            this.cdf00af7a9f5a6c1ada58f823ff4ba1b4(message.Key);
+            this.ReleaseKeyBeingEdited(message.Key);
         }
 
 		#region ReactionToEmergedKeys
@@ -221,7 +311,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         private void OnKeyLineCreated(KeyLineCreatedMessage message)
         {
             this.c77aa77e1c09715a402eb2b68d68245fb = 0;
-			KeyListLockchartService.SetDataMode(this.c751bd073dd4d8598a63efaa7af543bda, KeyListDataMode.Normal);
+			KeyListLockchartService.SetDataMode(this.KeyList, KeyListDataMode.Normal);
 
             KeyListItemKeyLineAdapter keyLine = new KeyListItemKeyLineAdapter(message.KeyLine);
             KeyListLockchartService.CreateKeyLine(keyLine);
@@ -235,7 +325,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         private void OnKeyLineDeleted(KeyLineDeletedMessage message)
         {
             this.c77aa77e1c09715a402eb2b68d68245fb = 0;
-			KeyListLockchartService.SetDataMode(this.c751bd073dd4d8598a63efaa7af543bda, KeyListDataMode.Normal);
+			KeyListLockchartService.SetDataMode(this.KeyList, KeyListDataMode.Normal);
             KeyListLockchartService.DeleteKeyLine(message.KeyLine);
 
             // On deletions this call runs before the refresh, so its effect is in place when the
@@ -247,7 +337,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         private void OnKeyLineUpdated(KeyLineUpdatedMessage message)
         {
             this.c77aa77e1c09715a402eb2b68d68245fb = 0;
-			KeyListLockchartService.SetDataMode(this.c751bd073dd4d8598a63efaa7af543bda, KeyListDataMode.Normal);
+			KeyListLockchartService.SetDataMode(this.KeyList, KeyListDataMode.Normal);
 
             KeyListItemKeyLineAdapter updatedKeyLine = new KeyListItemKeyLineAdapter(message.KeyLine);
 
@@ -259,7 +349,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         private void OnMechanicalKeyCreated(MechanicalKeyCreatedMessage message)
         {
             this.c77aa77e1c09715a402eb2b68d68245fb = 0;
-			KeyListLockchartService.SetDataMode(this.c751bd073dd4d8598a63efaa7af543bda, KeyListDataMode.Normal);
+			KeyListLockchartService.SetDataMode(this.KeyList, KeyListDataMode.Normal);
 
             KeyListItemMechanicalKeyAdapter mechanicalKey = new KeyListItemMechanicalKeyAdapter(message.MechanicalKey);
 
@@ -270,7 +360,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         private void OnMechanicalKeyDeleted(MechanicalKeyDeletedMessage message)
         {
             this.c77aa77e1c09715a402eb2b68d68245fb = 0;
-			KeyListLockchartService.SetDataMode(this.c751bd073dd4d8598a63efaa7af543bda, KeyListDataMode.Normal);
+			KeyListLockchartService.SetDataMode(this.KeyList, KeyListDataMode.Normal);
 
             KeyListLockchartService.DeleteMechanicalKey(message.MechanicalKey);
 
@@ -292,7 +382,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
             }
 
             this.c77aa77e1c09715a402eb2b68d68245fb = 0;
-			KeyListLockchartService.SetDataMode(this.c751bd073dd4d8598a63efaa7af543bda, KeyListDataMode.Normal);
+			KeyListLockchartService.SetDataMode(this.KeyList, KeyListDataMode.Normal);
 
             KeyListItemMechanicalKeyAdapter mechanicalKey = new KeyListItemMechanicalKeyAdapter(message.MechanicalKey);
             KeyListLockchartService.UpdateEntity(mechanicalKey, KeyListItemType.MechanicalKey);
@@ -301,7 +391,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
             // A second adapter is built for the selection call instead of reusing the one given to
             // UpdateEntity.
             KeyListItemMechanicalKeyAdapter selectedKey = new KeyListItemMechanicalKeyAdapter(message.MechanicalKey);
-            this.c81c32683b025b5a8808e46a6739e183a(selectedKey);
+            this.OnListSelectionChanged(selectedKey);
         }
 
         private void OnMechanicalKeyUpdatedForLockchart(MechanicalKeyUpdatedForLockchartMessage message)
@@ -311,7 +401,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
             // message would repeat the work.
             this.c83aab1b552e37346331b9de85c408b04 = true;
             this.c77aa77e1c09715a402eb2b68d68245fb = 0;
-			KeyListLockchartService.SetDataMode(this.c751bd073dd4d8598a63efaa7af543bda, KeyListDataMode.Normal);
+			KeyListLockchartService.SetDataMode(this.KeyList, KeyListDataMode.Normal);
             KeyListLockchartService.UpdateEntity(new KeyListItemMechanicalKeyAdapter(message.MechanicalKey), KeyListItemType.MechanicalKey);
             // The key line move runs after UpdateEntity, so the entity already carries its new
             // data when it is re-parented from the old key line to the new one.
@@ -322,7 +412,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         private void OnMultipleMechanicalKeyCreated(MultipleMechanicalKeyCreatedMessage message)
         {
             this.c77aa77e1c09715a402eb2b68d68245fb = 0;
-			KeyListLockchartService.SetDataMode(this.c751bd073dd4d8598a63efaa7af543bda, KeyListDataMode.Normal);
+			KeyListLockchartService.SetDataMode(this.KeyList, KeyListDataMode.Normal);
 
             // Only the last key in the list is passed to the service; the rest of the list is not
             // used here. The index is Count - 1, so an empty list throws
@@ -357,11 +447,11 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                     // The key items are rebuilt during a refresh, so selection is restored by
                     // searching the current items with the predicate. List.Find returns null when
                     // nothing matches, and that clears the selection.
-                    this.SelectedVerticalItem = this.c04bec9ba26690552d8516bfc25586fdf.OfType<KeyListItemAdapter>().ToList().Find(c74f06e45df80590b93dd98c39ea495db);
+                    this.SelectedVerticalItem = this.verticalItems.OfType<KeyListItemAdapter>().ToList().Find(k => k.ID.ID == this.c46ee75ffcf2ac64e8c2595f93e5657d7?.ID.ID);
                 }
                 else
                 {
-                    this.SelectedHorizontalItem = this.cd388179998ecf94a284332683417c332.OfType<KeyListItemAdapter>().ToList().Find(c9ec84ed6394ef9871f7e16b9a0d4823b);
+                    this.SelectedHorizontalItem = this.horizontalItems.OfType<KeyListItemAdapter>().ToList().Find(k => k.ID.ID == this.c46ee75ffcf2ac64e8c2595f93e5657d7?.ID.ID);
                 }
             }
         }
@@ -381,23 +471,23 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
 
             if (!this.LockchartController.Flipped)
             {
-                this.cd388179998ecf94a284332683417c332 = new ObservableCollection<object>();
+                this.horizontalItems = new ObservableCollection<object>();
 
                 // The copy keeps the current order of the source list, which is the order after
                 // the move.
-                for (count = 0; count < this.c9c2e7cab44dfb8ad53f02f48f009f548.Count; count++)
-                    this.cd388179998ecf94a284332683417c332.Add(this.c9c2e7cab44dfb8ad53f02f48f009f548[count]);
+                for (count = 0; count < this.CylinderList.Count; count++)
+                    this.horizontalItems.Add(this.CylinderList[count]);
 
-                this.Changed(nameof(this.HorizontalItemsSource));
+                this.Changed(nameof(this.HorizontalItems));
             }
             else
             {
-                this.c04bec9ba26690552d8516bfc25586fdf = new ObservableCollection<object>();
+                this.verticalItems = new ObservableCollection<object>();
 
-                for (count = 0; count < this.c9c2e7cab44dfb8ad53f02f48f009f548.Count; count++)
-                    this.c04bec9ba26690552d8516bfc25586fdf.Add(this.c9c2e7cab44dfb8ad53f02f48f009f548[count]);
+                for (count = 0; count < this.CylinderList.Count; count++)
+                    this.verticalItems.Add(this.CylinderList[count]);
 
-                this.Changed(nameof(this.VerticalItemsSource));
+                this.Changed(nameof(this.VerticalItems));
             }
         }
 
@@ -413,21 +503,21 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
 
             if (this.LockchartController.Flipped)
             {
-                this.cd388179998ecf94a284332683417c332 = new ObservableCollection<object>();
+                this.horizontalItems = new ObservableCollection<object>();
 
-                for (count = 0; count < this.c751bd073dd4d8598a63efaa7af543bda.Count; count++)
-                    this.cd388179998ecf94a284332683417c332.Add(this.c751bd073dd4d8598a63efaa7af543bda[count]);
+                for (count = 0; count < this.KeyList.Count; count++)
+                    this.horizontalItems.Add(this.KeyList[count]);
 
-                this.Changed(nameof(this.HorizontalItemsSource));
+                this.Changed(nameof(this.HorizontalItems));
             }
             else
             {
-                this.c04bec9ba26690552d8516bfc25586fdf = new ObservableCollection<object>();
+                this.verticalItems = new ObservableCollection<object>();
 
-                for (count = 0; count < this.c751bd073dd4d8598a63efaa7af543bda.Count; count++)
-                    this.c04bec9ba26690552d8516bfc25586fdf.Add(this.c751bd073dd4d8598a63efaa7af543bda[count]);
+                for (count = 0; count < this.KeyList.Count; count++)
+                    this.verticalItems.Add(this.KeyList[count]);
 
-                this.Changed(nameof(this.VerticalItemsSource));
+                this.Changed(nameof(this.VerticalItems));
             }
 
             LogManager.LogTechnical("2");
@@ -437,8 +527,8 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         {
             // Both properties are raised because a job status change can affect the key columns on
             // either axis, depending on Flipped.
-            this.Changed(nameof(this.VerticalKeyColumns));
-            this.Changed(nameof(this.HorizontalKeyColumns));
+            this.Changed(nameof(this.VerticalColumns));
+            this.Changed(nameof(this.HorizontalColumns));
         }
 		#endregion ReactionToListsChanges
 
@@ -447,7 +537,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         private void OnKeyGroupUpdated(KeyGroupUpdatedMessage message)
         {
             this.c77aa77e1c09715a402eb2b68d68245fb = 0;
-			KeyListLockchartService.SetDataMode(this.c751bd073dd4d8598a63efaa7af543bda, KeyListDataMode.Normal);
+			KeyListLockchartService.SetDataMode(this.KeyList, KeyListDataMode.Normal);
 
             KeyListItemKeyGroupAdapter updatedKeyGroup = new KeyListItemKeyGroupAdapter(message.KeyGroup);
             KeyListLockchartService.UpdateEntity(updatedKeyGroup, KeyListItemType.KeyGroup);
@@ -456,7 +546,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
             // refreshed data.
             this.OnRefreshListMessage(new RefreshListLockchartMessage(updatedKeyGroup.ID.ID, KeyListItemType.KeyGroup, false, null));
 
-            this.c81c32683b025b5a8808e46a6739e183a(updatedKeyGroup);
+            this.OnListSelectionChanged(updatedKeyGroup);
         }
 
         private void OnElectronicKeyUpdated(ElectronicKeyUpdatedMessage message)
@@ -465,7 +555,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
             // This flag stays true from here until the last line of the method. If any step
             // between throws, it is left true.
             this.c94d68907b029477cbd7596ef29c81da6 = true;
-			KeyListLockchartService.SetDataMode(this.c751bd073dd4d8598a63efaa7af543bda, KeyListDataMode.Normal);
+			KeyListLockchartService.SetDataMode(this.KeyList, KeyListDataMode.Normal);
 
             KeyListItemElectronicKeyAdapter updatedElectronicKey = new KeyListItemElectronicKeyAdapter(message.ElectronicKey);
 
@@ -476,11 +566,162 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
 
             this.OnRefreshListMessage(new RefreshListLockchartMessage(updatedElectronicKey.ID.ID, KeyListItemType.ElectronicKey, false, null));
 
-            this.c81c32683b025b5a8808e46a6739e183a(updatedElectronicKey);
+            this.OnListSelectionChanged(updatedElectronicKey);
 
             this.c94d68907b029477cbd7596ef29c81da6 = false;
         }
 		#endregion EntitiesChanges
+
+        #region Lists and key programming
+
+        private void RefreshLockchart()
+        {
+            if (this.LockchartController != null)
+                this.LockchartController.Repaint();
+        }
+
+        /// <summary>
+        /// On key removal the blinking of the edit mode stops and the chart is repainted.
+        /// </summary>
+        private void ceaf1939e33ccae8766a2a16360d2793f()
+        {
+            this.c54c87156a22824da7f8dde81012b384d.Stop();
+            this.BlinkingEditMode = false;
+            this.RefreshLockchart();
+        }
+
+        /// <summary>
+        /// Resets the key list data of the current system, so the next read gets it fresh.
+        /// </summary>
+        private void cede7164c0e43b874097c43ba07f2a82d(bool forceReload)
+        {
+            KeyListLockchartService.Reset(ElvoTor.Context.ProgramContext.Current.System.CurrentSystem.ID, forceReload);
+        }
+
+        private Task c608b26840641c7f21dae721a3b36ae93(bool forceReload)
+        {
+            return Task.Run(() => this.cede7164c0e43b874097c43ba07f2a82d(forceReload));
+        }
+
+        /// <summary>
+        /// Reloads the lists the filter target names with the selected states and structure and
+        /// shows them on their axes: keys on the vertical axis, cylinders on the horizontal one,
+        /// swapped when flipped.
+        /// </summary>
+        private void c709c4bf4e29930009bbc630b696a2db6()
+        {
+            if (this.SelectedFilterTarget == SelectionKeyCylinderType.Key || this.SelectedFilterTarget == SelectionKeyCylinderType.All)
+                this.RefreshKeyList();
+
+            if (this.SelectedFilterTarget == SelectionKeyCylinderType.Cylinder || this.SelectedFilterTarget == SelectionKeyCylinderType.All)
+                this.OnRefreshCylinderListForLockchartMesage(new RefreshCylinderListLockchartMessage());
+        }
+
+        private void RefreshKeyList()
+        {
+            this.KeyList = KeyListLockchartService.GetKeyListBySystem(ElvoTor.Context.ProgramContext.Current.System.CurrentSystem.ID, this.SelectedFilterStates, false, this.SelectedFilterStructure);
+            this.SearchContext.SetSourceData(this.KeyList);
+            if (!this.LockchartController.Flipped)
+                this.VerticalItems = new ObservableCollection<object>(this.KeyList);
+            else
+                this.HorizontalItems = new ObservableCollection<object>(this.KeyList);
+        }
+
+        /// <summary>
+        /// Points both searches at the current full lists before a search runs again.
+        /// </summary>
+        private void UpdateRepresentationSearchFilter(bool resetSearch)
+        {
+            this.SearchContext.SetSourceData(this.KeyList);
+            this.SearchContext2.SetSourceData(this.CylinderList);
+            if (resetSearch)
+                this.OnResetSearch();
+        }
+
+        /// <summary>
+        /// Reads the user's key and cylinder columns again; keys go with the vertical axis unless
+        /// the lockchart is flipped.
+        /// </summary>
+        private void RefreshListColumns()
+        {
+            int idSystem = ElvoTor.Context.ProgramContext.Current.System.CurrentSystem.ID;
+            int idUser = ElvoTor.Context.ProgramContext.Current.Authentication.AuthenticatedUser.ID;
+            this.Columns = ColumnsActions.GetColumnsByUser(ColumnsSection.LockchartKeys, idSystem, idUser);
+            ColumnsDataModel cylinderColumns = ColumnsActions.GetColumnsByUser(ColumnsSection.LockchartCylinders, idSystem, idUser);
+            this.VerticalColumns = this.LockchartController.Flipped ? cylinderColumns : this.Columns;
+            this.HorizontalColumns = this.LockchartController.Flipped ? this.Columns : cylinderColumns;
+            this.LockchartController.SetupFieldsAffected(this.VerticalColumns, true);
+            this.LockchartController.SetupFieldsAffected(this.HorizontalColumns, false);
+        }
+
+        /// <summary>
+        /// The keys, the first entity of the lockchart, are on the vertical axis unless flipped.
+        /// </summary>
+        private bool IsFirstEntityActive()
+        {
+            return !this.LockchartController.Flipped;
+        }
+
+        /// <summary>
+        /// Changes are applied in key edit mode, to the key being edited or, with a remote licence,
+        /// through the controller.
+        /// </summary>
+        private bool IsApplyDKChangesAllowed()
+        {
+            return this.EditModeKeys && (ElvoTor.Context.ProgramContext.Current.Lockchart.KeyBeingEdited != null || this.RemoteLicensed);
+        }
+
+        /// <summary>
+        /// Programs one pending job of a dynamic key into the inserted key, with the alert
+        /// manager as progress. Marks the inserted key as handled, so it is not programmed again
+        /// until it is removed.
+        /// </summary>
+        private void c749f7a936815b5be278450e9befc9ffd(ElvoTor.DataModel.Job job)
+        {
+            ElvoTor.DataModel.ElectronicKey key = job.ElectronicKey;
+            try
+            {
+                ElvoTor.Context.ProgramContext.Current.Lockchart.ProgrammingDynamicKeyAutomatically = true;
+                this.c4823bef791bd402f22f03f392ac823cf = true;
+                switch (job.Type)
+                {
+                    case JobType.Authorizations:
+                        LockchartActions.ApplyDynamicKeyAccessesChanges(key, true);
+                        break;
+                    case JobType.Validity:
+                        this.ProgramKeyValidity(key, true);
+                        break;
+                    case JobType.Schedule:
+                        this.ProgramKeySchedule(key, true);
+                        break;
+                }
+            }
+            finally
+            {
+                ElvoTor.Context.ProgramContext.Current.Lockchart.ProgrammingDynamicKeyAutomatically = false;
+                MessageManager.Send(new RefreshLockchartRequestMessage());
+            }
+        }
+
+        /// <summary>
+        /// A key with no pending job gets its revalidation window renewed.
+        /// </summary>
+        private void c807b4ba666984f3bc93c2688ee673107(ElvoTor.DataModel.ElectronicKey key)
+        {
+            this.c4823bef791bd402f22f03f392ac823cf = true;
+            this.ProgramKeyRevalidation(key, true);
+        }
+
+        /// <summary>
+        /// With LOTs in use the inserted key carries the replacement tasks of the cylinders.
+        /// </summary>
+        private void c8e9fb11d842b260520987f33ab7b0556()
+        {
+            this.c4823bef791bd402f22f03f392ac823cf = true;
+            this.ProcessReplacementKeyTasks(ElvoTor.Context.ProgramContext.Current.Lockchart.KeyBeingEdited, true);
+        }
+
+        #endregion
 		
         #endregion
     }

@@ -14,9 +14,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart {
         /// </summary>
         private void ExecuteProgramKey(object parameter) {
             
-            ViewModelFragmentLockchart.ce25781680ab58fc81a09dbe6f0a977c9 context = new ViewModelFragmentLockchart.ce25781680ab58fc81a09dbe6f0a977c9();
-            
-            context.cb50ef4aab5a3a14f6769e2202fc8f45f = this;
+            ElvoTor.DataModel.ElectronicKey keyBeingEdited;
             try {
                 PauseKeyDetection();
                 if (!CanExecuteApplyDKChangesCommand(parameter)) {
@@ -35,40 +33,46 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart {
                     // The send task is started but not awaited, so the information dialog below
                     // comes up while the send may still be running. Its result is never read here.
                     System.Threading.Tasks.Task<bool> sendTask = ElvoTor.Utils.DependencyInjection.ServiceLocator.Current.GetService<ElvoTor.Actions.Interfaces.IControllerActions>().SendJobsToControllerAsync(jobs, false);
-                    cafeda183dada93b988a01587cc14c084();
+                    RefreshLockchart();
                     MessageDialogManager.ShowInformation(LanguageManager[A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(44122)]);
                     return;
                 }
                 // Captures the key being edited into the closure context before the progress view
                 // opens. The status checks after the progress view go through this captured
                 // reference, not the shared context value.
-                context.ca0441f5670ee983b9bf4faf043ad4600 = ElvoTor.Context.ProgramContext.Current.Lockchart.KeyBeingEdited;
-                ElvoTor.Utils.DependencyInjection.ServiceLocator.Current.GetService<ElvoTor.Actions.Interfaces.IProgressViewActions>().ShowProgressView(ElvoTor.UIModel.ViewProgressTasks.ViewProgressTaskIDs.ProgramKeyHandOut, LanguageManager[A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(40996)], false, LanguageManager[A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(44179)], new System.Action(context.c13b15e3ef66b6405f5a74f235cb2f179), true);
+                keyBeingEdited = ElvoTor.Context.ProgramContext.Current.Lockchart.KeyBeingEdited;
+                ElvoTor.Utils.DependencyInjection.ServiceLocator.Current.GetService<ElvoTor.Actions.Interfaces.IProgressViewActions>().ShowProgressView(ElvoTor.UIModel.ViewProgressTasks.ViewProgressTaskIDs.ProgramKeyHandOut, LanguageManager[A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(40996)], false, LanguageManager[A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(44179)], new System.Action(() => {
+                    // The accesses are written first, then any pending validity and schedule jobs.
+                    LockchartActions.ApplyDynamicKeyAccessesChanges(keyBeingEdited, true);
+                    ElvoTor.Services.Interfaces.IDynamicKeyJobsService jobsService = ElvoTor.Utils.DependencyInjection.ServiceLocator.Current.GetService<ElvoTor.Services.Interfaces.IDynamicKeyJobsService>();
+                    if (jobsService.AreTherePendingJobsForDynamicKey(keyBeingEdited.IDSystem, keyBeingEdited.ID, ElvoTor.Types.Jobs.JobType.Validity)) ProgramKeyValidity(keyBeingEdited, false);
+                    if (jobsService.AreTherePendingJobsForDynamicKey(keyBeingEdited.IDSystem, keyBeingEdited.ID, ElvoTor.Types.Jobs.JobType.Schedule)) ProgramKeySchedule(keyBeingEdited, false);
+                }), true);
                 // A key marked CurrentDynamicKeyPending is reset to None and saved first. It then
                 // gets a display-only status: CurrentKey if it is still the key being edited,
                 // otherwise None.
-                if ((context.ca0441f5670ee983b9bf4faf043ad4600.JobElementStatus == ElvoTor.Types.Jobs.JobElementStatus.CurrentDynamicKeyPending)) {
-                    context.ca0441f5670ee983b9bf4faf043ad4600.JobElementStatus = ElvoTor.Types.Jobs.JobElementStatus.None;
-                    ElvoTor.Utils.DependencyInjection.ServiceLocator.Current.GetService<ElvoTor.Services.Interfaces.IElectronicKeysService>().UpdateElectronicKey(context.ca0441f5670ee983b9bf4faf043ad4600);
+                if ((keyBeingEdited.JobElementStatus == ElvoTor.Types.Jobs.JobElementStatus.CurrentDynamicKeyPending)) {
+                    keyBeingEdited.JobElementStatus = ElvoTor.Types.Jobs.JobElementStatus.None;
+                    ElvoTor.Utils.DependencyInjection.ServiceLocator.Current.GetService<ElvoTor.Services.Interfaces.IElectronicKeysService>().UpdateElectronicKey(keyBeingEdited);
                     // The key being edited may have changed or been cleared while the progress
                     // view ran. That is why it is compared again by ID with the captured key
                     // instead of being assumed unchanged.
                     if ((ElvoTor.Context.ProgramContext.Current.Lockchart.KeyBeingEdited != null)) {
-                        if ((ElvoTor.Context.ProgramContext.Current.Lockchart.KeyBeingEdited.ID == context.ca0441f5670ee983b9bf4faf043ad4600.ID)) {
-                            context.ca0441f5670ee983b9bf4faf043ad4600.JobElementStatus = ElvoTor.Types.Jobs.JobElementStatus.CurrentKey;
+                        if ((ElvoTor.Context.ProgramContext.Current.Lockchart.KeyBeingEdited.ID == keyBeingEdited.ID)) {
+                            keyBeingEdited.JobElementStatus = ElvoTor.Types.Jobs.JobElementStatus.CurrentKey;
                         }
                         else {
-                            context.ca0441f5670ee983b9bf4faf043ad4600.JobElementStatus = ElvoTor.Types.Jobs.JobElementStatus.None;
+                            keyBeingEdited.JobElementStatus = ElvoTor.Types.Jobs.JobElementStatus.None;
                         }
                     }
                     else {
-                        context.ca0441f5670ee983b9bf4faf043ad4600.JobElementStatus = ElvoTor.Types.Jobs.JobElementStatus.None;
+                        keyBeingEdited.JobElementStatus = ElvoTor.Types.Jobs.JobElementStatus.None;
                     }
                     // Sent after the final status is set, so listeners see CurrentKey or None and
                     // never the pending value.
-                    MessageManager.Send<ElvoTor.Messages.Lockchart.DynamicKeyJobElementStatusChangedMessage>(new ElvoTor.Messages.Lockchart.DynamicKeyJobElementStatusChangedMessage(context.ca0441f5670ee983b9bf4faf043ad4600));
+                    MessageManager.Send<ElvoTor.Messages.Lockchart.DynamicKeyJobElementStatusChangedMessage>(new ElvoTor.Messages.Lockchart.DynamicKeyJobElementStatusChangedMessage(keyBeingEdited));
                 }
-                cafeda183dada93b988a01587cc14c084();
+                RefreshLockchart();
             }
             finally {
                 ResumeKeyDetection();
@@ -181,7 +185,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart {
             if ((ElvoTor.Context.ProgramContext.Current.Lockchart.KeyBeingEdited == null)) {
                 return;
             }
-            c98176152d531ba4da7c0d56059bb2810(null, ElvoTor.Context.ProgramContext.Current.Lockchart.KeyBeingEdited);
+            SelectScannedKey(null, ElvoTor.Context.ProgramContext.Current.Lockchart.KeyBeingEdited);
         }
         
         /// <summary>
@@ -266,14 +270,14 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart {
         private void ExecuteShowReportSettings(object parameter) {
             try {
                 PauseKeyDetection();
-                int firstVerticalPos = c8d2dec20c00a02203be0399e59fbcead.FirstVerticalItemYPos;
-                int lastVerticalPos = c8d2dec20c00a02203be0399e59fbcead.LastVerticalItemYPos;
-                int firstHorizontalPos = c8d2dec20c00a02203be0399e59fbcead.FirstHorizontalItemXPos;
-                int lastHorizontalPos = c8d2dec20c00a02203be0399e59fbcead.LastHorizontalItemXPos;
-                object selectedHorizontalItem = c8d2dec20c00a02203be0399e59fbcead.SelectedLockchartHorizontalItem;
-                object selectedVerticalItem = c8d2dec20c00a02203be0399e59fbcead.SelectedLockchartVerticalItem;
-                System.Collections.ObjectModel.ObservableCollection<object> horizontalItems = c8d2dec20c00a02203be0399e59fbcead.HorizontalItems;
-                System.Collections.ObjectModel.ObservableCollection<object> verticalItems = c8d2dec20c00a02203be0399e59fbcead.VerticalItems;
+                int firstVerticalPos = LockchartController.FirstVerticalItemYPos;
+                int lastVerticalPos = LockchartController.LastVerticalItemYPos;
+                int firstHorizontalPos = LockchartController.FirstHorizontalItemXPos;
+                int lastHorizontalPos = LockchartController.LastHorizontalItemXPos;
+                object selectedHorizontalItem = LockchartController.SelectedLockchartHorizontalItem;
+                object selectedVerticalItem = LockchartController.SelectedLockchartVerticalItem;
+                System.Collections.ObjectModel.ObservableCollection<object> horizontalItems = LockchartController.HorizontalItems;
+                System.Collections.ObjectModel.ObservableCollection<object> verticalItems = LockchartController.VerticalItems;
                 // Once this flag is set, which happens after the first report, the positions are
                 // passed shifted down by one. For example, rows 3 to 5 are sent as 2 to 4. The
                 // selection is saved before the dialog and restored afterwards.
@@ -307,10 +311,10 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart {
                         return;
                     }
                 }
-                int firstVerticalPos = c8d2dec20c00a02203be0399e59fbcead.FirstVerticalItemYPos;
-                int lastVerticalPos = c8d2dec20c00a02203be0399e59fbcead.LastVerticalItemYPos;
-                int firstHorizontalPos = c8d2dec20c00a02203be0399e59fbcead.FirstHorizontalItemXPos;
-                int lastHorizontalPos = c8d2dec20c00a02203be0399e59fbcead.LastHorizontalItemXPos;
+                int firstVerticalPos = LockchartController.FirstVerticalItemYPos;
+                int lastVerticalPos = LockchartController.LastVerticalItemYPos;
+                int firstHorizontalPos = LockchartController.FirstHorizontalItemXPos;
+                int lastHorizontalPos = LockchartController.LastHorizontalItemXPos;
                 // A single-cell selection, where first equals last on both axes, is refused before
                 // polling is paused.
                 if ((firstHorizontalPos == lastHorizontalPos) 
@@ -319,16 +323,16 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart {
                     return;
                 }
                 PauseKeyDetection();
-                System.Collections.ObjectModel.ObservableCollection<object> horizontalItems = c8d2dec20c00a02203be0399e59fbcead.HorizontalItems;
-                System.Collections.ObjectModel.ObservableCollection<object> verticalItems = c8d2dec20c00a02203be0399e59fbcead.VerticalItems;
+                System.Collections.ObjectModel.ObservableCollection<object> horizontalItems = LockchartController.HorizontalItems;
+                System.Collections.ObjectModel.ObservableCollection<object> verticalItems = LockchartController.VerticalItems;
                 // Same one-based-to-shifted handling as in the report. Note that this parameter
                 // takes the horizontal position first, unlike the report parameter, which takes
                 // the vertical position first.
                 if (cb4e7f6145bc86bac20ad2901483d6cd7) {
-                    ParameterManager.AddParameter(new ElvoTor.Parameters.Lockchart.LockchartAutoFillAccessesParameter((firstHorizontalPos - 1), (firstVerticalPos - 1), (lastHorizontalPos - 1), (lastVerticalPos - 1), horizontalItems, verticalItems, EditModeKeys, c8d2dec20c00a02203be0399e59fbcead.Flipped));
+                    ParameterManager.AddParameter(new ElvoTor.Parameters.Lockchart.LockchartAutoFillAccessesParameter((firstHorizontalPos - 1), (firstVerticalPos - 1), (lastHorizontalPos - 1), (lastVerticalPos - 1), horizontalItems, verticalItems, EditModeKeys, LockchartController.Flipped));
                 }
                 else {
-                    ParameterManager.AddParameter(new ElvoTor.Parameters.Lockchart.LockchartAutoFillAccessesParameter(firstHorizontalPos, firstVerticalPos, lastHorizontalPos, lastVerticalPos, horizontalItems, verticalItems, EditModeKeys, c8d2dec20c00a02203be0399e59fbcead.Flipped));
+                    ParameterManager.AddParameter(new ElvoTor.Parameters.Lockchart.LockchartAutoFillAccessesParameter(firstHorizontalPos, firstVerticalPos, lastHorizontalPos, lastVerticalPos, horizontalItems, verticalItems, EditModeKeys, LockchartController.Flipped));
                 }
                 ElvoTor.Views.Lockchart.ViewLockchartAutoFill autoFillView = ViewManager.ShowViewDialog<ElvoTor.Views.Lockchart.ViewLockchartAutoFill>(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(44760));
             }
@@ -368,6 +372,10 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart {
             c10931e4b4745775d5b40c6a67eae57fd.Interval = 1000D;
             c10931e4b4745775d5b40c6a67eae57fd.AutoReset = false;
             c10931e4b4745775d5b40c6a67eae57fd.Elapsed += new System.Timers.ElapsedEventHandler(this.SystemKeyTimerElapsed);
+            c54c87156a22824da7f8dde81012b384d = new System.Timers.Timer();
+            c54c87156a22824da7f8dde81012b384d.Interval = 5000D;
+            c54c87156a22824da7f8dde81012b384d.AutoReset = false;
+            c54c87156a22824da7f8dde81012b384d.Elapsed += (sender, e) => BlinkingEditMode = false;
         }
         
         private void SystemKeyTimerElapsed(object sender, System.Timers.ElapsedEventArgs e) {
@@ -377,7 +385,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart {
                 }
                 // Only a CKey reported as KeyInserted leads to the UI call. Every other status
                 // returns quietly, and the timer is re-armed in finally.
-                System.Windows.Application.Current.Dispatcher.Invoke(new System.Action(ViewModelFragmentLockchart.q.ca29accff51fb901095fb9a8c90cc9cbf.c882bfe834ff2ac33317587641f42550b));
+                System.Windows.Application.Current.Dispatcher.Invoke(new System.Action(System.Windows.Input.CommandManager.InvalidateRequerySuggested));
             }
             finally {
                 // The timers use AutoReset = false, so they fire once per Start. Re-arming only
@@ -398,9 +406,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart {
         /// </summary>
         private void KeyTimerElapsed(object sender, System.Timers.ElapsedEventArgs e) {
             
-            ViewModelFragmentLockchart.cf3f58ed25726daa91fb28aa198d3cb0d context = new ViewModelFragmentLockchart.cf3f58ed25726daa91fb28aa198d3cb0d();
-            
-            context.cb50ef4aab5a3a14f6769e2202fc8f45f = this;
+            ElvoTor.Utils.Keys.KeyDetectorResult detection;
             try {
                 // Skips polling while a dynamic key is being programmed automatically, so that the
                 // detector does not compete for the port. The check is repeated after detection
@@ -408,8 +414,8 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart {
                 if (ElvoTor.Context.ProgramContext.Current.Lockchart.ProgrammingDynamicKeyAutomatically) {
                     return;
                 }
-                context.c5b1c365cfa1cc9465c9abdb8ecc30cc8 = KeyDetector.DetectSynchronous();
-                switch (context.c5b1c365cfa1cc9465c9abdb8ecc30cc8.Status) {
+                detection = KeyDetector.DetectSynchronous();
+                switch (detection.Status) {
                     case ElvoTor.Types.Keys.KeyDetectorStatus.KeyInserted:
                         if (ElvoTor.Context.ProgramContext.Current.Lockchart.ProgrammingDynamicKeyAutomatically) {
                             return;
@@ -421,9 +427,9 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart {
                         }
                         c06bcf05d8a9382e1067cc7d0fea5c925 = ElvoTor.Types.Keys.KeyDetectorStatus.KeyInserted;
                         if ((c4823bef791bd402f22f03f392ac823cf == false)) {
-                            cddbc8971aae15bacd4dcdb98c3e6bd27(context.c5b1c365cfa1cc9465c9abdb8ecc30cc8.CurrentKey);
+                            ApplyDynamicKeyChangesAutomatically(detection.CurrentKey);
                         }
-                        System.Windows.Application.Current.Dispatcher.Invoke(new System.Action(context.c7ac989734a3289411d24067806a543c2));
+                        System.Windows.Application.Current.Dispatcher.Invoke(new System.Action(() => SelectScannedKey(detection.PreviousKey, detection.CurrentKey)));
                         // This flag is set by a change, removal, not-detected or not-valid event.
                         // A first insertion with the flag still false stops after the UI refresh
                         // and skips the step that follows.
@@ -433,8 +439,8 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart {
                         if (ElvoTor.Context.ProgramContext.Current.IsReadOnlyMode) {
                             return;
                         }
-                        c87f540613032d6e128fb39d4a7fed011();
-                        System.Windows.Application.Current.Dispatcher.Invoke(new System.Action(context.c471da1a2fe5190d3afe78252acbdc0c3));
+                        SynchronizeKeyTime();
+                        System.Windows.Application.Current.Dispatcher.Invoke(new System.Action(RefreshLockchart));
                         break;
                     // A direct swap from one key to another. The previous key is handled first,
                     // then the new key, so both sides of the change are seen.
@@ -444,16 +450,16 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart {
                         }
                         c06bcf05d8a9382e1067cc7d0fea5c925 = ElvoTor.Types.Keys.KeyDetectorStatus.KeyChanged;
                         this.c3e326557c0b51782f6246b1ad9124647 = true;
-                        cdf00af7a9f5a6c1ada58f823ff4ba1b4(context.c5b1c365cfa1cc9465c9abdb8ecc30cc8.PreviousKey);
+                        ReleaseKeyBeingEdited(detection.PreviousKey);
                         if ((c4823bef791bd402f22f03f392ac823cf == false)) {
-                            cddbc8971aae15bacd4dcdb98c3e6bd27(context.c5b1c365cfa1cc9465c9abdb8ecc30cc8.CurrentKey);
+                            ApplyDynamicKeyChangesAutomatically(detection.CurrentKey);
                         }
-                        System.Windows.Application.Current.Dispatcher.Invoke(new System.Action(context.c3628575d44d0fcafd73c52e3e1c28843));
+                        System.Windows.Application.Current.Dispatcher.Invoke(new System.Action(() => SelectScannedKey(detection.PreviousKey, detection.CurrentKey)));
                         if (ElvoTor.Context.ProgramContext.Current.IsReadOnlyMode) {
                             return;
                         }
-                        c87f540613032d6e128fb39d4a7fed011();
-                        System.Windows.Application.Current.Dispatcher.Invoke(new System.Action(context.c9b969f21f7853e696d386f295f07c0ed));
+                        SynchronizeKeyTime();
+                        System.Windows.Application.Current.Dispatcher.Invoke(new System.Action(RefreshLockchart));
                         break;
                     case ElvoTor.Types.Keys.KeyDetectorStatus.KeyRemoved:
                         if ((c06bcf05d8a9382e1067cc7d0fea5c925 == ElvoTor.Types.Keys.KeyDetectorStatus.KeyRemoved)) {
@@ -462,7 +468,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart {
                         c3e326557c0b51782f6246b1ad9124647 = true;
                         this.c4823bef791bd402f22f03f392ac823cf = false;
                         c06bcf05d8a9382e1067cc7d0fea5c925 = ElvoTor.Types.Keys.KeyDetectorStatus.KeyRemoved;
-                        cdf00af7a9f5a6c1ada58f823ff4ba1b4(context.c5b1c365cfa1cc9465c9abdb8ecc30cc8.PreviousKey);
+                        ReleaseKeyBeingEdited(detection.PreviousKey);
                         System.Windows.Application.Current.Dispatcher.Invoke(new System.Action(ceaf1939e33ccae8766a2a16360d2793f));
                         break;
                     case ElvoTor.Types.Keys.KeyDetectorStatus.KeyNotDetected:
@@ -474,8 +480,8 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart {
                         }
                         this.c4823bef791bd402f22f03f392ac823cf = false;
                         c06bcf05d8a9382e1067cc7d0fea5c925 = ElvoTor.Types.Keys.KeyDetectorStatus.KeyNotDetected;
-                        cdf00af7a9f5a6c1ada58f823ff4ba1b4(context.c5b1c365cfa1cc9465c9abdb8ecc30cc8.PreviousKey);
-                        System.Windows.Application.Current.Dispatcher.Invoke(new System.Action(cafeda183dada93b988a01587cc14c084));
+                        ReleaseKeyBeingEdited(detection.PreviousKey);
+                        System.Windows.Application.Current.Dispatcher.Invoke(new System.Action(RefreshLockchart));
                         break;
                     case ElvoTor.Types.Keys.KeyDetectorStatus.KeyNotValid:
                         this.c3e326557c0b51782f6246b1ad9124647 = true;
@@ -483,8 +489,8 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart {
                             return;
                         }
                         c06bcf05d8a9382e1067cc7d0fea5c925 = ElvoTor.Types.Keys.KeyDetectorStatus.KeyNotValid;
-                        cdf00af7a9f5a6c1ada58f823ff4ba1b4(context.c5b1c365cfa1cc9465c9abdb8ecc30cc8.PreviousKey);
-                        System.Windows.Application.Current.Dispatcher.Invoke(new System.Action(cafeda183dada93b988a01587cc14c084));
+                        ReleaseKeyBeingEdited(detection.PreviousKey);
+                        System.Windows.Application.Current.Dispatcher.Invoke(new System.Action(RefreshLockchart));
                         break;
                     // KeyNotChanged only records the status. Overwriting the last status lets a
                     // later KeyInserted, KeyRemoved or similar event be handled again.
