@@ -159,6 +159,13 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
             }
         }
 
+        /// <summary>
+        /// The lockchart control reads the accesses through DataProvider and changes them through
+        /// DataEditor.
+        /// </summary>
+        public ILockchartDataProvider DataProvider { get; } = new ElvoTor.Utils.Lockchart.LockchartAccessesDataProvider();
+        public ILockchartDataEditor DataEditor { get; } = new ElvoTor.Utils.Lockchart.LockchartAccessesDataEditor();
+
         public ObservableCollection<object> VerticalItems { get { return this.verticalItems; } set { this.verticalItems = value; this.Changed(nameof(this.VerticalItems)); } }
         public ObservableCollection<object> HorizontalItems { get { return this.horizontalItems; } set { this.horizontalItems = value; this.Changed(nameof(this.HorizontalItems)); } }
         public object SelectedVerticalItem { get { return this.selectedVerticalItem; } set { this.selectedVerticalItem = value; this.Changed(nameof(this.SelectedVerticalItem)); } }
