@@ -1,4 +1,5 @@
 using ElvoTor.Types.Accesses;
+using ElvoTor.Types.Lockchart;
 
 namespace ElvoTor.DataModel.SubModel.Accesses
 {
@@ -29,7 +30,15 @@ namespace ElvoTor.DataModel.SubModel.Accesses
             return new AccessTypes(a, b);
         }
 
-        public static AccessTypes Get(AccessTypes accessTypes, Types.Lockchart.LockchartAccessSide side, AccessType accessType) => side == Types.Lockchart.LockchartAccessSide.B ? new AccessTypes(accessTypes.A, accessType) : new AccessTypes(accessType, accessTypes.B);
+        /// <summary>
+        /// A copy of the given access with the given side (A, B or both) set to the type.
+        /// </summary>
+        public static AccessTypes Get(AccessTypes access, LockchartAccessSide side, AccessType type)
+        {
+            if ((side & LockchartAccessSide.A) != 0) { access.A = type; }
+            if ((side & LockchartAccessSide.B) != 0) { access.B = type; }
+            return access;
+        }
 
         public static AccessTypes GetEmpty()
         {
