@@ -34,6 +34,11 @@ namespace ElvoTor.CustomControls.Windows
             }
         }
 
+        /// <summary>
+        /// The screen that holds the window.
+        /// </summary>
+        protected WpfScreen CurrentScreen => new WpfScreen(System.Windows.Forms.Screen.FromHandle(new System.Windows.Interop.WindowInteropHelper(this).Handle));
+
         public virtual void Dispose()
         {
         }

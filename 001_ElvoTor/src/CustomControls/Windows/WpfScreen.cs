@@ -15,6 +15,8 @@ namespace ElvoTor.CustomControls.Windows
             _Screen = screen;
         }
 
+        public Rect DeviceBounds => new Rect(_Screen.Bounds.X, _Screen.Bounds.Y, _Screen.Bounds.Width, _Screen.Bounds.Height);
+
         public Rect WorkingArea => new Rect(_Screen.WorkingArea.X, _Screen.WorkingArea.Y, _Screen.WorkingArea.Width, _Screen.WorkingArea.Height);
     }
 }
