@@ -35,8 +35,8 @@ namespace ElvoTor.Views.CKeys
         {
             if (e.Key == Key.Escape)
             {
-                // Escape asks the view manager to close AppViews.ViewMaster.
-                ServiceLocator.Current.GetService<IViewManager>().CloseView(AppViews.ViewMaster);
+                // Escape asks the view manager to close this view, by the ID it was opened with.
+                ServiceLocator.Current.GetService<IViewManager>().CloseView(nameof(ViewChangeCKeyPIN));
             }
         }
 

@@ -52,8 +52,8 @@ namespace ElvoTor.UIModel.Columns.CellEditorHandlers
 
 							switch (type)
 							{
-								// For field 209, only the types E, EM and EE qualify.
-								case CylinderType.E:
+								// For field 209, only the types E_, EM and EE qualify.
+								case CylinderType.E_:
 								case CylinderType.EM:
 								case CylinderType.EE:
 									return true;
@@ -107,7 +107,7 @@ namespace ElvoTor.UIModel.Columns.CellEditorHandlers
 
 							switch (type)
 							{
-								case CylinderType.E:
+								case CylinderType.E_:
 								case CylinderType.EM:
 								case CylinderType.EE:
 									return true;

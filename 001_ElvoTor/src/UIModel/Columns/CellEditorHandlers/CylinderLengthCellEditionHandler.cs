@@ -42,18 +42,15 @@ namespace ElvoTor.UIModel.Columns.CellEditorHandlers
 						{
 							var type = cylinder.Type;
 
-							// Both fields accept the same eight types: M, E, EM, EE, ME, AM, MA
-							// and AA. Every other type, for example _E, cannot be edited.
+							// Both fields accept the same five types: M_, E_, EM, EE and ME.
+							// Every other type, for example _E, cannot be edited.
 							switch (type)
 							{
-								case CylinderType.M:
-								case CylinderType.E:
+								case CylinderType.M_:
+								case CylinderType.E_:
 								case CylinderType.EM:
 								case CylinderType.EE:
 								case CylinderType.ME:
-								case CylinderType.AM:
-								case CylinderType.MA:
-								case CylinderType.AA:
 									return true;
 								default:
 									return false;
@@ -67,14 +64,11 @@ namespace ElvoTor.UIModel.Columns.CellEditorHandlers
 
 							switch (type)
 							{
-								case CylinderType.M:
-								case CylinderType.E:
+								case CylinderType.M_:
+								case CylinderType.E_:
 								case CylinderType.EM:
 								case CylinderType.EE:
 								case CylinderType.ME:
-								case CylinderType.AM:
-								case CylinderType.MA:
-								case CylinderType.AA:
 									return true;
 								default:
 									return false;
@@ -99,14 +93,11 @@ namespace ElvoTor.UIModel.Columns.CellEditorHandlers
 
 							switch (type)
 							{
-								case CylinderType.M:
-								case CylinderType.E:
+								case CylinderType.M_:
+								case CylinderType.E_:
 								case CylinderType.EM:
 								case CylinderType.EE:
 								case CylinderType.ME:
-								case CylinderType.AM:
-								case CylinderType.MA:
-								case CylinderType.AA:
 									return true;
 								default:
 									return false;
@@ -118,14 +109,11 @@ namespace ElvoTor.UIModel.Columns.CellEditorHandlers
 
 							switch (type)
 							{
-								case CylinderType.M:
-								case CylinderType.E:
+								case CylinderType.M_:
+								case CylinderType.E_:
 								case CylinderType.EM:
 								case CylinderType.EE:
 								case CylinderType.ME:
-								case CylinderType.AM:
-								case CylinderType.MA:
-								case CylinderType.AA:
 									return true;
 								default:
 									return false;

@@ -443,7 +443,7 @@ namespace ElvoTor.ViewModels.Views.CKeys
 
                 ICLIQAPI api = ServiceLocator.Current.GetService<ICLIQAPI>();
                 IAuthenticationActions authActions = ServiceLocator.Current.GetService<IAuthenticationActions>();
-                CLIQAPICKeyAuthenticationResult authRes = CLIQAPICKeyAuthenticationResult.Unauthorized;
+                CLIQAPICKeyAuthenticationResult authRes = CLIQAPICKeyAuthenticationResult.None;
 
                 // The current key is re-authenticated on the system port. Any other key goes
                 // through the full authentication on the key port.

@@ -150,7 +150,7 @@ namespace ElvoTor.ViewModels.Views.HandOuts
 
         private void OnListSettingsCommand(object o)
         {
-            ColumnsActions.ShowColumnsView(ColumnsSection.KeysInPossessionList);
+            ColumnsActions.ShowColumnsView(ColumnsSection.KeysInPossessionList, null);
         }
 
         private bool CanSelectKeyCommand(object arg)

@@ -411,7 +411,7 @@ namespace ElvoTor.ViewModels.Views.KeyBrokenLost
                             }
 
                             if (
-                                cylinder.BRISANIAGroupA <= 0 && cylinder.BRISANIAGroupB <= 0
+                                cylinder.CLIQGroupA <= 0 && cylinder.CLIQGroupB <= 0
                             )
                             {
                                 continue;
@@ -451,7 +451,7 @@ namespace ElvoTor.ViewModels.Views.KeyBrokenLost
                             {
                                 isProgrammed = false;
                             }
-                            if (cylinder.BRISANIAGroupA <= 0)
+                            if (cylinder.CLIQGroupA <= 0)
                             {
                                 isProgrammed = false;
                             }
@@ -486,7 +486,7 @@ namespace ElvoTor.ViewModels.Views.KeyBrokenLost
                             {
                                 isProgrammed = false;
                             }
-                            if (cylinder.BRISANIAGroupB <= 0)
+                            if (cylinder.CLIQGroupB <= 0)
                             {
                                 isProgrammed = false;
                             }

@@ -411,10 +411,10 @@ namespace ElvoTor.ViewModels.Views.Keys
         private void InitializeProperties()
         {
             // Can edit marking field
-            MarkingReadOnly = !new KeyMarkingCellEditionHandler().CanShowEditor(_electronicKeyItem, (int)Keys.KeyFields.KeyMarking);
+            MarkingReadOnly = !new KeyMarkingCellEditionHandler().CanShowEditor(_electronicKeyItem, 252);
 
             // Can edit alt marking field
-            AltMarkingReadOnly = !new KeyAltMarkingCellEditionHandler().CanShowEditor(_electronicKeyItem, (int)Keys.KeyFields.AltMarking);
+            AltMarkingReadOnly = !new KeyAltMarkingCellEditionHandler().CanShowEditor(_electronicKeyItem, 253);
 
             // Battery status
             BatteryDefined = false;

@@ -263,7 +263,7 @@ namespace ElvoTor.ViewModels.Views.PIN
         private bool AcceptPINCanExecute(object param)
         {
             //Cast param to a wpfPasswordBox to get its securePassword string
-            ProtectedString password = ((RadPasswordBox)param).SecurePassword.FromSecureString();
+            ProtectedString password = ProtectedString.FromSecureString(((RadPasswordBox)param).SecurePassword);
 
             if (String.IsNullOrEmpty(password.GetData()))
             {
@@ -290,7 +290,7 @@ namespace ElvoTor.ViewModels.Views.PIN
             }
 
             //Cast param to a wpfPasswordBox to get its securePassword string
-            ProtectedString password = ((RadPasswordBox)param).SecurePassword.FromSecureString();
+            ProtectedString password = ProtectedString.FromSecureString(((RadPasswordBox)param).SecurePassword);
 
             // The result carries only the PIN, not the key or the user, so the receiver has to
             // pair it with the key it asked about.

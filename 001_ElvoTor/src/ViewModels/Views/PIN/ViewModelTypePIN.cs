@@ -225,7 +225,7 @@ namespace ElvoTor.ViewModels.Views.PIN
         private bool AcceptPINCanExecute(object param)
         {
             //Cast param to a wpfPasswordBox to get its securePassword string
-            ProtectedString password = ((RadPasswordBox)param).SecurePassword.FromSecureString();
+            ProtectedString password = ProtectedString.FromSecureString(((RadPasswordBox)param).SecurePassword);
 
             if (String.IsNullOrEmpty(password.GetData()))
             {
@@ -250,7 +250,7 @@ namespace ElvoTor.ViewModels.Views.PIN
             }
 
             //Cast param to a wpfPasswordBox to get its securePassword string
-            ProtectedString password = ((RadPasswordBox)param).SecurePassword.FromSecureString();
+            ProtectedString password = ProtectedString.FromSecureString(((RadPasswordBox)param).SecurePassword);
 
             // Unlike the login view, this view does not set ProgramContext's LoginWindow before
             // closing.

@@ -180,7 +180,7 @@ namespace ElvoTor.ViewModels.Views.PIN
             }
 
             //Cast param to a wpfPasswordBox to get its securePassword string
-            ProtectedString password = ((RadPasswordBox)param).SecurePassword.FromSecureString();
+            ProtectedString password = ProtectedString.FromSecureString(((RadPasswordBox)param).SecurePassword);
 
             attemptLogin(password);
 

@@ -290,7 +290,7 @@ namespace ElvoTor.ViewModels.Views.Persons
                         {
                             // Visitor.ID is only meaningful for an already stored visitor, which
                             // is why create mode never gets here.
-                            __FragmentKeys = new FragmentKeysInPossessionList(Visitor.ID);
+                            __FragmentKeys = new FragmentKeysInPossessionList(Visitor.ID.ToString());
                         }
                     }
                 }

@@ -52,7 +52,7 @@ namespace ElvoTor.ViewModels.Views.Remote
 
         private void DataPreload()
         {
-            var parameter = ElvoTor.Managers.Commands.ParameterManager.GetParameter<ElvoTor.Parameters.ContextMenu.ShowContextMenuParameter>();
+            var parameter = ParameterManager.GetParameter<ElvoTor.Parameters.ContextMenu.ShowContextMenuParameter>();
             // The cast throws if the menu was opened for an element that is not a controller
             // adapter.
             RemoteListAdapter = (RemoteListItemControllerAdapter)parameter.Element;

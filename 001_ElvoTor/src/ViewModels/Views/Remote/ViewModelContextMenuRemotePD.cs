@@ -67,7 +67,7 @@ namespace ElvoTor.ViewModels.Views.Remote
 
         private void DataPreload()
         {
-            var parameter = ElvoTor.Managers.Commands.ParameterManager.GetParameter<ElvoTor.Parameters.ContextMenu.ShowContextMenuParameter>();
+            var parameter = ParameterManager.GetParameter<ElvoTor.Parameters.ContextMenu.ShowContextMenuParameter>();
             // The cast throws if the element is not a remote programming device adapter, for
             // example when the parameter still holds another row type.
             RemoteListAdapter = (RemoteListItemRemotePDAdapter)parameter.Element;

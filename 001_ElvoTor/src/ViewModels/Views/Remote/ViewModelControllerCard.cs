@@ -57,7 +57,7 @@ namespace ElvoTor.ViewModels.Views.Remote
 
         private void DataPreload()
         {
-            var parameter = ElvoTor.Managers.Commands.ParameterManager.GetParameter<ShowCardParameter>();
+            var parameter = ParameterManager.GetParameter<ShowCardParameter>();
             // The edit copy is cloned so that cancelling leaves the list item untouched. The
             // original reference is kept for comparison and for the final assign.
             Controller = ((RemoteListItemControllerAdapter)parameter.Element).Underlyingcontroller.CloneEntity();
@@ -111,9 +111,9 @@ namespace ElvoTor.ViewModels.Views.Remote
             // The task is not awaited. The parameter check below may therefore read connection
             // information left by an earlier scan rather than this one.
             Task<bool> result = controllerActions.ScanNetworkForController();
-            if (ElvoTor.Managers.Commands.ParameterManager.ExistsParameter<ElvoTor.Parameters.Remote.ControllerConnectionInformationParameter>())
+            if (ParameterManager.ExistsParameter<ElvoTor.Parameters.Remote.ControllerConnectionInformationParameter>())
             {
-                var parameter = ElvoTor.Managers.Commands.ParameterManager.GetParameter<ElvoTor.Parameters.Remote.ControllerConnectionInformationParameter>();
+                var parameter = ParameterManager.GetParameter<ElvoTor.Parameters.Remote.ControllerConnectionInformationParameter>();
                 Controller.UseCustomIP = parameter.UseCustom;
                 Controller.IPAddress = parameter.Ip;
             }
