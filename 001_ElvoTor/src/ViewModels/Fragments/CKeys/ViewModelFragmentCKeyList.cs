@@ -338,15 +338,11 @@ namespace ElvoTor.ViewModels.Fragments.CKeys
             e.SourceData = null;
         }
         /// <summary>
-        /// Name, description, serial number and physical key number are excluded from copy and
-        /// paste; every other column allows it.
+        /// The name is excluded from copy and paste; every other column allows it.
         /// </summary>
         public override bool CanCopyPaste(Columns field)
         {
-            if (field == Columns.CKeyName ||
-                field == Columns.CKeyDescription ||
-                field == Columns.CKeySerialNumber ||
-                field == Columns.CKeyPhysicalKeyNumber)
+            if (field == UIModel.Columns.Columns.CKeys_Name)
             {
                 return false;
             }
@@ -523,7 +519,7 @@ namespace ElvoTor.ViewModels.Fragments.CKeys
             // The parameter tells the upgrade card which element type to upgrade and must be added
             // before the dialog opens.
             ParameterManager.AddParameter(new UpgradeFirmwareParameter(UpgradeFirmwareElementType.CKey));
-            ViewUpgradeFirmwareCard ch = ViewManager.ShowViewDialog<ViewUpgradeFirmwareCard>(Section.None.ToString());
+            ViewUpgradeFirmwareCard ch = ViewManager.ShowViewDialog<ViewUpgradeFirmwareCard>(nameof(ViewUpgradeFirmwareCard));
             // The finished message follows the modal dialog regardless of how the dialog ended.
             MessageDialogManager.ShowInformation(LanguageManager["MessageDialogManager.UpgradeFirmwareFinishedOk"]);
         }
@@ -544,7 +540,7 @@ namespace ElvoTor.ViewModels.Fragments.CKeys
 
             MessageDialogManager.ShowInformation(LanguageManager["MessageDialogManager.UpgradeFirmwarePresseButton"]);
             ParameterManager.AddParameter(new UpgradeFirmwareParameter(UpgradeFirmwareElementType.Cylinder));
-            ViewUpgradeFirmwareCard ch = ViewManager.ShowViewDialog<ViewUpgradeFirmwareCard>(Section.None.ToString());
+            ViewUpgradeFirmwareCard ch = ViewManager.ShowViewDialog<ViewUpgradeFirmwareCard>(nameof(ViewUpgradeFirmwareCard));
             MessageDialogManager.ShowInformation(LanguageManager["MessageDialogManager.UpgradeFirmwareFinishedOk"]);
         }
         #endregion

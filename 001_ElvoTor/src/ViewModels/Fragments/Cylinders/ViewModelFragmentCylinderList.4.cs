@@ -236,7 +236,7 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
 
             ParameterManager.AddParameter(new UpgradeFirmwareParameter(UpgradeFirmwareElementType.Cylinder));
 
-            var viewUpgradeFirmwareCard = ViewManager.ShowViewDialog<ViewUpgradeFirmwareCard>();
+            var viewUpgradeFirmwareCard = ViewManager.ShowViewDialog<ViewUpgradeFirmwareCard>(nameof(ViewUpgradeFirmwareCard));
         }
 
         private void ButtonCylinderFirmwareUpgradeSessions_Click(object sender)

@@ -627,7 +627,7 @@ public class ViewModelFragmentKeyList : ViewModelSearchable<ElvoTor.DataModel.Li
 
     public override bool CanCopyPaste(Columns field)
     {
-        if (field == Columns.KeyList_Type)
+        if (field == UIModel.Columns.Columns.KeyList_Type)
         {
             return false;
         }

@@ -26,6 +26,14 @@ namespace ElvoTor.ViewModels.Views.Cylinders
     /// </summary>
     public class ViewModelSelectCopyKeyAccesses : ViewModelBase
     {
+        /// <summary>
+        /// Language keys of this view model; each key is its own name.
+        /// </summary>
+        private static class LanguageResources
+        {
+            public const string VM_CopyEAccess_Header = nameof(VM_CopyEAccess_Header);
+        }
+
         private bool _copyKeyChecked;
         private bool _copyCylinderChecked;
         private bool _handOutKeyChecked;

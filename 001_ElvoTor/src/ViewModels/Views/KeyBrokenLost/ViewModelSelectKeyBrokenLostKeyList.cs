@@ -75,11 +75,11 @@ namespace ElvoTor.ViewModels.Views.KeyBrokenLost
         public ViewModelSelectKeyBrokenLostKeyList() : base(ColumnsSection.KeyList)
         {
             //Adiciona a coluna LOT na segunda posição
-            if (Columns.Fields[1].Field != Columns.KeyList_LOTMaxSize)
+            if (Columns.Fields[1].Field != UIModel.Columns.Columns.KeyList_LOTMaxSize)
             {
                 // The LOT column goes at index 1. The check keeps it from being inserted a second
                 // time when the shared column list already holds it there.
-                Columns.Fields.Insert(1, new ColumnsInformation(Columns.KeyList_LOTMaxSize, "_5V_When_Inserting.png", 100, LanguageManager["TXTLOT"], null, null, true, false, false, true));
+                Columns.Fields.Insert(1, new ColumnsInformation(UIModel.Columns.Columns.KeyList_LOTMaxSize, "_5V_When_Inserting.png", 100, LanguageManager["TXTLOT"], null, null, true, false, false, true));
             }
             // The BrokenLostKeyListParameter is registered while the view is alive. Dispose checks
             // for it on the way out.

@@ -227,7 +227,7 @@ namespace ElvoTor.ViewModels.Views.Keys
         private CLIQAPIReadKeyListSizes ReadKeySizes()
         {
             // Check if the electronic key has been inserted
-            if (CLIQAPIActions.CheckIfElectronicKeyInserted(CLIQAPIPDPort.Key, ElectronicKey, showMessage: false) == false)
+            if (CLIQAPIActions.CheckIfElectronicKeyInserted(CLIQAPIPDPort.Key, ElectronicKey, silentMode: true) == false)
                 return null;
 
             try
@@ -249,7 +249,7 @@ namespace ElvoTor.ViewModels.Views.Keys
         private bool AuthenticateWithASIC()
         {
             // Check if the electronic key has been inserted
-            if (CLIQAPIActions.CheckIfElectronicKeyInserted(CLIQAPIPDPort.Key, ElectronicKey, showMessage: false) == false)
+            if (CLIQAPIActions.CheckIfElectronicKeyInserted(CLIQAPIPDPort.Key, ElectronicKey, silentMode: true) == false)
                 return false;
 
             try
@@ -285,7 +285,7 @@ namespace ElvoTor.ViewModels.Views.Keys
         private bool ProgramKeySchedule(ushort maxScheduleSlots)
         {
             // Check if the electronic key has been inserted
-            if (CLIQAPIActions.CheckIfElectronicKeyInserted(CLIQAPIPDPort.Key, ElectronicKey, showMessage: false) == false)
+            if (CLIQAPIActions.CheckIfElectronicKeyInserted(CLIQAPIPDPort.Key, ElectronicKey, silentMode: true) == false)
                 return false;
 
             try
@@ -842,7 +842,7 @@ namespace ElvoTor.ViewModels.Views.Keys
             ICLIQAPI cliqAPI = ServiceLocator.Current.GetService<ICLIQAPI>();
 
             // Check if the electronic key has been inserted
-            if (CLIQAPIActions.CheckIfElectronicKeyInserted(CLIQAPIPDPort.Key, ElectronicKey, showMessage: false) == false)
+            if (CLIQAPIActions.CheckIfElectronicKeyInserted(CLIQAPIPDPort.Key, ElectronicKey, silentMode: true) == false)
                 return false;
 
             // Read the firmware version
