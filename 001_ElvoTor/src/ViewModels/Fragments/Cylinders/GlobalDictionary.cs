@@ -7,5 +7,7 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
     {
         public const string MSG_FILTERED_DATA = "MSG_FILTERED_DATA";
         public const string MSG_SELECTED_ITEMS_CYLINDERS_GROUP = "MSG_SELECTED_ITEMS_CYLINDERS_GROUP";
+        public const string TOOLTIP_OPEN_NODES = "TOOLTIP_OPEN_NODES";
+        public const string TOOLTIP_CLOSE_NODES = "TOOLTIP_CLOSE_NODES";
     }
 }

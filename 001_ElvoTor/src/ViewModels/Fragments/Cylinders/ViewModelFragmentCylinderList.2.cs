@@ -139,17 +139,17 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
         /// </summary>
         private void InitializeCommands()
         {
-            ShowNewCylinderCommand = new RelayCommand(ShowNewCylinder, null);
-            DeleteCylinderCommand = new RelayCommand(DeleteCylinderListItem, DeleteCylinderListItemCanExecute);
-            MoveCylinderDownCommand = new RelayCommand(MoveCylinderListItemDown, MoveCylinderListItemDownCanExecute);
-            MoveCylinderUpCommand = new RelayCommand(MoveCylinderListItemUp, MoveCylinderListItemUpCanExecute);
-            ShowNewMultipleCylinderCommand = new RelayCommand(ShowNewMultipleCylinders, CheckLockchartGraphicalPositions);
-            ShowNewCylinderGroupCommand = new RelayCommand(ShowNewCylinderGroup, null);
-            ShowReportCommand = new RelayCommand(ManageCylinderListReport, null);
-            ShowUpgradeFirmwareCommand = new RelayCommand(ShowUpgradeCylinderFirmware, null);
-            ShowCylinderFirmwareUpgradeSessionsCommand = new RelayCommand(ShowCylinderFirmwareUpgradeSessions, null);
-            RemakeCylinderListCommand = new RelayCommand(ShowRemakeCylinderListSystem, null);
-            FixCylinderExternalID = new RelayCommand(FixCylinderExternalIDs, null);
+            ShowNewCylinderCommand = new RelayCommand(HandleCMDNewCylinderExecute, null);
+            DeleteCylinderCommand = new RelayCommand(ButtonDelete_Click, CheckButtonDeleteVisible);
+            MoveCylinderDownCommand = new RelayCommand(HandleCMDMoveDownExecute, MoveCylinderListItemDownCanExecute);
+            MoveCylinderUpCommand = new RelayCommand(HandleCMDMoveUpExecute, MoveCylinderListItemUpCanExecute);
+            ShowNewMultipleCylinderCommand = new RelayCommand(HandleCMDNewMultiExecute, CMDNewMultiCanExecute);
+            ShowNewCylinderGroupCommand = new RelayCommand(HandleCMDNewGroupExecute, null);
+            ShowReportCommand = new RelayCommand(ButtonSetupReport_Click, null);
+            ShowUpgradeFirmwareCommand = new RelayCommand(ButtonUpdateFirmware_Click, null);
+            ShowCylinderFirmwareUpgradeSessionsCommand = new RelayCommand(ButtonCylinderFirmwareUpgradeSessions_Click, null);
+            RemakeCylinderListCommand = new RelayCommand(ButtonCreateCylinderListPositions_Click, null);
+            FixCylinderExternalID = new RelayCommand(ButtonFixExternalIDs_Click, null);
             OpenCloseNodesCommand = new RelayCommand(OpenCloseNodes, null);
             OpenNodesCommand = new RelayCommand(OpenNodes, null);
             CloseNodesCommand = new RelayCommand(CloseNodes, null);

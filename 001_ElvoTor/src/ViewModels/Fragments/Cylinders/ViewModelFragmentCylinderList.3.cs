@@ -25,7 +25,7 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
                 MessageDialogManager.ShowReadOnlyMode();
                 return;
             }
-            if (!CMDMoveDownCanExecute(obj)) return;
+            if (!MoveCylinderListItemDownCanExecute(obj)) return;
 
             ElvoTor.DataModel.Lists.CylinderList.CylinderListItemAdapter tmp = null;
             List<ElvoTor.DataModel.Lists.CylinderList.CylinderListItemAdapter> selection = new List<ElvoTor.DataModel.Lists.CylinderList.CylinderListItemAdapter>();
@@ -33,11 +33,11 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
             {
                 selection.Add((ElvoTor.DataModel.Lists.CylinderList.CylinderListItemAdapter)i);
             }
-            selection = selection.OrderBy(x => x.SortOrder).ToList();
+            selection = selection.OrderBy(x => x.Position).ToList();
 
 
             bool groupIsInSelection = false;
-            // Walks from the highest SortOrder down, so each item moves into space not yet taken
+            // Walks from the highest Position down, so each item moves into space not yet taken
             // by another selected item moving down.
             for (int i = selection.Count - 1; i >= 0; i--)
             {
@@ -49,7 +49,7 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
                     var tmpGrChd = selection[i] as ElvoTor.DataModel.Lists.CylinderList.CylinderListItemCylinderGroupedAdapter;
                     // Single throws if the parent group is absent from DataItems or listed twice,
                     // so every grouped item needs exactly one parent entry.
-                    if (selection.Contains(DataItems.Single(x => x.ID == tmpGrChd.ID.GroupParentID)))
+                    if (selection.Contains(DataItems.Single(x => x.ID.ItemType == ElvoTor.DataModel.Lists.CylinderList.CylinderListItemType.CylinderGroup && x.ID.ID == tmpGrChd.UnderlyingCylinder.IDCylinderGroup)))
                     {
                         groupIsInSelection = true;
                         continue;
@@ -73,10 +73,10 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
                     ServiceLocator.Current.GetService<ICylinderActions>().MoveCylinderDown(tmp, ShowAllChecked);
                 }
 
-                // The action only changes SortOrder values; this pass reorders the bound
+                // The action only changes Position values; this pass reorders the bound
                 // collection in place to match, using Remove and Insert rather than a rebuild so
                 // the grid keeps its item instances.
-                var changedItems = DataItems.OrderBy(x => x.SortOrder).ToList();
+                var changedItems = DataItems.OrderBy(x => x.Position).ToList();
 
                 foreach (var item in changedItems)
                 {
@@ -118,7 +118,7 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
                     }
                     
                     SelectedGridItems.Clear();
-                    foreach (var i2 in selection.OrderByDescending(x => x.SortOrder))
+                    foreach (var i2 in selection.OrderByDescending(x => x.Position))
                     {
                         SelectedGridItems.Add(i2);
                     }
@@ -143,7 +143,7 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
                 return;
             }
 
-            if (!CMDMoveUpCanExecute(obj)) return;
+            if (!MoveCylinderListItemUpCanExecute(obj)) return;
 
             ElvoTor.DataModel.Lists.CylinderList.CylinderListItemAdapter tmp = null;
             List<ElvoTor.DataModel.Lists.CylinderList.CylinderListItemAdapter> selection = new List<ElvoTor.DataModel.Lists.CylinderList.CylinderListItemAdapter>();
@@ -151,10 +151,10 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
             {
                 selection.Add((ElvoTor.DataModel.Lists.CylinderList.CylinderListItemAdapter)i);
             }
-            selection = selection.OrderBy(x => x.SortOrder).ToList();
+            selection = selection.OrderBy(x => x.Position).ToList();
 
             bool groupIsInSelection = false;
-            // Walks from the lowest SortOrder upward, the mirror of move-down, so items ahead in
+            // Walks from the lowest Position upward, the mirror of move-down, so items ahead in
             // the direction of travel move first.
             for (int i = 0; i < selection.Count; i++)
 			{
@@ -166,7 +166,7 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
                     // already skipped sibling. For i == 0 a grouped item with its parent selected
                     // would read selection[-1]; the parent sorts before its members, which keeps
                     // that case away only while that ordering holds.
-                    if (selection.Contains(DataItems.Single(x => x.ID == tmpGrChd.ID.GroupParentID))
+                    if (selection.Contains(DataItems.Single(x => x.ID.ItemType == ElvoTor.DataModel.Lists.CylinderList.CylinderListItemType.CylinderGroup && x.ID.ID == tmpGrChd.UnderlyingCylinder.IDCylinderGroup))
                         && selection[i-1] is ElvoTor.DataModel.Lists.CylinderList.CylinderListItemCylinderGroupAdapter)
                     {
                         groupIsInSelection = true;
@@ -192,7 +192,7 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
                     ServiceLocator.Current.GetService<ICylinderActions>().MoveCylinderUp(tmp, ShowAllChecked);
                 }
 
-                var changedItems = DataItems.OrderBy(x => x.SortOrder).ToList();
+                var changedItems = DataItems.OrderBy(x => x.Position).ToList();
 
                 foreach (var item in changedItems)
                 {

@@ -201,7 +201,7 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
                     // also in the selection. A group that is being deleted gets no update message.
                     // The check matches on the group ID, so two grouped cylinders in the same
                     // surviving group each send one message.
-                    if(cylinderGroups.Where(x => x.ID.ItemType == CylinderListItemType.CylinderGroup && ((CylinderListItemCylinderGroupAdapter)x).ID.IDCylinderGroup == cylinderGroup.ID).Count() <= 0)
+                    if(cylinderGroups.Where(x => x.ID.ItemType == CylinderListItemType.CylinderGroup && ((CylinderListItemCylinderGroupAdapter)x).ID.ID == cylinderGroup.ID).Count() <= 0)
                         MessageManager.Send(new CylinderGroupUpdatedMessage(cylinderGroup, null));
                 }
             }
@@ -450,7 +450,7 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
             // present once after the insert above.
             this.SelectedItem = DataItems.Single(
                 x => x.ID.ItemType == CylinderListItemType.CylinderGroup &&
-                     ((CylinderListItemCylinderGroupAdapter)x).ID.IDCylinderGroup == cefM.CylinderGroup.ID);
+                     ((CylinderListItemCylinderGroupAdapter)x).ID.ID == cefM.CylinderGroup.ID);
         }
 
         private void On_CylinderGroupDeletedMessage(CylinderGroupDeletedMessage cefM)

@@ -371,7 +371,7 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
                     // MinResolution 1000 a width of 960 is low resolution in English but not in
                     // other languages (threshold 950).
                     int minResolution = ElvoTor.Themes.Utils.MainButtonsMinWidth.MinResolution - 50;
-                    if (LanguageManager.IDLanguage == Language.English)
+                    if (LanguageManager.IDLanguage == "en-US")
                     {
                         minResolution = ElvoTor.Themes.Utils.MainButtonsMinWidth.MinResolution;
                     }
@@ -417,23 +417,16 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
         }
 
         /// <summary>
-        /// Columns listed here are read-only or derived values (type, colour, firmware and access
-        /// right versions, group designator), so copy and paste is refused for them and allowed for
-        /// every other column.
+        /// Columns listed here are read-only or derived values (type, colour, firmware version), so
+        /// copy and paste is refused for them and allowed for every other column.
         /// </summary>
         public override bool CanCopyPaste(UIModel.Columns.Columns field)
         {
             switch (field)
             {
-                case UIModel.Columns.Columns.CylinderType:
-                case UIModel.Columns.Columns.Color:
-                case UIModel.Columns.Columns.PersonnelMemberDesignator:
-                case UIModel.Columns.Columns.CylinderOrderNumber:
-                case UIModel.Columns.Columns.CylinderGroupDesignator:
-                case UIModel.Columns.Columns.FirmwareVersion:
-                case UIModel.Columns.Columns.DownloaderFirmwareVersion:
-                case UIModel.Columns.Columns.AccessRightVersionNumber:
-                case UIModel.Columns.Columns.LastAccessRightVersionNumber:
+                case UIModel.Columns.Columns.CylinderList_Type:
+                case UIModel.Columns.Columns.CylinderList_Color:
+                case UIModel.Columns.Columns.CylinderList_FirmwareVersion:
                     return false;
             }
             return true;
@@ -483,7 +476,7 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
             }
 
             // sort filter result by type and order
-            sourceItems = filteredItems.OrderBy(i => i.SortOrder).ToList();
+            sourceItems = filteredItems.OrderBy(i => i.Position).ToList();
 
             // add the cylinders of each cylinder group below the group
             for (int i = 0; i < sourceItems.Count; i++)
