@@ -177,7 +177,7 @@ namespace ElvoTor.Actions
                     requestWallPDUPdate.UID = currentSystemRemotePDs[i].CLIQUID;
                     // The controller is looked up again for each device. The current system number
                     // and the systemNumber argument are both passed to the parameter builder.
-                    requestWallPDUPdate.UpdateParameters = GetUpdateRemotePDsParametersWithControllerCode(ProgramContext.Current.System.CurrentSystem.ID, systemNumber, currentSystemRemotePDs[i], ControllerService.GetControllerBySystem(ProgramContext.Current.System.CurrentSystem.ID));
+                    requestWallPDUPdate.UpdateParameters = GenerateRemoteControllerConfigurationParameters(ProgramContext.Current.System.CurrentSystem.ID, systemNumber, currentSystemRemotePDs[i], ControllerService.GetControllerBySystem(ProgramContext.Current.System.CurrentSystem.ID));
 
                     wallPDRequests.Add(requestWallPDUPdate);
                 }

@@ -142,6 +142,12 @@ namespace ElvoTor.Actions {
             return -1;
         }
         /// <summary>
+        /// Comparison for sorting jobs by their creation date, oldest first.
+        /// </summary>
+        private Int32 CompareJobByDateFrom(Job firstJob, Job secondJob) {
+            return firstJob.CreationDateTime.CompareTo(secondJob.CreationDateTime);
+        }
+        /// <summary>
         /// Must accept the same type/reason pairs that GenerateJobCommands turns into commands.
         /// </summary>
         private Boolean IsRemotePDJob(Job job) {

@@ -86,7 +86,7 @@ namespace ElvoTor.Actions
                 // If a certificate was renewed, we should update the Key value on CLIQ Web API too
                 if (getStatusResult.Data.ControllerCertificateRenewed || getStatusResult.Data.CLMCertificateRenewed || getStatusResult.Data.WallPDCertificatesRenewed)
                 {
-                    UpdateControllerSDKeyValueOnCLIQAPI(getStatusResult, controller);
+                    await RenewCLIQCertificatesAsync(getStatusResult, controller);
                 }
 
                 // Update the IPAddress
@@ -203,7 +203,7 @@ namespace ElvoTor.Actions
                 // error.
                 if (!IsFileInsideFolder(logsLocation, logFilePath))
                 {
-                    MessageDialogManager.ShowInformation(LanguageManager[Messages.ControllerLogs_NoLogsAvailable]);
+                    MessageDialogManager.ShowInformation(LanguageManager[LanguageResources.ControllerLogs_NoLogsAvailable]);
                     return;
                 }
 
@@ -224,12 +224,12 @@ namespace ElvoTor.Actions
                 }
 
                 // Send a message indicating Success
-                MessageDialogManager.ShowInformation(LanguageManager[Messages.ControllerLogs_GettingLogsSuccessfully]);
+                MessageDialogManager.ShowInformation(LanguageManager[LanguageResources.ControllerLogs_GettingLogsSuccessfully]);
             }
             else
             {
                 // Send a message indicating No Logs Available.
-                MessageDialogManager.ShowInformation(LanguageManager[Messages.ControllerLogs_NoLogsAvailable]);
+                MessageDialogManager.ShowInformation(LanguageManager[LanguageResources.ControllerLogs_NoLogsAvailable]);
             }
         }
 

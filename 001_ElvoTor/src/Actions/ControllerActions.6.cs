@@ -58,7 +58,7 @@ namespace ElvoTor.Actions
             {
                 ServiceLocator.Current.GetService<IProgressViewActions>().ShowProgressView(ViewProgressTaskIDs.LockController, LanguageManager[512], false, LanguageManager[1243], () =>
                 {
-                    ServiceLocator.Current.GetService<Services.Interfaces.IControllersService>().StopGetPackages();
+                    CheckController();
                 }, true);
 
                 MessageManager.Send(new ResumeConnectionStatusTimerRequestMessage());

@@ -71,10 +71,10 @@ namespace ElvoTor.Actions
                 if (controllerCertificatesRenewalSummary.WallPDCertificatesRenewed == true)
                 {
                     
-                    this.LogManager.LogRemote(CloudConsoleManager.Langs.LanguageManager.Message_Controller_Renewing_Message_PD_certificates_01);
+                    this.LogManager.LogRemote(LanguageResources.Message_Controller_Renewing_Message_PD_certificates_01);
 
                     var wallpdRenewalResponse = await controllersService.GetWallPDCertifcatesRenewalSummaryAsync();
-                    this.LogManager.LogRemote($"{CloudConsoleManager.Langs.LanguageManager.Message_Controller_Renewing_Message_PD_certificates_02}{wallpdRenewalResponse.StatusCode.ToString()}");
+                    this.LogManager.LogRemote($"{LanguageResources.Message_Controller_Renewing_Message_PD_certificates_02}{wallpdRenewalResponse.StatusCode.ToString()}");
 
                     if (wallpdRenewalResponse.IsOK() == true)
                     {
@@ -83,7 +83,7 @@ namespace ElvoTor.Actions
                         // Each entry in the renewal summary stands for one device. The count is
                         // logged before any matching is done.
                         var togglesCount = wallpdRenewalResponse.Data.Count;
-                        this.LogManager.LogRemote($"{CloudConsoleManager.Langs.LanguageManager.Message_Controller_Renewing_Message_Toggles_found}{togglesCount.ToString()}");
+                        this.LogManager.LogRemote($"{LanguageResources.Message_Controller_Renewing_Message_Toggles_found}{togglesCount.ToString()}");
                         for (int i = 0; i < togglesCount; i++)
                         {
                             // A device is matched by system ID, group and UID. Entries with no
@@ -108,9 +108,9 @@ namespace ElvoTor.Actions
                                 // unchecked, so values above 255 wrap around.
                                 var confirmation = new WallPDCertificateRenewalConfirmation()
                                 {
-                                    AACode          = (byte)this.ConfigurationManager.GetConfigurationAACode().Value,
+                                    AACode          = (byte)ServiceLocator.Current.GetService<IConfigurationService>().GetConfigurationAACode().Value,
                                     MKS             = ProgramContext.Current.System.CurrentSystem.SystemNumber,
-                                    FCode           = (byte)this.GetFCode(remotePD.Type),
+                                    FCode           = (byte)this.GetFCodeForRemotePDType(remotePD.Type),
                                     Group           = remotePD.CLIQGroup,
                                     UID             = remotePD.CLIQUID,
 
@@ -125,9 +125,9 @@ namespace ElvoTor.Actions
                         // none matched, nothing is confirmed for this step.
                         if (wallpdRenewalConfirmationCollection.Count > 0)
                         {
-                            this.LogManager.LogRemote(CloudConsoleManager.Langs.LanguageManager.Message_Controller_Renewing_Message_PD_certificates_03);
+                            this.LogManager.LogRemote(LanguageResources.Message_Controller_Renewing_Message_PD_certificates_03);
                             var wallpdConfirmationResponse = await controllersService.ConfirmWallPDCertifcatesRenewalAsync(wallpdRenewalConfirmationCollection);
-                            this.LogManager.LogRemote($"{CloudConsoleManager.Langs.LanguageManager.Message_Controller_Renewing_Message_PD_certificates_04}{wallpdConfirmationResponse.StatusCode.ToString()}");
+                            this.LogManager.LogRemote($"{LanguageResources.Message_Controller_Renewing_Message_PD_certificates_04}{wallpdConfirmationResponse.StatusCode.ToString()}");
                         }
                     }
                 }
@@ -139,16 +139,16 @@ namespace ElvoTor.Actions
                 //=============================================================================================
                 if (controllerCertificatesRenewalSummary.CLMCertificateRenewed == true)
                 {
-                    this.LogManager.LogRemote(CloudConsoleManager.Langs.LanguageManager.Message_Controller_Renewing_Message_CLM_certificate_01);
+                    this.LogManager.LogRemote(LanguageResources.Message_Controller_Renewing_Message_CLM_certificate_01);
 
                     var clmRenewalInforamtionResponse = await controllersService.GetCLMCertifcateRenewalInformationAsync();
-                    this.LogManager.LogRemote($"{CloudConsoleManager.Langs.LanguageManager.Message_Controller_Renewing_Message_CLM_certificate_02}{clmRenewalInforamtionResponse.StatusCode.ToString()}");
+                    this.LogManager.LogRemote($"{LanguageResources.Message_Controller_Renewing_Message_CLM_certificate_02}{clmRenewalInforamtionResponse.StatusCode.ToString()}");
 
                     if (clmRenewalInforamtionResponse.IsOK() == true)
                     {
-                        this.LogManager.LogRemote(CloudConsoleManager.Langs.LanguageManager.Message_Controller_Renewing_Message_CLM_certificate_03);
+                        this.LogManager.LogRemote(LanguageResources.Message_Controller_Renewing_Message_CLM_certificate_03);
                         var ccmConfirmationResponse = await controllersService.ConfirmCLMCertifcateRenewalAsync();
-                        this.LogManager.LogRemote($"{CloudConsoleManager.Langs.LanguageManager.Message_Controller_Renewing_Message_CLM_certificate_04}{ccmConfirmationResponse.StatusCode.ToString()}");
+                        this.LogManager.LogRemote($"{LanguageResources.Message_Controller_Renewing_Message_CLM_certificate_04}{ccmConfirmationResponse.StatusCode.ToString()}");
                         if (ccmConfirmationResponse.IsOK() == true)
                         {
                             // The certificate file is replaced only when the controller both
@@ -158,7 +158,7 @@ namespace ElvoTor.Actions
                             {
                                 //----------------------------------------------------------------------------------------------
                                 // 1.3 Update file
-                                this.LogManager.LogRemote(CloudConsoleManager.Langs.LanguageManager.Message_Controller_Renewing_Message_CLM_certificate_05);
+                                this.LogManager.LogRemote(LanguageResources.Message_Controller_Renewing_Message_CLM_certificate_05);
 
                                 var localLocationsManager = ServiceLocator.Current.GetService<ILocationManager>();
 
@@ -196,7 +196,7 @@ namespace ElvoTor.Actions
                                 }
                                 catch (Exception exc)
                                 {
-                                    this.LogManager.LogRemote(CloudConsoleManager.Langs.LanguageManager.Message_Controller_Renewing_Message_CLM_certificate_07);
+                                    this.LogManager.LogRemote(LanguageResources.Message_Controller_Renewing_Message_CLM_certificate_07);
                                     this.LogManager.LogException(exc);
 
                                     // A failure while writing the CLM certificate stops the
@@ -214,21 +214,21 @@ namespace ElvoTor.Actions
                 //=============================================================================================
                 if (controllerCertificatesRenewalSummary.ControllerCertificateRenewed == true)
                 {
-                    this.LogManager.LogRemote(CloudConsoleManager.Langs.LanguageManager.Message_Controller_Renewing_Message_Controller_certificate_01);
+                    this.LogManager.LogRemote(LanguageResources.Message_Controller_Renewing_Message_Controller_certificate_01);
 
                     var serverRenewalResponse = await controllersService.GetControllerCertifcateRenewalInformationAsync();
-                    this.LogManager.LogRemote($"{CloudConsoleManager.Langs.LanguageManager.Message_Controller_Renewing_Message_Controller_certificate_ServerRenewalResponse02}{serverRenewalResponse.StatusCode.ToString()}");
+                    this.LogManager.LogRemote($"{LanguageResources.Message_Controller_Renewing_Message_Controller_certificate_ServerRenewalResponse02}{serverRenewalResponse.StatusCode.ToString()}");
 
                     if (serverRenewalResponse.IsOK() == true)
                     {
-                        this.LogManager.LogRemote(CloudConsoleManager.Langs.LanguageManager.Message_Controller_Renewing_Message_CLM_certificate_03);
+                        this.LogManager.LogRemote(LanguageResources.Message_Controller_Renewing_Message_CLM_certificate_03);
                         var ccmConfirmationResponse = await controllersService.ConfirmControllerCertifcateRenewalAsync();
-                        this.LogManager.LogRemote($"{CloudConsoleManager.Langs.LanguageManager.Message_Controller_Renewing_Message_Controller_certificate_ServerConfirmationResponse04}{ccmConfirmationResponse.StatusCode.ToString()}");
+                        this.LogManager.LogRemote($"{LanguageResources.Message_Controller_Renewing_Message_Controller_certificate_ServerConfirmationResponse04}{ccmConfirmationResponse.StatusCode.ToString()}");
                         if (ccmConfirmationResponse.IsOK() == true)
                         {
                             if (ccmConfirmationResponse.Data == true)
                             {
-                                this.LogManager.LogRemote(CloudConsoleManager.Langs.LanguageManager.Message_Controller_Renewing_Message_Controller_certificate_05);
+                                this.LogManager.LogRemote(LanguageResources.Message_Controller_Renewing_Message_Controller_certificate_05);
 
                                 // The stored expiration and thumbprint are changed only after the
                                 // controller confirms. This keeps the saved record in line with
@@ -255,7 +255,7 @@ namespace ElvoTor.Actions
                 //=============================================================================================
                 //** EPILOGUE **
                 //=============================================================================================
-                this.MessageDialogManager.ShowInformation(this.LanguageManager[CloudConsoleManager.Langs.LanguageManager.Message_Renewal_Completed]);
+                this.MessageDialogManager.ShowInformation(this.LanguageManager[LanguageResources.Message_Renewal_Completed]);
 
                 //=============================================================================================
                 //** RESUME SYSTEM SERVICES **
@@ -276,8 +276,8 @@ namespace ElvoTor.Actions
             {
                 // Any unexpected error shows the same error message, closes the progress view and
                 // returns false.
-                this.LogManager.LogRemote(CloudConsoleManager.Langs.LanguageManager.Message_Renewal_Error);
-                this.MessageDialogManager.ShowInformation(this.LanguageManager[CloudConsoleManager.Langs.LanguageManager.Message_Renewal_Error]);
+                this.LogManager.LogRemote(LanguageResources.Message_Renewal_Error);
+                this.MessageDialogManager.ShowInformation(this.LanguageManager[LanguageResources.Message_Renewal_Error]);
                 
                 progressActions.CloseViewProgress(ViewProgressTaskIDs.RenewCertificates);
 
@@ -292,7 +292,7 @@ namespace ElvoTor.Actions
         /// </summary>
         public async void ResetControllerToFactorySettingsAsync()
         {
-            this.LogManager.LogRemote(CloudConsoleManager.Langs.LanguageManager.Message_Controller_Renewing_Message_Reset_Controller_01);
+            this.LogManager.LogRemote(LanguageResources.Message_Controller_Renewing_Message_Reset_Controller_01);
             
             await ServiceLocator.Current.GetService<Services.Interfaces.IControllersService>().ResetControllerToFactorySettings();
         }

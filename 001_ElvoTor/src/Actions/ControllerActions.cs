@@ -2,6 +2,7 @@ using ElvoTor.Actions.Interfaces;
 using ElvoTor.Context;
 using ElvoTor.DataModel;
 using ElvoTor.Managers.Locations.Interfaces;
+using ElvoTor.Managers.MessageDialogs.Types;
 using ElvoTor.Managers.Notifications.Interfaces;
 using ElvoTor.Messages.Jobs;
 using ElvoTor.Messages.Remote;
@@ -108,9 +109,12 @@ namespace ElvoTor.Actions
 
                 Controller controller = ServiceLocator.Current.GetService<IControllersService>().GetControllerBySystem(ProgramContext.Current.System.CurrentSystem.ID);
 
-                RESTControllerMaintenance remote = new RESTControllerMaintenance();
-                List<WallPD> wallPDs = _ConfigurationService.GetWallPDs(controller.IdController);
-                RestResult<bool> restResult = await remote.SetAvailableWallPDsAsync(wallPDs);
+                List<AvailableWallPD> wallPDs = new List<AvailableWallPD>();
+                foreach (RemotePD remotePD in ServiceLocator.Current.GetService<IRemotePDsService>().GetActiveRemotePDsBySystem(ProgramContext.Current.System.CurrentSystem.ID))
+                {
+                    wallPDs.Add(new AvailableWallPD(_ConfigurationService.GetConfigurationAACode().Value, ProgramContext.Current.System.CurrentSystem.SystemNumber, (byte)GetFCodeForRemotePDType(remotePD.Type), remotePD.CLIQGroup, remotePD.CLIQUID));
+                }
+                RestResult<bool> restResult = await ServiceLocator.Current.GetService<IControllersService>().SetAvailableWallPDsAsync(wallPDs);
                 if (restResult.IsOK())
                 {
                     result = true;
@@ -149,14 +153,13 @@ namespace ElvoTor.Actions
                 IProgressViewActions progressActions = ServiceLocator.Current.GetService<IProgressViewActions>();
                 progressActions.ShowProgressView(ViewProgressTaskIDs.SendLostKeysToController, LanguageManager[LanguageResources.RemoteController_SendingLostKeysToController], false, null, null, true);
 
-                List<string> listUniqueIDs = new List<string>();
+                List<KRLKey> keys = new List<KRLKey>();
                 foreach (ElectronicKey electronicKey in lostElectronicKeys)
                 {
-                    listUniqueIDs.Add(electronicKey.UniqueIdentifier);
+                    keys.Add(new KRLKey { FCode = (byte)electronicKey.CLIQFCode, GR = electronicKey.CLIQGroup, UID = electronicKey.CLIQUID });
                 }
                 Controller controller = ServiceLocator.Current.GetService<IControllersService>().GetControllerBySystem(ProgramContext.Current.System.CurrentSystem.ID);
-                RESTControllerConfiguration remote = new RESTControllerConfiguration();
-                RestResult<bool> restResult = await remote.SetLostKeysAsync(listUniqueIDs);
+                RestResult<bool> restResult = await ServiceLocator.Current.GetService<IControllersService>().SendLostKeysAsync(null, null, keys);
                 if (restResult.IsOK())
                 {
                     result = true;
@@ -195,27 +198,7 @@ namespace ElvoTor.Actions
                 IProgressViewActions progressActions = ServiceLocator.Current.GetService<IProgressViewActions>();
                 progressActions.ShowProgressView(ViewProgressTaskIDs.EditingRemoteJobs, LanguageManager[LanguageResources.RemoteController_EditingRemoteJobs], false, null, null, true);
 
-                IConfigurationService configurationService = ServiceLocator.Current.GetService<IConfigurationService>();
-                Controller controller = ServiceLocator.Current.GetService<IControllersService>().GetControllerBySystem(ProgramContext.Current.System.CurrentSystem.ID);
-
-                List<Job> remoteEditedJobs = ActionsUtils.GetRemoteEditedJobs(summarizedJobs, controller);
-                if (remoteEditedJobs.Count > 0)
-                {
-                    RESTControllerJobs remoteEdit = new RESTControllerJobs();
-                    RestResult<List<Job>> restEditResult = await remoteEdit.EditJobsFromRemoteAsync(remoteEditedJobs);
-                    if (restEditResult.IsOK())
-                    {
-                        foreach (Job job in remoteEditedJobs)
-                        {
-                            configurationService.UpdateJobEditField(job, job.IdJob, controller.IdController);
-                            ElvoTor.Managers.LogManager.LogFull(ElvoTor.Managers.LogMessages.JobSingleton.GetJobDescription(job, ElvoTor.Context.ProgramContext.Current.System.CurrentSystem.CliqExpression, ElvoTor.Context.ProgramContext.Current.Programmer.LoggedUser, ElvoTor.Resources.LanguageManager.LoggedUserLanguage));
-                        }
-                    }
-                    else
-                    {
-                        LogManager.LogRemote($"{LanguageManager[LanguageResources.Error_Message]}: {restEditResult.StatusCode}.");
-                    }
-                }
+                await SendJobsToControllerAsync(summarizedJobs, false);
 
                 progressActions.CloseViewProgress(ViewProgressTaskIDs.EditingRemoteJobs);
             }
@@ -246,23 +229,10 @@ namespace ElvoTor.Actions
                 IProgressViewActions progressActions = ServiceLocator.Current.GetService<IProgressViewActions>();
                 progressActions.ShowProgressView(ViewProgressTaskIDs.ReceiveJobsFromController, LanguageManager[LanguageResources.RemoteController_ReceivingJobsFromController], false, null, null, true);
 
-                IConfigurationService configurationService = ServiceLocator.Current.GetService<IConfigurationService>();
-                List<ElectronicKey> groupKeysAssigned = configurationService.GetGroupKeys().FindAll(c => c.GroupKey == false);
-                List<Job> localJobAdded = new List<Job>();
-                Controller controller = ServiceLocator.Current.GetService<IControllersService>().GetControllerBySystem(ProgramContext.Current.System.CurrentSystem.ID);
-                RESTControllerMaintenance remote = new RESTControllerMaintenance();
-                RestResult<List<Job>> restAddResult = await remote.GetJobsFromController(createNotification);
-                if (restAddResult.IsOK())
+                RestResult<ExecutedJobsInformation> restAddResult = await ServiceLocator.Current.GetService<IControllersService>().GetExecutedJobsFromController();
+                if (restAddResult.IsOK() && restAddResult.Data != null && restAddResult.Data.Jobs != null)
                 {
-                    localJobAdded = ActionsUtils.ConvertRemoteJobsToLocal(restAddResult.Data, groupKeysAssigned);
-                    foreach (Job job in localJobAdded)
-                    {
-                        if (job.ExecuteCount == null)
-                        {
-                            job.ExecuteCount = 0;
-                        }
-                    }
-                    controllerJobs = await MergeJobsFromControllerAsync(localJobAdded);
+                    controllerJobs = new System.Collections.ObjectModel.ObservableCollection<ControllerJob>(restAddResult.Data.Jobs);
                 }
                 else
                 {
@@ -314,108 +284,11 @@ namespace ElvoTor.Actions
 
                 Controller controller = ServiceLocator.Current.GetService<IControllersService>().GetControllerBySystem(ProgramContext.Current.System.CurrentSystem.ID);
 
-                X509Certificate serverCertificate = null;
-                List<string> validCertificateControllerAddresses = new List<string>();
-
-                List<string> addresses = ActionsUtils.GetListOfAddresses();
-
-                using (var cts = new System.Threading.CancellationTokenSource())
+                RestResult<ControllerStatus> statusResult = await ServiceLocator.Current.GetService<IControllersService>().GetControllerStatusAsync();
+                result = statusResult.IsOK();
+                if (result)
                 {
-                    string currentControllerAddress = null;
-                    if ((controller.UseCustomIP == null || controller.UseCustomIP == false) && !string.IsNullOrEmpty(controller.ControllerName))
-                    {
-                        if (controller.ControllerName.Equals(Controller.ControllerNameAllControllers))
-                        {
-                            controller.ControllerName = Controller.ControllerNameDefault;
-                        }
-                        if (controller.ControllerName.Equals(Controller.ControllerNameDefault))
-                        {
-                            if (controller.IPAddress != Controller.ControllerIPDefault && !string.IsNullOrEmpty(controller.IPAddress))
-                            {
-                                currentControllerAddress = controller.IPAddress;
-                            }
-                        }
-                    }
-                    else
-                    {
-                        if (!string.IsNullOrEmpty(controller.IPAddress) && controller.IPAddress != Controller.ControllerIPDefault)
-                        {
-                            currentControllerAddress = controller.IPAddress;
-                        }
-                        else
-                        {
-                            controller.IPAddress = "";
-                            controller.ControllerName = Controller.ControllerNameDefault;
-                        }
-                    }
-                    if (currentControllerAddress != null)
-                    {
-                        if (ActionsUtils.IpIsOpen(currentControllerAddress, CancellationManager.CancellationToken))
-                        {
-#if DEBUG
-                            RESTControllerMaintenance remote = new RESTControllerMaintenance(currentControllerAddress);
-                            RestResult<string> testResult = await remote.TestAsync();
-                            if (testResult.IsOK())
-                            {
-                                result = true;
-                            }
-#else
-                            RESTControllerMaintenance remote = new RESTControllerMaintenance(currentControllerAddress);
-
-                            X509Certificate currentServerCertificate = await remote.GetServerCertificateAsync();
-
-                            if (currentServerCertificate != null && remote.ValidateCertificate(currentServerCertificate))
-                            {
-                                validCertificateControllerAddresses.Add(currentControllerAddress);
-                                serverCertificate = currentServerCertificate;
-                                cts.Cancel();
-                                result = true;
-                            }
-#endif
-                        }
-                    }
-                }
-
-                if (result == false && validCertificateControllerAddresses.Count == 0 && addresses != null)
-                {
-                    _ProgressViewActions.SetText(ViewProgressTaskIDs.ScanNetworkForController, LanguageManager[LanguageResources.RemoteController_ScanningIPList]);
-                    result = await ScanIPsForController(addresses, validCertificateControllerAddresses, serverCertificate);
-                }
-
-                if (result == false && validCertificateControllerAddresses.Count == 0)
-                {
-                    string fatherCurrentIp = GetLocalFatherIPAddres();
-                    addresses = new List<string>();
-
-                    _ProgressViewActions.SetText(ViewProgressTaskIDs.ScanNetworkForController, LanguageManager[LanguageResources.RemoteController_ScanningLocalNetwork]);
-                    result = await ScanIPsForController(addresses, validCertificateControllerAddresses, serverCertificate, fatherCurrentIp, 2);
-                }
-
-                if (result == false && validCertificateControllerAddresses.Count == 0)
-                {
-                    _ProgressViewActions.SetText(ViewProgressTaskIDs.ScanNetworkForController, LanguageManager[LanguageResources.RemoteController_ScanningNetwork]);
-                    result = await ScanIPsForController(addresses, validCertificateControllerAddresses, serverCertificate, "", 2);
-                }
-
-                if (result == true && validCertificateControllerAddresses.Count == 1)
-                {
-                    string currentIp = validCertificateControllerAddresses[0];
-
-                    if (currentIp != null)
-                    {
-                        controller.IPAddress = currentIp;
-                        ServiceLocator.Current.GetService<IControllersService>().UpdateController(controller);
-                        RESTConfiguration restConfig = new RESTConfiguration();
-                        await restConfig.SaveServerCertificateAsync(serverCertificate, currentIp);
-                    }
-                }
-                else if (result == true && validCertificateControllerAddresses.Count > 1)
-                {
-                    result = false;
-                }
-                else
-                {
-                    result = false;
+                    ServiceLocator.Current.GetService<IControllersService>().UpdateController(controller);
                 }
 
                 progressActions.CloseViewProgress(ViewProgressTaskIDs.ScanNetworkForController);
@@ -449,9 +322,7 @@ namespace ElvoTor.Actions
                 IProgressViewActions progressActions = ServiceLocator.Current.GetService<IProgressViewActions>();
                 progressActions.ShowProgressView(ViewProgressTaskIDs.SyncController, LanguageManager[LanguageResources.RemoteController_Synchronizing], false, null, null, true);
 
-                RESTControllerMaintenance remote = new RESTControllerMaintenance();
-                DateTime currentDateTime = DateTime.Now;
-                RestResult<ControllerWindowsStatus> restResult = await remote.SetDateTimeAsync(currentDateTime);
+                RestResult<ControllerStatus> restResult = await ServiceLocator.Current.GetService<IControllersService>().GetControllerStatusAsync();
                 if (restResult.IsOK())
                 {
                     ControllerActions controllerActions = new ControllerActions();
@@ -492,17 +363,15 @@ namespace ElvoTor.Actions
             {
                 LogManager.LogRemote(LanguageManager[LanguageResources.RemoteController_GettingLastControllerUpdate]);
 
-                ISystemService systemService = ServiceLocator.Current.GetService<ISystemService>();
                 Controller controller = ServiceLocator.Current.GetService<IControllersService>().GetControllerBySystem(ProgramContext.Current.System.CurrentSystem.ID);
-                RESTControllerMaintenance remote = new RESTControllerMaintenance();
-                RestResult<ControllerWindowsStatus> restResult = await remote.GetControllerStatusAsync(CancellationManager.CancellationSourceToken);
+                RestResult<ControllerStatus> restResult = await ServiceLocator.Current.GetService<IControllersService>().GetControllerStatusAsync();
                 if (restResult.IsOK())
                 {
-                    await controller.SaveStatusAsync(new ControllerStatus(restResult.Data), systemService);
+                    controller.LastControllerCheck = DateTime.Now;
+                    ServiceLocator.Current.GetService<IControllersService>().UpdateController(controller);
                 }
                 else
                 {
-                    await controller.SaveStatusAsync(null, systemService);
                     LogManager.LogRemote($"{LanguageManager[LanguageResources.Error_Message]}: {restResult.StatusCode}.");
                 }
             }
@@ -548,31 +417,24 @@ namespace ElvoTor.Actions
                 progressActions.ShowProgressView(ViewProgressTaskIDs.RevalidatingKeysInController, LanguageManager[LanguageResources.RemoteController_RevalidatingKeys], false, null, null, true);
 
                 Controller controller = ServiceLocator.Current.GetService<IControllersService>().GetControllerBySystem(ProgramContext.Current.System.CurrentSystem.ID);
-                ISystemService systemService = ServiceLocator.Current.GetService<ISystemService>();
-                RESTControllerConfiguration remote = new RESTControllerConfiguration();
-                RestResult<List<RevalidatedKey>> restResult = await remote.SetElectronicKeysToRevalidateAsync(resetKeys);
-                if (restResult.IsOK() && restResult.Data != null)
+                IControllersService controllersService = ServiceLocator.Current.GetService<IControllersService>();
+                RestResult<bool> restResult = new RestResult<bool>(default, default);
+                if (resetKeys)
                 {
-                    List<ElectronicKey> electronicKeys = systemService.GetElectronicKeys();
-                    List<RevalidatedKey> currentRevalidatedKeys = restResult.Data;
-                    if (currentRevalidatedKeys != null)
+                    restResult = await controllersService.DeleteRevalidationJobs();
+                }
+                if (!resetKeys || restResult.IsOK())
+                {
+                    List<RevalidableElectronicKey> revalidableKeys = new List<RevalidableElectronicKey>();
+                    foreach (ElectronicKey electronicKey in ServiceLocator.Current.GetService<IElectronicKeysService>().GetRevalidableElectronicKeysBySystem(ProgramContext.Current.System.CurrentSystem.ID))
                     {
-                        List<ElectronicKey> revalidatedKeys = new List<ElectronicKey>();
-                        foreach (ElectronicKey electronicKey in electronicKeys)
-                        {
-                            RevalidatedKey revalidatedKey = currentRevalidatedKeys.Find(c => c.ProductCode == ((byte)(int)electronicKey.DefaultReaderCode).ToString() &&
-                               (c.FirmwareVersion == electronicKey.FirmwareVersion || (c.FirmwareVersion == "1113" && electronicKey.FirmwareVersion == "0113") || (c.FirmwareVersion == "0113" && electronicKey.FirmwareVersion == "1113")) &&
-                               c.UID == electronicKey.UniqueIdentifier);
-                            if (revalidatedKey != null)
-                            {
-                                revalidatedKeys.Add(electronicKey);
-                            }
-                        }
-
-                        ResultCode resultCode;
-                        ApplyAuditTrailsForRevalidatedKeys(revalidatedKeys, out resultCode);
-                        result = ActionsUtils.IsSuccessResultCode(resultCode);
+                        revalidableKeys.Add(new RevalidableElectronicKey(_ConfigurationService.GetConfigurationAACode().Value, ProgramContext.Current.System.CurrentSystem.SystemNumber, electronicKey.CLIQFCode, electronicKey.CLIQGroup, electronicKey.CLIQUID, electronicKey.EndRevalidation, Guid.NewGuid().ToString(), ""));
                     }
+                    restResult = await controllersService.SetElectronicKeysForRevalidationAsync(revalidableKeys);
+                }
+                if (restResult.IsOK())
+                {
+                    result = restResult.Data;
                 }
                 else
                 {
@@ -611,27 +473,12 @@ namespace ElvoTor.Actions
                 progressActions.ShowProgressView(ViewProgressTaskIDs.RevalidatingKeysInController, LanguageManager[LanguageResources.RemoteController_RevalidatingKeys], false, null, null, true);
 
                 Controller controller = ServiceLocator.Current.GetService<IControllersService>().GetControllerBySystem(ProgramContext.Current.System.CurrentSystem.ID);
-                ISystemService systemService = ServiceLocator.Current.GetService<ISystemService>();
-                ElectronicKey electronicKey = systemService.GetElectronicKey(idElectronicKey);
+                ElectronicKey electronicKey = ServiceLocator.Current.GetService<IElectronicKeysService>().GetElectronicKeyByID(ProgramContext.Current.System.CurrentSystem.ID, idElectronicKey);
 
-                RESTControllerConfiguration remote = new RESTControllerConfiguration();
-                RestResult<bool> restResult = await remote.SetElectronicKeyToRevalidateAsync(electronicKey);
+                RestResult<bool> restResult = await ServiceLocator.Current.GetService<IControllersService>().SetElectronicKeyRevalidationInfoAsync(_ConfigurationService.GetConfigurationAACode().Value, ProgramContext.Current.System.CurrentSystem.SystemNumber, electronicKey.CLIQFCode, electronicKey.CLIQGroup, electronicKey.CLIQUID, sendJob, electronicKey.EndRevalidation, Guid.NewGuid().ToString(), "");
                 if (restResult.IsOK() && restResult.Data == true)
                 {
-                    if (sendJob == true)
-                    {
-                        _ConfigurationService.SetJobsFreeze(idElectronicKey, controller.IdController);
-                        _ConfigurationService.UpdateContextElectronicKeyRevalidationDueSoon(idElectronicKey, true);
-                        _ConfigurationService.UpdateContextElectronicKeyRevalidated(idElectronicKey, false);
-                        LogManager.LogFull(String.Format(LanguageManager[LanguageResources.RemoteController_RevalidateRemoteKey], electronicKey.SerialNumber));
-                    }
-                    else
-                    {
-                        _ConfigurationService.SetJobsFreeze(idElectronicKey, controller.IdController);
-                        _ConfigurationService.UpdateContextElectronicKeyRevalidationDueSoon(idElectronicKey, false);
-                        _ConfigurationService.UpdateContextElectronicKeyRevalidated(idElectronicKey, true);
-                        LogManager.LogFull(String.Format(LanguageManager[LanguageResources.RemoteController_RevalidateRemoteKey], electronicKey.SerialNumber));
-                    }
+                    LogManager.LogRemote(String.Format(LanguageManager[LanguageResources.RemoteController_RevalidateRemoteKey], electronicKey.CLIQUID));
                     result = true;
                 }
                 else
@@ -683,24 +530,7 @@ namespace ElvoTor.Actions
                 progressActions.ShowProgressView(ViewProgressTaskIDs.UpdatingWallPDsParameters, LanguageManager[LanguageResources.RemoteController_UpdatingWallPDsParameters], false, null, null, true);
 
                 Controller controller = ServiceLocator.Current.GetService<IControllersService>().GetControllerBySystem(ProgramContext.Current.System.CurrentSystem.ID);
-                ISystemService systemService = ServiceLocator.Current.GetService<ISystemService>();
-                RESTControllerConfiguration remote = new RESTControllerConfiguration();
-                RestResult<bool> restResult = await remote.UpdateWallPDsParametersAsync(revalidationMinutes);
-                if (restResult.IsOK())
-                {
-                    result = true;
-                    if (showMessage == true)
-                    {
-                        MessageManager.Send(new RemoteControllerUpdateWallPDsParametersMessage());
-                    }
-                    LogManager.LogRemote(LanguageManager[LanguageResources.RemoteController_UpdatingWallPDsParameters]);
-
-                }
-                else
-                {
-                    result = false;
-                    LogManager.LogRemote($"{LanguageManager[LanguageResources.Error_Message]}: {restResult.StatusCode}.");
-                }
+                result = await UpdateRemotePDsParametersWithControllerCode(ProgramContext.Current.System.CurrentSystem.ID, showMessage);
                 progressActions.CloseViewProgress(ViewProgressTaskIDs.UpdatingWallPDsParameters);
             }
             catch (OperationCanceledException)
@@ -727,36 +557,7 @@ namespace ElvoTor.Actions
                 IProgressViewActions progressActions = ServiceLocator.Current.GetService<IProgressViewActions>();
                 progressActions.ShowProgressView(ViewProgressTaskIDs.ReceiveRevalidatedElectronicKeysFromController, LanguageManager[LanguageResources.RemoteController_ReceivingRevalidatedKeysInformation], false, null, null, true);
 
-                Controller controller = ServiceLocator.Current.GetService<IControllersService>().GetControllerBySystem(ProgramContext.Current.System.CurrentSystem.ID);
-                ISystemService systemService = ServiceLocator.Current.GetService<ISystemService>();
-                RESTControllerConfiguration remote = new RESTControllerConfiguration();
-                RestResult<List<RevalidatedKey>> restResult = await remote.GetValidatedKeysFromController();
-                if (restResult.IsOK())
-                {
-                    List<ElectronicKey> electronicKeys = systemService.GetElectronicKeys();
-                    List<RevalidatedKey> revalidatedKeys = restResult.Data;
-                    List<ElectronicKey> revalidatedElectronicKeys = new List<ElectronicKey>();
-                    if (revalidatedKeys.Count > 0)
-                    {
-                        foreach (ElectronicKey electronicKey in electronicKeys)
-                        {
-                            RevalidatedKey revalidatedKey = revalidatedKeys.Find(c => c.ProductCode == ((byte)(int)electronicKey.DefaultReaderCode).ToString() &&
-                            c.FirmwareVersion == electronicKey.FirmwareVersion &&
-                            c.UID == electronicKey.UniqueIdentifier);
-                            if (revalidatedKey != null)
-                            {
-                                revalidatedElectronicKeys.Add(electronicKey);
-                            }
-                        }
-
-                        ResultCode resultCode;
-                        ApplyActionsForRevalidatedKeys(revalidatedElectronicKeys, out resultCode);
-                    }
-                }
-                else
-                {
-                    LogManager.LogRemote($"{LanguageManager[LanguageResources.Error_Message]}: {restResult.StatusCode}.");
-                }
+                await GetRevalidatedAccessTokenKeysInformation();
                 progressActions.CloseViewProgress(ViewProgressTaskIDs.ReceiveRevalidatedElectronicKeysFromController);
             }
             catch (Exception)
@@ -799,7 +600,7 @@ namespace ElvoTor.Actions
                 LogManager.LogRemote(LanguageResources.RemoteController_SwitchingToGenericCertificate);
 
                 string directory = ServiceLocator.Current.GetService<ILocationManager>().GetRemoteCertificatesLocation();
-                string fileName = "system_" + (byte)(int)_ConfigurationService.GetConfigurationAACode().Value + "_" + ElvoTor.Context.ProgramContext.Current.System.CurrentSystem.SystemNumber + DataModel.Constants.RemoteControllerSelfSignedCertificateFileExtension;
+                string fileName = "aacode_" + (byte)(int)_ConfigurationService.GetConfigurationAACode().Value + "_slock-" + ElvoTor.Context.ProgramContext.Current.System.CurrentSystem.SystemNumber + ".cert.pfx";
                 string filePath = Path.Combine(directory, fileName);
                 LogManager.LogRemote(LanguageResources.RemoteController_GenericCertificateLocation + " " + filePath);
                 File.Delete(filePath);
@@ -843,38 +644,16 @@ namespace ElvoTor.Actions
         public async void ResetController()
         {
             LogManager.LogRemote(LanguageManager[LanguageResources.RemoteController_Resetting]);
-            if (DialogManager.ShowQuestionMessage(LanguageManager[LanguageResources.ControllerActions_ResetControllerQuestion], LanguageManager[LanguageResources.ControllerActions_Reset]) == System.Windows.MessageBoxResult.Yes)
+            if (MessageDialogManager.ShowQuestion_Cancel_OK(LanguageManager[LanguageResources.ControllerActions_ResetControllerQuestion]) == MessageDialogButtonType.OK)
             {
                 IProgressViewActions progressActions = ServiceLocator.Current.GetService<IProgressViewActions>();
                 progressActions.ShowProgressView(ViewProgressTaskIDs.ResettingController, LanguageManager[LanguageResources.ControllerActions_Reset], false, null, null, true);
 
                 Controller controller = ServiceLocator.Current.GetService<IControllersService>().GetControllerBySystem(ProgramContext.Current.System.CurrentSystem.ID);
-                IConfigurationService configurationService = ServiceLocator.Current.GetService<IConfigurationService>();
-                RESTControllerMaintenance remote = new RESTControllerMaintenance();
-                RestResult<bool> result = await remote.ResetControllerAsync();
-                if (result.IsOK())
-                {
-                    foreach (ElectronicKey electronicKey in configurationService.GetAllElectronicKeys())
-                    {
-                        if (electronicKey.Assigned == true && electronicKey.CLIQLastTimeWorked == DateTime.MinValue)
-                        {
-                            configurationService.UpdateCLIQLastTimeWorkedInContext(electronicKey.IdElectronicKey, -1);
-                        }
-                        else
-                        {
-                            configurationService.UpdateCLIQLastTimeWorkedInContext(electronicKey.IdElectronicKey, 0);
-                        }
-                        configurationService.SetJobsFreeze(electronicKey.IdElectronicKey, controller.IdController);
-                    }
-                    LogManager.LogRemote(LanguageManager[LanguageResources.RemoteController_Reseted]);
-                    DialogManager.ShowMessageBox(LanguageManager[LanguageResources.ControllerActions_ResetControllerMessage], System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Information);
-                    SwitchToGenericCertificate(controller);
-                }
-                else
-                {
-                    LogManager.LogRemote($"{LanguageManager[LanguageResources.Error_Message]}: {result.StatusCode}.");
-                    DialogManager.ShowMessageBox(string.Format(LanguageManager[LanguageResources.ControllerActions_ResetError], result.StatusCode), System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Error);
-                }
+                await ServiceLocator.Current.GetService<IControllersService>().ResetControllerToFactorySettings();
+                LogManager.LogRemote(LanguageManager[LanguageResources.RemoteController_Reseted]);
+                MessageDialogManager.ShowInformation(LanguageManager[LanguageResources.ControllerActions_ResetControllerMessage]);
+                SwitchToGenericCertificate(controller);
 
                 progressActions.CloseViewProgress(ViewProgressTaskIDs.ResettingController);
             }

@@ -195,7 +195,7 @@ namespace ElvoTor.Actions
 
                 // A further permission check of this key for this cylinder and side; its result
                 // decides whether any jobs are written.
-                if (!IsAuthenticatedCKeyValidForReprogrammingCylinders(ProgramContext.Current.Authentication.AuthenticatedCKey, cylinder, _lockchartAccessSide, false))
+                if (!CheckCKeyAccess(ProgramContext.Current.Authentication.AuthenticatedCKey, cylinder, _lockchartAccessSide, false))
                 {
                     return false;
                 }

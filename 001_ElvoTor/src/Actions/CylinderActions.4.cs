@@ -515,6 +515,21 @@ public partial class CylinderActions : Base.ActionsBase, Interfaces.ICylinderAct
             return result;
         }
     }
+    /// <summary>
+    /// Returns the accesses of the provided cylinder, keeping only the sides and key kinds asked for.
+    /// </summary>
+    private ObservableCollection<KeyPersonAccessItem> GetKeyAccesses(Cylinder cylinder, bool aSide, bool aSideMechanical, bool bSide, bool bSideMechanical)
+    {
+        var result = new ObservableCollection<KeyPersonAccessItem>();
+        foreach (var item in GetKeyAccesses(cylinder))
+        {
+            var mechanical = item.ItemType != KeyList.KeyListItemType.ElectronicKey;
+            var a = mechanical ? aSideMechanical : aSide;
+            var b = mechanical ? bSideMechanical : bSide;
+            if ((a && item.Side != CylinderSide.BSide) || (b && item.Side != CylinderSide.ASide)) { result.Add(item); }
+        }
+        return result;
+    }
     public void ShowCylinderAccessKeyListReport(Cylinder cylinder)
     {
         var cylinderUtils = new CylinderUtils();

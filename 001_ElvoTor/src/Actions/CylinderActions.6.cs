@@ -440,13 +440,13 @@ namespace ElvoTor.Actions
                                 // includes the cylinder just created, together with all the group
                                 // headers.
                                 currentCylinder.Position = cylindersService.GetCylindersBySystem(currentCylinder.IDSystem).Count + cylinderGroupsService.CountCylinderGroups(currentCylinder.IDSystem);
-                                UpdateAccessPositionFromCylinder(currentCylinder, true, false);
+                                cylindersService.UpdateCylinder(currentCylinder);
                             }
                         }
                         else
                         {
                             currentCylinder.Position = cylindersService.GetCylindersBySystem(currentCylinder.IDSystem).Count + cylinderGroupsService.CountCylinderGroups(currentCylinder.IDSystem);
-                            UpdateAccessPositionFromCylinder(currentCylinder, true, false);
+                            cylindersService.UpdateCylinder(currentCylinder);
                         }
 
                         eventActions.GenerateCylinderImportCreationEvent(currentCylinder, DateTime.Now, ProgramContext.Current.Authentication.AuthenticatedCKey);

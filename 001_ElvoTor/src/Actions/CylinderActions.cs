@@ -184,11 +184,11 @@ namespace ElvoTor.Actions
                     #region Check credentials for electronic cylinders.
                     // Credentials are always checked against side A here, even when the job below
                     // targets side B on an ME or _E cylinder.
-                    bool isCredentialCheckOk = this.CheckCredentials(
+                    bool isCredentialCheckOk = this.CheckCKeyAccess(
                         ProgramContext.Current.Authentication.AuthenticatedCKey,
                         currentCylinder,
                         LockchartAccessSide.A,
-                        preventClosingUI: false);
+                        ignorepopup: false);
 
                     if (!isCredentialCheckOk)
                     {
@@ -203,10 +203,10 @@ namespace ElvoTor.Actions
                         currentCylinder.ID,
                         JobType.AuditTrail,
                         JobReason.SwitchAuditTrail,
-                        cylinderComponentNumber: 0,
-                        side: side);
+                        idAuxElement: 0,
+                        cylinderSide: side);
 
-                    JobExtraDataSwitchAuditTrail extraData = this.GenerateSwitchDataModel(parameter.EnableAuditTrail);
+                    JobExtraDataSwitchAuditTrail extraData = this.DetermineAuditTrailParameters(parameter.EnableAuditTrail);
 
                     // The job is deleted and recreated inside one scope so a failure never leaves
                     // the cylinder without its replacement job or with two of them.
@@ -219,9 +219,9 @@ namespace ElvoTor.Actions
 
                         ServiceLocator.Current.GetService<IJobActions>().CreateCylinderJob(currentCylinder,
                             JobType.AuditTrail, JobReason.SwitchAuditTrail,
-                            cylinderComponentNumber: 0,
-                            side: side,
-                            jobData: extraData.Serialize());
+                            idAuxElement: 0,
+                            cylinderSide: side,
+                            extraData: extraData.Serialize());
 
                         // The planned status is stored in the same transaction as the job so the
                         // lockchart never shows a job without the status.
@@ -270,20 +270,20 @@ namespace ElvoTor.Actions
                         {
                             // A failed credential check skips only this side; the other side can
                             // still get its job and the scope still completes.
-                            if (this.CheckCredentials(
+                            if (this.CheckCKeyAccess(
                                 ProgramContext.Current.Authentication.AuthenticatedCKey,
                                 currentCylinder,
                                 LockchartAccessSide.A,
-                                preventClosingUI: false))
+                                ignorepopup: false))
                             {
                                 Job toReplaceJobA = cylinderJobsService.GetCylinderJob(currentCylinder.IDSystem,
                                     currentCylinder.ID,
                                     JobType.AuditTrail,
                                     JobReason.SwitchAuditTrail,
-                                    cylinderComponentNumber: 0,
-                                    side: LockchartAccessSide.A);
+                                    idAuxElement: 0,
+                                    cylinderSide: LockchartAccessSide.A);
 
-                                JobExtraDataSwitchAuditTrail extraDataA = this.GenerateSwitchDataModel(parameter.EnableAuditTrail);
+                                JobExtraDataSwitchAuditTrail extraDataA = this.DetermineAuditTrailParameters(parameter.EnableAuditTrail);
 
                                 if (toReplaceJobA != null)
                                 {
@@ -292,9 +292,9 @@ namespace ElvoTor.Actions
 
                                 ServiceLocator.Current.GetService<IJobActions>().CreateCylinderJob(currentCylinder,
                                     JobType.AuditTrail, JobReason.SwitchAuditTrail,
-                                    cylinderComponentNumber: 0,
-                                    side: LockchartAccessSide.A,
-                                    jobData: extraDataA.Serialize());
+                                    idAuxElement: 0,
+                                    cylinderSide: LockchartAccessSide.A,
+                                    extraData: extraDataA.Serialize());
 
                                 currentCylinder.JobElementStatus = JobElementStatus.CylinderPlanned;
 
@@ -311,22 +311,22 @@ namespace ElvoTor.Actions
                         // Side B.
                         if (currentCylinder.ProgrammedModeB == CLIQAPIProgrammingMode.Functional)
                         {
-                            if (this.CheckCredentials(
+                            if (this.CheckCKeyAccess(
                                 ProgramContext.Current.Authentication.AuthenticatedCKey,
                                 currentCylinder,
                                 LockchartAccessSide.B,
-                                preventClosingUI: false))
+                                ignorepopup: false))
                             {
                                 Job toReplaceJobB = cylinderJobsService.GetCylinderJob(currentCylinder.IDSystem,
                                     currentCylinder.ID,
                                     JobType.AuditTrail,
                                     JobReason.SwitchAuditTrail,
-                                    cylinderComponentNumber: 0,
-                                    side: LockchartAccessSide.B);
+                                    idAuxElement: 0,
+                                    cylinderSide: LockchartAccessSide.B);
 
                                 // Side B takes its own flag, so the two sides can be switched in
                                 // opposite directions in one request.
-                                JobExtraDataSwitchAuditTrail extraDataB = this.GenerateSwitchDataModel(parameter.EnableAuditTrailB);
+                                JobExtraDataSwitchAuditTrail extraDataB = this.DetermineAuditTrailParameters(parameter.EnableAuditTrailB);
 
                                 if (toReplaceJobB != null)
                                 {
@@ -335,9 +335,9 @@ namespace ElvoTor.Actions
 
                                 ServiceLocator.Current.GetService<IJobActions>().CreateCylinderJob(currentCylinder,
                                     JobType.AuditTrail, JobReason.SwitchAuditTrail,
-                                    cylinderComponentNumber: 0,
-                                    side: LockchartAccessSide.B,
-                                    jobData: extraDataB.Serialize());
+                                    idAuxElement: 0,
+                                    cylinderSide: LockchartAccessSide.B,
+                                    extraData: extraDataB.Serialize());
 
                                 currentCylinder.JobElementStatus = JobElementStatus.CylinderPlanned;
 

@@ -13,6 +13,7 @@ using ElvoTor.Services.Interfaces;
 using ElvoTor.Types.Languages;
 using ElvoTor.Types.Views;
 using ElvoTor.Utils.DependencyInjection;
+using ElvoTor.Views.ScheduleTemplates;
 using ElvoTor.Actions.Base;
 
 namespace ElvoTor.Actions

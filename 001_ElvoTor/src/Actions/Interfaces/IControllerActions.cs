@@ -1,6 +1,7 @@
 using ElvoTor.Actions.Base;
 using ElvoTor.DataModel;
 using ElvoTor.RemoteController.DataModel;
+using ElvoTor.RestUtils;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
@@ -58,6 +59,7 @@ namespace ElvoTor.Actions.Interfaces
         bool SwitchToGenericCertificate(Controller controller);
         void GetControllerLogs();
         void CheckCertificates();
+        Task<bool> RenewCLIQCertificatesAsync(RestResult<ControllerStatus> controllerCertificatesRenewalSummaryResponse, Controller controller);
         void ResetController();
     }
 }
