@@ -657,8 +657,6 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
             ColumnsDataModel cylinderColumns = ColumnsActions.GetColumnsByUser(ColumnsSection.LockchartCylinders, idSystem, idUser);
             this.VerticalColumns = this.LockchartController.Flipped ? cylinderColumns : this.Columns;
             this.HorizontalColumns = this.LockchartController.Flipped ? this.Columns : cylinderColumns;
-            this.LockchartController.SetupFieldsAffected(this.VerticalColumns, true);
-            this.LockchartController.SetupFieldsAffected(this.HorizontalColumns, false);
         }
 
         /// <summary>
