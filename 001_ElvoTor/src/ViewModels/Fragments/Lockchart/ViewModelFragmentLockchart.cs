@@ -50,8 +50,8 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         private bool cec107f51734667120bc9900d778d6acb;
         private System.Timers.Timer c10931e4b4745775d5b40c6a67eae57fd;
         private System.Timers.Timer ce8a2e839afe58505247c54cafedda727;
-        private ObservableCollection<object> verticalItems;
-        private ObservableCollection<object> horizontalItems;
+        private ObservableCollection<object> verticalItems = new ObservableCollection<object>();
+        private ObservableCollection<object> horizontalItems = new ObservableCollection<object>();
         private int c77aa77e1c09715a402eb2b68d68245fb;
         private int c99fcba782d201815ad8567dc0147d90f;
         private ElvoTor.Types.Keys.KeyDetectorStatus c06bcf05d8a9382e1067cc7d0fea5c925;
