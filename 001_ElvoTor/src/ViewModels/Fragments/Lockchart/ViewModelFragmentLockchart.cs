@@ -141,8 +141,8 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         private ObservableCollection<CylinderListItemAdapter> CylinderList { get; set; } = new ObservableCollection<CylinderListItemAdapter>();
 
         /// <summary>
-        /// Set by the lockchart control once it is ready. The first time, the saved flipped state is
-        /// given to it and both lists are loaded, and key detection starts.
+        /// Set by the lockchart control once it is ready. The first time, the saved flipped state,
+        /// splitters and legend are restored, both lists are loaded and key detection starts.
         /// </summary>
         public ILockchartController LockchartController
         {
@@ -153,6 +153,9 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                 this.lockchartController = value;
                 if (!first || value == null) return;
                 value.SetInitialFlippedState(UserConfigurationService.UserConfiguration.Lockchart.Flipped);
+                this.SplitterLeft = UserConfigurationService.UserConfiguration.Lockchart.SplitterLeft;
+                this.SplitterTop = UserConfigurationService.UserConfiguration.Lockchart.SplitterTop;
+                this.HeaderLegendExpanded = UserConfigurationService.UserConfiguration.Lockchart.HeaderExpanded;
                 this.RefreshListColumns();
                 this.c709c4bf4e29930009bbc630b696a2db6();
                 this.ResumeKeyDetection();
