@@ -608,9 +608,17 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
             KeyListLockchartService.Reset(ElvoTor.Context.ProgramContext.Current.System.CurrentSystem.ID, forceReload);
         }
 
-        private Task c608b26840641c7f21dae721a3b36ae93(bool forceReload)
+        /// <summary>
+        /// An updated key may have gained or lost pending jobs, so the commands that depend on
+        /// them (apply dynamic key changes) are asked again on the UI thread.
+        /// </summary>
+        private Task c608b26840641c7f21dae721a3b36ae93(bool requeryCommands)
         {
-            return Task.Run(() => this.cede7164c0e43b874097c43ba07f2a82d(forceReload));
+            return Task.Run(() =>
+            {
+                if (requeryCommands)
+                    System.Windows.Application.Current.Dispatcher.Invoke(new System.Action(System.Windows.Input.CommandManager.InvalidateRequerySuggested));
+            });
         }
 
         /// <summary>
