@@ -372,6 +372,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart {
             c10931e4b4745775d5b40c6a67eae57fd.Interval = 1000D;
             c10931e4b4745775d5b40c6a67eae57fd.AutoReset = false;
             c10931e4b4745775d5b40c6a67eae57fd.Elapsed += new System.Timers.ElapsedEventHandler(this.SystemKeyTimerElapsed);
+            // The blink timer, also one-shot, ends the blinking of the edit mode after five seconds.
             c54c87156a22824da7f8dde81012b384d = new System.Timers.Timer();
             c54c87156a22824da7f8dde81012b384d.Interval = 5000D;
             c54c87156a22824da7f8dde81012b384d.AutoReset = false;
