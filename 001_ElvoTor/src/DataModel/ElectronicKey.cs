@@ -709,6 +709,14 @@ namespace ElvoTor.DataModel
             }
         }
 
+        /// <summary>
+        /// Whether the key's accesses may be programmed when it is inserted, and whether a
+        /// programming of it is still pending.
+        /// </summary>
+        public bool AllowAccessProgramming { get; set; }
+
+        public bool ProgrammingPending { get; set; }
+
         private bool _AutomaticAT = false;
         public bool AutomaticAT
         {

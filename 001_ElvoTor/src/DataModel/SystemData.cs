@@ -293,6 +293,11 @@ public class SystemData : IndexedEntity<int>
     }
 
     /// <summary>
+    ///     Whether the system programs replacement keys through LOTs.
+    /// </summary>
+    public bool UseLOTs { get; set; }
+
+    /// <summary>
     ///     Indicates if the described system has secure software information or not.
     /// </summary>
     public bool HasSecureInfo
