@@ -130,11 +130,11 @@ namespace ElvoTor.Actions
                // A cylinder outside any group swaps directly with its neighbour only when that
                // neighbour is also ungrouped; otherwise the neighbour is the head of a group, and
                // the whole group has to move.
-               if (!listCylinderListItems.Find(x => x.Path == cylinderAdapter.Path).Type.Equals(CylinderListItemTypeType.G) &&
+               if (!listCylinderListItems.Find(x => x.Position == cylinderAdapter.Position + 1).Type.Equals(CylinderListItemTypeType.G) &&
                  cylinders[cylinders.IndexOf(cylinderListItemCylinderAdapterUnderlying) + 1].IDCylinderGroup == 0)
                {
                   //this cylinder is the overlapping cylinder
-                  var movingCylinder = (listCylinderListItems.Find(x => x.Path == cylinderAdapter.Path + @"\" + x.ID) as CylinderListItemCylinderAdapter).UnderlyingCylinder;
+                  var movingCylinder = (listCylinderListItems.Find(x => x.Position == cylinderAdapter.Position + 1) as CylinderListItemCylinderAdapter).UnderlyingCylinder;
 
                   cylinderListItemCylinderAdapterUnderlying.Position -= 1000000;
                   cylinderService.UpdateCylinder(cylinderListItemCylinderAdapterUnderlying);
@@ -159,7 +159,7 @@ namespace ElvoTor.Actions
                else
                {
                   //this cylinder is with a cylinder group
-                  var cylinderGroup = (listCylinderListItems.Find(x => x.Path == cylinderAdapter.Path) as CylinderListItemCylinderGroupAdapter).UnderlyingCylinderGroup;
+                  var cylinderGroup = (listCylinderListItems.Find(x => x.Position == cylinderAdapter.Position + 1) as CylinderListItemCylinderGroupAdapter).UnderlyingCylinderGroup;
 
                   //move current cylinder out of the way
                   cylinderListItemCylinderAdapterUnderlying.Position -= 1000000;
@@ -236,11 +236,11 @@ namespace ElvoTor.Actions
             }
             else
             {
-               if (!listCylinderListItems.Find(x => x.Path == cylinderAdapter.Path).Type.Equals(CylinderListItemTypeType.G) &&
+               if (!listCylinderListItems.Find(x => x.Position == cylinderAdapter.Position - 1).Type.Equals(CylinderListItemTypeType.G) &&
                   cylinders[cylinders.IndexOf(cylinderListItemCylinderAdapterUnderlying) - 1].IDCylinderGroup == 0)
                {
                   //this cylinder is the overlapping cylinder
-                  var movingCylinder = (listCylinderListItems.Find(x => x.Path == cylinderAdapter.Path + @"\" + x.ID) as CylinderListItemCylinderAdapter).UnderlyingCylinder;
+                  var movingCylinder = (listCylinderListItems.Find(x => x.Position == cylinderAdapter.Position - 1) as CylinderListItemCylinderAdapter).UnderlyingCylinder;
 
                   cylinderListItemCylinderAdapterUnderlying.Position -= 1000000;
                   cylinderService.UpdateCylinder(cylinderListItemCylinderAdapterUnderlying);

@@ -240,9 +240,9 @@ namespace ElvoTor.Actions
                     if (HasSide(target, LockchartAccessSide.A))
                     {
                         // A job is created for side A only if some cylinder job in the system has
-                        // the IsProgramming bit clear. The same condition is evaluated again for
+                        // a job not yet sent to the controller. The same condition is evaluated again for
                         // side B.
-                        var firstJob = cylinderJobs.FirstOrDefault(t => (t.Programming & JobProgrammingType.IsProgramming) == 0x0);
+                        var firstJob = cylinderJobs.FirstOrDefault(t => t.Status != JobStatus.SentToController);
                         if (firstJob != null)
                         {
                             ServiceLocator.Current.GetService<IJobActions>().CreateCylinderJob(target, JobType.Reprogram, JobReason.Reprogramming, 0, LockchartAccessSide.A);
@@ -250,7 +250,7 @@ namespace ElvoTor.Actions
                     }
                     if (HasSide(target, LockchartAccessSide.B))
                     {
-                        var secondJob = cylinderJobs.FirstOrDefault(t => (t.Programming & JobProgrammingType.IsProgramming) == 0x0);
+                        var secondJob = cylinderJobs.FirstOrDefault(t => t.Status != JobStatus.SentToController);
                         if (secondJob != null)
                         {
                             ServiceLocator.Current.GetService<IJobActions>().CreateCylinderJob(target, JobType.Reprogram, JobReason.Reprogramming, 0, LockchartAccessSide.B);
@@ -271,9 +271,22 @@ namespace ElvoTor.Actions
         }
 
         /// <summary>
-        /// Tells whether a cylinder type has an electronic side A or side B. EM, ES and EL count as
-        /// side A, and ME, EE and _E count as side B. Any other type, or side None, gives false. EE
-        /// is listed only under B.
+        /// Tells whether every electronic side of the cylinders is programmed: functional mode with
+        /// positive group and UID.
+        /// </summary>
+        private bool AreCylindersProgrammed(params Cylinder[] cylinders)
+        {
+            foreach (var cylinder in cylinders)
+            {
+                if (HasSide(cylinder, LockchartAccessSide.A) && !(cylinder.ProgrammedModeA == CLIQAPIProgrammingMode.Functional && cylinder.CLIQGroupA > 0 && cylinder.CLIQUIDA > 0)) { return false; }
+                if (HasSide(cylinder, LockchartAccessSide.B) && !(cylinder.ProgrammedModeB == CLIQAPIProgrammingMode.Functional && cylinder.CLIQGroupB > 0 && cylinder.CLIQUIDB > 0)) { return false; }
+            }
+            return true;
+        }
+
+        /// <summary>
+        /// Tells whether a cylinder type has an electronic side A or side B. EM, E_ and EE count as
+        /// side A, and ME, EE and _E count as side B. Any other type, or side None, gives false.
         /// </summary>
         private bool HasSide(Cylinder cylinder, LockchartAccessSide side)
         {
@@ -282,8 +295,8 @@ namespace ElvoTor.Actions
                 switch (cylinder.Type)
                 {
                     case CylinderType.EM: return true;
-                    case CylinderType.ES: return true;
-                    case CylinderType.EL: return true;
+                    case CylinderType.E_: return true;
+                    case CylinderType.EE: return true;
                     default:
                         break;
                 };

@@ -75,9 +75,9 @@ namespace ElvoTor.Actions
               // renumbers it as an ungrouped cylinder.
               if (cylinder.IDCylinderGroup != 0 && cylinderListItemAdapterList1.Find((Predicate<CylinderListItemAdapter>) (x =>
               {
-                if (x.UniqueID == "CylinderGroup_" + cylinder.IDCylinderGroup.ToString())
+                if (x.ID.ItemType == CylinderListItemType.CylinderGroup && x.ID.ID == cylinder.IDCylinderGroup)
                   return true;
-                return x.UniqueID == "CylinderGrouped_" + cylinder.ID.ToString();
+                return x.ID.ItemType == CylinderListItemType.CylinderGrouped && x.ID.ID == cylinder.ID;
               })) == null)
                 cylinder.IDCylinderGroup = 0;
               DependencyInjection.ServiceLocator.Current.GetService<ICylindersTransceiver>().UpdateCylinder(cylinder);
@@ -227,7 +227,7 @@ namespace ElvoTor.Actions
               if (stringList3[index] != "" && stringList3.Where<string>((Func<string, bool>) (x => x != "")).Count<string>() <= 1)
               {
                 // Find returns null when nothing matches. In that case the row changes nothing.
-                cylinder = list2.Find((Predicate<Cylinder>) (x => x.SystemKeyNb == stringList3[index]));
+                cylinder = list2.Find((Predicate<Cylinder>) (x => x.Marking == stringList3[index]));
               }
               else
               {
@@ -237,7 +237,7 @@ namespace ElvoTor.Actions
               }
             }
             else if (stringList1[index] != "" && stringList1.Where<string>((Func<string, bool>) (x => x != "")).Count<string>() <= 1)
-              cylinder = list2.Find((Predicate<Cylinder>) (x => x.BarCode == stringList1[index]));
+              cylinder = list2.Find((Predicate<Cylinder>) (x => x.AltMarking == stringList1[index]));
             else if (stringList4[index] != "" && stringList4.Where<string>((Func<string, bool>) (x => x != "")).Count<string>() <= 1)
             {
               cylinder = list2.Find((Predicate<Cylinder>) (x => x.Position.ToString() == stringList4[index]));
@@ -246,7 +246,7 @@ namespace ElvoTor.Actions
             {
               if (!(stringList5[index] != "") || stringList5.Where<string>((Func<string, bool>) (x => x != "")).Count<string>() > 1)
                 continue;
-              cylinder = list2.Find((Predicate<Cylinder>) (x => x.ExternalID == stringList5[index]));
+              cylinder = list2.Find((Predicate<Cylinder>) (x => x.IDExternal == stringList5[index]));
             }
             if (cylinder != null)
             {

@@ -64,12 +64,12 @@ namespace ElvoTor.Actions
 					electronicKeysService.UpdateElectronicKey(borkenKey);
 					bool dbUpdated = false;
 
-					// Sync the handout of the borken electronic key to the new borken key
+					// Copy the authorizations of the borken electronic key to the new key
 					if (borkenElectronicKey != null)
 					{
-						// The handout is synced whenever a replacement key is given, even if
-						// nothing is written to the replacement key.
-						SyncKeyAndElectronicKeyHandOut(borkenKey, borkenElectronicKey);
+						// The authorizations are copied whenever a replacement key is given, even
+						// if nothing is written to the replacement key.
+						CopyElectronicKeyAuthorizations(borkenKey, borkenElectronicKey);
 					}
 
 					// When a key can be updated, update to borken.
@@ -281,7 +281,7 @@ namespace ElvoTor.Actions
 						IHandOutActions handOutActions = ServiceLocator.Current.GetService<IHandOutActions>();
 						// The handout is sent with the schedule and validity as they now stand on
 						// the replacement key, after the changes made above.
-						bool sent = handOutActions.HandOutElectronicKey(handOut, borkenElectronicKey.ScheduleMode, borkenElectronicKey.ScheduleData, borkenElectronicKey.ValidityMode, borkenElectronicKey.ValidityFrom, borkenElectronicKey.ValidityTo, suppressProgress: false, showErrorDialog: true);
+						bool sent = handOutActions.HandOutElectronicKey(handOut, borkenElectronicKey.ScheduleMode, borkenElectronicKey.ScheduleData, borkenElectronicKey.ValidityMode, borkenElectronicKey.ValidityFrom, borkenElectronicKey.ValidityTo, issueNewElectronicKey, silence: false);
 					}
 
 					if (borkenElectronicKey != null)
@@ -290,14 +290,14 @@ namespace ElvoTor.Actions
 						{
 							if (issueNewElectronicKey)
 							{
-								// Dynamic keys: when a replacement is issued, the jobs are
-								// validated against the new carrier. Otherwise only the status of
-								// the incomplete jobs is reassigned.
-								JobCarrierValidationAndStatusAssignment(borkenKey, borkenElectronicKey, ViewProgressTaskIDs.SetElectronicKeyAsBroken);
+								// Dynamic keys: when a replacement is issued, the authorizations
+								// are transitioned to the new key. Otherwise only the key
+								// information is copied.
+								CopyDynamicKeyAuthorizations(borkenKey, borkenElectronicKey, ViewProgressTaskIDs.SetElectronicKeyAsBroken);
 							}
 							else
 							{
-								AssignNewKeyStatusToIncompleteDynamicKeyJobsByElectronicKeyBrokenLost(borkenKey, borkenElectronicKey);
+								CopyDynamicKeyInformation(borkenKey, borkenElectronicKey);
 							}
 						}
 					}
@@ -327,110 +327,6 @@ namespace ElvoTor.Actions
 			finally
 			{
 				ProgressViewActions.CloseViewProgress(ViewProgressTaskIDs.SetElectronicKeyAsBroken);
-			}
-		}
-
-		/// <summary>
-		/// Copies the data of an electronic key (source) to another (destination).
-		/// </summary>
-		/// <param name="sourceElectronicKey">Source electronic key.</param>
-		/// <param name="destinationElectronicKey">Destination electronic key.</param>
-		/// <param name="assignDynamicKeyJobs">Assigns the incomplete jobs to a dynamic destination key.</param>
-		/// <param name="syncHandOut">Syncs the handout of the source key to the destination key.</param>
-		/// <param name="copyLocked">Copies locked flag.</param>
-		/// <param name="copyMacbroken">Copies macbroken flag.</param>
-		/// <param name="writeToKey">If set to <c>true</c> the data is written to the connected key, otherwise it is sent remotely when licensed.</param>
-		private void CopyElectronicKeyToElectronicKey(ElectronicKey sourceElectronicKey, ElectronicKey destinationElectronicKey, bool assignDynamicKeyJobs, bool syncHandOut, bool copyLocked, bool copyMacbroken, bool writeToKey)
-		{
-			IElectronicKeysService electronicKeyService = ServiceLocator.Current.GetService<IElectronicKeysService>();
-			try
-			{
-				ProgressViewActions.SetProgressViewText(ViewProgressTaskIDs.CopyElectronicKey, LanguageManager[LLK.ACTIONS_ELECTRONICKEYACTIONS_TASK_RETREIVINGKEYDATA], string.Empty);
-				// The whole copy runs in one transaction. Writes to the key happen inside it and
-				// are not rolled back if a later step fails.
-				using (TransactionScope scope = DatabaseManager.GenerateTransactionScope())
-				{
-					// Sync the handout of the source electronic key to the destination key
-					if (syncHandOut)
-					{
-						SyncKeyAndElectronicKeyHandOut(sourceElectronicKey, destinationElectronicKey);
-					}
-
-					// Locked.
-					if (copyLocked)
-					{
-						// When writeToKey is false and there is no remote license, the locked flag
-						// is copied neither to the key nor remotely.
-						if (writeToKey)
-						{
-							CopyElectronicKeyLockedToElectronicKey(sourceElectronicKey, destinationElectronicKey);
-						}
-						else if (ServiceLocator.Current.GetService<ICLIQLicenseManager>().IsRemoteLicensed())
-						{
-							CopyElectronicKeyLockedToElectronicKeyRemote(sourceElectronicKey, destinationElectronicKey);
-						}
-					}
-
-					// Schedules.
-					if (copyMacbroken || copyLocked)
-					{
-						if (writeToKey)
-						{
-							CopyElectronicKeyMacBrokenAndScheduleToElectronicKey(sourceElectronicKey, destinationElectronicKey, copyMacbroken);
-						}
-						else if (ServiceLocator.Current.GetService<ICLIQLicenseManager>().IsRemoteLicensed())
-						{
-							CopyElectronicKeyMacBrokenAndScheduleToElectronicKeyRemote(sourceElectronicKey, destinationElectronicKey, copyMacbroken);
-						}
-					}
-
-					// When destination key is dynamic, assign new electronic key to incomplete jobs.
-					if (destinationElectronicKey.DeviceType == KeyDeviceType.DynamicKey && assignDynamicKeyJobs)
-					{
-						if (writeToKey)
-						{
-							JobCarrierValidationAndStatusAssignment(sourceElectronicKey, destinationElectronicKey, ViewProgressTaskIDs.CopyElectronicKey);
-						}
-						else
-						{
-							AssignNewKeyStatusToIncompleteDynamicKeyJobsByElectronicKeyBrokenLost(sourceElectronicKey, destinationElectronicKey);
-						}
-					}
-
-					// Write to db.
-					UpdateElectronicKeyCommand updateElectronicKeyCommand = new UpdateElectronicKeyCommand();
-					// The destination is always saved, even when none of the copy options applied.
-					updateElectronicKeyCommand.Execute(destinationElectronicKey);
-
-
-					if (!writeToKey)
-					{
-						if (ServiceLocator.Current.GetService<ICLIQLicenseManager>().IsRemoteLicensed())
-						{
-							IDynamicKeyJobsService _dynamicKeyJobsService = ServiceLocator.Current.GetService<IDynamicKeyJobsService>();
-							IControllerActions _controllerActions = ServiceLocator.Current.GetService<IControllerActions>();
-
-							ObservableCollection<Job> jobsNotInController = _dynamicKeyJobsService.GetKeyJobsNotInControllerByKey(destinationElectronicKey, true);
-							// The send task is not awaited, so its result and any failure do not
-							// affect this transaction, and it may still be running after Complete.
-							Task<bool> taskSendJobsToController = _controllerActions.SendJobsToControllerAsync(jobsNotInController, false);
-						}
-					}
-
-					scope.Complete();
-				}
-
-				return;
-			}
-			catch (Exception ex)
-			{
-				ProgressViewActions.ThrowProgressException(ViewProgressTaskIDs.CopyElectronicKey, ex);
-				ProgressViewActions.CloseViewProgress(ViewProgressTaskIDs.CopyElectronicKey);
-				return;
-			}
-			finally
-			{
-				ProgressViewActions.CloseViewProgress(ViewProgressTaskIDs.CopyElectronicKey);
 			}
 		}
 	}

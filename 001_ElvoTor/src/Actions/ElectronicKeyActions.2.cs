@@ -181,11 +181,11 @@ namespace ElvoTor.Actions
 
                 // The work runs in a progress view under the SetElectronicKeyAsBroken task id. The
                 // lambda captures the copy flags, the new key and the notes as they are at this
-                // point. The copyKeyHolder flag is not passed and is applied separately after the
-                // confirmation dialog.
+                // point. With copyKeyHolder the replacement is handed out to the same holder, and its
+                // hand-out report is printed after the confirmation dialog.
                 ProgressViewActions.ShowProgressView(ViewProgressTaskIDs.SetElectronicKeyAsBroken, LanguageManager[E.l211502616fab9e1f02898992aa0b7485.l86eee247d584c4c0c655fc77911973aa()], false,
                     LanguageManager[E.l211502616fab9e1f02898992aa0b7485.l6eaa0df2b047fc9179ed764df53996eb()],
-                    () => SetElectronicKeyAsBroken(electronicKey, electronicKeyNew, copyAccesses, copyValidity, copySchedule, newKeyInserted, notesParameter),
+                    () => SetElectronicKeyAsBroken(electronicKey, electronicKeyNew, copyAccesses, copyValidity, copySchedule, copyKeyHolder, notesParameter, newKeyInserted),
                     true);
 
                 // Status is read after the progress task has run. A key that was handed out is
@@ -224,7 +224,7 @@ namespace ElvoTor.Actions
 
                 LogManager.LogBusiness(new LogBusinessSetElectronicKeyAsBrokenMessage(LogManager.GetCurrentUserInformation(),
                     new LogBusinessCLIQEntityIDInformation(ServiceLocator.Current.GetService<ElvoTor.Services.Interfaces.IConfigurationService>().Configuration.AACode.ToLogBusiness(),
-                    ProgramContext.Current.System.CurrentSystem.SystemNumber, FCode.FromCLIQAPIFCode(electronicKey.CLIQFCode).ToLogBusiness(), electronicKey.CLIQGroup, electronicKey.CLIQUID), $"Old Value = NOT_BROKEN_LOST, New Value = {KeyBrokenLostStatus.BrokenLost}"));
+                    ProgramContext.Current.System.CurrentSystem.SystemNumber, FCode.FromCLIQAPIFCode(electronicKey.CLIQFCode).ToLogBusiness(), electronicKey.CLIQGroup, electronicKey.CLIQUID), $"Old Value = NOT_BROKEN_LOST, New Value = {KeyStatus.Broken}"));
 
                 MessageDialogManager.ShowInformation(LanguageManager[E.l211502616fab9e1f02898992aa0b7485.l2b476a652de0a936ba0bc84ecbbf8aef()]);
 
@@ -232,7 +232,7 @@ namespace ElvoTor.Actions
                 // option. In that case electronicKeyNew is not null here.
                 if (copyKeyHolder)
                 {
-                    CopyKeyHolder(electronicKeyNew);
+                    PrintHandOutReport(electronicKeyNew);
                 }
 
                 // Views are refreshed for the old key and, when one was chosen, for the

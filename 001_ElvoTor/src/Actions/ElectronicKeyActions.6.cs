@@ -339,7 +339,7 @@ namespace ElvoTor.Actions
                 AccessType lostKeyAccess = electronicKeyLostAccesses.GetAccess(affectedCylindersItems[i].Cylinder.AccessesIndex, affectedCylindersItems[i].CylinderSide);
 
                 // Se o acesso da chave perdida difere do acesso do grupo de chaves, não precisa escrever LOT.
-                if (!AreRecordsEqual(keyGroupAccess, lostKeyAccess))
+                if (keyGroupAccess != lostKeyAccess)
                 {
                     int idKeyLine = lockchartAccessesElectronicKeyForLOTReplacementTransition.Transition(affectedCylindersItems[i].Cylinder, electronicKey,
                                         affectedCylindersItems[i].CylinderSide, replacementKey.ID, false);

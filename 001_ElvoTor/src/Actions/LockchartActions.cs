@@ -419,7 +419,9 @@ namespace ElvoTor.Actions {
                     case AccessType.Minus_Plus:
                     case AccessType.Plus_ON:
                     case AccessType.Plus_Plus:
-                    case AccessType.CKeyON:
+                    case AccessType.MasterCKeyON:
+                    case AccessType.SubMasterCKeyON:
+                    case AccessType.NormalCKeyON:
                     case AccessType.CKeyPlus:
                         if (simpleMode) {
                             if (simpleAccessType == AccessType.Plus || simpleAccessType == AccessType.None) {

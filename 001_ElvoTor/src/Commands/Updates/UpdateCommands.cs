@@ -190,11 +190,11 @@ namespace ElvoTor.Commands.Updates
                 {
                     new UpdateCKeyCommand().Execute(x);
                 }
-                // A User is saved only while the bottom-left slot is showing the special-key user
+                // A User is saved only while the main slot is showing the special-key user
                 // list. In any other view the edit is dropped.
                 if (x is User)
                 {
-                    if(ServiceLocator.Current.GetService<IFragmentManager>().GetSlot(SharedConstants.BottomLeftSlotPartName).CurrentFragment.FragmentType == FragmentType.CKeysUserList)
+                    if(ServiceLocator.Current.GetService<IFragmentManager>().GetSlot(ViewModels.Views.General.ViewModelMain.MainSlotName).CurrentFragment.FragmentType == FragmentType.CKeysUserList)
                     {
                         new UpdateUserCommand().Execute(x);
                     }

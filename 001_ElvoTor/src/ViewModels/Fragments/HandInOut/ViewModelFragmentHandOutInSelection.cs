@@ -83,7 +83,7 @@ namespace ElvoTor.ViewModels.Fragments.HandInOut
 
             // The parameter must be queued before the menu change, because the hand-out page takes
             // its setup (new operation, opened from this page) when it is shown.
-            ParameterManager.AddParameter(new SetupHandOutParameter(HandOutOperation.New, HandOutUISource.HandOutInPage));
+            ParameterManager.AddParameter(new SetupHandOutParameter(HandOutOperation.New, HandOutUISource.HandOutInPage, null));
             // The page is chosen by its translated menu caption, so this key must match the one
             // the menu is built with.
             new ChangeMenuCommand().Execute(LanguageManager["USER_MENU_HAND_OUT"]);
@@ -108,7 +108,7 @@ namespace ElvoTor.ViewModels.Fragments.HandInOut
 
             // As with hand-out, the parameter is queued before navigating so the hand-in page
             // knows it was opened from here.
-            ParameterManager.AddParameter(new SetupHandInParameter(HandInUISource.HandInInPage));
+            ParameterManager.AddParameter(new SetupHandInParameter(HandInUISource.HandInInPage, null));
             new ChangeMenuCommand().Execute(LanguageManager["USER_MENU_HAND_IN"]);
         }
     }

@@ -316,7 +316,7 @@ namespace ElvoTor.ViewModels.Views.Persons
             // ShowCardParameter is queued before the action is called, so the mark-as-lost flow
             // can show this visitor's card.
             ParameterManager.AddParameter(new ShowCardParameter(Visitor));
-            ServiceLocator.Current.GetService<IPersonActions>().MarkKeyAsLost(ProgramContext.Current.System.CurrentSystem.ID, Visitor.ID);
+            ServiceLocator.Current.GetService<IPersonActions>().MarkKeyAsLost(ProgramContext.Current.System.CurrentSystem.ID, Visitor.ID, Visitor.IDUser);
         }
 
         private void ExecuteViewAccessReportCommand(object obj)
