@@ -159,7 +159,7 @@ namespace ElvoTor.Actions
                     keys.Add(new KRLKey { FCode = (byte)electronicKey.CLIQFCode, GR = electronicKey.CLIQGroup, UID = electronicKey.CLIQUID });
                 }
                 Controller controller = ServiceLocator.Current.GetService<IControllersService>().GetControllerBySystem(ProgramContext.Current.System.CurrentSystem.ID);
-                RestResult<bool> restResult = await ServiceLocator.Current.GetService<IControllersService>().SendLostKeysAsync(null, null, keys);
+                RestResult<bool> restResult = await ServiceLocator.Current.GetService<IControllersService>().SendLostKeysAsync(new byte[0], new byte[0], keys);
                 if (restResult.IsOK())
                 {
                     result = true;
@@ -286,10 +286,6 @@ namespace ElvoTor.Actions
 
                 RestResult<ControllerStatus> statusResult = await ServiceLocator.Current.GetService<IControllersService>().GetControllerStatusAsync();
                 result = statusResult.IsOK();
-                if (result)
-                {
-                    ServiceLocator.Current.GetService<IControllersService>().UpdateController(controller);
-                }
 
                 progressActions.CloseViewProgress(ViewProgressTaskIDs.ScanNetworkForController);
 
@@ -475,7 +471,7 @@ namespace ElvoTor.Actions
                 Controller controller = ServiceLocator.Current.GetService<IControllersService>().GetControllerBySystem(ProgramContext.Current.System.CurrentSystem.ID);
                 ElectronicKey electronicKey = ServiceLocator.Current.GetService<IElectronicKeysService>().GetElectronicKeyByID(ProgramContext.Current.System.CurrentSystem.ID, idElectronicKey);
 
-                RestResult<bool> restResult = await ServiceLocator.Current.GetService<IControllersService>().SetElectronicKeyRevalidationInfoAsync(_ConfigurationService.GetConfigurationAACode().Value, ProgramContext.Current.System.CurrentSystem.SystemNumber, electronicKey.CLIQFCode, electronicKey.CLIQGroup, electronicKey.CLIQUID, sendJob, electronicKey.EndRevalidation, Guid.NewGuid().ToString(), "");
+                RestResult<bool> restResult = await ServiceLocator.Current.GetService<IControllersService>().SetElectronicKeyRevalidationInfoAsync(_ConfigurationService.GetConfigurationAACode().Value, ProgramContext.Current.System.CurrentSystem.SystemNumber, electronicKey.CLIQFCode, electronicKey.CLIQGroup, electronicKey.CLIQUID, electronicKey.Revalidable, electronicKey.EndRevalidation, Guid.NewGuid().ToString(), "");
                 if (restResult.IsOK() && restResult.Data == true)
                 {
                     LogManager.LogRemote(String.Format(LanguageManager[LanguageResources.RemoteController_RevalidateRemoteKey], electronicKey.CLIQUID));
