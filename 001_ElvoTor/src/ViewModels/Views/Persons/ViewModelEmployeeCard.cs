@@ -1,3 +1,5 @@
+using ElvoTor.DataModel;
+using ElvoTor.Managers.Views.Commands.CommandsParameters;
 using ElvoTor.Parameters.Cards;
 using ElvoTor.ViewModels.Bases;
 
@@ -12,17 +14,31 @@ namespace ElvoTor.ViewModels.Views.Persons
         {
         }
 
-        /// <summary>
-        /// The new employee when the card was opened for one; null otherwise.
-        /// </summary>
-        public object Element { get; private set; }
+        public Person Employee { get; private set; }
 
+        /// <summary>
+        /// True when the card was opened for a new employee.
+        /// </summary>
+        public bool IsNewEmployee { get; private set; }
+
+        /// <summary>
+        /// A ShowNewEmployeeCardParameter selects create mode; any other opening edits the
+        /// employee of the ShowCardParameter.
+        /// </summary>
         public override void DeferredConstructor()
         {
             if (ParameterManager.ExistsParameter<ShowNewEmployeeCardParameter>())
             {
-                Element = ParameterManager.GetParameter<ShowNewEmployeeCardParameter>().Element;
+                IsNewEmployee = true;
+                Employee = (Person)ParameterManager.GetParameter<ShowNewEmployeeCardParameter>().Element;
             }
+            else
+            {
+                Employee = (Person)ParameterManager.GetParameter<ShowCardParameter>().Element;
+            }
+
+            this.CloseViewCommandParams = new CloseViewCommandParams(this.ViewID);
+            CloseVisible = true;
         }
     }
 }
