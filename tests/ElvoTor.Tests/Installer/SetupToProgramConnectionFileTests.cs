@@ -9,6 +9,7 @@ using SetupConnection = Installer::ElvoTor.Managers.Database.DataModel.DatabaseC
 
 namespace ElvoTor.Tests.Installer
 {
+    [Collection("ServiceLocator")] // other tests there use the program's data folder too
     public class SetupToProgramConnectionFileTests
     {
         // The file lives in the shared application data folder; whatever was there before is put back.
