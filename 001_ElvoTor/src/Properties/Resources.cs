@@ -21,6 +21,10 @@ namespace ElvoTor.Properties
         public const string ErrorUpdatingBackupReminderNotification = "ErrorUpdatingBackupReminderNotification";
         public const string ErrorUpdatingCylinderGroup = "ErrorUpdatingCylinderGroup";
         public const string FirmwareException = "FirmwareException";
+        public const string MenuCmdHandInOut = "MenuCmdHandInOut";
+        public const string MenuCmdHandOut = "MenuCmdHandOut";
+        public const string MessageInactivePersonHandin = "MessageInactivePersonHandin";
+        public const string ViewTitleSelectHandedKeyToPrint = "ViewTitleSelectHandedKeyToPrint";
         public const string FirmwareNo = "FirmwareNo";
         public const string InvalidPID = "InvalidPID";
         public const string KeyGroupToUpdateAccessesWasNotFound = "KeyGroupToUpdateAccessesWasNotFound";

@@ -243,15 +243,15 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         /// </summary>
         private void OnFixAccessesCommand(object obj)
         {
-            if (MessageDialogManager.ShowInformation_No_Yes(LanguageManager[LanguageID.Imported_from_CLIQ_Remote_Stock_Info]) != MessageDialogButtonType.Yes)
+            if (MessageDialogManager.ShowInformation_No_Yes(LanguageManager[ElvoTor.Types.Languages.LanguageID.Imported_from_CLIQ_Remote_Stock_Info]) != MessageDialogButtonType.Yes)
                 return;
 
 
 
             // The repair runs as a progress task. The confirmation message and the system reload
             // that follow assume the progress view returns only when the repair has finished.
-            ServiceLocator.Current.GetService<IProgressViewActions>().ShowProgressView(ViewProgressTaskIDs.FixAccesses, LanguageManager[LanguageID.Fixing_Accesses_Property], false, "", new Action(FixAccessesBegin), true);
-            MessageDialogManager.ShowInformation(LanguageManager[LanguageID.Done_Systems_Reloaded]);
+            ServiceLocator.Current.GetService<IProgressViewActions>().ShowProgressView(ViewProgressTaskIDs.FixAccesses, LanguageManager[ElvoTor.Types.Languages.LanguageID.Fixing_Accesses_Property], false, "", new Action(FixAccessesBegin), true);
+            MessageDialogManager.ShowInformation(LanguageManager[ElvoTor.Types.Languages.LanguageID.Done_Systems_Reloaded]);
             // Reloading the current system afterwards makes the view read the repaired access data
             // from storage again.
             ServiceLocator.Current.GetService<ISystemsActions>().ChangeSystem(false);
