@@ -76,6 +76,29 @@ namespace ElvoTor.Tests.Installer
         }
 
         [Fact]
+        public void SQLServerCountsAsInstalledByItsHighestVersionFrom12On()
+        {
+            string versions = @"Software\" + product;
+            try
+            {
+                using (RegistryKey key = Registry.CurrentUser.CreateSubKey(versions))
+                {
+                    key.CreateSubKey("11").Close();
+                    Assert.Equal("", SQLUtils.GetSQLServerVersions(key));
+                    key.CreateSubKey("130").Close();
+                    key.CreateSubKey("110").Close();
+                    key.CreateSubKey("Setup").Close();
+                    Assert.Equal("130", SQLUtils.GetSQLServerVersions(key));
+                }
+                Assert.Equal("", SQLUtils.GetSQLServerVersions(null));
+            }
+            finally
+            {
+                Registry.CurrentUser.DeleteSubKeyTree(versions, false);
+            }
+        }
+
+        [Fact]
         public void TheStoredSQLServerPasswordIsShiftedBackBeforeSetupGetsIt()
         {
             var stored = new SecureString();

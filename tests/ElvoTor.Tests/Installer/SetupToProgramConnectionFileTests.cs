@@ -4,6 +4,7 @@ using ElvoTor.Managers.Database.DataModel;
 using ElvoTor.Managers.Locations;
 using Installer::WPFInstaller.DBConnection;
 using Installer::WPFInstaller.Managers.Installation;
+using Installer::WPFInstaller.Utils.Installation;
 using Xunit;
 using SetupConnection = Installer::ElvoTor.Managers.Database.DataModel.DatabaseConnectionInformation;
 
@@ -23,6 +24,7 @@ namespace ElvoTor.Tests.Installer
             try
             {
                 DBConnectionFile.GenerateDBConnectionFile(new SetupConnection(@"PC\SQLEXPRESS", "Locks", "sa", "Päss word", "1433"));
+                SQLUtils.ConvertDBConnectionFile(); // an update rewrites the file it finds
 
                 var loaded = new DatabaseConnectionFile(new LocationManager()).LoadDatabaseConnectionFile();
                 Assert.Equal(@"PC\SQLEXPRESS", loaded.ServerName.GetData());
