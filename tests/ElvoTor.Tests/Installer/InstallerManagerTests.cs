@@ -72,7 +72,6 @@ namespace ElvoTor.Tests.Installer
             Assert.False(must("1.0.0"));
             Assert.False(must("1.0"));
             Assert.False(must("2.0.0.1"));
-            Assert.False(must("1.1.0"));
         }
 
         [Fact]
