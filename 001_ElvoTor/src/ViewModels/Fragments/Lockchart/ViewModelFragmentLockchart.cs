@@ -50,8 +50,8 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         private bool cec107f51734667120bc9900d778d6acb;
         private System.Timers.Timer c10931e4b4745775d5b40c6a67eae57fd;
         private System.Timers.Timer ce8a2e839afe58505247c54cafedda727;
-        private ObservableCollection<object> verticalItems;
-        private ObservableCollection<object> horizontalItems;
+        private ObservableCollection<object> verticalItems = new ObservableCollection<object>();
+        private ObservableCollection<object> horizontalItems = new ObservableCollection<object>();
         private int c77aa77e1c09715a402eb2b68d68245fb;
         private int c99fcba782d201815ad8567dc0147d90f;
         private ElvoTor.Types.Keys.KeyDetectorStatus c06bcf05d8a9382e1067cc7d0fea5c925;
@@ -141,8 +141,8 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         private ObservableCollection<CylinderListItemAdapter> CylinderList { get; set; } = new ObservableCollection<CylinderListItemAdapter>();
 
         /// <summary>
-        /// Set by the lockchart control once it is ready. The first time, the saved flipped state is
-        /// given to it and both lists are loaded, and key detection starts.
+        /// Set by the lockchart control once it is ready. The first time, the saved flipped state,
+        /// splitters and legend are restored, both lists are loaded and key detection starts.
         /// </summary>
         public ILockchartController LockchartController
         {
@@ -153,6 +153,9 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                 this.lockchartController = value;
                 if (!first || value == null) return;
                 value.SetInitialFlippedState(UserConfigurationService.UserConfiguration.Lockchart.Flipped);
+                this.SplitterLeft = UserConfigurationService.UserConfiguration.Lockchart.SplitterLeft;
+                this.SplitterTop = UserConfigurationService.UserConfiguration.Lockchart.SplitterTop;
+                this.HeaderLegendExpanded = UserConfigurationService.UserConfiguration.Lockchart.HeaderExpanded;
                 this.RefreshListColumns();
                 this.c709c4bf4e29930009bbc630b696a2db6();
                 this.ResumeKeyDetection();
@@ -605,9 +608,17 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
             KeyListLockchartService.Reset(ElvoTor.Context.ProgramContext.Current.System.CurrentSystem.ID, forceReload);
         }
 
-        private Task c608b26840641c7f21dae721a3b36ae93(bool forceReload)
+        /// <summary>
+        /// An updated key may have gained or lost pending jobs, so the commands that depend on
+        /// them (apply dynamic key changes) are asked again on the UI thread.
+        /// </summary>
+        private Task c608b26840641c7f21dae721a3b36ae93(bool requeryCommands)
         {
-            return Task.Run(() => this.cede7164c0e43b874097c43ba07f2a82d(forceReload));
+            return Task.Run(() =>
+            {
+                if (requeryCommands)
+                    System.Windows.Application.Current.Dispatcher.Invoke(new System.Action(System.Windows.Input.CommandManager.InvalidateRequerySuggested));
+            });
         }
 
         /// <summary>
@@ -657,8 +668,6 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
             ColumnsDataModel cylinderColumns = ColumnsActions.GetColumnsByUser(ColumnsSection.LockchartCylinders, idSystem, idUser);
             this.VerticalColumns = this.LockchartController.Flipped ? cylinderColumns : this.Columns;
             this.HorizontalColumns = this.LockchartController.Flipped ? this.Columns : cylinderColumns;
-            this.LockchartController.SetupFieldsAffected(this.VerticalColumns, true);
-            this.LockchartController.SetupFieldsAffected(this.HorizontalColumns, false);
         }
 
         /// <summary>
