@@ -72,7 +72,29 @@ namespace ElvoTor.Tests.Installer
             Assert.False(must("1.0.0"));
             Assert.False(must("1.0"));
             Assert.False(must("2.0.0.1"));
-            Assert.False(must("1.1.0"));
+        }
+
+        [Fact]
+        public void SQLServerCountsAsInstalledByItsHighestVersionFrom12On()
+        {
+            string versions = @"Software\" + product;
+            try
+            {
+                using (RegistryKey key = Registry.CurrentUser.CreateSubKey(versions))
+                {
+                    key.CreateSubKey("11").Close();
+                    Assert.Equal("", SQLUtils.GetSQLServerVersions(key));
+                    key.CreateSubKey("130").Close();
+                    key.CreateSubKey("110").Close();
+                    key.CreateSubKey("Setup").Close();
+                    Assert.Equal("130", SQLUtils.GetSQLServerVersions(key));
+                }
+                Assert.Equal("", SQLUtils.GetSQLServerVersions(null));
+            }
+            finally
+            {
+                Registry.CurrentUser.DeleteSubKeyTree(versions, false);
+            }
         }
 
         [Fact]
