@@ -1,0 +1,135 @@
+using System;
+using System.Linq;
+using System.Text;
+using ElvoTor.Actions;
+using ElvoTor.CLIQApi;
+using ElvoTor.CLIQApi.CLIQAPICommands;
+using ElvoTor.CLIQApi.Exceptions.Firmwares;
+using ElvoTor.CLIQApi.Interfaces;
+using ElvoTor.CLIQApi.Parts;
+using ElvoTor.CLIQApi.Types;
+using ElvoTor.DataModel;
+using ElvoTor.DataModel.SubModel.AuditTrails;
+using ElvoTor.Managers.Languages.Interfaces;
+using ElvoTor.Managers.MessageDialogs.Interfaces;
+using ElvoTor.Managers.Messages;
+using ElvoTor.Managers.Messages.Interfaces;
+using ElvoTor.Messages.ScheduleTemplates;
+using ElvoTor.Services.Interfaces;
+using ElvoTor.Tests.CLIQ;
+using ElvoTor.Types.EncryptedFirmwares;
+using ElvoTor.Types.Jobs;
+using ElvoTor.Types.Lockchart;
+using ElvoTor.Utils.DependencyInjection;
+using ElvoTor.Utils.Jobs.JobProcessors;
+using Xunit;
+
+namespace ElvoTor.Tests.Jobs.Remote
+{
+    [Collection("ServiceLocator")] // the program's service registry is shared and not thread-safe
+    public class JobsTests
+    {
+        // The programming device's identity answer (see ElementIdentityTests).
+        private static CLIQAPIResponseCommand Identity() => new CLIQAPIResponseCommand { DTA = new byte[] { 0 }.Concat(Encoding.ASCII.GetBytes("M1234567").Concat(new byte[7]))
+            .Concat(new byte[] { 65, 0x02, 0x01, 0x04, 0x03, 0x14, 60, 0 }).ToArray() };
+
+        [Fact]
+        public void SynchronisedOptionsAreStoredOnTheJobsCylinderSideAndUnreadableDataFailsTheJob()
+        {
+            using (var services = new Registered())
+            {
+                var cylinder = new Cylinder();
+                var cylinders = services.Fake<ICylindersService>();
+                cylinders.Answer = call => call.MethodName == nameof(ICylindersService.GetCylinderByID) ? cylinder : null;
+                byte[] options = { 1, 2, 3, 4, 5, 6, 7, 8 };
+                var job = new Job { Reason = JobReason.SynchronizeCOptions, ElementType = JobElement.Cylinder, IDSystem = 1, IDElement = 7,
+                    CylinderSide = LockchartAccessSide.B, ExtraData = new JobExtraDataSyncCOptions(options).Serialize() };
+
+                Assert.True(new JobProcessor().ProcessJob(job, 1, CLIQAPIPDPort.PD));
+                Assert.Equal(options, cylinder.COptionsB.COptions);
+                Assert.Equal(new byte[8], cylinder.COptionsA.COptions);
+                Assert.Same(cylinder, cylinders.Calls.Single(c => c.MethodName == nameof(ICylindersService.UpdateCylinder)).Args[0]);
+
+                job.ExtraData = options;
+                Assert.False(new JobProcessor().ProcessJob(job, 1, CLIQAPIPDPort.PD));
+                job.Reason = JobReason.UpdateValidity; // no processor for it
+                Assert.False(new JobProcessor().ProcessJob(job, 1, CLIQAPIPDPort.PD));
+                Assert.Single(cylinders.Calls, c => c.MethodName == nameof(ICylindersService.UpdateCylinder));
+            }
+        }
+
+        [Fact]
+        public void DirectFirmwareUpgradeRefusesAFirstGenerationElementAfterReadingItsStatus()
+        {
+            using (var services = new Registered())
+            {
+                var device = Device.OnThePort();
+                services.Add<ICLIQAPIInformation>(new CLIQAPIInformation());
+                device.Answer = q => new CLIQAPIResponseCommand { DTA = new byte[] { 0, 0, 0x06, 0x00, 0, 0 } };
+                var firmware = new EncryptedFirmware { Type = EncryptedFirmwareType.Key };
+
+                Assert.Throws<CLIQAPICommandNotValidForThisASICVersionException>(() => new CLIQAPIFirmwareUpgrade().DirectFirmwareUpgrade(CLIQAPIPDPort.PD, firmware, firmware));
+                Assert.Equal(21, device.Requests.Single().CMD);
+            }
+        }
+
+        [Fact]
+        public void LocalPDSetUpKeepsAnAnsweringPortAndSilentlyGivesUpWithTheSettingsUnchanged()
+        {
+            using (var services = new Registered())
+            {
+                var device = Device.OnThePort();
+                var settings = ServiceLocator.Current.GetService<ICLIQAPISettings>();
+                int comPort = settings.ComPort, comSpeed = settings.ComSpeed;
+                services.Add<ICLIQAPIInformation>(new CLIQAPIInformation());
+                services.Add<ICLIQAPILocalPD>(new CLIQAPILocalPD());
+                services.Add<ICLIQAPI>(new CLIQAPI());
+                settings.ComPort = 3;
+                settings.ComSpeed = 115200;
+                try
+                {
+                    device.Answer = q => Identity();
+                    Assert.True(new LocalPDActions().SetupLocalPDComunication(true));
+                    Assert.Equal(0x01, device.Requests.Single().CMD);
+
+                    device.Answer = q => new CLIQAPIResponseCommand { DTA = new byte[3] };
+                    Assert.False(new LocalPDActions().SetupLocalPDComunication(true));
+                    Assert.Equal(3, settings.ComPort);
+                    Assert.Equal(115200, settings.ComSpeed);
+                }
+                finally
+                {
+                    settings.ComPort = comPort;
+                    settings.ComSpeed = comSpeed;
+                }
+            }
+        }
+
+        [Fact]
+        public void AnUpdatedScheduleTemplateIsSavedAndAnnouncedButAFailedSaveIsNot()
+        {
+            using (var services = new Registered())
+            {
+                var templates = services.Fake<IScheduleTemplatesService>();
+                services.Fake<ISystemsService>().Answer = call => new SystemData();
+                var messages = services.Add<IMessageManager>(new MessageManager(null));
+                int announced = 0;
+                Action<ScheduleTemplateChangedMessage> onChanged = m => announced++;
+                messages.Subscribe(onChanged, true);
+                var dialogs = services.Fake<IMessageDialogManager>();
+                services.Fake<ILanguageManager>();
+                var template = new ScheduleTemplate { IDSystem = 1 };
+
+                new ScheduleTemplatesActions().UpdateScheduleTemplate(template);
+                Assert.Same(template, templates.Calls.Single(c => c.MethodName == nameof(IScheduleTemplatesService.UpdateScheduleTemplate)).Args[0]);
+                Assert.Equal(1, announced);
+                Assert.Empty(dialogs.Calls);
+
+                templates.Answer = call => throw new InvalidOperationException("no database");
+                new ScheduleTemplatesActions().UpdateScheduleTemplate(template);
+                Assert.Equal(1, announced);
+                Assert.Equal(nameof(IMessageDialogManager.ShowInformation), dialogs.Calls.Single().MethodName);
+            }
+        }
+    }
+}

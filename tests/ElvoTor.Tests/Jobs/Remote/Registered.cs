@@ -1,0 +1,65 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using ElvoTor.Managers.Logs.Interfaces;
+using ElvoTor.Tests.CLIQ;
+using ElvoTor.Utils.DependencyInjection;
+
+namespace ElvoTor.Tests.Jobs.Remote
+{
+    // Puts a test's services in the program's registry and, on Dispose, gives back what was there
+    // before (the registry itself has no way to take a service out).
+    internal sealed class Registered : IDisposable
+    {
+        private static readonly Dictionary<Type, object> Registry = (Dictionary<Type, object>)typeof(ServiceLocator)
+            .GetField("_eTypes_Objects", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        private readonly Dictionary<Type, object> before = new Dictionary<Type, object>();
+
+        public Registered()
+        {
+            if (ServiceLocator.Current.GetService<ILogManager>() == null) Add<ILogManager>(new NoLog());
+        }
+
+        public T Add<T>(T service)
+        {
+            if (!before.ContainsKey(typeof(T))) before[typeof(T)] = Registry.TryGetValue(typeof(T), out object old) ? old : Registry;
+            Registry[typeof(T)] = service;
+            return service;
+        }
+
+        public Fake<T> Fake<T>() where T : class
+        {
+            var fake = new Fake<T>();
+            Add(fake.Object);
+            return fake;
+        }
+
+        public void Dispose()
+        {
+            foreach (var entry in before)
+                if (entry.Value == Registry) Registry.Remove(entry.Key); else Registry[entry.Key] = entry.Value;
+        }
+    }
+
+    // A program interface whose calls are recorded and answered by the test (default values else).
+    internal sealed class Fake<T> : RealProxy where T : class
+    {
+        public readonly List<IMethodCallMessage> Calls = new List<IMethodCallMessage>();
+        public Func<IMethodCallMessage, object> Answer = call => null;
+
+        public Fake() : base(typeof(T)) { }
+
+        public T Object => (T)GetTransparentProxy();
+
+        public override IMessage Invoke(IMessage message)
+        {
+            var call = (IMethodCallMessage)message;
+            Calls.Add(call);
+            Type type = ((MethodInfo)call.MethodBase).ReturnType;
+            object result = Answer(call) ?? (type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null);
+            return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
+        }
+    }
+}
