@@ -9,6 +9,7 @@ using ElvoTor.CLIQApi.Interfaces;
 using ElvoTor.CLIQApi.Parts;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.DataModel;
+using ElvoTor.DataModel.Base;
 using ElvoTor.DataModel.SubModel.AuditTrails;
 using ElvoTor.Managers.Languages.Interfaces;
 using ElvoTor.Managers.MessageDialogs.Interfaces;
@@ -17,11 +18,14 @@ using ElvoTor.Managers.Messages.Interfaces;
 using ElvoTor.Messages.ScheduleTemplates;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Tests.CLIQ;
+using ElvoTor.UIModel.CKeyTasks;
+using ElvoTor.Types.CKeyTasks;
 using ElvoTor.Types.EncryptedFirmwares;
 using ElvoTor.Types.Jobs;
 using ElvoTor.Types.Lockchart;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Utils.Jobs.JobProcessors;
+using ElvoTor.Utils.Jobs.JobTaskGenerators;
 using Xunit;
 
 namespace ElvoTor.Tests.Jobs.Remote
@@ -33,28 +37,62 @@ namespace ElvoTor.Tests.Jobs.Remote
         private static CLIQAPIResponseCommand Identity() => new CLIQAPIResponseCommand { DTA = new byte[] { 0 }.Concat(Encoding.ASCII.GetBytes("M1234567").Concat(new byte[7]))
             .Concat(new byte[] { 65, 0x02, 0x01, 0x04, 0x03, 0x14, 60, 0 }).ToArray() };
 
+        // One for the class: the program's cylinder finder keeps the first cylinder service it gets.
+        private static readonly Fake<ICylindersService> Cylinders = new Fake<ICylindersService>();
+
+        private static Job CylinderJob(JobReason reason, Cylinder cylinder, JobExtraData extraData)
+        {
+            Cylinders.Answer = call => call.MethodName == nameof(ICylindersService.GetCylinderByID) ? cylinder : null;
+            return new Job { Reason = reason, ElementType = JobElement.Cylinder, IDSystem = 1, IDElement = 7,
+                CylinderSide = LockchartAccessSide.B, ExtraData = extraData.Serialize() };
+        }
+
         [Fact]
         public void SynchronisedOptionsAreStoredOnTheJobsCylinderSideAndUnreadableDataFailsTheJob()
         {
             using (var services = new Registered())
             {
                 var cylinder = new Cylinder();
-                var cylinders = services.Fake<ICylindersService>();
-                cylinders.Answer = call => call.MethodName == nameof(ICylindersService.GetCylinderByID) ? cylinder : null;
                 byte[] options = { 1, 2, 3, 4, 5, 6, 7, 8 };
-                var job = new Job { Reason = JobReason.SynchronizeCOptions, ElementType = JobElement.Cylinder, IDSystem = 1, IDElement = 7,
-                    CylinderSide = LockchartAccessSide.B, ExtraData = new JobExtraDataSyncCOptions(options).Serialize() };
+                var job = CylinderJob(JobReason.SynchronizeCOptions, cylinder, new JobExtraDataSyncCOptions(options));
+                Cylinders.Calls.Clear();
+                services.Add(Cylinders.Object);
 
                 Assert.True(new JobProcessor().ProcessJob(job, 1, CLIQAPIPDPort.PD));
                 Assert.Equal(options, cylinder.COptionsB.COptions);
                 Assert.Equal(new byte[8], cylinder.COptionsA.COptions);
-                Assert.Same(cylinder, cylinders.Calls.Single(c => c.MethodName == nameof(ICylindersService.UpdateCylinder)).Args[0]);
+                Assert.Same(cylinder, Cylinders.Calls.Single(c => c.MethodName == nameof(ICylindersService.UpdateCylinder)).Args[0]);
 
                 job.ExtraData = options;
                 Assert.False(new JobProcessor().ProcessJob(job, 1, CLIQAPIPDPort.PD));
                 job.Reason = JobReason.UpdateValidity; // no processor for it
                 Assert.False(new JobProcessor().ProcessJob(job, 1, CLIQAPIPDPort.PD));
-                Assert.Single(cylinders.Calls, c => c.MethodName == nameof(ICylindersService.UpdateCylinder));
+                Assert.Single(Cylinders.Calls, c => c.MethodName == nameof(ICylindersService.UpdateCylinder));
+            }
+        }
+
+        [Fact]
+        public void SwitchingTheAuditTrailReadsWritesAndRereadsTheSidesOptionsWithOnlyTheAuditBitChanged()
+        {
+            using (var services = new Registered())
+            {
+                services.Add(Cylinders.Object);
+                var cylinder = new Cylinder { CLIQGroupA = 1, CLIQUIDA = 2, CLIQGroupB = 3, CLIQUIDB = 4 };
+                cylinder.COptionsB = new CLIQAPICOptions(new byte[] { 9, 0x04, 0, 0, 0, 0, 0, 0 });
+                var job = CylinderJob(JobReason.SwitchAuditTrail, cylinder, new JobExtraDataSwitchAuditTrail(true));
+
+                var tasks = new JobTaskGenerator().GenerateJobTasks(job);
+                Assert.Equal(new[] { CKeyTaskType.ReadCOptions, CKeyTaskType.SwitchAuditTrail, CKeyTaskType.ReadCOptions }, tasks.Select(t => t.TaskType).ToArray());
+                var write = (CKeyTaskSwitchAuditTrail)tasks[1].Data;
+                Assert.Equal(new[] { 3, 4 }, new[] { write.CylinderGroup, write.CylinderUID });
+                Assert.Equal(new byte[] { 9, 0x05, 0, 0, 0, 0, 0, 0 }, write.CylinderCOptions);
+                Assert.Equal(4, ((CKeyTaskReadCOptions)tasks[2].Data).CylinderUID);
+
+                cylinder.COptionsB = new CLIQAPICOptions(new byte[] { 9, 0x05 });
+                job.ExtraData = new JobExtraDataSwitchAuditTrail(false).Serialize();
+                Assert.Equal(new byte[] { 9, 0x04, 0, 0, 0, 0, 0, 0 }, ((CKeyTaskSwitchAuditTrail)new JobTaskGenerator().GenerateJobTasks(job)[1].Data).CylinderCOptions);
+                job.Reason = JobReason.UpdateValidity;
+                Assert.Null(new JobTaskGenerator().GenerateJobTasks(job));
             }
         }
 
