@@ -10,6 +10,7 @@ using ElvoTor.CLIQApi.Parts;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.Base;
+using ElvoTor.DataModel.Events;
 using ElvoTor.DataModel.SubModel.AuditTrails;
 using ElvoTor.Managers.Languages.Interfaces;
 using ElvoTor.Managers.MessageDialogs.Interfaces;
@@ -21,7 +22,9 @@ using ElvoTor.Tests.CLIQ;
 using ElvoTor.UIModel.CKeyTasks;
 using ElvoTor.Types.CKeyTasks;
 using ElvoTor.Types.EncryptedFirmwares;
+using ElvoTor.Types.Events;
 using ElvoTor.Types.Jobs;
+using ElvoTor.Types.Keys;
 using ElvoTor.Types.Lockchart;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Utils.Jobs.JobProcessors;
@@ -93,6 +96,30 @@ namespace ElvoTor.Tests.Jobs.Remote
                 Assert.Equal(new byte[] { 9, 0x04, 0, 0, 0, 0, 0, 0 }, ((CKeyTaskSwitchAuditTrail)new JobTaskGenerator().GenerateJobTasks(job)[1].Data).CylinderCOptions);
                 job.Reason = JobReason.UpdateValidity;
                 Assert.Null(new JobTaskGenerator().GenerateJobTasks(job));
+            }
+        }
+
+        [Fact]
+        public void AKeysStatusChangeIsRecordedAsAnEventOfTheKeyAndAFailedSaveIsReported()
+        {
+            using (var services = new Registered())
+            {
+                var events = services.Fake<IEventsStatusChangeService>();
+                var dialogs = services.Fake<IMessageDialogManager>();
+                services.Fake<ILanguageManager>();
+                var key = new ElectronicKey { IDSystem = 2, ID = 15, Status = KeyStatus.Lost, IDKeyHolder = 4 };
+
+                new EventActions().GenerateElectronicKeyStatusChangeEvent(key, DateTime.MinValue, new CKey { ID = 9 }, "lost on site");
+                var recorded = (EventStatusChangeInformation)events.Calls.Single().Args[0];
+                Assert.Equal(EventElementType.ElectronicKey, recorded.ID.ElementType);
+                Assert.Equal(new[] { 2, 15, 9, 4 }, new[] { recorded.IDSystem, recorded.ID.IDElement, recorded.IDCKey, recorded.IDKeyHolder });
+                Assert.Equal(KeyStatus.Lost, recorded.GetStatus<KeyStatus>());
+                Assert.Equal("lost on site", recorded.Comments);
+                Assert.Empty(dialogs.Calls);
+
+                events.Answer = call => throw new InvalidOperationException("no database");
+                new EventActions().GenerateElectronicKeyStatusChangeEvent(key, DateTime.MinValue, new CKey { ID = 9 }, "");
+                Assert.Equal(nameof(IMessageDialogManager.ShowError), dialogs.Calls.Single().MethodName);
             }
         }
 
