@@ -1,4 +1,5 @@
 using System;
+using System.Collections.ObjectModel;
 using System.Linq;
 using System.Text;
 using ElvoTor.Actions;
@@ -16,6 +17,7 @@ using ElvoTor.Managers.Languages.Interfaces;
 using ElvoTor.Managers.MessageDialogs.Interfaces;
 using ElvoTor.Managers.Messages;
 using ElvoTor.Managers.Messages.Interfaces;
+using ElvoTor.Messages.Jobs;
 using ElvoTor.Messages.ScheduleTemplates;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Tests.CLIQ;
@@ -71,6 +73,37 @@ namespace ElvoTor.Tests.Jobs.Remote
                 job.Reason = JobReason.UpdateValidity; // no processor for it
                 Assert.False(new JobProcessor().ProcessJob(job, 1, CLIQAPIPDPort.PD));
                 Assert.Single(Cylinders.Calls, c => c.MethodName == nameof(ICylindersService.UpdateCylinder));
+            }
+        }
+
+        [Fact]
+        public void ACylinderJobIsPlannedUnderTheNextJobNumberAndAnnouncedAndOnlyPendingJobsCountAsPending()
+        {
+            using (var services = new Registered())
+            {
+                var counters = services.Fake<ISystemCountersService>();
+                counters.Answer = call => call.MethodName == nameof(ISystemCountersService.GetNextIDJob) ? (object)31 : null;
+                var jobs = services.Fake<ICylinderJobsService>();
+                var messages = services.Add<IMessageManager>(new MessageManager(null));
+                int refreshes = 0;
+                Action<RefreshJobNotificationsMessage> onRefresh = m => refreshes++;
+                messages.Subscribe(onRefresh, true);
+                var cylinder = new Cylinder { IDSystem = 2, ID = 7 };
+
+                new JobActions().CreateCylinderJob(cylinder, JobType.AuditTrail, JobReason.SwitchAuditTrail, 0, LockchartAccessSide.B, new byte[] { 1 });
+                var job = (Job)jobs.Calls.Single().Args[0];
+                Assert.Equal(new[] { 31, 2, 7 }, new[] { job.ID, job.IDSystem, job.IDElement });
+                Assert.Equal(JobStatus.Planned, job.Status);
+                Assert.Equal(JobElement.Cylinder, job.ElementType);
+                Assert.Equal(LockchartAccessSide.B, job.CylinderSide);
+                Assert.Equal(new[] { 2 }, counters.Calls.Where(c => c.MethodName == nameof(ISystemCountersService.GetNextIDJob)).Select(c => (int)c.Args[0]));
+                Assert.Contains(counters.Calls, c => c.MethodName == nameof(ISystemCountersService.UpdateSystemCounters));
+                Assert.Equal(1, refreshes);
+
+                jobs.Answer = call => new ObservableCollection<Job> { job };
+                Assert.False(new JobActions().AreThereCylinderJobsPending(2));
+                job.Status = JobStatus.Pending;
+                Assert.True(new JobActions().AreThereCylinderJobsPending(2));
             }
         }
 
