@@ -1,0 +1,75 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Text;
+using ElvoTor.FileFormats.Backup.DataParts;
+using ElvoTor.FileFormats.Backup.Types;
+using ElvoTor.FileFormats.Backup.DataParts.Sections;
+using ElvoTor.Managers.Locations.Interfaces;
+using ElvoTor.Utils.Arrays;
+using ElvoTor.Utils.Security;
+using Xunit;
+
+namespace ElvoTor.Tests.Jobs.Data
+{
+    // Collecting the data needs the database; the file itself is written by the context's own
+    // writer, which the full and system backups both end in. A new configuration section takes its
+    // backup folder from the location manager.
+    [Collection("ServiceLocator")] // the program's service registry is shared and not thread-safe
+    public class BackupFileTests : IDisposable
+    {
+        private readonly Registered folders = new Registered().Set<ILocationManager>(new Folders());
+        public void Dispose() { folders.Dispose(); }
+
+        private static readonly Encoding Latin1 = Encoding.GetEncoding("ISO-8859-1");
+
+        private static byte[] Write(MBContext context, ManagerBackupType type, string password)
+        {
+            context.BackupType = type;
+            var stream = new MemoryTributary();
+            typeof(MBContext).GetMethod("WriteContent", BindingFlags.NonPublic | BindingFlags.Instance)
+                .Invoke(context, new object[] { stream, password == null ? null : new ProtectedString(password) });
+            return stream.ToArray();
+        }
+
+        private static MBContext Backup(string systemNumber)
+        {
+            var context = new MBContext();
+            context.Header.MKS = systemNumber;
+            context.Data.Systems.Systems.Add(new MBSectionSystem { SystemNumber = systemNumber });
+            return context;
+        }
+
+        [Fact]
+        public void APasswordedFullBackupIsReadBackOnlyWithItsPassword()
+        {
+            byte[] file = Write(Backup("MKS42"), ManagerBackupType.Full, "s3cret");
+
+            var restore = new MBContext();
+            Assert.Equal(ManagerBackupType.Full, restore.GetFileTypeFromHeader(new MemoryStream(file)));
+            restore.GetRestoreFullBackupContent(new MemoryStream(file), new ProtectedString("s3cret"));
+            Assert.Equal("MKS42", Assert.Single(restore.Data.Systems.Systems).SystemNumber);
+            Assert.Empty(restore.PersonPhotos);
+
+            Assert.ThrowsAny<Exception>(() => new MBContext().GetRestoreFullBackupContent(new MemoryStream(file), new ProtectedString("guess")));
+        }
+
+        [Fact]
+        public void ASystemBackupNamesItsSystemAndAnAlteredOrForeignFileIsRefused()
+        {
+            byte[] file = Write(Backup("MKS7"), ManagerBackupType.System, null);
+
+            Assert.Equal("MKS7", new MBContext().GetSystemNumberFromHeader(new MemoryStream(file)));
+            Assert.Equal(ManagerBackupType.System, new MBContext().GetFileTypeFromHeader(new MemoryStream(file)));
+
+            // The stored data's hash sits right after the header.
+            int hashAt = 4 + BitConverter.ToInt32(file, 0);
+            file[hashAt] ^= 0xFF;
+            Assert.Throws<InvalidDataException>(() => new MBContext().GetRestoreSystemBackupContent(new MemoryStream(file)));
+
+            // A file of another kind: the same layout under another file ID.
+            byte[] foreign = Latin1.GetBytes(Latin1.GetString(file).Replace("<FileID>MB</FileID>", "<FileID>XX</FileID>"));
+            Assert.Equal(ManagerBackupType.None, new MBContext().GetFileTypeFromHeader(new MemoryStream(foreign)));
+        }
+    }
+}
