@@ -1,0 +1,62 @@
+using System.IO;
+using System.Xml.Serialization;
+using ElvoTor.FileFormats.A2B;
+using ElvoTor.FileFormats.ELS;
+using ElvoTor.FileFormats.XML;
+using ElvoTor.FileFormats.XML.Sections;
+using ElvoTor.Managers.Logs.Interfaces;
+using ElvoTor.Tests.CLIQ;
+using ElvoTor.Types.MigrateImportRestore;
+using Xunit;
+
+namespace ElvoTor.Tests.Jobs.Data
+{
+    [Collection("ServiceLocator")] // the program's service registry is shared and not thread-safe
+    public class ImportFileTests
+    {
+        private readonly Folders folders = new Folders();
+
+        private string Write(string name, string text)
+        {
+            string path = Path.Combine(folders.Path, name);
+            File.WriteAllText(path, text);
+            return path;
+        }
+
+        [Fact]
+        public void AnXMLExportIsReadForImportAndADocumentTypeOrAForeignRootIsRefused()
+        {
+            string path = Path.Combine(folders.Path, "system.xml");
+            using (var file = File.Create(path))
+                new XmlSerializer(typeof(XMLExport)).Serialize(file, new XMLExport { MKSID = "MKS5", SchemaVersion = 3 });
+            string text = File.ReadAllText(path);
+            string withDocumentType = Write("dtd.xml", text.Replace("<?xml version=\"1.0\"?>", "<?xml version=\"1.0\"?><!DOCTYPE x [<!ENTITY e SYSTEM \"file:///etc/passwd\">]>"));
+            string foreign = Write("foreign.xml", text.Replace("http://cliq.shared.solrirex.com/cwm/export", "urn:other"));
+
+            using (new Registered().Set<ILogManager>(new NoLog()))
+            {
+                var importer = new XMLImporter();
+                var context = importer.ParseFile(path, XMLImportMode.Extension);
+                Assert.Equal("MKS5", context.Data.MKSID);
+                Assert.Equal(3, context.Data.SchemaVersion);
+                Assert.Equal(XMLImportMode.Extension, context.ImportMode);
+
+                Assert.Contains("<!DOCTYPE", File.ReadAllText(withDocumentType));
+                Assert.Null(importer.ParseFile(withDocumentType, XMLImportMode.FirstImport));
+                Assert.Null(importer.ParseFile(foreign, XMLImportMode.FirstImport));
+                Assert.Null(importer.ParseFile(Path.Combine(folders.Path, "none.xml"), XMLImportMode.FirstImport));
+            }
+        }
+
+        [Fact]
+        public void AFileThatIsNoSystemFileGivesNoSystemNumberForImportOrMigration()
+        {
+            string path = Write("notes.els", "not a system file");
+            using (new Registered().Set<ILogManager>(new NoLog()))
+            {
+                Assert.Null(new ELSImporter().ParseSystemNumberFromFile(path));
+                Assert.Null(new A2BImporter().GetListOfSystemsInMigratonFile(path));
+            }
+        }
+    }
+}
