@@ -5,7 +5,10 @@ using System.Text;
 using ElvoTor.FileFormats.Backup.DataParts;
 using ElvoTor.FileFormats.Backup.Types;
 using ElvoTor.FileFormats.Backup.DataParts.Sections;
+using ElvoTor.FileFormats.Backup;
 using ElvoTor.Managers.Locations.Interfaces;
+using ElvoTor.Managers.Logs.Interfaces;
+using ElvoTor.Tests.CLIQ;
 using ElvoTor.Utils.Arrays;
 using ElvoTor.Utils.Security;
 using Xunit;
@@ -18,8 +21,17 @@ namespace ElvoTor.Tests.Jobs.Data
     [Collection("ServiceLocator")] // the program's service registry is shared and not thread-safe
     public class BackupFileTests : IDisposable
     {
-        private readonly Registered folders = new Registered().Set<ILocationManager>(new Folders());
-        public void Dispose() { folders.Dispose(); }
+        private readonly Folders folders = new Folders();
+        private readonly Registered registered;
+        public BackupFileTests() { registered = new Registered().Set<ILocationManager>(folders).Set<ILogManager>(new NoLog()); }
+        public void Dispose() { registered.Dispose(); }
+
+        private string Save(string name, byte[] content)
+        {
+            string path = Path.Combine(folders.Path, name);
+            File.WriteAllBytes(path, content);
+            return path;
+        }
 
         private static readonly Encoding Latin1 = Encoding.GetEncoding("ISO-8859-1");
 
@@ -55,21 +67,22 @@ namespace ElvoTor.Tests.Jobs.Data
         }
 
         [Fact]
-        public void ASystemBackupNamesItsSystemAndAnAlteredOrForeignFileIsRefused()
+        public void ASystemBackupFileIsKnownWithItsSystemAndAnAlteredOrForeignFileIsRefused()
         {
             byte[] file = Write(Backup("MKS7"), ManagerBackupType.System, null);
+            var importer = new SMBImporter();
 
-            Assert.Equal("MKS7", new MBContext().GetSystemNumberFromHeader(new MemoryStream(file)));
-            Assert.Equal(ManagerBackupType.System, new MBContext().GetFileTypeFromHeader(new MemoryStream(file)));
-
-            // The stored data's hash sits right after the header.
-            int hashAt = 4 + BitConverter.ToInt32(file, 0);
-            file[hashAt] ^= 0xFF;
-            Assert.Throws<InvalidDataException>(() => new MBContext().GetRestoreSystemBackupContent(new MemoryStream(file)));
-
+            Assert.Equal("MKS7", importer.ParseSystemNumberFromFile(Save("system.smb", file)));
+            Assert.True(importer.IsSystemBackupFile(Save("system.smb", file)));
+            Assert.False(importer.IsSystemBackupFile(Save("full.fmb", Write(Backup("MKS7"), ManagerBackupType.Full, "s3cret"))));
+            Assert.Null(importer.ParseSystemNumberFromFile(Save("notes.smb", Encoding.ASCII.GetBytes("no backup"))));
             // A file of another kind: the same layout under another file ID.
             byte[] foreign = Latin1.GetBytes(Latin1.GetString(file).Replace("<FileID>MB</FileID>", "<FileID>XX</FileID>"));
-            Assert.Equal(ManagerBackupType.None, new MBContext().GetFileTypeFromHeader(new MemoryStream(foreign)));
+            Assert.False(importer.IsSystemBackupFile(Save("foreign.smb", foreign)));
+
+            // The stored data's hash sits right after the header.
+            file[4 + BitConverter.ToInt32(file, 0)] ^= 0xFF;
+            Assert.Throws<InvalidDataException>(() => new MBContext().GetRestoreSystemBackupContent(new MemoryStream(file)));
         }
     }
 }
