@@ -80,6 +80,20 @@ namespace ElvoTor.UIModel.Columns
             }
         }
 
+        /// <summary>
+        /// Two entries describe the same column when they have the same field, so the user's
+        /// chosen columns are found among the generator's.
+        /// </summary>
+        public override bool Equals(object obj)
+        {
+            return obj is ColumnsInformation other && other.Field == Field;
+        }
+
+        public override int GetHashCode()
+        {
+            return Field.GetHashCode();
+        }
+
         public ColumnsInformation CloneEntity()
         {
             return new ColumnsInformation(Field, BindingPath, _Width, Name, ValueConverterType, CellEditorHandlerType, ColumnHeaderIsHidden, IsSortable, IsFilterable, Available)
