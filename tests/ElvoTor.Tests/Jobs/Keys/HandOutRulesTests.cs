@@ -1,0 +1,90 @@
+using System;
+using ElvoTor.DataModel;
+using ElvoTor.DataModel.Validators;
+using ElvoTor.Managers.Languages;
+using ElvoTor.Managers.Languages.Interfaces;
+using ElvoTor.Services.Interfaces;
+using ElvoTor.Types.HandOutIn;
+using ElvoTor.Types.Keys;
+using Xunit;
+
+namespace ElvoTor.Tests.Jobs.Keys
+{
+    // The rules a key's hand-out and hand-in are checked against before they are saved. No
+    // language file is loaded, so each message is its marked resource key.
+    [Collection("ServiceLocator")] // the program's service registry is shared and not thread-safe
+    public class HandOutRulesTests
+    {
+        private static readonly DateTime Day = new DateTime(2024, 5, 10, 12, 0, 0);
+
+        private static string Check(Func<string> check)
+        {
+            var employees = new Fake<IEmployeesService>();
+            employees.On["GetEmployeeByID"] = a => (int)a[1] == 1 ? new Person { ID = 1, IDUser = 4, EmployeeValidDateTime = Day }
+                : (int)a[1] == 2 ? new Person { ID = 2, EmployeeValidDateTime = DateTime.MinValue } : null;
+            var visitors = new Fake<IVisitorsService>();
+            visitors.On["GetVisitorByID"] = a => new Person { ID = 3, VisitorOutDateTime = Day };
+            var users = new Fake<IUsersService>();
+            users.On["GetUserByID"] = a => new User { ID = 4, IDCKey = 8 };
+            using (var services = new Registered())
+            {
+                services.Add<ILanguageManager>(new LanguageManager());
+                services.Add<IEmployeesService>(employees.Object);
+                services.Add<IVisitorsService>(visitors.Object);
+                services.Add<IUsersService>(users.Object);
+                var message = check();
+                return message == "" ? "valid" : message;
+            }
+        }
+
+        private static string HandOut(HandOutPersonType personType, int idPerson, HandOutKeyType keyType, int idKey, HandOutOperation operation,
+            DateTime handOut, DateTime handIn) =>
+            Check(() => new HandOutValidator().ValidateCard(new HandOut { IDSystem = 1, PersonType = personType, IDPerson = idPerson,
+                KeyType = keyType, IDKey = idKey, CreationDateTime = handOut.AddHours(-1), HandOutDateTime = handOut, HandInDateTime = handIn },
+                operation).ValidationErrorMessage);
+
+        [Fact]
+        public void AnEmployeesUserHoldsOneCKeyAtATime()
+        {
+            var e = HandOutPersonType.Employee;
+            var open = DateTime.MinValue;
+            Assert.Equal("#msgHandOutUserHasCKey", HandOut(e, 1, HandOutKeyType.CKey, 9, HandOutOperation.New, Day, open));
+            Assert.Equal("#msgHandOutUserHasCKey", HandOut(e, 1, HandOutKeyType.CKey, 9, HandOutOperation.Edit, Day, open));
+            Assert.Equal("valid", HandOut(e, 1, HandOutKeyType.CKey, 8, HandOutOperation.Edit, Day, open));
+            Assert.Equal("valid", HandOut(e, 1, HandOutKeyType.ElectronicKey, 9, HandOutOperation.New, Day, open));
+            Assert.Equal("valid", HandOut(e, 2, HandOutKeyType.CKey, 9, HandOutOperation.New, Day, open)); // no user linked
+        }
+
+        [Fact]
+        public void HandOutAndHandInFallInOrderWithinTheEmployeesValidityOrTheVisitorsStay()
+        {
+            var k = HandOutKeyType.MechanicalKey;
+            var n = HandOutOperation.New;
+            Assert.Equal("valid", HandOut(HandOutPersonType.Employee, 1, k, 9, n, Day, Day));
+            Assert.Equal("#msgHandOutsHandOutDateMessage", HandOut(HandOutPersonType.Employee, 1, k, 9, n, Day.AddMinutes(1), DateTime.MinValue));
+            Assert.Equal("#msgHandInDateMessage", HandOut(HandOutPersonType.Employee, 1, k, 9, n, Day.AddDays(-1), Day.AddMinutes(1)));
+            Assert.Equal("#msgHandInIsBiggerThanHandOutErrorMessage", HandOut(HandOutPersonType.Employee, 2, k, 9, n, Day, Day.AddMinutes(-1)));
+            Assert.Equal("#msgHandOutVisitorDateMessage", HandOut(HandOutPersonType.Visitor, 3, k, 9, n, Day.AddMinutes(1), DateTime.MinValue));
+            Assert.Equal("#msgHandInVisitorDateMessage", HandOut(HandOutPersonType.Visitor, 3, k, 9, n, Day, Day.AddMinutes(1)));
+            Assert.Equal("#msgHandOutsPersonIsMandatory", HandOut(HandOutPersonType.Employee, 5, k, 9, n, Day, DateTime.MinValue)); // unknown person
+            Assert.Equal("#msgHandOutsKeyIsMandatory", HandOut(HandOutPersonType.Employee, 1, HandOutKeyType.None, 9, n, Day, DateTime.MinValue));
+        }
+
+        [Fact]
+        public void AHandedOutKeysValidityEndsByItsHandIn()
+        {
+            var handOut = new HandOut { HandOutDateTime = Day.AddDays(-5), HandInDateTime = Day };
+            string Validity(KeyValidityMode mode, DateTime? from, DateTime? to) =>
+                Check(() => new ElectronicKeyValidator().ValidateValidityMode(mode, from, to, handOut).ValidationErrorMessage);
+
+            Assert.Equal("valid", Validity(KeyValidityMode.FromTo, Day.AddDays(-1), Day));
+            Assert.Equal("#VALIDITY_TO_CANT_BE_HIGHER_THAN_HAND_IN_DATE", Validity(KeyValidityMode.FromTo, Day.AddDays(-1), Day.AddMinutes(1)));
+            Assert.Equal("#SCHEDULE_FROM_TO", Validity(KeyValidityMode.FromTo, Day, Day.AddDays(-1)));
+            Assert.Equal("#INCORRECT_VALIDITY_DATE", Validity(KeyValidityMode.FromTo, new DateTime(1899, 12, 31), Day));
+            Assert.Equal("#MandatoryValidationError", Validity(KeyValidityMode.FromTo, Day, null));
+            Assert.Equal("valid", Validity(default, Day, Day.AddDays(9))); // no dates kept
+            handOut.HandInDateTime = DateTime.MinValue; // not handed in yet: no limit
+            Assert.Equal("valid", Validity(KeyValidityMode.FromTo, Day.AddDays(-1), Day.AddDays(9)));
+        }
+    }
+}
