@@ -1,0 +1,72 @@
+using System;
+using System.Collections.ObjectModel;
+using System.Linq;
+using ElvoTor.Actions;
+using ElvoTor.CLIQApi.Interfaces;
+using ElvoTor.CLIQApi.Parts.DataModel.Commands;
+using ElvoTor.CLIQApi.Types;
+using ElvoTor.DataModel;
+using ElvoTor.Managers.Logs.Interfaces;
+using ElvoTor.Services.Interfaces;
+using Xunit;
+
+namespace ElvoTor.Tests.Jobs.Keys
+{
+    [Collection("ServiceLocator")] // the program's service registry is shared and not thread-safe
+    public class CKeysAndCylinderGroupsTests
+    {
+        [Fact]
+        public void ACKeysStoredMemorySizeFollowsTheListSizeReadFromTheKey()
+        {
+            var information = new Fake<ICLIQAPIInformation>();
+            var api = new Fake<ICLIQAPI>();
+            api.On["get_Information"] = a => information.Object;
+            var cKeys = new Fake<ICKeysService>();
+            var log = new Fake<ILogManager>();
+            var cKey = new CKey { ID = 2, TotalMemorySize = 300 };
+            using (var services = new Registered())
+            {
+                services.Add<ICLIQAPI>(api.Object);
+                services.Add<ICKeysService>(cKeys.Object);
+                services.Add<ILogManager>(log.Object);
+                var actions = new CKeyActions();
+
+                information.On["ReadCKeyListSizes"] = a => new CLIQAPIReadCKeyListSizes { LOALMaxSize = 300, LOTMaxSize = 500 };
+                actions.UpdateCKeyTotalMemorySizeIfNeeded(CLIQAPIPDPort.Key, cKey);
+                Assert.Empty(cKeys.Calls); // unchanged: nothing written
+
+                information.On["ReadCKeyListSizes"] = a => new CLIQAPIReadCKeyListSizes { LOALMaxSize = 1000 };
+                actions.UpdateCKeyTotalMemorySizeIfNeeded(CLIQAPIPDPort.Key, cKey);
+                Assert.Equal(1000, cKey.TotalMemorySize);
+                Assert.Equal(new[] { "UpdateCKey" }, cKeys.Calls);
+
+                information.On["ReadCKeyListSizes"] = a => throw new TimeoutException();
+                actions.UpdateCKeyTotalMemorySizeIfNeeded(CLIQAPIPDPort.Key, cKey); // a failed read is only logged
+                Assert.Equal(1000, cKey.TotalMemorySize);
+                Assert.Equal(new[] { "LogException" }, log.Calls);
+            }
+        }
+
+        [Fact]
+        public void AGroupsCardListsItsOwnCylindersTickedThenTheUngroupedOnesEachByPosition()
+        {
+            var cylinders = new Fake<ICylindersService>();
+            cylinders.On["GetCylindersBySystem"] = a => new ObservableCollection<Cylinder>
+            {
+                new Cylinder { ID = 1, IDCylinderGroup = 0, Position = 9 },
+                new Cylinder { ID = 2, IDCylinderGroup = 5, Position = 7 },
+                new Cylinder { ID = 3, IDCylinderGroup = 6, Position = 1 },
+                new Cylinder { ID = 4, IDCylinderGroup = 0, Position = 2 },
+                new Cylinder { ID = 5, IDCylinderGroup = 5, Position = 3 },
+            };
+            using (var services = new Registered())
+            {
+                services.Add<ICylindersService>(cylinders.Object);
+
+                var items = new CylinderGroupActions().GetGroupedAndUngroupedCylinders(new CylinderGroup { IDSystem = 1, ID = 5 });
+
+                Assert.Equal("5+ 2+ 4 1", string.Join(" ", items.Select(i => i.Cylinder.ID + (i.Checked ? "+" : ""))));
+            }
+        }
+    }
+}
