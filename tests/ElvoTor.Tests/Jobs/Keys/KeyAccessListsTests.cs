@@ -12,7 +12,7 @@ using Xunit;
 namespace ElvoTor.Tests.Jobs.Keys
 {
     // The cylinders a key, a key group or a person's keys open, as the access lists and the
-    // access reports read them from the lockchart.
+    // access reports read them from the lockchart; the cylinders a group's card offers.
     [Collection("ServiceLocator")] // the program's service registry is shared and not thread-safe
     public class KeyAccessListsTests
     {
@@ -25,10 +25,11 @@ namespace ElvoTor.Tests.Jobs.Keys
             accesses.On["GetAccessesByID"] = a => (AccessesKeyType)a[1] == AccessesKeyType.KeyLine ? lineAccesses : keyAccesses;
             cylinders.On["GetCylindersBySystem"] = a => new ObservableCollection<Cylinder>
             {
-                new Cylinder { ID = 1, AccessesIndex = 1, Type = CylinderType.EM, Status = CylinderStatus.Installed },
-                new Cylinder { ID = 2, AccessesIndex = 2, Type = CylinderType.EE, Status = CylinderStatus.Installed },
-                new Cylinder { ID = 3, AccessesIndex = 3, Type = CylinderType.EE, Status = CylinderStatus.Planned },
-                new Cylinder { ID = 4, AccessesIndex = 4, Type = CylinderType.MM, Status = CylinderStatus.InStock },
+                new Cylinder { ID = 1, AccessesIndex = 1, Type = CylinderType.EM, Status = CylinderStatus.Installed, Position = 9 },
+                new Cylinder { ID = 2, AccessesIndex = 2, Type = CylinderType.EE, Status = CylinderStatus.Installed, Position = 7, IDCylinderGroup = 5 },
+                new Cylinder { ID = 3, AccessesIndex = 3, Type = CylinderType.EE, Status = CylinderStatus.Planned, Position = 1, IDCylinderGroup = 6 },
+                new Cylinder { ID = 4, AccessesIndex = 4, Type = CylinderType.MM, Status = CylinderStatus.InStock, Position = 2 },
+                new Cylinder { ID = 5, AccessesIndex = 5, Type = CylinderType.EE, Status = CylinderStatus.InStock, Position = 3, IDCylinderGroup = 5 },
             };
             keyAccesses.SetAccess(1, new AccessTypes(AccessType.ON, AccessType.OFF));
             keyAccesses.SetAccess(2, new AccessTypes(AccessType.Plus, AccessType.ON_ON)); // a pending grant opens nothing yet
@@ -79,6 +80,19 @@ namespace ElvoTor.Tests.Jobs.Keys
                 // Without the electronic A sides, cylinder 1 stays only for its mechanical B side.
                 report = new PersonActions().GetKeyCylinderAccessBySystem(1, 3, false, true, true, true);
                 Assert.Equal("2:BSide 1:BSide 4:BSide", Sides(report.Cylinders.Select(c => (c.IDCylinder, c.CylinderSide))));
+            }
+        }
+
+        [Fact]
+        public void AGroupsCardListsItsOwnCylindersTickedThenTheUngroupedOnesEachByPosition()
+        {
+            using (var services = new Registered())
+            {
+                services.Add<ICylindersService>(cylinders.Object);
+
+                var items = new CylinderGroupActions().GetGroupedAndUngroupedCylinders(new CylinderGroup { IDSystem = 1, ID = 5 });
+
+                Assert.Equal("5+ 2+ 4 1", string.Join(" ", items.Select(i => i.Cylinder.ID + (i.Checked ? "+" : ""))));
             }
         }
     }

@@ -27,8 +27,8 @@ namespace ElvoTor.Tests.Jobs.Keys
 
                 foreach (var (count, start, interval) in new[] { ("0", "1", "5"), ("51", "1", "5"), ("2.5", "1", "5"), ("20", "one", "5"), ("20", "1", "") })
                 {
-                    Assert.Equal("#PossibleValueError", cylinders.ValidateDefaultName("Door", count, 50, start, interval).ValidationErrorMessage);
-                    Assert.Equal("#PossibleValueError", keys.ValidateDefaultName("Key", count, 50, start, interval).ValidationErrorMessage);
+                    Assert.Equal(("#PossibleValueError", "#PossibleValueError"), (cylinders.ValidateDefaultName("Door", count, 50, start, interval).ValidationErrorMessage,
+                        keys.ValidateDefaultName("Key", count, 50, start, interval).ValidationErrorMessage));
                 }
             }
         }

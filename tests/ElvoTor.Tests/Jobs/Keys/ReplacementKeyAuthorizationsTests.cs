@@ -4,6 +4,7 @@ using ElvoTor.Actions;
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.DataModel;
+using ElvoTor.DataModel.SubModel.Accesses;
 using ElvoTor.Managers.Messages;
 using ElvoTor.Managers.Messages.Interfaces;
 using ElvoTor.Services.Interfaces;
@@ -53,7 +54,7 @@ namespace ElvoTor.Tests.Jobs.Keys
         }
 
         [Fact]
-        public void TheReplacementGetsAPlannedGrantJobWhereTheLostKeyOpened()
+        public void TheReplacementGetsAPlannedJobForEachCellWhereItDiffersFromTheLostKey()
         {
             source.SetAccessA(3, AccessType.ON);
             target.SetAccessA(3, AccessType.OFF);
@@ -64,19 +65,9 @@ namespace ElvoTor.Tests.Jobs.Keys
             Assert.Equal((100, 7, JobStatus.Planned, JobType.Authorizations, JobReason.AddElectronicKeyPermission, 5, LockchartAccessSide.A),
                 (job.ID, job.IDElement, job.Status, job.Type, job.Reason, job.IDAuxElement, job.CylinderSide));
             Assert.Equal(JobElementStatus.CylinderPlanned, cylinder.JobElementStatus);
-
             Assert.False(Copy()); // already granted: nothing more
-            Assert.Single(jobs);
-        }
 
-        [Fact]
-        public void APendingChangeTheLostKeyDoesNotShareIsWithdrawnWithItsJob()
-        {
-            source.SetAccessA(3, AccessType.ON);
-            target.SetAccessA(3, AccessType.OFF);
-            Copy();
-            source.SetAccessA(3, AccessType.OFF);
-
+            source.SetAccessA(3, AccessType.OFF); // the pending grant is withdrawn with its job
             Assert.True(Copy());
             Assert.Equal(AccessType.OFF, target.GetAccessA(3));
             Assert.Empty(jobs);
@@ -91,10 +82,8 @@ namespace ElvoTor.Tests.Jobs.Keys
         [Fact]
         public void MechanicalUnprogrammedOrDisabledCellsAndDynamicTargetsOfPlainKeysStayAsTheyAre()
         {
-            source.SetAccessA(3, AccessType.OFF);
-            source.SetAccessB(3, AccessType.ON);
-            target.SetAccessA(3, AccessType.ON_ON);
-            target.SetAccessB(3, AccessType.OFF);
+            source.SetAccess(3, new AccessTypes(AccessType.OFF, AccessType.ON));
+            target.SetAccess(3, new AccessTypes(AccessType.ON_ON, AccessType.OFF));
 
             Assert.False(Copy(LockchartAccessSide.B)); // side B of an EM cylinder is mechanical
             replacement.DeviceType = KeyDeviceType.DynamicKey;

@@ -6,14 +6,16 @@ using ElvoTor.Managers.Languages.Interfaces;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Types.HandOutIn;
 using ElvoTor.Types.Keys;
+using ElvoTor.Types.UI;
 using Xunit;
 
 namespace ElvoTor.Tests.Jobs.Keys
 {
-    // The rules a key's hand-out and hand-in are checked against before they are saved. No
-    // language file is loaded, so each message is its marked resource key.
+    // The rules a person's card (as the persons import checks it, the number apart) and a key's
+    // hand-out and hand-in are checked against before they are saved. No language file is
+    // loaded, so each message is its marked resource key.
     [Collection("ServiceLocator")] // the program's service registry is shared and not thread-safe
-    public class HandOutRulesTests
+    public class PersonAndHandOutRulesTests
     {
         private static readonly DateTime Day = new DateTime(2024, 5, 10, 12, 0, 0);
 
@@ -85,6 +87,32 @@ namespace ElvoTor.Tests.Jobs.Keys
             Assert.Equal("valid", Validity(default, Day, Day.AddDays(9))); // no dates kept
             handOut.HandInDateTime = DateTime.MinValue; // not handed in yet: no limit
             Assert.Equal("valid", Validity(KeyValidityMode.FromTo, Day.AddDays(-1), Day.AddDays(9)));
+        }
+
+        [Fact]
+        public void AnEmployeeIsNamedAndValidNoEarlierThanCreated()
+        {
+            string Employee(string firstName, DateTime? created, DateTime? validTo) => Check(() => new EmployeeValidator().ValidateCard(
+                new Person { FirstName = firstName, LastName = "Ruiz", CreationDateTime = created, EmployeeValidDateTime = validTo }, InformationCardMode.Create, true).ValidationErrorMessage);
+
+            Assert.Equal("valid", Employee("Ana", Day, Day));
+            Assert.Equal("valid", Employee("Ana", Day, DateTime.MinValue)); // valid without end
+            Assert.Equal("#MENSAGEM_DATA_FIM_MAIOR_DATA_CRIACAO", Employee("Ana", Day, Day.AddMinutes(-1)));
+            Assert.Equal("#MandatoryValidationError", Employee("Ana", null, Day));
+            Assert.Equal("#MandatoryValidationError", Employee("", Day, Day));
+        }
+
+        [Fact]
+        public void AVisitorComesNoEarlierThanCreatedAndLeavesNoEarlierThanCome()
+        {
+            string Visitor(DateTime? inTime, DateTime? outTime) => Check(() => new VisitorValidator().ValidateCard(
+                new Person { FirstName = "Ben", LastName = "Ode", CreationDateTime = Day, VisitorInDateTime = inTime, VisitorOutDateTime = outTime }, InformationCardMode.Create, true).ValidationErrorMessage);
+
+            Assert.Equal("valid", Visitor(Day, Day));
+            Assert.Equal("valid", Visitor(Day.AddHours(1), DateTime.MinValue)); // not left yet
+            Assert.Equal("#PM097", Visitor(Day.AddMinutes(-1), Day.AddHours(1)));
+            Assert.Equal("#PM098", Visitor(DateTime.MinValue, Day.AddMinutes(-1)));
+            Assert.Equal("#PM099", Visitor(Day.AddHours(2), Day.AddHours(1)));
         }
     }
 }

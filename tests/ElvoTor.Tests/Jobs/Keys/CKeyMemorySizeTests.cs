@@ -1,6 +1,4 @@
 using System;
-using System.Collections.ObjectModel;
-using System.Linq;
 using ElvoTor.Actions;
 using ElvoTor.CLIQApi.Interfaces;
 using ElvoTor.CLIQApi.Parts.DataModel.Commands;
@@ -13,7 +11,7 @@ using Xunit;
 namespace ElvoTor.Tests.Jobs.Keys
 {
     [Collection("ServiceLocator")] // the program's service registry is shared and not thread-safe
-    public class CKeysAndCylinderGroupsTests
+    public class CKeyMemorySizeTests
     {
         [Fact]
         public void ACKeysStoredMemorySizeFollowsTheListSizeReadFromTheKey()
@@ -44,28 +42,6 @@ namespace ElvoTor.Tests.Jobs.Keys
                 actions.UpdateCKeyTotalMemorySizeIfNeeded(CLIQAPIPDPort.Key, cKey); // a failed read is only logged
                 Assert.Equal(1000, cKey.TotalMemorySize);
                 Assert.Equal(new[] { "LogException" }, log.Calls);
-            }
-        }
-
-        [Fact]
-        public void AGroupsCardListsItsOwnCylindersTickedThenTheUngroupedOnesEachByPosition()
-        {
-            var cylinders = new Fake<ICylindersService>();
-            cylinders.On["GetCylindersBySystem"] = a => new ObservableCollection<Cylinder>
-            {
-                new Cylinder { ID = 1, IDCylinderGroup = 0, Position = 9 },
-                new Cylinder { ID = 2, IDCylinderGroup = 5, Position = 7 },
-                new Cylinder { ID = 3, IDCylinderGroup = 6, Position = 1 },
-                new Cylinder { ID = 4, IDCylinderGroup = 0, Position = 2 },
-                new Cylinder { ID = 5, IDCylinderGroup = 5, Position = 3 },
-            };
-            using (var services = new Registered())
-            {
-                services.Add<ICylindersService>(cylinders.Object);
-
-                var items = new CylinderGroupActions().GetGroupedAndUngroupedCylinders(new CylinderGroup { IDSystem = 1, ID = 5 });
-
-                Assert.Equal("5+ 2+ 4 1", string.Join(" ", items.Select(i => i.Cylinder.ID + (i.Checked ? "+" : ""))));
             }
         }
     }
