@@ -11,11 +11,11 @@ using Xunit;
 
 namespace ElvoTor.Tests.Jobs.Keys
 {
-    // The rules a person's card (as the persons import checks it, the number apart) and a key's
-    // hand-out and hand-in are checked against before they are saved. No language file is
-    // loaded, so each message is its marked resource key.
+    // The rules the cards check before saving: a person's (as the persons import checks it, the
+    // number apart), a key's hand-out and hand-in, and a batch of cylinders or mechanical keys.
+    // No language file is loaded, so each message is its marked resource key.
     [Collection("ServiceLocator")] // the program's service registry is shared and not thread-safe
-    public class PersonAndHandOutRulesTests
+    public class CardRulesTests
     {
         private static readonly DateTime Day = new DateTime(2024, 5, 10, 12, 0, 0);
 
@@ -113,6 +113,20 @@ namespace ElvoTor.Tests.Jobs.Keys
             Assert.Equal("#PM097", Visitor(Day.AddMinutes(-1), Day.AddHours(1)));
             Assert.Equal("#PM098", Visitor(DateTime.MinValue, Day.AddMinutes(-1)));
             Assert.Equal("#PM099", Visitor(Day.AddHours(2), Day.AddHours(1)));
+        }
+
+        [Fact]
+        public void ABatchsLastNumberedNameMustFitAndItsCountStartAndIntervalBeWholeNumbersInRange()
+        {
+            string baseName = new string('d', 47); // "<base> 96" is exactly the 50 characters a name holds
+            string Batch(string name, string count, string start, string interval) => Check(() =>
+                new CylinderValidator().ValidateDefaultName(name, count, 50, start, interval).ValidationErrorMessage + "|"
+                + new MechanicalKeyValidator().ValidateDefaultName(name, count, 50, start, interval).ValidationErrorMessage);
+
+            Assert.Equal("|", Batch(baseName, "20", "1", "5"));
+            Assert.Equal("#CylinderDefaultNameLengthValidationError|#MechanicalKeyDefaultNameLengthValidationError", Batch(baseName, "21", "1", "5"));
+            foreach (var (count, start, interval) in new[] { ("0", "1", "5"), ("51", "1", "5"), ("2.5", "1", "5"), ("20", "one", "5"), ("20", "1", "") })
+                Assert.Equal("#PossibleValueError|#PossibleValueError", Batch("Door", count, start, interval));
         }
     }
 }
