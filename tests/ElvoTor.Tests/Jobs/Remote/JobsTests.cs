@@ -1,0 +1,233 @@
+using System;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Text;
+using ElvoTor.Actions;
+using ElvoTor.CLIQApi;
+using ElvoTor.CLIQApi.CLIQAPICommands;
+using ElvoTor.CLIQApi.Exceptions.Firmwares;
+using ElvoTor.CLIQApi.Interfaces;
+using ElvoTor.CLIQApi.Parts;
+using ElvoTor.CLIQApi.Types;
+using ElvoTor.DataModel;
+using ElvoTor.DataModel.Base;
+using ElvoTor.DataModel.Events;
+using ElvoTor.DataModel.SubModel.AuditTrails;
+using ElvoTor.Managers.Languages.Interfaces;
+using ElvoTor.Managers.MessageDialogs.Interfaces;
+using ElvoTor.Managers.Messages;
+using ElvoTor.Managers.Messages.Interfaces;
+using ElvoTor.Messages.Jobs;
+using ElvoTor.Messages.ScheduleTemplates;
+using ElvoTor.Services.Interfaces;
+using ElvoTor.Tests.CLIQ;
+using ElvoTor.UIModel.CKeyTasks;
+using ElvoTor.Types.CKeyTasks;
+using ElvoTor.Types.EncryptedFirmwares;
+using ElvoTor.Types.Events;
+using ElvoTor.Types.Jobs;
+using ElvoTor.Types.Keys;
+using ElvoTor.Types.Lockchart;
+using ElvoTor.Utils.DependencyInjection;
+using ElvoTor.Utils.Jobs.JobProcessors;
+using ElvoTor.Utils.Jobs.JobTaskGenerators;
+using Xunit;
+
+namespace ElvoTor.Tests.Jobs.Remote
+{
+    [Collection("ServiceLocator")] // the program's service registry is shared and not thread-safe
+    public class JobsTests
+    {
+        // The programming device's identity answer (see ElementIdentityTests).
+        private static CLIQAPIResponseCommand Identity() => new CLIQAPIResponseCommand { DTA = new byte[] { 0 }.Concat(Encoding.ASCII.GetBytes("M1234567").Concat(new byte[7]))
+            .Concat(new byte[] { 65, 0x02, 0x01, 0x04, 0x03, 0x14, 60, 0 }).ToArray() };
+
+        // One for the class: the program's cylinder finder keeps the first cylinder service it gets.
+        private static readonly Fake<ICylindersService> Cylinders = new Fake<ICylindersService>();
+
+        private static Job CylinderJob(JobReason reason, Cylinder cylinder, JobExtraData extraData)
+        {
+            Cylinders.Answer = call => call.MethodName == nameof(ICylindersService.GetCylinderByID) ? cylinder : null;
+            return new Job { Reason = reason, ElementType = JobElement.Cylinder, IDSystem = 1, IDElement = 7,
+                CylinderSide = LockchartAccessSide.B, ExtraData = extraData.Serialize() };
+        }
+
+        [Fact]
+        public void SynchronisedOptionsAreStoredOnTheJobsCylinderSideAndUnreadableDataFailsTheJob()
+        {
+            using (var services = new Registered())
+            {
+                var cylinder = new Cylinder();
+                byte[] options = { 1, 2, 3, 4, 5, 6, 7, 8 };
+                var job = CylinderJob(JobReason.SynchronizeCOptions, cylinder, new JobExtraDataSyncCOptions(options));
+                Cylinders.Calls.Clear();
+                services.Add(Cylinders.Object);
+
+                Assert.True(new JobProcessor().ProcessJob(job, 1, CLIQAPIPDPort.PD));
+                Assert.Equal(options, cylinder.COptionsB.COptions);
+                Assert.Equal(new byte[8], cylinder.COptionsA.COptions);
+                Assert.Same(cylinder, Cylinders.Calls.Single(c => c.MethodName == nameof(ICylindersService.UpdateCylinder)).Args[0]);
+
+                job.ExtraData = options;
+                Assert.False(new JobProcessor().ProcessJob(job, 1, CLIQAPIPDPort.PD));
+                job.Reason = JobReason.UpdateValidity; // no processor for it
+                Assert.False(new JobProcessor().ProcessJob(job, 1, CLIQAPIPDPort.PD));
+                Assert.Single(Cylinders.Calls, c => c.MethodName == nameof(ICylindersService.UpdateCylinder));
+            }
+        }
+
+        [Fact]
+        public void ACylinderJobIsPlannedUnderTheNextJobNumberAndAnnouncedAndOnlyPendingJobsCountAsPending()
+        {
+            using (var services = new Registered())
+            {
+                var counters = services.Fake<ISystemCountersService>();
+                counters.Answer = call => call.MethodName == nameof(ISystemCountersService.GetNextIDJob) ? (object)31 : null;
+                var jobs = services.Fake<ICylinderJobsService>();
+                var messages = services.Add<IMessageManager>(new MessageManager(null));
+                int refreshes = 0;
+                Action<RefreshJobNotificationsMessage> onRefresh = m => refreshes++;
+                messages.Subscribe(onRefresh, true);
+                var cylinder = new Cylinder { IDSystem = 2, ID = 7 };
+
+                new JobActions().CreateCylinderJob(cylinder, JobType.AuditTrail, JobReason.SwitchAuditTrail, 0, LockchartAccessSide.B, new byte[] { 1 });
+                var job = (Job)jobs.Calls.Single().Args[0];
+                Assert.Equal(new[] { 31, 2, 7 }, new[] { job.ID, job.IDSystem, job.IDElement });
+                Assert.Equal(JobStatus.Planned, job.Status);
+                Assert.Equal(JobElement.Cylinder, job.ElementType);
+                Assert.Equal(LockchartAccessSide.B, job.CylinderSide);
+                Assert.Equal(new[] { 2 }, counters.Calls.Where(c => c.MethodName == nameof(ISystemCountersService.GetNextIDJob)).Select(c => (int)c.Args[0]));
+                Assert.Contains(counters.Calls, c => c.MethodName == nameof(ISystemCountersService.UpdateSystemCounters));
+                Assert.Equal(1, refreshes);
+
+                jobs.Answer = call => new ObservableCollection<Job> { job };
+                Assert.False(new JobActions().AreThereCylinderJobsPending(2));
+                job.Status = JobStatus.Pending;
+                Assert.True(new JobActions().AreThereCylinderJobsPending(2));
+            }
+        }
+
+        [Fact]
+        public void SwitchingTheAuditTrailReadsWritesAndRereadsTheSidesOptionsWithOnlyTheAuditBitChanged()
+        {
+            using (var services = new Registered())
+            {
+                services.Add(Cylinders.Object);
+                var cylinder = new Cylinder { CLIQGroupA = 1, CLIQUIDA = 2, CLIQGroupB = 3, CLIQUIDB = 4 };
+                cylinder.COptionsB = new CLIQAPICOptions(new byte[] { 9, 0x04, 0, 0, 0, 0, 0, 0 });
+                var job = CylinderJob(JobReason.SwitchAuditTrail, cylinder, new JobExtraDataSwitchAuditTrail(true));
+
+                var tasks = new JobTaskGenerator().GenerateJobTasks(job);
+                Assert.Equal(new[] { CKeyTaskType.ReadCOptions, CKeyTaskType.SwitchAuditTrail, CKeyTaskType.ReadCOptions }, tasks.Select(t => t.TaskType).ToArray());
+                var write = (CKeyTaskSwitchAuditTrail)tasks[1].Data;
+                Assert.Equal(new[] { 3, 4 }, new[] { write.CylinderGroup, write.CylinderUID });
+                Assert.Equal(new byte[] { 9, 0x05, 0, 0, 0, 0, 0, 0 }, write.CylinderCOptions);
+                Assert.Equal(4, ((CKeyTaskReadCOptions)tasks[2].Data).CylinderUID);
+
+                cylinder.COptionsB = new CLIQAPICOptions(new byte[] { 9, 0x05 });
+                job.ExtraData = new JobExtraDataSwitchAuditTrail(false).Serialize();
+                Assert.Equal(new byte[] { 9, 0x04, 0, 0, 0, 0, 0, 0 }, ((CKeyTaskSwitchAuditTrail)new JobTaskGenerator().GenerateJobTasks(job)[1].Data).CylinderCOptions);
+                job.Reason = JobReason.UpdateValidity;
+                Assert.Null(new JobTaskGenerator().GenerateJobTasks(job));
+            }
+        }
+
+        [Fact]
+        public void AKeysStatusChangeIsRecordedAsAnEventOfTheKeyAndAFailedSaveIsReported()
+        {
+            using (var services = new Registered())
+            {
+                var events = services.Fake<IEventsStatusChangeService>();
+                var dialogs = services.Fake<IMessageDialogManager>();
+                services.Fake<ILanguageManager>();
+                var key = new ElectronicKey { IDSystem = 2, ID = 15, Status = KeyStatus.Lost, IDKeyHolder = 4 };
+
+                new EventActions().GenerateElectronicKeyStatusChangeEvent(key, DateTime.MinValue, new CKey { ID = 9 }, "lost on site");
+                var recorded = (EventStatusChangeInformation)events.Calls.Single().Args[0];
+                Assert.Equal(EventElementType.ElectronicKey, recorded.ID.ElementType);
+                Assert.Equal(new[] { 2, 15, 9, 4 }, new[] { recorded.IDSystem, recorded.ID.IDElement, recorded.IDCKey, recorded.IDKeyHolder });
+                Assert.Equal(KeyStatus.Lost, recorded.GetStatus<KeyStatus>());
+                Assert.Equal("lost on site", recorded.Comments);
+                Assert.Empty(dialogs.Calls);
+
+                events.Answer = call => throw new InvalidOperationException("no database");
+                new EventActions().GenerateElectronicKeyStatusChangeEvent(key, DateTime.MinValue, new CKey { ID = 9 }, "");
+                Assert.Equal(nameof(IMessageDialogManager.ShowError), dialogs.Calls.Single().MethodName);
+            }
+        }
+
+        [Fact]
+        public void DirectFirmwareUpgradeRefusesAFirstGenerationElementAfterReadingItsStatus()
+        {
+            using (var services = new Registered())
+            {
+                var device = Device.OnThePort();
+                services.Add<ICLIQAPIInformation>(new CLIQAPIInformation());
+                device.Answer = q => new CLIQAPIResponseCommand { DTA = new byte[] { 0, 0, 0x06, 0x00, 0, 0 } };
+                var firmware = new EncryptedFirmware { Type = EncryptedFirmwareType.Key };
+
+                Assert.Throws<CLIQAPICommandNotValidForThisASICVersionException>(() => new CLIQAPIFirmwareUpgrade().DirectFirmwareUpgrade(CLIQAPIPDPort.PD, firmware, firmware));
+                Assert.Equal(21, device.Requests.Single().CMD);
+            }
+        }
+
+        [Fact]
+        public void LocalPDSetUpKeepsAnAnsweringPortAndSilentlyGivesUpWithTheSettingsUnchanged()
+        {
+            using (var services = new Registered())
+            {
+                var device = Device.OnThePort();
+                var settings = ServiceLocator.Current.GetService<ICLIQAPISettings>();
+                int comPort = settings.ComPort, comSpeed = settings.ComSpeed;
+                services.Add<ICLIQAPIInformation>(new CLIQAPIInformation());
+                services.Add<ICLIQAPILocalPD>(new CLIQAPILocalPD());
+                services.Add<ICLIQAPI>(new CLIQAPI());
+                settings.ComPort = 3;
+                settings.ComSpeed = 115200;
+                try
+                {
+                    device.Answer = q => Identity();
+                    Assert.True(new LocalPDActions().SetupLocalPDComunication(true));
+                    Assert.Equal(0x01, device.Requests.Single().CMD);
+
+                    device.Answer = q => new CLIQAPIResponseCommand { DTA = new byte[3] };
+                    Assert.False(new LocalPDActions().SetupLocalPDComunication(true));
+                    Assert.Equal(3, settings.ComPort);
+                    Assert.Equal(115200, settings.ComSpeed);
+                }
+                finally
+                {
+                    settings.ComPort = comPort;
+                    settings.ComSpeed = comSpeed;
+                }
+            }
+        }
+
+        [Fact]
+        public void AnUpdatedScheduleTemplateIsSavedAndAnnouncedButAFailedSaveIsNot()
+        {
+            using (var services = new Registered())
+            {
+                var templates = services.Fake<IScheduleTemplatesService>();
+                services.Fake<ISystemsService>().Answer = call => new SystemData();
+                var messages = services.Add<IMessageManager>(new MessageManager(null));
+                int announced = 0;
+                Action<ScheduleTemplateChangedMessage> onChanged = m => announced++;
+                messages.Subscribe(onChanged, true);
+                var dialogs = services.Fake<IMessageDialogManager>();
+                services.Fake<ILanguageManager>();
+                var template = new ScheduleTemplate { IDSystem = 1 };
+
+                new ScheduleTemplatesActions().UpdateScheduleTemplate(template);
+                Assert.Same(template, templates.Calls.Single(c => c.MethodName == nameof(IScheduleTemplatesService.UpdateScheduleTemplate)).Args[0]);
+                Assert.Equal(1, announced);
+                Assert.Empty(dialogs.Calls);
+
+                templates.Answer = call => throw new InvalidOperationException("no database");
+                new ScheduleTemplatesActions().UpdateScheduleTemplate(template);
+                Assert.Equal(1, announced);
+                Assert.Equal(nameof(IMessageDialogManager.ShowInformation), dialogs.Calls.Single().MethodName);
+            }
+        }
+    }
+}
