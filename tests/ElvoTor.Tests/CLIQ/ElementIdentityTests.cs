@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Text;
 using ElvoTor.CLIQApi.CLIQAPICommands;
+using ElvoTor.CLIQApi.Exceptions.Base;
 using ElvoTor.CLIQApi.Parts;
 using ElvoTor.CLIQApi.Types;
 using Xunit;
@@ -34,6 +35,15 @@ namespace ElvoTor.Tests.CLIQ
 
             state = 0x04;
             Assert.False(information.IsElementAuthenticated(CLIQAPIPDPort.PD));
+        }
+
+        [Fact]
+        public void ADeviceThatDoesNotAnswerGivesTheDeviceError()
+        {
+            var device = Device.OnThePort();
+            device.Answer = q => new CLIQAPIResponseCommand(CLIQAPIError.ReceivingTimeout);
+
+            Assert.ThrowsAny<CLIQAPIBaseException>(() => new CLIQAPIInformation().ReadElementIdentityExtended(CLIQAPIPDPort.PD));
         }
     }
 }
