@@ -23,7 +23,7 @@ namespace ElvoTor.Tests.Jobs.Data
     {
         private readonly Folders folders = new Folders();
         private readonly Registered registered;
-        public BackupFileTests() { registered = new Registered().Set<ILocationManager>(folders).Set<ILogManager>(new NoLog()); }
+        public BackupFileTests() { registered = new Registered().Add<ILocationManager>(folders).Add<ILogManager>(new NoLog()); }
         public void Dispose() { registered.Dispose(); }
 
         private string Save(string name, byte[] content)

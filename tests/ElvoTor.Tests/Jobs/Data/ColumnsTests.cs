@@ -39,7 +39,7 @@ namespace ElvoTor.Tests.Jobs.Data
         {
             // The full set of available columns names WPF converters, which Mono lacks, so the
             // service is not initialised and the available columns are left out here.
-            return new Registered().Set<ILanguageManager>(new LanguageManager()).Set<IColumnsTransceiver>(stored).Set<IColumnsService>(service);
+            return new Registered().Add<ILanguageManager>(new LanguageManager()).Add<IColumnsTransceiver>(stored).Add<IColumnsService>(service);
         }
 
         [Fact]

@@ -33,7 +33,7 @@ namespace ElvoTor.Tests.Jobs.Data
             string withDocumentType = Write("dtd.xml", text.Replace("<?xml version=\"1.0\"?>", "<?xml version=\"1.0\"?><!DOCTYPE x [<!ENTITY e SYSTEM \"file:///etc/passwd\">]>"));
             string foreign = Write("foreign.xml", text.Replace("http://cliq.shared.solrirex.com/cwm/export", "urn:other"));
 
-            using (new Registered().Set<ILogManager>(new NoLog()))
+            using (new Registered().Add<ILogManager>(new NoLog()))
             {
                 var importer = new XMLImporter();
                 var context = importer.ParseFile(path, XMLImportMode.Extension);
@@ -52,7 +52,7 @@ namespace ElvoTor.Tests.Jobs.Data
         public void AFileThatIsNoSystemFileGivesNoSystemNumberForImportOrMigration()
         {
             string path = Write("notes.els", "not a system file");
-            using (new Registered().Set<ILogManager>(new NoLog()))
+            using (new Registered().Add<ILogManager>(new NoLog()))
             {
                 Assert.Null(new ELSImporter().ParseSystemNumberFromFile(path));
                 Assert.Null(new A2BImporter().GetListOfSystemsInMigratonFile(path));

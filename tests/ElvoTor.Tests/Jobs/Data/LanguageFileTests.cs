@@ -21,7 +21,7 @@ namespace ElvoTor.Tests.Jobs.Data
 
         private Registered Register()
         {
-            return new Registered().Set<ILocationManager>(folders).Set<ILogManager>(new NoLog());
+            return new Registered().Add<ILocationManager>(folders).Add<ILogManager>(new NoLog());
         }
 
         [Fact]

@@ -20,7 +20,7 @@ namespace ElvoTor.Tests.Jobs.Data
         {
             string file = Path.Combine(folders.Path, "bought.lic");
             File.WriteAllText(file, "{\"LockingSystemId\":\"MKS1\",\"Features\":{\"CLM_CLMRemote\":{}}}");
-            using (new Registered().Set<ILocationManager>(folders).Set<ILogManager>(new NoLog()))
+            using (new Registered().Add<ILocationManager>(folders).Add<ILogManager>(new NoLog()))
             {
                 var manager = new LicenseManager { CurrentMKS = "MKS1" };
                 Assert.False(manager.LoadLicense());
@@ -44,8 +44,8 @@ namespace ElvoTor.Tests.Jobs.Data
         public void WithoutTheRemoteLicenceTheNotificationsAskNoControllerForItsJobs()
         {
             // No controller actions are registered: asking them would fail.
-            using (new Registered().Set<ILocationManager>(folders).Set<ILogManager>(new NoLog())
-                .Set<ICLIQLicenseManager>(new LicenseManager()).Set<IControllerActions>(null))
+            using (new Registered().Add<ILocationManager>(folders).Add<ILogManager>(new NoLog())
+                .Add<ICLIQLicenseManager>(new LicenseManager()).Add<IControllerActions>(null))
             {
                 new NotificationsManager().CheckController();
             }

@@ -1,37 +1,9 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using ElvoTor.Managers.Locations.Interfaces;
-using ElvoTor.Utils.DependencyInjection;
 
 namespace ElvoTor.Tests.Jobs.Data
 {
-    // Puts a service in the program's registry for one test and gives back what stood there
-    // before (the registry has no way to take a service out).
-    internal sealed class Registered : IDisposable
-    {
-        private static readonly Dictionary<Type, object> services = (Dictionary<Type, object>)typeof(ServiceLocator)
-            .GetField("_eTypes_Objects", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-        private readonly List<Tuple<Type, bool, object>> previous = new List<Tuple<Type, bool, object>>();
-
-        public Registered Set<T>(T service)
-        {
-            previous.Add(Tuple.Create(typeof(T), services.TryGetValue(typeof(T), out object old), old));
-            services[typeof(T)] = service;
-            return this;
-        }
-
-        public void Dispose()
-        {
-            for (int i = previous.Count - 1; i >= 0; i--)
-            {
-                if (previous[i].Item2) services[previous[i].Item1] = previous[i].Item3;
-                else services.Remove(previous[i].Item1);
-            }
-        }
-    }
-
     // Every program folder is one new temporary folder.
     internal class Folders : ILocationManager
     {

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using ElvoTor.Actions;
 using ElvoTor.CLIQApi.Interfaces;
 using ElvoTor.CLIQApi.Parts.DataModel.Commands;
@@ -36,12 +37,12 @@ namespace ElvoTor.Tests.Jobs.Keys
                 information.On["ReadCKeyListSizes"] = a => new CLIQAPIReadCKeyListSizes { LOALMaxSize = 1000 };
                 actions.UpdateCKeyTotalMemorySizeIfNeeded(CLIQAPIPDPort.Key, cKey);
                 Assert.Equal(1000, cKey.TotalMemorySize);
-                Assert.Equal(new[] { "UpdateCKey" }, cKeys.Calls);
+                Assert.Equal(new[] { "UpdateCKey" }, cKeys.Calls.Select(c => c.MethodName));
 
                 information.On["ReadCKeyListSizes"] = a => throw new TimeoutException();
                 actions.UpdateCKeyTotalMemorySizeIfNeeded(CLIQAPIPDPort.Key, cKey); // a failed read is only logged
                 Assert.Equal(1000, cKey.TotalMemorySize);
-                Assert.Equal(new[] { "LogException" }, log.Calls);
+                Assert.Equal(new[] { "LogException" }, log.Calls.Select(c => c.MethodName));
             }
         }
     }

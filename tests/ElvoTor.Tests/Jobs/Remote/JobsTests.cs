@@ -84,7 +84,8 @@ namespace ElvoTor.Tests.Jobs.Remote
                 var counters = services.Fake<ISystemCountersService>();
                 counters.Answer = call => call.MethodName == nameof(ISystemCountersService.GetNextIDJob) ? (object)31 : null;
                 var jobs = services.Fake<ICylinderJobsService>();
-                var messages = services.Add<IMessageManager>(new MessageManager(null));
+                IMessageManager messages = new MessageManager(null);
+                services.Add(messages);
                 int refreshes = 0;
                 Action<RefreshJobNotificationsMessage> onRefresh = m => refreshes++;
                 messages.Subscribe(onRefresh, true);
@@ -210,7 +211,8 @@ namespace ElvoTor.Tests.Jobs.Remote
             {
                 var templates = services.Fake<IScheduleTemplatesService>();
                 services.Fake<ISystemsService>().Answer = call => new SystemData();
-                var messages = services.Add<IMessageManager>(new MessageManager(null));
+                IMessageManager messages = new MessageManager(null);
+                services.Add(messages);
                 int announced = 0;
                 Action<ScheduleTemplateChangedMessage> onChanged = m => announced++;
                 messages.Subscribe(onChanged, true);

@@ -7,14 +7,15 @@ using ElvoTor.Managers.Logs.Interfaces;
 using ElvoTor.Tests.CLIQ;
 using ElvoTor.Utils.DependencyInjection;
 
-namespace ElvoTor.Tests.Jobs.Remote
+namespace ElvoTor.Tests
 {
     // Puts a test's services in the program's registry and, on Dispose, gives back what was there
-    // before (the registry itself has no way to take a service out).
+    // before (the registry itself has no way to take a service out or replace one).
     internal sealed class Registered : IDisposable
     {
         private static readonly Dictionary<Type, object> Registry = (Dictionary<Type, object>)typeof(ServiceLocator)
             .GetField("_eTypes_Objects", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        private static readonly object Absent = new object();
         private readonly Dictionary<Type, object> before = new Dictionary<Type, object>();
 
         public Registered()
@@ -22,11 +23,11 @@ namespace ElvoTor.Tests.Jobs.Remote
             if (ServiceLocator.Current.GetService<ILogManager>() == null) Add<ILogManager>(new NoLog());
         }
 
-        public T Add<T>(T service)
+        public Registered Add<T>(T service)
         {
-            if (!before.ContainsKey(typeof(T))) before[typeof(T)] = Registry.TryGetValue(typeof(T), out object old) ? old : Registry;
+            if (!before.ContainsKey(typeof(T))) before[typeof(T)] = Registry.TryGetValue(typeof(T), out object old) ? old : Absent;
             Registry[typeof(T)] = service;
-            return service;
+            return this;
         }
 
         public Fake<T> Fake<T>() where T : class
@@ -39,14 +40,16 @@ namespace ElvoTor.Tests.Jobs.Remote
         public void Dispose()
         {
             foreach (var entry in before)
-                if (entry.Value == Registry) Registry.Remove(entry.Key); else Registry[entry.Key] = entry.Value;
+                if (entry.Value == Absent) Registry.Remove(entry.Key); else Registry[entry.Key] = entry.Value;
         }
     }
 
-    // A program interface whose calls are recorded and answered by the test (default values else).
+    // A program interface whose calls are recorded and answered by the test: a member through
+    // On[its name] (given the call's arguments), any other through Answer, else its type's default.
     internal sealed class Fake<T> : RealProxy where T : class
     {
         public readonly List<IMethodCallMessage> Calls = new List<IMethodCallMessage>();
+        public readonly Dictionary<string, Func<object[], object>> On = new Dictionary<string, Func<object[], object>>();
         public Func<IMethodCallMessage, object> Answer = call => null;
 
         public Fake() : base(typeof(T)) { }
@@ -58,7 +61,8 @@ namespace ElvoTor.Tests.Jobs.Remote
             var call = (IMethodCallMessage)message;
             Calls.Add(call);
             Type type = ((MethodInfo)call.MethodBase).ReturnType;
-            object result = Answer(call) ?? (type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null);
+            object result = (On.TryGetValue(call.MethodName, out var answer) ? answer(call.Args) : Answer(call))
+                ?? (type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null);
             return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
         }
     }
