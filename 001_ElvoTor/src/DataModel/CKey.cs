@@ -43,11 +43,6 @@ namespace ElvoTor.DataModel
         /// </summary>
         private string _idExternal = ElvoTor.Properties.Resources.NewWindowsForTaskKeyIDExternal;
 
-        /// <summary>
-        /// The external ID a key holds until it is read from the key.
-        /// </summary>
-        public static readonly string IDExternalNotRetrieved = ElvoTor.Properties.Resources.NewWindowsForTaskKeyIDExternal;
-
         private bool _groupSIDWrong = false;
 
         private CKeyListSizes _listSizes = new CKeyListSizes();
