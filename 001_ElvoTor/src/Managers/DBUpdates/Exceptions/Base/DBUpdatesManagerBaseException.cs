@@ -8,10 +8,6 @@ namespace ElvoTor.Managers.DBUpdates.Exceptions.Base
     /// </summary>
     public class DBUpdatesManagerBaseException : CustomException
     {
-        public DBUpdatesManagerBaseException() : base("", null) { }
-
-        public DBUpdatesManagerBaseException(Exception innerException) : base("", innerException) { }
-
         public DBUpdatesManagerBaseException(string message, Exception innerException) : base(message, innerException) { }
     }
 }

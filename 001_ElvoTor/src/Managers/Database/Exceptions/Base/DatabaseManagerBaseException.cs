@@ -11,10 +11,6 @@ namespace ElvoTor.Managers.Database.Exceptions.Base
         public const string CANT_CREATE = "The record could not be created.";
         public const string CANT_PERSIST = "The record could not be saved.";
 
-        public DatabaseManagerBaseException() : base("", null) { }
-
-        public DatabaseManagerBaseException(Exception innerException) : base("", innerException) { }
-
         public DatabaseManagerBaseException(string message) : base(message, null) { }
 
         public DatabaseManagerBaseException(string message, Exception innerException) : base(message, innerException) { }
