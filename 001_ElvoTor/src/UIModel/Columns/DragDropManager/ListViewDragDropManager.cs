@@ -8,8 +8,7 @@ namespace ElvoTor.UIModel.Columns.DragDropManager
 {
     /// <summary>
     /// Lets the user reorder the items of a list view by dragging them. The list's ItemsSource must
-    /// be an ObservableCollection of the item type. A ProcessDrop handler does the reordering;
-    /// without one the item is moved to the drop position.
+    /// be an ObservableCollection of the item type. The ProcessDrop handler does the reordering.
     /// </summary>
     public class ListViewDragDropManager<ItemType> where ItemType : class
     {
@@ -90,17 +89,9 @@ namespace ElvoTor.UIModel.Columns.DragDropManager
                 newIndex = itemsSource.Count - 1;
             }
 
-            if (ProcessDrop != null)
-            {
-                ProcessDropEventArgs<ItemType> args = new ProcessDropEventArgs<ItemType>(itemsSource, item, oldIndex, newIndex, e.AllowedEffects);
-                ProcessDrop(this, args);
-                e.Effects = args.Effects;
-            }
-            else if (oldIndex >= 0 && oldIndex != newIndex)
-            {
-                itemsSource.Move(oldIndex, newIndex);
-                e.Effects = DragDropEffects.Move;
-            }
+            ProcessDropEventArgs<ItemType> args = new ProcessDropEventArgs<ItemType>(itemsSource, item, oldIndex, newIndex);
+            ProcessDrop?.Invoke(this, args);
+            e.Effects = args.Effects;
         }
 
         private int GetIndexUnderMouse(object e)

@@ -10,20 +10,18 @@ namespace ElvoTor.UIModel.Columns.DragDropManager
     /// </summary>
     public class ProcessDropEventArgs<ItemType> : EventArgs where ItemType : class
     {
-        public ProcessDropEventArgs(ObservableCollection<ItemType> itemsSource, ItemType dataItem, int oldIndex, int newIndex, DragDropEffects allowedEffects)
+        public ProcessDropEventArgs(ObservableCollection<ItemType> itemsSource, ItemType dataItem, int oldIndex, int newIndex)
         {
             ItemsSource = itemsSource;
             DataItem = dataItem;
             OldIndex = oldIndex;
             NewIndex = newIndex;
-            AllowedEffects = allowedEffects;
         }
 
         public ObservableCollection<ItemType> ItemsSource { get; private set; }
         public ItemType DataItem { get; private set; }
         public int OldIndex { get; private set; }
         public int NewIndex { get; private set; }
-        public DragDropEffects AllowedEffects { get; private set; }
         public DragDropEffects Effects { get; set; } = DragDropEffects.None;
     }
 }
