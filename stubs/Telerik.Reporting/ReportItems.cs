@@ -200,11 +200,6 @@ namespace Telerik.Reporting
         {
             cells[(rowIndex, columnIndex)] = item;
         }
-
-        public ReportItem GetCellContent(int rowIndex, int columnIndex)
-        {
-            return cells.TryGetValue((rowIndex, columnIndex), out ReportItem item) ? item : null;
-        }
     }
 
     public class Table : ReportItem
