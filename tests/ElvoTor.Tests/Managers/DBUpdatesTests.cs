@@ -2,15 +2,50 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using ElvoTor.Managers.Database.Interfaces;
+using ElvoTor.Managers.DBUpdates;
+using DBUpdates = ElvoTor.Managers.DBUpdates.DBUpdates;
 using ElvoTor.Managers.DBUpdates.DataModel;
 using ElvoTor.Managers.DBUpdates.DataModel.Base;
 using ElvoTor.Managers.DBUpdates.Utils;
+using ElvoTor.Managers.Locations.Interfaces;
+using ElvoTor.Managers.Messages.Interfaces;
 using Xunit;
 
 namespace ElvoTor.Tests.Managers
 {
+    [Collection("ServiceLocator")]
     public class DBUpdatesTests
     {
+        [Fact]
+        public void EachUpdateRunsItsSQLOnItsOwnConnectionAndIsRecordedAsApplied()
+        {
+            using (var services = new Registered())
+            {
+                var sql = new List<string>();
+                var connection = new Fake<IDatabaseConnection>();
+                var query = new Fake<IDatabaseQuery>();
+                connection.On["CreateQuery"] = args => { sql.Add((string)args[0]); return query.Object; };
+                var database = services.Fake<IDatabaseManager>();
+                database.On["GenerateDatabaseConnection"] = args => connection.Object;
+                database.On["GenerateTransactionScope"] = args => new System.Transactions.TransactionScope();
+                services.Fake<ILocationManager>().On["GetExeLocation"] = args => System.IO.Path.GetDirectoryName(typeof(DBUpdateBase).Assembly.Location);
+                services.Fake<IMessageManager>();
+                var manager = new DBUpdatesManager();
+
+                // LoadDBUpdatesInformation lists the updates by GetExportedTypes, which Mono can't
+                // do for an assembly holding WPF types: the test names the two pending updates.
+                var pending = new[] { typeof(DBUpdates._1_100.DBUpdate_095), typeof(DBUpdates._1_100.DBUpdate_096) }
+                    .Select(t => new DBUpdateInfo(t.GetCustomAttribute<DBUpdateInformationAttribute>().ID, t.GetCustomAttribute<DBUpdateInformationAttribute>().Description, t.FullName)).ToList();
+                manager.ApplyDBUpdates(pending, false);
+
+                Assert.Equal(2, sql.Count);
+                Assert.StartsWith("CREATE PROCEDURE [keyLines].[CreateKeyLine]", sql[0].Trim());
+                Assert.Contains("[keyLines].[UpdateKeyLine]", sql[1]);
+                Assert.Equal(new object[] { 95, 96 }, database.Calls.Where(c => c.MethodName == "SaveDBUpdatedApplied").Select(c => c.Args[1]));
+            }
+        }
+
         [Fact]
         public void EachDatabaseUpdateHasItsOwnNumberAndCanBeCreatedAndAppliedInNumberOrder()
         {
