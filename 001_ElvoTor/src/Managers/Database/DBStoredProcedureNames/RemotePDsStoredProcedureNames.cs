@@ -15,5 +15,8 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
         public string CreateRemotePD => Schema + "Create_RemotePD";
 		public string UpdateRemotePD => Schema + "Update_RemotePD";
         public string DeleteRemotePDsBySystem => Schema + "Delete_RemotePDs_BySystem";
+
+        // SQL of update 1150, run as query text.
+        public string AddVersionField => "ALTER TABLE [remotePDs].[RemotePDs] ADD [Version] INT NOT NULL DEFAULT ((1));";
     }
 }

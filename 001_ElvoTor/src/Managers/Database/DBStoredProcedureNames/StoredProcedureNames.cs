@@ -117,6 +117,9 @@ public static class StoredProcedureNames
     public static RemotePDsStoredProcedureNames RemotePDs { get; private set; } =
         new(Config.Schema);
 
+    public static AesSystemKeysStoredProcedureNames AesSystemKeys { get; private set; } =
+        new();
+
     public static EncryptedFirmwaresStoredProcedureNames EncryptedFirmwares { get; private set; } =
         new(Config.Schema);
 
