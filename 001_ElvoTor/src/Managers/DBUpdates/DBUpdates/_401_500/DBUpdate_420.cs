@@ -18,12 +18,11 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._401_500
         }
 
         /// <summary>
-        /// Runs the procedure script through ExecuteQuery. The result object is not read or closed
-        /// here.
+        /// Runs the procedure script as a non-query. The affected-row count is not read.
         /// </summary>
         public override void Execute(IDatabaseConnection connection)
         {
-            var res = connection.CreateQuery(SQLUpdate420.res.Query).ExecuteQuery();
+            var res = connection.CreateQuery(SQLUpdate420.res.Query).Execute();
         }
     }
 }

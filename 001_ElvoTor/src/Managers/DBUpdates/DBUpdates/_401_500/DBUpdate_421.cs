@@ -53,8 +53,8 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._401_500
             for (int i = 0; i < ckey.Count; i++)
             {
                 var iRes = connection.CreateQuery(SQLUpdate421.res.UpdateUser).AddParameter(CodeIdentifiers.FIELD_IDSYSTEM, Database.Types.DatabaseParameterFieldType.Integer, systemId[i])
-                    .AddParameter(CodeIdentifiers.FIELD_IDCKEY, Database.Types.DatabaseParameterFieldType.Integer, userId[i])
-                    .AddParameter(CodeIdentifiers.FIELD_ID, Database.Types.DatabaseParameterFieldType.Integer, ckey[i])
+                    .AddParameter(CodeIdentifiers.FIELD_IDCKEY, Database.Types.DatabaseParameterFieldType.Integer, ckey[i])
+                    .AddParameter(CodeIdentifiers.FIELD_ID, Database.Types.DatabaseParameterFieldType.Integer, userId[i])
                     .Execute();
             }
         }
