@@ -5,7 +5,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._301_400
     {
         internal static class res
         {
-            internal const string Query = @"ALTER TABLE [configuration].[Configuration] DROP COLUMN [DefaultEmployeeExpirationPeriod], [DefaultEmployeeExpirationPeriodType]";
+            internal const string Query = @"ALTER TABLE [configuration].[Configuration] DROP COLUMN IF EXISTS [DefaultEmployeeExpirationPeriod], COLUMN IF EXISTS [DefaultEmployeeExpirationPeriodType]";
         }
     }
 

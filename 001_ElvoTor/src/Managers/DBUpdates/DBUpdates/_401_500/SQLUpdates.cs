@@ -315,7 +315,7 @@ GROUP BY u.[ID], u.[IDSystem]";
     {
         internal static class res
         {
-            internal const string Query = @"ALTER TABLE [columns].[Columns] ADD [IDSystem] INT NOT NULL";
+            internal const string Query = @"ALTER TABLE [columns].[Columns] ADD [IDSystem] INT NOT NULL DEFAULT(0)";
         }
     }
 
@@ -323,7 +323,7 @@ GROUP BY u.[ID], u.[IDSystem]";
     {
         internal static class res
         {
-            internal const string Query = @"DROP INDEX [IX_Columns_IDUser] ON [columns].[Columns]";
+            internal const string Query = @"DROP INDEX IF EXISTS [IX_Columns_Main] ON [columns].[Columns]";
         }
     }
 
@@ -344,7 +344,7 @@ GROUP BY u.[ID], u.[IDSystem]";
     {
         internal static class res
         {
-            internal const string Query = @"SELECT [ID], [SystemNumber] FROM [dbo].[Systems]";
+            internal const string Query = @"SELECT [ID], [SystemNumber] FROM [systems].[Systems]";
         }
     }
 }
