@@ -234,7 +234,7 @@ AS
         internal const string dbupdate_stored_procedures_2042 = @"ALTER PROCEDURE [aesSystemKeys].[CreateSystemKey]
     @RIDSystem INT, @RSystemKey INT, @KeyFCode TINYINT, @KeyGroup INT, @KeyUID INT, @KeyStatus TINYINT,
     @KeyKSWID VARBINARY(MAX) = NULL, @KeyKSWIDPWD VARBINARY(MAX), @KeyPIN VARBINARY(MAX) = NULL, @KeyPUK VARBINARY(MAX) = NULL,
-    @KeyKUpdate VARBINARY(MAX) = NULL, @KeyVersion INT, @KeyV2HmacKey VARBINARY(MAX)
+    @KeyKUpdate VARBINARY(MAX) = NULL, @KeyVersion INT, @KeyV2HmacKey VARBINARY(MAX) = NULL
 AS
     INSERT INTO [aesSystemKeys].[AES_SystemKeys]
         ([IDSystem], [IDSystemKey], [FCode], [GR], [UID], [Status], [Kswid], [KSWIDPWD], [PIN], [PUK], [KUpdate], [Version], [KV2HmacKey])

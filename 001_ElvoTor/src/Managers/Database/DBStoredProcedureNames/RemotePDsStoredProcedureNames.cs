@@ -17,6 +17,6 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
         public string DeleteRemotePDsBySystem => Schema + "Delete_RemotePDs_BySystem";
 
         // SQL of update 1150, run as query text.
-        public string AddVersionField => "ALTER TABLE [remotePDs].[RemotePDs] ADD [Version] INT NOT NULL DEFAULT ((1));";
+        public string AddVersionField => "ALTER TABLE [remotePDs].[RemotePDsTable] ADD [Version] INT NOT NULL DEFAULT ((1));";
     }
 }

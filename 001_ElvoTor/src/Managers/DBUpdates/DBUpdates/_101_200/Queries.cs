@@ -18,7 +18,7 @@ EXEC(@Sql);
     internal static class Query_185
     {
         // The master supervisor is user 1 and the first employee is person 1.
-        internal const string DBUpdate_185 = @"UPDATE [users].[Users] SET [IDEmployee] = 1 WHERE [ID] = 1";
+        internal const string DBUpdate_185 = @"UPDATE [dbo].[Users] SET [IDEmployee] = 1 WHERE [ID] = 1";
     }
 
     internal static class Query_186
@@ -33,7 +33,7 @@ BEGIN
 	SELECT X.[CKeyID], X.[IDUser], U.[IDEmployee]
 	FROM [cKeys_X_User].[CKeys_X_User] X
 	INNER JOIN [cKeys].[CKeys] K ON K.[ID] = X.[CKeyID]
-	LEFT JOIN [users].[Users] U ON U.[ID] = X.[IDUser]
+	LEFT JOIN [dbo].[Users] U ON U.[ID] = X.[IDUser]
 	WHERE K.[IDSystems] = @IDSystem
 END
 ";
@@ -137,7 +137,7 @@ CREATE PROCEDURE [users].[DeleteUserByID]
 	@ID INT
 AS
 BEGIN
-	DELETE FROM [users].[Users]
+	DELETE FROM [dbo].[Users]
 	WHERE [ID] = @ID
 END
 ";
