@@ -4,7 +4,7 @@ namespace ElvoTor.Properties
     /// Names the program refers to through its resources: database field names, language keys, error
     /// messages and the labels of the log identities. Each holds its own name.
     /// </summary>
-    public static class Resources
+    public static partial class Resources
     {
         public const string ErrorCreatingBackupReminderNotification = "ErrorCreatingBackupReminderNotification";
         public const string ErrorCreatingCylinderGroup = "ErrorCreatingCylinderGroup";

@@ -8,5 +8,14 @@ namespace ElvoTor.Managers.DBUpdates.Utils
     {
         public static readonly string MANAGERS_DLL = typeof(Constants).Assembly.ManifestModule.Name;
         public const string DBUPDATE = "DBUpdateBase";
+
+        public static class DatabaseTableColumns
+        {
+            public static class CliqSecInfo
+            {
+                public const string ID = "IDSystem";
+                public const string PID = "CLIQSecInfo";
+            }
+        }
     }
 }
