@@ -1,8 +1,10 @@
-// SQL texts and procedure names that the DB updates 539 to 591 run.
+// SQL texts, procedure and field names that the DB updates 539 to 591 use.
 namespace ElvoTor.Properties
 {
     public static partial class Resources
     {
+        public const string CLIQSecInfo = "CLIQSecInfo";
+
         public const string SP_CreateCLIQSecInfoBySystem = @"CREATE PROCEDURE [cliqSecInfo].[CreateInfo]
 	@IDSystem INT,
 	@CLIQSecInfo VARBINARY(MAX)

@@ -2,7 +2,7 @@ namespace ElvoTor.Managers.DBUpdates.Utils
 {
     /// <summary>
     /// Where the DB updates manager finds the DB update classes: the program's own assembly file,
-    /// and the name of their base class.
+    /// and the name of their base class; and the table column names some updates pass as parameters.
     /// </summary>
     public static class Constants
     {
@@ -13,8 +13,8 @@ namespace ElvoTor.Managers.DBUpdates.Utils
         {
             public static class CliqSecInfo
             {
-                public const string ID = "IDSystem";
-                public const string PID = "CLIQSecInfo";
+                public const string ID = Properties.Resources.IDSystem;
+                public const string PID = Properties.Resources.CLIQSecInfo;
             }
         }
     }
