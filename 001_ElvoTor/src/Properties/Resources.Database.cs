@@ -43,10 +43,10 @@ END";
         public const string ALT_CLIQSecInfo_Index = @"CREATE NONCLUSTERED INDEX [IndexIDSystem_CLIQSecInfo]
 	ON [cliqSecInfo].[CLIQSecInfo]([IDSystem] ASC);";
 
-        public const string ALT_AuditTrailKeys_IDCKey = @"ALTER TABLE [auditTrailKeys].[CurrentProject]
+        public const string ALT_AuditTrailKeys_IDCKey = @"ALTER TABLE [AuditTrailKeys].[CurrentProject]
 	ADD [IDCKey] INT NULL;";
 
-        public const string SP_CreateAuditTrailKeysItem_IDCKey = @"CREATE OR ALTER PROCEDURE [auditTrailKeys].[CreateAuditTrailItem]
+        public const string SP_CreateAuditTrailKeysItem_IDCKey = @"CREATE OR ALTER PROCEDURE [AuditTrailKeys].[CreateAuditTrailItem]
 	@fnSystemID INT,
 	@fnCylinderID INT,
 	@fnUserID INT,
@@ -59,14 +59,14 @@ BEGIN
 	SET NOCOUNT ON;
 	DECLARE @dt DATETIME = GETDATE();
 	DECLARE @fnNewAuditTrailKeyID INT;
-	INSERT INTO [auditTrailKeys].[CurrentProject] (fnSystemID, fnCylinderID, fnUserID, fnMasterID, fnKeyTaskID, foKeyCode, fdTimestamp, foIDKEYOutPut, IDCKey)
+	INSERT INTO [AuditTrailKeys].[CurrentProject] (fnSystemID, fnCylinderID, fnUserID, fnMasterID, fnKeyTaskID, foKeyCode, fdTimestamp, foIDKEYOutPut, IDCKey)
 	VALUES (@fnSystemID, @fnCylinderID, @fnUserID, @fnMasterID, @fnKeyTaskID, @foKeyCode, @dt, '', @IDCKey);
 	SET @fnNewAuditTrailKeyID = SCOPE_IDENTITY();
-	INSERT INTO [auditTrailKeys].[CurrentProject_Temp] VALUES (@fnNewAuditTrailKeyID, @fnSystemID, @fnCylinderID, @fnUserID, @fnMasterID, @fnKeyTaskID, @foKeyCode, @dt, @dt, '', 1);
-	SELECT * FROM [auditTrailKeys].[CurrentProject_Temp] WHERE fnAuditTrailKeyTempID = @fnNewAuditTrailKeyID;
+	INSERT INTO [AuditTrailKeys].[CurrentProject_Temp] VALUES (@fnNewAuditTrailKeyID, @fnSystemID, @fnCylinderID, @fnUserID, @fnMasterID, @fnKeyTaskID, @foKeyCode, @dt, @dt, '', 1);
+	SELECT * FROM [AuditTrailKeys].[CurrentProject_Temp] WHERE fnAuditTrailKeyTempID = @fnNewAuditTrailKeyID;
 END";
 
-        public const string SP_CreateAuditTrailKeysItem = @"CREATE OR ALTER PROCEDURE [auditTrailKeys].[CreateAuditTrailItem]
+        public const string SP_CreateAuditTrailKeysItem = @"CREATE OR ALTER PROCEDURE [AuditTrailKeys].[CreateAuditTrailItem]
 	@fnSystemID INT,
 	@fnCylinderID INT,
 	@fnUserID INT,
@@ -79,19 +79,19 @@ BEGIN
 	SET NOCOUNT ON;
 	DECLARE @dt DATETIME = GETDATE();
 	DECLARE @ID INT;
-	INSERT INTO [auditTrailKeys].[CurrentProject] (fnSystemID, fnCylinderID, fnUserID, fnMasterID, fnKeyTaskID, foKeyCode, fdTimestamp, foIDKEYOutPut, IDCKey)
+	INSERT INTO [AuditTrailKeys].[CurrentProject] (fnSystemID, fnCylinderID, fnUserID, fnMasterID, fnKeyTaskID, foKeyCode, fdTimestamp, foIDKEYOutPut, IDCKey)
 	VALUES (@fnSystemID, @fnCylinderID, @fnUserID, @fnMasterID, @fnKeyTaskID, @foKeyCode, @dt, '', @IDCKey);
 	SET @ID = SCOPE_IDENTITY();
-	INSERT INTO [auditTrailKeys].[CurrentProject_Temp] VALUES (@ID, @fnSystemID, @fnCylinderID, @fnUserID, @fnMasterID, @fnKeyTaskID, @foKeyCode, @dt, @dt, '', 1);
+	INSERT INTO [AuditTrailKeys].[CurrentProject_Temp] VALUES (@ID, @fnSystemID, @fnCylinderID, @fnUserID, @fnMasterID, @fnKeyTaskID, @foKeyCode, @dt, @dt, '', 1);
 	SELECT @ID AS ID;
 END";
 
         public const string ALT_AuditTrailKeys_ResetColumns = @"DELETE FROM [columns].[Columns] WHERE [Collection] = 26;";
 
-        public const string ALT_AuditTrailCylinders_IDCKey = @"ALTER TABLE [auditTrailCylinders].[CurrentProject]
+        public const string ALT_AuditTrailCylinders_IDCKey = @"ALTER TABLE [AuditTrailCylinders].[CurrentProject]
 	ADD [IDCKey] INT NULL;";
 
-        public const string SP_CreateAuditTrailCylindersItem = @"CREATE OR ALTER PROCEDURE [auditTrailCylinders].[CreateAuditTrailItem]
+        public const string SP_CreateAuditTrailCylindersItem = @"CREATE OR ALTER PROCEDURE [AuditTrailCylinders].[CreateAuditTrailItem]
 	@fnSystemID INT,
 	@fnCylinderID INT,
 	@fnUserID INT,
@@ -104,10 +104,10 @@ BEGIN
 	SET NOCOUNT ON;
 	DECLARE @dt DATETIME = GETDATE();
 	DECLARE @ID INT;
-	INSERT INTO [auditTrailCylinders].[CurrentProject] (fnSystemID, fnCylinderID, fnUserID, fnMasterID, fcType, foSoftwareCode, fdTimestamp, foIDKEYOutPut, IDCKey)
+	INSERT INTO [AuditTrailCylinders].[CurrentProject] (fnSystemID, fnCylinderID, fnUserID, fnMasterID, fcType, foSoftwareCode, fdTimestamp, foIDKEYOutPut, IDCKey)
 	VALUES (@fnSystemID, @fnCylinderID, @fnUserID, @fnMasterID, @fcType, @foSoftwareCode, @dt, '', @IDCKey);
 	SET @ID = SCOPE_IDENTITY();
-	INSERT INTO [auditTrailCylinders].[CurrentProject_Temp] VALUES (@ID, @fnSystemID, @fnCylinderID, @fnUserID, @fnMasterID, @fcType, @foSoftwareCode, @dt, @dt, '', 1);
+	INSERT INTO [AuditTrailCylinders].[CurrentProject_Temp] VALUES (@ID, @fnSystemID, @fnCylinderID, @fnUserID, @fnMasterID, @fcType, @foSoftwareCode, @dt, @dt, '', 1);
 	SELECT @ID AS ID;
 END";
 
