@@ -151,7 +151,7 @@ END";
 	@LastDocumentData VARBINARY(MAX)
 AS
 BEGIN
-	UPDATE [backwardsStorage].[Documents] SET LastDocumentType = @LastDocumentType, LastData = @LastDocumentData WHERE IDSystem = @IDSystem;
+	UPDATE [backwardsStorage].[Documents] SET LastDocumentType = @LastDocumentType, LastDocumentData = @LastDocumentData WHERE IDSystem = @IDSystem;
 END";
 
         public const string ALT_CKeys_IDExternal = @"ALTER TABLE [cKeys].[CKeys]
@@ -321,8 +321,8 @@ END";
 		@fcRfidReadTransparency		CHAR(1),
 		@fnTouchPasswords			INT,
 		@fnForceToApplyDynamicKeyChangedManually INT = 0,
-		@NotifyBackupReminders		BIT = 0,
-		@BackupScheduleData			VARBINARY(MAX) = NULL
+		@NOTIFY_BACKUP_REMINDERS	BIT = 0,
+		@BACKUP_REMINDERS			VARBINARY(MAX) = NULL
 AS
 BEGIN
 	SET NOCOUNT ON;
@@ -341,8 +341,8 @@ BEGIN
 			fcRfidReadTransparency = @fcRfidReadTransparency,
 			fnTouchPasswords = @fnTouchPasswords,
 			fbForceToApplyDynamicKeyChangedManually = @fnForceToApplyDynamicKeyChangedManually,
-			NotifyBackupReminders = @NotifyBackupReminders,
-			BackupScheduleData = @BackupScheduleData;
+			NotifyBackupReminders = @NOTIFY_BACKUP_REMINDERS,
+			BackupScheduleData = @BACKUP_REMINDERS;
 	SELECT * FROM [configuration].[configuration];
 	RETURN 0
 END";
@@ -365,9 +365,9 @@ END";
 		@fcRfidReadTransparency		CHAR(1),
 		@fnTouchPasswords			INT,
 		@fnForceToApplyDynamicKeyChangedManually INT = 0,
-		@NotifyBackupReminders		BIT = 0,
-		@BackupScheduleData			VARBINARY(MAX) = NULL,
-		@LastBackupRemindersGeneratedDateTime DATETIME = NULL
+		@NOTIFY_BACKUP_REMINDERS	BIT = 0,
+		@BACKUP_REMINDERS			VARBINARY(MAX) = NULL,
+		@LAST_BACKUP_REMINDERS_GENERATED_DATETIME DATETIME = NULL
 AS
 BEGIN
 	SET NOCOUNT ON;
@@ -386,30 +386,30 @@ BEGIN
 			fcRfidReadTransparency = @fcRfidReadTransparency,
 			fnTouchPasswords = @fnTouchPasswords,
 			fbForceToApplyDynamicKeyChangedManually = @fnForceToApplyDynamicKeyChangedManually,
-			NotifyBackupReminders = @NotifyBackupReminders,
-			BackupScheduleData = @BackupScheduleData,
-			LastBackupRemindersGeneratedDateTime = @LastBackupRemindersGeneratedDateTime;
+			NotifyBackupReminders = @NOTIFY_BACKUP_REMINDERS,
+			BackupScheduleData = @BACKUP_REMINDERS,
+			LastBackupRemindersGeneratedDateTime = @LAST_BACKUP_REMINDERS_GENERATED_DATETIME;
 	SELECT * FROM [configuration].[configuration];
 	RETURN 0
 END";
 
-        public const string ALT_Users_UserRights = @"ALTER TABLE [users].[CurrentProject]
+        public const string ALT_Users_UserRights = @"ALTER TABLE [dbo].[Users]
 	ADD [UserRights] VARBINARY(MAX) NULL;";
 
         public const string SP_SetUserRights = @"CREATE PROCEDURE [users].[SetUserRights]
-	@fnUserID INT,
+	@ID INT,
 	@UserRights VARBINARY(MAX)
 AS
 BEGIN
-	UPDATE [users].[CurrentProject] SET UserRights = @UserRights WHERE fnUserID = @fnUserID;
+	UPDATE [dbo].[Users] SET [UserRights] = @UserRights WHERE [ID] = @ID;
 END";
 
         public const string SP_GetUserRights = @"CREATE PROCEDURE [users].[GetUserRights]
-	@fnUserID INT
+	@ID INT
 AS
 BEGIN
 	SET NOCOUNT ON;
-	SELECT UserRights FROM [users].[CurrentProject] WHERE fnUserID = @fnUserID;
+	SELECT [UserRights] FROM [dbo].[Users] WHERE [ID] = @ID;
 END";
 
         public const string SP_GetBackupReminderNotificationsBySystem = @"CREATE PROCEDURE [backupReminderNotifications].[GetBackupReminderNotificationsBySystem]
