@@ -40,7 +40,7 @@ BEGIN
 	DELETE [cliqSecInfo].[CLIQSecInfo] WHERE IDSystem = @IDSystem;
 END";
 
-        public const string ALT_CLIQSecInfo_Index = @"CREATE NONCLUSTERED INDEX [IndexIDSystem_CLIQSecInfo]
+        public const string ALT_CLIQSecInfo_Index = @"CREATE NONCLUSTERED INDEX [IX_CLIQSecInfo_IDSystem]
 	ON [cliqSecInfo].[CLIQSecInfo]([IDSystem] ASC);";
 
         public const string ALT_AuditTrailKeys_IDCKey = @"ALTER TABLE [AuditTrailKeys].[CurrentProject]
