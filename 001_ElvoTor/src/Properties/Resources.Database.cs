@@ -17,6 +17,12 @@ END";
 
         public const string FROMALT_SetCLIQSecureInfoPID = "[cliqSecInfo].[CreateInfo]";
 
+        public const string FROMALT_GetRandomModifierIDByFileAndHLAndML = @"SELECT [ID] FROM [aesRandomModifiers].[AESRandomModifiers]
+WHERE [IDBackupStorageFileName] = @IDBackupStorageFileName AND [IDLockTypeHardLock] = @IDLockTypeHardLock AND [IDLockTypeMechLock] = @IDLockTypeMechLock;";
+
+        public const string FROMALT_SetCryptoKeyIDExternalByFile = @"UPDATE [aesCryptoKeys].[AESCryptoKeys] SET [IDExternal] = @IDExternal
+WHERE [IDBackupStorageFileName] = @IDBackupStorageFileName AND [IDRandomModifier] = @IDRandomModifier;";
+
         public const string SP_UpdateCLIQSecInfoBySystem = @"CREATE PROCEDURE [cliqSecInfo].[UpdateInfo]
 	@IDSystem INT,
 	@CLIQSecInfo VARBINARY(MAX)

@@ -35,14 +35,14 @@ namespace ElvoTor.Tests.Managers
 
                 // LoadDBUpdatesInformation lists the updates by GetExportedTypes, which Mono can't
                 // do for an assembly holding WPF types: the test names the two pending updates.
-                var pending = new[] { typeof(DBUpdates._1_100.DBUpdate_095), typeof(DBUpdates._1_100.DBUpdate_096) }
+                var pending = new[] { typeof(DBUpdates._401_500.DBUpdate_401), typeof(DBUpdates._401_500.DBUpdate_402) }
                     .Select(t => new DBUpdateInfo(t.GetCustomAttribute<DBUpdateInformationAttribute>().ID, t.GetCustomAttribute<DBUpdateInformationAttribute>().Description, t.FullName)).ToList();
                 manager.ApplyDBUpdates(pending, false);
 
                 Assert.Equal(2, sql.Count);
-                Assert.StartsWith("CREATE PROCEDURE [keyLines].[CreateKeyLine]", sql[0].Trim());
-                Assert.Contains("[keyLines].[UpdateKeyLine]", sql[1]);
-                Assert.Equal(new object[] { 95, 96 }, database.Calls.Where(c => c.MethodName == "SaveDBUpdatedApplied").Select(c => c.Args[1]));
+                Assert.StartsWith("ALTER PROCEDURE [users].[DeleteUserByID]", sql[0]);
+                Assert.StartsWith("ALTER PROCEDURE [users].[GetUserByID]", sql[1]);
+                Assert.Equal(new object[] { 401, 402 }, database.Calls.Where(c => c.MethodName == "SaveDBUpdatedApplied").Select(c => c.Args[1]));
             }
         }
 

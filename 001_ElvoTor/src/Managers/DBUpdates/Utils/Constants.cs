@@ -16,6 +16,23 @@ namespace ElvoTor.Managers.DBUpdates.Utils
                 public const string ID = Properties.Resources.IDSystem;
                 public const string PID = Properties.Resources.CLIQSecInfo;
             }
+
+            public static class CryptoKeys
+            {
+                public const string ID = nameof(ID);
+                public const string IDExternal = nameof(IDExternal);
+                public const string IDBackupStorageFileName = nameof(IDBackupStorageFileName);
+                public const string IDRandomModifier = nameof(IDRandomModifier);
+            }
+
+            public static class RandomModifiers
+            {
+                public const string IDPossibleHardLock = nameof(IDPossibleHardLock);
+                public const string IDPossibleMechLock = nameof(IDPossibleMechLock);
+                public const string IDBackupStorageFileName = nameof(IDBackupStorageFileName);
+                public const string IDLockTypeHardLock = nameof(IDLockTypeHardLock);
+                public const string IDLockTypeMechLock = nameof(IDLockTypeMechLock);
+            }
         }
     }
 }
