@@ -157,7 +157,7 @@ END";
 	@LastDocumentData VARBINARY(MAX)
 AS
 BEGIN
-	UPDATE [backwardsStorage].[Documents] SET LastDocumentType = @LastDocumentType, LastDocumentData = @LastDocumentData WHERE IDSystem = @IDSystem;
+	UPDATE [backwardsStorage].[Documents] SET LastDocumentType = @LastDocumentType, LastData = @LastDocumentData WHERE IDSystem = @IDSystem;
 END";
 
         public const string ALT_CKeys_IDExternal = @"ALTER TABLE [cKeys].[CKeys]

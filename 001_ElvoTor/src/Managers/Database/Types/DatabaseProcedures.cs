@@ -10,7 +10,7 @@ namespace ElvoTor.Managers.Database.Types
 ) AS
 	UPDATE [backwardsStorage].[Documents] SET
 	[LastDocumentType]=@LastDocumentType,
-	[LastDocumentData]=@LastDocumentData
+	[LastData]=@LastDocumentData
 	WHERE [IDSystem]=@IDSystem;";
 
         // Update 1055 reads the cylinder rows this returns; 20 is ColumnsSection.JobCylinderList.
@@ -330,7 +330,7 @@ SELECT * FROM [cylinders].[Cylinders];";
 	@cliq_group INT,
 	@cliq_uid INT
 ) AS
-	UPDATE [cKeys].[cKeys] SET
+	UPDATE [cKeys].[CKeys] SET
 	[Name]=@name,
 	[IDUser]=@id_user,
 	[IDHandOut]=@id_hand_out,
