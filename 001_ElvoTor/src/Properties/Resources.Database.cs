@@ -20,7 +20,7 @@ END";
         public const string FROMALT_GetRandomModifierIDByFileAndHLAndML = @"SELECT [ID] FROM [aesRandomModifiers].[AESRandomModifiers]
 WHERE [IDBackupStorageFileName] = @IDBackupStorageFileName AND [IDLockTypeHardLock] = @IDLockTypeHardLock AND [IDLockTypeMechLock] = @IDLockTypeMechLock;";
 
-        public const string FROMALT_SetCryptoKeyIDExternalByFile = @"UPDATE [aesCryptoKeys].[AESCryptoKeys] SET [IDExternal] = @IDExternal
+        public const string FROMALT_SetCryptoKeyIDExternalByFile = @"UPDATE [cKeys].[CKeys] SET [IDExternal] = @IDExternal
 WHERE [IDBackupStorageFileName] = @IDBackupStorageFileName AND [IDRandomModifier] = @IDRandomModifier;";
 
         public const string SP_UpdateCLIQSecInfoBySystem = @"CREATE PROCEDURE [cliqSecInfo].[UpdateInfo]
