@@ -166,7 +166,7 @@ CREATE TABLE [userConfiguration].[UserConfiguration](
     internal static class Query_199
     {
         internal const string DBUpdate_199 = @"
-CREATE NONCLUSTERED INDEX [IX_UserConfiguration_UserId_Context] ON [userConfiguration].[UserConfiguration]
+CREATE NONCLUSTERED INDEX [IX_UserConfiguration_Main] ON [userConfiguration].[UserConfiguration]
 (
 	[UserId] ASC,
 	[Context] ASC

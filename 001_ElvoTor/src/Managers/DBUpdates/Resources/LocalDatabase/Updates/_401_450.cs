@@ -154,22 +154,22 @@ CREATE UNIQUE INDEX [IX_Columns_Main] ON [columns].[Columns]([IDSystem], [IDUser
 
         internal const string DBUpdate_450 = @"DROP PROCEDURE [persons].[GetVisitorsBySystem];";
 
-        internal const string DBUpdate_451 = @"ALTER TABLE [Users] ADD [Password] CHAR(60) DEFAULT('') NOT NULL;";
+        internal const string DBUpdate_451 = @"ALTER TABLE [dbo].[Users] ADD [Password] CHAR(60) DEFAULT('') NOT NULL;";
 
         internal const string DBUpdate_452 = @"CREATE PROCEDURE [users].[SetPassword](
 	@IDSystem	INTEGER,
 	@ID			INTEGER,
 	@Password	CHAR(60)
 ) AS
-	UPDATE [Users] SET [Password]=@Password WHERE [IDSystem]=@IDSystem AND [ID]=@ID;";
+	UPDATE [dbo].[Users] SET [Password]=@Password WHERE [IDSystem]=@IDSystem AND [ID]=@ID;";
 
-        internal const string DBUpdate_453 = @"UPDATE [Users] SET [Password]=@pPassword;";
+        internal const string DBUpdate_453 = @"UPDATE [dbo].[Users] SET [Password]=@pPassword;";
 
         internal const string DBUpdate_454 = @"CREATE PROCEDURE [users].[GetPassword](
 	@IDSystem	INTEGER,
 	@ID			INTEGER
 ) AS
-	SELECT [Password] FROM [Users] WHERE [IDSystem]=@IDSystem AND [ID]=@ID;";
+	SELECT [Password] FROM [dbo].[Users] WHERE [IDSystem]=@IDSystem AND [ID]=@ID;";
 
         internal const string DBUpdate_455 = @"IF EXISTS (SELECT 1 FROM sys.indexes WHERE name='IX_UserConfiguration_Main' AND object_id = OBJECT_ID('[userConfiguration].[UserConfiguration]'))
     DROP INDEX [IX_UserConfiguration_Main] ON [userConfiguration].[UserConfiguration];";
@@ -177,19 +177,19 @@ CREATE UNIQUE INDEX [IX_Columns_Main] ON [columns].[Columns]([IDSystem], [IDUser
         internal const string DBUpdate_456 = @"CREATE UNIQUE INDEX [IX_UserConfiguration_Main] ON [userConfiguration].[UserConfiguration]([IDSystem], [IDUser]);";
 
         // Role 3 is UserRole.User.
-        internal const string DBUpdate_459 = @"UPDATE [Users] SET [Password]=@pPassword WHERE [Role]=3;";
+        internal const string DBUpdate_459 = @"UPDATE [dbo].[Users] SET [Password]=@pPassword WHERE [Role]=3;";
 
         internal const string DBUpdate_460 = @"ALTER TABLE [configuration].[Configuration] ADD [UseJobListForDynamicKeys] BIT DEFAULT(0) NOT NULL;";
 
         internal const string DBUpdate_461 = @"ALTER PROCEDURE [configuration].[UpdateConfiguration](
-	@NAME								CHAR(50),
-	@ADDRESS							CHAR(50),
-	@ZIPCODE							CHAR(10),
-	@CITY								CHAR(30),
-	@PROVINCE							CHAR(30),
-	@COUNTRY							CHAR(30),
-	@PHONE								CHAR(35),
-	@EMAIL								CHAR(100),
+	@NAME								NVARCHAR(50),
+	@ADDRESS							NVARCHAR(50),
+	@ZIPCODE							NVARCHAR(10),
+	@CITY								NVARCHAR(30),
+	@PROVINCE							NVARCHAR(30),
+	@COUNTRY							NVARCHAR(30),
+	@PHONE								NVARCHAR(35),
+	@EMAIL								NVARCHAR(100),
 	@LOGO								VARBINARY(MAX),
 	@AA_CODE							TINYINT,
 	@TIME_FORMAT						TINYINT,
@@ -295,7 +295,7 @@ CREATE UNIQUE INDEX [IX_Columns_Main] ON [columns].[Columns]([IDSystem], [IDUser
 	SELECT [IDSystem], [IDElement], [IDMechanicalKey], [ElementType], [LocalSolution], [Type], [Status], [TaskDetails], [Timestamp], [CKeyCode1], [CKeyCode2], [CKeyCode3], [CKeyCode4], [CKeyCode5], [EKeyCode1], [EKeyCode2], [EKeyCode3], [MechKeyCode1], [MechKeyCode2]
 	FROM [jobs].[jobs] WHERE [IDSystem]=@IDSystem AND [ElementType]=@ElementType;";
 
-        internal const string DBUpdate_477 = @"INSERT INTO [handOutInTextTemplates].[HandOutInTextTemplates]([Name], [Type], [TemplateText])
+        internal const string DBUpdate_477 = @"INSERT INTO [handOutTextTemplates].[HandOutTextTemplates]([Name], [Type], [TemplateText])
 	VALUES(@name, @templateType, @templateText);";
 
         internal const string DBUpdate_478 = @"ALTER TABLE [electronicKeys].[ElectronicKeys] ADD [LastDSTUpdate] DATETIME NULL;";
