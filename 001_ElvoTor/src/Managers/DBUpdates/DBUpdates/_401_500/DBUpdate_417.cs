@@ -22,7 +22,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._401_500
         /// </summary>
         public override void Execute(IDatabaseConnection connection)
         {
-            var res = connection.CreateQuery(SQLUpdate417.res.Query).Execute();
+            var res = connection.CreateQuery(SQLUpdate417.res.Query).ExecuteQuery();
         }
     }
 }

@@ -17,11 +17,11 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._401_500
         }
 
         /// <summary>
-        /// Runs the schema script as a non-query. The result is not used.
+        /// Runs the schema script through ExecuteQuery. The result is not used.
         /// </summary>
         public override void Execute(IDatabaseConnection connection)
         {
-            var res = connection.CreateQuery(SQLUpdate418.res.Query).Execute();
+            var res = connection.CreateQuery(SQLUpdate418.res.Query).ExecuteQuery();
         }
     }
 }

@@ -17,11 +17,11 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._401_500
         }
 
         /// <summary>
-        /// Runs the script as a non-query. The returned result is left unused.
+        /// Runs the script through ExecuteQuery. The returned result is left unused.
         /// </summary>
         public override void Execute(IDatabaseConnection connection)
         {
-            var res = connection.CreateQuery(SQLUpdate419.res.Query).Execute();
+            var res = connection.CreateQuery(SQLUpdate419.res.Query).ExecuteQuery();
         }
     }
 }

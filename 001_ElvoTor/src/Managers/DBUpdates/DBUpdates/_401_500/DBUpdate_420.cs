@@ -18,11 +18,12 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._401_500
         }
 
         /// <summary>
-        /// Runs the procedure script as a non-query. The affected-row count is not read.
+        /// Runs the procedure script through ExecuteQuery. The result object is not read or closed
+        /// here.
         /// </summary>
         public override void Execute(IDatabaseConnection connection)
         {
-            var res = connection.CreateQuery(SQLUpdate420.res.Query).Execute();
+            var res = connection.CreateQuery(SQLUpdate420.res.Query).ExecuteQuery();
         }
     }
 }
