@@ -47,6 +47,35 @@ namespace ElvoTor.Tests.Managers
         }
 
         [Fact]
+        public void UsersGetTheirCKeyAndUsersWithoutOneAreLeftAlone()
+        {
+            // Rows of ID, IDSystem, C-Key ID as update 421 reads them.
+            var users = new[] { new[] { 7, 2, 40 }, new[] { 8, 2, 0 }, new[] { 9, 3, 41 } };
+            int row = 0;
+            var rows = new Fake<IDatabaseRows>();
+            rows.On["CountRows"] = args => users.Length;
+            rows.On["GetInteger"] = args => users[row][(int)args[0]];
+            rows.On["NextRow"] = args => ++row < users.Length;
+            var updates = new List<Dictionary<string, object>>();
+            var connection = new Fake<IDatabaseConnection>();
+            connection.On["CreateQuery"] = args =>
+            {
+                var query = new Fake<IDatabaseQuery>();
+                var values = new Dictionary<string, object>();
+                query.On["AddParameter"] = a => { values[(string)a[0]] = a[a.Length - 1]; return query.Object; };
+                query.On["ExecuteQuery"] = a => rows.Object;
+                query.On["Execute"] = a => { updates.Add(values); return 1; };
+                return query.Object;
+            };
+
+            new DBUpdates._401_500.DBUpdate_421().Execute(connection.Object);
+
+            Assert.Equal(2, updates.Count);
+            Assert.Equal(new object[] { 2, 40, 7 }, new[] { updates[0]["@IDSystem"], updates[0]["@IDCKey"], updates[0]["@ID"] });
+            Assert.Equal(new object[] { 3, 41, 9 }, new[] { updates[1]["@IDSystem"], updates[1]["@IDCKey"], updates[1]["@ID"] });
+        }
+
+        [Fact]
         public void EachDatabaseUpdateHasItsOwnNumberAndCanBeCreatedAndAppliedInNumberOrder()
         {
             Type[] types;
