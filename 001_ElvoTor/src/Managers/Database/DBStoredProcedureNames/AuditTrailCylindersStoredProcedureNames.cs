@@ -12,14 +12,14 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
 		public AuditTrailCylindersStoredProcedureNames(string schema) : base(schema)
 		{ }
 
-		public string GetAuditTrailBySystem => Schema + "Get_AuditTrail_BySystem";
-        public string GetAuditTrailByCylinder => Schema + "Get_AuditTrail_ByCylinder";
+		public string GetAuditTrailBySystem => Schema + "GetAuditTrailBySystem";
+        public string GetAuditTrailByCylinder => Schema + "GetAuditTrailByCylinder";
 
-        public string CreateAuditTrailItem => Schema + "Create_AuditTrailItem";
+        public string CreateAuditTrailItem => Schema + "CreateAuditTrailItem";
 
-        public string DeleteCylinderAuditTrail => Schema + "Delete_CylinderAuditTrail";
-        public string DeleteAuditTrailByDatetime => Schema + "Delete_AuditTrail_ByDatetime";
-        public string DeleteAuditTrailBySystem => Schema + "Delete_AuditTrail_BySystem";
+        public string DeleteCylinderAuditTrail => Schema + "DeleteCylinderAuditTrail";
+        public string DeleteAuditTrailByDatetime => Schema + "DeleteAuditTrailByDatetime";
+        public string DeleteAuditTrailBySystem => Schema + "DeleteAuditTrailBySystem";
 
     }
 }

@@ -11,21 +11,21 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
 		public AuditTrailKeysStoredProcedureNames(string schema) : base(schema)
 		{ }
 
-		public string GetAuditTrailBySystem => Schema + "Get_AuditTrail_BySystem";
-        public string GetAuditTrailByKey => Schema + "Get_AuditTrail_ByKey";
+		public string GetAuditTrailBySystem => Schema + "GetAuditTrailBySystem";
+        public string GetAuditTrailByKey => Schema + "GetAuditTrailByKey";
         /// <summary>
         /// Returns only the latest audit trail timestamp for a key, not the full trail.
         /// </summary>
-        public string GetLatestAuditTrailDatetimeByKey => Schema + "Get_LatestAuditTrailDatetime_ByKey";
+        public string GetLatestAuditTrailDatetimeByKey => Schema + "GetLatestAuditTrailDatetimeByKey";
 
-        public string CreateAuditTrailItem => Schema + "Create_AuditTrailItem";
+        public string CreateAuditTrailItem => Schema + "CreateAuditTrailItem";
 
-        public string DeleteKeyAuditTrail => Schema + "Delete_KeyAuditTrail";
+        public string DeleteKeyAuditTrail => Schema + "DeleteKeyAuditTrail";
         /// <summary>
         /// Deletes audit trail entries by datetime, separately from the per-key and per-system
         /// deletes.
         /// </summary>
-        public string DeleteAuditTrailByDatetime => Schema + "Delete_AuditTrail_ByDatetime";
-        public string DeleteAuditTrailBySystem => Schema + "Delete_AuditTrail_BySystem";
+        public string DeleteAuditTrailByDatetime => Schema + "DeleteAuditTrailByDatetime";
+        public string DeleteAuditTrailBySystem => Schema + "DeleteAuditTrailBySystem";
     }
 }

@@ -9,8 +9,8 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
 {
   /// <summary>
   /// Holds the backup-reminder notification procedure names. Each name is the schema text followed
-  /// directly by "dbo." and the procedure, with no separator added here. A schema of "Lock." gives
-  /// "Lock.dbo.getBackupReminderNotifications".
+  /// directly by the procedure, with no separator added here. A schema of "Lock." gives
+  /// "Lock.getBackupReminderNotifications".
   /// </summary>
   public class BackupReminderNotificationsStoredProcedureNames: StoredProcedureNamesBase
   {
@@ -29,36 +29,36 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
     #region Properties
 
     public string GetBackupReminderNotifications =>
-      Schema + $@"dbo.getBackupReminderNotifications";
+      Schema + $@"getBackupReminderNotifications";
 
     /// <summary>
     /// This is the per-system variant of the unfiltered read above. Both names must stay in step
     /// with the database.
     /// </summary>
     public string GetBackupReminderNotificationsBySystem =>
-      Schema + $@"dbo.getBackupReminderNotificationsBySystem";
+      Schema + $@"getBackupReminderNotificationsBySystem";
 
     public string CreateBackupReminderNotification =>
-      Schema + $@"dbo.createBackupReminderNotification";
+      Schema + $@"createBackupReminderNotification";
 
     public string UpdateBackupReminderNotification =>
-      Schema + $@"dbo.updateBackupReminderNotification";
+      Schema + $@"updateBackupReminderNotification";
 
     public string SetBackupReminderNotificationsAsSeen =>
-      Schema + $@"dbo.setBackupReminderNotificationsAsSeen";
+      Schema + $@"setBackupReminderNotificationsAsSeen";
 
     public string DeleteBackupReminderNotification =>
-      Schema + $@"dbo.deleteBackupReminderNotification";
+      Schema + $@"deleteBackupReminderNotification";
 
     /// <summary>
     /// Deleting by system and deleting everything use separate procedures, so a caller must pick
     /// the matching name.
     /// </summary>
     public string DeleteBackupReminderNotificationsBySystem =>
-      Schema + $@"dbo.deleteBackupReminderNotificationsBySystem";
+      Schema + $@"deleteBackupReminderNotificationsBySystem";
 
     public string DeleteBackupReminderNotifications =>
-      Schema + $@"dbo.deleteBackupReminderNotifications";
+      Schema + $@"deleteBackupReminderNotifications";
 
     #endregion
   }

@@ -7,8 +7,7 @@ using ElvoTor.Managers.Database.DBStoredProcedureNames.Base;
 namespace ElvoTor.Managers.Database.DBStoredProcedureNames
 {
   /// <summary>
-  /// Holds the stored-document procedure names. Each is the schema text joined straight onto "dbo."
-  /// and the procedure name.
+  /// Holds the stored-document procedure names. Each is the schema text joined straight onto the procedure name.
   /// </summary>
   public class BackwardsStorageStoredProcedureNames: StoredProcedureNamesBase
   {
@@ -26,19 +25,19 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
     #region Properties
 
     public string CreateDocument =>
-      Schema + $@"dbo.createDocument";
+      Schema + $@"createDocument";
 
     public string UpdateDocument =>
-      Schema + $@"dbo.updateDocument";
+      Schema + $@"updateDocument";
 
     public string DeleteDocument =>
-      Schema + $@"dbo.deleteDocument";
+      Schema + $@"deleteDocument";
 
     /// <summary>
     /// This is the only read procedure for documents in this class.
     /// </summary>
     public string GetDocument =>
-      Schema + $@"dbo.getDocument";
+      Schema + $@"getDocument";
 
     #endregion
   }

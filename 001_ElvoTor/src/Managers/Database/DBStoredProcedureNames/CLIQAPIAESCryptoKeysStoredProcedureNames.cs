@@ -7,7 +7,7 @@ using ElvoTor.Managers.Database.DBStoredProcedureNames.Base;
 namespace ElvoTor.Managers.Database.DBStoredProcedureNames
 {
   /// <summary>
-  /// Holds the crypto-key procedure names. Each is the schema followed directly by "dbo." and the
+  /// Holds the crypto-key procedure names. Each is the schema followed directly by the
   /// procedure name.
   /// </summary>
   public class CLIQAPIAESCryptoKeysStoredProcedureNames: StoredProcedureNamesBase
@@ -26,19 +26,19 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
     #region Properties
 
     public string GetCryptoKeysBySystem =>
-      Schema + $@"dbo.getCryptoKeysBySystem";
+      Schema + $@"getCryptoKeysBySystem";
 
     public string CreateCryptoKey =>
-      Schema + $@"dbo.createCryptoKey";
+      Schema + $@"createCryptoKey";
 
     /// <summary>
     /// Deletion is per system only. This class has no single-key delete name.
     /// </summary>
     public string DeleteCryptoKeysBySystem =>
-      Schema + $@"dbo.deleteCryptoKeysBySystem";
+      Schema + $@"deleteCryptoKeysBySystem";
 
     public string GetCryptoKey =>
-      Schema + $@"dbo.getCryptoKey";
+      Schema + $@"getCryptoKey";
 
     #endregion
   }

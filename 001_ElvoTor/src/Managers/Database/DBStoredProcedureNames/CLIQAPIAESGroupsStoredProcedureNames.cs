@@ -7,8 +7,7 @@ using ElvoTor.Managers.Database.DBStoredProcedureNames.Base;
 namespace ElvoTor.Managers.Database.DBStoredProcedureNames
 {
   /// <summary>
-  /// Holds the group procedure names. Each is joined from the schema and "dbo." with no separator
-  /// added here.
+  /// Holds the group procedure names. Each is joined from the schema and the procedure name.
   /// </summary>
   public class CLIQAPIAESGroupsStoredProcedureNames: StoredProcedureNamesBase
   {
@@ -26,21 +25,21 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
     #region Properties
 
     public string GetGroupsBySystem =>
-      Schema + $@"dbo.getGroupsBySystem";
+      Schema + $@"getGroupsBySystem";
 
     public string CreateGroup =>
-      Schema + $@"dbo.createGroup";
+      Schema + $@"createGroup";
 
     public string DeleteGroupsBySystem =>
-      Schema + $@"dbo.deleteGroupsBySystem";
+      Schema + $@"deleteGroupsBySystem";
 
     public string GetGroup =>
-      Schema + $@"dbo.getGroup";
+      Schema + $@"getGroup";
     /// <summary>
     /// This is a lookup by FCode alongside the per-system and single-group reads.
     /// </summary>
     public string GetGroupsByFCode =>
-      Schema + $@"dbo.getGroupsByFCode";
+      Schema + $@"getGroupsByFCode";
 
     #endregion
   }

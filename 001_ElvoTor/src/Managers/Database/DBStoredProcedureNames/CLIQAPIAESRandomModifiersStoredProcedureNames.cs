@@ -7,8 +7,7 @@ using ElvoTor.Managers.Database.DBStoredProcedureNames.Base;
 namespace ElvoTor.Managers.Database.DBStoredProcedureNames
 {
   /// <summary>
-  /// Holds the random-modifier procedure names. Each is built as the schema plus the
-  /// "dbo."-qualified procedure, rebuilt on each read.
+  /// Holds the random-modifier procedure names. Each is built as the schema plus the procedure, rebuilt on each read.
   /// </summary>
   public class CLIQAPIAESRandomModifiersStoredProcedureNames: StoredProcedureNamesBase
   {
@@ -26,20 +25,20 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
     #region Properties
 
     public string GetRandomModifiersBySystem =>
-      Schema + $@"dbo.getRandomModifiersBySystem";
+      Schema + $@"getRandomModifiersBySystem";
 
     public string CreateRandomModifier =>
-      Schema + $@"dbo.createRandomModifier";
+      Schema + $@"createRandomModifier";
 
     /// <summary>
     /// Removes all random modifiers of one system. Single-row fetch is available, single-row delete
     /// is not.
     /// </summary>
     public string DeleteRandomModifiersBySystem =>
-      Schema + $@"dbo.deleteRandomModifiersBySystem";
+      Schema + $@"deleteRandomModifiersBySystem";
 
     public string GetRandomModifier =>
-      Schema + $@"dbo.getRandomModifier";
+      Schema + $@"getRandomModifier";
 
     #endregion
   }

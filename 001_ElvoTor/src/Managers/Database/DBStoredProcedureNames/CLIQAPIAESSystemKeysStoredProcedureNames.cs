@@ -7,8 +7,7 @@ using ElvoTor.Managers.Database.DBStoredProcedureNames.Base;
 namespace ElvoTor.Managers.Database.DBStoredProcedureNames
 {
   /// <summary>
-  /// Holds the system-key procedure names. Each is the schema text immediately followed by "dbo."
-  /// and the procedure name.
+  /// Holds the system-key procedure names. Each is the schema text immediately followed by the procedure name.
   /// </summary>
   public class CLIQAPIAESSystemKeysStoredProcedureNames: StoredProcedureNamesBase
   {
@@ -26,35 +25,35 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
     #region Properties
 
     public string GetSystemKeysBySystem =>
-      Schema + $@"dbo.getSystemKeysBySystem";
+      Schema + $@"getSystemKeysBySystem";
 
     public string CreateSystemKey =>
-      Schema + $@"dbo.createSystemKey";
+      Schema + $@"createSystemKey";
 
     public string DeleteSystemKeysBySystem =>
-      Schema + $@"dbo.deleteSystemKeysBySystem";
+      Schema + $@"deleteSystemKeysBySystem";
 
     public string GetKSWIDPWD =>
-      Schema + $@"dbo.getKSWIDPWD";
+      Schema + $@"getKSWIDPWD";
 
     public string GetSystemKeyByGRUID =>
-      Schema + $@"dbo.getSystemKeyByGRUID";
+      Schema + $@"getSystemKeyByGRUID";
 
     public string SetSystemKeyState =>
-      Schema + $@"dbo.setSystemKeyState";
+      Schema + $@"setSystemKeyState";
 
     /// <summary>
     /// Replacing a system key has its own procedure, distinct from create plus delete.
     /// </summary>
     public string ReplaceSystemKey =>
-      Schema + $@"dbo.replaceSystemKey";
+      Schema + $@"replaceSystemKey";
 
     /// <summary>
     /// Removes crypto keys tied to one system key. This is the key-scoped counterpart of the
     /// per-system crypto-key delete.
     /// </summary>
     public string DeleteCryptoKeysBySystemKey =>
-      Schema + $@"dbo.deleteCryptoKeysBySystemKey";
+      Schema + $@"deleteCryptoKeysBySystemKey";
 
     #endregion
   }

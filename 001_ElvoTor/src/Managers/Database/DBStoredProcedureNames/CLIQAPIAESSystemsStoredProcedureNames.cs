@@ -7,8 +7,7 @@ using ElvoTor.Managers.Database.DBStoredProcedureNames.Base;
 namespace ElvoTor.Managers.Database.DBStoredProcedureNames
 {
   /// <summary>
-  /// Holds the system procedure names. Each is the schema text followed directly by the
-  /// "dbo."-qualified procedure name.
+  /// Holds the system procedure names. Each is the schema text followed directly by the procedure name.
   /// </summary>
   public class CLIQAPIAESSystemsStoredProcedureNames: StoredProcedureNamesBase
   {
@@ -25,22 +24,22 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
     #region Properties
 
     public string GetSystem =>
-      Schema + $@"dbo.getSystem";
+      Schema + $@"getSystem";
 
     public string CreateSystem =>
-      Schema + $@"dbo.createSystem";
+      Schema + $@"createSystem";
 
     public string UpdateSystem =>
-      Schema + $@"dbo.updateSystem";
+      Schema + $@"updateSystem";
 
     public string DeleteSystem =>
-      Schema + $@"dbo.deleteSystem";
+      Schema + $@"deleteSystem";
 
     /// <summary>
     /// Resolves a system ID from an MKS value. It is separate from the plain get above.
     /// </summary>
     public string GetIDSystemByMKS =>
-      Schema + $@"dbo.getIDSystemByMKS";
+      Schema + $@"getIDSystemByMKS";
 
     #endregion
   }

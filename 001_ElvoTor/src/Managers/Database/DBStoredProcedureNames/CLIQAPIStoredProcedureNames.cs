@@ -19,20 +19,17 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
         #region constructor
 
         /// <summary>
-        /// All six name sets share the schema "CLIQAPIAES128.". The base adds one more dot, so a
-        /// name comes out as "CLIQAPIAES128..Get". Changing this argument changes every AES routine
-        /// name at once.
+        /// Each name set takes the schema of its own table, so a name comes out as
+        /// "aesSoftware.Get".
         /// </summary>
         public CLIQAPIStoredProcedureNames()
         {
-            // The schema string is passed to each group separately. Editing only one of these
-            // lines leaves the groups pointing at different schemas.
-            AESSoftware = new CLIQAPIAESSoftwareStoredProcedureNames("CLIQAPIAES128.");
-            AESSystems = new CLIQAPIAESSystemsStoredProcedureNames("CLIQAPIAES128.");
-            AESGroups = new CLIQAPIAESGroupsStoredProcedureNames("CLIQAPIAES128.");
-            AESSystemKeys = new CLIQAPIAESSystemKeysStoredProcedureNames("CLIQAPIAES128.");
-            AESRandomModifiers = new CLIQAPIAESRandomModifiersStoredProcedureNames("CLIQAPIAES128.");
-            AESCryptoKeys = new CLIQAPIAESCryptoKeysStoredProcedureNames("CLIQAPIAES128.");
+            AESSoftware = new CLIQAPIAESSoftwareStoredProcedureNames("aesSoftware");
+            AESSystems = new CLIQAPIAESSystemsStoredProcedureNames("aesSystems");
+            AESGroups = new CLIQAPIAESGroupsStoredProcedureNames("aesGroups");
+            AESSystemKeys = new CLIQAPIAESSystemKeysStoredProcedureNames("aesSystemKeys");
+            AESRandomModifiers = new CLIQAPIAESRandomModifiersStoredProcedureNames("aesRandomModifiers");
+            AESCryptoKeys = new CLIQAPIAESCryptoKeysStoredProcedureNames("aesCryptoKeys");
         }
 
         #endregion

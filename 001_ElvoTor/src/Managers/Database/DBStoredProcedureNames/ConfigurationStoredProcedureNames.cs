@@ -8,8 +8,7 @@ using ElvoTor.Managers.Database.DBStoredProcedureNames.Base;
 namespace ElvoTor.Managers.Database.DBStoredProcedureNames
 {
   /// <summary>
-  /// Holds the configuration procedure names. Each is the schema followed directly by the
-  /// "dbo."-qualified procedure name.
+  /// Holds the configuration procedure names. Each is the schema followed directly by the procedure name.
   /// </summary>
   public class ConfigurationStoredProcedureNames: StoredProcedureNamesBase
   {
@@ -25,26 +24,26 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
 
     #region Properties
     public string CreateConfiguration =>
-      Schema + $@"dbo.createConfiguration";
+      Schema + $@"createConfiguration";
 
     /// <summary>
     /// The AACode value has its own get and update procedures, separate from the general
     /// configuration ones.
     /// </summary>
     public string GetConfigurationAACode =>
-      Schema + $@"dbo.getConfigurationAACode";
+      Schema + $@"getConfigurationAACode";
 
     public string GetConfiguration =>
-      Schema + $@"dbo.getConfiguration";
+      Schema + $@"getConfiguration";
 
     public string UpdateConfiguration =>
-      Schema + $@"dbo.updateConfiguration";
+      Schema + $@"updateConfiguration";
 
     public string UpdateConfigurationAACode =>
-      Schema + $@"dbo.updateConfigurationAACode";
+      Schema + $@"updateConfigurationAACode";
 
     public string DeleteConfiguration =>
-      Schema + $@"dbo.deleteConfiguration";
+      Schema + $@"deleteConfiguration";
 
     #endregion
   }

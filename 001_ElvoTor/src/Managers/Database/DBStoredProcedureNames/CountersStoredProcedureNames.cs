@@ -8,7 +8,7 @@ using ElvoTor.Managers.Database.DBStoredProcedureNames.Base;
 namespace ElvoTor.Managers.Database.DBStoredProcedureNames
 {
   /// <summary>
-  /// Holds the counter procedure names. Each is the schema followed directly by "dbo." and the
+  /// Holds the counter procedure names. Each is the schema followed directly by the
   /// procedure name, rebuilt on each read.
   /// </summary>
   public class CountersStoredProcedureNames: StoredProcedureNamesBase
@@ -30,16 +30,16 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
     /// These names take no system suffix, unlike the system-counter class.
     /// </summary>
     public string GetCounters =>
-      Schema + $@"dbo.getCounters";
+      Schema + $@"getCounters";
 
     public string CreateCounters =>
-      Schema + $@"dbo.createCounters";
+      Schema + $@"createCounters";
 
     public string UpdateCounters =>
-      Schema + $@"dbo.updateCounters";
+      Schema + $@"updateCounters";
 
     public string DeleteCounters =>
-      Schema + $@"dbo.deleteCounters";
+      Schema + $@"deleteCounters";
 
     #endregion
   }

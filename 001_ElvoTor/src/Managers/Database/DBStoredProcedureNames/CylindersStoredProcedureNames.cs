@@ -8,8 +8,7 @@ using ElvoTor.Managers.Database.DBStoredProcedureNames.Base;
 namespace ElvoTor.Managers.Database.DBStoredProcedureNames
 {
   /// <summary>
-  /// Holds the cylinder procedure names. Each is the schema text joined directly onto "dbo." and
-  /// the procedure name.
+  /// Holds the cylinder procedure names. Each is the schema text joined directly onto the procedure name.
   /// </summary>
   public class CylindersStoredProcedureNames: StoredProcedureNamesBase
   {
@@ -27,35 +26,35 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
     #region Properties
 
     public string GetCylindersBySystem =>
-      Schema + $@"dbo.getCylindersBySystem";
+      Schema + $@"getCylindersBySystem";
 
     public string CreateCylinder =>
-      Schema + $@"dbo.createCylinder";
+      Schema + $@"createCylinder";
 
     public string UpdateCylinder =>
-      Schema + $@"dbo.updateCylinder";
+      Schema + $@"updateCylinder";
 
     /// <summary>
     /// Updating only the external ID has its own procedure, separate from the full update above.
     /// </summary>
     public string UpdateCylinderExternalID =>
-      Schema + $@"dbo.updateCylinderExternalID";
+      Schema + $@"updateCylinderExternalID";
 
     public string DeleteCylindersBySystem =>
-      Schema + $@"dbo.deleteCylindersBySystem";
+      Schema + $@"deleteCylindersBySystem";
 
     public string DeleteCylinder =>
-      Schema + $@"dbo.deleteCylinder";
+      Schema + $@"deleteCylinder";
 
     /// <summary>
     /// Moving cylinders has two procedures, a forward one and an inversed one. Callers must pick
     /// the direction they need.
     /// </summary>
     public string MoveCylinders =>
-      Schema + $@"dbo.moveCylinders";
+      Schema + $@"moveCylinders";
 
     public string MoveCylindersInversed =>
-      Schema + $@"dbo.moveCylindersInversed";
+      Schema + $@"moveCylindersInversed";
 
     #endregion
   }

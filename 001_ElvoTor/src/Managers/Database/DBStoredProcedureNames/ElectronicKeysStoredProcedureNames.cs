@@ -8,8 +8,7 @@ using ElvoTor.Managers.Database.DBStoredProcedureNames.Base;
 namespace ElvoTor.Managers.Database.DBStoredProcedureNames
 {
   /// <summary>
-  /// Holds the electronic-key procedure names. Each is built from the schema and "dbo." with no
-  /// separator added between them.
+  /// Holds the electronic-key procedure names. Each is built from the schema and the procedure name.
   /// </summary>
   public class ElectronicKeysStoredProcedureNames: StoredProcedureNamesBase
   {
@@ -27,28 +26,28 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
     #region Properties
 
     public string GetElectronicKeysBySystem =>
-      Schema + $@"dbo.getElectronicKeysBySystem";
+      Schema + $@"getElectronicKeysBySystem";
 
     public string CreateElectronicKey =>
-      Schema + $@"dbo.createElectronicKey";
+      Schema + $@"createElectronicKey";
 
     public string UpdateElectronicKey =>
-      Schema + $@"dbo.updateElectronicKey";
+      Schema + $@"updateElectronicKey";
 
     public string DeleteElectronicKeysBySystem =>
-      Schema + $@"dbo.deleteElectronicKeysBySystem";
+      Schema + $@"deleteElectronicKeysBySystem";
 
     /// <summary>
     /// Returns a count per person rather than rows. The mechanical-key class has a matching name.
     /// </summary>
     public string CountElectronicKeysByPerson =>
-      Schema + $@"dbo.countElectronicKeysByPerson";
+      Schema + $@"countElectronicKeysByPerson";
 
     /// <summary>
     /// This procedure changes a default value. It does not target a single key row.
     /// </summary>
     public string UpdateRevalidationEnabledDefaultValue =>
-      Schema + $@"dbo.updateRevalidationEnabledDefaultValue";
+      Schema + $@"updateRevalidationEnabledDefaultValue";
 
     #endregion
   }

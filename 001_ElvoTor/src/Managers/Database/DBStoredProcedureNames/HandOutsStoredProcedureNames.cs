@@ -7,8 +7,7 @@ using ElvoTor.Managers.Database.DBStoredProcedureNames.Base;
 namespace ElvoTor.Managers.Database.DBStoredProcedureNames
 {
   /// <summary>
-  /// Holds the hand-out procedure names. Each value is recomposed from the schema and "dbo." on
-  /// every property read.
+  /// Holds the hand-out procedure names. Each value is recomposed from the schema and the procedure name on every property read.
   /// </summary>
   public class HandOutsStoredProcedureNames: StoredProcedureNamesBase
   {
@@ -26,25 +25,25 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
     #region Properties
 
     public string GetHandOutsBySystem =>
-      Schema + $@"dbo.getHandOutsBySystem";
+      Schema + $@"getHandOutsBySystem";
 
     public string CreateHandOut =>
-      Schema + $@"dbo.createHandOut";
+      Schema + $@"createHandOut";
 
     public string UpdateHandOut =>
-      Schema + $@"dbo.updateHandOut";
+      Schema + $@"updateHandOut";
 
     /// <summary>
     /// Removes all hand-outs of one system. There is no single-row delete name in this class.
     /// </summary>
     public string DeleteHandOutsBySystem =>
-      Schema + $@"dbo.deleteHandOutsBySystem";
+      Schema + $@"deleteHandOutsBySystem";
 
     /// <summary>
     /// Fetches one hand-out by its ID, in contrast to the per-system list above.
     /// </summary>
     public string GetHandOutByID =>
-      Schema + $@"dbo.getHandOutByID";
+      Schema + $@"getHandOutByID";
 
     #endregion
   }

@@ -8,8 +8,7 @@ using ElvoTor.Managers.Database.DBStoredProcedureNames.Base;
 namespace ElvoTor.Managers.Database.DBStoredProcedureNames
 {
   /// <summary>
-  /// Holds the key-group procedure names. Each is the schema text joined directly onto "dbo." and
-  /// the procedure name.
+  /// Holds the key-group procedure names. Each is the schema text joined directly onto the procedure name.
   /// </summary>
   public class KeyGroupsStoredProcedureNames: StoredProcedureNamesBase
   {
@@ -27,19 +26,19 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
     #region Properties
 
     public string GetKeyGroupsBySystem =>
-      Schema + $@"dbo.getKeyGroupsBySystem";
+      Schema + $@"getKeyGroupsBySystem";
 
     public string CreateKeyGroup =>
-      Schema + $@"dbo.createKeyGroup";
+      Schema + $@"createKeyGroup";
 
     public string UpdateKeyGroup =>
-      Schema + $@"dbo.updateKeyGroup";
+      Schema + $@"updateKeyGroup";
 
     /// <summary>
     /// Deletion is per system only. This class has no single-group delete name.
     /// </summary>
     public string DeleteKeyGroupsBySystem =>
-      Schema + $@"dbo.deleteKeyGroupsBySystem";
+      Schema + $@"deleteKeyGroupsBySystem";
 
     #endregion
   }

@@ -8,7 +8,7 @@ using ElvoTor.Managers.Database.DBStoredProcedureNames.Base;
 namespace ElvoTor.Managers.Database.DBStoredProcedureNames
 {
   /// <summary>
-  /// Holds the key-line procedure names. Each is the schema plus "dbo." plus the procedure name,
+  /// Holds the key-line procedure names. Each is the schema plus the procedure name,
   /// with no separator added here.
   /// </summary>
   public class KeyLinesStoredProcedureNames: StoredProcedureNamesBase
@@ -27,22 +27,22 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
     #region Properties
 
     public string GetKeyLinesBySystem =>
-      Schema + $@"dbo.getKeyLinesBySystem";
+      Schema + $@"getKeyLinesBySystem";
 
     public string CreateKeyLine =>
-      Schema + $@"dbo.createKeyLine";
+      Schema + $@"createKeyLine";
 
     public string UpdateKeyLine =>
-      Schema + $@"dbo.updateKeyLine";
+      Schema + $@"updateKeyLine";
 
     public string DeleteKeyLinesBySystem =>
-      Schema + $@"dbo.deleteKeyLinesBySystem";
+      Schema + $@"deleteKeyLinesBySystem";
 
     /// <summary>
     /// Deletes one key line. The per-system delete above removes them all.
     /// </summary>
     public string DeleteKeyLine =>
-      Schema + $@"dbo.deleteKeyLine";
+      Schema + $@"deleteKeyLine";
 
     #endregion
   }

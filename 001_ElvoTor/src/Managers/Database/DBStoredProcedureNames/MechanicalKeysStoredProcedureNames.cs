@@ -8,8 +8,7 @@ using ElvoTor.Managers.Database.DBStoredProcedureNames.Base;
 namespace ElvoTor.Managers.Database.DBStoredProcedureNames
 {
   /// <summary>
-  /// Holds the mechanical-key procedure names. Each is the schema text followed directly by the
-  /// "dbo."-qualified procedure name.
+  /// Holds the mechanical-key procedure names. Each is the schema text followed directly by the procedure name.
   /// </summary>
   public class MechanicalKeysStoredProcedureNames: StoredProcedureNamesBase
   {
@@ -27,28 +26,28 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
     #region Properties
 
     public string GetMechanicalKeysBySystem =>
-      Schema + $@"dbo.getMechanicalKeysBySystem";
+      Schema + $@"getMechanicalKeysBySystem";
 
     public string CreateMechanicalKey =>
-      Schema + $@"dbo.createMechanicalKey";
+      Schema + $@"createMechanicalKey";
 
     public string UpdateMechanicalKey =>
-      Schema + $@"dbo.updateMechanicalKey";
+      Schema + $@"updateMechanicalKey";
 
     public string DeleteMechanicalKeysBySystem =>
-      Schema + $@"dbo.deleteMechanicalKeysBySystem";
+      Schema + $@"deleteMechanicalKeysBySystem";
 
     /// <summary>
     /// Returns a count per person. It parallels the electronic-key count procedure.
     /// </summary>
     public string CountMechanicalKeysByPerson =>
-      Schema + $@"dbo.countMechanicalKeysByPerson";
+      Schema + $@"countMechanicalKeysByPerson";
 
     /// <summary>
     /// This is the single-key delete, in contrast to the per-system delete above.
     /// </summary>
     public string DeleteMechanicalKey =>
-      Schema + $@"dbo.deleteMechanicalKey";
+      Schema + $@"deleteMechanicalKey";
 
     #endregion
   }

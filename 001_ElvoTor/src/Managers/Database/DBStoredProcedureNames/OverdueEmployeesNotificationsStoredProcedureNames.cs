@@ -9,7 +9,7 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
 {
   /// <summary>
   /// Holds the overdue-employee notification procedure names. Each value is the schema text
-  /// immediately followed by the "dbo."-qualified procedure name, computed on each read.
+  /// immediately followed by the procedure name, computed on each read.
   /// </summary>
   public class OverdueEmployeesNotificationsStoredProcedureNames: StoredProcedureNamesBase
   {
@@ -17,7 +17,7 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
 
     /// <summary>
     /// The schema passes to the base class as given. With a schema of "X." the first property reads
-    /// "X.dbo.getOverdueVisitorsNotifications".
+    /// "X.getOverdueEmployeesNotifications".
     /// </summary>
     public OverdueEmployeesNotificationsStoredProcedureNames(string schema): base(schema)
     {
@@ -28,25 +28,25 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
     #region Properties
 
     public string GetOverdueEmployeesNotifications =>
-      Schema + $@"dbo.getOverdueVisitorsNotifications";
+      Schema + $@"getOverdueEmployeesNotifications";
 
     public string CreateOverdueEmployeeNotification =>
-      Schema + $@"dbo.createOverdueVisitorNotification";
+      Schema + $@"createOverdueEmployeeNotification";
 
     public string SetOverdueEmployeeNotificationsAsSeen =>
-      Schema + $@"dbo.setOverdueVisitorNotificationsAsSeen";
+      Schema + $@"setOverdueEmployeeNotificationsAsSeen";
 
     public string DeleteOverdueEmployeeNotification =>
-      Schema + $@"dbo.deleteOverdueVisitorNotification";
+      Schema + $@"deleteOverdueEmployeeNotification";
 
     public string DeleteOverdueEmployeeNotifications =>
-      Schema + $@"dbo.deleteOverdueVisitorNotifications";
+      Schema + $@"deleteOverdueEmployeeNotifications";
 
     /// <summary>
     /// This is the system-scoped delete. The unscoped delete sits just above it.
     /// </summary>
     public string DeleteOverdueEmployeeNotificationsBySystem =>
-      Schema + $@"dbo.deleteOverdueVisitorNotificationsBySystem";
+      Schema + $@"deleteOverdueEmployeeNotificationsBySystem";
 
     #endregion
   }

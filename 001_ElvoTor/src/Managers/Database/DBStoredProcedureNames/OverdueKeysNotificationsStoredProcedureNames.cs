@@ -8,8 +8,7 @@ using ElvoTor.Managers.Database.DBStoredProcedureNames.Base;
 namespace ElvoTor.Managers.Database.DBStoredProcedureNames
 {
   /// <summary>
-  /// Holds the overdue-key notification procedure names. Each is the schema followed directly by
-  /// "dbo." and the procedure name.
+  /// Holds the overdue-key notification procedure names. Each is the schema followed directly by the procedure name.
   /// </summary>
   public class OverdueKeysNotificationsStoredProcedureNames: StoredProcedureNamesBase
   {
@@ -31,26 +30,26 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
     /// The only read here filters by system, so there is no unfiltered fetch in this class.
     /// </summary>
     public string GetOverdueKeysNotificationsBySystem =>
-      Schema + $@"dbo.getOverdueKeysNotificationsBySystem";
+      Schema + $@"getOverdueKeysNotificationsBySystem";
 
     public string CreateOverdueKeyNotification =>
-      Schema + $@"dbo.createOverdueKeyNotification";
+      Schema + $@"createOverdueKeyNotification";
 
     public string SetOverdueKeyNotificationsAsSeen =>
-      Schema + $@"dbo.setOverdueKeyNotificationsAsSeen";
+      Schema + $@"setOverdueKeyNotificationsAsSeen";
 
     /// <summary>
     /// Removes every overdue-key notification of one system. The single-row and unscoped deletes
     /// below are separate procedures.
     /// </summary>
     public string DeleteOverdueKeysNotificationsBySystem =>
-      Schema + $@"dbo.deleteOverdueKeysNotificationsBySystem";
+      Schema + $@"deleteOverdueKeysNotificationsBySystem";
 
     public string DeleteOverdueKeyNotification =>
-      Schema + $@"dbo.deleteOverdueKeyNotification";
+      Schema + $@"deleteOverdueKeyNotification";
 
     public string DeleteOverdueKeysNotifications =>
-      Schema + $@"dbo.deleteOverdueKeysNotifications";
+      Schema + $@"deleteOverdueKeysNotifications";
 
     #endregion
   }

@@ -8,16 +8,14 @@ using ElvoTor.Managers.Database.DBStoredProcedureNames.Base;
 namespace ElvoTor.Managers.Database.DBStoredProcedureNames
 {
   /// <summary>
-  /// Holds the overdue-visitor notification procedure names. Each is composed as schema plus "dbo."
-  /// plus the procedure name, and is rebuilt on every property read.
+  /// Holds the overdue-visitor notification procedure names. Each is composed as schema plus the procedure name, and is rebuilt on every property read.
   /// </summary>
   public class OverdueVisitorsNotificationsStoredProcedureNames: StoredProcedureNamesBase
   {
     #region Constructors
 
     /// <summary>
-    /// The schema string passes straight to the base class. No separator is inserted between the
-    /// schema and "dbo." here.
+    /// The schema string passes straight to the base class. No separator is inserted between the schema and the procedure name here.
     /// </summary>
     public OverdueVisitorsNotificationsStoredProcedureNames(string schema): base(schema)
     {
@@ -28,28 +26,28 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
     #region Properties
 
     public string GetOverdueVisitorsNotifications =>
-      Schema + $@"dbo.getOverdueVisitorsNotifications";
+      Schema + $@"getOverdueVisitorsNotifications";
 
     public string CreateOverdueVisitorNotification =>
-      Schema + $@"dbo.createOverdueVisitorNotification";
+      Schema + $@"createOverdueVisitorNotification";
 
     /// <summary>
     /// Marking notifications as seen uses its own procedure, separate from update and delete.
     /// </summary>
     public string SetOverdueVisitorNotificationsAsSeen =>
-      Schema + $@"dbo.setOverdueVisitorNotificationsAsSeen";
+      Schema + $@"setOverdueVisitorNotificationsAsSeen";
 
     public string DeleteOverdueVisitorNotification =>
-      Schema + $@"dbo.deleteOverdueVisitorNotification";
+      Schema + $@"deleteOverdueVisitorNotification";
 
     public string DeleteOverdueVisitorNotifications =>
-      Schema + $@"dbo.deleteOverdueVisitorNotifications";
+      Schema + $@"deleteOverdueVisitorNotifications";
 
     /// <summary>
     /// Deletion here is scoped to a single system, unlike the unscoped delete above.
     /// </summary>
     public string DeleteOverdueVisitorNotificationsBySystem =>
-      Schema + $@"dbo.deleteOverdueVisitorNotificationsBySystem";
+      Schema + $@"deleteOverdueVisitorNotificationsBySystem";
 
     #endregion
   }

@@ -8,8 +8,7 @@ using ElvoTor.Managers.Database.DBStoredProcedureNames.Base;
 namespace ElvoTor.Managers.Database.DBStoredProcedureNames
 {
   /// <summary>
-  /// Holds the person procedure names. Each is the schema text immediately followed by the
-  /// "dbo."-qualified procedure name.
+  /// Holds the person procedure names. Each is the schema text immediately followed by the procedure name.
   /// </summary>
   public class PersonsStoredProcedureNames: StoredProcedureNamesBase
   {
@@ -27,22 +26,22 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
     #region Properties
 
     public string GetPersonsBySystem =>
-      Schema + $@"dbo.getPersonsBySystem";
+      Schema + $@"getPersonsBySystem";
 
     public string CreatePerson =>
-      Schema + $@"dbo.createPerson";
+      Schema + $@"createPerson";
 
     public string UpdatePerson =>
-      Schema + $@"dbo.updatePerson";
+      Schema + $@"updatePerson";
 
     /// <summary>
     /// Deletes one person by ID. The per-system delete below removes them all.
     /// </summary>
     public string DeletePersonByID =>
-      Schema + $@"dbo.deletePersonByID";
+      Schema + $@"deletePersonByID";
 
     public string DeletePersonsBySystem =>
-      Schema + $@"dbo.deletePersonsBySystem";
+      Schema + $@"deletePersonsBySystem";
 
     #endregion
   }

@@ -100,10 +100,10 @@ public static class StoredProcedureNames
         new(Config.Schema);
 
     public static AuditTrailCylindersStoredProcedureNames AuditTrailCylinders { get; private set; } =
-        new(Config.Schema);
+        new("auditTrailCylinders");
 
     public static AuditTrailKeysStoredProcedureNames AuditTrailKeys { get; private set; } =
-        new(Config.Schema);
+        new("auditTrailKeys");
 
     public static CLIQSecInfoStoredProcedureNames CLIQSecInfo { get; private set; } =
         new(Config.Schema);

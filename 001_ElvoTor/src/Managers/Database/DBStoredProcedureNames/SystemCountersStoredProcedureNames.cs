@@ -8,8 +8,7 @@ using ElvoTor.Managers.Database.DBStoredProcedureNames.Base;
 namespace ElvoTor.Managers.Database.DBStoredProcedureNames
 {
   /// <summary>
-  /// Holds the system-counter procedure names. Each is the schema joined straight onto "dbo." and
-  /// the procedure name.
+  /// Holds the system-counter procedure names. Each is the schema joined straight onto the procedure name.
   /// </summary>
   public class SystemCountersStoredProcedureNames: StoredProcedureNamesBase
   {
@@ -27,19 +26,19 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
     #region Properties
 
     public string GetSystemCountersBySystem =>
-      Schema + $@"dbo.getSystemCountersBySystem";
+      Schema + $@"getSystemCountersBySystem";
 
     public string CreateSystemCounters =>
-      Schema + $@"dbo.createSystemCounters";
+      Schema + $@"createSystemCounters";
 
     public string UpdateSystemCounters =>
-      Schema + $@"dbo.updateSystemCounters";
+      Schema + $@"updateSystemCounters";
 
     /// <summary>
     /// Removes the counters of one system. Read and delete are both keyed by system.
     /// </summary>
     public string DeleteSystemCountersBySystem =>
-      Schema + $@"dbo.deleteSystemCountersBySystem";
+      Schema + $@"deleteSystemCountersBySystem";
 
     #endregion
   }

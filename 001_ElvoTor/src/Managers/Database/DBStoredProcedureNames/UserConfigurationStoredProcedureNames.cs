@@ -8,7 +8,7 @@ using ElvoTor.Managers.Database.DBStoredProcedureNames.Base;
 namespace ElvoTor.Managers.Database.DBStoredProcedureNames
 {
   /// <summary>
-  /// Holds the user-configuration procedure names. Each is the schema plus "dbo." plus the
+  /// Holds the user-configuration procedure names. Each is the schema plus the
   /// procedure name, recomputed on every read.
   /// </summary>
   public class UserConfigurationStoredProcedureNames: StoredProcedureNamesBase
@@ -27,23 +27,23 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
     #region Properties
 
     public string GetUserConfiguration =>
-      Schema + $@"dbo.getUserConfiguration";
+      Schema + $@"getUserConfiguration";
 
     public string UpdateUserConfiguration =>
-      Schema + $@"dbo.updateUserConfiguration";
+      Schema + $@"updateUserConfiguration";
 
     public string CreateUserConfiguration =>
-      Schema + $@"dbo.createUserConfiguration";
+      Schema + $@"createUserConfiguration";
 
     /// <summary>
     /// Deletion can be scoped by user or by system. These are two distinct procedures, so callers
     /// must choose the matching one.
     /// </summary>
     public string DeleteUserConfigurationByUser =>
-      Schema + $@"dbo.deleteUserConfigurationByUser";
+      Schema + $@"deleteUserConfigurationByUser";
 
     public string DeleteUserConfigurationBySystem =>
-      Schema + $@"dbo.deleteUserConfigurationBySystem";
+      Schema + $@"deleteUserConfigurationBySystem";
 
     #endregion
   }
