@@ -532,7 +532,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                     IDatabaseCommand paramCommand6 =
                         databaseCommand.AddParameter("@s_id_element", DatabaseParameterFieldType.Integer, eventInfo.IDElementChanged);
                     IDatabaseCommand paramCommand7 =
-                        databaseCommand.AddParameter("@o_element_type", DatabaseParameterFieldType.Byte, eventInfo.ElementChangedType);
+                        databaseCommand.AddParameter("@o_element_changed_type", DatabaseParameterFieldType.Byte, eventInfo.ElementChangedType);
                     IDatabaseCommand paramCommand8 =
                         databaseCommand.AddParameter("@o_changed_side", DatabaseParameterFieldType.Byte, eventInfo.ChangedSide);
                     IDatabaseCommand paramCommand9 =

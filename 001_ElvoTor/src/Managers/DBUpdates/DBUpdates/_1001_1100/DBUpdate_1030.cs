@@ -23,7 +23,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1001_1100
         {
             #region [SQL Alter CylinderFirmwareUpgradeSessionItems table]
 
-            string SQL = "ALTER TABLE dbo.cylinderFirmwareUpgradeSessionItems ADD Side TINYINT NOT NULL DEFAULT 0 WITH (ONLINE=ON)";
+            string SQL = "ALTER TABLE dbo.cylinderFirmwareUpgradeSessionItems ADD Side TINYINT NOT NULL DEFAULT 0";
 
             #endregion
 

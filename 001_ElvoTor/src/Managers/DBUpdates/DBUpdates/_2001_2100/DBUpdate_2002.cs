@@ -25,13 +25,10 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2001_2100
         public override void Execute(Database.Interfaces.IDatabaseConnection connection)
         {
             // The index is on SystemId because controllers are looked up and deleted by system.
-            // The text ends with "GO", which is a batch separator for client tools rather than a
-            // T-SQL statement.
             string query = "CREATE NONCLUSTERED INDEX [ix_Controllers_Main] ON [dbo].[Controllers] " +
                            "( " +
                            "	[SystemId] ASC " +
-                           ")WITH(PAD_INDEX = OFF, STATISTICS_NORECOMPUTE = OFF, SORT_IN_TEMPDB = OFF, IGNORE_DUP_KEY = OFF, DROP_EXISTING = OFF, ONLINE = OFF, ALLOW_ROW_LOCKS = ON, ALLOW_PAGE_LOCKS = ON, OPTIMIZE_FOR_SEQUENTIAL_KEY = OFF) ON[PRIMARY] " +
-                           "GO";
+                           ")WITH(PAD_INDEX = OFF, STATISTICS_NORECOMPUTE = OFF, SORT_IN_TEMPDB = OFF, IGNORE_DUP_KEY = OFF, DROP_EXISTING = OFF, ONLINE = OFF, ALLOW_ROW_LOCKS = ON, ALLOW_PAGE_LOCKS = ON, OPTIMIZE_FOR_SEQUENTIAL_KEY = OFF) ON[PRIMARY]";
 
             // This depends on update 2001 having created the Controllers table first.
             _ = connection.CreateQuery(query).Execute();

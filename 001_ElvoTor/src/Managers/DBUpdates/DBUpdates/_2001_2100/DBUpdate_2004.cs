@@ -38,7 +38,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2001_2100
                            "AS " +
                            "BEGIN " +
                            "    SET NOCOUNT ON; " +
-                           "    -- Insert the new controller	 " +
+                           "    /* Insert the new controller */	 " +
                            "    INSERT INTO [dbo].[Controllers]( " +
                            "        [SystemId], " +
                            "        [Name], " +

@@ -26,10 +26,9 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2001_2100
         /// <param name="connection">Databse connection</param>
         public override void Execute(Database.Interfaces.IDatabaseConnection connection)
         {
-            // The SELECT reads [controllers].[Controllers], while update 2001 created the table in
-            // dbo. SQL Server resolves that name when the procedure is executed, not when it is
-            // created. NOLOCK lets the read run without waiting on writers, at the cost of
-            // possibly seeing uncommitted rows. Rows come back ordered by Id.
+            // The SELECT reads [dbo].[Controllers], the table update 2001 created. NOLOCK lets the
+            // read run without waiting on writers, at the cost of possibly seeing uncommitted
+            // rows. Rows come back ordered by Id.
             string query = "CREATE PROCEDURE [controllers].[GetControllersBySystem] " +
                            "		@systemId		INT " +
                            "AS " +
@@ -44,7 +43,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2001_2100
                            "		[IPAddress], " +
                            "		[Port] " +
                            "    FROM  " +
-                           "		[controllers].[Controllers](NOLOCK) " +
+                           "		[dbo].[Controllers](NOLOCK) " +
                            "    WHERE  " +
                            "		[SystemId] = @systemId " +
                            "    ORDER BY  " +

@@ -26,9 +26,8 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2001_2100
         /// <param name="connection">Databse connection</param>
         public override void Execute(Database.Interfaces.IDatabaseConnection connection)
         {
-            // Every controller of the given system is deleted in one statement. The table named is
-            // [controllers].[Controllers], which is resolved only when the procedure runs. A
-            // system with no controllers deletes nothing.
+            // Every controller of the given system is deleted in one statement from the table
+            // update 2001 created. A system with no controllers deletes nothing.
             string query = "CREATE PROCEDURE [controllers].[DeleteControllersBySystem] " +
                            "		@systemId		INT " +
                            "AS " +
@@ -36,7 +35,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2001_2100
                            "    SET NOCOUNT ON; " +
                            "       " +
                            "    DELETE  " +
-                           "	FROM [controllers].[Controllers] " +
+                           "	FROM [dbo].[Controllers] " +
                            "    WHERE  " +
                            "		[SystemId] = @systemId " +
                            "END;";

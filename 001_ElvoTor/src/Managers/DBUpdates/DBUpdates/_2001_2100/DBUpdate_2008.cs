@@ -64,10 +64,9 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2001_2100
 
                 // Each system gets one controller named "Main" on port 22002, with an empty
                 // marking and IP address. The empty strings satisfy the NOT NULL columns.
-                IDatabaseCommand cmd = connection.CreateCommand(Database.DBStoredProcedureNames.StoredProcedureNames.Controllers.CreateController);
+                // The procedure that update 2004 made, with its parameters.
+                IDatabaseCommand cmd = connection.CreateCommand("[controllers].[CreateController]");
                 _ = cmd.AddParameter("systemId", DatabaseParameterFieldType.Integer, systemId);
-                // The procedure defined in update 2004 declares no DBUpdate_Id parameter.
-                _ = cmd.AddParameter("DBUpdate_Id", DatabaseParameterFieldType.Integer, 1);
                 _ = cmd.AddParameter("name", DatabaseParameterFieldType.String, DataModelSizes.Controllers.Name, "Main");
                 _ = cmd.AddParameter("marking", DatabaseParameterFieldType.String, DataModelSizes.Controllers.Marking, "");
                 _ = cmd.AddParameter("ipAddress", DatabaseParameterFieldType.String, DataModelSizes.Controllers.IPAddress, "");

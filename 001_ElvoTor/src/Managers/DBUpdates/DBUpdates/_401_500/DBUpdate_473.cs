@@ -22,7 +22,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._401_500
 	@IDPerson	INTEGER,
 	@IDSchedule	INTEGER,
 	@Name	CHAR(250),
-	@Description	CHAR(MAX),
+	@Description	VARCHAR(MAX),
 	@Type	INTEGER,
 	@LastUpdate	DATETIME,
 	@FirmwareVersion	INTEGER,

@@ -149,12 +149,12 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._601_700
 
                                     // Save it on the database
                                     int affected = connection.CreateCommand(ElvoTor.Managers.Database.DBStoredProcedureNames.StoredProcedureNames.EncryptedFirmwares.CreateEncryptedFirmware)
-                                        .AddParameter("DBQueries.Parameters.Names.ID", DatabaseParameterFieldType.Integer, idSystem)
-                                        .AddParameter("DBQueries.Parameters.Names.Type", DatabaseParameterFieldType.Byte, (byte)fwType)
-                                        .AddParameter("DBQueries.Parameters.Names.FirmwareVersionMajor", DatabaseParameterFieldType.Integer, System.Convert.ToInt32(versionsMajor[i]))
-                                        .AddParameter("DBQueries.Parameters.Names.FirmwareVersionMinor", DatabaseParameterFieldType.Integer, System.Convert.ToInt32(versionsMinor[i]))
-                                        .AddParameter("DBQueries.Parameters.Names.FirmwareVersionStamp", DatabaseParameterFieldType.Integer, System.Convert.ToInt32(versionsStamp[i]))
-                                        .AddParameter("DBQueries.Parameters.Names.Firmware", DatabaseParameterFieldType.ByteArray, f2Sav)
+                                        .AddParameter(ElvoTor.Managers.Database.DBProcedures.ProcedureArguments.CreateEncryptedFirmwareArguments.IDSystemArgument, DatabaseParameterFieldType.Integer, idSystem)
+                                        .AddParameter(ElvoTor.Managers.Database.DBProcedures.ProcedureArguments.CreateEncryptedFirmwareArguments.TypeArgument, DatabaseParameterFieldType.Byte, (byte)fwType)
+                                        .AddParameter(ElvoTor.Managers.Database.DBProcedures.ProcedureArguments.CreateEncryptedFirmwareArguments.VersionMajorArgument, DatabaseParameterFieldType.Integer, System.Convert.ToInt32(versionsMajor[i]))
+                                        .AddParameter(ElvoTor.Managers.Database.DBProcedures.ProcedureArguments.CreateEncryptedFirmwareArguments.VersionMinorArgument, DatabaseParameterFieldType.Integer, System.Convert.ToInt32(versionsMinor[i]))
+                                        .AddParameter(ElvoTor.Managers.Database.DBProcedures.ProcedureArguments.CreateEncryptedFirmwareArguments.VersionStampArgument, DatabaseParameterFieldType.Integer, System.Convert.ToInt32(versionsStamp[i]))
+                                        .AddParameter(ElvoTor.Managers.Database.DBProcedures.ProcedureArguments.CreateEncryptedFirmwareArguments.FirmwareArgument, DatabaseParameterFieldType.ByteArray, f2Sav)
                                         .Execute();
                                 }
                             }

@@ -1,0 +1,99 @@
+namespace ElvoTor.Managers.DBUpdates.DBUpdates._2401_2500
+{
+    using ElvoTor.Managers.Database.Interfaces;
+    using ElvoTor.Managers.DBUpdates.DataModel.Base;
+    using ElvoTor.Managers.DBUpdates.Utils;
+
+    /// <summary>
+    /// Creates the procedures that the controllers and remote PDs transceivers call, over
+    /// [dbo].[Controllers] and [remotePDs].[RemotePDsTable] after step 2414. A controller's ID is the
+    /// identity its table gives it.
+    /// </summary>
+    [DBUpdateInformation(2430, "Create the controller and remote PD stored procedures of the program")]
+    public class DBUpdate_2430 : DBUpdateBase
+    {
+        private const string SP_GET_CONTROLLERS_BY_SYSTEM = @"CREATE PROCEDURE [dbo].[Get_Controllers_BySystem]
+    @IDSystem INT
+AS
+    SELECT [SystemId] AS [IDSystem], [Id] AS [ID], [Name], [Marking], [IPAddress], [Port], [LastHeartbeat], [UseCustomIP], [ServerGenericCertificateThumbprint],
+        [ServerCertificateThumbprint], [LastControllerCheck], [CertificateCA], [ServerCertificateExpirationDate]
+    FROM [dbo].[Controllers] WHERE [SystemId] = @IDSystem ORDER BY [Id];";
+
+        private const string SP_CREATE_CONTROLLER = @"CREATE PROCEDURE [dbo].[Create_Controller]
+    @IDSystem INT, @IDController INT, @Name NVARCHAR(50), @Marking NVARCHAR(50), @IPAddress NVARCHAR(30), @Port NVARCHAR(10), @LastHeartbeat DATETIME, @UseCustomIP BIT,
+    @ServerCertificateThumbprint NVARCHAR(128), @ServerGenericCertificateThumbprint NVARCHAR(128), @LastControllerCheck DATETIME, @CertificateCA VARBINARY(MAX), @ServerCertificateExpirationDate DATETIME
+AS
+    INSERT INTO [dbo].[Controllers] ([SystemId], [Name], [Marking], [IPAddress], [Port], [LastHeartbeat], [UseCustomIP], [ServerCertificateThumbprint], [ServerGenericCertificateThumbprint],
+        [LastControllerCheck], [CertificateCA], [ServerCertificateExpirationDate])
+    VALUES (@IDSystem, @Name, @Marking, @IPAddress, @Port, @LastHeartbeat, @UseCustomIP, @ServerCertificateThumbprint, @ServerGenericCertificateThumbprint,
+        @LastControllerCheck, @CertificateCA, @ServerCertificateExpirationDate);";
+
+        private const string SP_UPDATE_CONTROLLER = @"CREATE PROCEDURE [dbo].[Update_Controller]
+    @IDSystem INT, @IDController INT, @Name NVARCHAR(50), @Marking NVARCHAR(50), @IPAddress NVARCHAR(30), @Port NVARCHAR(10), @LastHeartbeat DATETIME, @UseCustomIP BIT,
+    @ServerCertificateThumbprint NVARCHAR(128), @ServerGenericCertificateThumbprint NVARCHAR(128), @LastControllerCheck DATETIME, @CertificateCA VARBINARY(MAX), @ServerCertificateExpirationDate DATETIME
+AS
+    UPDATE [dbo].[Controllers] SET [Name] = @Name, [Marking] = @Marking, [IPAddress] = @IPAddress, [Port] = @Port, [LastHeartbeat] = @LastHeartbeat, [UseCustomIP] = @UseCustomIP,
+        [ServerCertificateThumbprint] = @ServerCertificateThumbprint, [ServerGenericCertificateThumbprint] = @ServerGenericCertificateThumbprint,
+        [LastControllerCheck] = @LastControllerCheck, [CertificateCA] = @CertificateCA, [ServerCertificateExpirationDate] = @ServerCertificateExpirationDate
+    WHERE [SystemId] = @IDSystem AND [Id] = @IDController;";
+
+        private const string SP_DELETE_CONTROLLERS_BY_SYSTEM = @"CREATE PROCEDURE [dbo].[Delete_Controllers_BySystem]
+    @IDSystem INT
+AS
+    DELETE FROM [dbo].[Controllers] WHERE [SystemId] = @IDSystem;";
+
+        private const string SP_GET_REMOTE_PDS_BY_SYSTEM = @"CREATE PROCEDURE [dbo].[Get_RemotePDs_BySystem]
+    @idSystem INT
+AS
+    SELECT [IDSystem], [ID], [IDExternal], [Name], [Marking], [Type], [CLIQGroup], [CLIQUID], [MACAddress], [FirmwareVersionMajor], [FirmwareVersionMinor], [FirmwareVersionStamp],
+        [Hostname], [LastHeartbeat], [Status], [Version], [WallPDCertificate], [WallPDCertificatePrivate], [WallPDCertificateExpirationDate], [UseStaticIP], [IPAddress], [SubnetMask], [Gateway], [DNS]
+    FROM [remotePDs].[RemotePDsTable] WHERE [IDSystem] = @idSystem ORDER BY [ID];";
+
+        private const string SP_CREATE_REMOTE_PD = @"CREATE PROCEDURE [dbo].[Create_RemotePD]
+    @idSystem INT, @id INT, @idExternal VARCHAR(36), @name NVARCHAR(50), @marking NVARCHAR(25), @type TINYINT, @cliqGroup INT, @cliqUid INT, @macAddress NVARCHAR(17),
+    @firmwareVersionMajor INT, @firmwareVersionMinor INT, @firmwareVersionStamp INT, @hostname NVARCHAR(63), @lastHeartbeat DATETIME, @status TINYINT, @version INT,
+    @wallPDCertificate VARBINARY(MAX), @wallPDCertificatePrivate VARBINARY(MAX), @wallPDCertificateExpirationDate DATETIME, @useStaticIP BIT, @ipAddress NVARCHAR(32),
+    @subnetMask NVARCHAR(32), @gateway NVARCHAR(32), @dns NVARCHAR(32)
+AS
+    INSERT INTO [remotePDs].[RemotePDsTable] ([IDSystem], [ID], [IDExternal], [Name], [Marking], [Type], [CLIQGroup], [CLIQUID], [MACAddress], [FirmwareVersionMajor], [FirmwareVersionMinor],
+        [FirmwareVersionStamp], [Hostname], [LastHeartbeat], [Status], [Version], [WallPDCertificate], [WallPDCertificatePrivate], [WallPDCertificateExpirationDate],
+        [UseStaticIP], [IPAddress], [SubnetMask], [Gateway], [DNS])
+    VALUES (@idSystem, @id, @idExternal, @name, @marking, @type, @cliqGroup, @cliqUid, @macAddress, @firmwareVersionMajor, @firmwareVersionMinor,
+        @firmwareVersionStamp, @hostname, @lastHeartbeat, @status, @version, @wallPDCertificate, @wallPDCertificatePrivate, @wallPDCertificateExpirationDate,
+        @useStaticIP, @ipAddress, @subnetMask, @gateway, @dns);";
+
+        private const string SP_UPDATE_REMOTE_PD = @"CREATE PROCEDURE [dbo].[Update_RemotePD]
+    @idSystem INT, @id INT, @name NVARCHAR(50), @marking NVARCHAR(25), @cliqGroup INT, @cliqUid INT, @macAddress NVARCHAR(17),
+    @firmwareVersionMajor INT, @firmwareVersionMinor INT, @firmwareVersionStamp INT, @hostname NVARCHAR(63), @lastHeartbeat DATETIME, @status TINYINT,
+    @wallPDCertificate VARBINARY(MAX), @wallPDCertificatePrivate VARBINARY(MAX), @wallPDCertificateExpirationDate DATETIME, @useStaticIP BIT, @ipAddress NVARCHAR(32),
+    @subnetMask NVARCHAR(32), @gateway NVARCHAR(32), @dns NVARCHAR(32)
+AS
+    UPDATE [remotePDs].[RemotePDsTable] SET [Name] = @name, [Marking] = @marking, [CLIQGroup] = @cliqGroup, [CLIQUID] = @cliqUid, [MACAddress] = @macAddress,
+        [FirmwareVersionMajor] = @firmwareVersionMajor, [FirmwareVersionMinor] = @firmwareVersionMinor, [FirmwareVersionStamp] = @firmwareVersionStamp,
+        [Hostname] = @hostname, [LastHeartbeat] = @lastHeartbeat, [Status] = @status, [WallPDCertificate] = @wallPDCertificate,
+        [WallPDCertificatePrivate] = @wallPDCertificatePrivate, [WallPDCertificateExpirationDate] = @wallPDCertificateExpirationDate, [UseStaticIP] = @useStaticIP,
+        [IPAddress] = @ipAddress, [SubnetMask] = @subnetMask, [Gateway] = @gateway, [DNS] = @dns
+    WHERE [IDSystem] = @idSystem AND [ID] = @id;";
+
+        private const string SP_DELETE_REMOTE_PDS_BY_SYSTEM = @"CREATE PROCEDURE [dbo].[Delete_RemotePDs_BySystem]
+    @idSystem INT
+AS
+    DELETE FROM [remotePDs].[RemotePDsTable] WHERE [IDSystem] = @idSystem;";
+
+        public DBUpdate_2430()
+        {
+        }
+
+        public override void Execute(IDatabaseConnection connection)
+        {
+            connection.CreateQuery(SP_GET_CONTROLLERS_BY_SYSTEM).Execute();
+            connection.CreateQuery(SP_CREATE_CONTROLLER).Execute();
+            connection.CreateQuery(SP_UPDATE_CONTROLLER).Execute();
+            connection.CreateQuery(SP_DELETE_CONTROLLERS_BY_SYSTEM).Execute();
+            connection.CreateQuery(SP_GET_REMOTE_PDS_BY_SYSTEM).Execute();
+            connection.CreateQuery(SP_CREATE_REMOTE_PD).Execute();
+            connection.CreateQuery(SP_UPDATE_REMOTE_PD).Execute();
+            connection.CreateQuery(SP_DELETE_REMOTE_PDS_BY_SYSTEM).Execute();
+        }
+    }
+}
