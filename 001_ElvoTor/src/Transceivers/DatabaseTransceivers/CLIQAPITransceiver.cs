@@ -381,7 +381,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
 		/// </summary>
 		public void DisableAESSystemsMKSIndex()
 		{
-			DatabaseManager.DisableIndex("CLIQAPI.AESSystems", "IX_AESSystems_MKS");
+			DatabaseManager.DisableIndex("IX_AESSystems_MKS", "[aesSystems].[AES_Systems]");
 		}
 
 		/// <summary>
@@ -389,7 +389,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
 		/// </summary>
 		public void EnableAESSystemsMKSIndex()
 		{
-			DatabaseManager.EnableIndex("CLIQAPI.AESSystems", "IX_AESSystems_MKS");
+			DatabaseManager.EnableIndex("IX_AESSystems_MKS", "[aesSystems].[AES_Systems]");
 		}
 		#endregion
 

@@ -3,8 +3,8 @@ using ElvoTor.Managers.Database.DBStoredProcedureNames.Base;
 namespace ElvoTor.Managers.Database.DBStoredProcedureNames
 {
     /// <summary>
-    /// The routine names here carry no entity word, so the schema alone tells them apart. "Get" in
-    /// this schema is a different routine from a "Get" in another schema.
+    /// "Create" and "GetKPWD" carry no entity word, so the schema alone tells them apart; get and
+    /// delete are the GetSoftware and DeleteSoftwareBySystem procedures of the same schema.
     /// </summary>
     public class CLIQAPIAESSoftwareStoredProcedureNames : StoredProcedureNamesBase
     {
@@ -15,7 +15,7 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
 
         public string GetSoftware
         {
-            get { return Schema + "Get"; }
+            get { return Schema + "GetSoftware"; }
         }
 
         public string CreateSoftware
@@ -25,7 +25,7 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
 
         public string DeleteSoftwareBySystem
         {
-            get { return Schema + "DeleteBySystem"; }
+            get { return Schema + "DeleteSoftwareBySystem"; }
         }
 
         /// <summary>

@@ -11,9 +11,9 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
 		public CLIQSecInfoStoredProcedureNames(string schema) : base(schema)
 		{ }
 
-		public string GetInfoBySystem => Schema + "Get_CLIQ_SecInfo_BySystem";
-        public string CreateInfo => Schema + "Create_CLIQ_SecInfo";
-        public string UpdateInfo => Schema + "Update_CLIQ_SecInfo";
-		public string DeleteInfoBySystem => Schema + "Delete_CLIQ_SecInfo_BySystem";
+		public string GetInfoBySystem => Schema + "GetInfoBySystem";
+        public string CreateInfo => Schema + "CreateInfo";
+        public string UpdateInfo => Schema + "UpdateInfo";
+		public string DeleteInfoBySystem => Schema + "DeleteInfoBySystem";
     }
 }

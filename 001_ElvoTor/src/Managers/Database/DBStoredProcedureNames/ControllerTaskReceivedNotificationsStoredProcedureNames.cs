@@ -16,8 +16,8 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
         /// Reads and deletes are scoped to a system, while creation works on one notification at a
         /// time.
         /// </summary>
-        public string GetControllerTaskReceivedNotificationsBySystem => Schema + "Get_ControllerTaskReceivedNotifications_BySystem";
-        public string CreateControllerTaskReceivedNotification => Schema + "Create_ControllerTaskReceivedNotification";
-        public string DeleteControllerTaskReceivedNotificationsBySystem => Schema + "Delete_ControllerTaskReceivedNotifications_BySystem";
+        public string GetControllerTaskReceivedNotificationsBySystem => Schema + "GetControllerTaskReceivedNotificationsBySystem";
+        public string CreateControllerTaskReceivedNotification => Schema + "CreateControllerTaskReceivedNotification";
+        public string DeleteControllerTaskReceivedNotificationsBySystem => Schema + "DeleteControllerTaskReceivedNotificationsBySystem";
     }
 }

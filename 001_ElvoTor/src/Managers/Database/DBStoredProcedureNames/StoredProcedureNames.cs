@@ -57,11 +57,10 @@ public static class StoredProcedureNames
         new(Config.Schema);
 
     public static BackwardsStorageStoredProcedureNames BackwardsStorage { get; private set; } =
-        new(Config.Schema);
+        new("backwardsStorage");
 
     /// <summary>
-    /// Unlike every other group, this one is built without Config.Schema, so its names do not take
-    /// the configured schema prefix.
+    /// Built without Config.Schema: each of its groups takes the schema of its own table.
     /// </summary>
     public static CLIQAPIStoredProcedureNames CLIQAPI { get; private set; } =
         new();
@@ -91,7 +90,7 @@ public static class StoredProcedureNames
         new(Config.Schema);
 
     public static BackupReminderNotificationsStoredProcedureNames BackupReminderNotifications { get; private set; } =
-        new(Config.Schema);
+        new("backupReminderNotifications");
 
     public static JobsStoredProcedureNames Jobs { get; private set; } =
         new(Config.Schema);
@@ -106,7 +105,7 @@ public static class StoredProcedureNames
         new("auditTrailKeys");
 
     public static CLIQSecInfoStoredProcedureNames CLIQSecInfo { get; private set; } =
-        new(Config.Schema);
+        new("cliqSecInfo");
 
     public static ScheduleTemplatesStoredProcedureNames ScheduleTemplates { get; private set; } =
         new(Config.Schema);
@@ -137,7 +136,7 @@ public static class StoredProcedureNames
         new(Config.Schema);
 
     public static ControllerTaskReceivedNotificationsStoredProcedureNames ControllerTaskReceivedNotifications { get; private set; } =
-        new(Config.Schema);
+        new("controllerTaskReceivedNotifications");
 
     public static RevalidatedKeysNotificationsStoredProcedureNames RevalidatedKeysNotifications { get; private set; } =
         new(Config.Schema);

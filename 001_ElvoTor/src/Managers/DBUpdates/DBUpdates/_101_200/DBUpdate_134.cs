@@ -18,14 +18,14 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._101_200
             #region stored procedure [aesSoftware].[DeleteSoftwareBySystem]
 
             // Requires the aesSoftware schema and the AES_System_Software table to exist at this
-            // point. Deletes the rows whose Idk matches the argument.
+            // point. Deletes the rows whose Idk matches the system given.
             const string STORED_PROCEDURE =
                @"CREATE PROCEDURE [aesSoftware].[DeleteSoftwareBySystem]
-   @Idk INT
+   @RIDSystem INT
 AS
 BEGIN
   DELETE [aesSoftware].[AES_System_Software]
-  WHERE Idk = @Idk;
+  WHERE Idk = @RIDSystem;
 END";
 
             var i = connection.CreateQuery(STORED_PROCEDURE).Execute();

@@ -5,8 +5,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._101_200
     using ElvoTor.Managers.DBUpdates.Utils;
 
     /// <summary>
-    /// DBUpdate to change create the stored procedure [aesSystems].[CreateSystem] to
-    /// remove the fields Kam, Kdesc and Kfw which are not to be used by CLIQ Technolofy
+    /// DBUpdate to create the stored procedure [aesSystems].[CreateSystem]
     /// </summary>
     [DBUpdateInformation(137, "Create the stored procedure [aesSystems].[CreateSystem]")]
     public class DBUpdate_137 : DBUpdateBase
@@ -21,72 +20,36 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._101_200
         {
             #region stored procedure [aesSystems].[CreateSystem]
 
-            // This insert lists neither Kam, Kdesc nor Kfw, the columns that step 135 drops. Plain
-            // CREATE fails if CreateSystem already exists.
+            // Inserts the system's AES data under its system ID (Idk). Plain CREATE fails if
+            // CreateSystem already exists.
             const string STORED_PROCEDURE =
                @"CREATE PROCEDURE [aesSystems].[CreateSystem]
-   @Idk INT
-  ,@SysVer int
-  ,@Kchr varchar(25)
-  ,@KWIC int
-  ,@KRF varchar(25)
-  ,@KIA int
-  ,@KCO varchar(25)
-  ,@KCC int
-  ,@Kdel int
-  ,@Kdeg varchar(50)
-  ,@KDC int
-  ,@KDate datetime
-  ,@InstallationID varchar(36)
-  ,@InstallationIDGuid UNIQUEIDENTIFIER
-  ,@AesMasterKey binary(16)
-  ,@AesMasterKeyGuid UNIQUEIDENTIFIER
-  ,@AesMasterKeyLC binary(16)
-  ,@AesMasterKeyLCGuid UNIQUEIDENTIFIER
-  ,@OutIdk INT OUT
+   @RIDSystem INT
+  ,@RAACompany TINYINT
+  ,@MKS VARCHAR(15)
+  ,@SystemType INT
+  ,@Kdm VARBINARY(MAX)
+  ,@Kdes VARBINARY(MAX)
+  ,@KCommonUpdateKey VARBINARY(MAX)
 AS
 BEGIN
   INSERT INTO [aesSystems].[AES_Systems]
   (
    Idk
-  ,SysVer
-  ,Kchr
-  ,KWIC
-  ,KRF
-  ,KIA
-  ,KCO
-  ,KCC
-  ,Kdel
-  ,Kdeg
-  ,KDC
-  ,KDate
-  ,InstallationID
-  ,InstallationIDGuid
-  ,AESMasterKey
-  ,AESMasterKeyGuid
-  ,AESMasterKeyLC
-  ,AESMasterKeyLCGuid
+  ,AACompany
+  ,MKS
+  ,SystemType
+  ,Kdm
+  ,Kdes
+  ,KCommonUpdateKey
   ) VALUES (
-   @Idk
-  ,@SysVer
-  ,@Kchr
-  ,@KWIC
-  ,@KRF
-  ,@KIA
-  ,@KCO
-  ,@KCC
-  ,@Kdel
-  ,@Kdeg
-  ,@KDC
-  ,@KDate
-  ,@InstallationID
-  ,@InstallationIDGuid
-  ,@AesMasterKey
-  ,@AesMasterKeyGuid
-  ,@AesMasterKeyLC
-  ,@AesMasterKeyLCGuid)
-
-  SELECT @OutIdk = SCOPE_IDENTITY();
+   @RIDSystem
+  ,@RAACompany
+  ,@MKS
+  ,@SystemType
+  ,@Kdm
+  ,@Kdes
+  ,@KCommonUpdateKey)
 END";
 
             var i = connection.CreateQuery(STORED_PROCEDURE).Execute();

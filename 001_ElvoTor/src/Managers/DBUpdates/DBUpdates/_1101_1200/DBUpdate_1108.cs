@@ -35,7 +35,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
         {
             // DocumentType 0 selects the candidates here, while the in-memory type is checked
             // again after each document is loaded.
-            IDatabaseRows backwardsStorageDocumentIds = connection.CreateQuery("SELECT Id FROM backwardsStorage.Documents WHERE DocumentType=0").ExecuteQuery();
+            IDatabaseRows backwardsStorageDocumentIds = connection.CreateQuery("SELECT IDSystem FROM backwardsStorage.Documents WHERE DocumentType=0").ExecuteQuery();
             int nbBackwards = backwardsStorageDocumentIds.CountRows();
 
             List<int> documentIds = new List<int>();

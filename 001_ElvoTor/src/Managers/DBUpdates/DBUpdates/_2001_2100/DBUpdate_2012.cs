@@ -26,7 +26,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2001_2100
         {
             // All IDs are collected and the reader is closed before any document is loaded, so no
             // reader is left open while the same connection runs more queries.
-            IDatabaseRows documentRows = connection.CreateQuery("SELECT ID FROM " + DatabaseSchemas.BackwardsStorage + ".Documents").ExecuteQuery();
+            IDatabaseRows documentRows = connection.CreateQuery("SELECT IDSystem FROM " + DatabaseSchemas.BackwardsStorage + ".Documents").ExecuteQuery();
             int documentsCount = documentRows.CountRows();
             List<int> documentIDs = new List<int>();
 

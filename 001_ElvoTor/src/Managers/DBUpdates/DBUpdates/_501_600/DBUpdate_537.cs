@@ -15,12 +15,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._501_600
 		///Executes the DBUpdate: 537: "Add the cliqSecInfo schema"
 		public override void Execute(IDatabaseConnection connection)
 		{
-			// IF NOT EXISTS lets the schema creation run again without error. The ALTER still runs
-			// every time, and it needs the CLIQSystemUser role to exist.
-			int rowCount = connection.CreateQuery(@"	
-CREATE SCHEMA IF NOT EXISTS ""cliqSecInfo"";
-ALTER SCHEMA ""cliqSecInfo"" OWNER TO ""CLIQSystemUser"";
-")
+			int rowCount = connection.CreateQuery(@"CREATE SCHEMA [cliqSecInfo]")
 				.Execute();
 		}
 	}

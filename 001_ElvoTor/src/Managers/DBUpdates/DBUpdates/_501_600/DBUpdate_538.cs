@@ -15,16 +15,13 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._501_600
 		///Executes the DBUpdate: 538: "Create the CLIQSecInfo table"
 		public override void Execute(IDatabaseConnection connection)
 		{
-			// This needs the cliqSecInfo schema from update 537 to be created first. There is no
-			// IF NOT EXISTS, so the statement fails if the table already exists. Without a key,
-			// duplicate rows are allowed, and dates and times are kept in separate columns.
+			// This needs the cliqSecInfo schema from update 537 to be created first. One row a
+			// system holds its CLIQ secure information.
 			int rowCount = connection.CreateQuery(@"
-CREATE TABLE ""cliqSecInfo"".""cliqSecDisconectedInfo""
+CREATE TABLE [cliqSecInfo].[CLIQSecInfo]
 (
-    processstartdate date,
-    processstarttime time,
-    processenddate date,
-    processendtime time
+    IDSystem INT NOT NULL,
+    CLIQSecInfo VARBINARY(MAX) NULL
 )")
                 .Execute();
 
