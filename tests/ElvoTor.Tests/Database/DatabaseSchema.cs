@@ -1,0 +1,384 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using ElvoTor.Managers.Database.Interfaces;
+using ElvoTor.Managers.DBUpdates.DataModel.Base;
+using ElvoTor.Managers.DBUpdates.Utils;
+using Microsoft.SqlServer.TransactSql.ScriptDom;
+
+namespace ElvoTor.Tests.Database
+{
+    // The database that the built DB updates make from nothing: each update's Execute runs in number
+    // order against a connection that parses every SQL text it is given and keeps the schemas, tables
+    // (with their columns) and procedures (with their parameters) it makes. What could not run on a
+    // real server is kept in Errors, each naming its update.
+    internal sealed class DatabaseSchema
+    {
+        internal sealed class Table
+        {
+            public readonly HashSet<string> Columns = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+            public bool AnyColumn; // a view or a table whose columns can't be told
+        }
+
+        internal sealed class Procedure
+        {
+            public readonly List<ProcedureParameter> Parameters = new List<ProcedureParameter>();
+            public ProcedureStatementBody Body;
+            public string Update;
+        }
+
+        private static readonly Lazy<DatabaseSchema> built = new Lazy<DatabaseSchema>(Build);
+        public static DatabaseSchema Built => built.Value;
+
+        public readonly HashSet<string> Schemas = new HashSet<string>(StringComparer.OrdinalIgnoreCase) { "dbo" };
+        public readonly Dictionary<string, Table> Tables = new Dictionary<string, Table>(StringComparer.OrdinalIgnoreCase);
+        public readonly Dictionary<string, Procedure> Procedures = new Dictionary<string, Procedure>(StringComparer.OrdinalIgnoreCase);
+        public readonly HashSet<string> Others = new HashSet<string>(StringComparer.OrdinalIgnoreCase); // functions, types
+        public readonly List<string> Errors = new List<string>();
+        private string update = "infrastructure";
+
+        private static DatabaseSchema Build()
+        {
+            var schema = new DatabaseSchema();
+            schema.Run(DBUpdateConstants.Queries.CreateDBUpdateTables);
+            schema.Run(DBUpdateConstants.Queries.CreateStoredProceduresDBUpdate);
+
+            Type[] types;
+            try { types = typeof(DBUpdateBase).Assembly.GetTypes(); }
+            catch (ReflectionTypeLoadException e) { types = e.Types; } // Mono lacks the WPF types
+            var updates = types.Where(t => t != null && t.BaseType == typeof(DBUpdateBase))
+                .Select(t => new { Type = t, t.GetCustomAttribute<DBUpdateInformationAttribute>().ID }).OrderBy(u => u.ID);
+
+            using (var services = new Registered())
+            {
+                var connection = schema.Connection();
+                var database = services.Fake<IDatabaseManager>();
+                database.On["GenerateDatabaseConnection"] = args => connection;
+                foreach (var u in updates)
+                {
+                    schema.update = "update " + u.ID;
+                    try { ((DBUpdateBase)Activator.CreateInstance(u.Type)).Execute(connection); }
+                    catch (Exception e) { schema.Errors.Add(schema.update + " throws " + (e.InnerException ?? e).Message); }
+                }
+            }
+
+            foreach (var procedure in schema.Procedures)
+            {
+                schema.update = procedure.Value.Update + ", procedure " + procedure.Key;
+                schema.CheckReferences(procedure.Value.Body.StatementList, true);
+            }
+            return schema;
+        }
+
+        // A connection whose queries and commands run against this model.
+        private IDatabaseConnection Connection()
+        {
+            var rows = new Fake<IDatabaseRows>();
+            rows.On["GetFieldIndex"] = args => -1;
+            var connection = new Fake<IDatabaseConnection>();
+            connection.On["ExistsTable"] = args => Tables.ContainsKey(Key(((string)args[0]).Split('.').Select(p => p.Trim('[', ']')).ToArray()));
+            connection.On["CreateQuery"] = args =>
+            {
+                var query = new Fake<IDatabaseQuery>();
+                query.Answer = call => call.MethodName == "AddParameter" ? query.Object : null;
+                query.On["Execute"] = a => { Run((string)args[0]); return 0; };
+                query.On["ExecuteQuery"] = a => { Run((string)args[0]); return rows.Object; };
+                return query.Object;
+            };
+            connection.On["CreateCommand"] = args =>
+            {
+                var command = new Fake<IDatabaseCommand>();
+                command.Answer = call =>
+                {
+                    if (call.MethodName.StartsWith("Add")) return command.Object;
+                    if (call.MethodName.StartsWith("Execute") && !Procedures.ContainsKey(Key(SplitName((string)args[0]))))
+                        Errors.Add(update + " executes " + args[0] + ", which no earlier update makes");
+                    return call.MethodName == "ExecuteQuery" ? rows.Object : null;
+                };
+                return command.Object;
+            };
+            return connection.Object;
+        }
+
+        public static string[] SplitName(string name)
+        {
+            var parts = new List<string>();
+            string part = "";
+            bool quoted = false;
+            foreach (char c in name)
+            {
+                if (c == '[') quoted = true;
+                else if (c == ']') quoted = false;
+                else if (c == '.' && !quoted) { parts.Add(part); part = ""; }
+                else part += c;
+            }
+            parts.Add(part);
+            return parts.ToArray();
+        }
+
+        private static string Key(params string[] parts) =>
+            parts.Length == 1 ? "dbo." + parts[0] : (parts[parts.Length - 2] == "" ? "dbo" : parts[parts.Length - 2]) + "." + parts[parts.Length - 1];
+
+        private static string Key(SchemaObjectName name) => (name.SchemaIdentifier?.Value ?? "dbo") + "." + name.BaseIdentifier.Value;
+
+        private static bool IsSystem(SchemaObjectName name) =>
+            name.BaseIdentifier.Value.StartsWith("#") || name.DatabaseIdentifier != null
+            || string.Equals(name.SchemaIdentifier?.Value, "sys", StringComparison.OrdinalIgnoreCase)
+            || string.Equals(name.SchemaIdentifier?.Value, "INFORMATION_SCHEMA", StringComparison.OrdinalIgnoreCase)
+            || (name.SchemaIdentifier == null && name.BaseIdentifier.Value.StartsWith("sys", StringComparison.OrdinalIgnoreCase));
+
+        public void Run(string text)
+        {
+            var fragment = new TSql160Parser(true).Parse(new StringReader(text), out IList<ParseError> errors);
+            if (errors.Count > 0)
+            {
+                Errors.Add(update + " does not parse (" + errors[0].Message + ", line " + errors[0].Line + "): " + text.Substring(0, Math.Min(80, text.Length)));
+                return;
+            }
+            foreach (var batch in ((TSqlScript)fragment).Batches)
+                foreach (var statement in batch.Statements)
+                    Apply(statement, false);
+        }
+
+        private void Fail(bool conditional, string what)
+        {
+            if (!conditional) Errors.Add(update + " " + what);
+        }
+
+        private Table NeedTable(SchemaObjectName name, bool conditional, string verb)
+        {
+            if (IsSystem(name)) return null;
+            if (Tables.TryGetValue(Key(name), out Table table)) return table;
+            Fail(conditional, verb + " " + Key(name) + ", which no earlier update makes");
+            return null;
+        }
+
+        private void Apply(TSqlStatement statement, bool conditional)
+        {
+            switch (statement)
+            {
+                case CreateSchemaStatement s:
+                    if (!Schemas.Add(s.Name.Value)) Fail(conditional, "creates schema " + s.Name.Value + " again");
+                    break;
+                case CreateTableStatement s:
+                    if (IsSystem(s.SchemaObjectName)) break;
+                    NeedSchema(s.SchemaObjectName, conditional);
+                    if (Tables.ContainsKey(Key(s.SchemaObjectName))) Fail(conditional, "creates table " + Key(s.SchemaObjectName) + " again");
+                    var table = new Table { AnyColumn = s.Definition == null };
+                    foreach (var column in s.Definition?.ColumnDefinitions ?? new List<ColumnDefinition>()) table.Columns.Add(column.ColumnIdentifier.Value);
+                    Tables[Key(s.SchemaObjectName)] = table;
+                    break;
+                case AlterTableAddTableElementStatement s:
+                    var added = NeedTable(s.SchemaObjectName, conditional, "alters table");
+                    foreach (var column in s.Definition.ColumnDefinitions)
+                        if (added != null && !added.Columns.Add(column.ColumnIdentifier.Value) && !added.AnyColumn)
+                            Fail(conditional, "adds column " + column.ColumnIdentifier.Value + " that " + Key(s.SchemaObjectName) + " already has");
+                    break;
+                case AlterTableDropTableElementStatement s:
+                    var dropped = NeedTable(s.SchemaObjectName, conditional, "alters table");
+                    foreach (var element in s.AlterTableDropTableElements.Where(e => e.TableElementType == TableElementType.Column))
+                        if (dropped != null && !dropped.Columns.Remove(element.Name.Value) && !dropped.AnyColumn && !element.IsIfExists)
+                            Fail(conditional, "drops column " + element.Name.Value + " that " + Key(s.SchemaObjectName) + " does not have");
+                    break;
+                case AlterTableAlterColumnStatement s:
+                    var altered = NeedTable(s.SchemaObjectName, conditional, "alters table");
+                    if (altered != null && !altered.AnyColumn && !altered.Columns.Contains(s.ColumnIdentifier.Value))
+                        Fail(conditional, "alters column " + s.ColumnIdentifier.Value + " that " + Key(s.SchemaObjectName) + " does not have");
+                    break;
+                case AlterTableStatement s:
+                    NeedTable(s.SchemaObjectName, conditional, "alters table");
+                    break;
+                case DropTableStatement s:
+                    foreach (var name in s.Objects)
+                        if (!Tables.Remove(Key(name)) && !s.IsIfExists && !IsSystem(name)) Fail(conditional, "drops table " + Key(name) + ", which no earlier update makes");
+                    break;
+                case ViewStatementBody s:
+                    NeedSchema(s.SchemaObjectName, conditional);
+                    if (s is CreateViewStatement && Tables.ContainsKey(Key(s.SchemaObjectName))) Fail(conditional, "creates view " + Key(s.SchemaObjectName) + " again");
+                    if (s is AlterViewStatement && !Tables.ContainsKey(Key(s.SchemaObjectName))) Fail(conditional, "alters view " + Key(s.SchemaObjectName) + ", which no earlier update makes");
+                    Tables[Key(s.SchemaObjectName)] = new Table { AnyColumn = true };
+                    CheckReferences(s.SelectStatement, conditional);
+                    break;
+                case DropViewStatement s:
+                    foreach (var name in s.Objects)
+                        if (!Tables.Remove(Key(name)) && !s.IsIfExists) Fail(conditional, "drops view " + Key(name) + ", which no earlier update makes");
+                    break;
+                case ProcedureStatementBody s:
+                    var procedureName = s.ProcedureReference.Name;
+                    NeedSchema(procedureName, conditional);
+                    bool exists = Procedures.ContainsKey(Key(procedureName));
+                    if (s is CreateProcedureStatement && exists) Fail(conditional, "creates procedure " + Key(procedureName) + " again");
+                    if (s is AlterProcedureStatement && !exists) Fail(conditional, "alters procedure " + Key(procedureName) + ", which no earlier update makes");
+                    var procedure = new Procedure { Body = s, Update = update };
+                    procedure.Parameters.AddRange(s.Parameters);
+                    Procedures[Key(procedureName)] = procedure;
+                    break;
+                case DropProcedureStatement s:
+                    foreach (var name in s.Objects)
+                        if (!Procedures.Remove(Key(name)) && !s.IsIfExists) Fail(conditional, "drops procedure " + Key(name) + ", which no earlier update makes");
+                    break;
+                case FunctionStatementBody s:
+                    Others.Add(Key(s.Name));
+                    break;
+                case CreateTypeStatement s:
+                    Others.Add(Key(s.Name));
+                    break;
+                case CreateIndexStatement s:
+                    NeedTable(s.OnName, conditional, "indexes");
+                    break;
+                case ExecuteStatement s:
+                    Execute(s.ExecuteSpecification, conditional);
+                    break;
+                case IfStatement s:
+                    Apply(s.ThenStatement, true);
+                    if (s.ElseStatement != null) Apply(s.ElseStatement, true);
+                    break;
+                case BeginEndBlockStatement s:
+                    foreach (var inner in s.StatementList.Statements) Apply(inner, conditional);
+                    break;
+                case TryCatchStatement s:
+                    foreach (var inner in s.TryStatements.Statements) Apply(inner, conditional);
+                    break;
+                case WhileStatement s:
+                    Apply(s.Statement, true);
+                    break;
+                case StatementWithCtesAndXmlNamespaces s:
+                    CheckReferences(s, conditional);
+                    break;
+            }
+        }
+
+        private void NeedSchema(SchemaObjectName name, bool conditional)
+        {
+            if (name.SchemaIdentifier != null && !Schemas.Contains(name.SchemaIdentifier.Value))
+                Fail(conditional, "makes " + Key(name) + " in schema " + name.SchemaIdentifier.Value + ", which no earlier update makes");
+        }
+
+        private void Execute(ExecuteSpecification specification, bool conditional)
+        {
+            if (specification.ExecutableEntity is ExecutableStringList dynamic)
+            {
+                if (dynamic.Strings.All(s => s is StringLiteral)) Run(string.Concat(dynamic.Strings.Cast<StringLiteral>().Select(s => s.Value)));
+                return;
+            }
+            var reference = ((ExecutableProcedureReference)specification.ExecutableEntity).ProcedureReference?.ProcedureReference?.Name;
+            if (reference == null) return;
+            var values = ((ExecutableProcedureReference)specification.ExecutableEntity).Parameters.Select(p => (p.ParameterValue as StringLiteral)?.Value).ToList();
+            string name = reference.BaseIdentifier.Value;
+            if (string.Equals(name, "sp_executesql", StringComparison.OrdinalIgnoreCase) && values.Count > 0 && values[0] != null)
+                Run(values[0]);
+            else if (string.Equals(name, "sp_rename", StringComparison.OrdinalIgnoreCase) && values.Count >= 2 && values[0] != null)
+                Rename(SplitName(values[0]), values[1], values.Count > 2 ? values[2] : null, conditional);
+            else if (!name.StartsWith("sp_", StringComparison.OrdinalIgnoreCase) && !IsSystem(reference) && !Procedures.ContainsKey(Key(reference)))
+                Fail(conditional, "executes " + Key(reference) + ", which no earlier update makes");
+        }
+
+        private void Rename(string[] parts, string newName, string kind, bool conditional)
+        {
+            if (string.Equals(kind, "COLUMN", StringComparison.OrdinalIgnoreCase))
+            {
+                string tableKey = Key(parts.Take(parts.Length - 1).ToArray());
+                if (!Tables.TryGetValue(tableKey, out Table table)) { Fail(conditional, "renames a column of " + tableKey + ", which no earlier update makes"); return; }
+                if (!table.Columns.Remove(parts[parts.Length - 1]) && !table.AnyColumn) Fail(conditional, "renames column " + parts[parts.Length - 1] + " that " + tableKey + " does not have");
+                table.Columns.Add(newName);
+            }
+            else if (kind == null || string.Equals(kind, "OBJECT", StringComparison.OrdinalIgnoreCase))
+            {
+                string oldKey = Key(parts), newKey = Key(parts.Length > 1 ? parts[parts.Length - 2] : "dbo", newName);
+                if (Tables.TryGetValue(oldKey, out Table table)) { Tables.Remove(oldKey); Tables[newKey] = table; }
+                else if (Procedures.TryGetValue(oldKey, out Procedure procedure)) { Procedures.Remove(oldKey); Procedures[newKey] = procedure; }
+                else Fail(conditional, "renames " + oldKey + ", which no earlier update makes");
+            }
+        }
+
+        // Tables read or written, and procedures executed, by a statement: each must exist (now, or at
+        // the end for a procedure's body), with the columns an INSERT or UPDATE names.
+        private void CheckReferences(TSqlFragment fragment, bool conditional)
+        {
+            var visitor = new ReferenceVisitor();
+            fragment.Accept(visitor);
+            foreach (var reference in visitor.Tables)
+            {
+                var name = reference.SchemaObject;
+                if (name.SchemaIdentifier == null && (visitor.Aliases.Contains(name.BaseIdentifier.Value) || visitor.Ctes.Contains(name.BaseIdentifier.Value))) continue;
+                NeedTable(name, conditional, "reads or writes table");
+            }
+            foreach (var (target, columns) in visitor.Writes)
+            {
+                if (target.SchemaIdentifier == null && visitor.Aliases.Contains(target.BaseIdentifier.Value)) continue;
+                if (IsSystem(target) || !Tables.TryGetValue(Key(target), out Table table) || table.AnyColumn) continue;
+                foreach (var column in columns.Where(c => !table.Columns.Contains(c)))
+                    Fail(conditional, "writes column " + column + " that " + Key(target) + " does not have");
+            }
+            foreach (var executed in visitor.Executed)
+                if (!executed.BaseIdentifier.Value.StartsWith("sp_", StringComparison.OrdinalIgnoreCase) && !IsSystem(executed) && !Procedures.ContainsKey(Key(executed)))
+                    Fail(conditional, "executes " + Key(executed) + ", which no update makes");
+        }
+
+        // The columns a procedure's SELECTs return (null: any column, through a view or an unknown table).
+        public HashSet<string> Returned(Procedure procedure)
+        {
+            var visitor = new ReferenceVisitor();
+            procedure.Body.Accept(visitor);
+            var columns = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+            foreach (var query in visitor.Selects)
+            {
+                foreach (var element in query.SelectElements)
+                {
+                    if (element is SelectScalarExpression scalar)
+                    {
+                        string name = scalar.ColumnName?.Value ?? (scalar.Expression as ColumnReferenceExpression)?.MultiPartIdentifier?.Identifiers.Last().Value;
+                        if (name != null) columns.Add(name);
+                    }
+                    else if (element is SelectStarExpression star)
+                    {
+                        var sources = new ReferenceVisitor();
+                        query.FromClause?.Accept(sources);
+                        foreach (var source in sources.Tables)
+                        {
+                            if (star.Qualifier != null && !string.Equals(star.Qualifier.Identifiers.Last().Value, source.Alias?.Value ?? source.SchemaObject.BaseIdentifier.Value, StringComparison.OrdinalIgnoreCase)) continue;
+                            if (!Tables.TryGetValue(Key(source.SchemaObject), out Table table) || table.AnyColumn) return null;
+                            columns.UnionWith(table.Columns);
+                        }
+                    }
+                }
+            }
+            return columns;
+        }
+
+        private sealed class ReferenceVisitor : TSqlFragmentVisitor
+        {
+            public readonly List<NamedTableReference> Tables = new List<NamedTableReference>();
+            public readonly HashSet<string> Aliases = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+            public readonly HashSet<string> Ctes = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+            public readonly List<(SchemaObjectName, IEnumerable<string>)> Writes = new List<(SchemaObjectName, IEnumerable<string>)>();
+            public readonly List<SchemaObjectName> Executed = new List<SchemaObjectName>();
+            public readonly List<QuerySpecification> Selects = new List<QuerySpecification>();
+
+            public override void Visit(NamedTableReference node) => Tables.Add(node);
+            public override void Visit(TableReferenceWithAlias node) { if (node.Alias != null) Aliases.Add(node.Alias.Value); }
+            public override void Visit(CommonTableExpression node) => Ctes.Add(node.ExpressionName.Value);
+            public override void Visit(ExecutableProcedureReference node) { if (node.ProcedureReference?.ProcedureReference?.Name != null) Executed.Add(node.ProcedureReference.ProcedureReference.Name); }
+
+            public override void Visit(SelectStatement node)
+            {
+                if (node.Into == null && node.QueryExpression is QuerySpecification query && !query.SelectElements.OfType<SelectSetVariable>().Any()) Selects.Add(query);
+            }
+
+            public override void Visit(InsertSpecification node)
+            {
+                if (node.Target is NamedTableReference target)
+                    Writes.Add((target.SchemaObject, node.Columns.Select(c => c.MultiPartIdentifier.Identifiers.Last().Value).ToList()));
+            }
+
+            public override void Visit(UpdateSpecification node)
+            {
+                if (node.Target is NamedTableReference target)
+                    Writes.Add((target.SchemaObject, node.SetClauses.OfType<AssignmentSetClause>().Where(c => c.Column != null)
+                        .Select(c => c.Column.MultiPartIdentifier.Identifiers.Last().Value).ToList()));
+            }
+        }
+    }
+}
