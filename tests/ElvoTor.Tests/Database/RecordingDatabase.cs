@@ -7,7 +7,7 @@ namespace ElvoTor.Tests.Database
 {
     // The program's database manager, replaced while it lives by one whose connections record each
     // stored procedure call (name, parameters, the columns its field indexer asks for) and answer with
-    // no rows; Mismatches tells each call that the procedure the DB updates made would refuse.
+    // no rows (a command, with one row affected); Mismatches tells each call that the procedure the DB updates made would refuse.
     internal sealed class RecordingDatabase : IDisposable
     {
         private sealed class Call
@@ -34,6 +34,7 @@ namespace ElvoTor.Tests.Database
                         call.Parameters.Add(((string)message.Args[0], message.MethodName == "AddOutputParameter"));
                     if (message.MethodName.StartsWith("Add")) return command.Object;
                     if (message.MethodName == "GetParameter") return new Fake<IDatabaseParameter>().Object;
+                    if (message.MethodName == "Execute") return 1; // one row affected
                     if (message.MethodName != "ExecuteQuery") return null;
                     var rows = new Fake<IDatabaseRows>();
                     rows.On["GetFieldIndex"] = a => { call.Columns.Add((string)a[0]); return call.Columns.Count - 1; };
