@@ -6,6 +6,7 @@ using System.Reflection;
 using ElvoTor.Managers.Database.Interfaces;
 using ElvoTor.Managers.DBUpdates.DataModel.Base;
 using ElvoTor.Managers.DBUpdates.Utils;
+using ElvoTor.Managers.Locations.Interfaces;
 using Microsoft.SqlServer.TransactSql.ScriptDom;
 
 namespace ElvoTor.Tests.Database
@@ -56,10 +57,13 @@ namespace ElvoTor.Tests.Database
                 var connection = schema.Connection();
                 var database = services.Fake<IDatabaseManager>();
                 database.On["GenerateDatabaseConnection"] = args => connection;
+                string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
+                services.Fake<ILocationManager>().Answer = call => folder; // no template files to load
                 foreach (var u in updates)
                 {
                     schema.update = "update " + u.ID;
                     try { ((DBUpdateBase)Activator.CreateInstance(u.Type)).Execute(connection); }
+                    catch (FileNotFoundException e) when (e.FileName.StartsWith("PresentationFramework")) { } // Mono has no WPF (the RTF templates)
                     catch (Exception e) { schema.Errors.Add(schema.update + " throws " + (e.InnerException ?? e).Message); }
                 }
             }
