@@ -284,7 +284,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
         }
 
         /// <summary>
-        /// Updates the record in CLIQAPI.AESSystems.
+        /// Updates the record in [aesSystems].[AES_Systems].
         /// </summary>
         /// <param name="idSystem"></param>
         /// <param name="kCommonUpdateKey"></param>

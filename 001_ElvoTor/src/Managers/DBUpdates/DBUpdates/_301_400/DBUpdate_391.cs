@@ -6,9 +6,10 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._301_400
 
     /// <summary>
     /// Creates the backwards storage documents table, one document a system, that updates 540, 555 and
-    /// 558 read and write.
+    /// 558 read and write, and the procedures that store, delete and read the document of a system;
+    /// update 555 makes its update procedure.
     /// </summary>
-    [DBUpdateInformation(391, "Create schema backwardsStorage and the table Documents")]
+    [DBUpdateInformation(391, "Create schema backwardsStorage, the table Documents and its stored procedures")]
     public class DBUpdate_391 : DBUpdateBase
     {
         /// <inheritdoc />
@@ -23,6 +24,33 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._301_400
             this.CreateTable(connection, "backwardsStorage", "Documents", "[IDSystem] INT NOT NULL, [DocumentType] TINYINT NOT NULL, [Data] VARBINARY(MAX) NULL, " +
                 "[LastDocumentType] TINYINT NOT NULL, [LastData] VARBINARY(MAX) NULL");
             this.CreatePrimaryKeyForTable(connection, "backwardsStorage", "Documents", "IDSystem");
+
+            const string CREATE_DOCUMENT =
+               @"CREATE PROCEDURE [backwardsStorage].[CreateDocument]
+	@IDSystem INT,
+	@DocumentType TINYINT,
+	@DocumentData VARBINARY(MAX),
+	@LastDocumentType TINYINT,
+	@LastDocumentData VARBINARY(MAX)
+AS
+	INSERT INTO [backwardsStorage].[Documents]([IDSystem], [DocumentType], [Data], [LastDocumentType], [LastData])
+	VALUES(@IDSystem, @DocumentType, @DocumentData, @LastDocumentType, @LastDocumentData);";
+
+            const string DELETE_DOCUMENT =
+               @"CREATE PROCEDURE [backwardsStorage].[DeleteDocument]
+	@IDSystem INT
+AS
+	DELETE FROM [backwardsStorage].[Documents] WHERE [IDSystem] = @IDSystem;";
+
+            const string GET_DOCUMENT =
+               @"CREATE PROCEDURE [backwardsStorage].[GetDocument]
+	@IDSystem INT
+AS
+	SELECT [IDSystem], [DocumentType], [Data], [LastDocumentType], [LastData] FROM [backwardsStorage].[Documents] WHERE [IDSystem] = @IDSystem;";
+
+            connection.CreateQuery(CREATE_DOCUMENT).Execute();
+            connection.CreateQuery(DELETE_DOCUMENT).Execute();
+            connection.CreateQuery(GET_DOCUMENT).Execute();
         }
     }
 }
