@@ -109,7 +109,7 @@ namespace ElvoTor.Actions
                            // separated by a delimiter. For example, "12;15" with ";" as the
                            // delimiter gives two passes, for job 12 and job 15. Empty entries are
                            // dropped, and a non-numeric entry throws in int.Parse below.
-                           string[] linkedJobs = controllerJobs[controllerJobsCounter].LinkedJobs.Split(new string[] { LanguagesResources.Delimiters.splitLinkedJobsLastOperations }, StringSplitOptions.RemoveEmptyEntries);
+                           string[] linkedJobs = controllerJobs[controllerJobsCounter].LinkedJobs.Split(new string[] { LanguageResources.Delimiters.splitLinkedJobsLastOperations }, StringSplitOptions.RemoveEmptyEntries);
                            int linkedJobsLength = linkedJobs.Length;
                            bool authorizationsAlreadyAddedInControllerJobs = false;
                            // Starts at the current time and is moved back to the first parsed item
@@ -227,7 +227,7 @@ namespace ElvoTor.Actions
 
                                     result_controllerJobsFilteredList.Add(new ControllerJob(tmpJob.ID,
                                                              tmpJob.Type,
-                                                             (byte)this.CurrentController.GetConfigurationAACode().Value,
+                                                             (byte)this._ConfigurationService.GetConfigurationAACode().Value,
                                                              ProgramContext.Current.System.CurrentSystem.SystemNumber,
                                                              (byte)tmpJob.ElectronicKey.CLIQFCode,
                                                              tmpJob.ElectronicKey.CLIQGroup,
@@ -247,7 +247,7 @@ namespace ElvoTor.Actions
                                        // we have to send a read audittrail job (starting from the last read element)
                                        if (tmpElectronicKey.AutomaticAT)
                                        {
-                                          AddReadAuditTrailAutomaticJob(tmpElectronicKey, tmpFromDateTime);
+                                          GetElectronicKeyAuditTrail(tmpElectronicKey, tmpFromDateTime);
                                        }
                                     }
                                     if (showResultAfterFinish)
@@ -295,11 +295,11 @@ namespace ElvoTor.Actions
                      {
                         if (isThereAtLeastOneInvalidJobStatus == true)
                         {
-                           this.MessageDialogManager.ShowInformation(this.LanguageManager[Constants.LanguageResources.OperationExecutedWithErrors]);
+                           this.MessageDialogManager.ShowInformation(this.LanguageManager[LanguageResources.OperationExecutedWithErrors]);
                         }
                         else
                         {
-                           this.MessageDialogManager.ShowInformation(this.LanguageManager[Constants.LanguageResources.OperationExecutedWithoutErrors]);
+                           this.MessageDialogManager.ShowInformation(this.LanguageManager[LanguageResources.OperationExecutedWithoutErrors]);
                         }
 
                         this.ReportManager.GenerateControllerTasksResport(result_controllerJobsFilteredList);
@@ -314,7 +314,7 @@ namespace ElvoTor.Actions
                {
                   if (showResultAfterFinish == false)
                   {
-                     this.MessageDialogManager.ShowInformation(this.LanguageManager[Constants.LanguageResources.NoDynamicJobsToCheck]);
+                     this.MessageDialogManager.ShowInformation(this.LanguageManager[LanguageResources.NoDynamicJobsToCheck]);
                   }
                }
                // Returns the raw controller list, including the UnknownJob status changes, not the
@@ -327,11 +327,11 @@ namespace ElvoTor.Actions
                {
                   if (result.IsNotFound() == true)
                   {
-                     this.MessageDialogManager.ShowInformation(this.LanguageManager[Constants.LanguageResources.ControllerConfigurationNotAdded]);
+                     this.MessageDialogManager.ShowInformation(this.LanguageManager[LanguageResources.ControllerConfigurationNotAdded]);
                   }
                   else
                   {
-                     this.MessageDialogManager.ShowInformation(string.Format(this.LanguageManager[Constants.LanguageResources.ControllerReturnedError], (result.StatusCode.ToString())));
+                     this.MessageDialogManager.ShowInformation(string.Format(this.LanguageManager[LanguageResources.ControllerReturnedError], (result.StatusCode.ToString())));
                   }
                }
             }
@@ -341,6 +341,19 @@ namespace ElvoTor.Actions
          }
          // Reached when the controller request failed or an exception was swallowed.
          return null;
+      }
+
+      #endregion
+
+      #region Private Methods
+
+      /// <summary>
+      /// Logs a key whose authorizations came back from the controller, so that the controller's
+      /// unknown jobs can be told apart in the remote log.
+      /// </summary>
+      private void PrintLogAuthorizationJobOnly(ElvoTor.DataModel.ElectronicKey electronicKey)
+      {
+         this.LogManager.LogRemote($"Authorizations job executed: key {electronicKey.Marking} ({electronicKey.CLIQFCode}/{electronicKey.CLIQGroup}/{electronicKey.CLIQUID})");
       }
 
       #endregion

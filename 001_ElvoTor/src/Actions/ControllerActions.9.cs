@@ -2,7 +2,6 @@ using ElvoTor.Actions.Base;
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.Context;
 using ElvoTor.DataModel;
-using ElvoTor.Exceptions;
 using ElvoTor.Messages.Remote;
 using ElvoTor.Parameters.Remote;
 using ElvoTor.Parameters.Users;
@@ -202,7 +201,7 @@ namespace ElvoTor.Actions
                     // used as the progress total and is passed to every TryConnect.
                     int uInt = (int)(ipUintRange[1] - ipUintRange[0]);
 
-                    progressViewActions.SetProgressViewBarMode(ViewProgressTaskIDs.ScanNetwork, isIndeterminate: true);
+                    progressViewActions.SetProgressViewBarMode(ViewProgressTaskIDs.ScanNetwork, true, useIndeterministicProgressBar: true);
 
                     progressViewActions.SetProgressViewTextAndProgressBarData(ViewProgressTaskIDs.ScanNetwork, LanguageManager["SearchingControllersInNetwork"] + " - " + minIP, 0, uInt, 0);
 
@@ -332,6 +331,53 @@ namespace ElvoTor.Actions
                 progressViewActions.CloseViewProgress(ViewProgressTaskIDs.ScanNetwork);
                 return false;
             }
+        }
+
+        /// <summary>
+        /// True for a MAC address of six hex pairs whose multicast bit is clear; broadcast and
+        /// multicast entries are the static ones of the ARP table.
+        /// </summary>
+        private bool CheckIsDynamicMacAddress(string macAddress)
+        {
+            Match match = Regex.Match(macAddress, "^([0-9A-Fa-f]{2})([-:][0-9A-Fa-f]{2}){5}$");
+
+            return match.Success && (Convert.ToByte(match.Groups[1].Value, 16) & 1) == 0;
+        }
+
+        /// <summary>
+        /// True when the address belongs to an interface that is up and is no loopback.
+        /// </summary>
+        private bool IsNetworkInterfaceActive(IPAddress address)
+        {
+            return NetworkInterface.GetAllNetworkInterfaces().Any(networkInterface =>
+                networkInterface.OperationalStatus == OperationalStatus.Up &&
+                networkInterface.NetworkInterfaceType != NetworkInterfaceType.Loopback &&
+                networkInterface.GetIPProperties().UnicastAddresses.Any(unicastAddress => unicastAddress.Address.Equals(address)));
+        }
+
+        /// <summary>
+        /// Pings one address, so that a host that answers enters the ARP table, and moves the
+        /// progress bar to its position. At most as many pings as the semaphore allows run at once.
+        /// </summary>
+        private async System.Threading.Tasks.Task TryConnect(string ipAddress, int total, int position)
+        {
+            await semaphore.WaitAsync();
+            try
+            {
+                using (Ping ping = new Ping())
+                {
+                    await ping.SendPingAsync(ipAddress, 1000);
+                }
+            }
+            catch (PingException)
+            {
+            }
+            finally
+            {
+                semaphore.Release();
+            }
+
+            ServiceLocator.Current.GetService<IProgressViewActions>().SetProgressViewProgressBarData(ViewProgressTaskIDs.ScanNetwork, 0, total, position);
         }
     }
 }

@@ -229,14 +229,16 @@ namespace ElvoTor.Actions
                 IProgressViewActions progressActions = ServiceLocator.Current.GetService<IProgressViewActions>();
                 progressActions.ShowProgressView(ViewProgressTaskIDs.ReceiveJobsFromController, LanguageManager[LanguageResources.RemoteController_ReceivingJobsFromController], false, null, null, true);
 
-                RestResult<ExecutedJobsInformation> restAddResult = await ServiceLocator.Current.GetService<IControllersService>().GetExecutedJobsFromController();
-                if (restAddResult.IsOK() && restAddResult.Data != null && restAddResult.Data.Jobs != null)
+                // The executed jobs are processed (finished jobs deleted, audit trails stored,
+                // notifications created when asked for) and cleared on the controller.
+                System.Collections.ObjectModel.ObservableCollection<ControllerJob> executedJobs = await GetResultOperationsAsync(createNotification);
+                if (executedJobs != null)
                 {
-                    controllerJobs = new System.Collections.ObjectModel.ObservableCollection<ControllerJob>(restAddResult.Data.Jobs);
+                    controllerJobs = executedJobs;
                 }
                 else
                 {
-                    LogManager.LogRemote($"{LanguageManager[LanguageResources.Error_Message]}: {restAddResult.StatusCode}.");
+                    LogManager.LogRemote(LanguageManager[LanguageResources.Error_Message]);
                 }
                 progressActions.CloseViewProgress(ViewProgressTaskIDs.ReceiveJobsFromController);
 
@@ -280,14 +282,13 @@ namespace ElvoTor.Actions
                 ServiceLocator.Current.GetService<Managers.Notifications.Interfaces.INotificationsManager>().Stop();
 
                 IProgressViewActions progressActions = ServiceLocator.Current.GetService<IProgressViewActions>();
-                progressActions.ShowProgressView(ViewProgressTaskIDs.ScanNetworkForController, LanguageManager[LanguageResources.RemoteController_ScanningForController], false, null, null, true);
+                progressActions.ShowProgressView(ViewProgressTaskIDs.ScanNetwork, LanguageManager[LanguageResources.RemoteController_ScanningForController], false, null, null, true);
 
-                Controller controller = ServiceLocator.Current.GetService<IControllersService>().GetControllerBySystem(ProgramContext.Current.System.CurrentSystem.ID);
+                // The search stores the address of the controller it finds as a
+                // ControllerConnectionInformationParameter and in the controller record.
+                result = await SearchControllerInAllNetworkAsync();
 
-                RestResult<ControllerStatus> statusResult = await ServiceLocator.Current.GetService<IControllersService>().GetControllerStatusAsync();
-                result = statusResult.IsOK();
-
-                progressActions.CloseViewProgress(ViewProgressTaskIDs.ScanNetworkForController);
+                progressActions.CloseViewProgress(ViewProgressTaskIDs.ScanNetwork);
 
                 MessageManager.Send<ElvoTor.Messages.Remote.ResumeConnectionStatusTimerRequestMessage>(new ElvoTor.Messages.Remote.ResumeConnectionStatusTimerRequestMessage());
 

@@ -48,5 +48,18 @@ namespace ElvoTor.Actions
         public const string RemoteController_Synchronizing = nameof(RemoteController_Synchronizing);
         public const string RemoteController_UpdatingWallPDsParameters = nameof(RemoteController_UpdatingWallPDsParameters);
         public const string RemoteController_ValidatingControllerCertificates = nameof(RemoteController_ValidatingControllerCertificates);
+        public const string ControllerConfigurationNotAdded = nameof(ControllerConfigurationNotAdded);
+        public const string ControllerReturnedError = nameof(ControllerReturnedError);
+        public const string NoDynamicJobsToCheck = nameof(NoDynamicJobsToCheck);
+        public const string OperationExecutedWithErrors = nameof(OperationExecutedWithErrors);
+        public const string OperationExecutedWithoutErrors = nameof(OperationExecutedWithoutErrors);
+
+        /// <summary>
+        /// Separator of the job IDs in a controller job's LinkedJobs, as ControllerActions writes them.
+        /// </summary>
+        public static class Delimiters
+        {
+            public const string splitLinkedJobsLastOperations = ",";
+        }
     }
 }

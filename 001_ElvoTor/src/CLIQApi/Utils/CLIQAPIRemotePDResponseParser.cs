@@ -1,0 +1,149 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using ElvoTor.CLIQ.CLIQObjects;
+using ElvoTor.CLIQApi.CLIQAPICommands;
+using ElvoTor.CLIQApi.Types;
+using ElvoTor.DataModel;
+using ElvoTor.DataModel.Lists.AuditTrailList;
+using ElvoTor.DataModel.SubModel.AuditTrails;
+using ElvoTor.Services.Interfaces;
+using ElvoTor.Types.AuditTrail;
+using ElvoTor.Utils.DependencyInjection;
+using ElvoTor.Utils.Hexadecimal;
+using ElvoTor.Utils.Security;
+
+namespace ElvoTor.CLIQApi.Utils
+{
+    /// <summary>
+    /// Reads what a key answered to a remote PD session, as the controller returns it: one
+    /// response frame (KEY, ADR, SRC, ACK, SLN, DTA, CKS) a command, each as hex text followed by
+    /// the command separator, in the order of the commands of CLIQAPIRemotePDCommandGenerator.
+    /// </summary>
+    public static class CLIQAPIRemotePDResponseParser
+    {
+        /// <summary>
+        /// Audit trail events have the 12-byte layout of CLIQAPIReadAuditTrailCommand.
+        /// </summary>
+        private const int AuditTrailEventLength = 12;
+
+        /// <summary>
+        /// Each frame is decrypted with the session key; the frames whose data then holds whole
+        /// events are the audit trail's, the others (session, validity, schedule, LOAL answers)
+        /// are skipped. The filter is applied as a read on the programming device applies it.
+        /// </summary>
+        public static List<KeyAuditTrailItem> ParseReadAuditTrailRepsonse(string resultData, ProtectedBytes sessionKey, JobExtraDataAuditTrailFilter filter, ElectronicKey electronicKey)
+        {
+            List<CLIQAPIAuditTrailEventInformation> events = new List<CLIQAPIAuditTrailEventInformation>();
+            HexadecimalUtils hexadecimalUtils = new HexadecimalUtils();
+            CLIQDateTime clock = new CLIQDateTime();
+
+            foreach (string frameHex in (resultData ?? "").Split(new string[] { ElvoTor.Actions.Definitions.CommandSeparator }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                byte[] frame = hexadecimalUtils.HexadecimalToByteArray(frameHex.Trim());
+
+                if (frame.Length < 6 || frame[0] != CLIQAPIResponseCommand.ValidKEY || frame.Length != frame[4] + 6)
+                {
+                    continue;
+                }
+
+                CLIQAPIResponseCommand response = new CLIQAPIResponseCommand();
+                response.KEY = frame[0];
+                response.ADR = frame[1];
+                response.SRC = frame[2];
+                response.ACK = (CLIQAPIResponseACK)frame[3];
+                response.SLN = frame[4];
+                response.DTA = frame.Skip(5).Take(frame[4]).ToArray();
+                response.CKS = frame[frame.Length - 1];
+
+                if (response.SLN == 0 || !response.CheckResponseCKS())
+                {
+                    continue;
+                }
+
+                response.DecryptForRemotePDAuditTail(sessionKey);
+
+                if (response.DTA.Length == 0 || response.DTA.Length % AuditTrailEventLength != 0)
+                {
+                    continue;
+                }
+
+                for (int offset = 0; offset < response.DTA.Length; offset += AuditTrailEventLength)
+                {
+                    byte[] data = response.DTA;
+                    CLIQAPIAuditTrailEventInformation auditTrailEvent = new CLIQAPIAuditTrailEventInformation();
+                    auditTrailEvent.FCode = (CLIQAPIFCode)data[offset];
+                    auditTrailEvent.Group = GetWord(data, offset + 1);
+                    auditTrailEvent.UID = GetWord(data, offset + 3);
+                    auditTrailEvent.DateTime = clock.CLIQDateTimeToDateTime(GetWord(data, offset + 5), (ushort)(GetWord(data, offset + 7) & 0b00111111_11111111));
+                    auditTrailEvent.Command = data[offset + 10];
+                    auditTrailEvent.CommandResult = data[offset + 11];
+                    events.Add(auditTrailEvent);
+                }
+            }
+
+            if (filter != null && filter.FilterMode == AuditTrailFilterMode.NumberLastEvents)
+            {
+                events = events.Take(filter.NumberOfLastEvents).ToList();
+            }
+            else if (filter != null && filter.FilterMode == AuditTrailFilterMode.SpecificDates)
+            {
+                events = events.FindAll(e => (!filter.FromDate.HasValue || e.DateTime >= filter.FromDate.Value) && (!filter.ToDate.HasValue || e.DateTime <= filter.ToDate.Value));
+            }
+
+            return events.ConvertAll(e => GetKeyAuditTrailItem(electronicKey, e));
+        }
+
+        private static ushort GetWord(byte[] data, int index)
+        {
+            return (ushort)((data[index + 1] << 8) + data[index]);
+        }
+
+        /// <summary>
+        /// The device that made the event is found as ElectronicKeyActions finds it for a read on
+        /// the programming device: C-Key, AA key, software, remote PD or cylinder.
+        /// </summary>
+        private static KeyAuditTrailItem GetKeyAuditTrailItem(ElectronicKey electronicKey, CLIQAPIAuditTrailEventInformation auditTrailEvent)
+        {
+            KeyAuditTrailItem item = new KeyAuditTrailItem();
+            item.IDSystem = electronicKey.IDSystem;
+
+            if (auditTrailEvent.FCode == CLIQAPIFCode.Level3CKey)
+            {
+                CKey ckey = ServiceLocator.Current.GetService<ICKeysService>().GetCKeyByCLIQOIdentity(electronicKey.IDSystem, auditTrailEvent.Group, auditTrailEvent.UID);
+                item.IDCKey = ckey != null ? ckey.ID : 100000;
+            }
+            else if (auditTrailEvent.FCode == CLIQAPIFCode.AAKeyAES || auditTrailEvent.FCode == CLIQAPIFCode.AAKeyDES)
+            {
+                item.IDCKey = 100001;
+            }
+            else if (auditTrailEvent.FCode == CLIQAPIFCode.CSoftware)
+            {
+                item.IDCKey = 100002;
+            }
+            else if (auditTrailEvent.FCode == CLIQAPIFCode.WallPD || auditTrailEvent.FCode == CLIQAPIFCode.MobilePD)
+            {
+                RemotePD remotePD = ServiceLocator.Current.GetService<IRemotePDsService>().GetRemotePDByGRUID(electronicKey.IDSystem, auditTrailEvent.Group, auditTrailEvent.UID);
+                if (remotePD != null)
+                {
+                    item.IDRemotePD = remotePD.ID;
+                }
+            }
+            else
+            {
+                Cylinder cylinder = ServiceLocator.Current.GetService<ICylindersService>().GetCylinderByCLIQIdentity(electronicKey.IDSystem, auditTrailEvent.Group, auditTrailEvent.UID);
+                if (cylinder != null)
+                {
+                    item.IDCylinder = cylinder.ID;
+                }
+            }
+
+            item.IDElectronicKey = electronicKey.ID;
+            item.DateTime = auditTrailEvent.DateTime;
+            item.Command = auditTrailEvent.Command;
+            item.CommandResult = auditTrailEvent.CommandResult;
+
+            return item;
+        }
+    }
+}
