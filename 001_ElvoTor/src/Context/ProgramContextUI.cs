@@ -88,13 +88,15 @@ namespace ElvoTor.Context
             }
         }
 
-        private Window _loginWindow;
+        // Held as object, so that the context loads where the window assembly is absent (the tests
+        // run under Mono, which has no WPF).
+        private object _loginWindow;
 
         public Window LoginWindow
         {
             get
             {
-                return _loginWindow;
+                return (Window)_loginWindow;
             }
             // Raises no change notification, unlike the taskbar flags.
             set
