@@ -106,7 +106,7 @@ namespace ElvoTor.Actions
                            ElvoTor.DataModel.Job tmpCurrentJob = new DynamicKeyJobLazyFinder().Get(ProgramContext.Current.System.CurrentSystem.ID, controllerJobs[controllerJobsCounter].IDJob);
 
                            // LinkedJobs lists the local job IDs executed as one controller job,
-                           // separated by a delimiter. For example, "12;15" with ";" as the
+                           // separated by a delimiter. For example, "12,15" with "," as the
                            // delimiter gives two passes, for job 12 and job 15. Empty entries are
                            // dropped, and a non-numeric entry throws in int.Parse below.
                            string[] linkedJobs = controllerJobs[controllerJobsCounter].LinkedJobs.Split(new string[] { LanguageResources.Delimiters.splitLinkedJobsLastOperations }, StringSplitOptions.RemoveEmptyEntries);
