@@ -105,12 +105,11 @@ namespace ElvoTor.ViewModels.Views.Remote
             new ElvoTor.Managers.Views.Commands.CloseViewCommand().Execute(CloseViewCommandParams);
         }
 
-        public void OnScanNetwork(object data)
+        public async void OnScanNetwork(object data)
         {
             var controllerActions = ServiceLocator.Current.GetService<IControllerActions>();
-            // The task is not awaited. The parameter check below may therefore read connection
-            // information left by an earlier scan rather than this one.
-            Task<bool> result = controllerActions.ScanNetworkForController();
+            // The scan adds the connection information of the controller it finds.
+            bool result = await controllerActions.ScanNetworkForController();
             if (ParameterManager.ExistsParameter<ElvoTor.Parameters.Remote.ControllerConnectionInformationParameter>())
             {
                 var parameter = ParameterManager.GetParameter<ElvoTor.Parameters.Remote.ControllerConnectionInformationParameter>();
