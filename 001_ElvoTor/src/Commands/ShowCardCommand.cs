@@ -47,21 +47,21 @@ namespace ElvoTor.Commands
             {
                 // Hand-out screens never open cards here; the early return still runs the finally
                 // block, which resumes nothing for that fragment type.
-                if (ServiceLocator.Current.GetService<IFragmentManager>().GetSlot("<slot>").CurrentFragment.FragmentType == FragmentType.HandOut)
+                if (ServiceLocator.Current.GetService<IFragmentManager>().GetSlot("Main").CurrentFragment.FragmentType == FragmentType.HandOut)
                 {
                     return;
                 }
                 // Only the detector or timer that belongs to the current fragment is paused, so
                 // the finally block must test the same fragment types to resume it.
-                if (ServiceLocator.Current.GetService<IFragmentManager>().GetSlot("<slot>").CurrentFragment.FragmentType == FragmentType.Lockchart)
+                if (ServiceLocator.Current.GetService<IFragmentManager>().GetSlot("Main").CurrentFragment.FragmentType == FragmentType.Lockchart)
                 {
                     MessageManager.Process(new PauseLockchartKeyDetectorRequestMessage());
                 }
-                if (ServiceLocator.Current.GetService<IFragmentManager>().GetSlot("<slot>").CurrentFragment.FragmentType == FragmentType.KeyList)
+                if (ServiceLocator.Current.GetService<IFragmentManager>().GetSlot("Main").CurrentFragment.FragmentType == FragmentType.KeyList)
                 {
                     MessageManager.Process(new PauseKeyListKeyDetectorRequestMessage());
                 }
-                if (ServiceLocator.Current.GetService<IFragmentManager>().GetSlot("<slot>").CurrentFragment.FragmentType == FragmentType.RemoteList)
+                if (ServiceLocator.Current.GetService<IFragmentManager>().GetSlot("Main").CurrentFragment.FragmentType == FragmentType.RemoteList)
                 {
                     MessageManager.Process(new PauseConnectionStatusTimerRequestMessage());
                 }
@@ -112,7 +112,7 @@ namespace ElvoTor.Commands
                 }
                 // User cards open only from the user list fragment; a User passed from anywhere
                 // else does nothing.
-                if (x is User && ServiceLocator.Current.GetService<IFragmentManager>().GetSlot("<slot>").CurrentFragment.FragmentType == FragmentType.CKeysUserList)
+                if (x is User && ServiceLocator.Current.GetService<IFragmentManager>().GetSlot("Main").CurrentFragment.FragmentType == FragmentType.CKeysUserList)
                 {
                     // The language is captured before the card opens so that an edit to the
                     // signed-in user's own language can be detected afterwards.
@@ -150,17 +150,17 @@ namespace ElvoTor.Commands
             {
                 // The slot is checked for null only here, because a card action may have changed
                 // the slot layout while the card was open.
-                if (ServiceLocator.Current.GetService<IFragmentManager>().GetSlot("<slot>") != null)
+                if (ServiceLocator.Current.GetService<IFragmentManager>().GetSlot("Main") != null)
                 {
-                    if (ServiceLocator.Current.GetService<IFragmentManager>().GetSlot("<slot>").CurrentFragment.FragmentType == FragmentType.Lockchart)
+                    if (ServiceLocator.Current.GetService<IFragmentManager>().GetSlot("Main").CurrentFragment.FragmentType == FragmentType.Lockchart)
                     {
                         MessageManager.Process(new ResumeLockchartKeyDetectorRequestMessage());
                     }
-                    if (ServiceLocator.Current.GetService<IFragmentManager>().GetSlot("<slot>").CurrentFragment.FragmentType == FragmentType.KeyList)
+                    if (ServiceLocator.Current.GetService<IFragmentManager>().GetSlot("Main").CurrentFragment.FragmentType == FragmentType.KeyList)
                     {
                         MessageManager.Process(new ResumeKeyListKeyDetectorRequestMessage());
                     }
-                    if (ServiceLocator.Current.GetService<IFragmentManager>().GetSlot("<slot>").CurrentFragment.FragmentType == FragmentType.RemoteList)
+                    if (ServiceLocator.Current.GetService<IFragmentManager>().GetSlot("Main").CurrentFragment.FragmentType == FragmentType.RemoteList)
                     {
                         MessageManager.Process(new ResumeConnectionStatusTimerRequestMessage());
                     }

@@ -28,7 +28,7 @@ namespace ElvoTor.Utils.Search
 
             foreach (var column in columns.Fields)
             {
-                var slot = ServiceLocator.Current.GetService<IFragmentManager>().GetSlot("MainSlot");
+                var slot = ServiceLocator.Current.GetService<IFragmentManager>().GetSlot("Main");
 
                 if (slot != null)
                 {

@@ -575,13 +575,13 @@ namespace ElvoTor.ViewModels.Fragments.CKeys
 
         /// <summary>
         /// Recomputes the compact layout flag when the main window is resized, but only while the
-        /// key list is the fragment shown in the shell body.
+        /// key list is the fragment shown in the main slot.
         /// </summary>
         private void MainWindowSizeChangedMessageHandler(MainWindowSizeChangedMessage mainWindowSizeChangedMessage)
         {
             if (mainWindowSizeChangedMessage.Window is ViewMain)
             {
-                if (FragmentManager.GetSlot("Shell.Body").CurrentFragment.FragmentType == Types.Fragments.FragmentType.CKeyList)
+                if (FragmentManager.GetSlot("Main").CurrentFragment.FragmentType == Types.Fragments.FragmentType.CKeyList)
                 {
                     // The threshold grows for some language IDs, presumably for longer button
                     // captions; when several checks match, the later one wins, e.g. ID "5" gives

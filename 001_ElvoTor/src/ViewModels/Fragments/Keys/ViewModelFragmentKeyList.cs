@@ -1963,7 +1963,7 @@ public class ViewModelFragmentKeyList : ViewModelSearchable<ElvoTor.DataModel.Li
     #region OnWindowSizeChanged
 
     /// <summary>
-    /// Recomputes the low-resolution flag only while slot "0" shows the key list. The per-language
+    /// Recomputes the low-resolution flag only while the main slot shows the key list. The per-language
     /// checks run in sequence, so the last one that matches wins. Example: for en-US the threshold
     /// is MinResolution + 365, or MinResolution + 265 when the firmware button is hidden.
     /// </summary>
@@ -1971,7 +1971,7 @@ public class ViewModelFragmentKeyList : ViewModelSearchable<ElvoTor.DataModel.Li
     {
         if (message.Window is ViewMain)
         {
-            if (FragmentManager.GetSlot("0").CurrentFragment.FragmentType == FragmentType.KeyList)
+            if (FragmentManager.GetSlot("Main").CurrentFragment.FragmentType == FragmentType.KeyList)
             {
                 int width = MainButtonsMinWidth.MinResolution + 150;
 

@@ -615,7 +615,7 @@ namespace ElvoTor.ViewModels.Views.Keys
 
             // The UI source tells the hand-out screen where it was opened from: the lockchart tab
             // or the key list.
-            if(ServiceLocator.Current.GetService<IFragmentManager>().GetSlot("slTabContent").CurrentFragment.FragmentType == FragmentType.Lockchart)
+            if(ServiceLocator.Current.GetService<IFragmentManager>().GetSlot("Main").CurrentFragment.FragmentType == FragmentType.Lockchart)
             {
                 // Hand-out the key
                 ParameterManager.AddParameter(new SetupHandOutParameter(HandOutOperation.New, HandOutUISource.LockchartKeyListContextOptions, ElectronicKey));
@@ -665,7 +665,7 @@ namespace ElvoTor.ViewModels.Views.Keys
 
             ViewManager.CloseView(ViewID);
 
-            if(ServiceLocator.Current.GetService<IFragmentManager>().GetSlot("slTabContent").CurrentFragment.FragmentType == FragmentType.Lockchart)
+            if(ServiceLocator.Current.GetService<IFragmentManager>().GetSlot("Main").CurrentFragment.FragmentType == FragmentType.Lockchart)
             {
                 // Hand-out the key
                 ParameterManager.AddParameter(new SetupHandOutParameter(HandOutOperation.Edit, HandOutUISource.LockchartKeyListContextOptions, ElectronicKey));
@@ -723,7 +723,7 @@ namespace ElvoTor.ViewModels.Views.Keys
 
             ViewManager.CloseView(ViewID);
 
-            if(ServiceLocator.Current.GetService<IFragmentManager>().GetSlot("slTabContent").CurrentFragment.FragmentType == FragmentType.Lockchart)
+            if(ServiceLocator.Current.GetService<IFragmentManager>().GetSlot("Main").CurrentFragment.FragmentType == FragmentType.Lockchart)
             {
                 // Hand-in the key
                 ParameterManager.AddParameter(new SetupHandInParameter(HandInUISource.LockchartKeyListContextOptions, ElectronicKey));
