@@ -85,8 +85,8 @@ namespace ElvoTor.ViewModels.Fragments.HandInOut
             // its setup (new operation, opened from this page) when it is shown.
             ParameterManager.AddParameter(new SetupHandOutParameter(HandOutOperation.New, HandOutUISource.HandOutInPage, null));
             // The page is chosen by its translated menu caption, so this key must match the one
-            // the menu is built with.
-            new ChangeMenuCommand().Execute(LanguageManager["USER_MENU_HAND_OUT"]);
+            // ChangeMenuCommand compares with.
+            new ChangeMenuCommand().Execute(LanguageManager["LT490"]);
         }
 
         private void InnerShowHandInCommand(object obj)
@@ -109,7 +109,7 @@ namespace ElvoTor.ViewModels.Fragments.HandInOut
             // As with hand-out, the parameter is queued before navigating so the hand-in page
             // knows it was opened from here.
             ParameterManager.AddParameter(new SetupHandInParameter(HandInUISource.HandInInPage, null));
-            new ChangeMenuCommand().Execute(LanguageManager["USER_MENU_HAND_IN"]);
+            new ChangeMenuCommand().Execute(LanguageManager["LT499"]);
         }
     }
 }

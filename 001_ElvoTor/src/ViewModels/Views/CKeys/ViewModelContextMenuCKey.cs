@@ -293,7 +293,7 @@ namespace ElvoTor.ViewModels.Views.CKeys
             // hand-out screen then picks up the SetupHandOutParameter.
             ViewManager.CloseView(ViewID);
             ParameterManager.AddParameter(new SetupHandOutParameter(HandOutOperation.New, HandOutUISource.CKeyListContextOptions, CKey));
-            new ChangeMenuCommand().Execute(LanguageManager[LocalizationStrings.Global.MNU_HANDIN_HANDOUT]);
+            new ChangeMenuCommand().Execute(LanguageManager["LT490"]);
         }
 
         /// <summary>
@@ -327,7 +327,7 @@ namespace ElvoTor.ViewModels.Views.CKeys
 
             ViewManager.CloseView(ViewID);
             ParameterManager.AddParameter(new SetupHandOutParameter(HandOutOperation.Edit, HandOutUISource.CKeyListContextOptions, CKey));
-            new ChangeMenuCommand().Execute(LanguageManager[LocalizationStrings.Global.MNU_HANDIN_HANDOUT]);
+            new ChangeMenuCommand().Execute(LanguageManager["LT490"]);
         }
 
         /// <summary>
@@ -377,7 +377,7 @@ namespace ElvoTor.ViewModels.Views.CKeys
 
             ViewManager.CloseView(ViewID);
             ParameterManager.AddParameter(new SetupHandInParameter(HandInUISource.CKeyListContextOptions, CKey));
-            new ChangeMenuCommand().Execute(LanguageManager[LocalizationStrings.Global.MNU_HANDIN_HANDIN]);
+            new ChangeMenuCommand().Execute(LanguageManager["LT499"]);
         }
 
         /// <summary>

@@ -199,7 +199,7 @@ namespace ElvoTor.ViewModels.Views.Keys
 
             // The parameter must be added before the menu change, since the hand-out view picks it
             // up when it opens.
-            new ChangeMenuCommand().Execute(this.LanguageManager["View_Menu_User_Hand_Out"]);
+            new ChangeMenuCommand().Execute(this.LanguageManager["LT490"]);
         }
 
         /// <summary>
@@ -242,7 +242,7 @@ namespace ElvoTor.ViewModels.Views.Keys
             else
                 ParameterManager.AddParameter(new SetupHandOutParameter(HandOutOperation.Edit, HandOutUISource.KeyListContextOptions, this.MechanicalKey));
 
-            new ChangeMenuCommand().Execute(this.LanguageManager["View_Menu_User_Hand_Out"]);
+            new ChangeMenuCommand().Execute(this.LanguageManager["LT490"]);
         }
 
         private bool Handin_CanExecute(object obj)
@@ -281,7 +281,7 @@ namespace ElvoTor.ViewModels.Views.Keys
             else
                 ParameterManager.AddParameter(new SetupHandInParameter(HandInUISource.KeyListContextOptions, MechanicalKey));
 
-            new ChangeMenuCommand().Execute(this.LanguageManager["View_Menu_User_Hand_In"]);
+            new ChangeMenuCommand().Execute(this.LanguageManager["LT499"]);
         }
 
         private void ViewEventLogs_Execute(object obj)

@@ -379,7 +379,7 @@ namespace ElvoTor.ViewModels.Views.Persons
             ViewManager.CloseView(ViewID);
 
             ParameterManager.AddParameter(new SetupHandInParameter(HandInUISource.VisitorListContextOptions, Visitor));
-            new ChangeMenuCommand().Execute(LanguageManager[Resources.MenuCmdHandInOut]);
+            new ChangeMenuCommand().Execute(LanguageManager["LT499"]);
         }
         private bool CanExecuteHandInCommand(object obj)
         {
@@ -424,7 +424,7 @@ namespace ElvoTor.ViewModels.Views.Persons
             ViewManager.CloseView(ViewID);
 
             ParameterManager.AddParameter(new SetupHandOutParameter(HandOutOperation.New, HandOutUISource.VisitorListContextOptions, Visitor));
-            new ChangeMenuCommand().Execute(LanguageManager[Resources.MenuCmdHandOut]);
+            new ChangeMenuCommand().Execute(LanguageManager["LT490"]);
         }
         #endregion
         #region Loader
