@@ -51,7 +51,7 @@ namespace ElvoTor.Actions
         /// </summary>
         public void ShowCard()
         {
-            ViewKeyGroupCard viewCard = ViewManager.ShowViewDialog<ViewKeyGroupCard>("key-group.context.menu");
+            ViewKeyGroupCard viewCard = ViewManager.ShowViewDialog<ViewKeyGroupCard>("key-group.card");
         }
 
         /// <summary>
