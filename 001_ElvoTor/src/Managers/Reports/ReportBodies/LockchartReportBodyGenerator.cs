@@ -471,7 +471,7 @@ namespace ElvoTor.Managers.Reports.ReportBodies
 
 				// The file name is fixed, so each run overwrites the previous temporary output.
 				// FileMode.Create truncates any existing file.
-				string tmpPath = Path.Combine(LocationManager.GetTemporaryLocation(), "gulli.pdf");
+				string tmpPath = Path.Combine(LocationManager.GetTemporaryLocation(), "lockchartoutput.pdf");
 
 				// These flags let the finally block close the document only if Open succeeded and
 				// the normal path did not close it already. Closing twice, or closing an unopened

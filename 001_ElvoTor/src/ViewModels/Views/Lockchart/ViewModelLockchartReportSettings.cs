@@ -26,6 +26,16 @@ namespace ElvoTor.ViewModels.Views.Lockchart
             CloseVisible = true;
             CloseViewCommandParams = new Managers.Views.Commands.CommandsParameters.CloseViewCommandParams(ViewID, false);
             GenerateReportCommand = new RelayCommand(OnGenerateReportCommand);
+            // The range starts as the lockchart's selection, which the lockchart leaves before
+            // opening this dialog.
+            if (ParameterManager.ExistsParameter<LockchartReportSelectionParameter>())
+            {
+                var selection = ParameterManager.GetParameter<LockchartReportSelectionParameter>();
+                FirstVertical = selection.FirstVertical;
+                FirstHorizontal = selection.FirstHorizontal;
+                LastVertical = selection.LastVertical;
+                LastHorizontal = selection.LastHorizontal;
+            }
         }
 
         /// <summary>
