@@ -719,11 +719,11 @@ namespace ElvoTor.Actions {
                             while (index < cliquidValues.Count) {
                                 var sublist = cliquidValues.Skip(index).Take(maxOfBlockForCylsDel).ToList();
                                 if (!groupSIDWrong) {
-                                    CLIQAPI.Accesses.AddCylinderToDeltaLOAL(CLIQAPIPDPort.Key, dynamicKey.IDSystem, numberOfParameters, 
+                                    CLIQAPI.Accesses.AddCylinderToDeltaLOAL(CLIQAPIPDPort.Key, numberOfParameters, dynamicKey.IDSystem, 
                                         lOALListItem.Cylinder.CLIQFCode, currentGroup, sublist);
                                 } else {
-                                    CLIQAPI.Accesses.AddCylinderToDeltaLOAL_ShortSID(CLIQAPIPDPort.Key, dynamicKey.IDSystem, 
-                                        numberOfParameters, lOALListItem.Cylinder.CLIQFCode, currentGroup, sublist);
+                                    CLIQAPI.Accesses.AddCylinderToDeltaLOAL_ShortSID(CLIQAPIPDPort.Key, numberOfParameters, dynamicKey.IDSystem, 
+                                        lOALListItem.Cylinder.CLIQFCode, currentGroup, sublist);
                                 }
                                 CLIQAPI.Accesses.FlushDeltaLOAL(CLIQAPIPDPort.Key, sublist.Count, 0);
                                 numberOfParameters -= sublist.Count;
