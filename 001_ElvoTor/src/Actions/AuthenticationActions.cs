@@ -711,12 +711,18 @@ namespace ElvoTor.Actions
 
 
                 // When forced by configuration, the PD port dialog runs before the device
-                // connection is set up, so the chosen port takes effect for the setup below.
+                // connection is set up, so the chosen port ("COM3") is the one the setup below
+                // tries first.
                 if (ServiceLocator.Current.GetService<IConfigurationService>().Configuration.Other.ForceToShowPDOptionOnStart)
                 {
                     ViewSelectCOMPort selectPdPortView = ServiceLocator.Current.GetService<IViewManager>().ShowViewDialog<ViewSelectCOMPort>("General - ViewSelectPdPort");
                     
                     ElvoTor.DataModel.Configuration configurationData = ServiceLocator.Current.GetService<IConfigurationService>().GetConfiguration();
+                    string chosenPort = configurationData.Other.LastCOMPort ?? "";
+                    if (chosenPort.StartsWith("COM", StringComparison.OrdinalIgnoreCase) && int.TryParse(chosenPort.Substring(3), out int comPort))
+                    {
+                        CLIQAPI.Settings.ComPort = comPort;
+                    }
                 }
 
                 LogManager.LogTechnical("AuthenticationActions.HandleLogin: Checking for System Key");

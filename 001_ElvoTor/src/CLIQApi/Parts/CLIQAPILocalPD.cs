@@ -1,5 +1,6 @@
 using System;
 using System.IO.Ports;
+using System.Linq;
 using ElvoTor.CLIQApi.Interfaces;
 using ElvoTor.CLIQApi.Parts.Base;
 using ElvoTor.CLIQApi.Types;
@@ -48,8 +49,8 @@ namespace ElvoTor.CLIQApi.Parts
         }
 
         /// <summary>
-        /// Tries every serial port at each speed and returns the first that answers, or null.
-        /// The port settings are left as they were.
+        /// Tries every serial port at each speed, the current port first, and returns the first
+        /// that answers, or null. The port settings are left as they were.
         /// </summary>
         public CLIQAPIAutodetectedLocalPDInformation AutodetectLocalPD()
         {
@@ -58,7 +59,8 @@ namespace ElvoTor.CLIQApi.Parts
 
             try
             {
-                foreach (string portName in SerialPort.GetPortNames())
+                // The current port (the one chosen at start, if any) is tried first.
+                foreach (string portName in SerialPort.GetPortNames().OrderBy(name => !name.Equals("COM" + comPort, StringComparison.OrdinalIgnoreCase)))
                 {
                     if (!portName.StartsWith("COM", StringComparison.OrdinalIgnoreCase)
                         || !int.TryParse(portName.Substring(3), out int portNumber))
