@@ -160,10 +160,10 @@ namespace ElvoTor.Actions
                                         job.Status = JobStatus.Pending;
                                         dynamicKeyJobsService.UpdateDynamicJob(job);
                                     }
-                                    // LinkedJobs holds child job IDs separated by "|", e.g.
-                                    // "12|15" resets jobs 12 and 15; a non-numeric entry makes
+                                    // LinkedJobs holds child job IDs separated by ",", e.g.
+                                    // "12,15" resets jobs 12 and 15; a non-numeric entry makes
                                     // int.Parse throw, which ends up in the catch below.
-                                    var ids2 = job.LinkedJobs.Split(new string[] { "|" }, StringSplitOptions.RemoveEmptyEntries);
+                                    var ids2 = job.LinkedJobs.Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries);
                                     int idscount = ids2.Length;
                                     for (int j = 0; j < idscount; j++)
                                     {

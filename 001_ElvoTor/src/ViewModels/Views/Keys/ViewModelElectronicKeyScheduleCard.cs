@@ -632,10 +632,10 @@ namespace ElvoTor.ViewModels.Views.Keys
                                         {
                                             jobsIDToRemove.Add(keyJobs[i].ID);
 
-                                            // LinkedJobs holds job IDs separated by semicolons.
+                                            // LinkedJobs holds job IDs separated by commas.
                                             // Empty entries are skipped, but int.Parse throws on
                                             // any entry that is not a number.
-                                            var jobsIDList = keyJobs[i].LinkedJobs.Split(new string[] { ";" }, StringSplitOptions.RemoveEmptyEntries);
+                                            var jobsIDList = keyJobs[i].LinkedJobs.Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries);
 
                                             for (int x = 0; x < jobsIDList.Length; x++)
                                             {
