@@ -99,7 +99,9 @@ namespace ElvoTor.Managers.License
 
         public DateTime LicenseExpirationDate()
         {
-            return license != null ? license.EndDate : DateTime.MinValue;
+            // Without a licence: one second before 1970-01-01, the value the callers take as
+            // "no date".
+            return license != null ? license.EndDate : new DateTime(1970, 1, 1).AddSeconds(-1);
         }
 
         public bool InstallLicense(string licenseFilePath)
