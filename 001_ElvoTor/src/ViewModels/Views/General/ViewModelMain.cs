@@ -28,6 +28,9 @@ namespace ElvoTor.ViewModels.Views.General
             Changed(nameof(MainSlot));
 
             MessageManager.Subscribe<ActiveFragmentChangedRequestMessage>(OnActiveFragmentChangedRequest, false);
+            // The notification checks (overdue keys and persons, backup reminder) run while the
+            // main view is open.
+            NotificationsManager.Start();
         }
 
         private void OnActiveFragmentChangedRequest(ActiveFragmentChangedRequestMessage message)
@@ -37,6 +40,7 @@ namespace ElvoTor.ViewModels.Views.General
 
         public override void Dispose()
         {
+            NotificationsManager.Stop();
             MessageManager.Unsubscribe<ActiveFragmentChangedRequestMessage>(OnActiveFragmentChangedRequest);
             FragmentManager.UnregisterSlot(MainSlotName);
             FragmentManager.UnregisterSlot(SideBarSlotName);
