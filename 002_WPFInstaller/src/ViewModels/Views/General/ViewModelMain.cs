@@ -389,7 +389,7 @@ namespace WPFInstaller.ViewModels.Views.General
 
                 // The feature must be present and render as "1". Any other value, or null, stops
                 // the upgrade.
-                if (license.LicenseData[1].Features.CLM_CLM == null || license.LicenseData[1].Features.CLM_CLM.Value.ToString() != "1")
+                if (license.LicenseData[0].Features.CLM_CLM == null || license.LicenseData[0].Features.CLM_CLM.Value.ToString() != "1")
                 {
                     LogManager.LogTechnical("License does not include the CLM feature");
                     MessageDialogManager.ShowInformation("The selected license does not include the CLM feature.");
