@@ -57,12 +57,14 @@ namespace ElvoTor.Tests.Database
                 var connection = schema.Connection();
                 var database = services.Fake<IDatabaseManager>();
                 database.On["GenerateDatabaseConnection"] = args => connection;
+                var applied = new HashSet<int>();
+                database.On["IsDBUpdateApplied"] = args => applied.Contains((int)args[0]);
                 string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
                 services.Fake<ILocationManager>().Answer = call => folder; // no template files to load
                 foreach (var u in updates)
                 {
                     schema.update = "update " + u.ID;
-                    try { ((DBUpdateBase)Activator.CreateInstance(u.Type)).Execute(connection); }
+                    try { ((DBUpdateBase)Activator.CreateInstance(u.Type)).Execute(connection); applied.Add(u.ID); }
                     catch (FileNotFoundException e) when (e.FileName.StartsWith("PresentationFramework")) { } // Mono has no WPF (the RTF templates)
                     catch (Exception e) { schema.Errors.Add(schema.update + " throws " + (e.InnerException ?? e).Message); }
                 }
