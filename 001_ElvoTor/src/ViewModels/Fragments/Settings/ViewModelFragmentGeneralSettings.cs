@@ -5,7 +5,7 @@ namespace ElvoTor.ViewModels.Fragments.Settings
     /// <summary>
     /// Model of the general settings fragment.
     /// </summary>
-    public class ViewModelFragmentGeneralSettings : ViewModelFragment
+    public partial class ViewModelFragmentGeneralSettings : ViewModelFragment
     {
         public ViewModelFragmentGeneralSettings()
         {
