@@ -1,0 +1,158 @@
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Transactions;
+using System;
+using ElvoTor.Actions.Interfaces;
+using ElvoTor.Actions;
+using ElvoTor.Commands.Updates;
+using ElvoTor.DataModel.Events;
+using ElvoTor.DataModel;
+using ElvoTor.Managers.Database.Interfaces;
+using ElvoTor.Managers.Languages.Interfaces;
+using ElvoTor.Managers.Languages;
+using ElvoTor.Managers.MessageDialogs.Interfaces;
+using ElvoTor.Managers.MessageDialogs.Types;
+using ElvoTor.Managers.Messages.Interfaces;
+using ElvoTor.Messages.Employees;
+using ElvoTor.Messages.HandOuts;
+using ElvoTor.Messages.Notifications;
+using ElvoTor.Services.Interfaces;
+using ElvoTor.Services;
+using ElvoTor.Transceivers.DatabaseTransceivers;
+using ElvoTor.Transceivers.Interfaces;
+using ElvoTor.Types.Configuration;
+using ElvoTor.Types.Events;
+using ElvoTor.Types.HandOutIn;
+using ElvoTor.Types.Notifications;
+using Xunit;
+
+namespace ElvoTor.Tests.ViewModels
+{
+    // The jobs the person list, employee, key line and text template cards and the event logs
+    // start, through the actions, commands and services they call (their view models hold WPF
+    // types, which Mono can't load).
+    [Collection("ServiceLocator")] // the program's service registry is shared and not thread-safe
+    public class PersonAndKeyScreensTests
+    {
+        // The registry with what every action reaches: a database whose scopes are real, dialogs
+        // answered Yes and messages recorded. (The program's context holds a window type, which
+        // Mono can't load, so the jobs are reached on paths that do not read it.)
+        internal static Registered Services(out Fake<IMessageDialogManager> dialogs, out Fake<IMessageManager> messages)
+        {
+            var services = new Registered();
+            services.Fake<IDatabaseManager>().On["GenerateTransactionScope"] = a => new TransactionScope();
+            dialogs = services.Fake<IMessageDialogManager>();
+            dialogs.On["ShowQuestion_No_Yes"] = a => MessageDialogButtonType.Yes;
+            messages = services.Fake<IMessageManager>();
+            services.Add<ILanguageManager>(new LanguageManager());
+            services.Fake<IUserRightsActions>().Answer = c => true;
+            return services;
+        }
+
+        private static string[] Calls<T>(Fake<T> fake) where T : class => fake.Calls.Select(c => c.MethodName).ToArray();
+
+        [Fact]
+        public void AnEmployeeCardsEditIsStoredWithItsOverdueNoticeAndAnnounced()
+        {
+            using (var services = Services(out _, out var messages))
+            {
+                var employees = services.Fake<IEmployeesService>();
+                var overdue = services.Fake<IOverdueEmployeesNotificationsActions>();
+                overdue.On["CheckForEmployeeUpdated"] = a => EntityUpdateNotificationResult.RemovedNotification;
+                var employee = new Person { IDSystem = 1, ID = 3, FirstName = "Ana", LastName = "Ruiz" };
+
+                new UpdateEmployeeCommand().Execute(employee);
+                Assert.Same(employee, employees.Calls.Single().Args[0]);
+                Assert.Same(employee, overdue.Calls.Single().Args[0]);
+                Assert.IsType<OverdueEmployeeNotificationDeletedMessage>(messages.Calls[0].Args[0]);
+                Assert.Same(employee, ((EmployeeUpdatedMessage)messages.Calls.Last().Args[0]).Employee);
+            }
+        }
+
+        [Fact]
+        public void DeletingAnEmployeeFromTheListIsRefusedWhileItHoldsKeys()
+        {
+            using (var services = Services(out var dialogs, out _))
+            {
+                var employees = services.Fake<IEmployeesService>();
+                var keys = services.Fake<IKeysInPossessionListService>();
+                services.Fake<IUsersService>();
+                services.Fake<IOverdueEmployeesNotificationsActions>();
+                var employee = new Person { IDSystem = 1, ID = 3 };
+
+                keys.On["HasKeysInPossession"] = a => true;
+                new EmployeeActions().DeleteEmployee(employee);
+                Assert.DoesNotContain("DeleteEmployee", Calls(employees));
+
+                keys.On["HasKeysInPossession"] = a => false;
+                new EmployeeActions().DeleteEmployee(employee);
+                Assert.Same(employee, employees.Calls.Single(c => c.MethodName == "DeleteEmployee").Args[0]);
+                Assert.DoesNotContain("ShowError", Calls(dialogs));
+            }
+        }
+
+        [Fact]
+        public void AKeyLinesCardStoresItsMarkingsAndFailsWhenNoRowChanges()
+        {
+            using (var services = Services(out _, out _))
+            {
+                var parameters = new Dictionary<string, object>();
+                int rows = 1;
+                var command = new Fake<IDatabaseCommand>();
+                command.On["AddParameter"] = a => { parameters[(string)a[0]] = a[a.Length - 1]; return command.Object; };
+                command.On["Execute"] = a => rows;
+                var connection = new Fake<IDatabaseConnection>();
+                connection.On["CreateCommand"] = a => command.Object;
+                services.Fake<IDatabaseManager>().On["GenerateDatabaseConnection"] = a => connection.Object;
+                var keyLine = new KeyLine { IDSystem = 1, ID = 5, Name = "Hall", Marking = "H-1", AltMarking = "North" };
+
+                new KeyLinesTransceiver().UpdateKeyLine(keyLine);
+                Assert.Equal(new object[] { 5, "H-1", "North" }, new[] { parameters["ID"], parameters["Marking"], parameters["AltMarking"] });
+                rows = 0;
+                Assert.ThrowsAny<Exception>(() => new KeyLinesTransceiver().UpdateKeyLine(keyLine));
+            }
+        }
+
+        [Fact]
+        public void AnElementsEventLogHoldsOnlyItsOwnStatusAndAccessChanges()
+        {
+            using (var services = Services(out _, out _))
+            {
+                var transceiver = services.Fake<IEventsTransceiver>();
+                transceiver.On["GetStatusChangeEventsByElement"] = a => new ObservableCollection<EventStatusChangeInformation>
+                    { new EventStatusChangeInformation((EventElementType)a[1], (int)a[2]) { IDSystem = 1, IDEvent = (int)a[2] } };
+                transceiver.On["GetAccessChangeEventsByElement"] = a => new ObservableCollection<EventAccessChangeInformation>
+                    { new EventAccessChangeInformation((EventElementType)a[1], (int)a[2]) { IDSystem = 1, IDEvent = (int)a[2] } };
+                var statusChanges = new EventsStatusChangeService();
+                var accessChanges = new EventsAccessChangeService();
+
+                Assert.Equal(7, statusChanges.GetEventsByElement(1, EventElementType.Cylinder, 7).Single().IDEvent);
+                Assert.Equal(8, statusChanges.GetEventsByElement(1, EventElementType.MechanicalKey, 8).Single().IDEvent);
+                Assert.Equal(EventElementType.ElectronicKey, accessChanges.GetEventsByElement(1, EventElementType.ElectronicKey, 7).Single().ID.ElementType);
+                Assert.Equal(9, accessChanges.GetEventsByElement(1, EventElementType.ElectronicKey, 9).Single().IDEvent);
+            }
+        }
+
+        [Fact]
+        public void ATextTemplateIsAnnouncedToTheListsOfItsKindAndDeletedOnlyAfterYes()
+        {
+            using (var services = Services(out var dialogs, out var messages))
+            {
+                var templates = services.Fake<IHandOutInTextTemplatesService>();
+                var handOut = new HandOutInTextTemplate { Name = "Loan", TemplateType = HandOutInTextTemplateType.HandOut };
+
+                new HandOutInTextTemplatesActions().CreateHandOutInTextTemplate(handOut);
+                Assert.Same(handOut, templates.Calls.Single().Args[0]);
+                Assert.IsType<HandOutTextTemplateCreatedMessage>(messages.Calls.Single().Args[0]);
+
+                dialogs.On["ShowQuestion_No_Yes"] = a => MessageDialogButtonType.No;
+                new HandOutInTextTemplatesActions().DeleteHandOutInTextTemplate(handOut);
+                Assert.Single(templates.Calls);
+                dialogs.On["ShowQuestion_No_Yes"] = a => MessageDialogButtonType.Yes;
+                new HandOutInTextTemplatesActions().DeleteHandOutInTextTemplate(handOut);
+                Assert.Equal("DeleteHandOutInTextTemplate", templates.Calls.Last().MethodName);
+            }
+        }
+    }
+}
