@@ -78,6 +78,8 @@ namespace ElvoTor.ViewModels.Fragments.HandInOut
                 Element = parameter.Element;
             }
 
+            Setup();
+
             SelectPersonCommand = new RelayCommand(o => HandOutActions.ShowSelectPerson(HandOut.KeyType), o => Operation != HandOutOperation.Edit);
             SelectKeyCommand = new RelayCommand(o => HandOutActions.ShowSelectHandOutKeyList(), o => Operation != HandOutOperation.Edit);
             SelectCKeyCommand = new RelayCommand(o => HandOutActions.ShowSelectHandOutCKeyList(), o => Operation != HandOutOperation.Edit);
@@ -87,8 +89,6 @@ namespace ElvoTor.ViewModels.Fragments.HandInOut
             MessageManager.Subscribe<HandOutPersonSelectedMessage>(OnPersonSelected);
             MessageManager.Subscribe<HandOutKeySelectedMessage>(OnKeySelected);
             MessageManager.Subscribe<HandOutTextTemplateSelectedMessage>(OnTextTemplateSelected);
-
-            Setup();
         }
 
         public override void Dispose()
