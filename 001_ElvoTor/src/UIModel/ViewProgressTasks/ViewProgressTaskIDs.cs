@@ -72,6 +72,7 @@ namespace ElvoTor.UIModel.ViewProgressTasks
         public const string UpdateELS = "UpdateELS";
         public const string UpdateXML = "UpdateXML";
         public const string UpdatingWallPDsParameters = "UpdatingWallPDsParameters";
+        public const string UpgradeFirmware = "UpgradeFirmware";
         public const string UploadSecurityUpdate = "UploadSecurityUpdate";
     }
 }
