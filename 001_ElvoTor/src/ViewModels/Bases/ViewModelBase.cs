@@ -2,6 +2,7 @@ using ElvoTor.Actions.Interfaces;
 using ElvoTor.Actions;
 using ElvoTor.Commands;
 using ElvoTor.Context;
+using ElvoTor.FileFormats.Backup.Types;
 using ElvoTor.Managers.Archival.Interface;
 using ElvoTor.Managers.Branding.Interfaces;
 using ElvoTor.Managers.Database.Interfaces;
@@ -464,8 +465,20 @@ namespace ElvoTor.ViewModels.Bases
             // from DoSystemBackup skips the restart.
             NotificationsManager.Stop();
 
-
-            ServiceLocator.Current.GetService<IBackupActions>().DoSystemBackup(false, "");
+            // The parameter names the kind: "Full" backs up the whole database, "Export" writes the
+            // current system as XML, anything else backs up the current system.
+            switch (o as string)
+            {
+                case nameof(ManagerBackupType.Full):
+                    ServiceLocator.Current.GetService<IBackupActions>().DoFullDatabaseBackup(false, "");
+                    break;
+                case "Export":
+                    ServiceLocator.Current.GetService<ISystemsActions>().ExportSystem();
+                    break;
+                default:
+                    ServiceLocator.Current.GetService<IBackupActions>().DoSystemBackup(false, "");
+                    break;
+            }
 
             NotificationsManager.Start();
 

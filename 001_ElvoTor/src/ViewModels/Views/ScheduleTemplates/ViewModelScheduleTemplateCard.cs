@@ -2,6 +2,7 @@ using ElvoTor.Actions.Interfaces;
 using ElvoTor.Context;
 using ElvoTor.DataModel;
 using ElvoTor.Parameters.Cards;
+using ElvoTor.Parameters.ScheduleTemplates;
 using ElvoTor.Utils.Commands;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.ViewModels.Bases;
@@ -11,7 +12,8 @@ namespace ElvoTor.ViewModels.Views.ScheduleTemplates
 {
     /// <summary>
     /// Schedule template card: edits the template given in a ShowCardParameter, or a new one when
-    /// none is given. Saving updates or creates it and closes the card.
+    /// none is given, holding the schedule a key's schedule card saves as a template. Saving
+    /// updates or creates it and closes the card.
     /// </summary>
     public class ViewModelScheduleTemplateCard : ViewModelBase
     {
@@ -32,6 +34,12 @@ namespace ElvoTor.ViewModels.Views.ScheduleTemplates
                 ScheduleTemplate = new ScheduleTemplate();
                 ScheduleTemplate.IDSystem = ProgramContext.Current.System.CurrentSystem.ID;
                 IsNew = true;
+                if (ParameterManager.ExistsParameter<ShowNewScheduleTemplateCardParameter>())
+                {
+                    ShowNewScheduleTemplateCardParameter newTemplate = ParameterManager.GetParameter<ShowNewScheduleTemplateCardParameter>();
+                    ScheduleTemplate.ScheduleMode = newTemplate.KeyScheduleMode;
+                    ScheduleTemplate.ScheduleData = newTemplate.ScheduleData;
+                }
             }
             SaveScheduleTemplateCommand = new RelayCommand(ExecuteSaveScheduleTemplateCommand, null);
             CloseVisible = true;

@@ -1,14 +1,17 @@
+using ElvoTor.Commands;
 using ElvoTor.Context;
 using ElvoTor.DataModel;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.ViewModels.Bases;
 using System.Collections.ObjectModel;
+using System.Windows.Input;
 
 namespace ElvoTor.ViewModels.Views.ScheduleTemplates
 {
     /// <summary>
-    /// The schedule templates of the current system.
+    /// The schedule templates of the current system; selecting one hands it to the key's schedule
+    /// card.
     /// </summary>
     public class ViewModelSelectScheduleTemplateList : ViewModelBase
     {
@@ -24,6 +27,8 @@ namespace ElvoTor.ViewModels.Views.ScheduleTemplates
                 Changed(nameof(SelectedItem));
             }
         }
+
+        public ICommand SelectScheduleTemplateItemCommand { get; } = new SelectScheduleTemplateItemCommand();
 
         public override void DeferredConstructor()
         {
