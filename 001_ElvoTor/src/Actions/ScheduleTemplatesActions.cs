@@ -77,11 +77,11 @@ namespace ElvoTor.Actions
 		}
 
 		/// <summary>
-		/// Shows the schedule template selection list.
+		/// Shows the schedule template selection list, under the id its select command closes it by.
 		/// </summary>
 		public void ShowScheduleTemplateSelectionList()
 		{
-			ViewManager.ShowViewDialog<ViewSelectScheduleTemplateList>(ViewName.SCHEDULETEMPLATES_LIST_SELECT);
+			ViewManager.ShowViewDialog<ViewSelectScheduleTemplateList>(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(1326727));
 		}
 
 		/// <summary>
