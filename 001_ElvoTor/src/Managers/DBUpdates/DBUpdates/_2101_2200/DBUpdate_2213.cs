@@ -38,7 +38,13 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2101_2200
                 return;
             }
 
-            string queryString = "SELECT ID, IDSystem, ProgrammedModeA, ProgrammedModeB, COptionsA, COptionsB FROM site.Cylinders";
+            // The field indexer reads every cylinder column, with the types it reads them as.
+            string queryString = "SELECT [IDSystem], [ID], [IDExternal], [Name], [SecondName], [Marking], [AltMarking], [Status], [Type], [Color], [LengthA], [LengthB], " +
+                "[IDCylinderGroup], [Position], [AccessesIndex], [Notes], [CreationMode], CAST([ASICVersion] AS TINYINT) AS [ASICVersion], [CLIQFCode], " +
+                "[CLIQGroupA], [CLIQGroupB], [CLIQUIDA], [CLIQUIDB], [ProgrammedModeA], [ProgrammedModeB], [FirmwareVersionAMajor], [FirmwareVersionAMinor], " +
+                "[FirmwareVersionAStamp], [FirmwareVersionBMajor], [FirmwareVersionBMinor], [FirmwareVersionBStamp], CAST([JobElementStatus] AS TINYINT) AS [JobElementStatus], " +
+                "[StatusChangedNotes], [ListSizesA], [ListSizesB], [LastAuditTrailSavingDateTime], [ArticleNumber], [GroupSIDWrong], [COptionsA], [COptionsB], " +
+                "[IDCLIQCylinderGroupSideA], [IDCLIQCylinderGroupSideB], [CylQuantity], [LockType] FROM [cylinders].[Cylinders]";
             IDatabaseQuery query = connection.CreateQuery(queryString);
             CylinderFieldIndexer fieldIndexer = new CylinderFieldIndexer();
             IDatabaseRows rows = query.ExecuteQuery(fieldIndexer);
@@ -135,7 +141,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2101_2200
 
                 // IDSystem and ID together pick out the row. Both are integers put straight into
                 // the text, while the byte arrays go in as parameters.
-                string queryString2 = "UPDATE site.Cylinders SET COptionsA = @COptionsA, COptionsB = @COptionsB WHERE IDSystem = " + cylinder.IDSystem.ToString() + " AND ID = " + cylinder.ID.ToString();
+                string queryString2 = "UPDATE [cylinders].[Cylinders] SET COptionsA = @COptionsA, COptionsB = @COptionsB WHERE IDSystem = " + cylinder.IDSystem.ToString() + " AND ID = " + cylinder.ID.ToString();
                 IDatabaseQuery query2 = connection.CreateQuery(queryString2);
                 query2.AddParameter("@COptionsA", DatabaseParameterFieldType.ByteArray, cOptionsAAsBytes);
                 query2.AddParameter("@COptionsB", DatabaseParameterFieldType.ByteArray, cOptionsBAsBytes);
