@@ -374,7 +374,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
                 getCylinderGroupsResult.Close();
 
                 var getCylinders = databaseConnection.CreateCommand(StoredProcedureNames.Cylinders.GetCylindersBySystem);
-                var getCylindersSystem = getCylinders.AddParameter("IDSystem", DatabaseParameterFieldType.Integer, idSystem);
+                var getCylindersSystem = getCylinders.AddParameter("ID_SISTEMA", DatabaseParameterFieldType.Integer, idSystem);
                 var getCylindersResult = getCylinders.ExecuteQuery(cylinderFieldIndexer);
                 var getCylindersRows = getCylindersResult.CountRows();
                 for (int i = 1; i <= getCylindersRows; i++)

@@ -87,7 +87,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
                 ObservableCollection<CylinderGroup> cylinderGroups = new ObservableCollection<CylinderGroup>();
 
                 command = connection.CreateCommand(StoredProcedureNames.CylinderGroups.GetCylinderGroupsBySystem);
-                param = command.AddParameter(SystemsFieldNames.ID, DatabaseParameterFieldType.Integer, idSystem);
+                param = command.AddParameter(ElvoTor.Properties.Resources.IDSystem, DatabaseParameterFieldType.Integer, idSystem);
 
                 rows = command.ExecuteQuery(cylinderGroupFieldIndexer);
 
@@ -107,7 +107,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
                 ObservableCollection<Cylinder> cylinders = new ObservableCollection<Cylinder>();
 
                 command = connection.CreateCommand(StoredProcedureNames.Cylinders.GetCylindersBySystem);
-                param = command.AddParameter(SystemsFieldNames.ID, DatabaseParameterFieldType.Integer, idSystem);
+                param = command.AddParameter("ID_SISTEMA", DatabaseParameterFieldType.Integer, idSystem);
 
                 rows = command.ExecuteQuery(cylinderFieldIndexer);
 

@@ -5,17 +5,12 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2401_2500
     using ElvoTor.Managers.DBUpdates.Utils;
 
     /// <summary>
-    /// Creates the schemas and tables of the cylinder groups, the CLIQ cylinder groups, the status
-    /// change, access change, import/creation and file management events, and the schedule templates,
+    /// Creates the schemas and tables of the CLIQ cylinder groups, the status change, access change, import/creation and file management events, and the schedule templates,
     /// with the columns their field indexers read and their transceivers write.
     /// </summary>
-    [DBUpdateInformation(2410, "Create the tables of cylinder groups, CLIQ cylinder groups, events and schedule templates")]
+    [DBUpdateInformation(2410, "Create the tables of CLIQ cylinder groups, events and schedule templates")]
     public class DBUpdate_2410 : DBUpdateBase
     {
-        private const string SCHEMA_CYLINDER_GROUPS = @"CREATE SCHEMA [cylinderGroups]";
-
-        private const string TABLE_CYLINDER_GROUPS = @"CREATE TABLE [cylinderGroups].[CylinderGroups] ([IDSystem] INT NOT NULL, [ID] INT NOT NULL, [IDExternal] VARCHAR(36) NULL, [Name] NVARCHAR(50) NULL, [CylinderQty] INT NOT NULL DEFAULT (0), [Position] INT NOT NULL DEFAULT (0), [Notes] NVARCHAR(MAX) NULL, [AccessesIndex] INT NOT NULL DEFAULT (0), CONSTRAINT [PK_CylinderGroups] PRIMARY KEY ([IDSystem], [ID]))";
-
         private const string SCHEMA_CLIQ_CYLINDER_GROUPS = @"CREATE SCHEMA [cliqCylinderGroups]";
 
         private const string TABLE_CLIQ_CYLINDER_GROUPS = @"CREATE TABLE [cliqCylinderGroups].[CLIQCylinderGroups] ([IDSystem] INT NOT NULL, [ID] INT NOT NULL, [IDExternal] VARCHAR(36) NULL, [Name] NVARCHAR(50) NULL, [DeviceType] TINYINT NOT NULL DEFAULT (0), [FuturePlanned] BIT NOT NULL DEFAULT (0), [GR] INT NOT NULL DEFAULT (0), [AccessesIndex] INT NOT NULL DEFAULT (0), CONSTRAINT [PK_CLIQCylinderGroups] PRIMARY KEY ([IDSystem], [ID]))";
@@ -40,8 +35,6 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2401_2500
 
         public override void Execute(IDatabaseConnection connection)
         {
-            connection.CreateQuery(SCHEMA_CYLINDER_GROUPS).Execute();
-            connection.CreateQuery(TABLE_CYLINDER_GROUPS).Execute();
             connection.CreateQuery(SCHEMA_CLIQ_CYLINDER_GROUPS).Execute();
             connection.CreateQuery(TABLE_CLIQ_CYLINDER_GROUPS).Execute();
             connection.CreateQuery(SCHEMA_EVENTS).Execute();

@@ -5,18 +5,12 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2401_2500
     using ElvoTor.Managers.DBUpdates.Utils;
 
     /// <summary>
-    /// Creates the cylinder procedures that the cylinders transceiver and the backup sections call,
-    /// over the columns of [cylinders].[Cylinders] after step 1050.
+    /// Creates the cylinder procedures that the cylinders transceiver calls, over the columns of
+    /// [cylinders].[Cylinders] after step 1050 (step 1074 made getCylindersBySystem).
     /// </summary>
     [DBUpdateInformation(2418, "Create the cylinder stored procedures of the program")]
     public class DBUpdate_2418 : DBUpdateBase
     {
-        private const string SP_GET_CYLINDERS_BY_SYSTEM = @"CREATE PROCEDURE [dbo].[getCylindersBySystem]
-    @ID_SISTEMA INT
-AS
-    SELECT [IDSystem], [ID], [IDExternal], [Name], [SecondName], [Marking], [AltMarking], [Status], [Type], [Color], [LengthA], [LengthB], [IDCylinderGroup], [Position], [AccessesIndex], [Notes], [CreationMode], CAST([ASICVersion] AS TINYINT) AS [ASICVersion], [CLIQFCode], [CLIQGroupA], [CLIQGroupB], [CLIQUIDA], [CLIQUIDB], [ProgrammedModeA], [ProgrammedModeB], [FirmwareVersionAMajor], [FirmwareVersionAMinor], [FirmwareVersionAStamp], [FirmwareVersionBMajor], [FirmwareVersionBMinor], [FirmwareVersionBStamp], CAST([JobElementStatus] AS TINYINT) AS [JobElementStatus], [StatusChangedNotes], [ListSizesA], [ListSizesB], [LastAuditTrailSavingDateTime], [ArticleNumber], [GroupSIDWrong], [COptionsA], [COptionsB], [IDCLIQCylinderGroupSideA], [IDCLIQCylinderGroupSideB], [CylQuantity], [LockType]
-    FROM [cylinders].[Cylinders] WHERE [IDSystem] = @ID_SISTEMA ORDER BY [Position];";
-
         private const string SP_CREATE_CYLINDER = @"CREATE PROCEDURE [dbo].[createCylinder]
     @ID_SISTEMA INT,
     @ID INT,
@@ -178,7 +172,6 @@ AS
 
         public override void Execute(IDatabaseConnection connection)
         {
-            connection.CreateQuery(SP_GET_CYLINDERS_BY_SYSTEM).Execute();
             connection.CreateQuery(SP_CREATE_CYLINDER).Execute();
             connection.CreateQuery(SP_UPDATE_CYLINDER).Execute();
             connection.CreateQuery(SP_UPDATE_CYLINDER_EXTERNAL_ID).Execute();

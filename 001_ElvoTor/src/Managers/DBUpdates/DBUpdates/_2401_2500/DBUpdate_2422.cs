@@ -6,17 +6,11 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2401_2500
 
     /// <summary>
     /// Creates the procedures that the cylinder group and CLIQ cylinder group transceivers call, over the
-    /// tables of step 2410.
+    /// tables of steps 1074 and 2410 (step 1074 made Get_CylinderGroups_BySystem).
     /// </summary>
     [DBUpdateInformation(2422, "Create the cylinder group and CLIQ cylinder group stored procedures of the program")]
     public class DBUpdate_2422 : DBUpdateBase
     {
-        private const string SP_GET_CYLINDER_GROUPS_BY_SYSTEM = @"CREATE PROCEDURE [dbo].[Get_CylinderGroups_BySystem]
-    @IDSystem INT
-AS
-    SELECT [IDSystem], [ID], [IDExternal], [Name], [Position], [Notes], [CylinderQty], [AccessesIndex]
-    FROM [cylinderGroups].[CylinderGroups] WHERE [IDSystem] = @IDSystem ORDER BY [Position];";
-
         private const string SP_CREATE_CYLINDER_GROUP = @"CREATE PROCEDURE [dbo].[Create_CylinderGroup]
     @IDSystem INT, @ID INT, @IDExternal VARCHAR(36), @Name NVARCHAR(50), @CylinderQty INT, @Position INT, @Notes NVARCHAR(MAX), @AccessesIndex INT
 AS
@@ -78,7 +72,6 @@ AS
 
         public override void Execute(IDatabaseConnection connection)
         {
-            connection.CreateQuery(SP_GET_CYLINDER_GROUPS_BY_SYSTEM).Execute();
             connection.CreateQuery(SP_CREATE_CYLINDER_GROUP).Execute();
             connection.CreateQuery(SP_UPDATE_CYLINDER_GROUP).Execute();
             connection.CreateQuery(SP_DELETE_CYLINDER_GROUPS_BY_SYSTEM).Execute();
