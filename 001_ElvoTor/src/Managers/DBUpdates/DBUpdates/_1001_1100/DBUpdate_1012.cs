@@ -21,8 +21,8 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1001_1100
         /// </summary>
         public override void Execute(IDatabaseConnection connection)
         {
-            // ONLINE=ON requires a SQL Server edition that supports online index operations.
-            string SQL = "CREATE NONCLUSTERED INDEX [IX_cylinderFirmwareUpgradeSessions_IDSystem] ON [dbo].[cylinderFirmwareUpgradeSessions] ([IDSystem]) WITH (ONLINE=ON)";
+            // No ONLINE option: the Express edition the set-up installs has no online index operations.
+            string SQL = "CREATE NONCLUSTERED INDEX [IX_cylinderFirmwareUpgradeSessions_IDSystem] ON [dbo].[cylinderFirmwareUpgradeSessions] ([IDSystem])";
 
             int execute = connection.CreateQuery(SQL).Execute();
         }

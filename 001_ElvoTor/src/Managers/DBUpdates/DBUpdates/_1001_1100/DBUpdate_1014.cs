@@ -26,7 +26,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1001_1100
             // exist, because 1012 creates it and SQL Server rejects a hint naming a missing index.
             string SQL = "CREATE PROCEDURE [cylinderFirmwareUpgradeSessions].[GetCylinderFirmwareUpgradeSessionsBySystem] (@IDSystem INT) " +
             "AS BEGIN SELECT " + "ID " + ", IDSystem " + ", UpgradeType " + ", IDPerson " + ", StartTime " + ", FinishTime " + ", CreatedBy " + ", Comment " +
-            "FROM dbo.cylinderFirmwareUpgradeSessions WITH (index=IX_cylinderFirmwareUpgradeSessions_IDSystem) WHERE IDSystem = @IDSystem ORDER BY CID DESC END";
+            "FROM dbo.cylinderFirmwareUpgradeSessions WITH (index=IX_cylinderFirmwareUpgradeSessions_IDSystem) WHERE IDSystem = @IDSystem ORDER BY ID DESC END";
 
             #endregion
 
