@@ -26,7 +26,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._401_500
 		@LocalSolution		TINYINT,
 		@Type				INTEGER,
 		@Status				INTEGER,
-		@TaskDetails		VARCHAR(MAX),
+		@TaskDetails		CHAR(MAX),
 		@Timestamp 			DATETIME,
 		@CKeyCode1 			CHAR(20),
 		@CKeyCode2 			CHAR(20),
