@@ -15,10 +15,8 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._501_600
         {
             // The AuditTrailCylinders schema must exist before the tables in 510 are created
             // inside it.
-            string query = @"CREATE SCHEMA AuditTrailCylinders
-                             GO
-                             GRANT ALTER ON SCHEMA ::AuditTrailCylinders TO UserEntity
-                             GO";
+            // One batch: no GO separators, and no grant to a database user that no update makes.
+            string query = @"CREATE SCHEMA AuditTrailCylinders";
             IDatabaseRows r = connection
                 .CreateQuery(query)
                 .ExecuteQuery();

@@ -14,10 +14,8 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._501_600
         public override void Execute(IDatabaseConnection connection)
         {
             // The AuditTrailKeys schema must exist before the tables in 512 are created inside it.
-            string query = @"CREATE SCHEMA AuditTrailKeys
-                             GO
-                             GRANT ALTER ON SCHEMA ::AuditTrailKeys TO UserEntity
-                             GO";
+            // One batch: no GO separators, and no grant to a database user that no update makes.
+            string query = @"CREATE SCHEMA AuditTrailKeys";
             IDatabaseRows r = connection
                 .CreateQuery(query)
                 .ExecuteQuery();
