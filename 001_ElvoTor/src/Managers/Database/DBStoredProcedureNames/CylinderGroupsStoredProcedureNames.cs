@@ -11,15 +11,15 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
 		public CylinderGroupsStoredProcedureNames(string schema) : base(schema)
 		{ }
 
-		public string GetCylinderGroupsBySystem => Schema + "Get_CylinderGroups_BySystem";
-		public string CreateCylinderGroup => Schema + "Create_CylinderGroup";
-		public string UpdateCylinderGroup => Schema + "Update_CylinderGroup";
-		public string DeleteCylinderGroupsBySystem => Schema + "Delete_CylinderGroups_BySystem";
-		public string DeleteCylinderGroup => Schema + "Delete_CylinderGroup";
+		public string GetCylinderGroupsBySystem => Schema + "GetCylinderGroupsBySystem";
+		public string CreateCylinderGroup => Schema + "CreateCylinderGroup";
+		public string UpdateCylinderGroup => Schema + "UpdateCylinderGroup";
+		public string DeleteCylinderGroupsBySystem => Schema + "DeleteCylinderGroupsBySystem";
+		public string DeleteCylinderGroup => Schema + "DeleteCylinderGroup";
 
 		/// <summary>
 		/// Moves cylinder groups through its own procedure rather than through the update call.
 		/// </summary>
-		public string MoveCylinderGroups => Schema + "Move_CylinderGroups";
+		public string MoveCylinderGroups => Schema + "MoveCylinderGroups";
 	}
 }

@@ -11,10 +11,10 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
 		public ScheduleTemplatesStoredProcedureNames(string schema) : base(schema)
 		{ }
 
-		public string GetScheduleTemplatesBySystem => Schema + "Get_ScheduleTemplates_BySystem";
-		public string CreateScheduleTemplate => Schema + "Create_ScheduleTemplate";
-		public string UpdateScheduleTemplate => Schema + "Update_ScheduleTemplate";
-		public string DeleteScheduleTemplatesBySystem => Schema + "Delete_ScheduleTemplates_BySystem";
-		public string DeleteScheduleTemplate => Schema + "Delete_ScheduleTemplate";
+		public string GetScheduleTemplatesBySystem => Schema + "GetScheduleTemplateBySystem";
+		public string CreateScheduleTemplate => Schema + "CreateScheduleTemplate";
+		public string UpdateScheduleTemplate => Schema + "UpdateScheduleTemplate";
+		public string DeleteScheduleTemplatesBySystem => Schema + "DeleteScheduleTemplatesBySystem";
+		public string DeleteScheduleTemplate => Schema + "DeleteScheduleTemplate";
     }
 }

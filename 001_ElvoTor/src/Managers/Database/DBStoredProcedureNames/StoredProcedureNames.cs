@@ -27,7 +27,7 @@ public static class StoredProcedureNames
         new(Config.Schema);
 
     public static CylinderGroupsStoredProcedureNames CylinderGroups { get; private set; } =
-        new(Config.Schema);
+        new("cylinderGroups");
 
     public static CLIQCylinderGroupsStoredProcedureNames CLIQCylinderGroups { get; private set; } =
         new(Config.Schema);
@@ -108,10 +108,10 @@ public static class StoredProcedureNames
         new("cliqSecInfo");
 
     public static ScheduleTemplatesStoredProcedureNames ScheduleTemplates { get; private set; } =
-        new(Config.Schema);
+        new("scheduleTemplates");
 
     public static EventsStoredProcedureNames Events { get; private set; } =
-        new(Config.Schema);
+        new("events");
 
     public static RemotePDsStoredProcedureNames RemotePDs { get; private set; } =
         new(Config.Schema);

@@ -5,39 +5,11 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2401_2500
     using ElvoTor.Managers.DBUpdates.Utils;
 
     /// <summary>
-    /// Creates the procedures that the cylinder group and CLIQ cylinder group transceivers call, over the
-    /// tables of steps 1074 and 2410 (step 1074 made Get_CylinderGroups_BySystem).
+    /// Creates the procedures that the CLIQ cylinder group transceiver calls, over the table of step 2410.
     /// </summary>
-    [DBUpdateInformation(2422, "Create the cylinder group and CLIQ cylinder group stored procedures of the program")]
+    [DBUpdateInformation(2422, "Create the CLIQ cylinder group stored procedures of the program")]
     public class DBUpdate_2422 : DBUpdateBase
     {
-        private const string SP_CREATE_CYLINDER_GROUP = @"CREATE PROCEDURE [dbo].[Create_CylinderGroup]
-    @IDSystem INT, @ID INT, @IDExternal VARCHAR(36), @Name NVARCHAR(50), @CylinderQty INT, @Position INT, @Notes NVARCHAR(MAX), @AccessesIndex INT
-AS
-    INSERT INTO [cylinderGroups].[CylinderGroups] ([IDSystem], [ID], [IDExternal], [Name], [CylinderQty], [Position], [Notes], [AccessesIndex])
-    VALUES (@IDSystem, @ID, @IDExternal, @Name, @CylinderQty, @Position, @Notes, @AccessesIndex);";
-
-        private const string SP_UPDATE_CYLINDER_GROUP = @"CREATE PROCEDURE [dbo].[Update_CylinderGroup]
-    @IDSystem INT, @ID INT, @Name NVARCHAR(50), @Notes NVARCHAR(MAX), @CylinderQty INT, @Position INT
-AS
-    UPDATE [cylinderGroups].[CylinderGroups] SET [Name] = @Name, [Notes] = @Notes, [CylinderQty] = @CylinderQty, [Position] = @Position
-    WHERE [IDSystem] = @IDSystem AND [ID] = @ID;";
-
-        private const string SP_DELETE_CYLINDER_GROUPS_BY_SYSTEM = @"CREATE PROCEDURE [dbo].[Delete_CylinderGroups_BySystem]
-    @IDSystem INT
-AS
-    DELETE FROM [cylinderGroups].[CylinderGroups] WHERE [IDSystem] = @IDSystem;";
-
-        private const string SP_DELETE_CYLINDER_GROUP = @"CREATE PROCEDURE [dbo].[Delete_CylinderGroup]
-    @IDSystem INT, @ID INT
-AS
-    DELETE FROM [cylinderGroups].[CylinderGroups] WHERE [IDSystem] = @IDSystem AND [ID] = @ID;";
-
-        private const string SP_MOVE_CYLINDER_GROUPS = @"CREATE PROCEDURE [dbo].[Move_CylinderGroups]
-    @IDSystem INT, @FromPosition INT, @Offset INT
-AS
-    UPDATE [cylinderGroups].[CylinderGroups] SET [Position] = [Position] + @Offset WHERE [IDSystem] = @IDSystem AND [Position] >= @FromPosition;";
-
         private const string SP_GET_CLIQ_CYLINDER_GROUPS_BY_SYSTEM = @"CREATE PROCEDURE [dbo].[Get_CLIQ_CylinderGroups_BySystem]
     @id_system INT
 AS
@@ -72,11 +44,6 @@ AS
 
         public override void Execute(IDatabaseConnection connection)
         {
-            connection.CreateQuery(SP_CREATE_CYLINDER_GROUP).Execute();
-            connection.CreateQuery(SP_UPDATE_CYLINDER_GROUP).Execute();
-            connection.CreateQuery(SP_DELETE_CYLINDER_GROUPS_BY_SYSTEM).Execute();
-            connection.CreateQuery(SP_DELETE_CYLINDER_GROUP).Execute();
-            connection.CreateQuery(SP_MOVE_CYLINDER_GROUPS).Execute();
             connection.CreateQuery(SP_GET_CLIQ_CYLINDER_GROUPS_BY_SYSTEM).Execute();
             connection.CreateQuery(SP_CREATE_CLIQ_CYLINDER_GROUP).Execute();
             connection.CreateQuery(SP_UPDATE_CLIQ_CYLINDER_GROUP).Execute();

@@ -13,13 +13,15 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._601_700
     [DBUpdateInformation(624, "Create the main index for the table ScheduleTemplates")]
     public class DBUpdate_624 : DBUpdateBase
     {
+        private const string SQL_INDEX = @"CREATE UNIQUE CLUSTERED INDEX [IX_ScheduleTemplates_Main] ON [scheduleTemplates].[ScheduleTemplates] ([IDSystem], [ID])";
+
         public DBUpdate_624() : base()
         {
         }
 
         public override void Execute(IDatabaseConnection connection)
         {
-            connection.CreateQuery("").Execute();
+            connection.CreateQuery(SQL_INDEX).Execute();
         }
     }
 

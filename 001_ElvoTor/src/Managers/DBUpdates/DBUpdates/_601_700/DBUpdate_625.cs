@@ -13,13 +13,18 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._601_700
     [DBUpdateInformation(625, "Create the stored procedure [scheduleTemplates].[CreateScheduleTemplate]")]
     public class DBUpdate_625 : DBUpdateBase
     {
+        private const string SQL_PROCEDURE = @"CREATE PROCEDURE [scheduleTemplates].[CreateScheduleTemplate]
+    @IDSystem INT, @ID INT, @ScheduleName NVARCHAR(50), @ScheduleNotes NVARCHAR(MAX), @ScheduleMode TINYINT, @ScheduleData VARBINARY(MAX)
+AS
+    INSERT INTO [scheduleTemplates].[ScheduleTemplates] ([IDSystem], [ID], [Name], [Notes], [ScheduleMode], [ScheduleData]) VALUES (@IDSystem, @ID, @ScheduleName, @ScheduleNotes, @ScheduleMode, @ScheduleData);";
+
         public DBUpdate_625() : base()
         {
         }
 
         public override void Execute(IDatabaseConnection connection)
         {
-            connection.CreateQuery("").Execute();
+            connection.CreateQuery(SQL_PROCEDURE).Execute();
         }
     }
 

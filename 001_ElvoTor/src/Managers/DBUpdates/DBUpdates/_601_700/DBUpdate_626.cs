@@ -13,13 +13,18 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._601_700
     [DBUpdateInformation(626, "Create the stored procedure [scheduleTemplates].[UpdateScheduleTemplate]")]
     public class DBUpdate_626 : DBUpdateBase
     {
+        private const string SQL_PROCEDURE = @"CREATE PROCEDURE [scheduleTemplates].[UpdateScheduleTemplate]
+    @IDSystem INT, @ID INT, @ScheduleName NVARCHAR(50), @ScheduleNotes NVARCHAR(MAX), @ScheduleMode TINYINT, @ScheduleData VARBINARY(MAX)
+AS
+    UPDATE [scheduleTemplates].[ScheduleTemplates] SET [Name] = @ScheduleName, [Notes] = @ScheduleNotes, [ScheduleMode] = @ScheduleMode, [ScheduleData] = @ScheduleData WHERE [IDSystem] = @IDSystem AND [ID] = @ID;";
+
         public DBUpdate_626() : base()
         {
         }
 
         public override void Execute(IDatabaseConnection connection)
         {
-            connection.CreateQuery("").Execute();
+            connection.CreateQuery(SQL_PROCEDURE).Execute();
         }
     }
 

@@ -13,13 +13,18 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._601_700
     [DBUpdateInformation(627, "Create the stored procedure [scheduleTemplates].[GetScheduleTemplateBySystem]")]
     public class DBUpdate_627 : DBUpdateBase
     {
+        private const string SQL_PROCEDURE = @"CREATE PROCEDURE [scheduleTemplates].[GetScheduleTemplateBySystem]
+    @IDSystem INT
+AS
+    SELECT [IDSystem], [ID], [Name], [Notes], [ScheduleMode], [ScheduleData] FROM [scheduleTemplates].[ScheduleTemplates] WHERE [IDSystem] = @IDSystem ORDER BY [ID];";
+
         public DBUpdate_627() : base()
         {
         }
 
         public override void Execute(IDatabaseConnection connection)
         {
-            connection.CreateQuery("").Execute();
+            connection.CreateQuery(SQL_PROCEDURE).Execute();
         }
     }
 

@@ -13,13 +13,18 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._601_700
     [DBUpdateInformation(628, "Create the stored procedure [scheduleTemplates].[DeleteScheduleTemplatesBySystem]")]
     public class DBUpdate_628 : DBUpdateBase
     {
+        private const string SQL_PROCEDURE = @"CREATE PROCEDURE [scheduleTemplates].[DeleteScheduleTemplatesBySystem]
+    @IDSystem INT
+AS
+    DELETE FROM [scheduleTemplates].[ScheduleTemplates] WHERE [IDSystem] = @IDSystem;";
+
         public DBUpdate_628() : base()
         {
         }
 
         public override void Execute(IDatabaseConnection connection)
         {
-            connection.CreateQuery("").Execute();
+            connection.CreateQuery(SQL_PROCEDURE).Execute();
         }
     }
 

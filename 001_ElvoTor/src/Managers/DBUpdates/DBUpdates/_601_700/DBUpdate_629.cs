@@ -13,13 +13,18 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._601_700
     [DBUpdateInformation(629, "Create the stored procedure [scheduleTemplates].[DeleteScheduleTemplate]")]
     public class DBUpdate_629 : DBUpdateBase
     {
+        private const string SQL_PROCEDURE = @"CREATE PROCEDURE [scheduleTemplates].[DeleteScheduleTemplate]
+    @IDSystem INT, @ID INT
+AS
+    DELETE FROM [scheduleTemplates].[ScheduleTemplates] WHERE [IDSystem] = @IDSystem AND [ID] = @ID;";
+
         public DBUpdate_629() : base()
         {
         }
 
         public override void Execute(IDatabaseConnection connection)
         {
-            connection.CreateQuery("").Execute();
+            connection.CreateQuery(SQL_PROCEDURE).Execute();
         }
     }
 

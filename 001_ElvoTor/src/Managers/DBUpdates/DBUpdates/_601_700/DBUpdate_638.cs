@@ -12,13 +12,15 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._601_700
     [DBUpdateInformation(638, "Create the table EventsImportCreation")]
     public class DBUpdate_638 : DBUpdateBase
     {
+        private const string SQL_TABLE = @"CREATE TABLE [events].[EventsImportCreation] ([IDEvent] INT IDENTITY(1,1) NOT NULL, [IDSystem] INT NOT NULL, [ElementType] TINYINT NOT NULL, [IDElement] INT NOT NULL, [ImportCreationDateTime] DATETIME NOT NULL, [IDCKey] INT NOT NULL DEFAULT (0), [ElementStatus] TINYINT NOT NULL DEFAULT (0), CONSTRAINT [PK_EventsImportCreation] PRIMARY KEY ([IDEvent]))";
+
         public DBUpdate_638() : base()
         {
         }
 
         public override void Execute(IDatabaseConnection connection)
         {
-            connection.CreateQuery("").Execute();
+            connection.CreateQuery(SQL_TABLE).Execute();
         }
     }
 

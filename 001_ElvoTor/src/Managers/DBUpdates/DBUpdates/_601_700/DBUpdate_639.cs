@@ -13,13 +13,15 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._601_700
     [DBUpdateInformation(639, "Create the main index for the table EventsImportCreation")]
     public class DBUpdate_639 : DBUpdateBase
     {
+        private const string SQL_INDEX = @"CREATE NONCLUSTERED INDEX [IX_EventsImportCreation_Main] ON [events].[EventsImportCreation] ([IDSystem], [ElementType], [IDElement])";
+
         public DBUpdate_639() : base()
         {
         }
 
         public override void Execute(IDatabaseConnection connection)
         {
-            connection.CreateQuery("").Execute();
+            connection.CreateQuery(SQL_INDEX).Execute();
         }
     }
 

@@ -13,13 +13,18 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._601_700
     [DBUpdateInformation(641, "Create the stored procedure [evetns].[DeleteImportCreationEventsBySystem]")]
     public class DBUpdate_641 : DBUpdateBase
     {
+        private const string SQL_PROCEDURE = @"CREATE PROCEDURE [events].[DeleteImportCreationEventsBySystem]
+    @s_id_system INT
+AS
+    DELETE FROM [events].[EventsImportCreation] WHERE [IDSystem] = @s_id_system;";
+
         public DBUpdate_641() : base()
         {
         }
 
         public override void Execute(IDatabaseConnection connection)
         {
-            connection.CreateQuery("").Execute();
+            connection.CreateQuery(SQL_PROCEDURE).Execute();
         }
     }
 

@@ -12,13 +12,15 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._601_700
     [DBUpdateInformation(644, "Create the table EventsStatusChange")]
     public class DBUpdate_644 : DBUpdateBase
     {
+        private const string SQL_TABLE = @"CREATE TABLE [events].[EventsStatusChange] ([IDEvent] INT IDENTITY(1,1) NOT NULL, [IDSystem] INT NOT NULL, [ElementType] TINYINT NOT NULL, [IDElement] INT NOT NULL, [StatusChangeDateTime] DATETIME NOT NULL, [IDCKey] INT NOT NULL DEFAULT (0), [ElementStatus] TINYINT NOT NULL DEFAULT (0), [IDKeyHolder] INT NOT NULL DEFAULT (0), [Comments] NVARCHAR(MAX) NULL, CONSTRAINT [PK_EventsStatusChange] PRIMARY KEY ([IDEvent]))";
+
         public DBUpdate_644() : base()
         {
         }
 
         public override void Execute(IDatabaseConnection connection)
         {
-            connection.CreateQuery("").Execute();
+            connection.CreateQuery(SQL_TABLE).Execute();
         }
     }
 

@@ -13,13 +13,18 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._601_700
     [DBUpdateInformation(646, "Create the stored procedure [events].[DeleteStatusChangeEventsBySystem]")]
     public class DBUpdate_646 : DBUpdateBase
     {
+        private const string SQL_PROCEDURE = @"CREATE PROCEDURE [events].[DeleteStatusChangeEventsBySystem]
+    @s_id_system INT
+AS
+    DELETE FROM [events].[EventsStatusChange] WHERE [IDSystem] = @s_id_system;";
+
         public DBUpdate_646() : base()
         {
         }
 
         public override void Execute(IDatabaseConnection connection)
         {
-            connection.CreateQuery("").Execute();
+            connection.CreateQuery(SQL_PROCEDURE).Execute();
         }
     }
 

@@ -13,13 +13,15 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._601_700
     [DBUpdateInformation(650, "Create the main index for the table EventsStatusChange")]
     public class DBUpdate_650 : DBUpdateBase
     {
+        private const string SQL_INDEX = @"CREATE NONCLUSTERED INDEX [IX_EventsStatusChange_Main] ON [events].[EventsStatusChange] ([IDSystem], [ElementType], [IDElement])";
+
         public DBUpdate_650() : base()
         {
         }
 
         public override void Execute(IDatabaseConnection connection)
         {
-            connection.CreateQuery("").Execute();
+            connection.CreateQuery(SQL_INDEX).Execute();
         }
     }
 

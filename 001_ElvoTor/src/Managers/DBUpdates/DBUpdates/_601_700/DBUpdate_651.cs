@@ -13,13 +13,18 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._601_700
     [DBUpdateInformation(651, "change the stored procedure [events].[DeleteStatusChangeEventsByElement] to fix it")]
     public class DBUpdate_651 : DBUpdateBase
     {
+        private const string SQL_PROCEDURE = @"ALTER PROCEDURE [events].[DeleteStatusChangeEventsByElement]
+    @s_id_system INT, @o_element_type TINYINT, @n_id_element INT
+AS
+    DELETE FROM [events].[EventsStatusChange] WHERE [IDSystem] = @s_id_system AND [ElementType] = @o_element_type AND [IDElement] = @n_id_element;";
+
         public DBUpdate_651() : base()
         {
         }
 
         public override void Execute(IDatabaseConnection connection)
         {
-            connection.CreateQuery("").Execute();
+            connection.CreateQuery(SQL_PROCEDURE).Execute();
         }
     }
 

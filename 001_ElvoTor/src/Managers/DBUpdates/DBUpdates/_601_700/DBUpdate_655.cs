@@ -13,13 +13,18 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._601_700
     [DBUpdateInformation(655, "Create the stored procedure [events].[DeleteStatusChangeEventsByID]")]
     public class DBUpdate_655 : DBUpdateBase
     {
+        private const string SQL_PROCEDURE = @"CREATE PROCEDURE [events].[DeleteStatusChangeEventsByID]
+    @n_id_event INT
+AS
+    DELETE FROM [events].[EventsStatusChange] WHERE [IDEvent] = @n_id_event;";
+
         public DBUpdate_655() : base()
         {
         }
 
         public override void Execute(IDatabaseConnection connection)
         {
-            connection.CreateQuery("").Execute();
+            connection.CreateQuery(SQL_PROCEDURE).Execute();
         }
     }
 

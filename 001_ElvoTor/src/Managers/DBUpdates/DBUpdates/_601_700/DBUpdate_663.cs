@@ -11,13 +11,15 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._601_700
     [DBUpdateInformation(663, "Create the main index for the table EventsAccessChange")]
     public class DBUpdate_663 : DBUpdateBase
     {
+        private const string SQL_INDEX = @"CREATE NONCLUSTERED INDEX [IX_EventsAccessChange_Main] ON [events].[EventsAccessChange] ([IDSystem], [ElementType], [IDElement])";
+
         public DBUpdate_663() { }
 
         public override void Execute(IDatabaseConnection connection)
         {
             // Any failure in the script surfaces as an exception from Execute; nothing here
             // catches it.
-            int added = connection.CreateQuery("DBQueries.UpdateDB.Update663.query").Execute();
+            int added = connection.CreateQuery(SQL_INDEX).Execute();
         }
     }
 }

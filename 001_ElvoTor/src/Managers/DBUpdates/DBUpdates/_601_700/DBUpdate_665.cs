@@ -11,12 +11,17 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._601_700
     [DBUpdateInformation(665, "Create the stored procedure [events].[DeleteAccessChangeEventsBySystem]")]
     public class DBUpdate_665 : DBUpdateBase
     {
+        private const string SQL_PROCEDURE = @"CREATE PROCEDURE [events].[DeleteAccessChangeEventsBySystem]
+    @s_id_system INT
+AS
+    DELETE FROM [events].[EventsAccessChange] WHERE [IDSystem] = @s_id_system;";
+
         public DBUpdate_665() { }
 
         public override void Execute(IDatabaseConnection connection)
         {
             // The returned count is ignored; any failure surfaces as an exception from Execute.
-            int added = connection.CreateQuery("DBQueries.UpdateDB.Update665.query").Execute();
+            int added = connection.CreateQuery(SQL_PROCEDURE).Execute();
         }
     }
 }

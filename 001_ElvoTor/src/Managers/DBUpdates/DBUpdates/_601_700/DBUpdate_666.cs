@@ -11,12 +11,18 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._601_700
     [DBUpdateInformation(666, "Create the stored procedure [events].[GetAccessChangeEventsBySystem]")]
     public class DBUpdate_666 : DBUpdateBase
     {
+        private const string SQL_PROCEDURE = @"CREATE PROCEDURE [events].[GetAccessChangeEventsBySystem]
+    @s_id_system INT
+AS
+    SELECT [IDSystem], [IDEvent], [ElementType], [IDElement], [AccessChangeDateTime], [IDCKey], [ElementChangedType], [IDElementChanged], [ChangedSide], [ChangeType]
+    FROM [events].[EventsAccessChange] WHERE [IDSystem] = @s_id_system ORDER BY [IDEvent];";
+
         public DBUpdate_666() { }
 
         public override void Execute(IDatabaseConnection connection)
         {
             // The returned count is ignored; any failure surfaces as an exception from Execute.
-            int added = connection.CreateQuery("DBQueries.UpdateDB.Update666.query").Execute();
+            int added = connection.CreateQuery(SQL_PROCEDURE).Execute();
         }
     }
 }

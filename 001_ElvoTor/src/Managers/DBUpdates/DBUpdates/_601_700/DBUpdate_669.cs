@@ -11,12 +11,17 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._601_700
     [DBUpdateInformation(669, "Create the stored procedure [events].[DeleteAccessChangeEventsByID]")]
     public class DBUpdate_669 : DBUpdateBase
     {
+        private const string SQL_PROCEDURE = @"CREATE PROCEDURE [events].[DeleteAccessChangeEventsByID]
+    @n_id_event INT
+AS
+    DELETE FROM [events].[EventsAccessChange] WHERE [IDEvent] = @n_id_event;";
+
         public DBUpdate_669() { }
 
         public override void Execute(IDatabaseConnection connection)
         {
             // The returned count is ignored; any failure surfaces as an exception from Execute.
-            int added = connection.CreateQuery("DBQueries.UpdateDB.Update669.query").Execute();
+            int added = connection.CreateQuery(SQL_PROCEDURE).Execute();
         }
     }
 }

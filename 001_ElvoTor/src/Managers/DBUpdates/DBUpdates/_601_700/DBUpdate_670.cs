@@ -11,13 +11,18 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._601_700
     [DBUpdateInformation(670, "Create the stored procedure [events].[DeleteChangesInCylindersByKeyLines]")]
     public class DBUpdate_670 : DBUpdateBase
     {
+        private const string SQL_PROCEDURE = @"CREATE PROCEDURE [events].[DeleteChangesInCylindersByKeyLines]
+    @s_id_system INT, @n_id_keyline INT
+AS
+    DELETE FROM [events].[EventsAccessChange] WHERE [IDSystem] = @s_id_system AND [ElementType] = 2 AND [ElementChangedType] = 1 AND [IDElementChanged] = @n_id_keyline;";
+
         public DBUpdate_670() { }
 
         public override void Execute(IDatabaseConnection connection)
         {
             // Any failure in the script surfaces as an exception from Execute; nothing here
             // catches or retries it.
-            int added = connection.CreateQuery("DBQueries.UpdateDB.Update670.query").Execute();
+            int added = connection.CreateQuery(SQL_PROCEDURE).Execute();
         }
     }
 }

@@ -11,13 +11,15 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._701_800
     [DBUpdateInformation(730, "Change IDExternal field to VarChar(36) in CylinderGroups")]
     public class DBUpdate_730 : DBUpdateBase
     {
+        private const string SQL_ALTER = @"ALTER TABLE [cylinderGroups].[CylinderGroups] ALTER COLUMN [IDExternal] VARCHAR(36) NULL";
+
         public DBUpdate_730() { }
 
         public override void Execute(IDatabaseConnection connection)
         {
             // Any failure in the script surfaces as an exception from Execute; nothing here
             // catches it.
-            int added = connection.CreateQuery("DBQueries.UpdateDB.Update730.query").Execute();
+            int added = connection.CreateQuery(SQL_ALTER).Execute();
         }
     }
 }
