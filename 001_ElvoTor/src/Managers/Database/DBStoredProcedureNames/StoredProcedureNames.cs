@@ -24,7 +24,7 @@ public static class StoredProcedureNames
         new(Config.Schema);
 
     public static CylindersStoredProcedureNames Cylinders { get; private set; } =
-        new(Config.Schema);
+        new("cylinders");
 
     public static CylinderGroupsStoredProcedureNames CylinderGroups { get; private set; } =
         new("cylinderGroups");

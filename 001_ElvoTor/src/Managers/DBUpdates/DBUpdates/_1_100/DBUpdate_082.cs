@@ -6,7 +6,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1_100
 
     /// <summary>
     /// Creates the table Cylinders in the cylinders schema (step 80), with the columns that steps
-    /// 90 to 138 and 473/474 read and that step 99 drops; steps 99, 471 and 1050 add the rest.
+    /// 90 to 138 and 473/474 read and that step 99 drops; steps 99, 471 and 618 add the rest.
     /// </summary>
     [DBUpdateInformation(82, "Create the table Cylinders")]
     public class DBUpdate_082 : DBUpdateBase

@@ -5,13 +5,14 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2401_2500
     using ElvoTor.Managers.DBUpdates.Utils;
 
     /// <summary>
-    /// Creates the cylinder procedures that the cylinders transceiver calls, over the columns of
-    /// [cylinders].[Cylinders] after step 1050 (step 1074 made getCylindersBySystem).
+    /// Gives [cylinders].[CreateCylinder] and [cylinders].[UpdateCylinder] the parameters the cylinders
+    /// transceiver passes, and creates the other cylinder procedures it calls (step 1074 made
+    /// GetCylindersBySystem; step 1137 may have made UpdateCylinderExternalID).
     /// </summary>
     [DBUpdateInformation(2418, "Create the cylinder stored procedures of the program")]
     public class DBUpdate_2418 : DBUpdateBase
     {
-        private const string SP_CREATE_CYLINDER = @"CREATE PROCEDURE [dbo].[createCylinder]
+        private const string SP_CREATE_CYLINDER = @"ALTER PROCEDURE [cylinders].[CreateCylinder]
     @ID_SISTEMA INT,
     @ID INT,
     @ID_EXT VARCHAR(36),
@@ -58,7 +59,7 @@ AS
     INSERT INTO [cylinders].[Cylinders] ([IDSystem], [ID], [IDExternal], [Name], [SecondName], [Marking], [AltMarking], [Status], [Type], [Color], [LengthA], [LengthB], [IDCylinderGroup], [Position], [AccessesIndex], [Notes], [CreationMode], [ASICVersion], [CLIQFCode], [CLIQGroupA], [CLIQGroupB], [CLIQUIDA], [CLIQUIDB], [ProgrammedModeA], [ProgrammedModeB], [FirmwareVersionAMajor], [FirmwareVersionAMinor], [FirmwareVersionAStamp], [FirmwareVersionBMajor], [FirmwareVersionBMinor], [FirmwareVersionBStamp], [JobElementStatus], [ListSizesA], [ListSizesB], [ArticleNumber], [GroupSIDWrong], [COptionsA], [COptionsB], [LockType], [IDCLIQCylinderGroupSideA], [IDCLIQCylinderGroupSideB], [CylQuantity])
     VALUES (@ID_SISTEMA, @ID, @ID_EXT, @NOMBRE, @SEGUNDO_NOMBRE, @MARCADO, @MARCADO_ALT, @ESTADO, @TIPO, @COLOR, @LONGITUD_A, @LONGITUD_B, @ID_GRUPOCILINDROS, @POSICION, @INDICEACCESOS, @NOTAS, @MODOCREACION, @VASIC, @CLIQFCODE, @CLIQGRUPOA, @CLIQGRUPOB, @CLIQUIDA, @CLIQUIDB, @MODOPROGA, @MODOPROGB, @FIRMWARE_VERSIONA_MAJOR, @FIRMWARE_VERSIONA_MINOR, @FIRMWARE_VERSIONA_STAMP, @FIRMWARE_VERSIONB_MAJOR, @FIRMWARE_VERSIONB_MINOR, @FIRMWARE_VERSIONB_STAMP, @JOB_ELEMENT_STATUS, @LISTSIZESA, @LISTSIZESB, @ARTICLE_NUMBER, @CYLINDERGROUPSIDWRONG, @COPTIONSA, @COPTIONSB, @LOCKTYPE, ISNULL(@IDCLIQCYLINDERGROUPSIDEA, 0), ISNULL(@IDCLIQCYLINDERGROUPSIDEB, 0), ISNULL(@CYLQUANTITY, 0));";
 
-        private const string SP_UPDATE_CYLINDER = @"CREATE PROCEDURE [dbo].[updateCylinder]
+        private const string SP_UPDATE_CYLINDER = @"ALTER PROCEDURE [cylinders].[UpdateCylinder]
     @ID_SISTEMA INT,
     @ID INT,
     @NOMBRE NVARCHAR(50),
@@ -141,27 +142,27 @@ AS
         [CylQuantity] = ISNULL(@CYLQUANTITY, [CylQuantity]), [LockType] = ISNULL(@LOCKTYPE, [LockType])
     WHERE [IDSystem] = @ID_SISTEMA AND [ID] = @ID;";
 
-        private const string SP_UPDATE_CYLINDER_EXTERNAL_ID = @"CREATE PROCEDURE [dbo].[updateCylinderExternalID]
+        private const string SP_UPDATE_CYLINDER_EXTERNAL_ID = @"CREATE OR ALTER PROCEDURE [cylinders].[UpdateCylinderExternalID]
     @ID_SISTEMA INT, @ID INT, @ID_EXT VARCHAR(36)
 AS
     UPDATE [cylinders].[Cylinders] SET [IDExternal] = @ID_EXT WHERE [IDSystem] = @ID_SISTEMA AND [ID] = @ID;";
 
-        private const string SP_DELETE_CYLINDERS_BY_SYSTEM = @"CREATE PROCEDURE [dbo].[deleteCylindersBySystem]
+        private const string SP_DELETE_CYLINDERS_BY_SYSTEM = @"CREATE PROCEDURE [cylinders].[DeleteCylindersBySystem]
     @ID_SISTEMA INT
 AS
     DELETE FROM [cylinders].[Cylinders] WHERE [IDSystem] = @ID_SISTEMA;";
 
-        private const string SP_DELETE_CYLINDER = @"CREATE PROCEDURE [dbo].[deleteCylinder]
+        private const string SP_DELETE_CYLINDER = @"CREATE PROCEDURE [cylinders].[DeleteCylinder]
     @ID_SISTEMA INT, @ID INT
 AS
     DELETE FROM [cylinders].[Cylinders] WHERE [IDSystem] = @ID_SISTEMA AND [ID] = @ID;";
 
-        private const string SP_MOVE_CYLINDERS = @"CREATE PROCEDURE [dbo].[moveCylinders]
+        private const string SP_MOVE_CYLINDERS = @"CREATE PROCEDURE [cylinders].[MoveCylinders]
     @ID_SISTEMA INT, @POSICIONINICIAL INT, @OFFSET INT
 AS
     UPDATE [cylinders].[Cylinders] SET [Position] = [Position] + @OFFSET WHERE [IDSystem] = @ID_SISTEMA AND [Position] >= @POSICIONINICIAL;";
 
-        private const string SP_MOVE_CYLINDERS_INVERSED = @"CREATE PROCEDURE [dbo].[moveCylindersInversed]
+        private const string SP_MOVE_CYLINDERS_INVERSED = @"CREATE PROCEDURE [cylinders].[MoveCylindersInversed]
     @ID_SISTEMA INT, @POSICIONINICIAL INT, @OFFSET INT
 AS
     UPDATE [cylinders].[Cylinders] SET [Position] = [Position] - @OFFSET WHERE [IDSystem] = @ID_SISTEMA AND [Position] >= @POSICIONINICIAL;";

@@ -13,13 +13,15 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._601_700
     [DBUpdateInformation(657, "Change the column size of the Article Number in Cylinders to 50 characters")]
     public class DBUpdate_657 : DBUpdateBase
     {
+        private const string SQL_ALTER = @"ALTER TABLE [cylinders].[Cylinders] ALTER COLUMN [ArticleNumber] NVARCHAR(50) NULL";
+
         public DBUpdate_657() : base()
         {
         }
 
         public override void Execute(IDatabaseConnection connection)
         {
-            connection.CreateQuery("").Execute();
+            connection.CreateQuery(SQL_ALTER).Execute();
         }
     }
 

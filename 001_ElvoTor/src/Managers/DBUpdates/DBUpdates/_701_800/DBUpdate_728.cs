@@ -11,13 +11,15 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._701_800
     [DBUpdateInformation(728, "Change IDExternal field to VarChar(36) in Cylinders")]
     public class DBUpdate_728 : DBUpdateBase
     {
+        private const string SQL_ALTER = @"ALTER TABLE [cylinders].[Cylinders] ALTER COLUMN [IDExternal] VARCHAR(36) NULL";
+
         public DBUpdate_728() { }
 
         public override void Execute(IDatabaseConnection connection)
         {
             // Any failure in the script surfaces as an exception from Execute; nothing here
             // catches or retries it.
-            int added = connection.CreateQuery("DBQueries.UpdateDB.Update728.query").Execute();
+            int added = connection.CreateQuery(SQL_ALTER).Execute();
         }
     }
 }
