@@ -24,10 +24,11 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._601_700
 
         public override void Execute(IDatabaseConnection connection)
         {
-            // Each row holds one system ID in column 0. The IDs are copied into a list before any
+            // Each row holds one system ID in column 0: the systems with a backwards-storage
+            // document, as update 540 reads them. The IDs are copied into a list before any
             // further queries run.
             IDatabaseRows rows = connection
-                .CreateQuery("DBQueries.UpdateDB.Update1052.query")
+                .CreateQuery(Properties.Resources.ALT_BackupStorageFileNamesBySystem)
                 .ExecuteQuery();
 
             int totalElsTmlImported = rows.CountRows();
