@@ -13,7 +13,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2001_2100
     {
         private const string ALT_AUDIT_TRAIL_KEYS = @"ALTER TABLE [auditTrailKeys].[CurrentProject] ADD [IDElectronicKey] INT NULL, [DateTime] DATETIME NULL, [Command] TINYINT NULL, [CommandResult] TINYINT NULL";
 
-        private const string ALT_AUDIT_TRAIL_CYLINDERS = @"ALTER TABLE [auditTrailCylinders].[CurrentProject] ADD [IDElectronicKey] INT NULL, [IDKeyHolder] INT NULL, [DateTime] DATETIME NULL, [Command] TINYINT NULL, [CommandResult] TINYINT NULL, [CylinderSide] TINYINT NULL";
+        private const string ALT_AUDIT_TRAIL_CYLINDERS = @"ALTER TABLE [auditTrailCylinders].[CurrentProject] ADD [IDElectronicKey] INT NULL, [IDKeyHolder] INT NULL, [DateTime] DATETIME NULL, [Command] TINYINT NULL, [CommandResult] TINYINT NULL";
 
         public DBUpdate_2050()
         {

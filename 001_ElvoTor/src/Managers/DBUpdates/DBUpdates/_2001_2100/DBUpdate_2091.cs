@@ -34,7 +34,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2001_2100
 
         // The default of 1 applies to rows inserted later without a side. Because the column is
         // nullable and no WITH VALUES is given, existing rows get NULL.
-        int executionResult = connection.CreateQuery(@"ALTER TABLE [auditTrail].[AuditTrailCylindersTable] 
+        int executionResult = connection.CreateQuery(@"ALTER TABLE [auditTrailCylinders].[CurrentProject] 
                                                        ADD CylinderSide tinyint default 1").Execute();
       }
     }

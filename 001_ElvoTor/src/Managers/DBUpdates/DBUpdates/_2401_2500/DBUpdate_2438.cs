@@ -6,7 +6,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2401_2500
 
     /// <summary>
     /// Creates or replaces the procedures that the key and cylinder audit trail transceivers call, over
-    /// the audit trail tables after steps 2050 and 2105; the create procedures return the new item ID.
+    /// the audit trail tables after steps 2050, 2091 and 2105; the create procedures return the new item ID.
     /// </summary>
     [DBUpdateInformation(2438, "Create the key and cylinder audit trail stored procedures of the program")]
     public class DBUpdate_2438 : DBUpdateBase
