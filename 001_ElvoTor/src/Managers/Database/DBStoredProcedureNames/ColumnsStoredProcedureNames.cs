@@ -16,5 +16,5 @@ public class ColumnsStoredProcedureNames(string schema) : StoredProcedureNamesBa
     public string GetColumnsByUser => Schema + "[GetColumnsByUser]";
     public string GetAllColumnsByUser => Schema + "[GetAllColumnsByUser]";
     public string UpdateUserColumns => Schema + "[UpdateUserColumns]";
-    public string DeleteColumnsBySystem => Schema + "[DeleteColumnsBySystem]";
+    public string DeleteColumnsBySystem => Schema + "[DeleteUserColumnsBySystem]";
 }

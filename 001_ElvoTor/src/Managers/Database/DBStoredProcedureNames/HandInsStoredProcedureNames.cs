@@ -12,12 +12,12 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
         {
         }
 
-        public string GetHandInsBySystem => Schema + "Get_HandIns_BySystem";
-        public string CreateHandIn => Schema + "Create_HandIn";
-        public string DeleteHandInsBySystem => Schema + "Delete_HandIns_BySystem";
+        public string GetHandInsBySystem => Schema + "GetHandInsBySystem";
+        public string CreateHandIn => Schema + "CreateHandIn";
+        public string DeleteHandInsBySystem => Schema + "DeleteHandInsBySystem";
         /// <summary>
         /// Fetches a single hand-in by its ID, alongside the per-system listing.
         /// </summary>
-        public string GetHandInByID => Schema + "Get_HandIn_ByID";
+        public string GetHandInByID => Schema + "GetHandInByID";
 	}
 }

@@ -3,8 +3,8 @@ using ElvoTor.Managers.Database.DBStoredProcedureNames.Base;
 namespace ElvoTor.Managers.Database.DBStoredProcedureNames
 {
     /// <summary>
-    /// The singular and plural names lead to different routines. "HandOutInTextTemplateDelete" and
-    /// "HandOutInTextTemplatesDelete" differ only by the "s".
+    /// The singular and plural names lead to different routines. "DeleteHandOutTextTemplate" and
+    /// "DeleteHandOutTextTemplates" differ only by the "s".
     /// </summary>
     public class HandOutInTextTemplatesStoredProcedureNames : StoredProcedureNamesBase
     {
@@ -15,12 +15,12 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
 
         public string GetHandOutInTextTemplates
         {
-            get { return Schema + "HandOutInTextTemplatesGet"; }
+            get { return Schema + "GetHandOutTextTemplates"; }
         }
 
         public string CreateHandOutInTextTemplate
         {
-            get { return Schema + "HandOutInTextTemplateCreate"; }
+            get { return Schema + "CreateHandOutTextTemplate"; }
         }
 
         /// <summary>
@@ -28,17 +28,17 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
         /// </summary>
         public string CreateHandOutInTextTemplateExtended
         {
-            get { return Schema + "HandOutInTextTemplateCreateExtended"; }
+            get { return Schema + "CreateHandOutTextTemplateExtended"; }
         }
 
         public string UpdateHandOutInTextTemplate
         {
-            get { return Schema + "HandOutInTextTemplateUpdate"; }
+            get { return Schema + "UpdateHandOutTextTemplate"; }
         }
 
         public string DeleteHandOutInTextTemplate
         {
-            get { return Schema + "HandOutInTextTemplateDelete"; }
+            get { return Schema + "DeleteHandOutTextTemplate"; }
         }
 
         /// <summary>
@@ -46,7 +46,7 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
         /// </summary>
         public string DeleteHandOutInTextTemplates
         {
-            get { return Schema + "HandOutInTextTemplatesDelete"; }
+            get { return Schema + "DeleteHandOutTextTemplates"; }
         }
     }
 }

@@ -15,7 +15,7 @@ public static class StoredProcedureNames
         new(Config.Schema);
 
     public static SystemsStoredProcedureNames Systems { get; private set; } =
-        new(Config.Schema);
+        new("systems");
 
     public static SystemCountersStoredProcedureNames SystemCounters { get; private set; } =
         new(Config.Schema);
@@ -45,10 +45,10 @@ public static class StoredProcedureNames
         new(Config.Schema);
 
     public static UsersStoredProcedureNames Users { get; private set; } =
-        new(Config.Schema);
+        new("users");
 
     public static ColumnsStoredProcedureNames Columns { get; private set; } =
-        new(Config.Schema);
+        new("columns");
 
     public static ConfigurationStoredProcedureNames Configuration { get; private set; } =
         new(Config.Schema);
@@ -67,16 +67,16 @@ public static class StoredProcedureNames
         new();
 
     public static PersonsStoredProcedureNames Persons { get; private set; } =
-        new(Config.Schema);
+        new("persons");
 
     public static HandOutInTextTemplatesStoredProcedureNames HandOutInTextTemplates { get; private set; } =
-        new(Config.Schema);
+        new("handOutTextTemplates");
 
     public static HandOutsStoredProcedureNames HandOuts { get; private set; } =
-        new(Config.Schema);
+        new("handOuts");
 
     public static HandInsStoredProcedureNames HandIns { get; private set; } =
-        new(Config.Schema);
+        new("handIns");
 
     public static AccessesStoredProcedureNames Accesses { get; private set; } =
         new(Config.Schema);

@@ -1,7 +1,7 @@
 namespace ElvoTor.Managers.Database.DBStoredProcedureNames
 {
     /// <summary>
-    /// Routine names start with "System". Lookups by ID and by MKS are different routines.
+    /// Lookups by ID and by MKS are different routines.
     /// </summary>
     public class SystemsStoredProcedureNames : Base.StoredProcedureNamesBase
     {
@@ -15,37 +15,37 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
         /// </summary>
         public string CountSystems
         {
-            get { return Schema + "SystemCount"; }
+            get { return Schema + "CountSystems"; }
         }
 
         public string GetSystems
         {
-            get { return Schema + "SystemGet"; }
+            get { return Schema + "GetSystems"; }
         }
 
         public string ExistsSystemByMKS
         {
-            get { return Schema + "SystemExistsByMKS"; }
+            get { return Schema + "ExistsSystemByMKS"; }
         }
 
         public string GetSystemVersionByMKS
         {
-            get { return Schema + "SystemGetVersionByMKS"; }
+            get { return Schema + "GetSystemVersionByMKS"; }
         }
 
         public string GetSystemByID
         {
-            get { return Schema + "SystemGetByID"; }
+            get { return Schema + "GetSystemByID"; }
         }
 
         public string GetSystemByMKS
         {
-            get { return Schema + "SystemGetByMKS"; }
+            get { return Schema + "GetSystemByMKS"; }
         }
 
         public string CreateSystem
         {
-            get { return Schema + "SystemCreate"; }
+            get { return Schema + "CreateSystem"; }
         }
 
         /// <summary>
@@ -53,17 +53,17 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
         /// </summary>
         public string CreateSystemExtended
         {
-            get { return Schema + "SystemCreateExtended"; }
+            get { return Schema + "CreateSystemExtended"; }
         }
 
         public string UpdateSystem
         {
-            get { return Schema + "SystemUpdate"; }
+            get { return Schema + "UpdateSystem"; }
         }
 
         public string DeleteSystem
         {
-            get { return Schema + "SystemDelete"; }
+            get { return Schema + "DeleteSystem"; }
         }
     }
 }

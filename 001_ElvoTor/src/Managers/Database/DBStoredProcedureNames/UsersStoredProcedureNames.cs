@@ -1,9 +1,7 @@
 namespace ElvoTor.Managers.Database.DBStoredProcedureNames
 {
     /// <summary>
-    /// Routine names are the schema plus a name starting with "User". The property names and
-    /// routine names do not always match word for word, for example GetUserByID maps to
-    /// "UserGetByUserID".
+    /// Routine names are the schema plus the name of a procedure the user updates create.
     /// </summary>
     public class UsersStoredProcedureNames : Base.StoredProcedureNamesBase
     {
@@ -14,32 +12,32 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
 
         public string GetUsersBySystem
         {
-            get { return Schema + "UserGetBySystem"; }
+            get { return Schema + "GetUsersBySystem"; }
         }
 
         public string CreateUser
         {
-            get { return Schema + "UserCreate"; }
+            get { return Schema + "CreateUser"; }
         }
 
         public string GetUserByID
         {
-            get { return Schema + "UserGetByUserID"; }
+            get { return Schema + "GetUserByID"; }
         }
 
         public string UpdateUser
         {
-            get { return Schema + "UserUpdate"; }
+            get { return Schema + "UpdateUser"; }
         }
 
         public string DeleteUserByID
         {
-            get { return Schema + "UserDeleteByUserID"; }
+            get { return Schema + "DeleteUserByID"; }
         }
 
         public string DeleteUsersBySystem
         {
-            get { return Schema + "UserDeleteBySystem"; }
+            get { return Schema + "DeleteUsersBySystem"; }
         }
 
         /// <summary>
@@ -48,22 +46,22 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
         /// </summary>
         public string SetPassword
         {
-            get { return Schema + "UserSetPassword"; }
+            get { return Schema + "SetPassword"; }
         }
 
         public string GetPassword
         {
-            get { return Schema + "UserGetPassword"; }
+            get { return Schema + "GetPassword"; }
         }
 
         public string SetUserRights
         {
-            get { return Schema + "UserSetRights"; }
+            get { return Schema + "SetUserRights"; }
         }
 
         public string GetUserRights
         {
-            get { return Schema + "UserGetRights"; }
+            get { return Schema + "GetUserRights"; }
         }
     }
 }

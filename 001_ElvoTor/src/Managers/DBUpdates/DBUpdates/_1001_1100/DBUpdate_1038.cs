@@ -104,9 +104,9 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1001_1100
             {
                 Person person = allPersons[i];
 
-                // Each update targets a single row by IDSystem and CID. The title itself is passed
+                // Each update targets a single row by IDSystem and ID. The title itself is passed
                 // as a parameter, not concatenated into the SQL.
-                connection.CreateQuery("UPDATE dbo.Persons SET Title = @Title WHERE IDSystem = " + person.IDSystem.ToString() + " AND CID = " + person.ID.ToString()).AddParameter("Title", Database.Types.DatabaseParameterFieldType.String, person.Title).Execute();
+                connection.CreateQuery("UPDATE dbo.Persons SET Title = @Title WHERE IDSystem = " + person.IDSystem.ToString() + " AND ID = " + person.ID.ToString()).AddParameter("Title", Database.Types.DatabaseParameterFieldType.String, person.Title).Execute();
             }
         }
     }

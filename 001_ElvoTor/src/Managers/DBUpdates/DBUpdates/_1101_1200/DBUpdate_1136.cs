@@ -39,7 +39,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
 
             // System ids are read into a list first and the reader is closed before any per-system
             // command runs, so only one result set is open on the connection at a time.
-            IDatabaseRows rows = connection.CreateQuery("SELECT id, name FROM systems").ExecuteQuery();
+            IDatabaseRows rows = connection.CreateQuery("SELECT [ID], [SystemNumber] FROM [systems].[Systems]").ExecuteQuery();
 
             int num = rows.CountRows();
             List<int> licenceIDs = new List<int>();

@@ -28,7 +28,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2001_2100
             // least an empty string. Port is stored as text, not a number.
             string query = "CREATE TABLE [dbo].[Controllers]( " +
                            "    [Id]						INT				IDENTITY(1,1) NOT NULL, " +
-                           "    [SystemId]				INT				NOT NULL REFERENCES [dbo].[Systems](Id), " +
+                           "    [SystemId]				INT				NOT NULL REFERENCES [systems].[Systems](Id), " +
                            "    [Name]					NVARCHAR(50)	NULL, " +
                            "    [Marking]				NVARCHAR(50)	NULL, " +
                            "    [IPAddress]				NVARCHAR(30)	NOT NULL, " +

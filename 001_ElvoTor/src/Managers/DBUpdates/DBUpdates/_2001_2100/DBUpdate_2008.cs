@@ -34,11 +34,11 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2001_2100
             // the connection is not used by two commands at once.
             string query = "SELECT  " +
                 "	[Id], " +
-                "	[Marking] " +
+                "	[SystemNumber] " +
                 "FROM  " +
-                "	[dbo].[Systems](NOLOCK) " +
+                "	[systems].[Systems](NOLOCK) " +
                 "ORDER BY  " +
-                "	[Marking]";
+                "	[SystemNumber]";
 
             IDatabaseRows rows = connection.CreateQuery(query).ExecuteQuery();
             int rowCount = rows.CountRows();
@@ -46,7 +46,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2001_2100
             for (int i = 0; i < rowCount; i++)
             {
                 int id = rows.GetInteger(0);
-                // The marking is read but only the ids are kept.
+                // The system number is read but only the ids are kept.
                 string marking = rows.GetString(1).Trim();
                 systemIds.Add(id);
 

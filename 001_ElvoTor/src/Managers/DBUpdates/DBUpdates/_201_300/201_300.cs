@@ -1642,12 +1642,10 @@ END
 
         public override void Execute(IDatabaseConnection connection)
         {
-            // ALTER PROCEDURE needs the procedure to exist already on the database being upgraded,
-            // otherwise this step fails. The ID is only used to find the row, so it is never
-            // changed.
+            // The ID is only used to find the row, so it is never changed.
             connection.CreateQuery(@" 
 
-ALTER PROCEDURE [handOutTextTemplates].[UpdateHandOutTextTemplate]
+CREATE PROCEDURE [handOutTextTemplates].[UpdateHandOutTextTemplate]
 	@ID NVARCHAR(50),
 	@DateTimeCreated DATETIMEOFFSET,
 	@DateTimeCreatedTimeZoneOffset INT,

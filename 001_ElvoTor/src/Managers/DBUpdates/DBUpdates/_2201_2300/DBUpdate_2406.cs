@@ -14,9 +14,9 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2201_2300
 
         public override void Execute(IDatabaseConnection connection)
         {
-            // Widens Phone and Fax to 100 characters. Existing values are kept.
+            // Widens Phone and WorkFax to 100 characters. Existing values are kept.
             int updated = connection.CreateQuery(@"ALTER TABLE Persons ALTER COLUMN Phone nvarchar(100)").Execute();
-            int updated2 = connection.CreateQuery(@"ALTER TABLE Persons ALTER COLUMN Fax nvarchar(100)").Execute();
+            int updated2 = connection.CreateQuery(@"ALTER TABLE Persons ALTER COLUMN WorkFax nvarchar(100)").Execute();
         }
     }
 }
