@@ -394,8 +394,8 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
 			using (IDatabaseConnection databaseConnection = DatabaseManager.GenerateDatabaseConnection(true))
 			{
                 // The statement has no WHERE clause, so it sets the column on every row of the
-                // CONFIGURATION table.
-                var command = databaseConnection.CreateQuery("UPDATE CONFIGURATION SET DB_LICENSE_CUSTOM_LOCKID = @DB_LICENSE_CUSTOM_LOCKID");
+                // configuration table.
+                var command = databaseConnection.CreateQuery("UPDATE [configuration].[Configuration] SET [CustomLockID] = @DB_LICENSE_CUSTOM_LOCKID");
                 command.AddParameter("@DB_LICENSE_CUSTOM_LOCKID", DatabaseParameterFieldType.ByteArray, configuration.Other.DBLicenseCustomLockID);
 
                 // The affected-row count is stored but never checked, so an update that touches no

@@ -145,7 +145,7 @@ AS
         [RemoteListShowAll] = @ListsRemoteListShowAll
     WHERE [IDSystem] = @idSystem AND [IDUser] = @idUser;";
 
-        internal const string dbupdate_configuration_2039 = @"ALTER TABLE [configuration].[ConfigurationTable] ADD [GenericServerThumbprint] NVARCHAR(64) NULL, [SystemServerThumbprint] NVARCHAR(64) NULL;";
+        internal const string dbupdate_configuration_2039 = @"ALTER TABLE [configuration].[Configuration] ADD [GenericServerThumbprint] NVARCHAR(64) NULL, [SystemServerThumbprint] NVARCHAR(64) NULL;";
 
         internal const string dbupdate_stored_procedures_2040 = @"ALTER PROCEDURE [configuration].[CreateConfiguration]
     @NAME NVARCHAR(50), @ADDRESS NVARCHAR(50), @ZIPCODE NVARCHAR(10), @CITY NVARCHAR(30), @PROVINCE NVARCHAR(30),
@@ -162,7 +162,7 @@ AS
     @HEARTBEAT_TIME INT, @ENABLE_OFFLINE_SETTINGS BIT, @OFFLINE_REVALIDATIONS_PER_KEY INT, @OFFLINE_REVALIDATION_PERIOD INT,
     @GENERIC_SERVER_THUMBPRINT NVARCHAR(64), @SYSTEM_SERVER_THUMBPRINT NVARCHAR(64)
 AS
-    INSERT INTO [configuration].[ConfigurationTable]
+    INSERT INTO [configuration].[Configuration]
         ([CompanyDataName], [CompanyDataAddress], [CompanyDataZipCode], [CompanyDataCity], [CompanyDataProvince],
          [CompanyDataCountry], [CompanyDataPhone], [CompanyDataEmail], [CompanyDataLogo], [AACode],
          [TimeFormat], [DateFormat], [HandInDefaultDays], [EmployeeValidityDefaultDays], [AllowUserConfigureDST],
@@ -206,7 +206,7 @@ AS
     @HEARTBEAT_TIME INT, @ENABLE_OFFLINE_SETTINGS BIT, @OFFLINE_REVALIDATIONS_PER_KEY INT, @OFFLINE_REVALIDATION_PERIOD INT,
     @GENERIC_SERVER_THUMBPRINT NVARCHAR(64), @SYSTEM_SERVER_THUMBPRINT NVARCHAR(64)
 AS
-    UPDATE [configuration].[ConfigurationTable] SET
+    UPDATE [configuration].[Configuration] SET
         [CompanyDataName] = @NAME, [CompanyDataAddress] = @ADDRESS, [CompanyDataZipCode] = @ZIPCODE, [CompanyDataCity] = @CITY,
         [CompanyDataProvince] = @PROVINCE, [CompanyDataCountry] = @COUNTRY, [CompanyDataPhone] = @PHONE, [CompanyDataEmail] = @EMAIL,
         [CompanyDataLogo] = @LOGO, [AACode] = @AA_CODE, [TimeFormat] = @TIME_FORMAT, [DateFormat] = @DATE_FORMAT,

@@ -12,13 +12,13 @@ public static class StoredProcedureNames
     /// assigned only by its initializer.
     /// </summary>
     public static CountersStoredProcedureNames Counters { get; private set; } =
-        new(Config.Schema);
+        new("counters");
 
     public static SystemsStoredProcedureNames Systems { get; private set; } =
         new("systems");
 
     public static SystemCountersStoredProcedureNames SystemCounters { get; private set; } =
-        new(Config.Schema);
+        new("systemCounters");
 
     public static CKeysStoredProcedureNames CKeys { get; private set; } =
         new(Config.Schema);
@@ -51,10 +51,10 @@ public static class StoredProcedureNames
         new("columns");
 
     public static ConfigurationStoredProcedureNames Configuration { get; private set; } =
-        new(Config.Schema);
+        new("configuration");
 
     public static UserConfigurationStoredProcedureNames UserConfiguration { get; private set; } =
-        new(Config.Schema);
+        new("userConfiguration");
 
     public static BackwardsStorageStoredProcedureNames BackwardsStorage { get; private set; } =
         new(Config.Schema);

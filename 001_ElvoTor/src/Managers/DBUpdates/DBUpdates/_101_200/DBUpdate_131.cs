@@ -28,7 +28,6 @@ BEGIN
   UPDATE [systemCounters].[SystemCounters]
   SET
    Value = @Value
-  ,Updated = SYSDATETIME()
   WHERE  Idk = @Idk
 END";
 

@@ -17,8 +17,8 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._101_200
         public override void Execute(IDatabaseConnection connection)
         {
             IDatabaseCommand command = connection.CreateCommand(StoredProcedureNames.Counters.CreateCounters);
-            command.AddParameter("@IDMaxCounter", DatabaseParameterFieldType.Integer, 2);
-            command.AddParameter("@IDMinCounter", DatabaseParameterFieldType.Integer, 1);
+            command.AddParameter("@next_employee_number", DatabaseParameterFieldType.Integer, 2);
+            command.AddParameter("@next_visitor_number", DatabaseParameterFieldType.Integer, 1);
             command.ExecuteQuery().Close();
 
 

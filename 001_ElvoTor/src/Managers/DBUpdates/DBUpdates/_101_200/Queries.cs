@@ -48,8 +48,8 @@ END
     {
         internal const string DBUpdate_188 = @"
 CREATE TABLE [counters].[Counters](
-	[IDMaxCounter] [int] NOT NULL,
-	[IDMinCounter] [int] NOT NULL
+	[NextEmployeeNumber] [int] NOT NULL,
+	[NextVisitorNumber] [int] NOT NULL
 )
 ";
     }
@@ -58,12 +58,12 @@ CREATE TABLE [counters].[Counters](
     {
         internal const string DBUpdate_189 = @"
 CREATE PROCEDURE [counters].[CreateCounters]
-	@IDMaxCounter INT,
-	@IDMinCounter INT
+	@next_employee_number INT,
+	@next_visitor_number INT
 AS
 BEGIN
-	INSERT INTO [counters].[Counters]([IDMaxCounter],[IDMinCounter])
-	VALUES(@IDMaxCounter, @IDMinCounter);
+	INSERT INTO [counters].[Counters]([NextEmployeeNumber],[NextVisitorNumber])
+	VALUES(@next_employee_number, @next_visitor_number);
 END
 ";
     }
@@ -76,7 +76,7 @@ AS
 BEGIN
 	SET NOCOUNT ON;
 
-	SELECT [IDMaxCounter],[IDMinCounter]
+	SELECT [NextEmployeeNumber],[NextVisitorNumber]
 	FROM [counters].[Counters]
 END
 ";
@@ -87,12 +87,12 @@ END
         // The table holds the one record that update 192 creates.
         internal const string DBUpdate_191 = @"
 CREATE PROCEDURE [counters].[UpdateCounters]
-	@IDMaxCounter INT,
-	@IDMinCounter INT
+	@next_employee_number INT,
+	@next_visitor_number INT
 AS
 BEGIN
 	UPDATE [counters].[Counters]
-	SET [IDMaxCounter]=@IDMaxCounter, [IDMinCounter]=@IDMinCounter
+	SET [NextEmployeeNumber]=@next_employee_number, [NextVisitorNumber]=@next_visitor_number
 END
 ";
     }

@@ -31,7 +31,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
         {
             // The column is nullable, so existing configuration rows keep NULL. Running this step
             // twice would fail because the column would already exist.
-            connection.CreateQuery("ALTER TABLE [configuration].[Configuration] ADD LastComPort nvarchar(100) NULL;")
+            connection.CreateQuery("ALTER TABLE [configuration].[Configuration] ADD [LastCOMPort] nvarchar(100) NULL;")
                       .Execute();
         }
 

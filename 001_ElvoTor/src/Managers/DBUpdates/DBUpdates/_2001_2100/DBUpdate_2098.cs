@@ -25,8 +25,8 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2001_2100
       public override void Execute(IDatabaseConnection connection)
       {
         // Add new column to the Configuration table
-        int executionResult = connection.CreateQuery(@"ALTER TABLE [configuration].[ConfigurationTable] 
-                                                       ADD [DefaultLockchartEditMode] int NULL").Execute();
+        int executionResult = connection.CreateQuery(@"ALTER TABLE [configuration].[Configuration] 
+                                                       ADD [DefaultLockchartEditMode] TINYINT NOT NULL DEFAULT(0)").Execute();
 
       }
     }

@@ -1135,31 +1135,36 @@ END
 	-- Description:	<Update the system counters>
 	-- =============================================
 	ALTER PROCEDURE [systemCounters].[UpdateSystemCounters] 
-		-- Add the parameters for the stored procedure here
-		@IDSystem NVARCHAR(50),
-		@NextCKeyID BIGINT,
-		@NextCylinderID BIGINT,
-		@NextAccessID BIGINT,
-		@NextHandOutID BIGINT,
-		@NextUserID BIGINT,
-		@NextIDHandOut BIGINT,
-		@NextIDHandIn BIGINT
+		@id_system INT,
+		@next_key_line INT,
+		@next_mechanical_key INT,
+		@next_cylinder_group INT,
+		@next_cylinder INT,
+		@next_handout INT,
+		@next_handin INT,
+		@next_job INT,
+		@next_cylinder_accesses_index INT,
+		@next_person INT,
+		@next_user INT,
+		@next_schedule_template INT
 	AS
 	BEGIN
-		SET NOCOUNT ON;
-
 		UPDATE 
 			[systemCounters].[SystemCounters]
 		SET 
-			[NextCKeyID] = @NextCKeyID,
-			[NextCylinderID] = @NextCylinderID,
-			[NextAccessID] = @NextAccessID,
-			[NextHandOutID] = @NextHandOutID,
-			[NextUserID] = @NextUserID,
-			[NextIDHandOut] = @NextIDHandOut,
-			[NextIDHandIn] = @NextIDHandIn
+			[NextIDKeyLine] = @next_key_line,
+			[NextIDMechanicalKey] = @next_mechanical_key,
+			[NextIDCylinderGroup] = @next_cylinder_group,
+			[NextIDCylinder] = @next_cylinder,
+			[NextIDHandOut] = @next_handout,
+			[NextIDHandIn] = @next_handin,
+			[NextIDJob] = @next_job,
+			[NextCylinderAccessesIndex] = @next_cylinder_accesses_index,
+			[NextIDPerson] = @next_person,
+			[NextIDUser] = @next_user,
+			[NextIDScheduleTemplate] = @next_schedule_template
 		WHERE
-			[IDSystem] = @IDSystem
+			[IDSystem] = @id_system
 	END
 ").Execute();
         }
@@ -1187,33 +1192,25 @@ END
 	-- Description:	<Creates the System-hasher for a specific System>
 	-- =============================================
 	ALTER PROCEDURE [systemCounters].[CreateSystemCounters] 
-		-- Add the parameters for the stored procedure here
-		@IDSystem NVARCHAR(50),
-		@CollectiveSystemID CHAR(8),
-		@NextCKeyID BIGINT,
-		@NextCylinderID BIGINT,
-		@NextAccessID BIGINT,
-		@NextHandOutID BIGINT,
-		@NextUserID BIGINT,
-		@NextIDHandOut BIGINT,
-		@NextIDHandIn BIGINT
+		@id_system INT,
+		@next_key_line INT,
+		@next_mechanical_key INT,
+		@next_cylinder_group INT,
+		@next_cylinder INT,
+		@next_handout INT,
+		@next_handin INT,
+		@next_cylinder_accesses_index INT,
+		@next_job INT,
+		@next_person INT,
+		@next_user INT,
+		@next_schedule_template INT
 	AS
 	BEGIN
-		SET NOCOUNT ON;
-		
 		INSERT INTO
-			[systemCounters].[SystemCounters]([IDSystem],[CollectiveSystemID],[NextCKeyID],[NextCylinderID],[NextAccessID],[NextHandOutID],[NextUserID],[NextIDHandOut],[NextIDHandIn])
-				SELECT 
-					@IDSystem,
-					@CollectiveSystemID,
-					@NextCKeyID,
-					@NextCylinderID,
-					@NextAccessID,
-					@NextHandOutID,
-					@NextUserID,
-					@NextIDHandOut,
-					@NextIDHandIn
-				WHERE NOT EXISTS(SELECT * FROM [systemCounters].[SystemCounters] WHERE [IDSystem] = @IDSystem)
+			[systemCounters].[SystemCounters]([IDSystem],[NextIDKeyLine],[NextIDMechanicalKey],[NextIDCylinderGroup],[NextIDCylinder],[NextIDHandOut],[NextIDHandIn],[NextCylinderAccessesIndex],[NextIDJob],[NextIDPerson],[NextIDUser],[NextIDScheduleTemplate])
+				SELECT @id_system, @next_key_line, @next_mechanical_key, @next_cylinder_group, @next_cylinder, @next_handout, @next_handin,
+					@next_cylinder_accesses_index, @next_job, @next_person, @next_user, @next_schedule_template
+				WHERE NOT EXISTS(SELECT * FROM [systemCounters].[SystemCounters] WHERE [IDSystem] = @id_system)
 	END
 ").Execute();
         }
@@ -1234,7 +1231,7 @@ END
         {
             // NOT NULL with DEFAULT 0 lets the column be added to a table that already has rows.
             // Every existing system row starts both new counters at 0.
-            connection.CreateQuery(@"ALTER TABLE [systemCounters].[SystemCounters] ADD NextIDHandOut BIGINT NOT NULL DEFAULT 0, NextIDHandIn BIGINT NOT NULL DEFAULT 0").Execute();
+            connection.CreateQuery(@"ALTER TABLE [systemCounters].[SystemCounters] ADD NextIDHandOut INT NOT NULL DEFAULT 0, NextIDHandIn INT NOT NULL DEFAULT 0").Execute();
         }
     }
 
@@ -1918,22 +1915,21 @@ END
 
         public override void Execute(IDatabaseConnection connection)
         {
-            // Only the configuration row with ID 1 is updated. If that row is missing, the call
-            // changes nothing.
-            connection.CreateQuery(@"ALTER PROCEDURE [configuration].[UpdateConfiguration] 
--- Add the parameters for the stored procedure here
-@ConnectionString NVARCHAR(1000),
-@CredentialsToCliqOnline NVARCHAR(400),
-@UrlCliqOnline NVARCHAR(MAX),
-@DownloadUrlCliqOnline NVARCHAR(MAX),
-@UsernameCliqOnline NVARCHAR(200),
-@PasswordCliqOnline NVARCHAR(200),
-@AutomaticCreditOnline BIT,
-@ConnectionTimeout BIT,
-@PortConfig INT AS BEGIN
-SET NOCOUNT ON;
-UPDATE [configuration].[Configuration] SET [ConnectionString]=@ConnectionString, [CredentialsToCliqOnline]=@CredentialsToCliqOnline, [UrlCliqOnline]=@UrlCliqOnline, [DownloadUrlCliqOnline] = @DownloadUrlCliqOnline, [UsernameCliqOnline]=@UsernameCliqOnline, [PasswordCliqOnline]=@PasswordCliqOnline, [AutomaticCreditOnline]=@AutomaticCreditOnline, [ConnectionTimeout]=@ConnectionTimeout, [PortConfig]=@PortConfig
-WHERE [ID] = 1 END").Execute();
+            // The table holds one configuration row, which is updated.
+            connection.CreateQuery(@"ALTER PROCEDURE [configuration].[UpdateConfiguration]
+@NAME NVARCHAR(50),
+@ADDRESS NVARCHAR(50),
+@ZIPCODE NVARCHAR(10),
+@CITY NVARCHAR(30),
+@PROVINCE NVARCHAR(30),
+@COUNTRY NVARCHAR(30),
+@PHONE NVARCHAR(35),
+@EMAIL NVARCHAR(100),
+@LOGO VARBINARY(MAX),
+@AA_CODE TINYINT,
+@TIME_FORMAT TINYINT,
+@DATE_FORMAT TINYINT AS
+UPDATE [configuration].[Configuration] SET [CompanyDataName]=@NAME, [CompanyDataAddress]=@ADDRESS, [CompanyDataZipCode]=@ZIPCODE, [CompanyDataCity]=@CITY, [CompanyDataProvince]=@PROVINCE, [CompanyDataCountry]=@COUNTRY, [CompanyDataPhone]=@PHONE, [CompanyDataEmail]=@EMAIL, [CompanyDataLogo]=@LOGO, [AACode]=@AA_CODE, [TimeFormat]=@TIME_FORMAT, [DateFormat]=@DATE_FORMAT").Execute();
         }
     }
 
@@ -1950,20 +1946,10 @@ WHERE [ID] = 1 END").Execute();
 
         public override void Execute(IDatabaseConnection connection)
         {
-            // All six ALTER statements run as one batch. New columns are nullable, so existing
-            // configuration rows get NULL in each of them.
-            connection.CreateQuery(@"ALTER TABLE [configuration].[Configuration] ADD CompanyName NVARCHAR(255) null
-
-ALTER TABLE [configuration].[Configuration] ADD CompanyStreet NVARCHAR(255) null
-
-ALTER TABLE [configuration].[Configuration] ADD CompanyStreet1 NVARCHAR(255) null
-
-ALTER TABLE [configuration].[Configuration] ADD CompanyZipPostCode NVARCHAR(12) null
-
-ALTER TABLE [configuration].[Configuration] ADD CompanyCity NVARCHAR(50) null
-
-ALTER TABLE [configuration].[Configuration] ADD CompanyCountry NVARCHAR(50) null
-").Execute();
+            // New columns are nullable, so the existing configuration row gets NULL in each of them.
+            connection.CreateQuery(@"ALTER TABLE [configuration].[Configuration] ADD [CompanyDataName] NVARCHAR(50) NULL, [CompanyDataAddress] NVARCHAR(50) NULL,
+    [CompanyDataZipCode] NVARCHAR(10) NULL, [CompanyDataCity] NVARCHAR(30) NULL, [CompanyDataProvince] NVARCHAR(30) NULL, [CompanyDataCountry] NVARCHAR(30) NULL,
+    [CompanyDataPhone] NVARCHAR(35) NULL, [CompanyDataEmail] NVARCHAR(100) NULL, [CompanyDataLogo] VARBINARY(MAX) NULL").Execute();
         }
     }
 

@@ -30,7 +30,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2401_2500
 	@_customer_email NVARCHAR(100),
 ";
 
-            const string COLUMNS = "[SystemNumber], [Project], [Version], [Notes], [CustomerName], [CustomerAddress], [CustomerCity], [CustomerZipCode], [CustomerCountry], [CustomerPhone], [CustomerEmail], [EncryptionMode], [Type], [DSTEnabled], [BrandingCode], [EnableApproverCkey]";
+            const string COLUMNS = "[SystemNumber], [Project], [Version], [Notes], [CustomerName], [CustomerAddress], [CustomerCity], [CustomerZipCode], [CustomerCountry], [CustomerPhone], [CustomerEmail], [EncryptionMode], [Type], [DSTEnabled], [BrandingCode], [EnableApproverCKey]";
 
             const string VALUES = "@_system_number, @_project, @_version, @_notes, @_customer_name, @_customer_address, @_customer_city, @_customer_zip_code, @_customer_country, @_customer_phone, @_customer_email, @_encryption_mode, @_type, @_dst_enabled, @_branding_code, @_enable_approver_ckey";
 
@@ -73,7 +73,7 @@ END",
 	UPDATE [systems].[Systems] SET [Project]=@_project, [Version]=@_version, [Notes]=@_notes, [CustomerName]=@_customer_name,
 	[CustomerAddress]=@_customer_address, [CustomerCity]=@_customer_city, [CustomerZipCode]=@_customer_zip_code,
 	[CustomerCountry]=@_customer_country, [CustomerPhone]=@_customer_phone, [CustomerEmail]=@_customer_email,
-	[DSTEnabled]=@_dst_enabled, [BrandingCode]=@_branding_code, [EnableApproverCkey]=@_enable_approver_ckey
+	[DSTEnabled]=@_dst_enabled, [BrandingCode]=@_branding_code, [EnableApproverCKey]=@_enable_approver_ckey
 	WHERE [ID]=@_id_system;",
 
 @"CREATE PROCEDURE [systems].[CountSystems]

@@ -18,7 +18,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._501_600
             // dropped.
             string query = @"
             ALTER TABLE [configuration].[configuration]
-                DROP COLUMN [UseJobListForDynamicKeys];";
+                DROP CONSTRAINT [DF_Configuration_UseJobListForDynamicKeys], COLUMN [UseJobListForDynamicKeys];";
             IDatabaseRows r = connection
                 .CreateQuery(query)
                 .ExecuteQuery();

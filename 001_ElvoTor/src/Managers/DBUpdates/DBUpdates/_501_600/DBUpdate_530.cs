@@ -19,7 +19,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._501_600
         {
             string query = @"
             ALTER TABLE [configuration].[configuration]
-                ADD [fbForceToApplyDynamicKeyChangedManually] BIT NOT NULL DEFAULT(0);";
+                ADD [ForceToApplyDynamicKeyChangesManually] BIT NOT NULL DEFAULT(0);";
             IDatabaseRows r = connection
                 .CreateQuery(query)
                 .ExecuteQuery();

@@ -13,7 +13,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._701_800
 
         public override void Execute(IDatabaseConnection connection)
         {
-            int rowsChanged = connection.CreateQuery("[database].[AlterV3ConfigurationForLicensedMKS]").Execute();
+            int rowsChanged = connection.CreateQuery("ALTER TABLE [configuration].[Configuration] ADD [LicensedMKS] NVARCHAR(MAX) NULL").Execute();
         }
 
     }

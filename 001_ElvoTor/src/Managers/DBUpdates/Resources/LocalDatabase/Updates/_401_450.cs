@@ -179,7 +179,7 @@ CREATE UNIQUE INDEX [IX_Columns_Main] ON [columns].[Columns]([IDSystem], [IDUser
         // Role 3 is UserRole.User.
         internal const string DBUpdate_459 = @"UPDATE [dbo].[Users] SET [Password]=@pPassword WHERE [Role]=3;";
 
-        internal const string DBUpdate_460 = @"ALTER TABLE [configuration].[Configuration] ADD [UseJobListForDynamicKeys] BIT DEFAULT(0) NOT NULL;";
+        internal const string DBUpdate_460 = @"ALTER TABLE [configuration].[Configuration] ADD [UseJobListForDynamicKeys] BIT CONSTRAINT [DF_Configuration_UseJobListForDynamicKeys] DEFAULT(0) NOT NULL;";
 
         internal const string DBUpdate_461 = @"ALTER PROCEDURE [configuration].[UpdateConfiguration](
 	@NAME								NVARCHAR(50),
