@@ -23,7 +23,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
         public override void Execute(IDatabaseConnection connection)
         {
             // Only the audit trail layout is removed; other saved grid layouts are kept.
-            connection.CreateQuery("DELETE FROM uiDb.DataGridColumnsInformation WHERE ColumnsIdentifier = 'AuditTrail'")
+            connection.CreateQuery("DELETE FROM [columns].[Columns] WHERE [Collection] = 26")
                       .Execute();
         }
     }

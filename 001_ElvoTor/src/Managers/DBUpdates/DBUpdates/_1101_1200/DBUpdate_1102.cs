@@ -23,7 +23,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
         public override void Execute(IDatabaseConnection connection)
         {
             // Only the person page layout is removed; other saved grid layouts are kept.
-            connection.CreateQuery("DELETE FROM uiDb.DataGridColumnsInformation WHERE ColumnsIdentifier = 'PersonPage'")
+            connection.CreateQuery("DELETE FROM [columns].[Columns] WHERE [Collection] = 16")
                       .Execute();
         }
     }

@@ -24,7 +24,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
         public override void Execute(IDatabaseConnection connection)
         {
             // Only rows with this identifier are removed; layouts of other grids stay untouched.
-            connection.CreateQuery("DELETE FROM uiDb.DataGridColumnsInformation WHERE ColumnsIdentifier = 'KeyPage'")
+            connection.CreateQuery("DELETE FROM [columns].[Columns] WHERE [Collection] = 6")
                       .Execute();
         }
     }

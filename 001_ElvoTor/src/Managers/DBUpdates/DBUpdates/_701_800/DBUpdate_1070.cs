@@ -23,7 +23,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._701_800
         {
             List<string> currentTemplates = new List<string>();
 
-            IDatabaseRows rows = connection.CreateQuery("[handInOutsTextTemplates].[GetHandInOutTextTemplates]").ExecuteQuery();
+            IDatabaseRows rows = connection.CreateQuery("[handOutTextTemplates].[GetHandOutTextTemplates]").ExecuteQuery();
             int rowCount = rows.CountRows();
             for (int i = 0; i < rowCount; i++)
             {
@@ -90,10 +90,10 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._701_800
                 data = Encoding.UTF8.GetString(byteArray);
             }
 
-            IDatabaseQuery query = connection.CreateQuery("[handInOutsTextTemplates].[CreateHandInOutTextTemplate]");
-            IDatabaseQuery nameParameter = query.AddParameter("Name", Managers.Database.Types.DatabaseParameterFieldType.String, DataModelSizes.HandOutInTextTemplates.Name, templateName);
-            IDatabaseQuery typeParameter = query.AddParameter("Type", Managers.Database.Types.DatabaseParameterFieldType.Byte, type);
-            IDatabaseQuery templateParameter = query.AddParameter("Template", Managers.Database.Types.DatabaseParameterFieldType.String, data);
+            IDatabaseQuery query = connection.CreateQuery("[handOutTextTemplates].[CreateHandOutTextTemplate]");
+            IDatabaseQuery nameParameter = query.AddParameter("name", Managers.Database.Types.DatabaseParameterFieldType.String, DataModelSizes.HandOutInTextTemplates.Name, templateName);
+            IDatabaseQuery typeParameter = query.AddParameter("templateType", Managers.Database.Types.DatabaseParameterFieldType.Byte, type);
+            IDatabaseQuery templateParameter = query.AddParameter("templateText", Managers.Database.Types.DatabaseParameterFieldType.String, data);
             int rowsChanged = query.Execute();
         }
 
