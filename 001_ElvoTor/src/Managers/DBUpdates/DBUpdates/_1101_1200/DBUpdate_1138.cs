@@ -59,7 +59,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
                     template = Encoding.UTF8.GetString(data);
                 }
 
-                IDatabaseQuery query = connection.CreateQuery(StoredProcedureNames.HandOutInTextTemplates.UpdateHandOutInTextTemplate);
+                IDatabaseQuery query = connection.CreateQuery("UPDATE [handOutTextTemplates].[HandOutTextTemplates] SET [TemplateText] = @templateText WHERE [Name] = @name");
                 IDatabaseQuery param = query.AddParameter(HandOutInTextTemplatesFieldNames.NAME, DatabaseParameterFieldType.String, DataModelSizes.HandOutInTextTemplates.Name, name);
                 param = query.AddParameter(HandOutInTextTemplatesFieldNames.TEMPLATESTRING, DatabaseParameterFieldType.String, template);
 

@@ -58,7 +58,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._201_300
 
 @"ALTER PROCEDURE [handOutTextTemplates].[GetHandOutTextTemplates]
 AS
-	SELECT [Name], [ID], [TemplateText], [Type] FROM [handOutTextTemplates].[HandOutTextTemplates]",
+	SELECT [ID], [Name], [TemplateText], [Type] FROM [handOutTextTemplates].[HandOutTextTemplates]",
 
 @"ALTER PROCEDURE [handOutTextTemplates].[CreateHandOutTextTemplate]
 	@name NVARCHAR(50),

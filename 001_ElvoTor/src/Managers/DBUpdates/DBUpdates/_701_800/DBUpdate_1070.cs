@@ -23,7 +23,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._701_800
         {
             List<string> currentTemplates = new List<string>();
 
-            IDatabaseRows rows = connection.CreateQuery("[handOutTextTemplates].[GetHandOutTextTemplates]").ExecuteQuery();
+            IDatabaseRows rows = connection.CreateQuery("SELECT [Name] FROM [handOutTextTemplates].[HandOutTextTemplates]").ExecuteQuery();
             int rowCount = rows.CountRows();
             for (int i = 0; i < rowCount; i++)
             {
@@ -90,7 +90,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._701_800
                 data = Encoding.UTF8.GetString(byteArray);
             }
 
-            IDatabaseQuery query = connection.CreateQuery("[handOutTextTemplates].[CreateHandOutTextTemplate]");
+            IDatabaseQuery query = connection.CreateQuery("INSERT INTO [handOutTextTemplates].[HandOutTextTemplates]([Name], [Type], [TemplateText]) VALUES(@name, @templateType, @templateText)");
             IDatabaseQuery nameParameter = query.AddParameter("name", Managers.Database.Types.DatabaseParameterFieldType.String, DataModelSizes.HandOutInTextTemplates.Name, templateName);
             IDatabaseQuery typeParameter = query.AddParameter("templateType", Managers.Database.Types.DatabaseParameterFieldType.Byte, type);
             IDatabaseQuery templateParameter = query.AddParameter("templateText", Managers.Database.Types.DatabaseParameterFieldType.String, data);
