@@ -248,7 +248,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                 // This is a plain query rather than a stored procedure. It matches on both the ID
                 // and the system, so a key ID is only unique within one system. The affected row
                 // count is not checked, so deleting a key that does not exist raises no error.
-                IDatabaseQuery cmd = connection.CreateQuery("DELETE FROM EK WHERE ID = @id AND IDSystem = @idSystem")
+                IDatabaseQuery cmd = connection.CreateQuery("DELETE FROM [electronicKeys].[ElectronicKeys] WHERE ID = @id AND IDSystem = @idSystem")
                                                  .AddParameter("@id", DatabaseParameterFieldType.Integer, electronicKey.ID)
                                                  .AddParameter("@idSystem", DatabaseParameterFieldType.Integer, electronicKey.IDSystem);
 

@@ -11,10 +11,10 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
 		public AccessesStoredProcedureNames(string schema) : base(schema)
 		{ }
 
-		public string GetAccessesBySystem => Schema + "Get_Accesses_BySystem";
-		public string CreateAccesses => Schema + "Create_Accesses";
-		public string UpdateAccesses => Schema + "Update_Accesses";
-		public string DeleteAccessesBySystem => Schema + "Delete_Accesses_BySystem";
-		public string DeleteAccesses => Schema + "Delete_Accesses";
+		public string GetAccessesBySystem => Schema + "GetAccessesBySystem";
+		public string CreateAccesses => Schema + "CreateAccesses";
+		public string UpdateAccesses => Schema + "UpdateAccesses";
+		public string DeleteAccessesBySystem => Schema + "DeleteAccessesBySystem";
+		public string DeleteAccesses => Schema + "DeleteAccesses";
     }
 }

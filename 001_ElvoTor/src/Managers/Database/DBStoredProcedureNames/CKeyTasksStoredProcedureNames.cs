@@ -11,10 +11,10 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
         {
         }
 
-        public string GetCKeyTasksBySystem => Schema + "Get_CKeyTasks_BySystem";
-        public string CreateCKeyTask => Schema + "Create_CKeyTask";
-        public string DeleteCKeyTasksByJob => Schema + "Delete_CKeyTasks_ByJob";
-        public string DeleteCKeyTasksBySystem => Schema + "Delete_CKeyTasks_BySystem";
-        public string GetCKeyTasksByJob => Schema + "Get_CKeyTasks_ByJob";
+        public string GetCKeyTasksBySystem => Schema + "GetCKeyTasksBySystem";
+        public string CreateCKeyTask => Schema + "CreateCKeyTask";
+        public string DeleteCKeyTasksByJob => Schema + "DeleteCKeyTasksByJob";
+        public string DeleteCKeyTasksBySystem => Schema + "DeleteCKeyTasksBySystem";
+        public string GetCKeyTasksByJob => Schema + "GetCKeyTasksByJob";
     }
 }

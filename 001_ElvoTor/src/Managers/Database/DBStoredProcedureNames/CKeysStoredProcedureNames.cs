@@ -1,8 +1,8 @@
 namespace ElvoTor.Managers.Database.DBStoredProcedureNames
 {
     /// <summary>
-    /// Each property returns the schema prefix plus a routine name, so "dbo" turns into
-    /// "dbo.CKeyGetByID". A renamed routine on the server has to be renamed here as well.
+    /// Each property returns the schema prefix plus a routine name, so "cKeys" turns into
+    /// "cKeys.GetCKeyByID". A renamed routine on the server has to be renamed here as well.
     /// </summary>
     public class CKeysStoredProcedureNames : Base.StoredProcedureNamesBase
     {
@@ -17,52 +17,52 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
 
         public string GetCKeyByCLIQIdentity
         {
-            get { return Schema + "CKeyGetByCLIQIdentity"; }
+            get { return Schema + "GetCKeyByCLIQIdentity"; }
         }
 
         public string GetCKeyByID
         {
-            get { return Schema + "CKeyGetByID"; }
+            get { return Schema + "GetCKeyByID"; }
         }
 
         public string GetCKeysBySystem
         {
-            get { return Schema + "CKeyGetBySystem"; }
+            get { return Schema + "GetCKeysBySystem"; }
         }
 
         public string CreateCKey
         {
-            get { return Schema + "CKeyCreate"; }
+            get { return Schema + "CreateCKey"; }
         }
 
         public string UpdateCKey
         {
-            get { return Schema + "CKeyUpdate"; }
+            get { return Schema + "UpdateCKey"; }
         }
 
         public string DeleteCKeysBySystem
         {
-            get { return Schema + "CKeyDeleteBySystem"; }
+            get { return Schema + "DeleteCKeysBySystem"; }
         }
 
         public string GetCKeysByUser
         {
-            get { return Schema + "CKeyGetByUser"; }
+            get { return Schema + "GetCKeysByUser"; }
         }
 
         public string GetCKeysBySystemAndUser
         {
-            get { return Schema + "CKeyGetBySystemAndUser"; }
+            get { return Schema + "GetCKeysBySystemAndUser"; }
         }
 
         public string GetCKeysAssignedToUsersBySystem
         {
-            get { return Schema + "CKeyGetAssignedToUsersBySystem"; }
+            get { return Schema + "GetCKeysAssignedToUsersBySystem"; }
         }
 
         public string CountCKeysByUser
         {
-            get { return Schema + "CKeyCountByUser"; }
+            get { return Schema + "CountCKeysByUser"; }
         }
     }
 }

@@ -21,7 +21,7 @@ public static class StoredProcedureNames
         new(Config.Schema);
 
     public static CKeysStoredProcedureNames CKeys { get; private set; } =
-        new(Config.Schema);
+        new("cKeys");
 
     public static CylindersStoredProcedureNames Cylinders { get; private set; } =
         new(Config.Schema);
@@ -33,16 +33,16 @@ public static class StoredProcedureNames
         new(Config.Schema);
 
     public static KeyLinesStoredProcedureNames KeyLines { get; private set; } =
-        new(Config.Schema);
+        new("keyLines");
 
     public static MechanicalKeysStoredProcedureNames MechanicalKeys { get; private set; } =
-        new(Config.Schema);
+        new("mechanicalKeys");
 
     public static KeyGroupsStoredProcedureNames KeyGroups { get; private set; } =
-        new(Config.Schema);
+        new("keyGroups");
 
     public static ElectronicKeysStoredProcedureNames ElectronicKeys { get; private set; } =
-        new(Config.Schema);
+        new("electronicKeys");
 
     public static UsersStoredProcedureNames Users { get; private set; } =
         new(Config.Schema);
@@ -79,7 +79,7 @@ public static class StoredProcedureNames
         new(Config.Schema);
 
     public static AccessesStoredProcedureNames Accesses { get; private set; } =
-        new(Config.Schema);
+        new("accesses");
 
     public static OverdueKeysNotificationsStoredProcedureNames OverdueKeysNotifications { get; private set; } =
         new(Config.Schema);
@@ -97,7 +97,7 @@ public static class StoredProcedureNames
         new(Config.Schema);
 
     public static CKeyTasksStoredProcedureNames CKeyTasks { get; private set; } =
-        new(Config.Schema);
+        new("cKeyTasks");
 
     public static AuditTrailCylindersStoredProcedureNames AuditTrailCylinders { get; private set; } =
         new("auditTrailCylinders");
