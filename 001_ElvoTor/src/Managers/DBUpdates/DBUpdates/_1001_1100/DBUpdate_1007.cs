@@ -23,7 +23,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1001_1100
         {
             #region [SQL Alter C-Keys table]
 
-            string SQL = "ALTER TABLE dbo.cKeys ADD TotalMemorySize INT NOT NULL DEFAULT 0, UpgradeCylinderFirmwaresMode INT NOT NULL DEFAULT 0";
+            string SQL = "ALTER TABLE [cKeys].[CKeys] ADD TotalMemorySize INT NOT NULL DEFAULT 0, UpgradeCylinderFirmwaresMode INT NOT NULL DEFAULT 0";
 
             #endregion
 

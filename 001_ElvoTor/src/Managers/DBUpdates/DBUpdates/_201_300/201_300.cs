@@ -653,6 +653,10 @@ CREATE TABLE [accesses].[Accesses](
 	[DateTimeCreatedTimeZoneOffset] [int] NULL,
 	[SortOrder] [int] NULL,
 	[IDSystem] [nvarchar](50) NULL,
+	[IDKey] [int] NULL,
+	[KeyType] [tinyint] NULL,
+	[FirstIndex] [int] NULL,
+	[AccessesData] [varbinary](max) NULL,
  CONSTRAINT [PK_Accesses] PRIMARY KEY CLUSTERED 
 (
 	[AccessID] ASC

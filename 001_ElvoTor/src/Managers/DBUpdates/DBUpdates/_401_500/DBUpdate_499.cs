@@ -13,24 +13,25 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._401_500
 
         public override void Execute(IDatabaseConnection connection)
         {
-            // ID is an identity column and the primary key. Every other column is NOT NULL with no
-            // default, so inserts must supply all of them. The table needs the schema from update
+            // ID is an identity column and the primary key. Every other column but the job and its task
+            // mark is NOT NULL with no default, so inserts must supply them. The table needs the schema from update
             // 498.
             int countRows = connection.CreateQuery(@"CREATE TABLE [cKeyTasks].[CKeyTasks](
 	[ID]	      INTEGER IDENTITY
 		NOT NULL
 		CONSTRAINT [PK_CKeyTasks]
-			PRIMARY KEY
-		CONSTRAINT [DF_CKeyTasks_ID] DEFAULT SCOPE_IDENTITY(),
+			PRIMARY KEY,
 	[IDSystem]    INTEGER NOT NULL,
 	[IDSender]    INTEGER NOT NULL,
 	[SenderName]  CHAR(250) NOT NULL,
 	[IDCKey]      INTEGER NOT NULL,
 	[CKeyName]    CHAR(250) NOT NULL,
 	[Timestamp]   DATETIME NOT NULL,
-	[Note]        CHAR(MAX) NOT NULL,
+	[Note]        VARCHAR(MAX) NOT NULL,
 	[State]       INTEGER NOT NULL,
-	[Key]         CHAR(256) NOT NULL
+	[Key]         CHAR(256) NOT NULL,
+	[IDJob]       INTEGER NOT NULL DEFAULT 0,
+	[TaskMark]    INTEGER NOT NULL DEFAULT 0
 );").Execute();
         }
     }

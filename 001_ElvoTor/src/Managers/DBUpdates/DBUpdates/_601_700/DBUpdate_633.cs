@@ -19,7 +19,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._601_700
 
         public override void Execute(IDatabaseConnection connection)
         {
-            connection.CreateQuery("").Execute();
+            connection.CreateQuery("ALTER TABLE [electronicKeys].[ElectronicKeys] ADD [ArticleNumber] NVARCHAR(20) NULL").Execute();
         }
     }
 

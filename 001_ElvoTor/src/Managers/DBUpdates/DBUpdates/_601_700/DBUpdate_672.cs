@@ -14,9 +14,9 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._601_700
 
         public override void Execute(IDatabaseConnection connection)
         {
-            // Any failure in the script surfaces as an exception from Execute; nothing here
+            // Any failure surfaces as an exception from Execute; nothing here
             // catches it.
-            int added = connection.CreateQuery("DBQueries.UpdateDB.Update672.query").Execute();
+            int added = connection.CreateQuery("ALTER TABLE [electronicKeys].[ElectronicKeys] ADD [UseSchedule] BIT NOT NULL DEFAULT 0").Execute();
         }
     }
 }

@@ -5,7 +5,7 @@ using ElvoTor.Managers.DBUpdates.Utils;
 namespace ElvoTor.Managers.DBUpdates.DBUpdates._701_800
 {
     /// <summary>
-    /// Runs one stored script that changes IDExternal in KeyGroups to VarChar(36); the returned row
+    /// Changes IDExternal in KeyGroups to VarChar(36); the returned row
     /// count is not checked.
     /// </summary>
     [DBUpdateInformation(734, "Change IDExternal field to VarChar(36) in KeyGroups")]
@@ -15,9 +15,9 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._701_800
 
         public override void Execute(IDatabaseConnection connection)
         {
-            // Any failure in the script surfaces as an exception from Execute; nothing here
+            // Any failure surfaces as an exception from Execute; nothing here
             // catches it.
-            int added = connection.CreateQuery("DBQueries.UpdateDB.Update734.query").Execute();
+            int added = connection.CreateQuery("ALTER TABLE [keyGroups].[KeyGroups] ALTER COLUMN [IDExternal] VARCHAR(36) NULL").Execute();
         }
     }
 }

@@ -5,7 +5,7 @@ using ElvoTor.Managers.DBUpdates.Utils;
 namespace ElvoTor.Managers.DBUpdates.DBUpdates._701_800
 {
     /// <summary>
-    /// Runs one stored script that changes IDExternal in MechanicalKeys to VarChar(36); the
+    /// Changes IDExternal in MechanicalKeys to VarChar(36); the
     /// returned row count is not checked.
     /// </summary>
     [DBUpdateInformation(736, "Change IDExternal field to VarChar(36) in MechanicalKeys")]
@@ -15,9 +15,9 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._701_800
 
         public override void Execute(IDatabaseConnection connection)
         {
-            // Any failure in the script surfaces as an exception from Execute; nothing here
+            // Any failure surfaces as an exception from Execute; nothing here
             // catches it.
-            int added = connection.CreateQuery("DBQueries.UpdateDB.Update736.query").Execute();
+            int added = connection.CreateQuery("ALTER TABLE [mechanicalKeys].[MechanicalKeys] ALTER COLUMN [IDExternal] VARCHAR(36) NULL").Execute();
         }
     }
 }
