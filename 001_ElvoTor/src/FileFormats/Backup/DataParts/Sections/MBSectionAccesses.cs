@@ -350,7 +350,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
                 var accessesList = new List<Accesses>();
 
                 var getCKeys = databaseConnection.CreateCommand(StoredProcedureNames.CKeys.GetCKeysBySystem);
-                var getCKeysSystem = getCKeys.AddParameter("IDSystem", DatabaseParameterFieldType.Integer, idSystem);
+                var getCKeysSystem = getCKeys.AddParameter("@id_system", DatabaseParameterFieldType.Integer, idSystem);
                 var getCKeysResult = getCKeys.ExecuteQuery(cKeyFieldIndexer);
                 var getCKeysRows = getCKeysResult.CountRows();
                 for (int i = 1; i <= getCKeysRows; i++)
@@ -386,7 +386,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
                 getCylindersResult.Close();
 
                 var getAccesses = databaseConnection.CreateCommand(StoredProcedureNames.Accesses.GetAccessesBySystem);
-                var getAccessesSystem = getAccesses.AddParameter("IDSystem", DatabaseParameterFieldType.Integer, idSystem);
+                var getAccessesSystem = getAccesses.AddParameter("@id_system", DatabaseParameterFieldType.Integer, idSystem);
                 var getAccessesResult = getAccesses.ExecuteQuery(accessesFieldIndexer);
                 var getAccessesRows = getAccessesResult.CountRows();
                 for (int i = 1; i <= getAccessesRows; i++)
@@ -408,11 +408,11 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
                             // FirstIndex of the first loaded access row. This expects at least one
                             // access row to exist for the system.
                             var createAccesses = databaseConnection.CreateCommand(StoredProcedureNames.Accesses.CreateAccesses);
-                            var createAccessesSystem = createAccesses.AddParameter("IDSystem", DatabaseParameterFieldType.Integer, idSystem);
-                            var createAccessesID = createAccesses.AddParameter("IDKey", DatabaseParameterFieldType.Integer, cKey.ID);
-                            var createAccessesType = createAccesses.AddParameter("KeyType", DatabaseParameterFieldType.Byte, AccessesKeyType.CKey);
-                            var createAccessesIndex = createAccesses.AddParameter("FirstIndex", DatabaseParameterFieldType.Integer, accessesList.ElementAt(0).FirstIndex);
-                            var createAccessesData = createAccesses.AddParameter("AccessesData", DatabaseParameterFieldType.ByteArray, new byte[] { });
+                            var createAccessesSystem = createAccesses.AddParameter("@id_system", DatabaseParameterFieldType.Integer, idSystem);
+                            var createAccessesID = createAccesses.AddParameter("@id_cylinder", DatabaseParameterFieldType.Integer, cKey.ID);
+                            var createAccessesType = createAccesses.AddParameter("@id_type", DatabaseParameterFieldType.Byte, AccessesKeyType.CKey);
+                            var createAccessesIndex = createAccesses.AddParameter("@first_index", DatabaseParameterFieldType.Integer, accessesList.ElementAt(0).FirstIndex);
+                            var createAccessesData = createAccesses.AddParameter("@access_data", DatabaseParameterFieldType.ByteArray, new byte[] { });
 
                             int createResult = createAccesses.Execute();
                             // The cache is reset without a broadcast, and the rows are read again
@@ -421,7 +421,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 
                             accessesList.Clear();
                             var getReloadAccesses = databaseConnection.CreateCommand(StoredProcedureNames.Accesses.GetAccessesBySystem);
-                            var getReloadAccessesSystem = getReloadAccesses.AddParameter("IDSystem", DatabaseParameterFieldType.Integer, idSystem);
+                            var getReloadAccessesSystem = getReloadAccesses.AddParameter("@id_system", DatabaseParameterFieldType.Integer, idSystem);
                             getAccessesResult = getReloadAccesses.ExecuteQuery(accessesFieldIndexer);
                             getAccessesRows = getAccessesResult.CountRows();
                             for (int i = 1; i <= getAccessesRows; i++)
@@ -590,16 +590,16 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
                                 }
                             }
                             var updateAccess = databaseConnection.CreateCommand(StoredProcedureNames.Accesses.UpdateAccesses);
-                            var updateAccessSystem = updateAccess.AddParameter("IDSystem", DatabaseParameterFieldType.Integer, linkedAccess.IDSystem);
-                            var updateAccessID = updateAccess.AddParameter("IDKey", DatabaseParameterFieldType.Integer, linkedAccess.ID.IDKey);
-                            var updateAccessType = updateAccess.AddParameter("KeyType", DatabaseParameterFieldType.Byte, linkedAccess.ID.KeyType);
+                            var updateAccessSystem = updateAccess.AddParameter("@id_system", DatabaseParameterFieldType.Integer, linkedAccess.IDSystem);
+                            var updateAccessID = updateAccess.AddParameter("@id_cylinder", DatabaseParameterFieldType.Integer, linkedAccess.ID.IDKey);
+                            var updateAccessType = updateAccess.AddParameter("@id_type", DatabaseParameterFieldType.Byte, linkedAccess.ID.KeyType);
                             // The new row's FirstIndex is used as it stands; this code does not
                             // set it.
-                            var updateAccessIndex = updateAccess.AddParameter("FirstIndex", DatabaseParameterFieldType.Integer, linkedAccess.FirstIndex);
+                            var updateAccessIndex = updateAccess.AddParameter("@first_index", DatabaseParameterFieldType.Integer, linkedAccess.FirstIndex);
                             // Each AccessType is stored as one byte, so every enum value must fit
                             // in 0 to 255. For example, a value of 300 would be truncated without
                             // any error.
-                            var updateAccessData = updateAccess.AddParameter("AccessesData", DatabaseParameterFieldType.ByteArray, this.ConvertToByteArray(linkedAccess.AccessesData));
+                            var updateAccessData = updateAccess.AddParameter("@access_data", DatabaseParameterFieldType.ByteArray, this.ConvertToByteArray(linkedAccess.AccessesData));
 
                             int updateResult = updateAccess.Execute();
                         }
