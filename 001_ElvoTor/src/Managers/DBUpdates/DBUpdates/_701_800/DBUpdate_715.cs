@@ -16,12 +16,12 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._701_800
         {
             // Each column is added only if absent, so a rerun skips it. Both columns are nullable,
             // so existing key rows hold NULL until they are written.
-            var numberOfRowsAffected = connection.CreateQuery("IF NOT " +
+            var numberOfRowsAffected = connection.CreateQuery("IF " +
                 "(SELECT COUNT(COLUMN_NAME) FROM INFORMATION_SCHEMA.COLUMNS " +
                 "WHERE TABLE_SCHEMA='electronicKeys' AND TABLE_NAME='electronicKeys' AND COLUMN_NAME='LOALMaxSize') <= 0" +
                 " ALTER TABLE [electronicKeys].[electronicKeys] ADD [LOALMaxSize] [int] NULL" +
-                "" +
-                "IF NOT " +
+                " " +
+                "IF " +
                 "(SELECT COUNT(COLUMN_NAME) FROM INFORMATION_SCHEMA.COLUMNS " +
                 "WHERE TABLE_SCHEMA='electronicKeys' AND TABLE_NAME='electronicKeys' AND COLUMN_NAME='LOALUsedSize') <= 0" +
                 " ALTER TABLE [electronicKeys].[electronicKeys] ADD [LOALUsedSize] [int] NULL").Execute();
