@@ -5,12 +5,11 @@ using ElvoTor.Managers.DBUpdates.Utils;
 namespace ElvoTor.Managers.DBUpdates.DBUpdates._2501_2600
 {
     /// <summary>
-    /// Sets the key line, key group, mechanical key, electronic key, C-Key, C-Key task and accesses
-    /// procedures to the parameters the transceivers pass and the columns their field indexers
-    /// read, and creates the ones no earlier update makes. It runs after update 2504, the last
-    /// that changes these tables.
+    /// Sets the key line, key group, mechanical key, electronic key, C-Key and C-Key task procedures to
+    /// the parameters the transceivers pass and the columns their field indexers read, and creates the
+    /// ones no earlier update makes. It runs after update 2504, the last that changes these tables.
     /// </summary>
-    [DBUpdateInformation(2508, "Change and create the stored procedures of the keys, C-Keys, C-Key tasks and accesses to the parameters and columns the program uses")]
+    [DBUpdateInformation(2508, "Change and create the stored procedures of the keys, C-Keys and C-Key tasks to the parameters and columns the program uses")]
     public class DBUpdate_2508 : DBUpdateBase
     {
         public DBUpdate_2508()
@@ -19,10 +18,6 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2501_2600
 
         public override void Execute(IDatabaseConnection connection)
         {
-            // The C-Key hand-out and hand-in columns of updates 207 and 253 hold the IDs as numbers.
-            connection.CreateQuery("ALTER TABLE [cKeys].[CKeys] ALTER COLUMN [IDHandOut] INT NULL").Execute();
-            connection.CreateQuery("ALTER TABLE [cKeys].[CKeys] ALTER COLUMN [IDHandIn] INT NULL").Execute();
-
             foreach (string procedure in Procedures)
             {
                 connection.CreateQuery(procedure).Execute();
@@ -242,16 +237,6 @@ AS
     FROM [cKeys].[CKeys]
     WHERE [IDSystem] = @id_system AND [ID] = @id_c_key;",
 
-            @"CREATE PROCEDURE [cKeys].[GetCKeysBySystem]
-    @id_system INT
-AS
-    SELECT [IDSystem], [ID], [Name], [Marking], [IDUser], [IDHandOut], [IDHandIn],
-        [Type], [Status], [CLIQGroup], [CLIQUID], [ProgrammedMode], [Notes], [StatusChangedNotes], [IDExternal], [GroupSIDWrong],
-        [TotalMemorySize], [UpgradeCylinderFirmwaresMode], [ListSizes], [ASICVersion],
-        [FirmwareVersionMajor], [FirmwareVersionMinor], [FirmwareVersionStamp]
-    FROM [cKeys].[CKeys]
-    WHERE [IDSystem] = @id_system;",
-
             @"ALTER PROCEDURE [cKeys].[CreateCKey]
     @id_system INT, @id INT, @id_external VARCHAR(36), @name NVARCHAR(50), @marking NVARCHAR(25), @id_user INT,
     @id_hand_out INT, @id_hand_in INT, @type TINYINT, @status TINYINT, @cliq_group INT, @cliq_uid INT,
@@ -321,36 +306,7 @@ AS
             @"CREATE PROCEDURE [cKeyTasks].[DeleteCKeyTasksBySystem]
     @IDSystem INT
 AS
-    DELETE FROM [cKeyTasks].[CKeyTasks] WHERE [IDSystem] = @IDSystem;",
-
-            @"ALTER PROCEDURE [accesses].[GetAccessesBySystem]
-    @id_system INT
-AS
-    SELECT CAST([IDSystem] AS INT) AS [IDSystem], [IDKey], [KeyType], [FirstIndex], [AccessesData]
-    FROM [accesses].[Accesses]
-    WHERE [IDSystem] = @id_system AND [IDKey] IS NOT NULL;",
-
-            @"ALTER PROCEDURE [accesses].[CreateAccesses]
-    @id_system INT, @id_cylinder INT, @id_type TINYINT, @first_index INT, @access_data VARBINARY(MAX)
-AS
-    INSERT INTO [accesses].[Accesses] ([AccessID], [IDSystem], [IDKey], [KeyType], [FirstIndex], [AccessesData])
-    VALUES (CONCAT(@id_system, '-', @id_type, '-', @id_cylinder), @id_system, @id_cylinder, @id_type, @first_index, @access_data);",
-
-            @"ALTER PROCEDURE [accesses].[UpdateAccesses]
-    @id_system INT, @id_cylinder INT, @id_type TINYINT, @first_index INT, @access_data VARBINARY(MAX)
-AS
-    UPDATE [accesses].[Accesses] SET [FirstIndex] = @first_index, [AccessesData] = @access_data
-    WHERE [IDSystem] = @id_system AND [IDKey] = @id_cylinder AND [KeyType] = @id_type;",
-
-            @"ALTER PROCEDURE [accesses].[DeleteAccessesBySystem]
-    @id_system INT
-AS
-    DELETE FROM [accesses].[Accesses] WHERE [IDSystem] = @id_system;",
-
-            @"CREATE PROCEDURE [accesses].[DeleteAccesses]
-    @id_system INT, @id_cylinder INT, @id_type TINYINT
-AS
-    DELETE FROM [accesses].[Accesses] WHERE [IDSystem] = @id_system AND [IDKey] = @id_cylinder AND [KeyType] = @id_type;"
+    DELETE FROM [cKeyTasks].[CKeyTasks] WHERE [IDSystem] = @IDSystem;"
         };
     }
 }
