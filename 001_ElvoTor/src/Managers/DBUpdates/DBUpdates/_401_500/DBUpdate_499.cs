@@ -13,9 +13,9 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._401_500
 
         public override void Execute(IDatabaseConnection connection)
         {
-            // ID is an identity column and the primary key. Every other column but the job and its task
-            // mark is NOT NULL with no default, so inserts must supply them. The table needs the schema from update
-            // 498.
+            // ID is an identity column and the primary key. Every other column but the job and its
+            // task mark is NOT NULL with no default, so inserts must supply them. The table needs the
+            // schema from update 498.
             int countRows = connection.CreateQuery(@"CREATE TABLE [cKeyTasks].[CKeyTasks](
 	[ID]	      INTEGER IDENTITY
 		NOT NULL
