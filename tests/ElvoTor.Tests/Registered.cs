@@ -10,13 +10,15 @@ using ElvoTor.Utils.DependencyInjection;
 namespace ElvoTor.Tests
 {
     // Puts a test's services in the program's registry and, on Dispose, gives back what was there
-    // before (the registry itself has no way to take a service out or replace one).
+    // before (the registry itself has no way to take a service out or replace one), and undoes
+    // what the test set elsewhere through Undo.
     internal sealed class Registered : IDisposable
     {
         private static readonly Dictionary<Type, object> Registry = (Dictionary<Type, object>)typeof(ServiceLocator)
             .GetField("_eTypes_Objects", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
         private static readonly object Absent = new object();
         private readonly Dictionary<Type, object> before = new Dictionary<Type, object>();
+        private readonly List<Action> undo = new List<Action>();
 
         public Registered()
         {
@@ -37,8 +39,15 @@ namespace ElvoTor.Tests
             return fake;
         }
 
+        public Registered Undo(Action action)
+        {
+            undo.Add(action);
+            return this;
+        }
+
         public void Dispose()
         {
+            undo.ForEach(action => action());
             foreach (var entry in before)
                 if (entry.Value == Absent) Registry.Remove(entry.Key); else Registry[entry.Key] = entry.Value;
         }

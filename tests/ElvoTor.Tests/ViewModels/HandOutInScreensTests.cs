@@ -1,41 +1,121 @@
+using System.Collections.ObjectModel;
 using System.Linq;
 using ElvoTor.Actions;
 using ElvoTor.Actions.Interfaces;
+using ElvoTor.Context;
 using ElvoTor.DataModel;
+using ElvoTor.DataModel.SubModel.Accesses;
+using ElvoTor.Managers.MessageDialogs.Interfaces;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Types.CKeys;
+using ElvoTor.Types.Accesses;
 using ElvoTor.Types.HandOutIn;
+using ElvoTor.Types.Keys;
+using ElvoTor.Types.Schedules;
 using ElvoTor.Types.User;
 using Xunit;
 
 namespace ElvoTor.Tests.ViewModels
 {
-    // The hand-out page's confirmation, through the actions it calls (its view model holds WPF
-    // types, which Mono can't load; so does the program's context, which the other keys'
-    // hand-outs and every hand-in read, so a C-Key's hand-out and an edited hand-out are taken).
-    [Collection("ServiceLocator")] // the program's service registry is shared and not thread-safe
+    // The hand-out and hand-in pages' confirmations, through the actions they call as they call
+    // them (their view models hold WPF types, which Mono can't load).
+    [Collection("ServiceLocator")] // the program's service registry, context and finders are shared and not thread-safe
     public class HandOutInScreensTests
     {
+        // What a key's hand-out and hand-in reach besides the key's own service: the counters
+        // (hand-out 21, hand-in 30), the hand-outs (hand-out 21 read back), the holder (employee
+        // 3, user 4), the system and configuration the log reads, the status events and the key
+        // lists.
+        private static Registered KeyServices(out Fake<IMessageDialogManager> dialogs, out Fake<IHandOutsService> handOuts, out Fake<IEventActions> events, out Fake<IKeyListService> keyList)
+        {
+            var services = PersonAndKeyScreensTests.Services(out dialogs, out _);
+            var counters = services.Fake<ISystemCountersService>();
+            counters.On["GetNextIDHandOut"] = a => 21;
+            counters.On["GetNextIDHandIn"] = a => 30;
+            handOuts = services.Fake<IHandOutsService>();
+            var created = handOuts;
+            handOuts.On["GetHandOutByID"] = a => created.Calls.First().Args[0];
+            services.Fake<IHandInsService>();
+            services.Fake<IEmployeesService>().Answer = c => new Person { IDSystem = 1, ID = 3, IDUser = 4 };
+            services.Fake<ISystemsService>().Answer = c => new SystemData { ID = 1 };
+            services.Fake<IConfigurationService>().Answer = c => new ElvoTor.CLIQ.CLIQObjects.AACode();
+            events = services.Fake<IEventActions>();
+            services.Fake<IOverdueKeysNotificationsActions>();
+            services.Fake<IKeyListLockchartService>();
+            keyList = services.Fake<IKeyListService>();
+            return services;
+        }
+
+        // The hand-in page's hand-in: its hand-out is read back by its ID in the open system.
+        private static HandIn HandInOf(HandOut handOut) => new HandIn { IDSystem = ProgramContext.Current.System.CurrentSystem.ID, IDHandOut = handOut.ID, HandInText = "Back" };
+
+        [Fact]
+        public void AMechanicalKeyHandedOutGoesToItsHolderAndHandedInComesBackToStock()
+        {
+            using (var services = KeyServices(out var dialogs, out var handOuts, out var events, out var keyList))
+            {
+                var key = new MechanicalKey { IDSystem = 1, ID = 6, Status = KeyStatus.InStock };
+                var keys = services.Fake<IMechanicalKeysService>();
+                keys.On["GetMechanicalKeyByID"] = a => key;
+                var handOut = new HandOut { IDSystem = 1, KeyType = HandOutKeyType.MechanicalKey, IDKey = 6, PersonType = HandOutPersonType.Employee, IDPerson = 3 };
+
+                Assert.True(new HandOutActions().HandOutMechanicalKey(handOut));
+                Assert.Same(handOut, handOuts.Calls[0].Args[0]);
+                Assert.Equal(new object[] { KeyStatus.HandedOut, 3, 21 }, new object[] { key.Status, key.IDKeyHolder, key.IDHandOut });
+
+                Assert.True(new HandInActions().HandInMechanicalKey(HandInOf(handOut), false));
+                Assert.Equal(new object[] { KeyStatus.InStock, 0, 30, 30 }, new object[] { key.Status, key.IDKeyHolder, key.IDHandIn, handOut.IDHandIn });
+                Assert.Same(handOut, handOuts.Calls.Single(c => c.MethodName == "UpdateHandOut").Args[0]);
+                Assert.Equal(2, keys.Calls.Count(c => c.MethodName == "UpdateMechanicalKey"));
+                Assert.Equal(2, events.Calls.Count(c => c.MethodName == "GenerateMechanicalKeyStatusChangeEvent"));
+                Assert.Equal(2, keyList.Calls.Count);
+                Assert.DoesNotContain(dialogs.Calls, c => c.MethodName == "ShowError");
+            }
+        }
+
+        [Fact]
+        public void AnElectronicKeyHandedOutKeepsItsValidityAndHandedInWithCleaningLosesItAndItsAccesses()
+        {
+            using (var services = KeyServices(out var dialogs, out var handOuts, out var events, out var keyList))
+            {
+                var key = new ElectronicKey { IDSystem = 1, ID = 6, Status = KeyStatus.InStock, ValidityMode = KeyValidityMode.Always, ScheduleMode = KeyScheduleMode.Standard };
+                var keys = services.Fake<IElectronicKeysService>();
+                keys.On["GetElectronicKeyByID"] = a => key;
+                var accesses = new Accesses();
+                accesses.SetAccess(4, AccessTypes.Get(AccessType.ON_OFF));
+                var accessesService = services.Fake<IAccessesService>();
+                accessesService.On["GetAccessesByID"] = a => accesses;
+                services.Fake<ICylindersService>().On["GetCylindersBySystem"] = a => new ObservableCollection<Cylinder> { new Cylinder { IDSystem = 1, ID = 2, AccessesIndex = 4 } };
+                services.Fake<ICLIQAPIActions>();
+                var handOut = new HandOut { IDSystem = 1, KeyType = HandOutKeyType.ElectronicKey, IDKey = 6, PersonType = HandOutPersonType.Employee, IDPerson = 3 };
+
+                Assert.True(new HandOutActions().HandOutElectronicKey(handOut, key.ScheduleMode, key.ScheduleData, key.ValidityMode, key.ValidityFrom, key.ValidityTo, false));
+                Assert.Same(handOut, handOuts.Calls[0].Args[0]);
+                Assert.Equal(new object[] { KeyStatus.HandedOut, 3, 21, KeyValidityMode.Always }, new object[] { key.Status, key.IDKeyHolder, key.IDHandOut, key.ValidityMode });
+                Assert.Same(key, events.Calls.Single().Args[0]);
+
+                Assert.True(new HandInActions().HandInElectronicKey(HandInOf(handOut), true, false));
+                Assert.Equal(new object[] { KeyStatus.InStock, 0, 30, 30, KeyValidityMode.Never }, new object[] { key.Status, key.IDKeyHolder, key.IDHandIn, handOut.IDHandIn, key.ValidityMode });
+                Assert.Equal(AccessType.OFF_OFF, accesses.GetAccessA(4));
+                Assert.Same(accesses, accessesService.Calls.Single(c => c.MethodName == "UpdateAccesses").Args[0]);
+                Assert.Equal(2, keys.Calls.Count(c => c.MethodName == "UpdateElectronicKey"));
+                Assert.Equal(2, keyList.Calls.Count);
+                Assert.DoesNotContain(dialogs.Calls, c => c.MethodName == "ShowError");
+            }
+        }
+
         [Fact]
         public void ACKeyHandedOutToAnEmployeeGoesToItsUserAndAnEditedHandOutIsStored()
         {
-            using (var services = PersonAndKeyScreensTests.Services(out var dialogs, out _))
+            using (var services = KeyServices(out var dialogs, out var handOuts, out _, out _))
             {
-                services.Fake<ISystemCountersService>().On["GetNextIDHandOut"] = a => 21;
                 var cKey = new CKey { IDSystem = 1, ID = 6, Status = CKeyStatus.InStock };
                 services.Fake<ICKeysService>().On["GetCKeyByID"] = a => cKey;
                 var user = new User { IDSystem = 1, ID = 4, IDEmployee = 3, Status = UserStatus.Active };
                 services.Fake<IUsersService>().On["GetUserByID"] = a => user;
-                services.Fake<IEmployeesService>().Answer = c => new Person { IDSystem = 1, ID = 3, IDUser = 4 };
-                services.Fake<ISystemsService>().Answer = c => new SystemData { ID = 1 };
-                services.Fake<IConfigurationService>().Answer = c => new ElvoTor.CLIQ.CLIQObjects.AACode();
                 services.Fake<IMechanicalKeysService>().Answer = c => new MechanicalKey { IDSystem = 1, ID = 9 };
                 services.Fake<ElvoTor.Managers.Parameters.Interfaces.IParameterManager>();
                 var rights = services.Fake<IUserActions>();
-                services.Fake<IKeyListLockchartService>();
-                services.Fake<IKeyListService>();
-                services.Fake<IOverdueKeysNotificationsActions>();
-                var handOuts = services.Fake<IHandOutsService>();
                 var handOut = new HandOut { IDSystem = 1, KeyType = HandOutKeyType.CKey, IDKey = 6, PersonType = HandOutPersonType.Employee, IDPerson = 3 };
 
                 Assert.True(new HandOutActions().HandOutCKey(handOut));

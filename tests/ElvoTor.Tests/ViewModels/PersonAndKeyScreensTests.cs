@@ -1,21 +1,26 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.Reflection;
 using System.Transactions;
 using System;
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.Actions;
+using ElvoTor.CLIQ.CLIQObjects;
 using ElvoTor.Commands.Updates;
+using ElvoTor.Context;
 using ElvoTor.DataModel.Events;
 using ElvoTor.DataModel;
 using ElvoTor.Managers.Database.Interfaces;
 using ElvoTor.Managers.Languages.Interfaces;
 using ElvoTor.Managers.Languages;
+using ElvoTor.Managers.Locations.Interfaces;
 using ElvoTor.Managers.MessageDialogs.Interfaces;
 using ElvoTor.Managers.MessageDialogs.Types;
 using ElvoTor.Managers.Messages.Interfaces;
 using ElvoTor.Messages.Employees;
 using ElvoTor.Messages.HandOuts;
+using ElvoTor.Messages.KeyLines;
 using ElvoTor.Messages.Notifications;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Services;
@@ -25,22 +30,28 @@ using ElvoTor.Types.Configuration;
 using ElvoTor.Types.Events;
 using ElvoTor.Types.HandOutIn;
 using ElvoTor.Types.Notifications;
+using ElvoTor.Utils.LazyFinders;
 using Xunit;
 
 namespace ElvoTor.Tests.ViewModels
 {
-    // The jobs the person list, employee, key line and text template cards and the event logs
-    // start, through the actions, commands and services they call (their view models hold WPF
-    // types, which Mono can't load).
-    [Collection("ServiceLocator")] // the program's service registry is shared and not thread-safe
+    // The jobs the person list, employee, key group, key line and text template cards and the
+    // event logs start, through the actions, commands and services they call (their view models
+    // hold WPF types, which Mono can't load).
+    [Collection("ServiceLocator")] // the program's service registry, context and finders are shared and not thread-safe
     public class PersonAndKeyScreensTests
     {
         // The registry with what every action reaches: a database whose scopes are real, dialogs
-        // answered Yes and messages recorded. (The program's context holds a window type, which
-        // Mono can't load, so the jobs are reached on paths that do not read it.)
+        // answered Yes, messages recorded and system 1 open. The hand-out finder keeps the first
+        // service it gets, so it is made to ask the registry again.
         internal static Registered Services(out Fake<IMessageDialogManager> dialogs, out Fake<IMessageManager> messages)
         {
             var services = new Registered();
+            SystemData system = ProgramContext.Current.System.CurrentSystem;
+            FieldInfo handOutFinder = typeof(HandOutLazyFinder).GetField("handOutService", BindingFlags.NonPublic | BindingFlags.Static);
+            ProgramContext.Current.System.CurrentSystem = new SystemData { ID = 1, SystemNumber = "S-1" };
+            handOutFinder.SetValue(null, null);
+            services.Undo(() => { ProgramContext.Current.System.CurrentSystem = system; handOutFinder.SetValue(null, null); });
             services.Fake<IDatabaseManager>().On["GenerateTransactionScope"] = a => new TransactionScope();
             dialogs = services.Fake<IMessageDialogManager>();
             dialogs.On["ShowQuestion_No_Yes"] = a => MessageDialogButtonType.Yes;
@@ -67,6 +78,29 @@ namespace ElvoTor.Tests.ViewModels
                 Assert.Same(employee, overdue.Calls.Single().Args[0]);
                 Assert.IsType<OverdueEmployeeNotificationDeletedMessage>(messages.Calls[0].Args[0]);
                 Assert.Same(employee, ((EmployeeUpdatedMessage)messages.Calls.Last().Args[0]).Employee);
+            }
+        }
+
+        [Fact]
+        public void ANewEmployeeTakesTheFirstFreeNumberAndTheNextPersonIDOfTheOpenSystem()
+        {
+            using (var services = Services(out var dialogs, out var messages))
+            {
+                int number = 41;
+                var counters = services.Fake<ICountersService>();
+                counters.On["GetNextEmployeeNumber"] = a => number++;
+                services.Fake<IPersonsService>().On["ExistsPersonNumber"] = a => new[] { "E41", "E42" }.Contains((string)a[1]);
+                services.Fake<ISystemCountersService>().On["GetNextIDPerson"] = a => (int)a[0] == 1 ? 8 : 0;
+                var employees = services.Fake<IEmployeesService>();
+                services.Fake<IOverdueEmployeesNotificationsActions>();
+                var employee = new Person { FirstName = "Ana", LastName = "Ruiz" };
+
+                new EmployeeActions().CreateEmployee(employee);
+                Assert.Same(employee, employees.Calls.Single().Args[0]);
+                Assert.Equal(new object[] { 1, 8, "E43" }, new object[] { employee.IDSystem, employee.ID, employee.Number });
+                Assert.Equal("UpdateCounters", counters.Calls.Last().MethodName);
+                Assert.Same(employee, ((EmployeeCreatedMessage)messages.Calls.Single().Args[0]).Employee);
+                Assert.DoesNotContain("ShowError", Calls(dialogs));
             }
         }
 
@@ -111,6 +145,27 @@ namespace ElvoTor.Tests.ViewModels
                 Assert.Equal(new object[] { 5, "H-1", "North" }, new[] { parameters["ID"], parameters["Marking"], parameters["AltMarking"] });
                 rows = 0;
                 Assert.ThrowsAny<Exception>(() => new KeyLinesTransceiver().UpdateKeyLine(keyLine));
+            }
+        }
+
+        [Fact]
+        public void TheKeyGroupAndKeyLineCardsSaveThroughTheirUpdateCommandsAndAnnounceIt()
+        {
+            using (var services = Services(out _, out var messages))
+            {
+                var keyGroups = services.Fake<IKeyGroupsService>();
+                var keyLines = services.Fake<IKeyLinesService>();
+                services.Fake<ILocationManager>(); // the configuration reads its backup folder from it
+                services.Fake<IConfigurationService>().On["get_Configuration"] = a => new Configuration { AACode = new AACode() };
+                var keyGroup = new KeyGroup { IDSystem = 1, ID = 2, Name = "Staff", CLIQGroup = 3 };
+                var keyLine = new KeyLine { IDSystem = 1, ID = 5, Name = "Hall", Marking = "H-1" };
+
+                new UpdateKeyGroupCommand().Execute(keyGroup);
+                new UpdateKeyLineCommand().Execute(keyLine);
+                Assert.Same(keyGroup, keyGroups.Calls.Single(c => c.MethodName == "UpdateKeyGroup").Args[0]);
+                Assert.Same(keyLine, keyLines.Calls.Single(c => c.MethodName == "UpdateKeyLine").Args[0]);
+                Assert.Same(keyGroup, ((KeyGroupUpdatedMessage)messages.Calls[0].Args[0]).KeyGroup);
+                Assert.Same(keyLine, ((KeyLineUpdatedMessage)messages.Calls[1].Args[0]).KeyLine);
             }
         }
 
