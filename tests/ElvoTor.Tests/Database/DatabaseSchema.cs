@@ -322,6 +322,34 @@ namespace ElvoTor.Tests.Database
             foreach (var executed in visitor.Executed)
                 if (!executed.BaseIdentifier.Value.StartsWith("sp_", StringComparison.OrdinalIgnoreCase) && !IsSystem(executed) && !Procedures.ContainsKey(Key(executed)))
                     Fail(conditional, "executes " + Key(executed) + ", which no update makes");
+            // The columns a query on one table reads.
+            foreach (var query in visitor.Queries)
+            {
+                if (query.FromClause?.TableReferences.Count != 1 || !(query.FromClause.TableReferences[0] is NamedTableReference source)) continue;
+                if (IsSystem(source.SchemaObject) || !Tables.TryGetValue(Key(source.SchemaObject), out Table table) || table.AnyColumn) continue;
+                var read = new ColumnVisitor();
+                foreach (var element in query.SelectElements) element.Accept(read);
+                query.WhereClause?.Accept(read);
+                query.GroupByClause?.Accept(read);
+                foreach (var identifiers in read.Columns)
+                {
+                    string qualifier = identifiers.Count > 1 ? identifiers[identifiers.Count - 2].Value : null;
+                    if (qualifier != null && !string.Equals(qualifier, source.Alias?.Value ?? source.SchemaObject.BaseIdentifier.Value, StringComparison.OrdinalIgnoreCase)) continue;
+                    if (!table.Columns.Contains(identifiers.Last().Value))
+                        Fail(conditional, "reads column " + identifiers.Last().Value + " that " + Key(source.SchemaObject) + " does not have");
+                }
+            }
+        }
+
+        // The columns named in a query's own scope, not in its subqueries.
+        private sealed class ColumnVisitor : TSqlFragmentVisitor
+        {
+            public readonly List<IList<Identifier>> Columns = new List<IList<Identifier>>();
+            public override void ExplicitVisit(ScalarSubquery node) { }
+            public override void Visit(ColumnReferenceExpression node)
+            {
+                if (node.ColumnType == ColumnType.Regular && node.MultiPartIdentifier != null) Columns.Add(node.MultiPartIdentifier.Identifiers);
+            }
         }
 
         // The columns a procedure's SELECTs return (null: any column, through a view or an unknown table).
@@ -363,6 +391,9 @@ namespace ElvoTor.Tests.Database
             public readonly List<(SchemaObjectName, IEnumerable<string>)> Writes = new List<(SchemaObjectName, IEnumerable<string>)>();
             public readonly List<SchemaObjectName> Executed = new List<SchemaObjectName>();
             public readonly List<QuerySpecification> Selects = new List<QuerySpecification>();
+            public readonly List<QuerySpecification> Queries = new List<QuerySpecification>();
+
+            public override void Visit(QuerySpecification node) => Queries.Add(node);
 
             public override void Visit(NamedTableReference node) => Tables.Add(node);
             public override void Visit(TableReferenceWithAlias node) { if (node.Alias != null) Aliases.Add(node.Alias.Value); }
