@@ -12,16 +12,16 @@ public static class StoredProcedureNames
     /// assigned only by its initializer.
     /// </summary>
     public static CountersStoredProcedureNames Counters { get; private set; } =
-        new(Config.Schema);
+        new("counters");
 
     public static SystemsStoredProcedureNames Systems { get; private set; } =
-        new(Config.Schema);
+        new("systems");
 
     public static SystemCountersStoredProcedureNames SystemCounters { get; private set; } =
-        new(Config.Schema);
+        new("systemCounters");
 
     public static CKeysStoredProcedureNames CKeys { get; private set; } =
-        new(Config.Schema);
+        new("cKeys");
 
     public static CylindersStoredProcedureNames Cylinders { get; private set; } =
         new("cylinders");
@@ -33,28 +33,28 @@ public static class StoredProcedureNames
         new(Config.Schema);
 
     public static KeyLinesStoredProcedureNames KeyLines { get; private set; } =
-        new(Config.Schema);
+        new("keyLines");
 
     public static MechanicalKeysStoredProcedureNames MechanicalKeys { get; private set; } =
-        new(Config.Schema);
+        new("mechanicalKeys");
 
     public static KeyGroupsStoredProcedureNames KeyGroups { get; private set; } =
-        new(Config.Schema);
+        new("keyGroups");
 
     public static ElectronicKeysStoredProcedureNames ElectronicKeys { get; private set; } =
-        new(Config.Schema);
+        new("electronicKeys");
 
     public static UsersStoredProcedureNames Users { get; private set; } =
-        new(Config.Schema);
+        new("users");
 
     public static ColumnsStoredProcedureNames Columns { get; private set; } =
-        new(Config.Schema);
+        new("columns");
 
     public static ConfigurationStoredProcedureNames Configuration { get; private set; } =
-        new(Config.Schema);
+        new("configuration");
 
     public static UserConfigurationStoredProcedureNames UserConfiguration { get; private set; } =
-        new(Config.Schema);
+        new("userConfiguration");
 
     public static BackwardsStorageStoredProcedureNames BackwardsStorage { get; private set; } =
         new("backwardsStorage");
@@ -66,19 +66,19 @@ public static class StoredProcedureNames
         new();
 
     public static PersonsStoredProcedureNames Persons { get; private set; } =
-        new(Config.Schema);
+        new("persons");
 
     public static HandOutInTextTemplatesStoredProcedureNames HandOutInTextTemplates { get; private set; } =
-        new(Config.Schema);
+        new("handOutTextTemplates");
 
     public static HandOutsStoredProcedureNames HandOuts { get; private set; } =
-        new(Config.Schema);
+        new("handOuts");
 
     public static HandInsStoredProcedureNames HandIns { get; private set; } =
-        new(Config.Schema);
+        new("handIns");
 
     public static AccessesStoredProcedureNames Accesses { get; private set; } =
-        new(Config.Schema);
+        new("accesses");
 
     public static OverdueKeysNotificationsStoredProcedureNames OverdueKeysNotifications { get; private set; } =
         new(Config.Schema);
@@ -96,7 +96,7 @@ public static class StoredProcedureNames
         new(Config.Schema);
 
     public static CKeyTasksStoredProcedureNames CKeyTasks { get; private set; } =
-        new(Config.Schema);
+        new("cKeyTasks");
 
     public static AuditTrailCylindersStoredProcedureNames AuditTrailCylinders { get; private set; } =
         new("auditTrailCylinders");
