@@ -73,7 +73,7 @@ namespace ElvoTor.Tests.Database
             foreach (var procedure in schema.Procedures)
             {
                 schema.update = procedure.Value.Update + ", procedure " + procedure.Key;
-                schema.CheckReferences(procedure.Value.Body.StatementList, true);
+                schema.CheckReferences(procedure.Value.Body.StatementList, false);
             }
             return schema;
         }
@@ -99,8 +99,7 @@ namespace ElvoTor.Tests.Database
                 command.Answer = call =>
                 {
                     if (call.MethodName.StartsWith("Add")) return command.Object;
-                    if (call.MethodName.StartsWith("Execute") && !Procedures.ContainsKey(Key(SplitName((string)args[0]))))
-                        Errors.Add(update + " executes " + args[0] + ", which no earlier update makes");
+                    if (call.MethodName.StartsWith("Execute")) Run(Key(SplitName((string)args[0])), false);
                     return call.MethodName == "ExecuteQuery" ? rows.Object : null;
                 };
                 return command.Object;
@@ -278,9 +277,24 @@ namespace ElvoTor.Tests.Database
                 Run(values[0]);
             else if (string.Equals(name, "sp_rename", StringComparison.OrdinalIgnoreCase) && values.Count >= 2 && values[0] != null)
                 Rename(SplitName(values[0]), values[1], values.Count > 2 ? values[2] : null, conditional);
-            else if (!name.StartsWith("sp_", StringComparison.OrdinalIgnoreCase) && !IsSystem(reference) && !Procedures.ContainsKey(Key(reference)))
-                Fail(conditional, "executes " + Key(reference) + ", which no earlier update makes");
+            else if (!name.StartsWith("sp_", StringComparison.OrdinalIgnoreCase) && !IsSystem(reference))
+                Run(Key(reference), conditional);
         }
+
+        // A procedure run by an update does its work then: the tables, columns and procedures its
+        // body makes are there for the updates after it.
+        private void Run(string procedureKey, bool conditional)
+        {
+            if (!Procedures.TryGetValue(procedureKey, out Procedure procedure))
+                Fail(conditional, "executes " + procedureKey + ", which no earlier update makes");
+            else if (running.Add(procedureKey))
+            {
+                foreach (var statement in procedure.Body.StatementList?.Statements ?? new List<TSqlStatement>()) Apply(statement, conditional);
+                running.Remove(procedureKey);
+            }
+        }
+
+        private readonly HashSet<string> running = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 
         private void Rename(string[] parts, string newName, string kind, bool conditional)
         {
