@@ -99,7 +99,7 @@ namespace ElvoTor.Tests.Database
                 command.Answer = call =>
                 {
                     if (call.MethodName.StartsWith("Add")) return command.Object;
-                    if (call.MethodName.StartsWith("Execute")) Run(Key(SplitName((string)args[0])), false);
+                    if (call.MethodName.StartsWith("Execute")) RunProcedure(Key(SplitName((string)args[0])), false);
                     return call.MethodName == "ExecuteQuery" ? rows.Object : null;
                 };
                 return command.Object;
@@ -134,7 +134,7 @@ namespace ElvoTor.Tests.Database
             || string.Equals(name.SchemaIdentifier?.Value, "INFORMATION_SCHEMA", StringComparison.OrdinalIgnoreCase)
             || (name.SchemaIdentifier == null && name.BaseIdentifier.Value.StartsWith("sys", StringComparison.OrdinalIgnoreCase));
 
-        public void Run(string text)
+        public void Run(string text, bool conditional = false)
         {
             if (text.All(char.IsDigit)) return; // a hidden text, which the decoder stand-in does not decode
             var fragment = new TSql160Parser(true).Parse(new StringReader(text), out IList<ParseError> errors);
@@ -145,7 +145,7 @@ namespace ElvoTor.Tests.Database
             }
             foreach (var batch in ((TSqlScript)fragment).Batches)
                 foreach (var statement in batch.Statements)
-                    Apply(statement, false);
+                    Apply(statement, conditional);
         }
 
         private void Fail(bool conditional, string what)
@@ -266,7 +266,7 @@ namespace ElvoTor.Tests.Database
         {
             if (specification.ExecutableEntity is ExecutableStringList dynamic)
             {
-                if (dynamic.Strings.All(s => s is StringLiteral)) Run(string.Concat(dynamic.Strings.Cast<StringLiteral>().Select(s => s.Value)));
+                if (dynamic.Strings.All(s => s is StringLiteral)) Run(string.Concat(dynamic.Strings.Cast<StringLiteral>().Select(s => s.Value)), conditional);
                 return;
             }
             var reference = ((ExecutableProcedureReference)specification.ExecutableEntity).ProcedureReference?.ProcedureReference?.Name;
@@ -274,16 +274,16 @@ namespace ElvoTor.Tests.Database
             var values = ((ExecutableProcedureReference)specification.ExecutableEntity).Parameters.Select(p => (p.ParameterValue as StringLiteral)?.Value).ToList();
             string name = reference.BaseIdentifier.Value;
             if (string.Equals(name, "sp_executesql", StringComparison.OrdinalIgnoreCase) && values.Count > 0 && values[0] != null)
-                Run(values[0]);
+                Run(values[0], conditional);
             else if (string.Equals(name, "sp_rename", StringComparison.OrdinalIgnoreCase) && values.Count >= 2 && values[0] != null)
                 Rename(SplitName(values[0]), values[1], values.Count > 2 ? values[2] : null, conditional);
             else if (!name.StartsWith("sp_", StringComparison.OrdinalIgnoreCase) && !IsSystem(reference))
-                Run(Key(reference), conditional);
+                RunProcedure(Key(reference), conditional);
         }
 
         // A procedure run by an update does its work then: the tables, columns and procedures its
         // body makes are there for the updates after it.
-        private void Run(string procedureKey, bool conditional)
+        private void RunProcedure(string procedureKey, bool conditional)
         {
             if (!Procedures.TryGetValue(procedureKey, out Procedure procedure))
                 Fail(conditional, "executes " + procedureKey + ", which no earlier update makes");
