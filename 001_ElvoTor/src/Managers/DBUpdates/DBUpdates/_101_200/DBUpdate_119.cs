@@ -60,7 +60,6 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._101_200
                 ",LastAuditTrailSavingDateTime DATETIME null" +
                 ",Revalidable BIT default 0 not null" +
                 ",EndRevalidation DATETIME null" +
-                ",AutomaticAT BIT default 0 not null" +
                 ",Updated DATETIME null");
 
             // This view depends on the table created just above.

@@ -63,13 +63,6 @@ AS
 AS
 	DELETE FROM [aesGroups].[AESGroups] WHERE [IDSystem] = @RIDSystem;";
 
-            const string GET_GROUPS_BY_FCODE =
-               @"CREATE PROCEDURE [aesGroups].[GetGroupsByFCode]
-	@RIDSystem INT,
-	@GroupFCode TINYINT
-AS
-	SELECT * FROM [aesGroups].[AESGroups] WHERE [IDSystem] = @RIDSystem AND [FCode] = @GroupFCode;";
-
             const string DELETE_SYSTEM_KEYS =
                @"CREATE PROCEDURE [aesSystemKeys].[DeleteSystemKeysBySystem]
 	@RIDSystem INT
@@ -156,7 +149,6 @@ AS
             connection.CreateQuery(GET_ID_SYSTEM_BY_MKS).Execute();
             connection.CreateQuery(CREATE_GROUP).Execute();
             connection.CreateQuery(DELETE_GROUPS).Execute();
-            connection.CreateQuery(GET_GROUPS_BY_FCODE).Execute();
             connection.CreateQuery(DELETE_SYSTEM_KEYS).Execute();
             connection.CreateQuery(GET_KSWIDPWD).Execute();
             connection.CreateQuery(GET_SYSTEM_KEY_BY_GRUID).Execute();
