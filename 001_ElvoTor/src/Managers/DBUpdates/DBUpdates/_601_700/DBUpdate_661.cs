@@ -7,17 +7,26 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._601_700
 {
     /// <summary>
     /// Replaces CreateElectronicKey so that it accepts Article numbers of up to 50 characters.
-    /// Longer values depend on the script's own handling.
     /// </summary>
     [DBUpdateInformation(661, "Change the stored procedure [electronicKeys].[CreateElectronicKey] to handle 50 characters for the Article number")]
     public class DBUpdate_661 : DBUpdateBase
     {
+        private const string SQL_PROCEDURE = @"ALTER PROCEDURE [electronicKeys].[CreateElectronicKey]
+    @Idk INT, @IdkCylinderSystem INT, @CylinderType INT, @Marking VARCHAR(100), @ProjectIdk INT, @AltMarking VARCHAR(100), @OutIdk INT OUT,
+    @ArticleNumber NVARCHAR(50)
+AS
+BEGIN
+    INSERT INTO [electronicKeys].[ElectronicKeys] (Idk, IdkCylinderSystem, CylinderType, Marking, ProjectIdk, AltMarking, ArticleNumber)
+    VALUES (@Idk, @IdkCylinderSystem, @CylinderType, @Marking, @ProjectIdk, @AltMarking, @ArticleNumber);
+    SELECT @OutIdk = SCOPE_IDENTITY();
+END";
+
         public DBUpdate_661() { }
 
         public override void Execute(IDatabaseConnection connection)
         {
             // The returned count is ignored; any failure surfaces as an exception from Execute.
-            int added = connection.CreateQuery("DBQueries.UpdateDB.Update661.query").Execute();
+            int added = connection.CreateQuery(SQL_PROCEDURE).Execute();
         }
     }
 }

@@ -11,13 +11,22 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._601_700
     [DBUpdateInformation(673, "Change stored procedure [electronicKeys].[CreateElectronicKey] to handle the field UseSchedule")]
     public class DBUpdate_673 : DBUpdateBase
     {
+        private const string SQL_PROCEDURE = @"ALTER PROCEDURE [electronicKeys].[CreateElectronicKey]
+    @Idk INT, @IdkCylinderSystem INT, @CylinderType INT, @Marking VARCHAR(100), @ProjectIdk INT, @AltMarking VARCHAR(100), @OutIdk INT OUT,
+    @ArticleNumber NVARCHAR(50), @UseSchedule BIT
+AS
+BEGIN
+    INSERT INTO [electronicKeys].[ElectronicKeys] (Idk, IdkCylinderSystem, CylinderType, Marking, ProjectIdk, AltMarking, ArticleNumber, UseSchedule)
+    VALUES (@Idk, @IdkCylinderSystem, @CylinderType, @Marking, @ProjectIdk, @AltMarking, @ArticleNumber, @UseSchedule);
+    SELECT @OutIdk = SCOPE_IDENTITY();
+END";
+
         public DBUpdate_673() { }
 
         public override void Execute(IDatabaseConnection connection)
         {
-            // The returned count is ignored; the script alone decides how the procedure is
-            // replaced.
-            int added = connection.CreateQuery("DBQueries.UpdateDB.Update673.query").Execute();
+            // The returned count is ignored.
+            int added = connection.CreateQuery(SQL_PROCEDURE).Execute();
         }
     }
 }

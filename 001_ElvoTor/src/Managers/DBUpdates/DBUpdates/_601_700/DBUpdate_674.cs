@@ -11,13 +11,22 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._601_700
     [DBUpdateInformation(674, "Change stored procedure [electronicKeys].[UpdateElectronicKey] to handle the field UseSchedule")]
     public class DBUpdate_674 : DBUpdateBase
     {
+        private const string SQL_PROCEDURE = @"ALTER PROCEDURE [electronicKeys].[UpdateElectronicKey]
+    @Idk INT, @Marking VARCHAR(100), @AltMarking VARCHAR(100),
+    @ArticleNumber NVARCHAR(50), @UseSchedule BIT
+AS
+BEGIN
+    UPDATE [electronicKeys].[ElectronicKeys]
+    SET Marking = @Marking, AltMarking = @AltMarking, ArticleNumber = @ArticleNumber, UseSchedule = @UseSchedule, Updated = SYSDATETIME()
+    WHERE Idk = @Idk
+END";
+
         public DBUpdate_674() { }
 
         public override void Execute(IDatabaseConnection connection)
         {
-            // The returned count is ignored; the script alone decides how the procedure is
-            // replaced.
-            int added = connection.CreateQuery("DBQueries.UpdateDB.Update674.query").Execute();
+            // The returned count is ignored.
+            int added = connection.CreateQuery(SQL_PROCEDURE).Execute();
         }
     }
 }

@@ -11,13 +11,22 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._701_800
     [DBUpdateInformation(733, "Change Stored Procedure [electronicKeys].[CreateElectronicKey] to handle ExternalID as VarChar")]
     public class DBUpdate_733 : DBUpdateBase
     {
+        private const string SQL_PROCEDURE = @"ALTER PROCEDURE [electronicKeys].[CreateElectronicKey]
+    @Idk INT, @IdkCylinderSystem INT, @CylinderType INT, @Marking VARCHAR(100), @ProjectIdk INT, @AltMarking VARCHAR(100), @OutIdk INT OUT,
+    @ArticleNumber NVARCHAR(50), @UseSchedule BIT, @IDExternal VARCHAR(36)
+AS
+BEGIN
+    INSERT INTO [electronicKeys].[ElectronicKeys] (Idk, IdkCylinderSystem, CylinderType, Marking, ProjectIdk, AltMarking, ArticleNumber, UseSchedule, IDExternal)
+    VALUES (@Idk, @IdkCylinderSystem, @CylinderType, @Marking, @ProjectIdk, @AltMarking, @ArticleNumber, @UseSchedule, @IDExternal);
+    SELECT @OutIdk = SCOPE_IDENTITY();
+END";
+
         public DBUpdate_733() { }
 
         public override void Execute(IDatabaseConnection connection)
         {
-            // The returned count is ignored; whether the procedure is replaced depends only on the
-            // script's own statements.
-            int added = connection.CreateQuery("DBQueries.UpdateDB.Update733.query").Execute();
+            // The returned count is ignored.
+            int added = connection.CreateQuery(SQL_PROCEDURE).Execute();
         }
     }
 }
