@@ -36,7 +36,6 @@ namespace ElvoTor.Tests.Database
         public readonly HashSet<string> Schemas = new HashSet<string>(StringComparer.OrdinalIgnoreCase) { "dbo" };
         public readonly Dictionary<string, Table> Tables = new Dictionary<string, Table>(StringComparer.OrdinalIgnoreCase);
         public readonly Dictionary<string, Procedure> Procedures = new Dictionary<string, Procedure>(StringComparer.OrdinalIgnoreCase);
-        public readonly HashSet<string> Others = new HashSet<string>(StringComparer.OrdinalIgnoreCase); // functions, types
         public readonly List<string> Errors = new List<string>();
         private string update = "infrastructure";
 
@@ -224,12 +223,6 @@ namespace ElvoTor.Tests.Database
                 case DropProcedureStatement s:
                     foreach (var name in s.Objects)
                         if (!Procedures.Remove(Key(name)) && !s.IsIfExists) Fail(conditional, "drops procedure " + Key(name) + ", which no earlier update makes");
-                    break;
-                case FunctionStatementBody s:
-                    Others.Add(Key(s.Name));
-                    break;
-                case CreateTypeStatement s:
-                    Others.Add(Key(s.Name));
                     break;
                 case CreateIndexStatement s:
                     NeedTable(s.OnName, conditional, "indexes");
