@@ -55,7 +55,9 @@ namespace ElvoTor.Actions
 
                     this.ParameterManager.AddParameter(param);
 
-                    ViewProgress view = this.ViewManager.ShowViewDialog<ViewProgress>(viewID);
+                    // With no task to run, the caller does the work and closes the view, so it is
+                    // not modal.
+                    ViewProgress view = taskToPerform == null ? this.ViewManager.ShowView<ViewProgress>(viewID) : this.ViewManager.ShowViewDialog<ViewProgress>(viewID);
                 });
         }
 

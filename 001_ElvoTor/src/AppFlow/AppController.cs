@@ -1415,6 +1415,9 @@ namespace ElvoTor.AppFlow
             // throw on the first property access below, and nothing here catches that.
             Controller addedController = ServiceLocator.Current.GetService<IControllersService>().GetControllerBySystem(ProgramContext.Current.System.CurrentSystem.ID);
 
+            // Controller calls go to the stored address, as the controller card sets it.
+            ElvoTor.RestUtils.RestCaller.URLBase = "http://" + (addedController.UseCustomIP ? addedController.IPAddress : "localhost") + ":51130" + "/remote_controller";
+
             bool forcedValueSet = false;
 
             // Check if generic certificate expirada
