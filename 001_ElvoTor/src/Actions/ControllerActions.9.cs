@@ -198,7 +198,7 @@ namespace ElvoTor.Actions
 
                     // The span is end minus start, so it is one less than the number of addresses
                     // probed. For a range 10..20 it gives 10 while 11 addresses are tried. It is
-                    // used as the progress total and is passed to every TryConnect.
+                    // used as the progress total and is passed to every PingAddressAsync.
                     int uInt = (int)(ipUintRange[1] - ipUintRange[0]);
 
                     progressViewActions.SetProgressViewBarMode(ViewProgressTaskIDs.ScanNetwork, true, useIndeterministicProgressBar: true);
@@ -215,7 +215,7 @@ namespace ElvoTor.Actions
                     {
                         string ipAddr = networkUtils.ToIPAddress(i).ToString();
 
-                        tasks.Add(TryConnect(ipAddr, uInt,(int)(i-ipUintRange[0])));
+                        tasks.Add(PingAddressAsync(uInt, (int)(i - ipUintRange[0]), ipAddr));
                     }
 
                     // All probes must finish before the ARP table is re-read. Otherwise hosts
@@ -353,31 +353,6 @@ namespace ElvoTor.Actions
                 networkInterface.OperationalStatus == OperationalStatus.Up &&
                 networkInterface.NetworkInterfaceType != NetworkInterfaceType.Loopback &&
                 networkInterface.GetIPProperties().UnicastAddresses.Any(unicastAddress => unicastAddress.Address.Equals(address)));
-        }
-
-        /// <summary>
-        /// Pings one address, so that a host that answers enters the ARP table, and moves the
-        /// progress bar to its position. At most as many pings as the semaphore allows run at once.
-        /// </summary>
-        private async System.Threading.Tasks.Task TryConnect(string ipAddress, int total, int position)
-        {
-            await semaphore.WaitAsync();
-            try
-            {
-                using (Ping ping = new Ping())
-                {
-                    await ping.SendPingAsync(ipAddress, 1000);
-                }
-            }
-            catch (PingException)
-            {
-            }
-            finally
-            {
-                semaphore.Release();
-            }
-
-            ServiceLocator.Current.GetService<IProgressViewActions>().SetProgressViewProgressBarData(ViewProgressTaskIDs.ScanNetwork, 0, total, position);
         }
     }
 }

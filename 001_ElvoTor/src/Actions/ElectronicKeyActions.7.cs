@@ -380,7 +380,7 @@ namespace ElvoTor.Actions
         /// <summary>
         /// Transforma la trazabilidad leida de una llave electrónica en datos para almacenar en base de datos
         /// </summary>
-        private List<KeyAuditTrailItem> GetKeyAuditTrailItems(
+        internal List<KeyAuditTrailItem> GetKeyAuditTrailItems(
             ElectronicKey electronicKey,
             List<CLIQAPIAuditTrailEventInformation> auditTrailEventsList)
         {

@@ -1,15 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using ElvoTor.Actions;
 using ElvoTor.CLIQ.CLIQObjects;
 using ElvoTor.CLIQApi.CLIQAPICommands;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.Lists.AuditTrailList;
 using ElvoTor.DataModel.SubModel.AuditTrails;
-using ElvoTor.Services.Interfaces;
 using ElvoTor.Types.AuditTrail;
-using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Utils.Hexadecimal;
 using ElvoTor.Utils.Security;
 
@@ -61,7 +60,14 @@ namespace ElvoTor.CLIQApi.Utils
                     continue;
                 }
 
-                response.DecryptForRemotePDAuditTail(sessionKey);
+                try
+                {
+                    response.DecryptForRemotePDAuditTail(sessionKey);
+                }
+                catch (Exception)
+                {
+                    continue;
+                }
 
                 if (response.DTA.Length == 0 || response.DTA.Length % AuditTrailEventLength != 0)
                 {
@@ -91,59 +97,12 @@ namespace ElvoTor.CLIQApi.Utils
                 events = events.FindAll(e => (!filter.FromDate.HasValue || e.DateTime >= filter.FromDate.Value) && (!filter.ToDate.HasValue || e.DateTime <= filter.ToDate.Value));
             }
 
-            return events.ConvertAll(e => GetKeyAuditTrailItem(electronicKey, e));
+            return new ElectronicKeyActions().GetKeyAuditTrailItems(electronicKey, events);
         }
 
         private static ushort GetWord(byte[] data, int index)
         {
             return (ushort)((data[index + 1] << 8) + data[index]);
-        }
-
-        /// <summary>
-        /// The device that made the event is found as ElectronicKeyActions finds it for a read on
-        /// the programming device: C-Key, AA key, software, remote PD or cylinder.
-        /// </summary>
-        private static KeyAuditTrailItem GetKeyAuditTrailItem(ElectronicKey electronicKey, CLIQAPIAuditTrailEventInformation auditTrailEvent)
-        {
-            KeyAuditTrailItem item = new KeyAuditTrailItem();
-            item.IDSystem = electronicKey.IDSystem;
-
-            if (auditTrailEvent.FCode == CLIQAPIFCode.Level3CKey)
-            {
-                CKey ckey = ServiceLocator.Current.GetService<ICKeysService>().GetCKeyByCLIQOIdentity(electronicKey.IDSystem, auditTrailEvent.Group, auditTrailEvent.UID);
-                item.IDCKey = ckey != null ? ckey.ID : 100000;
-            }
-            else if (auditTrailEvent.FCode == CLIQAPIFCode.AAKeyAES || auditTrailEvent.FCode == CLIQAPIFCode.AAKeyDES)
-            {
-                item.IDCKey = 100001;
-            }
-            else if (auditTrailEvent.FCode == CLIQAPIFCode.CSoftware)
-            {
-                item.IDCKey = 100002;
-            }
-            else if (auditTrailEvent.FCode == CLIQAPIFCode.WallPD || auditTrailEvent.FCode == CLIQAPIFCode.MobilePD)
-            {
-                RemotePD remotePD = ServiceLocator.Current.GetService<IRemotePDsService>().GetRemotePDByGRUID(electronicKey.IDSystem, auditTrailEvent.Group, auditTrailEvent.UID);
-                if (remotePD != null)
-                {
-                    item.IDRemotePD = remotePD.ID;
-                }
-            }
-            else
-            {
-                Cylinder cylinder = ServiceLocator.Current.GetService<ICylindersService>().GetCylinderByCLIQIdentity(electronicKey.IDSystem, auditTrailEvent.Group, auditTrailEvent.UID);
-                if (cylinder != null)
-                {
-                    item.IDCylinder = cylinder.ID;
-                }
-            }
-
-            item.IDElectronicKey = electronicKey.ID;
-            item.DateTime = auditTrailEvent.DateTime;
-            item.Command = auditTrailEvent.Command;
-            item.CommandResult = auditTrailEvent.CommandResult;
-
-            return item;
         }
     }
 }
