@@ -1,12 +1,47 @@
 using System;
+using System.Reflection;
+using ElvoTor.AppFlow;
+using ElvoTor.CLIQ.CLIQObjects;
+using ElvoTor.Context;
+using ElvoTor.DataModel;
+using ElvoTor.Managers.Locations.Interfaces;
 using ElvoTor.RestUtils;
+using ElvoTor.Services.Interfaces;
 using ElvoTor.Utils.Remote;
 using Xunit;
 
 namespace ElvoTor.Tests.RemoteController
 {
+    [Collection("ServiceLocator")] // the registry, RestCaller.URLBase and the current system are shared
     public class ControllerAddressingTests
     {
+        [Fact]
+        public void AfterLoginTheControllerCallsGoToTheSystemsStoredControllerAddress()
+        {
+            string urlBase = RestCaller.URLBase;
+            SystemData system = ProgramContext.Current.System.CurrentSystem;
+            using (var services = new Registered())
+            {
+                services.Fake<IControllersService>().On["GetControllerBySystem"] = args => (int)args[0] == 2 ? new Controller { UseCustomIP = true, IPAddress = "10.1.2.3", ServerGenericCertificateThumbprint = "9E 11" } : null;
+                services.Fake<ILocationManager>();
+                var configuration = services.Fake<IConfigurationService>();
+                configuration.On["GetConfigurationAACode"] = args => new AACode();
+                configuration.On["GetConfiguration"] = args => new Configuration();
+                ProgramContext.Current.System.CurrentSystem = new SystemData { ID = 2, SystemNumber = "S-2" };
+                try
+                {
+                    typeof(AppController).GetMethod("SetRemoteCertificates", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(new AppController(), null);
+
+                    Assert.Equal("http://10.1.2.3:51130/remote_controller", RestCaller.URLBase);
+                }
+                finally
+                {
+                    RestCaller.URLBase = urlBase;
+                    ProgramContext.Current.System.CurrentSystem = system;
+                }
+            }
+        }
+
         [Fact]
         public void ControllerSearchCoversTheUsableAddressesOfTheLocalNetwork()
         {
