@@ -6,18 +6,13 @@ using ElvoTor.DataModel.Lists.AuditTrailList;
 using ElvoTor.Transceivers.DatabaseTransceivers;
 using ElvoTor.Types.Events;
 using Xunit;
+using static ElvoTor.Tests.Database.RecordingDatabase;
 
 namespace ElvoTor.Tests.Database
 {
     [Collection("ServiceLocator")]
     public class CylindersProceduresTests
     {
-        // Reading the recording's empty rows may fail after the call is recorded; only the calls count.
-        private static void Call(Action call)
-        {
-            try { call(); } catch (Exception) { }
-        }
-
         [Fact]
         public void TheCylinderJobControllerRemotePDEventAuditTrailFirmwareAndScheduleCallsFindTheirProcedures()
         {

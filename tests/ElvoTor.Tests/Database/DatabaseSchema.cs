@@ -21,6 +21,7 @@ namespace ElvoTor.Tests.Database
         {
             public readonly HashSet<string> Columns = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
             public bool AnyColumn; // a view or a table whose columns can't be told
+            public readonly Dictionary<string, string> Defaults = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase); // column: its default constraint's name ("" unnamed)
         }
 
         internal sealed class Procedure
@@ -38,6 +39,7 @@ namespace ElvoTor.Tests.Database
         public readonly Dictionary<string, Procedure> Procedures = new Dictionary<string, Procedure>(StringComparer.OrdinalIgnoreCase);
         public readonly List<string> Errors = new List<string>();
         private string update = "infrastructure";
+        private string home; // the schema of the procedure whose body is read, where its unqualified names are looked up first
 
         private static DatabaseSchema Build()
         {
@@ -72,7 +74,7 @@ namespace ElvoTor.Tests.Database
             foreach (var procedure in schema.Procedures)
             {
                 schema.update = procedure.Value.Update + ", procedure " + procedure.Key;
-                schema.CheckReferences(procedure.Value.Body.StatementList, false);
+                schema.CheckBody(procedure.Value.Body, false, false);
             }
             return schema;
         }
@@ -127,6 +129,11 @@ namespace ElvoTor.Tests.Database
 
         private static string Key(SchemaObjectName name) => (name.SchemaIdentifier?.Value ?? "dbo") + "." + name.BaseIdentifier.Value;
 
+        // A name as a procedure's body reads it: unqualified, first in the procedure's own schema, then in dbo.
+        private string Resolve(SchemaObjectName name) =>
+            name.SchemaIdentifier == null && home != null && (Tables.ContainsKey(home + "." + name.BaseIdentifier.Value) || Procedures.ContainsKey(home + "." + name.BaseIdentifier.Value))
+                ? home + "." + name.BaseIdentifier.Value : Key(name);
+
         private static bool IsSystem(SchemaObjectName name) =>
             name.BaseIdentifier.Value.StartsWith("#") || name.DatabaseIdentifier != null
             || string.Equals(name.SchemaIdentifier?.Value, "sys", StringComparison.OrdinalIgnoreCase)
@@ -155,8 +162,8 @@ namespace ElvoTor.Tests.Database
         private Table NeedTable(SchemaObjectName name, bool conditional, string verb)
         {
             if (IsSystem(name)) return null;
-            if (Tables.TryGetValue(Key(name), out Table table)) return table;
-            Fail(conditional, verb + " " + Key(name) + ", which no earlier update makes");
+            if (Tables.TryGetValue(Resolve(name), out Table table)) return table;
+            Fail(conditional, verb + " " + Resolve(name) + ", which no earlier update makes");
             return null;
         }
 
@@ -173,6 +180,7 @@ namespace ElvoTor.Tests.Database
                     if (Tables.ContainsKey(Key(s.SchemaObjectName))) Fail(conditional, "creates table " + Key(s.SchemaObjectName) + " again");
                     var table = new Table { AnyColumn = s.Definition == null };
                     foreach (var column in s.Definition?.ColumnDefinitions ?? new List<ColumnDefinition>()) table.Columns.Add(column.ColumnIdentifier.Value);
+                    AddDefaults(table, s.Definition);
                     Tables[Key(s.SchemaObjectName)] = table;
                     break;
                 case AlterTableAddTableElementStatement s:
@@ -180,12 +188,23 @@ namespace ElvoTor.Tests.Database
                     foreach (var column in s.Definition.ColumnDefinitions)
                         if (added != null && !added.Columns.Add(column.ColumnIdentifier.Value) && !added.AnyColumn)
                             Fail(conditional, "adds column " + column.ColumnIdentifier.Value + " that " + Key(s.SchemaObjectName) + " already has");
+                    if (added != null) AddDefaults(added, s.Definition);
                     break;
                 case AlterTableDropTableElementStatement s:
                     var dropped = NeedTable(s.SchemaObjectName, conditional, "alters table");
-                    foreach (var element in s.AlterTableDropTableElements.Where(e => e.TableElementType == TableElementType.Column))
-                        if (dropped != null && !dropped.Columns.Remove(element.Name.Value) && !dropped.AnyColumn && !element.IsIfExists)
+                    var kind = TableElementType.Constraint; // DROP a, COLUMN b, c: a is a constraint, b and c columns
+                    foreach (var element in s.AlterTableDropTableElements)
+                    {
+                        if (element.TableElementType != TableElementType.NotSpecified) kind = element.TableElementType;
+                        if (dropped == null) continue;
+                        if (kind == TableElementType.Constraint)
+                            foreach (var column in dropped.Defaults.Where(d => string.Equals(d.Value, element.Name.Value, StringComparison.OrdinalIgnoreCase)).Select(d => d.Key).ToList()) dropped.Defaults.Remove(column);
+                        else if (kind != TableElementType.Column) continue;
+                        else if (dropped.Defaults.ContainsKey(element.Name.Value) && dropped.Columns.Contains(element.Name.Value))
+                            Fail(conditional, "drops column " + element.Name.Value + " of " + Key(s.SchemaObjectName) + ", which its default constraint depends on");
+                        else if (!dropped.Columns.Remove(element.Name.Value) && !dropped.AnyColumn && !element.IsIfExists)
                             Fail(conditional, "drops column " + element.Name.Value + " that " + Key(s.SchemaObjectName) + " does not have");
+                    }
                     break;
                 case AlterTableAlterColumnStatement s:
                     var altered = NeedTable(s.SchemaObjectName, conditional, "alters table");
@@ -219,6 +238,7 @@ namespace ElvoTor.Tests.Database
                     var procedure = new Procedure { Body = s, Update = update };
                     procedure.Parameters.AddRange(s.Parameters);
                     Procedures[Key(procedureName)] = procedure;
+                    CheckBody(s, conditional, true);
                     break;
                 case DropProcedureStatement s:
                     foreach (var name in s.Objects)
@@ -249,6 +269,25 @@ namespace ElvoTor.Tests.Database
             }
         }
 
+        private static void AddDefaults(Table table, TableDefinition definition)
+        {
+            foreach (var column in definition?.ColumnDefinitions ?? new List<ColumnDefinition>())
+                if (column.DefaultConstraint != null) table.Defaults[column.ColumnIdentifier.Value] = column.DefaultConstraint.ConstraintIdentifier?.Value ?? "";
+            foreach (var constraint in definition?.TableConstraints.OfType<DefaultConstraintDefinition>() ?? Enumerable.Empty<DefaultConstraintDefinition>())
+                table.Defaults[constraint.Column.Value] = constraint.ConstraintIdentifier?.Value ?? "";
+        }
+
+        // A procedure's body, read in its own schema: when it is created, the columns of the tables
+        // that exist then (a missing table is resolved when it runs); at the end, as the program runs it.
+        private void CheckBody(ProcedureStatementBody body, bool conditional, bool created)
+        {
+            if (body.StatementList == null) return;
+            string outer = home;
+            home = body.ProcedureReference.Name.SchemaIdentifier?.Value ?? "dbo";
+            CheckReferences(body.StatementList, conditional, created);
+            home = outer;
+        }
+
         private void NeedSchema(SchemaObjectName name, bool conditional)
         {
             if (name.SchemaIdentifier != null && !Schemas.Contains(name.SchemaIdentifier.Value))
@@ -271,7 +310,7 @@ namespace ElvoTor.Tests.Database
             else if (string.Equals(name, "sp_rename", StringComparison.OrdinalIgnoreCase) && values.Count >= 2 && values[0] != null)
                 Rename(SplitName(values[0]), values[1], values.Count > 2 ? values[2] : null, conditional);
             else if (!name.StartsWith("sp_", StringComparison.OrdinalIgnoreCase) && !IsSystem(reference))
-                RunProcedure(Key(reference), conditional);
+                RunProcedure(Resolve(reference), conditional);
         }
 
         // A procedure run by an update does its work then: the tables, columns and procedures its
@@ -282,7 +321,10 @@ namespace ElvoTor.Tests.Database
                 Fail(conditional, "executes " + procedureKey + ", which no earlier update makes");
             else if (running.Add(procedureKey))
             {
+                string outer = home;
+                home = procedureKey.Split('.')[0];
                 foreach (var statement in procedure.Body.StatementList?.Statements ?? new List<TSqlStatement>()) Apply(statement, conditional);
+                home = outer;
                 running.Remove(procedureKey);
             }
         }
@@ -297,6 +339,7 @@ namespace ElvoTor.Tests.Database
                 if (!Tables.TryGetValue(tableKey, out Table table)) { Fail(conditional, "renames a column of " + tableKey + ", which no earlier update makes"); return; }
                 if (!table.Columns.Remove(parts[parts.Length - 1]) && !table.AnyColumn) Fail(conditional, "renames column " + parts[parts.Length - 1] + " that " + tableKey + " does not have");
                 table.Columns.Add(newName);
+                if (table.Defaults.TryGetValue(parts[parts.Length - 1], out string constraint)) { table.Defaults.Remove(parts[parts.Length - 1]); table.Defaults[newName] = constraint; }
             }
             else if (kind == null || string.Equals(kind, "OBJECT", StringComparison.OrdinalIgnoreCase))
             {
@@ -308,42 +351,48 @@ namespace ElvoTor.Tests.Database
         }
 
         // Tables read or written, and procedures executed, by a statement: each must exist (now, or at
-        // the end for a procedure's body), with the columns an INSERT or UPDATE names.
-        private void CheckReferences(TSqlFragment fragment, bool conditional)
+        // the end for a procedure's body), with the columns an INSERT or UPDATE writes, and those a
+        // query, UPDATE or DELETE on one table reads. A procedure being created (created) needs only
+        // the columns of the tables that exist then.
+        private void CheckReferences(TSqlFragment fragment, bool conditional, bool created = false)
         {
             var visitor = new ReferenceVisitor();
             fragment.Accept(visitor);
-            foreach (var reference in visitor.Tables)
+            if (!created)
             {
-                var name = reference.SchemaObject;
-                if (name.SchemaIdentifier == null && (visitor.Aliases.Contains(name.BaseIdentifier.Value) || visitor.Ctes.Contains(name.BaseIdentifier.Value))) continue;
-                NeedTable(name, conditional, "reads or writes table");
+                foreach (var reference in visitor.Tables)
+                {
+                    var name = reference.SchemaObject;
+                    if (name.SchemaIdentifier == null && (visitor.Aliases.Contains(name.BaseIdentifier.Value) || visitor.Ctes.Contains(name.BaseIdentifier.Value))) continue;
+                    NeedTable(name, conditional, "reads or writes table");
+                }
+                foreach (var executed in visitor.Executed)
+                    if (!executed.BaseIdentifier.Value.StartsWith("sp_", StringComparison.OrdinalIgnoreCase) && !IsSystem(executed) && !Procedures.ContainsKey(Resolve(executed)))
+                        Fail(conditional, "executes " + Resolve(executed) + ", which no update makes");
             }
             foreach (var (target, columns) in visitor.Writes)
             {
                 if (target.SchemaIdentifier == null && visitor.Aliases.Contains(target.BaseIdentifier.Value)) continue;
-                if (IsSystem(target) || !Tables.TryGetValue(Key(target), out Table table) || table.AnyColumn) continue;
+                if (IsSystem(target) || !Tables.TryGetValue(Resolve(target), out Table table) || table.AnyColumn) continue;
                 foreach (var column in columns.Where(c => !table.Columns.Contains(c)))
-                    Fail(conditional, "writes column " + column + " that " + Key(target) + " does not have");
+                    Fail(conditional, "writes column " + column + " that " + Resolve(target) + " does not have");
             }
-            foreach (var executed in visitor.Executed)
-                if (!executed.BaseIdentifier.Value.StartsWith("sp_", StringComparison.OrdinalIgnoreCase) && !IsSystem(executed) && !Procedures.ContainsKey(Key(executed)))
-                    Fail(conditional, "executes " + Key(executed) + ", which no update makes");
-            // The columns a query on one table reads.
-            foreach (var query in visitor.Queries)
+            // The columns a query, UPDATE or DELETE on one table reads.
+            var reads = visitor.Queries.Where(q => q.FromClause?.TableReferences.Count == 1 && q.FromClause.TableReferences[0] is NamedTableReference)
+                .Select(q => ((NamedTableReference)q.FromClause.TableReferences[0], q.SelectElements.Cast<TSqlFragment>().Concat(new TSqlFragment[] { q.WhereClause, q.GroupByClause })))
+                .Concat(visitor.Filters);
+            foreach (var (source, parts) in reads)
             {
-                if (query.FromClause?.TableReferences.Count != 1 || !(query.FromClause.TableReferences[0] is NamedTableReference source)) continue;
-                if (IsSystem(source.SchemaObject) || !Tables.TryGetValue(Key(source.SchemaObject), out Table table) || table.AnyColumn) continue;
+                if (IsSystem(source.SchemaObject) || (source.SchemaObject.SchemaIdentifier == null && visitor.Aliases.Contains(source.SchemaObject.BaseIdentifier.Value))) continue;
+                if (!Tables.TryGetValue(Resolve(source.SchemaObject), out Table table) || table.AnyColumn) continue;
                 var read = new ColumnVisitor();
-                foreach (var element in query.SelectElements) element.Accept(read);
-                query.WhereClause?.Accept(read);
-                query.GroupByClause?.Accept(read);
+                foreach (var part in parts) part?.Accept(read);
                 foreach (var identifiers in read.Columns)
                 {
                     string qualifier = identifiers.Count > 1 ? identifiers[identifiers.Count - 2].Value : null;
                     if (qualifier != null && !string.Equals(qualifier, source.Alias?.Value ?? source.SchemaObject.BaseIdentifier.Value, StringComparison.OrdinalIgnoreCase)) continue;
                     if (!table.Columns.Contains(identifiers.Last().Value))
-                        Fail(conditional, "reads column " + identifiers.Last().Value + " that " + Key(source.SchemaObject) + " does not have");
+                        Fail(conditional, "reads column " + identifiers.Last().Value + " that " + Resolve(source.SchemaObject) + " does not have");
                 }
             }
         }
@@ -399,6 +448,7 @@ namespace ElvoTor.Tests.Database
             public readonly List<SchemaObjectName> Executed = new List<SchemaObjectName>();
             public readonly List<QuerySpecification> Selects = new List<QuerySpecification>();
             public readonly List<QuerySpecification> Queries = new List<QuerySpecification>();
+            public readonly List<(NamedTableReference, IEnumerable<TSqlFragment>)> Filters = new List<(NamedTableReference, IEnumerable<TSqlFragment>)>();
 
             public override void Visit(QuerySpecification node) => Queries.Add(node);
 
@@ -423,6 +473,12 @@ namespace ElvoTor.Tests.Database
                 if (node.Target is NamedTableReference target)
                     Writes.Add((target.SchemaObject, node.SetClauses.OfType<AssignmentSetClause>().Where(c => c.Column != null)
                         .Select(c => c.Column.MultiPartIdentifier.Identifiers.Last().Value).ToList()));
+                if (node.Target is NamedTableReference filtered && node.FromClause == null) Filters.Add((filtered, new TSqlFragment[] { node.WhereClause }));
+            }
+
+            public override void Visit(DeleteSpecification node)
+            {
+                if (node.Target is NamedTableReference target && node.FromClause == null) Filters.Add((target, new TSqlFragment[] { node.WhereClause }));
             }
         }
     }

@@ -1,4 +1,3 @@
-using System;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.DataModel;
 using ElvoTor.Managers.BackwardsStorage;
@@ -7,18 +6,13 @@ using ElvoTor.Transceivers.DatabaseTransceivers;
 using ElvoTor.Types.Notifications;
 using ElvoTor.Utils.Security;
 using Xunit;
+using static ElvoTor.Tests.Database.RecordingDatabase;
 
 namespace ElvoTor.Tests.Database
 {
     [Collection("ServiceLocator")]
     public class NotificationsProceduresTests
     {
-        // Reading the recording's empty rows may fail after the call is recorded; only the calls count.
-        private static void Call(Action call)
-        {
-            try { call(); } catch (Exception) { }
-        }
-
         [Fact]
         public void TheNotificationsBackwardsStorageSecureInformationAndAESCallsFindTheirProcedures()
         {

@@ -1,6 +1,4 @@
-using System;
 using System.Linq;
-using System.Text.RegularExpressions;
 using ElvoTor.DataModel;
 using ElvoTor.Managers.Locations.Interfaces;
 using ElvoTor.Transceivers.DatabaseTransceivers;
@@ -8,18 +6,13 @@ using ElvoTor.Types.User;
 using ElvoTor.UIModel.Columns;
 using ElvoTor.Utils.Security;
 using Xunit;
+using static ElvoTor.Tests.Database.RecordingDatabase;
 
 namespace ElvoTor.Tests.Database
 {
     [Collection("ServiceLocator")]
     public class PersonsProceduresTests
     {
-        // Reading the recording's empty rows may fail after the call is recorded; only the calls count.
-        private static void Call(Action call)
-        {
-            try { call(); } catch (Exception) { }
-        }
-
         [Fact]
         public void ThePersonUserSystemConfigurationAndCounterCallsFindTheirProcedures()
         {
@@ -105,11 +98,8 @@ namespace ElvoTor.Tests.Database
                 Call(() => systemCounters.UpdateSystemCounters(new SystemCounters()));
                 Call(() => systemCounters.DeleteSystemCountersBySystem(1));
 
-                Assert.Equal(65, db.Called.Count()); // reading a missing user configuration creates it
-                // The user calls name their parameters through the hidden-string stand-in, which gives
-                // numbers; of those calls only the procedure names are checked.
-                var hidden = db.Mismatches().Where(m => Regex.IsMatch(m, @": takes no parameter @?\d+$")).Select(m => m.Split(':')[0]).ToList();
-                Assert.Empty(db.Mismatches().Where(m => !(hidden.Contains(m.Split(':')[0]) && !m.EndsWith("no update makes it"))));
+                Assert.Equal(64, db.Called.Count());
+                Assert.Empty(db.Mismatches());
             }
         }
     }
