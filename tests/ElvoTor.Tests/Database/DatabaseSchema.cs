@@ -22,6 +22,7 @@ namespace ElvoTor.Tests.Database
             public readonly HashSet<string> Columns = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
             public bool AnyColumn; // a view or a table whose columns can't be told
             public readonly Dictionary<string, string> Defaults = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase); // column: its default constraint's name ("" unnamed)
+            public readonly List<string> PrimaryKey = new List<string>();
         }
 
         internal sealed class Procedure
@@ -29,6 +30,7 @@ namespace ElvoTor.Tests.Database
             public readonly List<ProcedureParameter> Parameters = new List<ProcedureParameter>();
             public ProcedureStatementBody Body;
             public string Update;
+            public readonly List<string> Unkeyed = new List<string>(); // its filters on part of a table's key: a call for one row changes or reads many
         }
 
         private static readonly Lazy<DatabaseSchema> built = new Lazy<DatabaseSchema>(Build);
@@ -39,6 +41,7 @@ namespace ElvoTor.Tests.Database
         public readonly Dictionary<string, Procedure> Procedures = new Dictionary<string, Procedure>(StringComparer.OrdinalIgnoreCase);
         public readonly List<string> Errors = new List<string>();
         private string update = "infrastructure";
+        private Procedure checking; // the procedure read at the end
         private string home; // the schema of the procedure whose body is read, where its unqualified names are looked up first
 
         private static DatabaseSchema Build()
@@ -74,6 +77,7 @@ namespace ElvoTor.Tests.Database
             foreach (var procedure in schema.Procedures)
             {
                 schema.update = procedure.Value.Update + ", procedure " + procedure.Key;
+                schema.checking = procedure.Value;
                 schema.CheckBody(procedure.Value.Body, false, false);
             }
             return schema;
@@ -180,7 +184,7 @@ namespace ElvoTor.Tests.Database
                     if (Tables.ContainsKey(Key(s.SchemaObjectName))) Fail(conditional, "creates table " + Key(s.SchemaObjectName) + " again");
                     var table = new Table { AnyColumn = s.Definition == null };
                     foreach (var column in s.Definition?.ColumnDefinitions ?? new List<ColumnDefinition>()) table.Columns.Add(column.ColumnIdentifier.Value);
-                    AddDefaults(table, s.Definition);
+                    AddConstraints(table, s.Definition);
                     Tables[Key(s.SchemaObjectName)] = table;
                     break;
                 case AlterTableAddTableElementStatement s:
@@ -188,7 +192,7 @@ namespace ElvoTor.Tests.Database
                     foreach (var column in s.Definition.ColumnDefinitions)
                         if (added != null && !added.Columns.Add(column.ColumnIdentifier.Value) && !added.AnyColumn)
                             Fail(conditional, "adds column " + column.ColumnIdentifier.Value + " that " + Key(s.SchemaObjectName) + " already has");
-                    if (added != null) AddDefaults(added, s.Definition);
+                    if (added != null) AddConstraints(added, s.Definition);
                     break;
                 case AlterTableDropTableElementStatement s:
                     var dropped = NeedTable(s.SchemaObjectName, conditional, "alters table");
@@ -269,12 +273,14 @@ namespace ElvoTor.Tests.Database
             }
         }
 
-        private static void AddDefaults(Table table, TableDefinition definition)
+        private static void AddConstraints(Table table, TableDefinition definition)
         {
             foreach (var column in definition?.ColumnDefinitions ?? new List<ColumnDefinition>())
                 if (column.DefaultConstraint != null) table.Defaults[column.ColumnIdentifier.Value] = column.DefaultConstraint.ConstraintIdentifier?.Value ?? "";
             foreach (var constraint in definition?.TableConstraints.OfType<DefaultConstraintDefinition>() ?? Enumerable.Empty<DefaultConstraintDefinition>())
                 table.Defaults[constraint.Column.Value] = constraint.ConstraintIdentifier?.Value ?? "";
+            foreach (var key in definition?.TableConstraints.OfType<UniqueConstraintDefinition>().Where(c => c.IsPrimaryKey) ?? Enumerable.Empty<UniqueConstraintDefinition>())
+                table.PrimaryKey.AddRange(key.Columns.Select(c => c.Column.MultiPartIdentifier.Identifiers.Last().Value));
         }
 
         // A procedure's body, read in its own schema: when it is created, the columns of the tables
@@ -379,9 +385,9 @@ namespace ElvoTor.Tests.Database
             }
             // The columns a query, UPDATE or DELETE on one table reads.
             var reads = visitor.Queries.Where(q => q.FromClause?.TableReferences.Count == 1 && q.FromClause.TableReferences[0] is NamedTableReference)
-                .Select(q => ((NamedTableReference)q.FromClause.TableReferences[0], q.SelectElements.Cast<TSqlFragment>().Concat(new TSqlFragment[] { q.WhereClause, q.GroupByClause })))
+                .Select(q => ((NamedTableReference)q.FromClause.TableReferences[0], q.SelectElements.Cast<TSqlFragment>().Concat(new TSqlFragment[] { q.WhereClause, q.GroupByClause }), q.WhereClause))
                 .Concat(visitor.Filters);
-            foreach (var (source, parts) in reads)
+            foreach (var (source, parts, where) in reads)
             {
                 if (IsSystem(source.SchemaObject) || (source.SchemaObject.SchemaIdentifier == null && visitor.Aliases.Contains(source.SchemaObject.BaseIdentifier.Value))) continue;
                 if (!Tables.TryGetValue(Resolve(source.SchemaObject), out Table table) || table.AnyColumn) continue;
@@ -394,6 +400,12 @@ namespace ElvoTor.Tests.Database
                     if (!table.Columns.Contains(identifiers.Last().Value))
                         Fail(conditional, "reads column " + identifiers.Last().Value + " that " + Resolve(source.SchemaObject) + " does not have");
                 }
+                // A filter on a column of the primary key finds one row only with the key's columns before it (the system of a user).
+                var filter = new ColumnVisitor();
+                where?.Accept(filter);
+                var named = table.PrimaryKey.Select(k => filter.Columns.Any(c => string.Equals(c.Last().Value, k, StringComparison.OrdinalIgnoreCase))).ToList();
+                if (!created && checking != null && named.Skip(named.IndexOf(false) + 1).Contains(true) && named.Contains(false))
+                    checking.Unkeyed.Add("filters " + Resolve(source.SchemaObject) + " on " + string.Join(", ", table.PrimaryKey.Where((k, i) => named[i])) + " without the rest of its key (" + string.Join(", ", table.PrimaryKey) + ")");
             }
         }
 
@@ -448,7 +460,7 @@ namespace ElvoTor.Tests.Database
             public readonly List<SchemaObjectName> Executed = new List<SchemaObjectName>();
             public readonly List<QuerySpecification> Selects = new List<QuerySpecification>();
             public readonly List<QuerySpecification> Queries = new List<QuerySpecification>();
-            public readonly List<(NamedTableReference, IEnumerable<TSqlFragment>)> Filters = new List<(NamedTableReference, IEnumerable<TSqlFragment>)>();
+            public readonly List<(NamedTableReference, IEnumerable<TSqlFragment>, WhereClause)> Filters = new List<(NamedTableReference, IEnumerable<TSqlFragment>, WhereClause)>();
 
             public override void Visit(QuerySpecification node) => Queries.Add(node);
 
@@ -473,12 +485,12 @@ namespace ElvoTor.Tests.Database
                 if (node.Target is NamedTableReference target)
                     Writes.Add((target.SchemaObject, node.SetClauses.OfType<AssignmentSetClause>().Where(c => c.Column != null)
                         .Select(c => c.Column.MultiPartIdentifier.Identifiers.Last().Value).ToList()));
-                if (node.Target is NamedTableReference filtered && node.FromClause == null) Filters.Add((filtered, new TSqlFragment[] { node.WhereClause }));
+                if (node.Target is NamedTableReference filtered && node.FromClause == null) Filters.Add((filtered, new TSqlFragment[] { node.WhereClause }, node.WhereClause));
             }
 
             public override void Visit(DeleteSpecification node)
             {
-                if (node.Target is NamedTableReference target && node.FromClause == null) Filters.Add((target, new TSqlFragment[] { node.WhereClause }));
+                if (node.Target is NamedTableReference target && node.FromClause == null) Filters.Add((target, new TSqlFragment[] { node.WhereClause }, node.WhereClause));
             }
         }
     }

@@ -7,7 +7,8 @@ namespace ElvoTor.Tests.Database
 {
     // The program's database manager, replaced while it lives by one whose connections record each
     // stored procedure call (name, parameters, the columns read) and answer with one row of empty
-    // fields (a command, with one row affected); Mismatches tells each call that the procedure the DB updates made would refuse.
+    // fields (a command, with one row affected); Mismatches tells each call that the procedure the DB updates made would refuse,
+    // or would run on the rows that share part of the key it is given (a user of every system).
     internal sealed class RecordingDatabase : IDisposable
     {
         private sealed class Recorded
@@ -83,6 +84,7 @@ namespace ElvoTor.Tests.Database
                 if (hidden.Count > missing.Count) mismatches.Add(call.Name + ": takes " + missing.Count + " more parameters, not " + hidden.Count);
                 foreach (var parameter in missing.Where(p => p.Value.Value == null).Skip(hidden.Count))
                     mismatches.Add(call.Name + ": parameter " + parameter.Key + " is not passed");
+                mismatches.AddRange(procedure.Unkeyed.Select(m => call.Name + ": " + m));
                 var returned = schema.Returned(procedure);
                 foreach (var column in call.Columns.Where(c => returned != null && !returned.Contains(c)))
                     mismatches.Add(call.Name + ": returns no column " + column);
