@@ -1365,7 +1365,7 @@ namespace ElvoTor.Actions
 
             int userID = ProgramContext.Current.Authentication.AuthenticatedCKey.IDUser;
             ProgramContext.Current.Authentication.AuthenticatedUser = ServiceLocator.Current.GetService<IUsersService>().GetUserInDatabaseByID(ProgramContext.Current.System.CurrentSystem.ID, userID);
-            ProgramContext.Current.Authentication.UserRights = ServiceLocator.Current.GetService<IUsersService>().GetUserRights(userID, ProgramContext.Current.Authentication.AuthenticatedUser.Role);
+            ProgramContext.Current.Authentication.UserRights = ServiceLocator.Current.GetService<IUsersService>().GetUserRights(ProgramContext.Current.System.CurrentSystem.ID, userID, ProgramContext.Current.Authentication.AuthenticatedUser.Role);
 
             ProgramContext.Current.LoginMode = LoginMode.CKey;
 
@@ -1391,7 +1391,7 @@ namespace ElvoTor.Actions
 
             int userID = user.ID;
             ProgramContext.Current.Authentication.AuthenticatedUser = ServiceLocator.Current.GetService<IUsersService>().GetUserInDatabaseByID(ProgramContext.Current.System.CurrentSystem.ID, userID);
-            ProgramContext.Current.Authentication.UserRights = ServiceLocator.Current.GetService<IUsersService>().GetUserRights(userID, user.Role);
+            ProgramContext.Current.Authentication.UserRights = ServiceLocator.Current.GetService<IUsersService>().GetUserRights(ProgramContext.Current.System.CurrentSystem.ID, userID, user.Role);
 
             ProgramContext.Current.LoginMode = LoginMode.User;
 

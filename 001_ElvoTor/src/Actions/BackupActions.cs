@@ -855,7 +855,7 @@ namespace ElvoTor.Actions
                 //Context->Load Master CKey
                 ProgramContext.Current.Authentication.AuthenticatedUser = ServiceLocator.Current.GetService<IUsersService>().GetUserInDatabaseByID(ProgramContext.Current.System.CurrentSystem.ID, 1);
 
-                ProgramContext.Current.Authentication.UserRights = ServiceLocator.Current.GetService<IUsersService>().GetUserRights(1, ProgramContext.Current.Authentication.AuthenticatedUser.Role);
+                ProgramContext.Current.Authentication.UserRights = ServiceLocator.Current.GetService<IUsersService>().GetUserRights(ProgramContext.Current.System.CurrentSystem.ID, 1, ProgramContext.Current.Authentication.AuthenticatedUser.Role);
 
                 // The value is not used here; only the call is made.
                 var userConfiguration = ServiceLocator.Current.GetService<IUserConfigurationService>().GetUserConfiguration(ProgramContext.Current.System.CurrentSystem.ID, 1);
@@ -881,7 +881,7 @@ namespace ElvoTor.Actions
 
             ProgramContext.Current.Authentication.AuthenticatedUser = ServiceLocator.Current.GetService<IUsersService>().GetUserInDatabaseByID(ProgramContext.Current.System.CurrentSystem.ID, UserIDLoggingBecauseCKeyInserted);
 
-            ProgramContext.Current.Authentication.UserRights = ServiceLocator.Current.GetService<IUsersService>().GetUserRights(UserIDLoggingBecauseCKeyInserted, ProgramContext.Current.Authentication.AuthenticatedUser.Role);
+            ProgramContext.Current.Authentication.UserRights = ServiceLocator.Current.GetService<IUsersService>().GetUserRights(ProgramContext.Current.System.CurrentSystem.ID, UserIDLoggingBecauseCKeyInserted, ProgramContext.Current.Authentication.AuthenticatedUser.Role);
 
             ProgramContext.Current.LoginMode = LoginMode.CKey;
 

@@ -403,19 +403,21 @@ END";
 	ADD [UserRights] VARBINARY(MAX) NULL;";
 
         public const string SP_SetUserRights = @"CREATE PROCEDURE [users].[SetUserRights]
+	@IDSystem INT,
 	@ID INT,
 	@UserRights VARBINARY(MAX)
 AS
 BEGIN
-	UPDATE [dbo].[Users] SET [UserRights] = @UserRights WHERE [ID] = @ID;
+	UPDATE [dbo].[Users] SET [UserRights] = @UserRights WHERE [IDSystem] = @IDSystem AND [ID] = @ID;
 END";
 
         public const string SP_GetUserRights = @"CREATE PROCEDURE [users].[GetUserRights]
+	@IDSystem INT,
 	@ID INT
 AS
 BEGIN
 	SET NOCOUNT ON;
-	SELECT [UserRights] FROM [dbo].[Users] WHERE [ID] = @ID;
+	SELECT [UserRights] FROM [dbo].[Users] WHERE [IDSystem] = @IDSystem AND [ID] = @ID;
 END";
 
         public const string SP_GetBackupReminderNotificationsBySystem = @"CREATE PROCEDURE [backupReminderNotifications].[GetBackupReminderNotificationsBySystem]

@@ -190,18 +190,18 @@ namespace ElvoTor.Services
 	/// <summary>
         /// SaveUserRights     
         /// </summary>
-        public void SetUserRights(int idUser, UserRightItems items)
+        public void SetUserRights(int idSystem, int idUser, UserRightItems items)
         {
-            Transceiver.SetUserRights(idUser, items);
+            Transceiver.SetUserRights(idSystem, idUser, items);
         }
 
 	/// <summary>
         /// GetUserRights     
         /// </summary>
         /// <returns></returns>
-        public UserRightItems GetUserRights(int idUser, UserRole userRole)
+        public UserRightItems GetUserRights(int idSystem, int idUser, UserRole userRole)
         {
-            return Transceiver.GetUserRights(idUser, userRole);
+            return Transceiver.GetUserRights(idSystem, idUser, userRole);
         }
 
 

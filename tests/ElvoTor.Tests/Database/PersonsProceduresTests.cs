@@ -53,8 +53,8 @@ namespace ElvoTor.Tests.Database
                 Call(() => users.DeleteUser(user));
                 Call(() => users.DeleteUsersBySystem(1));
                 Call(() => users.SetUserPassword(user, new ProtectedString("secret")));
-                Call(() => users.SetUserRights(2, new UserRightItems(2, UserRole.Administrator)));
-                Call(() => users.GetUserRights(2, UserRole.Administrator));
+                Call(() => users.SetUserRights(1, 2, new UserRightItems(2, UserRole.Administrator)));
+                Call(() => users.GetUserRights(1, 2, UserRole.Administrator));
                 Call(() => users.GetUserPassword(user));
                 var userConfiguration = new UserConfigurationTransceiver();
                 Call(() => userConfiguration.GetUserConfiguration(1, 2));

@@ -35,11 +35,11 @@ namespace ElvoTor.Services.Interfaces
         /// </summary>
         bool ExistsUsername(int idSystem, string username, int idUser);
 
-        void SetUserRights(int idUser, UserRightItems userRights);
+        void SetUserRights(int idSystem, int idUser, UserRightItems userRights);
 
         /// <summary>
         /// The role is passed together with the user id when reading rights.
         /// </summary>
-        UserRightItems GetUserRights(int idUser, UserRole userRole);
+        UserRightItems GetUserRights(int idSystem, int idUser, UserRole userRole);
     }
 }

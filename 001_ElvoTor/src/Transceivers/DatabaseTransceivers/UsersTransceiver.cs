@@ -224,7 +224,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
             }
         }
 
-        public void SetUserRights(int idUser, UserRightItems items)
+        public void SetUserRights(int idSystem, int idUser, UserRightItems items)
         {
             IDatabaseConnection connection = DatabaseManager.GenerateDatabaseConnection(true);
             try
@@ -232,7 +232,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                 // The rights are turned into a byte array first, so a failure while converting is
                 // wrapped in the same exception as a failure while saving.
                 byte[] rawRights = UserRightsParser.DataToRaw(items);
-                IDatabaseCommand command = connection.CreateCommand(StoredProcedureNames.Users.SetUserRights).AddParameter(StringTable.Get(104804), DatabaseParameterFieldType.Integer, idUser).AddParameter(StringTable.Get(148162), DatabaseParameterFieldType.ByteArray, rawRights);
+                IDatabaseCommand command = connection.CreateCommand(StoredProcedureNames.Users.SetUserRights).AddParameter(StringTable.Get(99861), DatabaseParameterFieldType.Integer, idSystem).AddParameter(StringTable.Get(104804), DatabaseParameterFieldType.Integer, idUser).AddParameter(StringTable.Get(148162), DatabaseParameterFieldType.ByteArray, rawRights);
                 // The affected-row count is ignored here, unlike the single-user writes.
                 int num = command.Execute();
                 return;
@@ -250,7 +250,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
             }
         }
 
-        public UserRightItems GetUserRights(int idUser, UserRole userRole)
+        public UserRightItems GetUserRights(int idSystem, int idUser, UserRole userRole)
         {
             // Starts empty so the variable has a value before the query fills it.
             byte[] numArray = new byte[0];
@@ -259,7 +259,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
             {
                 using (IDatabaseConnection connection = DatabaseManager.GenerateDatabaseConnection(true))
                 {
-                    IDatabaseCommand command = connection.CreateCommand(StoredProcedureNames.Users.GetUserRights).AddParameter(StringTable.Get(104804), DatabaseParameterFieldType.Integer, idUser);
+                    IDatabaseCommand command = connection.CreateCommand(StoredProcedureNames.Users.GetUserRights).AddParameter(StringTable.Get(99861), DatabaseParameterFieldType.Integer, idSystem).AddParameter(StringTable.Get(104804), DatabaseParameterFieldType.Integer, idUser);
                     IDatabaseRows rows = command.ExecuteQuery();
                     // When the user has no stored rights row, the default rights for the given
                     // role are returned instead of an empty set.

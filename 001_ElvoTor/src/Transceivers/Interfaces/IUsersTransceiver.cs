@@ -32,11 +32,11 @@ namespace ElvoTor.Transceivers.Interfaces
 
         string GetUserPassword(User user);
 
-        void SetUserRights(int idUser, UserRightItems items);
+        void SetUserRights(int idSystem, int idUser, UserRightItems items);
 
         /// <summary>
         /// The role is passed along with the user id when rights are read.
         /// </summary>
-        UserRightItems GetUserRights(int idUser, UserRole userRole);
+        UserRightItems GetUserRights(int idSystem, int idUser, UserRole userRole);
     }
 }

@@ -83,7 +83,7 @@ namespace ElvoTor.ViewModels.Views.Users
             ShowSetUserRightsParameter parameter = ParameterManager.GetParameter<ShowSetUserRightsParameter>( );
             
             User = parameter.User;
-            _userRights = ServiceLocator.Current.GetService<IUsersService>( ).GetUserRights( User.ID, User.Role );
+            _userRights = ServiceLocator.Current.GetService<IUsersService>( ).GetUserRights( User.IDSystem, User.ID, User.Role );
 
             CloseViewCommandParams = new CloseViewCommandParams( ViewID );
             SetUserRightsCommand = new RelayCommand( SetUserRights, null );
@@ -114,7 +114,7 @@ namespace ElvoTor.ViewModels.Views.Users
 
             IUsersService usersService = ServiceLocator.Current.GetService<IUsersService>( );
             
-            usersService.SetUserRights( User.ID, _userRights );
+            usersService.SetUserRights( User.IDSystem, User.ID, _userRights );
 
             CloseViewCommand.Execute( CloseViewCommandParams );
         }

@@ -187,7 +187,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
             UserColumns.GetData(context, user);
             // Rights are packed to raw bytes by role, so the same role must be passed back when
             // unpacking on restore.
-            UserRights = UserRightsParser.DataToRaw(UsersService.GetUserRights(user.ID, user.Role));
+            UserRights = UserRightsParser.DataToRaw(UsersService.GetUserRights(user.IDSystem, user.ID, user.Role));
         }
 
         /// <summary>
@@ -224,7 +224,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
                 UserRightsParser.RawToData(UserRights, user.ID, user.Role, ref userRights);
                 // Rights are keyed by the ID read from the backup, which is the same ID the user
                 // was created with above.
-                UsersService.SetUserRights(this.ID, userRights);
+                UsersService.SetUserRights(idSystem, this.ID, userRights);
             }
 
             if (user.Role == ElvoTor.Types.User.UserRole.Supervisor)
