@@ -563,7 +563,7 @@ namespace ElvoTor.ViewModels.Views.Keys
                 ParameterManager.AddParameter(new SetupHandOutParameter(HandOutOperation.New, HandOutUISource.KeyListContextOptions, newKey.ElectronicKey));
                 // Switches to the hand-out menu, which reads the SetupHandOutParameter added just
                 // before; the parameter must be added first.
-                new ChangeMenuCommand().Execute(LanguageManager[48466]);
+                new ChangeMenuCommand().Execute(LanguageManager["LT490"]);
             }
         }
 
@@ -625,7 +625,7 @@ namespace ElvoTor.ViewModels.Views.Keys
                 // Hand-out the key
                 ParameterManager.AddParameter(new SetupHandOutParameter(HandOutOperation.New, HandOutUISource.KeyListContextOptions, ElectronicKey));
             }
-            new ChangeMenuCommand().Execute(LanguageManager[48466]);
+            new ChangeMenuCommand().Execute(LanguageManager["LT490"]);
             UpdateScheduleEnabled();
         }
 
@@ -675,7 +675,7 @@ namespace ElvoTor.ViewModels.Views.Keys
                 // Hand-out the key
                 ParameterManager.AddParameter(new SetupHandOutParameter(HandOutOperation.Edit, HandOutUISource.KeyListContextOptions, ElectronicKey));
             }
-            new ChangeMenuCommand().Execute(LanguageManager[48466]);
+            new ChangeMenuCommand().Execute(LanguageManager["LT490"]);
             UpdateScheduleEnabled();
         }
 
@@ -734,7 +734,7 @@ namespace ElvoTor.ViewModels.Views.Keys
                 ParameterManager.AddParameter(new SetupHandInParameter(HandInUISource.KeyListContextOptions, ElectronicKey));
             }
             // Hand-in uses a different menu text key than hand-out and edit hand-out.
-            new ChangeMenuCommand().Execute(LanguageManager[48503]);
+            new ChangeMenuCommand().Execute(LanguageManager["LT499"]);
             UpdateScheduleEnabled();
         }
 

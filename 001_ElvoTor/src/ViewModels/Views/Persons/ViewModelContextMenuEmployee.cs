@@ -365,7 +365,7 @@ namespace ElvoTor.ViewModels.Views.Persons
             ChangeMenuCommand cmd = new ChangeMenuCommand();
             // The menu to open is chosen by its localized caption, so this key has to resolve to
             // the same caption text the menu is registered under.
-            cmd.Execute(LanguageManager["c270fcd0948aa8b636c529e8734a04dd8"]);
+            cmd.Execute(LanguageManager["LT499"]);
         }
 
         private bool CanHandIn(object parameter)
@@ -404,7 +404,7 @@ namespace ElvoTor.ViewModels.Views.Persons
             ParameterManager.AddParameter(new SetupHandOutParameter(ElvoTor.Types.HandOutIn.HandOutOperation.New, ElvoTor.Types.HandOutIn.HandOutUISource.EmployeeListContextOptions, Employee));
 
             ChangeMenuCommand cmd = new ChangeMenuCommand();
-            cmd.Execute(LanguageManager["c52a9b49a618b9222b489a4e05121eb48"]);
+            cmd.Execute(LanguageManager["LT490"]);
         }
 		#endregion
 	}
