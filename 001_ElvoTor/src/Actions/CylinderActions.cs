@@ -83,7 +83,7 @@ namespace ElvoTor.Actions
         /// </summary>
         public void ShowCard()
         {
-            var cardCylinder = ViewManager.ShowViewDialog<ViewCylinderCard>("Lbl_Cylinders");
+            var cardCylinder = ViewManager.ShowViewDialog<ViewCylinderCard>("Lbl_CylinderCard");
         }
 
         /// <summary>

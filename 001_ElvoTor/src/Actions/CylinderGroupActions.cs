@@ -72,7 +72,7 @@ namespace ElvoTor.Actions
         public void ShowCard()
         {
             Views.Cylinders.ViewCylinderGroupCard viewCylinderGroupCard = ViewManager.ShowViewDialog<Views.Cylinders.ViewCylinderGroupCard>(
-                LangResources.CylinderGroup);
+                "CylinderGroupCard");
         }
 
         /// <summary>
