@@ -711,8 +711,7 @@ namespace ElvoTor.Actions
 
 
                 // When forced by configuration, the PD port dialog runs before the device
-                // connection is set up, so the chosen port ("COM3") is the one the setup below
-                // tries first.
+                // connection is set up, so the chosen port takes effect for the setup below.
                 if (ServiceLocator.Current.GetService<IConfigurationService>().Configuration.Other.ForceToShowPDOptionOnStart)
                 {
                     ViewSelectCOMPort selectPdPortView = ServiceLocator.Current.GetService<IViewManager>().ShowViewDialog<ViewSelectCOMPort>("General - ViewSelectPdPort");

@@ -1,6 +1,5 @@
 using System;
 using System.IO.Ports;
-using System.Linq;
 using ElvoTor.CLIQApi.Interfaces;
 using ElvoTor.CLIQApi.Parts.Base;
 using ElvoTor.CLIQApi.Types;
@@ -49,8 +48,8 @@ namespace ElvoTor.CLIQApi.Parts
         }
 
         /// <summary>
-        /// Tries every serial port at each speed, the current port first, and returns the first
-        /// that answers, or null. The port settings are left as they were.
+        /// Tries every serial port at each speed and returns the first that answers, or null.
+        /// The port settings are left as they were.
         /// </summary>
         public CLIQAPIAutodetectedLocalPDInformation AutodetectLocalPD()
         {
@@ -59,8 +58,7 @@ namespace ElvoTor.CLIQApi.Parts
 
             try
             {
-                // The current port (the one chosen at start, if any) is tried first.
-                foreach (string portName in SerialPort.GetPortNames().OrderBy(name => !name.Equals("COM" + comPort, StringComparison.OrdinalIgnoreCase)))
+                foreach (string portName in SerialPort.GetPortNames())
                 {
                     if (!portName.StartsWith("COM", StringComparison.OrdinalIgnoreCase)
                         || !int.TryParse(portName.Substring(3), out int portNumber))
