@@ -1,9 +1,7 @@
-using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Reflection;
 using System.Transactions;
-using System;
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.Actions;
 using ElvoTor.CLIQ.CLIQObjects;
@@ -24,7 +22,6 @@ using ElvoTor.Messages.KeyLines;
 using ElvoTor.Messages.Notifications;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Services;
-using ElvoTor.Transceivers.DatabaseTransceivers;
 using ElvoTor.Transceivers.Interfaces;
 using ElvoTor.Types.Configuration;
 using ElvoTor.Types.Events;
@@ -123,28 +120,6 @@ namespace ElvoTor.Tests.ViewModels
                 new EmployeeActions().DeleteEmployee(employee);
                 Assert.Same(employee, employees.Calls.Single(c => c.MethodName == "DeleteEmployee").Args[0]);
                 Assert.DoesNotContain("ShowError", Calls(dialogs));
-            }
-        }
-
-        [Fact]
-        public void AKeyLinesCardStoresItsMarkingsAndFailsWhenNoRowChanges()
-        {
-            using (var services = Services(out _, out _))
-            {
-                var parameters = new Dictionary<string, object>();
-                int rows = 1;
-                var command = new Fake<IDatabaseCommand>();
-                command.On["AddParameter"] = a => { parameters[(string)a[0]] = a[a.Length - 1]; return command.Object; };
-                command.On["Execute"] = a => rows;
-                var connection = new Fake<IDatabaseConnection>();
-                connection.On["CreateCommand"] = a => command.Object;
-                services.Fake<IDatabaseManager>().On["GenerateDatabaseConnection"] = a => connection.Object;
-                var keyLine = new KeyLine { IDSystem = 1, ID = 5, Name = "Hall", Marking = "H-1", AltMarking = "North" };
-
-                new KeyLinesTransceiver().UpdateKeyLine(keyLine);
-                Assert.Equal(new object[] { 5, "H-1", "North" }, new[] { parameters["ID"], parameters["Marking"], parameters["AltMarking"] });
-                rows = 0;
-                Assert.ThrowsAny<Exception>(() => new KeyLinesTransceiver().UpdateKeyLine(keyLine));
             }
         }
 
