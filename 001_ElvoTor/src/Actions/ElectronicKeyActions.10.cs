@@ -16,6 +16,7 @@ using ElvoTor.Types.Jobs;
 using ElvoTor.Types.Keys;
 using ElvoTor.Types.Schedules;
 using ElvoTor.UIModel.ViewProgressTasks;
+using ElvoTor.Parameters.HandOutIn;
 using ElvoTor.Parameters.KeyBrokenLost;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Utils.KeySchedules;
@@ -54,6 +55,18 @@ namespace ElvoTor.Actions
 				using (TransactionScope scope = DatabaseManager.GenerateTransactionScope())
 				{
 					ProgressViewActions.SetProgressViewText(ViewProgressTaskIDs.SetElectronicKeyAsBroken, LanguageManager[LLK.ACTIONS_ELECTRONICKEYACTIONS_SETELECTRONICKEYASBROKEN_TASK_SETTINGKEYASBROKEN], string.Empty);
+					// A key that was handed out is handed in first, so the broken key no longer
+					// counts as issued and ends Broken. The hand-in report parameter is added first,
+					// with false, for the hand-in action to read. The hand-out is read before the
+					// hand-in closes it, as a replacement handed out to the same holder takes its
+					// hand-in date, and the key is read back after it, as it is saved whole below.
+					if (borkenKey.Status == KeyStatus.HandedOut)
+					{
+						ParameterManager.AddParameter(new SetupHandInReportParameter(false));
+						HandOut handOut = borkenKey.HandOut;
+						bool handedIn = ServiceLocator.Current.GetService<IHandInActions>().HandInElectronicKey(CreateHandInForChangeElectronicKey(borkenKey), false, true);
+						borkenKey.AssignEntity(ServiceLocator.Current.GetService<IElectronicKeysService>().GetElectronicKeyByID(borkenKey.IDSystem, borkenKey.ID));
+					}
 					// Set key as broken.
 					IStatusChangedActions statusChangedActions = ServiceLocator.Current.GetService<IStatusChangedActions>();
 					// The status change is recorded before the key's own Status is set, and both

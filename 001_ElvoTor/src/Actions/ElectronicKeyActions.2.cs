@@ -183,22 +183,10 @@ namespace ElvoTor.Actions
                 // lambda captures the copy flags, the new key and the notes as they are at this
                 // point. With copyKeyHolder the replacement is handed out to the same holder, and its
                 // hand-out report is printed after the confirmation dialog.
-                bool handedOut = electronicKey.Status == KeyStatus.HandedOut;
                 ProgressViewActions.ShowProgressView(ViewProgressTaskIDs.SetElectronicKeyAsBroken, LanguageManager[E.l211502616fab9e1f02898992aa0b7485.l86eee247d584c4c0c655fc77911973aa()], false,
                     LanguageManager[E.l211502616fab9e1f02898992aa0b7485.l6eaa0df2b047fc9179ed764df53996eb()],
                     () => SetElectronicKeyAsBroken(electronicKey, electronicKeyNew, copyAccesses, copyValidity, copySchedule, copyKeyHolder, notesParameter, newKeyInserted),
                     true);
-
-                // The task sets the status to Broken, so the status from before it is tested. A key
-                // that was handed out is also handed in, so the broken key no longer counts as
-                // issued. The hand-in report parameter is added first, with false, for the hand-in
-                // action to read.
-                if (handedOut)
-                {
-                    ParameterManager.AddParameter(new SetupHandInReportParameter(false));
-
-                    bool handedIn = ServiceLocator.Current.GetService<IHandInActions>().HandInElectronicKey(CreateHandInForChangeElectronicKey(electronicKey), false, true);
-                }
 
                 // Remote controllers are notified only with a remote license. The lost-key list
                 // for the whole system is sent, not just this key. The send is started without

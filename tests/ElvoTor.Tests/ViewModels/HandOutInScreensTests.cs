@@ -1,11 +1,14 @@
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.Reflection;
 using ElvoTor.Actions;
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.Context;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.SubModel.Accesses;
 using ElvoTor.Managers.MessageDialogs.Interfaces;
+using ElvoTor.Managers.Parameters.Interfaces;
+using ElvoTor.Parameters.KeyBrokenLost;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Types.CKeys;
 using ElvoTor.Types.Accesses;
@@ -100,6 +103,31 @@ namespace ElvoTor.Tests.ViewModels
                 Assert.Same(accesses, accessesService.Calls.Single(c => c.MethodName == "UpdateAccesses").Args[0]);
                 Assert.Equal(2, keys.Calls.Count(c => c.MethodName == "UpdateElectronicKey"));
                 Assert.Equal(2, keyList.Calls.Count);
+                Assert.DoesNotContain(dialogs.Calls, c => c.MethodName == "ShowError");
+            }
+        }
+
+        // The broken-key menu's MarkKeyAsBroken asks in dialogs Mono can't load, then runs its
+        // task in the progress view: the task is run here as the progress view runs it.
+        [Fact]
+        public void AHandedOutKeyMarkedAsBrokenIsHandedInAndStoredBrokenWithoutItsHolder()
+        {
+            using (var services = KeyServices(out var dialogs, out var handOuts, out _, out _))
+            {
+                var stored = new ElectronicKey { IDSystem = 1, ID = 6, Status = KeyStatus.HandedOut, IDKeyHolder = 3, IDHandOut = 21 };
+                var keys = services.Fake<IElectronicKeysService>();
+                keys.On["GetElectronicKeyByID"] = a => stored.CloneEntity();
+                keys.On["UpdateElectronicKey"] = a => { stored = (ElectronicKey)a[0]; return null; };
+                handOuts.On["GetHandOutByID"] = a => new HandOut { IDSystem = 1, ID = 21, KeyType = HandOutKeyType.ElectronicKey, IDKey = 6, PersonType = HandOutPersonType.Employee, IDPerson = 3 };
+                services.Fake<IParameterManager>();
+                services.Fake<IProgressViewActions>();
+                services.Fake<IStatusChangedActions>();
+                services.Add<IHandInActions>(new HandInActions());
+
+                typeof(ElectronicKeyActions).GetMethod("SetElectronicKeyAsBroken", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .Invoke(new ElectronicKeyActions(), new object[] { stored.CloneEntity(), null, false, false, false, false, new BrokenLostNotesParameter("Cracked"), false });
+                Assert.Equal(new object[] { KeyStatus.Broken, 0, 30 }, new object[] { stored.Status, stored.IDKeyHolder, stored.IDHandIn });
+                Assert.Equal(30, ((HandOut)handOuts.Calls.Single(c => c.MethodName == "UpdateHandOut").Args[0]).IDHandIn);
                 Assert.DoesNotContain(dialogs.Calls, c => c.MethodName == "ShowError");
             }
         }
