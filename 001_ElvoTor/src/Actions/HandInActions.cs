@@ -13,6 +13,7 @@ using ElvoTor.Messages.CKeys;
 using ElvoTor.Messages.KeyLines;
 using ElvoTor.Messages.Lockchart;
 using ElvoTor.Messages.Notifications;
+using ElvoTor.Parameters.HandOutIn;
 using ElvoTor.Parameters.HandOutInTextTemplates;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Types;
@@ -242,6 +243,12 @@ public class HandInActions : ActionsBase, IHandInActions
 	public void ShowSelectHandInKeyList()
 	{
 		ViewSelectHandInKeyList viewSelectHandInKeyList = ViewManager.ShowViewDialog<ViewSelectHandInKeyList>("HandInNumbersTitle");
+	}
+
+	public bool ShowSelectHandInCleanOption()
+	{
+		ViewSelectHandInCleanOption viewSelectHandInCleanOption = ViewManager.ShowViewDialog<ViewSelectHandInCleanOption>("HandInCleanOptionTitle");
+		return ParameterManager.ExistsParameter<SelectHandInCleanOptionParameter>() && ParameterManager.GetParameter<SelectHandInCleanOptionParameter>().CleanAccesses;
 	}
 
 	public void ShowSelectHandInTextTemplateList()

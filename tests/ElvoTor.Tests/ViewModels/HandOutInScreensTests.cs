@@ -8,6 +8,7 @@ using ElvoTor.DataModel;
 using ElvoTor.DataModel.SubModel.Accesses;
 using ElvoTor.Managers.MessageDialogs.Interfaces;
 using ElvoTor.Managers.Parameters.Interfaces;
+using ElvoTor.Parameters.HandOutIn;
 using ElvoTor.Parameters.KeyBrokenLost;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Types.CKeys;
@@ -77,7 +78,7 @@ namespace ElvoTor.Tests.ViewModels
         }
 
         [Fact]
-        public void AnElectronicKeyHandedOutKeepsItsValidityAndHandedInWithCleaningLosesItAndItsAccesses()
+        public void AnElectronicKeyHandedOutKeepsItsValidityAndHandedInWithTheDialogsCleaningLosesItAndItsAccesses()
         {
             using (var services = KeyServices(out var dialogs, out var handOuts, out var events, out var keyList))
             {
@@ -97,7 +98,16 @@ namespace ElvoTor.Tests.ViewModels
                 Assert.Equal(new object[] { KeyStatus.HandedOut, 3, 21, KeyValidityMode.Always }, new object[] { key.Status, key.IDKeyHolder, key.IDHandOut, key.ValidityMode });
                 Assert.Same(key, events.Calls.Single().Args[0]);
 
-                Assert.True(new HandInActions().HandInElectronicKey(HandInOf(handOut), true, false));
+                // The hand-in page asks in the clean-option dialog first, which answers by parameter.
+                var parameters = services.Fake<IParameterManager>();
+                parameters.On["ExistsParameter"] = a => true;
+                parameters.On["GetParameter"] = a => new SelectHandInCleanOptionParameter(false, false, true);
+                services.Fake<ElvoTor.Managers.Views.Interfaces.IViewManager>();
+                var handIn = new HandInActions();
+                bool clean;
+                try { clean = handIn.ShowSelectHandInCleanOption(); }
+                catch (System.IO.FileNotFoundException) { clean = handIn.ShowSelectHandInCleanOption(); } // Mono has no WPF: the first view type fails to load once
+                Assert.True(handIn.HandInElectronicKey(HandInOf(handOut), clean, false));
                 Assert.Equal(new object[] { KeyStatus.InStock, 0, 30, 30, KeyValidityMode.Never }, new object[] { key.Status, key.IDKeyHolder, key.IDHandIn, handOut.IDHandIn, key.ValidityMode });
                 Assert.Equal(AccessType.OFF_OFF, accesses.GetAccessA(4));
                 Assert.Same(accesses, accessesService.Calls.Single(c => c.MethodName == "UpdateAccesses").Args[0]);

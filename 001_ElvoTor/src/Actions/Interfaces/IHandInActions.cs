@@ -15,6 +15,10 @@ namespace ElvoTor.Actions.Interfaces
         bool HandInElectronicKey(HandIn handIn,bool accessesCleaned, bool silent);
         void ShowSelectHandInCKeyList();
         void ShowSelectHandInKeyList();
+        /// <summary>
+        /// Opens the clean-option dialog; true when it was saved with the accesses to be cleaned.
+        /// </summary>
+        bool ShowSelectHandInCleanOption();
         void ShowSelectHandInTextTemplateList();
     }
 }

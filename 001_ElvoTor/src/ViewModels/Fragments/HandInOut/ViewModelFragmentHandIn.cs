@@ -47,7 +47,8 @@ namespace ElvoTor.ViewModels.Fragments.HandInOut
         public string HandInText { get; set; } = "";
 
         /// <summary>
-        /// For an electronic key: whether its validity, schedule and accesses are cleaned.
+        /// For an electronic key: whether its validity, schedule and accesses are cleaned, as chosen
+        /// in the clean-option dialog before the hand-in.
         /// </summary>
         public bool CleanAccesses { get; set; }
 
@@ -63,13 +64,6 @@ namespace ElvoTor.ViewModels.Fragments.HandInOut
 
         public override void DeferredConstructor()
         {
-            if (ParameterManager.ExistsParameter<SetupHandInParameter>())
-            {
-                SetupHandInParameter parameter = ParameterManager.GetParameter<SetupHandInParameter>();
-                UISource = parameter.UISource;
-                Element = parameter.Element;
-            }
-
             SelectKeyCommand = new RelayCommand(o => SelectKey(false));
             SelectCKeyCommand = new RelayCommand(o => SelectKey(true));
             SelectTextTemplateCommand = new RelayCommand(o => HandInActions.ShowSelectHandInTextTemplateList());
@@ -77,6 +71,22 @@ namespace ElvoTor.ViewModels.Fragments.HandInOut
 
             MessageManager.Subscribe<HandInKeySelectedMessage>(OnKeySelected);
             MessageManager.Subscribe<HandInTextTemplateSelectedMessage>(OnTextTemplateSelected);
+
+            Refresh();
+        }
+
+        /// <summary>
+        /// The main slot keeps the page and refreshes it on each visit, so the setup that the page
+        /// or menu opening it added is read here.
+        /// </summary>
+        public override void Refresh()
+        {
+            if (ParameterManager.ExistsParameter<SetupHandInParameter>())
+            {
+                SetupHandInParameter parameter = ParameterManager.GetParameter<SetupHandInParameter>();
+                UISource = parameter.UISource;
+                Element = parameter.Element;
+            }
 
             SetKey(Element);
         }
@@ -155,6 +165,7 @@ namespace ElvoTor.ViewModels.Fragments.HandInOut
             switch (HandOut.KeyType)
             {
                 case HandOutKeyType.ElectronicKey:
+                    CleanAccesses = HandInActions.ShowSelectHandInCleanOption();
                     done = HandInActions.HandInElectronicKey(handIn, CleanAccesses, false);
                     break;
                 case HandOutKeyType.MechanicalKey:

@@ -70,15 +70,7 @@ namespace ElvoTor.ViewModels.Fragments.HandInOut
 
         public override void DeferredConstructor()
         {
-            if (ParameterManager.ExistsParameter<SetupHandOutParameter>())
-            {
-                SetupHandOutParameter parameter = ParameterManager.GetParameter<SetupHandOutParameter>();
-                Operation = parameter.Operation;
-                UISource = parameter.UISource;
-                Element = parameter.Element;
-            }
-
-            Setup();
+            Refresh();
 
             SelectPersonCommand = new RelayCommand(o => HandOutActions.ShowSelectPerson(HandOut.KeyType), o => Operation != HandOutOperation.Edit);
             SelectKeyCommand = new RelayCommand(o => HandOutActions.ShowSelectHandOutKeyList(), o => Operation != HandOutOperation.Edit);
@@ -89,6 +81,23 @@ namespace ElvoTor.ViewModels.Fragments.HandInOut
             MessageManager.Subscribe<HandOutPersonSelectedMessage>(OnPersonSelected);
             MessageManager.Subscribe<HandOutKeySelectedMessage>(OnKeySelected);
             MessageManager.Subscribe<HandOutTextTemplateSelectedMessage>(OnTextTemplateSelected);
+        }
+
+        /// <summary>
+        /// The main slot keeps the page and refreshes it on each visit, so the setup that the page
+        /// or menu opening it added is read here.
+        /// </summary>
+        public override void Refresh()
+        {
+            if (ParameterManager.ExistsParameter<SetupHandOutParameter>())
+            {
+                SetupHandOutParameter parameter = ParameterManager.GetParameter<SetupHandOutParameter>();
+                Operation = parameter.Operation;
+                UISource = parameter.UISource;
+                Element = parameter.Element;
+            }
+
+            Setup();
         }
 
         public override void Dispose()
