@@ -51,7 +51,7 @@ namespace ElvoTor.ViewModels.Views.Events
                     continue;
                 }
 
-                ViewEventHandOutItem item = new ViewEventHandOutItem { HandOutDateTime = handOut.HandOutDateTime, HandInDateTime = handOut.HandInDateTime };
+                ViewEventHandOutItem item = new ViewEventHandOutItem { HandOutDateTime = handOut.HandOutDateTime, HandInDateTime = handOut.IDHandIn != 0 ? handOut.HandInDateTime : System.DateTime.MinValue };
                 switch (handOut.KeyType)
                 {
                     case HandOutKeyType.ElectronicKey:
