@@ -1,6 +1,8 @@
 using ElvoTor.Context;
+using ElvoTor.Managers.Views.Commands.CommandsParameters;
 using ElvoTor.CustomControls.Interfaces;
 using ElvoTor.Messages.List;
+using ElvoTor.Parameters.Lockchart;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Utils.Lockchart;
@@ -50,12 +52,18 @@ namespace ElvoTor.ViewModels.Views.Lockchart
         public override void DeferredConstructor()
         {
             MessageManager.Subscribe<RefreshCylinderListCKeyLockchartMessage>(OnRefreshCylinderListCKeyLockchart, false);
+            // While this view is open a group click in the cylinder list opens the group here, and
+            // cards opened from it know they come from the C-Key lockchart.
+            ParameterManager.AddParameter(new LockchartCylinderCKeyListParameter());
             CloseVisible = true;
+            this.CloseViewCommandParams = new CloseViewCommandParams(this.ViewID);
         }
 
         public override void Dispose()
         {
             MessageManager.Unsubscribe<RefreshCylinderListCKeyLockchartMessage>(OnRefreshCylinderListCKeyLockchart);
+            // Reading the parameter takes it back.
+            if (ParameterManager.ExistsParameter<LockchartCylinderCKeyListParameter>()) ParameterManager.GetParameter<LockchartCylinderCKeyListParameter>();
             base.Dispose();
         }
 
