@@ -4,6 +4,7 @@ using ElvoTor.CLIQApi.Parts.DataModel.Commands;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.Context;
 using ElvoTor.DataModel;
+using ElvoTor.Managers.Views.Commands.CommandsParameters;
 using ElvoTor.Parameters.Firmwares;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Types.EncryptedFirmwares;
@@ -54,6 +55,7 @@ namespace ElvoTor.ViewModels.Views.Firmware
                 : ElementType == UpgradeFirmwareElementType.CKey ? UpdateFirmwareAction.InsertCKey : UpdateFirmwareAction.InsertCKeyToUpgradeCylinders;
             UpgradeFirmwareCommand = new RelayCommand(OnUpgradeFirmware);
             CloseVisible = true;
+            this.CloseViewCommandParams = new CloseViewCommandParams(this.ViewID);
         }
 
         private void OnUpgradeFirmware(object parameter)
