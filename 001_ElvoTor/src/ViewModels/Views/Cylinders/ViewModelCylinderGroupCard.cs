@@ -1,5 +1,7 @@
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.DataModel;
+using ElvoTor.DataModel.Validators;
+using ElvoTor.DataModel.Validators.DataModel;
 using ElvoTor.DataModel.Lists.CylinderList;
 using ElvoTor.Managers.Views.Commands.CommandsParameters;
 using ElvoTor.Parameters.Cards;
@@ -50,11 +52,18 @@ namespace ElvoTor.ViewModels.Views.Cylinders
         }
 
         /// <summary>
-        /// The card stays open when the group is not saved (its name is taken).
+        /// The card stays open, showing the first error, when the group is not valid, and when it is
+        /// not saved (its name is taken).
         /// </summary>
         private void OnUpdateCylinderGroup(object parameter)
         {
             ForceToSaveFocusedElement();
+            CustomValidationResult result = new CylinderGroupValidator().ValidateCard(CylinderGroup);
+            if (!result.Validated)
+            {
+                MessageDialogManager.ShowError(result.ValidationErrorMessage);
+                return;
+            }
             if (ServiceLocator.Current.GetService<ICylinderGroupActions>().UpdateCylinderGroup(CylinderGroup, Cylinders))
             {
                 ViewManager.CloseView(ViewID);

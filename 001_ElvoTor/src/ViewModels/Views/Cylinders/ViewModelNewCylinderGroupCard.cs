@@ -1,6 +1,8 @@
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.Context;
 using ElvoTor.DataModel;
+using ElvoTor.DataModel.Validators;
+using ElvoTor.DataModel.Validators.DataModel;
 using ElvoTor.Managers.Views.Commands.CommandsParameters;
 using ElvoTor.UIModel.Cylinders;
 using ElvoTor.Utils.Commands;
@@ -40,11 +42,18 @@ namespace ElvoTor.ViewModels.Views.Cylinders
         }
 
         /// <summary>
-        /// The card stays open when the group is not created (its name is taken).
+        /// The card stays open, showing the first error, when the group is not valid, and when it is
+        /// not created (its name is taken).
         /// </summary>
         private void OnCreateCylinderGroup(object parameter)
         {
             ForceToSaveFocusedElement();
+            CustomValidationResult result = new CylinderGroupValidator().ValidateCard(CylinderGroup);
+            if (!result.Validated)
+            {
+                MessageDialogManager.ShowError(result.ValidationErrorMessage);
+                return;
+            }
             if (ServiceLocator.Current.GetService<ICylinderGroupActions>().CreateCylinderGroup(CylinderGroup, Cylinders))
             {
                 ViewManager.CloseView(ViewID);
