@@ -11,13 +11,13 @@ namespace ElvoTor.ViewModels.Fragments.Settings
 {
     /// <summary>
     /// The hand-out and hand-in text template lists of the general settings: new templates and
-    /// deletion through the text template actions. Lists and commands are built on first read.
+    /// deletion through the text template actions. Lists are built on first read, commands in
+    /// DeferredConstructor.
     /// </summary>
     public partial class ViewModelFragmentGeneralSettings
     {
         private ObservableCollection<HandOutInTextTemplate> _handOutTextTemplates;
         private ObservableCollection<HandOutInTextTemplate> _handInTextTemplates;
-        private ICommand _newHandOutTextTemplateCommand, _newHandInTextTemplateCommand, _deleteHandOutTextTemplateCommand, _deleteHandInTextTemplateCommand;
 
         public ObservableCollection<HandOutInTextTemplate> HandOutTextTemplates =>
             _handOutTextTemplates ?? (_handOutTextTemplates = ServiceLocator.Current.GetService<IHandOutInTextTemplatesService>().GetHandOutTextTemplates());
@@ -29,19 +29,13 @@ namespace ElvoTor.ViewModels.Fragments.Settings
 
         public HandOutInTextTemplate SelectedHandInTextTemplate { get; set; }
 
-        public ICommand NewHandOutTextTemplateCommand =>
-            _newHandOutTextTemplateCommand ?? (_newHandOutTextTemplateCommand = new RelayCommand(o => ChangeTextTemplates(a => a.ShowNewHandOutTextTemplateCard())));
+        public ICommand NewHandOutTextTemplateCommand { get; private set; }
 
-        public ICommand NewHandInTextTemplateCommand =>
-            _newHandInTextTemplateCommand ?? (_newHandInTextTemplateCommand = new RelayCommand(o => ChangeTextTemplates(a => a.ShowNewHandInTextTemplateCard())));
+        public ICommand NewHandInTextTemplateCommand { get; private set; }
 
-        public ICommand DeleteHandOutTextTemplateCommand =>
-            _deleteHandOutTextTemplateCommand ?? (_deleteHandOutTextTemplateCommand = new RelayCommand(
-                o => ChangeTextTemplates(a => a.DeleteHandOutInTextTemplate(SelectedHandOutTextTemplate)), o => SelectedHandOutTextTemplate != null));
+        public ICommand DeleteHandOutTextTemplateCommand { get; private set; }
 
-        public ICommand DeleteHandInTextTemplateCommand =>
-            _deleteHandInTextTemplateCommand ?? (_deleteHandInTextTemplateCommand = new RelayCommand(
-                o => ChangeTextTemplates(a => a.DeleteHandOutInTextTemplate(SelectedHandInTextTemplate)), o => SelectedHandInTextTemplate != null));
+        public ICommand DeleteHandInTextTemplateCommand { get; private set; }
 
         /// <summary>
         /// The card is a dialog, so both lists are read again once the action has returned.

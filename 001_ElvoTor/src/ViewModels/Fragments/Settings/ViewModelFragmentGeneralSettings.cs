@@ -36,6 +36,10 @@ namespace ElvoTor.ViewModels.Fragments.Settings
         {
             Configuration = ConfigurationActions.GetConfiguration();
             SaveConfigurationCommand = new RelayCommand(OnSaveConfiguration);
+            NewHandOutTextTemplateCommand = new RelayCommand(o => ChangeTextTemplates(a => a.ShowNewHandOutTextTemplateCard()));
+            NewHandInTextTemplateCommand = new RelayCommand(o => ChangeTextTemplates(a => a.ShowNewHandInTextTemplateCard()));
+            DeleteHandOutTextTemplateCommand = new RelayCommand(o => ChangeTextTemplates(a => a.DeleteHandOutInTextTemplate(SelectedHandOutTextTemplate)), o => SelectedHandOutTextTemplate != null);
+            DeleteHandInTextTemplateCommand = new RelayCommand(o => ChangeTextTemplates(a => a.DeleteHandOutInTextTemplate(SelectedHandInTextTemplate)), o => SelectedHandInTextTemplate != null);
         }
 
         private void OnSaveConfiguration(object parameter)
