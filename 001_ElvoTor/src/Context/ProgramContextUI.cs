@@ -88,8 +88,7 @@ namespace ElvoTor.Context
             }
         }
 
-        // Held as object, so that the context loads where the window assembly is absent (the tests
-        // run under Mono, which has no WPF).
+        // Held as object, as the language and flow direction above are.
         private object _loginWindow;
 
         public Window LoginWindow
