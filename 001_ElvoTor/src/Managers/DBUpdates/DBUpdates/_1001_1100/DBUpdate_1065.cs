@@ -9,7 +9,7 @@ using System;
 namespace ElvoTor.Managers.DBUpdates.DBUpdates._1001_1100
 {
     /// <summary>
-    /// Adds BackupPath.
+    /// Widens CLIQVirtualSwitchPath and adds BackupPath. Both statements are sent as one batch.
     /// </summary>
     [DBUpdateInformation(1065, "Alter table configuration to add new field BackupPath")]
     public class DBUpdate_1065 : DBUpdateBase
@@ -26,7 +26,8 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1001_1100
             // Quotes in the path are doubled so they fit inside the SQL literal. WITH VALUES fills
             // the new column on existing rows. If the location is null, the default is an empty
             // string.
-            IDatabaseQuery createQuery = connection.CreateQuery("ALTER TABLE configuration.configuration ADD [BackupPath] VARCHAR(255) DEFAULT '" + location?.Replace("'", "''") + "' WITH VALUES;");
+            IDatabaseQuery createQuery = connection.CreateQuery("ALTER TABLE configuration.configuration ALTER COLUMN CLIQVirtualSwitchPath VARCHAR(255);" +
+                                                                "ALTER TABLE configuration.configuration ADD [BackupPath] VARCHAR(255) DEFAULT '" + location?.Replace("'", "''") + "' WITH VALUES;");
 
             // Execute query
             int retVal = createQuery.Execute();

@@ -28,6 +28,7 @@ BEGIN
   UPDATE [systemCounters].[SystemCounters]
   SET
    Value = @Value
+  ,Updated = SYSDATETIME()
   WHERE  Idk = @Idk
 END";
 

@@ -39,7 +39,8 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1_100
 	[DaysToDeleteLogFiles] INT NOT NULL DEFAULT(0),
 	[CustomLockID] VARBINARY(MAX) NULL,
 	[AutomaticallyDeleteEvents] BIT NOT NULL DEFAULT(0),
-	[DaysToDeleteEvents] INT NOT NULL DEFAULT(0)
+	[DaysToDeleteEvents] INT NOT NULL DEFAULT(0),
+	[CLIQVirtualSwitchPath] VARCHAR(100) NULL
 )";
 
             const string CREATE_CONFIGURATION =

@@ -5,10 +5,10 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2401_2500
     using ElvoTor.Managers.DBUpdates.Utils;
 
     /// <summary>
-    /// Creates the AES procedures that no earlier update makes, under the names and with the parameters
-    /// the CLIQ API transceiver uses.
+    /// Creates the AES procedures that no earlier update makes, and changes those of updates 137, 138
+    /// and 495-497, under the names and with the parameters the CLIQ API transceiver uses.
     /// </summary>
-    [DBUpdateInformation(2407, "Create the remaining stored procedures of the AES software, systems, groups, system keys, random modifiers and crypto keys")]
+    [DBUpdateInformation(2407, "Create the remaining stored procedures of the AES software, systems, groups, system keys, random modifiers and crypto keys, and change those of the systems, groups, random modifiers and crypto keys")]
     public class DBUpdate_2407 : DBUpdateBase
     {
         /// <inheritdoc />
@@ -40,6 +40,48 @@ AS
 	@KCommonUpdateKey VARBINARY(MAX)
 AS
 	UPDATE [aesSystems].[AES_Systems] SET [KCommonUpdateKey] = @KCommonUpdateKey WHERE [Idk] = @RIDSystem;";
+
+            const string CREATE_SYSTEM =
+               @"ALTER PROCEDURE [aesSystems].[CreateSystem]
+	@RIDSystem INT,
+	@RAACompany TINYINT,
+	@MKS VARCHAR(15),
+	@SystemType INT,
+	@Kdm VARBINARY(MAX),
+	@Kdes VARBINARY(MAX),
+	@KCommonUpdateKey VARBINARY(MAX)
+AS
+	INSERT INTO [aesSystems].[AES_Systems]([Idk], [AACompany], [MKS], [SystemType], [Kdm], [Kdes], [KCommonUpdateKey])
+	VALUES(@RIDSystem, @RAACompany, @MKS, @SystemType, @Kdm, @Kdes, @KCommonUpdateKey);";
+
+            const string DELETE_SYSTEM =
+               @"ALTER PROCEDURE [aesSystems].[DeleteSystem]
+	@RIDSystem INT
+AS
+	DELETE FROM [aesSystems].[AES_Systems] WHERE [Idk] = @RIDSystem;";
+
+            const string GET_GROUP =
+               @"ALTER PROCEDURE [aesGroups].[GetGroup]
+	@RIDSystem INT,
+	@GroupFCode TINYINT,
+	@GroupNumber INT
+AS
+	SELECT * FROM [aesGroups].[AESGroups] WHERE [IDSystem] = @RIDSystem AND [FCode] = @GroupFCode AND [GR] = @GroupNumber;";
+
+            const string GET_CRYPTO_KEY =
+               @"ALTER PROCEDURE [aesCryptoKeys].[GetCryptoKey]
+	@RIDSystem INT,
+	@RSystemKey INT,
+	@RIDFile INT
+AS
+	SELECT [CryptoKey] FROM [aesCryptoKeys].[AESCryptoKeys] WHERE [IDSystem] = @RIDSystem AND [IDSystemKey] = @RSystemKey AND [IDFile] = @RIDFile;";
+
+            const string GET_RANDOM_MODIFIER =
+               @"ALTER PROCEDURE [aesRandomModifiers].[GetRandomModifier]
+	@RIDSystem INT,
+	@RIDFile TINYINT
+AS
+	SELECT * FROM [aesRandomModifiers].[AESRandomModifiers] WHERE [IDSystem] = @RIDSystem AND [IDFile] = @RIDFile;";
 
             const string GET_ID_SYSTEM_BY_MKS =
                @"CREATE PROCEDURE [aesSystems].[GetIDSystemByMKS]
@@ -146,6 +188,11 @@ AS
             connection.CreateQuery(CREATE_SOFTWARE).Execute();
             connection.CreateQuery(GET_KPWD).Execute();
             connection.CreateQuery(UPDATE_SYSTEM).Execute();
+            connection.CreateQuery(CREATE_SYSTEM).Execute();
+            connection.CreateQuery(DELETE_SYSTEM).Execute();
+            connection.CreateQuery(GET_GROUP).Execute();
+            connection.CreateQuery(GET_CRYPTO_KEY).Execute();
+            connection.CreateQuery(GET_RANDOM_MODIFIER).Execute();
             connection.CreateQuery(GET_ID_SYSTEM_BY_MKS).Execute();
             connection.CreateQuery(CREATE_GROUP).Execute();
             connection.CreateQuery(DELETE_GROUPS).Execute();

@@ -13,8 +13,8 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._401_500
 
         public override void Execute(IDatabaseConnection connection)
         {
-            // Returns the group of the system with the FCode and group number given.
-            int countRows = connection.CreateQuery(@"CREATE PROCEDURE [aesGroups].[GetGroup] @RIDSystem INT, @GroupFCode TINYINT, @GroupNumber INT AS SELECT * FROM [aesGroups].[AESGroups] WHERE IDSystem = @RIDSystem AND FCode = @GroupFCode AND GR = @GroupNumber;").Execute();
+            // Takes no parameters and returns the whole groups table as it stands.
+            int countRows = connection.CreateQuery(@"CREATE PROCEDURE [aesGroups].[GetGroup] AS SELECT * FROM [aesGroups].[AESGroups];").Execute();
         }
     }
 }

@@ -13,8 +13,9 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._401_500
 
         public override void Execute(IDatabaseConnection connection)
         {
-            // Returns the crypto key of the system, system key and file given.
-            int countRows = connection.CreateQuery(@"CREATE PROCEDURE [aesCryptoKeys].[GetCryptoKey] @RIDSystem INT, @RSystemKey INT, @RIDFile INT AS SELECT CryptoKey FROM [aesCryptoKeys].[AESCryptoKeys] WHERE IDSystem = @RIDSystem AND IDSystemKey = @RSystemKey AND IDFile = @RIDFile;").Execute();
+            // Returns every row of the crypto key table, unfiltered. The procedure takes no
+            // parameters.
+            int countRows = connection.CreateQuery(@"CREATE PROCEDURE [aesCryptoKeys].[GetCryptoKey] AS SELECT * FROM [aesCryptoKeys].[AESCryptoKeys];").Execute();
         }
     }
 }

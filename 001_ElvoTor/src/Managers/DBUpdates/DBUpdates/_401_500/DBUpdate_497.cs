@@ -13,8 +13,9 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._401_500
 
         public override void Execute(IDatabaseConnection connection)
         {
-            // Returns the random modifier of the system and file given.
-            int countRows = connection.CreateQuery(@"CREATE PROCEDURE [aesRandomModifiers].[GetRandomModifier] @RIDSystem INT, @RIDFile TINYINT AS SELECT * FROM [aesRandomModifiers].[AESRandomModifiers] WHERE IDSystem = @RIDSystem AND IDFile = @RIDFile;").Execute();
+            // Takes no parameters and returns every row of the table in its schema. Any filtering
+            // is left to the caller.
+            int countRows = connection.CreateQuery(@"CREATE PROCEDURE [aesRandomModifiers].[GetRandomModifier] AS SELECT * FROM [aesRandomModifiers].[AESRandomModifiers];").Execute();
         }
     }
 }
