@@ -16,7 +16,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1001_1100
         }
 
         /// <summary>
-        /// Creates the session table. Its foreign keys require dbo.Persons and systems.Systems to
+        /// Creates the session table. Its foreign keys require dbo.persons and dbo.systems to
         /// already exist.
         /// </summary>
         public override void Execute(IDatabaseConnection connection)
@@ -26,8 +26,8 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1001_1100
             "StartTime DATETIME, FinishTime DATETIME, CreatedBy VARCHAR(128) NOT NULL, Comment VARCHAR (256), CONSTRAINT [PK_cylinderFirmwareUpgradeSessions] PRIMARY KEY CLUSTERED ([ID] ASC) WITH " +
             "(STATISTICS_NORECOMPUTE = OFF, IGNORE_DUP_KEY = OFF, OPTIMIZE_FOR_SEQUENTIAL_KEY = OFF) ON [PRIMARY], " +
             "CONSTRAINT [CH_cylinderFirmwareUpgradeSessions_UpgradeType] CHECK ([UpgradeType]=(0) OR [UpgradeType]=(1) OR [UpgradeType]=(2) OR [UpgradeType]=(3) OR [UpgradeType]=(4) OR [UpgradeType]=(5) OR [UpgradeType]=(6) OR [UpgradeType]=(7)), " +
-            "CONSTRAINT [FK_cylinderFirmwareUpgradeSessions_persons] FOREIGN KEY ([IDSystem], [IDPerson]) REFERENCES [dbo].[Persons] ([IDSystem], [ID]) ON UPDATE NO ACTION ON DELETE NO ACTION, " +
-            "CONSTRAINT [FK_cylinderFirmwareUpgradeSessions_systems] FOREIGN KEY ([IDSystem]) REFERENCES [systems].[Systems] ([ID]) ON UPDATE NO ACTION ON DELETE NO ACTION" +
+            "CONSTRAINT [FK_cylinderFirmwareUpgradeSessions_persons] FOREIGN KEY ([IDPerson]) REFERENCES [dbo].[persons] ([ID]) ON UPDATE NO ACTION ON DELETE NO ACTION, " +
+            "CONSTRAINT [FK_cylinderFirmwareUpgradeSessions_systems] FOREIGN KEY ([IDSystem]) REFERENCES [dbo].[systems] ([IDSystem]) ON UPDATE NO ACTION ON DELETE NO ACTION" +
             ") ON [PRIMARY] TEXTIMAGE_ON [PRIMARY]";
 
             int execute = connection.CreateQuery(SQL).Execute();

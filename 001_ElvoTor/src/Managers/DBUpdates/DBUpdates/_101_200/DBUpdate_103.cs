@@ -20,27 +20,15 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._101_200
         {
             #region Create MechanicalKeys Table
 
-            // The column layout is the same as KeyLines. All columns but the notes, the external ID
-            // and the update time are not null; Idk numbers the rows itself.
+            // The column layout is the same as KeyLines. Every column is not null, and only Idk
+            // and CylinderType have no default.
             this.CreateTable(connection, "mechanicalKeys", "MechanicalKeys",
-                " Idk INT IDENTITY not null constraint constraints_MechanicalKeys_Idk_NN CHECK (Idk IS NOT NULL)" +
+                " Idk INT not null constraint constraints_MechanicalKeys_Idk_NN CHECK (Idk IS NOT NULL)" +
                 ",IdkCylinderSystem INT default 0 not null constraint constraints_MechanicalKeys_IdkCylinderSystem_NN CHECK (IdkCylinderSystem IS NOT NULL)" +
-                ",CylinderType INT default 0 not null constraint constraints_MechanicalKeys_CylinderType_NN CHECK (CylinderType IS NOT NULL)" +
+                ",CylinderType INT not null constraint constraints_MechanicalKeys_CylinderType_NN CHECK (CylinderType IS NOT NULL)" +
                 ",Marking VARCHAR (100) default '' not null constraint constraints_MechanicalKeys_Marking_NN CHECK (Marking IS NOT NULL)" +
                 ",ProjectIdk INT default 0 not null constraint constraints_MechanicalKeys_ProjectIdk_NN CHECK (ProjectIdk IS NOT NULL)" +
-                ",AltMarking VARCHAR (100) default '' not null constraint constraints_MechanicalKeys_AltMarking_NN CHECK (AltMarking IS NOT NULL)" +
-                ",IDSystem INT default 0 not null" +
-                ",ID INT default 0 not null" +
-                ",IDExternal INT null" +
-                ",IDKeyLine INT default 0 not null" +
-                ",Name NVARCHAR (50) default '' not null" +
-                ",Notes NVARCHAR (MAX) null" +
-                ",CreationMode TINYINT default 0 not null" +
-                ",Status TINYINT default 0 not null" +
-                ",IDKeyHolder INT default 0 not null" +
-                ",IDHandOut INT default 0 not null" +
-                ",IDHandIn INT default 0 not null" +
-                ",Updated DATETIME null");
+                ",AltMarking VARCHAR (100) default '' not null constraint constraints_MechanicalKeys_AltMarking_NN CHECK (AltMarking IS NOT NULL)");
 
             // This view depends on the table created just above.
             this.CreateViewForTable(connection, "mechanicalKeys", "MechanicalKeys");

@@ -20,26 +20,15 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._101_200
         {
             #region Create table KeyGroups
 
-            // Unlike the key tables, rows here link through IdkSystem. All columns but the notes, the
-            // external ID and the update time are not null; Idk numbers the rows itself.
+            // Unlike the key tables, rows here link through IdkSystem. Every column is not null,
+            // and only Idk and CylinderType have no default.
             this.CreateTable(connection, "keyGroups", "KeyGroups",
-                " Idk INT IDENTITY not null constraint constraints_KeyGroups_Idk_NN CHECK (Idk IS NOT NULL)" +
+                " Idk INT not null constraint constraints_KeyGroups_Idk_NN CHECK (Idk IS NOT NULL)" +
                 ",IdkSystem INT default 0 not null constraint constraints_KeyGroups_IdkSystem_NN CHECK (IdkSystem IS NOT NULL)" +
-                ",CylinderType INT default 0 not null constraint constraints_KeyGroups_CylinderType_NN CHECK (CylinderType IS NOT NULL)" +
+                ",CylinderType INT not null constraint constraints_KeyGroups_CylinderType_NN CHECK (CylinderType IS NOT NULL)" +
                 ",KeyGroup INT default 0 not null constraint constraints_KeyGroups_KeyGroup_NN CHECK (KeyGroup IS NOT NULL)" +
                 ",ProjectIdk INT default 0 not null constraint constraints_KeyGroups_ProjectIdk_NN CHECK (ProjectIdk IS NOT NULL)" +
-                ",CLIQGroupName VARCHAR (100) default '' not null constraint constraints_KeyGroups_CLIQGroupName_NN CHECK (CLIQGroupName IS NOT NULL)" +
-                ",IDSystem INT default 0 not null" +
-                ",ID INT default 0 not null" +
-                ",IDExternal INT null" +
-                ",IDKeyLine INT default 0 not null" +
-                ",Name NVARCHAR (50) default '' not null" +
-                ",Notes NVARCHAR (MAX) null" +
-                ",ElectronicKeyQty INT default 0 not null" +
-                ",CLIQGroup INT default 0 not null" +
-                ",GroupSIDWrong BIT default 0 not null" +
-                ",GroupPosition INT default 0 not null" +
-                ",Updated DATETIME null");
+                ",CLIQGroupName VARCHAR (100) default '' not null constraint constraints_KeyGroups_CLIQGroupName_NN CHECK (CLIQGroupName IS NOT NULL)");
 
             // This view must come after the table it reads from.
             this.CreateViewForTable(connection, "keyGroups", "KeyGroups");

@@ -18,8 +18,9 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._101_200
         {
             #region Add Column KGR
 
-            // The group key is optional: groups created without one keep NULL.
-            this.AddColumnInTable(connection, "aesGroups", "AESGroups", "KGR", "VARBINARY(MAX)", "NULL");
+            // The default of 0 fills the new column in existing AES_SystemGroup rows, which lets
+            // it be added as not null.
+            this.AddColumnInTable(connection, "aesSystems", "AES_SystemGroup", "KGR", "INT", "default 0 not null constraint constraints_KGR_Software_KGR_NN CHECK (KGR IS NOT NULL)");
 
             #endregion
 

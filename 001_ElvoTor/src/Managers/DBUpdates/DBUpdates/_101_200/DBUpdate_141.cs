@@ -8,7 +8,8 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._101_200
     /// Makes [systemCounters].[SystemCounters] hold one row of next IDs per system in place of the
     /// key/value rows of step 128, and its read and delete procedures take the system. Steps 224 and
     /// 711 add the hand-out, hand-in and remote PD counters; 225 and 226 change the create and update
-    /// procedures.
+    /// procedures over the collective system ID and the C-Key, cylinder, access, hand-out and user
+    /// counters, which the table holds beside the program's own.
     /// </summary>
     [DBUpdateInformation(141, "Change table [systemCounters].[SystemCounters] to one row of counters per system")]
     public class DBUpdate_141 : DBUpdateBase
@@ -31,6 +32,12 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._101_200
 	[NextIDPerson] INT NOT NULL DEFAULT(0),
 	[NextIDUser] INT NOT NULL DEFAULT(0),
 	[NextIDScheduleTemplate] INT NOT NULL DEFAULT(0),
+	[CollectiveSystemID] CHAR(8) NULL,
+	[NextCKeyID] BIGINT NOT NULL DEFAULT(0),
+	[NextCylinderID] BIGINT NOT NULL DEFAULT(0),
+	[NextAccessID] BIGINT NOT NULL DEFAULT(0),
+	[NextHandOutID] BIGINT NOT NULL DEFAULT(0),
+	[NextUserID] BIGINT NOT NULL DEFAULT(0),
 	CONSTRAINT [PK_SystemCounters] PRIMARY KEY ([IDSystem])
 )";
 

@@ -29,8 +29,10 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
         /// <param name="connection">Connection à la base de données</param>
         public override void Execute(IDatabaseConnection connection)
         {
-            // The branding code is a number that several systems may share; existing systems get 0.
-            connection.CreateQuery("ALTER TABLE [systems].[Systems] ADD [BrandingCode] INT NOT NULL DEFAULT (0)")
+            // The column is added together with a unique constraint, so every row must hold a
+            // distinct BrandingCode. New rows receive the empty default, so two systems inserted
+            // without a code break the constraint.
+            connection.CreateQuery("ALTER TABLE [systems].[Systems] ADD [BrandingCode] [nvarchar] (100) NULL DEFAULT (''),CONSTRAINT [AK_Systems_BrandingCode] UNIQUE NONCLUSTERED ([BrandingCode]) ON [PRIMARY]")
                       .Execute();
         }
 

@@ -29,8 +29,9 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
         /// <param name="connection">Connection à la base de données</param>
         public override void Execute(IDatabaseConnection connection)
         {
-            // Existing systems get the default, so the approver C-Key is off for them.
-            connection.CreateQuery("ALTER TABLE [systems].[Systems] ADD [EnableApproverCKey] BIT NOT NULL DEFAULT ((0));")
+            // The default applies only to rows inserted later; the column is nullable and is added
+            // without WITH VALUES, so existing systems get NULL here.
+            connection.CreateQuery("ALTER TABLE [systems].[Systems] ADD [EnableApproverCkey] BIT DEFAULT ((0));")
                       .Execute();
         }
 

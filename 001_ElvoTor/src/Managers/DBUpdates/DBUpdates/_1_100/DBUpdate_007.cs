@@ -5,7 +5,8 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1_100
     using ElvoTor.Managers.DBUpdates.Utils;
 
     /// <summary>
-    /// Creates the AES groups table; update 139 adds its group key column KGR.
+    /// Creates the AES groups table with its group key KGR as bytes. Update 139 of another version,
+    /// which adds KGR as a number to an [aesSystems].[AES_SystemGroup] table, stays out.
     /// </summary>
     [DBUpdateInformation(7, "Create schema aesGroups and the table AESGroups")]
     public class DBUpdate_007 : DBUpdateBase
@@ -19,7 +20,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1_100
         public override void Execute(IDatabaseConnection connection)
         {
             this.CreateSchema(connection, "aesGroups");
-            this.CreateTable(connection, "aesGroups", "AESGroups", "[IDSystem] INT NOT NULL, [FCode] TINYINT NOT NULL, [GR] INT NOT NULL, [SID] VARBINARY(MAX) NULL");
+            this.CreateTable(connection, "aesGroups", "AESGroups", "[IDSystem] INT NOT NULL, [FCode] TINYINT NOT NULL, [GR] INT NOT NULL, [SID] VARBINARY(MAX) NULL, [KGR] VARBINARY(MAX) NULL");
         }
     }
 }

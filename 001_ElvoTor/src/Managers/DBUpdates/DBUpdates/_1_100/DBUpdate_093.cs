@@ -20,25 +20,15 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1_100
         {
             #region Create KeyLines Table
 
-            // All columns but the notes, the external ID and the update time are not null. Idk
-            // numbers the rows itself and every other column has a default or may be null.
+            // Every column is not null. All columns except Idk and CylinderType have defaults, so
+            // an insert must supply at least those two.
             this.CreateTable(connection, "keyLines", "KeyLines",
-                " Idk INT IDENTITY not null constraint constraints_KeyLines_Idk_NN CHECK (Idk IS NOT NULL)" +
+                " Idk INT not null constraint constraints_KeyLines_Idk_NN CHECK (Idk IS NOT NULL)" +
                 ",IdkCylinderSystem INT default 0 not null constraint constraints_KeyLines_IdkCylinderSystem_NN CHECK (IdkCylinderSystem IS NOT NULL)" +
-                ",CylinderType INT default 0 not null constraint constraints_KeyLines_CylinderType_NN CHECK (CylinderType IS NOT NULL)" +
+                ",CylinderType INT not null constraint constraints_KeyLines_CylinderType_NN CHECK (CylinderType IS NOT NULL)" +
                 ",Marking VARCHAR (100) default '' not null constraint constraints_KeyLines_Marking_NN CHECK (Marking IS NOT NULL)" +
                 ",ProjectIdk INT default 0 not null constraint constraints_KeyLines_ProjectIdk_NN CHECK (ProjectIdk IS NOT NULL)" +
-                ",AltMarking VARCHAR (100) default '' not null constraint constraints_KeyLines_AltMarking_NN CHECK (AltMarking IS NOT NULL)" +
-                ",IDSystem INT default 0 not null" +
-                ",ID INT default 0 not null" +
-                ",IDExternal INT null" +
-                ",Name NVARCHAR (50) default '' not null" +
-                ",Notes NVARCHAR (MAX) null" +
-                ",CreationMode TINYINT default 0 not null" +
-                ",MechanicalKeyQty INT default 0 not null" +
-                ",KeyGroupQty INT default 0 not null" +
-                ",LinePosition INT default 0 not null" +
-                ",Updated DATETIME null");
+                ",AltMarking VARCHAR (100) default '' not null constraint constraints_KeyLines_AltMarking_NN CHECK (AltMarking IS NOT NULL)");
 
             // This view is built on the table created just above, so the two calls must stay in
             // this order.

@@ -653,10 +653,6 @@ CREATE TABLE [accesses].[Accesses](
 	[DateTimeCreatedTimeZoneOffset] [int] NULL,
 	[SortOrder] [int] NULL,
 	[IDSystem] [nvarchar](50) NULL,
-	[IDKey] [int] NULL,
-	[KeyType] [tinyint] NULL,
-	[FirstIndex] [int] NULL,
-	[AccessesData] [varbinary](max) NULL,
  CONSTRAINT [PK_Accesses] PRIMARY KEY CLUSTERED 
 (
 	[AccessID] ASC
@@ -1139,36 +1135,31 @@ END
 	-- Description:	<Update the system counters>
 	-- =============================================
 	ALTER PROCEDURE [systemCounters].[UpdateSystemCounters] 
-		@id_system INT,
-		@next_key_line INT,
-		@next_mechanical_key INT,
-		@next_cylinder_group INT,
-		@next_cylinder INT,
-		@next_handout INT,
-		@next_handin INT,
-		@next_job INT,
-		@next_cylinder_accesses_index INT,
-		@next_person INT,
-		@next_user INT,
-		@next_schedule_template INT
+		-- Add the parameters for the stored procedure here
+		@IDSystem NVARCHAR(50),
+		@NextCKeyID BIGINT,
+		@NextCylinderID BIGINT,
+		@NextAccessID BIGINT,
+		@NextHandOutID BIGINT,
+		@NextUserID BIGINT,
+		@NextIDHandOut BIGINT,
+		@NextIDHandIn BIGINT
 	AS
 	BEGIN
+		SET NOCOUNT ON;
+
 		UPDATE 
 			[systemCounters].[SystemCounters]
 		SET 
-			[NextIDKeyLine] = @next_key_line,
-			[NextIDMechanicalKey] = @next_mechanical_key,
-			[NextIDCylinderGroup] = @next_cylinder_group,
-			[NextIDCylinder] = @next_cylinder,
-			[NextIDHandOut] = @next_handout,
-			[NextIDHandIn] = @next_handin,
-			[NextIDJob] = @next_job,
-			[NextCylinderAccessesIndex] = @next_cylinder_accesses_index,
-			[NextIDPerson] = @next_person,
-			[NextIDUser] = @next_user,
-			[NextIDScheduleTemplate] = @next_schedule_template
+			[NextCKeyID] = @NextCKeyID,
+			[NextCylinderID] = @NextCylinderID,
+			[NextAccessID] = @NextAccessID,
+			[NextHandOutID] = @NextHandOutID,
+			[NextUserID] = @NextUserID,
+			[NextIDHandOut] = @NextIDHandOut,
+			[NextIDHandIn] = @NextIDHandIn
 		WHERE
-			[IDSystem] = @id_system
+			[IDSystem] = @IDSystem
 	END
 ").Execute();
         }
@@ -1196,25 +1187,33 @@ END
 	-- Description:	<Creates the System-hasher for a specific System>
 	-- =============================================
 	ALTER PROCEDURE [systemCounters].[CreateSystemCounters] 
-		@id_system INT,
-		@next_key_line INT,
-		@next_mechanical_key INT,
-		@next_cylinder_group INT,
-		@next_cylinder INT,
-		@next_handout INT,
-		@next_handin INT,
-		@next_cylinder_accesses_index INT,
-		@next_job INT,
-		@next_person INT,
-		@next_user INT,
-		@next_schedule_template INT
+		-- Add the parameters for the stored procedure here
+		@IDSystem NVARCHAR(50),
+		@CollectiveSystemID CHAR(8),
+		@NextCKeyID BIGINT,
+		@NextCylinderID BIGINT,
+		@NextAccessID BIGINT,
+		@NextHandOutID BIGINT,
+		@NextUserID BIGINT,
+		@NextIDHandOut BIGINT,
+		@NextIDHandIn BIGINT
 	AS
 	BEGIN
+		SET NOCOUNT ON;
+		
 		INSERT INTO
-			[systemCounters].[SystemCounters]([IDSystem],[NextIDKeyLine],[NextIDMechanicalKey],[NextIDCylinderGroup],[NextIDCylinder],[NextIDHandOut],[NextIDHandIn],[NextCylinderAccessesIndex],[NextIDJob],[NextIDPerson],[NextIDUser],[NextIDScheduleTemplate])
-				SELECT @id_system, @next_key_line, @next_mechanical_key, @next_cylinder_group, @next_cylinder, @next_handout, @next_handin,
-					@next_cylinder_accesses_index, @next_job, @next_person, @next_user, @next_schedule_template
-				WHERE NOT EXISTS(SELECT * FROM [systemCounters].[SystemCounters] WHERE [IDSystem] = @id_system)
+			[systemCounters].[SystemCounters]([IDSystem],[CollectiveSystemID],[NextCKeyID],[NextCylinderID],[NextAccessID],[NextHandOutID],[NextUserID],[NextIDHandOut],[NextIDHandIn])
+				SELECT 
+					@IDSystem,
+					@CollectiveSystemID,
+					@NextCKeyID,
+					@NextCylinderID,
+					@NextAccessID,
+					@NextHandOutID,
+					@NextUserID,
+					@NextIDHandOut,
+					@NextIDHandIn
+				WHERE NOT EXISTS(SELECT * FROM [systemCounters].[SystemCounters] WHERE [IDSystem] = @IDSystem)
 	END
 ").Execute();
         }
@@ -1235,7 +1234,7 @@ END
         {
             // NOT NULL with DEFAULT 0 lets the column be added to a table that already has rows.
             // Every existing system row starts both new counters at 0.
-            connection.CreateQuery(@"ALTER TABLE [systemCounters].[SystemCounters] ADD NextIDHandOut INT NOT NULL DEFAULT 0, NextIDHandIn INT NOT NULL DEFAULT 0").Execute();
+            connection.CreateQuery(@"ALTER TABLE [systemCounters].[SystemCounters] ADD NextIDHandOut BIGINT NOT NULL DEFAULT 0, NextIDHandIn BIGINT NOT NULL DEFAULT 0").Execute();
         }
     }
 
@@ -1907,37 +1906,6 @@ END
     }
 
     #endregion 207
-
-    #region 206
-
-    [DBUpdateInformation(206, "Change Stored Procedure [configuration].[UpdateConfiguration] to handle CompanyData")]
-    public class DBUpdate_206 : DBUpdateBase
-    {
-        public DBUpdate_206() : base()
-        {
-        }
-
-        public override void Execute(IDatabaseConnection connection)
-        {
-            // The table holds one configuration row, which is updated.
-            connection.CreateQuery(@"ALTER PROCEDURE [configuration].[UpdateConfiguration]
-@NAME NVARCHAR(50),
-@ADDRESS NVARCHAR(50),
-@ZIPCODE NVARCHAR(10),
-@CITY NVARCHAR(30),
-@PROVINCE NVARCHAR(30),
-@COUNTRY NVARCHAR(30),
-@PHONE NVARCHAR(35),
-@EMAIL NVARCHAR(100),
-@LOGO VARBINARY(MAX),
-@AA_CODE TINYINT,
-@TIME_FORMAT TINYINT,
-@DATE_FORMAT TINYINT AS
-UPDATE [configuration].[Configuration] SET [CompanyDataName]=@NAME, [CompanyDataAddress]=@ADDRESS, [CompanyDataZipCode]=@ZIPCODE, [CompanyDataCity]=@CITY, [CompanyDataProvince]=@PROVINCE, [CompanyDataCountry]=@COUNTRY, [CompanyDataPhone]=@PHONE, [CompanyDataEmail]=@EMAIL, [CompanyDataLogo]=@LOGO, [AACode]=@AA_CODE, [TimeFormat]=@TIME_FORMAT, [DateFormat]=@DATE_FORMAT").Execute();
-        }
-    }
-
-    #endregion 206
 
     #region 205
 

@@ -5,8 +5,9 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2401_2500
     using ElvoTor.Managers.DBUpdates.Utils;
 
     /// <summary>
-    /// Lets [systems].[CreateSystem] and [systems].[UpdateSystem] write the branding code (1104) and
-    /// the approver C-Key setting (1134), and creates the other system procedures the program calls.
+    /// Lets [systems].[CreateSystem] and [systems].[UpdateSystem] write the branding code, as a number
+    /// in place of the unique text of update 1104, and the approver C-Key setting (1134), and creates
+    /// the other system procedures the program calls.
     /// </summary>
     [DBUpdateInformation(2413, "Change the stored procedures [systems].[CreateSystem] and [systems].[UpdateSystem] to handle BrandingCode and EnableApproverCKey, create the other system stored procedures")]
     public class DBUpdate_2413 : DBUpdateBase
@@ -36,6 +37,12 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2401_2500
 
             string[] queries =
             {
+                // Update 1104 adds BrandingCode as unique text; the program keeps a number that several
+                // systems may share, so the text column goes under another name and the number comes in.
+                "ALTER TABLE [systems].[Systems] DROP CONSTRAINT [AK_Systems_BrandingCode]",
+                "EXEC sp_rename 'systems.Systems.BrandingCode', 'BrandingCodeText', 'COLUMN'",
+                "ALTER TABLE [systems].[Systems] ADD [BrandingCode] INT NOT NULL DEFAULT (0)",
+
 @"ALTER PROCEDURE [systems].[CreateSystem](
 	@_system_number NVARCHAR(20),
 " + PARAMETERS + @"	@_encryption_mode TINYINT,

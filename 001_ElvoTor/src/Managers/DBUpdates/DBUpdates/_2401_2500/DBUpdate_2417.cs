@@ -6,7 +6,9 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2401_2500
 
     /// <summary>
     /// Adds the firmware upgrade session, electronic key and C-Key counters to
-    /// [systemCounters].[SystemCounters] and lets its create and update procedures write every counter.
+    /// [systemCounters].[SystemCounters], lets its create and update procedures write every counter, and
+    /// its read procedure return the hand-out and hand-in counters of update 224 as the INT the program
+    /// reads.
     /// </summary>
     [DBUpdateInformation(2417, "Add the firmware upgrade session, electronic key and C-Key counters to the SystemCounters table and its stored procedures")]
     public class DBUpdate_2417 : DBUpdateBase
@@ -73,9 +75,19 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2401_2500
 		[NextIDCKey] = @next_c_key
 	WHERE [IDSystem] = @id_system";
 
+            const string GET_SYSTEM_COUNTERS_BY_SYSTEM =
+@"ALTER PROCEDURE [systemCounters].[GetSystemCountersBySystem]
+	@id_system INT
+AS
+	SELECT [IDSystem], [NextIDKeyLine], [NextIDMechanicalKey], [NextIDCylinderGroup], [NextIDCylinder],
+		CAST([NextIDHandOut] AS INT) AS [NextIDHandOut], CAST([NextIDHandIn] AS INT) AS [NextIDHandIn], [NextCylinderAccessesIndex], [NextIDJob],
+		[NextIDPerson], [NextIDUser], [NextIDScheduleTemplate], [NextIDRemotePD], [NextIDCylinderFirmwareUpgradeSession], [NextIDElectronicKey], [NextIDCKey]
+	FROM [systemCounters].[SystemCounters] WHERE [IDSystem] = @id_system";
+
             connection.CreateQuery(ADD_COLUMNS).Execute();
             connection.CreateQuery(CREATE_SYSTEM_COUNTERS).Execute();
             connection.CreateQuery(UPDATE_SYSTEM_COUNTERS).Execute();
+            connection.CreateQuery(GET_SYSTEM_COUNTERS_BY_SYSTEM).Execute();
         }
     }
 }

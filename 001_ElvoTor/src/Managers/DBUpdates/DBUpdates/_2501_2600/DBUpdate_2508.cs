@@ -7,7 +7,8 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2501_2600
     /// <summary>
     /// Sets the key line, key group, mechanical key, electronic key, C-Key and C-Key task procedures to
     /// the parameters the transceivers pass and the columns their field indexers read, and creates the
-    /// ones no earlier update makes. It runs after update 2504, the last that changes these tables.
+    /// ones no earlier update makes, and adds to the C-Key tasks table of update 499 the job and task
+    /// mark they read. It runs after update 2504, the last that changes these tables.
     /// </summary>
     [DBUpdateInformation(2508, "Change and create the stored procedures of the keys, C-Keys and C-Key tasks to the parameters and columns the program uses")]
     public class DBUpdate_2508 : DBUpdateBase
@@ -279,6 +280,8 @@ AS
 AS
     SELECT CASE WHEN EXISTS (SELECT 1 FROM [cKeys].[CKeys] WHERE [IDSystem] = @id_system AND [IDUser] = @id_user)
         THEN 1 ELSE 0 END;",
+
+            @"ALTER TABLE [cKeyTasks].[CKeyTasks] ADD [IDJob] INTEGER NOT NULL DEFAULT 0, [TaskMark] INTEGER NOT NULL DEFAULT 0;",
 
             @"CREATE PROCEDURE [cKeyTasks].[GetCKeyTasksBySystem]
     @IDSystem INT

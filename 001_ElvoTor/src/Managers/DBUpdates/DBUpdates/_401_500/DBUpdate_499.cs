@@ -13,9 +13,9 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._401_500
 
         public override void Execute(IDatabaseConnection connection)
         {
-            // ID is an identity column and the primary key. Every other column but the job and its
-            // task mark is NOT NULL with no default, so inserts must supply them. The table needs the
-            // schema from update 498.
+            // ID is an identity column and the primary key. Every other column is NOT NULL with no
+            // default, so inserts must supply all of them. The table needs the schema from update
+            // 498.
             int countRows = connection.CreateQuery(@"CREATE TABLE [cKeyTasks].[CKeyTasks](
 	[ID]	      INTEGER IDENTITY
 		NOT NULL
@@ -29,9 +29,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._401_500
 	[Timestamp]   DATETIME NOT NULL,
 	[Note]        VARCHAR(MAX) NOT NULL,
 	[State]       INTEGER NOT NULL,
-	[Key]         CHAR(256) NOT NULL,
-	[IDJob]       INTEGER NOT NULL DEFAULT 0,
-	[TaskMark]    INTEGER NOT NULL DEFAULT 0
+	[Key]         CHAR(256) NOT NULL
 );").Execute();
         }
     }

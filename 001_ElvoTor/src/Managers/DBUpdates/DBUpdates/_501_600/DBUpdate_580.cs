@@ -5,8 +5,10 @@ using ElvoTor.Managers.DBUpdates.Utils;
 namespace ElvoTor.Managers.DBUpdates.DBUpdates._501_600
 {
     /// <summary>
-    /// Sets the accesses procedures to the parameters the transceivers pass and the columns their field
-    /// indexer reads, and creates the single delete, before update 678 creates the C-Key accesses through them.
+    /// Adds to the accesses table of update 239 the key, key type, first index and access data the program
+    /// keeps, sets the accesses procedures to the parameters the transceivers pass and the columns their
+    /// field indexer reads, and creates the single delete; the create procedure takes the parameters that
+    /// update 678 passes when it creates the C-Key accesses through it, until update 682.
     /// </summary>
     [DBUpdateInformation(580, "Change and create the stored procedures of the accesses to the parameters and columns the program uses")]
     public class DBUpdate_580 : DBUpdateBase
@@ -25,6 +27,8 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._501_600
 
         private static readonly string[] Procedures =
         {
+            @"ALTER TABLE [accesses].[Accesses] ADD [IDKey] INT NULL, [KeyType] TINYINT NULL, [FirstIndex] INT NULL, [AccessesData] VARBINARY(MAX) NULL;",
+
             @"ALTER PROCEDURE [accesses].[GetAccessesBySystem]
     @id_system INT
 AS
@@ -33,10 +37,10 @@ AS
     WHERE [IDSystem] = @id_system AND [IDKey] IS NOT NULL;",
 
             @"ALTER PROCEDURE [accesses].[CreateAccesses]
-    @id_system INT, @id_cylinder INT, @id_type TINYINT, @first_index INT, @access_data VARBINARY(MAX)
+    @IDSystem INT, @KeyType TINYINT, @IDKey INT, @FirstIndex INT, @AccessesData VARBINARY(MAX)
 AS
     INSERT INTO [accesses].[Accesses] ([AccessID], [IDSystem], [IDKey], [KeyType], [FirstIndex], [AccessesData])
-    VALUES (CONCAT(@id_system, '-', @id_type, '-', @id_cylinder), @id_system, @id_cylinder, @id_type, @first_index, @access_data);",
+    VALUES (CONCAT(@IDSystem, '-', @KeyType, '-', @IDKey), @IDSystem, @IDKey, @KeyType, @FirstIndex, @AccessesData);",
 
             @"ALTER PROCEDURE [accesses].[UpdateAccesses]
     @id_system INT, @id_cylinder INT, @id_type TINYINT, @first_index INT, @access_data VARBINARY(MAX)

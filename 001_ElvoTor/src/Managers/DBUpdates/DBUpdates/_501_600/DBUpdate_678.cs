@@ -93,13 +93,13 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._501_600
                     }
 
                     IDatabaseCommand command = connection.CreateCommand(Database.DBStoredProcedureNames.StoredProcedureNames.Accesses.CreateAccesses);
-                    command.AddParameter("@id_system", DatabaseParameterFieldType.Integer, accesses.IDSystem);
-                    command.AddParameter("@id_type", DatabaseParameterFieldType.Byte, accesses.ID.KeyType);
-                    command.AddParameter("@id_cylinder", DatabaseParameterFieldType.Integer, accesses.ID.IDKey);
-                    command.AddParameter("@first_index", DatabaseParameterFieldType.Integer, accesses.FirstIndex);
+                    command.AddParameter("@IDSystem", DatabaseParameterFieldType.Integer, accesses.IDSystem);
+                    command.AddParameter("@KeyType", DatabaseParameterFieldType.Byte, accesses.ID.KeyType);
+                    command.AddParameter("@IDKey", DatabaseParameterFieldType.Integer, accesses.ID.IDKey);
+                    command.AddParameter("@FirstIndex", DatabaseParameterFieldType.Integer, accesses.FirstIndex);
                     // The stored procedure takes the raw access array as bytes, one byte per
                     // entry, built by GetAccessesData.
-                    command.AddParameter("@access_data", DatabaseParameterFieldType.ByteArray, GetAccessesData(accesses.AccessesData));
+                    command.AddParameter("@AccessesData", DatabaseParameterFieldType.ByteArray, GetAccessesData(accesses.AccessesData));
 
                     int rowsAffected = command.Execute();
                     // Exactly one inserted row is expected. Any other count throws, which stops
