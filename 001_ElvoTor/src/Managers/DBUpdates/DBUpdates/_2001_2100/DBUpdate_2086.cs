@@ -25,8 +25,8 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2001_2100
       /// <param name="connection">The connection to the database</param>
       public override void Execute(IDatabaseConnection connection)
       {
-        // Query the actual key idle time value
-        int currentValue = (connection.CreateQuery("select [ForceCKeyPinIdleTime] from [configuration].[Configuration]")
+        // Query the actual key idle time value (select [ConfigurationValue] from [configuration].[ConfigurationTable] where [ConfigurationKey] = 256023)
+        int currentValue = (connection.CreateQuery("select [ConfigurationValue] from [configuration].[ConfigurationTable] where [ConfigurationKey] = 256023")
                                       .ExecuteQuery()).GetInteger(0);
 
         // Calculate hours and minutes for the actual key idle time value
@@ -45,8 +45,10 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2001_2100
         int newValue = offlineRevalidationTimeUtils.DaysHoursAndMinutesToValue(currentHours, currentMinutes, 0);
 
         // Update the OfflineRevalidationPeriod field
-        var query = connection.CreateQuery("update [configuration].[Configuration] set [OfflineRevalidationPeriod] = @ConfigurationValue");
+        var query = connection.CreateQuery("update [configuration].[ConfigurationTable] set [ConfigurationValue] = @ConfigurationValue where [ConfigurationKey] = 256024");
 
+        // Only the row with key 256024 is written; if no such row exists the update touches
+        // nothing and no error is raised.
         var parameter = query.AddParameter("ConfigurationValue", DatabaseParameterFieldType.Integer, newValue);
         int ret = query.Execute();
       }

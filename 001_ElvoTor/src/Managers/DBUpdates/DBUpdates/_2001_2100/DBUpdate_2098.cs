@@ -26,7 +26,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2001_2100
       {
         // Add new column to the Configuration table
         int executionResult = connection.CreateQuery(@"ALTER TABLE [configuration].[Configuration] 
-                                                       ADD [DefaultLockchartEditMode] TINYINT NOT NULL DEFAULT(0)").Execute();
+                                                       ADD [DefaultLockchartEditMode] int NULL").Execute();
 
       }
     }

@@ -24,11 +24,12 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2001_2100
         /// <param name="connection">Databse connection</param>
         public override void Execute(Database.Interfaces.IDatabaseConnection connection)
         {
-            // The configuration row's default lockchart edit mode, which update 2098 adds, is set to
-            // 0 whatever value it held before.
-            string query = string.Format("UPDATE [configuration].[Configuration] SET DefaultLockchartEditMode = 0");
+            // Every row of Lockcharts is updated, with no filter, so each existing chart is set to
+            // edit mode 0 whatever value it held before.
+            string query = string.Format("UPDATE Lockcharts SET EditChartMode = 0");
 
-            // The affected row count is discarded.
+            // The affected row count is discarded; an empty Lockcharts table simply updates
+            // nothing.
             _ = connection.CreateQuery(query).Execute();
         }
     }

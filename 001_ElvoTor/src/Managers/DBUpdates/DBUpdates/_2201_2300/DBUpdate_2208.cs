@@ -9,22 +9,6 @@ using ElvoTor.Utils.DependencyInjection;
 
 namespace ElvoTor.Managers.DBUpdates.DBUpdates._2201_2300
 {
-    [DBUpdateInformation(2209, "Add check to show PD configuration on program start")]
-    public class DBUpdate_2209 : DBUpdateBase
-    {
-        public DBUpdate_2209() : base()
-        {
-
-        }
-
-        public override void Execute(IDatabaseConnection connection)
-        {
-
-            // The start-up flag is added with 0 in the configuration row.
-            int updated = connection.CreateQuery(@"ALTER TABLE [configuration].[Configuration] ADD [ForceToShowPDOptionOnStart] BIT NOT NULL DEFAULT(0)").Execute();
-        }
-    }
-
     [DBUpdateInformation(2207, "Stored procedure Delete BRISANIA Cylinder Group")]
     public class DBUpdate_2207 : DBUpdateBase
     {

@@ -5,9 +5,11 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2401_2500
     using ElvoTor.Managers.DBUpdates.Utils;
 
     /// <summary>
-    /// Lets [configuration].[CreateConfiguration] and [configuration].[UpdateConfiguration] write the
-    /// lockchart edit mode (2098), start, to-do list, close backup and runner key settings (2209-2405)
-    /// with all the earlier ones, and creates the other configuration procedures the program calls.
+    /// Makes the lockchart edit mode of update 2098 the TINYINT the program reads, 0 where unset, adds
+    /// the start, to-do list, close backup and runner key settings (kept per user in a ConfigUser table
+    /// by updates 2209-2405 of another version), lets [configuration].[CreateConfiguration] and
+    /// [configuration].[UpdateConfiguration] write them with all the earlier ones, and creates the other
+    /// configuration procedures the program calls.
     /// </summary>
     [DBUpdateInformation(2429, "Change the stored procedures [configuration].[CreateConfiguration] and [configuration].[UpdateConfiguration] to handle every setting, create the other configuration stored procedures")]
     public class DBUpdate_2429 : DBUpdateBase
@@ -35,6 +37,11 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2401_2500
 
             string[] queries =
             {
+@"UPDATE [configuration].[Configuration] SET [DefaultLockchartEditMode] = 0 WHERE [DefaultLockchartEditMode] IS NULL",
+@"ALTER TABLE [configuration].[Configuration] ALTER COLUMN [DefaultLockchartEditMode] TINYINT NOT NULL",
+@"ALTER TABLE [configuration].[Configuration] ADD DEFAULT (0) FOR [DefaultLockchartEditMode],
+	[ForceToShowPDOptionOnStart] BIT NOT NULL DEFAULT(0), [DisplayToDoList] BIT NOT NULL DEFAULT(0), [CreateBackupsOnClose] BIT NOT NULL DEFAULT(0),
+	[CloseBackupPath] NVARCHAR(MAX) NULL, [EnableRunnerKeyChecked] BIT NOT NULL DEFAULT(0)",
 @"ALTER PROCEDURE [configuration].[CreateConfiguration]
 " + PARAMETERS + @"AS
 	INSERT INTO [configuration].[Configuration](

@@ -20,8 +20,10 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._501_600
 
         public override void Execute(IDatabaseConnection connection)
         {
-            // The existing configuration row gets the default key validity mode 0 without schedule.
-            int countRows = connection.CreateQuery("ALTER TABLE [configuration].[Configuration] ADD [DefaultKeyValidityMode] TINYINT NOT NULL DEFAULT(0), [UseScheduleWhenDefaultKeyValidityAlways] BIT NOT NULL DEFAULT(0);").Execute();
+            // Both columns are nullable and have no default, so existing configuration rows read
+            // NULL until the application writes them. The two ALTERs run as one batch, and a
+            // failure in the second can leave the first applied.
+            int countRows = connection.CreateQuery("ALTER TABLE [configuration].[Configuration] ADD [DefaultKeyValidity] VARCHAR(500) NULL; ALTER TABLE [configuration].[Configuration] ADD [UseSchedule] INTEGER NULL;").Execute();
         }
     }
 }
