@@ -6,7 +6,8 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1_100
 
     /// <summary>
     /// Creates the columns schema, the [columns].[Columns] table of the users' list layouts and the
-    /// procedures that steps 426-429 change. IDSystem is added in step 423.
+    /// procedures that steps 426-429 change. IDSystem is added in step 423. The context, subcontext and
+    /// user name are the fields by which steps 487 and 488 pick layouts.
     /// </summary>
     [DBUpdateInformation(13, "Create schema columns, table [columns].[Columns] and its stored procedures")]
     public class DBUpdate_013 : DBUpdateBase
@@ -21,7 +22,10 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1_100
 @"CREATE TABLE [columns].[Columns](
 	[IDUser] INT NOT NULL,
 	[Collection] INT NOT NULL,
-	[ColumnsData] VARBINARY(MAX) NULL
+	[ColumnsData] VARBINARY(MAX) NULL,
+	[Context] INT NULL,
+	[Subcontext] INT NULL,
+	[Username] CHAR(100) NULL
 )";
 
             const string CREATE_USER_COLUMNS =

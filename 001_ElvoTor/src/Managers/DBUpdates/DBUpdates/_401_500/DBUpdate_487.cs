@@ -14,9 +14,9 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._401_500
 
         public override void Execute(IDatabaseConnection connection)
         {
-            // Collection 20 is the cylinder job list. Affected users return no rows for this list
-            // until the application saves columns for it again.
-            int countRows = connection.CreateQuery("DELETE FROM [columns].[Columns] WHERE [Collection]=20;").Execute();
+            // Context and Subcontext are used as raw numbers. Affected users return no rows for
+            // this list until the application saves columns for it again.
+            int countRows = connection.CreateQuery("DELETE FROM [columns].[Columns] WHERE Context=1 AND Subcontext=13;").Execute();
         }
     }
 }

@@ -13,9 +13,9 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._401_500
 
         public override void Execute(IDatabaseConnection connection)
         {
-            // A user or collection of 0 does not narrow the rows. A user with no saved columns
-            // returns an empty result.
-            int countRows = connection.CreateQuery("CREATE PROCEDURE [columns].[GetAllColumnsByUser](@ID_User INTEGER, @Collection INTEGER) AS SELECT [Collection], [ColumnsData] FROM [columns].[Columns] WHERE (@ID_User=0 OR [IDUser]=@ID_User) AND (@Collection=0 OR [Collection]=@Collection)").Execute();
+            // Username is CHAR(100), so values are padded. A user with no saved columns returns an
+            // empty result.
+            int countRows = connection.CreateQuery("CREATE PROCEDURE [columns].[GetAllColumnsByUser](@Username CHAR(100)) AS SELECT * FROM [columns].[Columns] WHERE [Username]=@Username").Execute();
         }
     }
 }
