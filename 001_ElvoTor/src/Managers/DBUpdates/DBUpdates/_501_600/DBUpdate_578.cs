@@ -8,10 +8,10 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._501_600
     /// Sets [columns].[GetAllColumnsByUser], which update 488 selects by user name, to the user ID and
     /// list the backup passes; 0 for either does not narrow the rows.
     /// </summary>
-    [DBUpdateInformation(508, "Change the stored procedure [columns].[GetAllColumnsByUser] to the parameters the program passes")]
-    public class DBUpdate_508 : DBUpdateBase
+    [DBUpdateInformation(578, "Change the stored procedure [columns].[GetAllColumnsByUser] to the parameters the program passes")]
+    public class DBUpdate_578 : DBUpdateBase
     {
-        public DBUpdate_508()
+        public DBUpdate_578()
         {
         }
 
