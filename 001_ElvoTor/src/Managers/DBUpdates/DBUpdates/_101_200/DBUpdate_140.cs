@@ -28,8 +28,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._101_200
                 ",CreationMode TINYINT default 0 not null" +
                 ",MechanicalKeyQty INT default 0 not null" +
                 ",KeyGroupQty INT default 0 not null" +
-                ",LinePosition INT default 0 not null" +
-                ",Updated DATETIME null").Execute();
+                ",LinePosition INT default 0 not null").Execute();
 
             connection.CreateQuery("ALTER TABLE [mechanicalKeys].[MechanicalKeys] ADD" +
                 " CONSTRAINT [DF_MechanicalKeys_Idk] DEFAULT 0 FOR [Idk], CONSTRAINT [DF_MechanicalKeys_CylinderType] DEFAULT 0 FOR [CylinderType]" +
@@ -43,8 +42,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._101_200
                 ",Status TINYINT default 0 not null" +
                 ",IDKeyHolder INT default 0 not null" +
                 ",IDHandOut INT default 0 not null" +
-                ",IDHandIn INT default 0 not null" +
-                ",Updated DATETIME null").Execute();
+                ",IDHandIn INT default 0 not null").Execute();
 
             connection.CreateQuery("ALTER TABLE [keyGroups].[KeyGroups] ADD" +
                 " CONSTRAINT [DF_KeyGroups_Idk] DEFAULT 0 FOR [Idk], CONSTRAINT [DF_KeyGroups_CylinderType] DEFAULT 0 FOR [CylinderType]" +
@@ -57,8 +55,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._101_200
                 ",ElectronicKeyQty INT default 0 not null" +
                 ",CLIQGroup INT default 0 not null" +
                 ",GroupSIDWrong BIT default 0 not null" +
-                ",GroupPosition INT default 0 not null" +
-                ",Updated DATETIME null").Execute();
+                ",GroupPosition INT default 0 not null").Execute();
 
             connection.CreateQuery("ALTER TABLE [electronicKeys].[ElectronicKeys] ADD" +
                 " CONSTRAINT [DF_ElectronicKeys_Idk] DEFAULT 0 FOR [Idk], CONSTRAINT [DF_ElectronicKeys_CylinderType] DEFAULT 0 FOR [CylinderType]" +
@@ -91,8 +88,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._101_200
                 ",DSTWinter DATETIME null" +
                 ",LastAuditTrailSavingDateTime DATETIME null" +
                 ",Revalidable BIT default 0 not null" +
-                ",EndRevalidation DATETIME null" +
-                ",Updated DATETIME null").Execute();
+                ",EndRevalidation DATETIME null").Execute();
         }
     }
 }

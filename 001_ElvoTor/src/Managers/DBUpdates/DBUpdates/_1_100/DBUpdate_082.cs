@@ -54,8 +54,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1_100
                 ",Type TINYINT default 0 not null" +
                 ",LastUpdate DATETIME null" +
                 ",FirmwareVersion INT null" +
-                ",AccessesIndex INT default 0 not null" +
-                ",Updated DATETIME2 null");
+                ",AccessesIndex INT default 0 not null");
         }
     }
 }

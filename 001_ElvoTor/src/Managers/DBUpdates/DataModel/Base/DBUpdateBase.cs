@@ -14,9 +14,11 @@ namespace ElvoTor.Managers.DBUpdates.DataModel.Base
             connection.CreateQuery("CREATE SCHEMA [" + schema + "]").Execute();
         }
 
+        // Every table made here gets the update time Updated, which the update procedures of the
+        // tables the updates make so write (96, 107, 109, 116, 123, 131).
         protected void CreateTable(IDatabaseConnection connection, string schema, string table, string columnDefinitions)
         {
-            connection.CreateQuery("CREATE TABLE [" + schema + "].[" + table + "] (" + columnDefinitions + ")").Execute();
+            connection.CreateQuery("CREATE TABLE [" + schema + "].[" + table + "] (" + columnDefinitions + ",Updated DATETIME null)").Execute();
         }
 
         /// <summary>
