@@ -16,9 +16,9 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._501_600
             // The existence check lets this run even when the index is absent; update 526 creates
             // it again.
             string query = @"IF EXISTS (SELECT 1 FROM sys.indexes 
-                                WHERE name='CK_SystemID_UserID' AND object_id = OBJECT_ID('cKeyTasks.CKeyTasks'))
+                                WHERE name='CK_SystemID_UserID' AND object_id = OBJECT_ID('cKeyTasks.CurrentProject'))
                 BEGIN
-                   DROP INDEX [CK_SystemID_UserID] ON [cKeyTasks].[CKeyTasks]
+                   DROP INDEX [CK_SystemID_UserID] ON [cKeyTasks].[CurrentProject]
                 END";
             IDatabaseRows r = connection
                 .CreateQuery(query)

@@ -15,13 +15,16 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._501_600
 		///Executes the DBUpdate: 538: "Create the CLIQSecInfo table"
 		public override void Execute(IDatabaseConnection connection)
 		{
-			// This needs the cliqSecInfo schema from update 537 to be created first. One row a
-			// system holds its CLIQ secure information.
+			// This needs the cliqSecInfo schema from update 537 to be created first. There is no
+			// IF NOT EXISTS, so the statement fails if the table already exists. Without a key,
+			// duplicate rows are allowed, and dates and times are kept in separate columns.
 			int rowCount = connection.CreateQuery(@"
-CREATE TABLE [cliqSecInfo].[CLIQSecInfo]
+CREATE TABLE ""cliqSecInfo"".""cliqSecDisconectedInfo""
 (
-    IDSystem INT NOT NULL,
-    CLIQSecInfo VARBINARY(MAX) NULL
+    processstartdate date,
+    processstarttime time,
+    processenddate date,
+    processendtime time
 )")
                 .Execute();
 
