@@ -38,13 +38,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2101_2200
                 return;
             }
 
-            // The field indexer reads every cylinder column, with the types it reads them as.
-            string queryString = "SELECT [IDSystem], [ID], [IDExternal], [Name], [SecondName], [Marking], [AltMarking], [Status], [Type], [Color], [LengthA], [LengthB], " +
-                "[IDCylinderGroup], [Position], [AccessesIndex], [Notes], [CreationMode], CAST([ASICVersion] AS TINYINT) AS [ASICVersion], [CLIQFCode], " +
-                "[CLIQGroupA], [CLIQGroupB], [CLIQUIDA], [CLIQUIDB], [ProgrammedModeA], [ProgrammedModeB], [FirmwareVersionAMajor], [FirmwareVersionAMinor], " +
-                "[FirmwareVersionAStamp], [FirmwareVersionBMajor], [FirmwareVersionBMinor], [FirmwareVersionBStamp], CAST([JobElementStatus] AS TINYINT) AS [JobElementStatus], " +
-                "[StatusChangedNotes], [ListSizesA], [ListSizesB], [LastAuditTrailSavingDateTime], [ArticleNumber], [GroupSIDWrong], [COptionsA], [COptionsB], " +
-                "[IDCLIQCylinderGroupSideA], [IDCLIQCylinderGroupSideB], [CylQuantity], [LockType] FROM [cylinders].[Cylinders]";
+            string queryString = "SELECT ID, IDSystem, ProgrammedModeA, ProgrammedModeB, COptionsA, COptionsB FROM [cylinders].[Cylinders]";
             IDatabaseQuery query = connection.CreateQuery(queryString);
             CylinderFieldIndexer fieldIndexer = new CylinderFieldIndexer();
             IDatabaseRows rows = query.ExecuteQuery(fieldIndexer);
