@@ -5,12 +5,15 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1901_2000
     using ElvoTor.Managers.DBUpdates.Utils;
 
     /// <summary>
-    /// Creates the procedures that step 2018 executes: they make CreateConfiguration and
-    /// UpdateConfiguration write the remote fields that step 2017 adds to the configuration table.
+    /// Creates the procedures that steps 2017 and 2018 execute: the first adds the remote fields to the
+    /// configuration table, the others make CreateConfiguration and UpdateConfiguration write them.
     /// </summary>
-    [DBUpdateInformation(1997, "Create the stored procedures that step 2018 runs on the configuration")]
+    [DBUpdateInformation(1997, "Create the stored procedures that steps 2017 and 2018 run on the configuration")]
     public class DBUpdate_1997 : DBUpdateBase
     {
+        private const string SP_ADD_COLUMN_OFFLINE_REMOTE_SETTINGS = @"CREATE PROCEDURE [configuration].[AddColumn__OfflineRemoteSettings] AS
+    ALTER TABLE [configuration].[Configuration] ADD [HeartbeatTime] INT NOT NULL DEFAULT(0), [EnableOfflineSettings] BIT NOT NULL DEFAULT(0), [OfflineRevalidationsPerKey] INT NOT NULL DEFAULT(0), [OfflineRevalidationPeriod] INT NOT NULL DEFAULT(0);";
+
         private const string SP_CHANGE_CREATE_CONFIGURATION = @"CREATE PROCEDURE [configuration].[ChangeStoredProcedure__CreateConfiguration] AS
     EXEC(N'ALTER PROCEDURE [configuration].[CreateConfiguration] @NAME NVARCHAR(50), @ADDRESS NVARCHAR(50), @ZIPCODE NVARCHAR(10), @CITY NVARCHAR(30), @PROVINCE NVARCHAR(30), @COUNTRY NVARCHAR(30), @PHONE NVARCHAR(35), @EMAIL NVARCHAR(100), @LOGO VARBINARY(MAX), @AA_CODE TINYINT, @TIME_FORMAT TINYINT, @DATE_FORMAT TINYINT, @HAND_IN_DEFAULT_DAYS INT, @EMPLOYEE_VALIDITY_DEFAULT_DAYS INT, @ALLOW_USER_TO_CONFIGURE_DST BIT, @NOTIFY_OVERDUE_KEYS BIT, @NOTIFY_OVERDUE_EMPLOYEES BIT, @NOTIFY_OVERDUE_VISITORS BIT, @ALLOW_EDITING_ALTERNATIVE_MARKINGS BIT, @FORCE_TO_APPLY_DYNAMIC_KEY_CHANGES_MANUALLY BIT, @NOTIFY_BACKUP_REMINDERS BIT, @BACKUP_REMINDERS VARBINARY(MAX), @LAST_BACKUP_REMINDERS_GENERATED_DATETIME DATETIME, @AUTOMATICALLY_DELETE_AUDITTRAILS BIT, @DAYS_TO_DELETE_AUDITTRAILS INT, @FORCE_CKEY_PIN_AFTER_IDLE BIT, @IDLE_TIME INT, @AUTOMATICALLY_DELETE_LOG_FILES BIT, @DAYS_TO_DELETE_LOG_FILES INT, @DB_LICENSE_CUSTOM_LOCKID VARBINARY(MAX) = NULL, @AUTOMATICALLY_DELETE_EVENTS BIT, @DAYS_TO_DELETE_EVENTS INT, @DEFAULT_KEY_VALIDITY_MODE TINYINT, @USE_SCHEDULE_WHEN_DEFAULT_KEY_VALIDITY_ALWAYS BIT, @BACKUP_PATH NVARCHAR(MAX), @LAST_COM_PORT NVARCHAR(MAX), @LICENSED_MKS NVARCHAR(MAX), @HEARTBEAT_TIME INT, @ENABLE_OFFLINE_SETTINGS BIT, @OFFLINE_REVALIDATIONS_PER_KEY INT, @OFFLINE_REVALIDATION_PERIOD INT AS INSERT INTO [configuration].[Configuration] ([CompanyDataName], [CompanyDataAddress], [CompanyDataZipCode], [CompanyDataCity], [CompanyDataProvince], [CompanyDataCountry], [CompanyDataPhone], [CompanyDataEmail], [CompanyDataLogo], [AACode], [TimeFormat], [DateFormat], [HandInDefaultDays], [EmployeeValidityDefaultDays], [AllowUserConfigureDST], [NotifyOverdueKeys], [NotifyOverdueEmployees], [NotifyOverdueVisitors], [AllowEditingAltMarkings], [ForceToApplyDynamicKeyChangesManually], [NotifyBackupReminders], [BackupScheduleData], [LastBackupRemindersGeneratedDateTime], [AutomaticallyDeleteAuditTrails], [DaysToResetAuditTrails], [ForceCKeyPinAfterIdle], [ForceCKeyPinIdleTime], [AutomaticallyDeleteLogFiles], [DaysToDeleteLogFiles], [CustomLockID], [AutomaticallyDeleteEvents], [DaysToDeleteEvents], [DefaultKeyValidityMode], [UseScheduleWhenDefaultKeyValidityAlways], [BackupPath], [LastCOMPort], [LicensedMKS], [HeartbeatTime], [EnableOfflineSettings], [OfflineRevalidationsPerKey], [OfflineRevalidationPeriod]) VALUES (@NAME, @ADDRESS, @ZIPCODE, @CITY, @PROVINCE, @COUNTRY, @PHONE, @EMAIL, @LOGO, @AA_CODE, @TIME_FORMAT, @DATE_FORMAT, @HAND_IN_DEFAULT_DAYS, @EMPLOYEE_VALIDITY_DEFAULT_DAYS, @ALLOW_USER_TO_CONFIGURE_DST, @NOTIFY_OVERDUE_KEYS, @NOTIFY_OVERDUE_EMPLOYEES, @NOTIFY_OVERDUE_VISITORS, @ALLOW_EDITING_ALTERNATIVE_MARKINGS, @FORCE_TO_APPLY_DYNAMIC_KEY_CHANGES_MANUALLY, @NOTIFY_BACKUP_REMINDERS, @BACKUP_REMINDERS, @LAST_BACKUP_REMINDERS_GENERATED_DATETIME, @AUTOMATICALLY_DELETE_AUDITTRAILS, @DAYS_TO_DELETE_AUDITTRAILS, @FORCE_CKEY_PIN_AFTER_IDLE, @IDLE_TIME, @AUTOMATICALLY_DELETE_LOG_FILES, @DAYS_TO_DELETE_LOG_FILES, @DB_LICENSE_CUSTOM_LOCKID, @AUTOMATICALLY_DELETE_EVENTS, @DAYS_TO_DELETE_EVENTS, @DEFAULT_KEY_VALIDITY_MODE, @USE_SCHEDULE_WHEN_DEFAULT_KEY_VALIDITY_ALWAYS, @BACKUP_PATH, @LAST_COM_PORT, @LICENSED_MKS, @HEARTBEAT_TIME, @ENABLE_OFFLINE_SETTINGS, @OFFLINE_REVALIDATIONS_PER_KEY, @OFFLINE_REVALIDATION_PERIOD);')";
 
@@ -23,6 +26,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1901_2000
 
         public override void Execute(IDatabaseConnection connection)
         {
+            connection.CreateQuery(SP_ADD_COLUMN_OFFLINE_REMOTE_SETTINGS).Execute();
             connection.CreateQuery(SP_CHANGE_CREATE_CONFIGURATION).Execute();
             connection.CreateQuery(SP_CHANGE_UPDATE_CONFIGURATION).Execute();
         }

@@ -18,8 +18,9 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2001_2100
 
         public override void Execute(IDatabaseConnection connection)
         {
-            // One statement adds all four configuration columns named in the step description.
-            int rowsAffected = connection.CreateQuery("ALTER TABLE [configuration].[Configuration] ADD [HeartbeatTime] INT NOT NULL DEFAULT(0), [EnableOfflineSettings] BIT NOT NULL DEFAULT(0), [OfflineRevalidationsPerKey] INT NOT NULL DEFAULT(0), [OfflineRevalidationPeriod] INT NOT NULL DEFAULT(0)")
+            // A single procedure adds all four configuration columns named in the step
+            // description.
+            int rowsAffected = connection.CreateQuery("EXECUTE [configuration].[AddColumn__OfflineRemoteSettings]")
                 .Execute();
         }
 
