@@ -37,8 +37,8 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
 
             var systemRows = connection.CreateQuery(
                 @"
-                SELECT [ID],[SystemNumber]
-                FROM [systems].[Systems]
+                SELECT [ID],[name]
+                FROM [sys].[SystemS]
                 ")
                 .ExecuteQuery();
 
