@@ -6,7 +6,8 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2401_2500
 
     /// <summary>
     /// Lets [systems].[CreateSystem] and [systems].[UpdateSystem] write the branding code, as a number
-    /// in place of the unique text of update 1104, and the approver C-Key setting (1134), and creates
+    /// in place of the unique text of update 1104, and the approver C-Key setting (1134), spelt as the
+    /// field indexer reads it, and creates
     /// the other system procedures the program calls.
     /// </summary>
     [DBUpdateInformation(2413, "Change the stored procedures [systems].[CreateSystem] and [systems].[UpdateSystem] to handle BrandingCode and EnableApproverCKey, create the other system stored procedures")]
@@ -42,6 +43,8 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2401_2500
                 "ALTER TABLE [systems].[Systems] DROP CONSTRAINT [AK_Systems_BrandingCode]",
                 "EXEC sp_rename 'systems.Systems.BrandingCode', 'BrandingCodeText', 'COLUMN'",
                 "ALTER TABLE [systems].[Systems] ADD [BrandingCode] INT NOT NULL DEFAULT (0)",
+                // Update 1134 spells the approver field EnableApproverCkey; the field indexer finds it as EnableApproverCKey.
+                "EXEC sp_rename 'systems.Systems.EnableApproverCkey', 'EnableApproverCKey', 'COLUMN'",
 
 @"ALTER PROCEDURE [systems].[CreateSystem](
 	@_system_number NVARCHAR(20),
