@@ -7,8 +7,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2401_2500
     /// <summary>
     /// Lets [systems].[CreateSystem] and [systems].[UpdateSystem] write the branding code, as a number
     /// in place of the unique text of update 1104, and the approver C-Key setting (1134), spelt as the
-    /// field indexer reads it, and creates
-    /// the other system procedures the program calls.
+    /// field indexer reads it, and creates the other system procedures the program calls.
     /// </summary>
     [DBUpdateInformation(2413, "Change the stored procedures [systems].[CreateSystem] and [systems].[UpdateSystem] to handle BrandingCode and EnableApproverCKey, create the other system stored procedures")]
     public class DBUpdate_2413 : DBUpdateBase
