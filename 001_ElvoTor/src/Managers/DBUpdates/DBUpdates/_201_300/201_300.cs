@@ -1918,10 +1918,20 @@ END
 
         public override void Execute(IDatabaseConnection connection)
         {
-            // New columns are nullable, so the existing configuration row gets NULL in each of them.
-            connection.CreateQuery(@"ALTER TABLE [configuration].[Configuration] ADD [CompanyDataName] NVARCHAR(50) NULL, [CompanyDataAddress] NVARCHAR(50) NULL,
-    [CompanyDataZipCode] NVARCHAR(10) NULL, [CompanyDataCity] NVARCHAR(30) NULL, [CompanyDataProvince] NVARCHAR(30) NULL, [CompanyDataCountry] NVARCHAR(30) NULL,
-    [CompanyDataPhone] NVARCHAR(35) NULL, [CompanyDataEmail] NVARCHAR(100) NULL, [CompanyDataLogo] VARBINARY(MAX) NULL").Execute();
+            // All six ALTER statements run as one batch. New columns are nullable, so existing
+            // configuration rows get NULL in each of them.
+            connection.CreateQuery(@"ALTER TABLE [configuration].[Configuration] ADD CompanyName NVARCHAR(255) null
+
+ALTER TABLE [configuration].[Configuration] ADD CompanyStreet NVARCHAR(255) null
+
+ALTER TABLE [configuration].[Configuration] ADD CompanyStreet1 NVARCHAR(255) null
+
+ALTER TABLE [configuration].[Configuration] ADD CompanyZipPostCode NVARCHAR(12) null
+
+ALTER TABLE [configuration].[Configuration] ADD CompanyCity NVARCHAR(50) null
+
+ALTER TABLE [configuration].[Configuration] ADD CompanyCountry NVARCHAR(50) null
+").Execute();
         }
     }
 
