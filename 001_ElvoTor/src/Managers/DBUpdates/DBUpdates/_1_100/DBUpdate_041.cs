@@ -7,11 +7,10 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1_100
     /// <summary>
     /// Makes [configuration].[Configuration] hold the program settings as one row in place of the
     /// key/value rows of step 40, writes that row with the default settings, and creates its read
-    /// procedure and the create and update procedures that steps 461 and 1066 change (step 206 of another
-    /// version, over other fields, stays out). Later steps add the company data (255, beside
-    /// the other company fields of 205) and the other
-    /// settings; step 376 drops the two employee expiration fields and step 1065 widens the CLIQ virtual
-    /// switch path.
+    /// procedure and the create and update procedures that steps 461 and 1066 change (step 206 of
+    /// another version, over other fields, stays out). Later steps add the company data (255, beside
+    /// the other company fields of 205) and the other settings; step 376 drops the two employee
+    /// expiration fields and step 1065 widens the CLIQ virtual switch path.
     /// </summary>
     [DBUpdateInformation(41, "Change table [configuration].[Configuration] to one row of settings and create its stored procedures")]
     public class DBUpdate_041 : DBUpdateBase
