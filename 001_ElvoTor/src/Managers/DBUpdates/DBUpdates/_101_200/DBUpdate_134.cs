@@ -18,14 +18,14 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._101_200
             #region stored procedure [aesSoftware].[DeleteSoftwareBySystem]
 
             // Requires the aesSoftware schema and the AES_System_Software table to exist at this
-            // point. Deletes the rows whose Idk matches the system given.
+            // point. Deletes the rows whose Idk matches the argument.
             const string STORED_PROCEDURE =
                @"CREATE PROCEDURE [aesSoftware].[DeleteSoftwareBySystem]
-   @RIDSystem INT
+   @Idk INT
 AS
 BEGIN
   DELETE [aesSoftware].[AES_System_Software]
-  WHERE Idk = @RIDSystem;
+  WHERE Idk = @Idk;
 END";
 
             var i = connection.CreateQuery(STORED_PROCEDURE).Execute();

@@ -5,10 +5,10 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2401_2500
     using ElvoTor.Managers.DBUpdates.Utils;
 
     /// <summary>
-    /// Creates the AES procedures that no earlier update makes, and changes those of updates 137, 138
-    /// and 495-497, under the names and with the parameters the CLIQ API transceiver uses.
+    /// Creates the AES procedures that no earlier update makes, and changes those of updates 134, 137,
+    /// 138 and 495-497, under the names and with the parameters the CLIQ API transceiver uses.
     /// </summary>
-    [DBUpdateInformation(2407, "Create the remaining stored procedures of the AES software, systems, groups, system keys, random modifiers and crypto keys, and change those of the systems, groups, random modifiers and crypto keys")]
+    [DBUpdateInformation(2407, "Create the remaining stored procedures of the AES software, systems, groups, system keys, random modifiers and crypto keys, and change those of the software, systems, groups, random modifiers and crypto keys")]
     public class DBUpdate_2407 : DBUpdateBase
     {
         /// <inheritdoc />
@@ -40,6 +40,12 @@ AS
 	@KCommonUpdateKey VARBINARY(MAX)
 AS
 	UPDATE [aesSystems].[AES_Systems] SET [KCommonUpdateKey] = @KCommonUpdateKey WHERE [Idk] = @RIDSystem;";
+
+            const string DELETE_SOFTWARE_BY_SYSTEM =
+               @"ALTER PROCEDURE [aesSoftware].[DeleteSoftwareBySystem]
+	@RIDSystem INT
+AS
+	DELETE FROM [aesSoftware].[AES_System_Software] WHERE [Idk] = @RIDSystem;";
 
             const string CREATE_SYSTEM =
                @"ALTER PROCEDURE [aesSystems].[CreateSystem]
@@ -188,6 +194,7 @@ AS
             connection.CreateQuery(CREATE_SOFTWARE).Execute();
             connection.CreateQuery(GET_KPWD).Execute();
             connection.CreateQuery(UPDATE_SYSTEM).Execute();
+            connection.CreateQuery(DELETE_SOFTWARE_BY_SYSTEM).Execute();
             connection.CreateQuery(CREATE_SYSTEM).Execute();
             connection.CreateQuery(DELETE_SYSTEM).Execute();
             connection.CreateQuery(GET_GROUP).Execute();
