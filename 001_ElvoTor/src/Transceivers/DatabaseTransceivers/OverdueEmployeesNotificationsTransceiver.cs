@@ -103,7 +103,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                     IDatabaseCommand cmd = clsConexion.CreateCommand(StoredProcedureNames.OverdueEmployeesNotifications.CreateOverdueEmployeeNotification)
                         .AddParameter("@id_system", DatabaseParameterFieldType.Integer, notification.IDSystem)
                         .AddParameter("@notification_person_type", DatabaseParameterFieldType.Byte, NotificationPersonType.Employee)
-                        .AddParameter("@id_overdue_employee_notification", DatabaseParameterFieldType.Integer, notification.ID)
+                        .AddParameter("@id_overdue_person_notification", DatabaseParameterFieldType.Integer, notification.ID)
                         .AddParameter("@status", DatabaseParameterFieldType.Byte, notification.Status);
 
                     // Any count other than 1, including 0, raises the connection error message.
@@ -167,7 +167,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                 IDatabaseCommand cmd = clsConexion.CreateCommand(StoredProcedureNames.OverdueEmployeesNotifications.DeleteOverdueEmployeeNotification)
                     .AddParameter("@id_system", DatabaseParameterFieldType.Integer, notification.IDSystem)
                     .AddParameter("@notification_person_type", DatabaseParameterFieldType.Integer, NotificationPersonType.Employee)
-                    .AddParameter("@id_overdue_employee_notification", DatabaseParameterFieldType.Integer, notification.ID);
+                    .AddParameter("@id_overdue_person_notification", DatabaseParameterFieldType.Integer, notification.ID);
 
                 int i = cmd.Execute();
             }

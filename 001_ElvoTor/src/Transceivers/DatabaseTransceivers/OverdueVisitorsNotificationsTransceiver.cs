@@ -104,7 +104,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                     IDatabaseCommand cmd = clsConexion.CreateCommand(StoredProcedureNames.OverdueVisitorsNotifications.CreateOverdueVisitorNotification)
                         .AddParameter("@id_system", DatabaseParameterFieldType.Integer, notification.IDSystem)
                         .AddParameter("@notification_person_type", DatabaseParameterFieldType.Byte, NotificationPersonType.Visitor)
-                        .AddParameter("@id_overdue_visitor_notification", DatabaseParameterFieldType.Integer, notification.ID)
+                        .AddParameter("@id_overdue_person_notification", DatabaseParameterFieldType.Integer, notification.ID)
                         .AddParameter("@status", DatabaseParameterFieldType.Byte, notification.Status);
 
                     // The row count must be exactly 1, so a procedure that suppresses row counts
@@ -169,7 +169,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                 IDatabaseCommand cmd = clsConexion.CreateCommand(StoredProcedureNames.OverdueVisitorsNotifications.DeleteOverdueVisitorNotification)
                     .AddParameter("@id_system", DatabaseParameterFieldType.Integer, notification.IDSystem)
                     .AddParameter("@notification_person_type", DatabaseParameterFieldType.Integer, NotificationPersonType.Visitor)
-                    .AddParameter("@id_overdue_visitor_notification", DatabaseParameterFieldType.Integer, notification.ID);
+                    .AddParameter("@id_overdue_person_notification", DatabaseParameterFieldType.Integer, notification.ID);
 
                 int i = cmd.Execute();
             }

@@ -4,7 +4,7 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
 {
 	/// <summary>
 	/// Procedure names for cylinder audit trails. GetAuditTrailBySystem, CreateAuditTrailItem and
-	/// the datetime and system deletes have the same text as in the keys class, so they need a
+	/// the datetime delete have the same text as in the keys class, so they need a
 	/// different schema to reach other procedures.
 	/// </summary>
 	public class AuditTrailCylindersStoredProcedureNames : StoredProcedureNamesBase
@@ -19,7 +19,7 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
 
         public string DeleteCylinderAuditTrail => Schema + "DeleteCylinderAuditTrail";
         public string DeleteAuditTrailByDatetime => Schema + "DeleteAuditTrailByDatetime";
-        public string DeleteAuditTrailBySystem => Schema + "DeleteAuditTrailBySystem";
+        public string DeleteAuditTrailBySystem => "dbo.AuditTrailCylinders_DeleteAuditTrailBySystem";
 
     }
 }

@@ -26,6 +26,6 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
         /// deletes.
         /// </summary>
         public string DeleteAuditTrailByDatetime => Schema + "DeleteAuditTrailByDatetime";
-        public string DeleteAuditTrailBySystem => Schema + "DeleteAuditTrailBySystem";
+        public string DeleteAuditTrailBySystem => "dbo.AuditTrailKeys_DeleteAuditTrailBySystem";
     }
 }

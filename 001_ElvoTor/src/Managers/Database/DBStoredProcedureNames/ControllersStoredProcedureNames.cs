@@ -11,9 +11,9 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
 		public ControllersStoredProcedureNames(string schema) : base(schema)
 		{ }
 
-		public string GetControllersBySystem => Schema + "Get_Controllers_BySystem";
-		public string CreateController => Schema + "Create_Controller";
-		public string UpdateController => Schema + "Update_Controller";
-		public string DeleteControllersBySystem => Schema + "Delete_Controllers_BySystem";
+		public string GetControllersBySystem => Schema + "GetControllersBySystem";
+		public string CreateController => Schema + "CreateController";
+		public string UpdateController => Schema + "UpdateController";
+		public string DeleteControllersBySystem => Schema + "DeleteControllersBySystem";
     }
 }

@@ -18,6 +18,6 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
 		/// Deletes every session of a system. The session items have their own per-system delete in
 		/// the items class.
 		/// </summary>
-		public string DeleteCylinderFirmwareUpgradeSessionsBySystem => Schema + "Delete_CylinderFirmwareUpgradeSessions_BySystem";
+		public string DeleteCylinderFirmwareUpgradeSessionsBySystem => "cylinderFirmwareUpgradeSessions.DeleteCylinderFirmwareUpgradeSessionsBySystem";
     }
 }

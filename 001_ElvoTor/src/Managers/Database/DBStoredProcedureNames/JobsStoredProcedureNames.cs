@@ -11,7 +11,7 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
         public JobsStoredProcedureNames(string schema) : base(schema)
         { }
 
-        public string GetJobsBySystem => Schema + "Get_Jobs_BySystem";
+        public string GetJobsBySystem => "jobs.GetJobsBySystem";
         public string CreateJob => Schema + "Create_Job";
         public string UpdateJob => Schema + "Update_Job";
         public string DeleteJobsBySystem => Schema + "Delete_Jobs_BySystem";

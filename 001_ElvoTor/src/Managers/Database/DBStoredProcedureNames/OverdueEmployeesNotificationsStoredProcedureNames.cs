@@ -17,7 +17,7 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
 
     /// <summary>
     /// The schema passes to the base class as given. With a schema of "X." the first property reads
-    /// "X.getOverdueEmployeesNotifications".
+    /// "X.getOverduePersonsNotifications".
     /// </summary>
     public OverdueEmployeesNotificationsStoredProcedureNames(string schema): base(schema)
     {
@@ -28,25 +28,25 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
     #region Properties
 
     public string GetOverdueEmployeesNotifications =>
-      Schema + $@"getOverdueEmployeesNotifications";
+      Schema + $@"getOverduePersonsNotifications";
 
     public string CreateOverdueEmployeeNotification =>
-      Schema + $@"createOverdueEmployeeNotification";
+      Schema + $@"createOverduePersonNotification";
 
     public string SetOverdueEmployeeNotificationsAsSeen =>
-      Schema + $@"setOverdueEmployeeNotificationsAsSeen";
+      Schema + $@"setOverduePersonNotificationsAsSeen";
 
     public string DeleteOverdueEmployeeNotification =>
-      Schema + $@"deleteOverdueEmployeeNotification";
+      Schema + $@"deleteOverduePersonNotification";
 
     public string DeleteOverdueEmployeeNotifications =>
-      Schema + $@"deleteOverdueEmployeeNotifications";
+      Schema + $@"deleteOverduePersonNotifications";
 
     /// <summary>
     /// This is the system-scoped delete. The unscoped delete sits just above it.
     /// </summary>
     public string DeleteOverdueEmployeeNotificationsBySystem =>
-      Schema + $@"deleteOverdueEmployeeNotificationsBySystem";
+      Schema + $@"deleteOverduePersonNotificationsBySystem";
 
     #endregion
   }

@@ -26,28 +26,28 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
     #region Properties
 
     public string GetOverdueVisitorsNotifications =>
-      Schema + $@"getOverdueVisitorsNotifications";
+      Schema + $@"getOverduePersonsNotifications";
 
     public string CreateOverdueVisitorNotification =>
-      Schema + $@"createOverdueVisitorNotification";
+      Schema + $@"createOverduePersonNotification";
 
     /// <summary>
     /// Marking notifications as seen uses its own procedure, separate from update and delete.
     /// </summary>
     public string SetOverdueVisitorNotificationsAsSeen =>
-      Schema + $@"setOverdueVisitorNotificationsAsSeen";
+      Schema + $@"setOverduePersonNotificationsAsSeen";
 
     public string DeleteOverdueVisitorNotification =>
-      Schema + $@"deleteOverdueVisitorNotification";
+      Schema + $@"deleteOverduePersonNotification";
 
     public string DeleteOverdueVisitorNotifications =>
-      Schema + $@"deleteOverdueVisitorNotifications";
+      Schema + $@"deleteOverduePersonNotifications";
 
     /// <summary>
     /// Deletion here is scoped to a single system, unlike the unscoped delete above.
     /// </summary>
     public string DeleteOverdueVisitorNotificationsBySystem =>
-      Schema + $@"deleteOverdueVisitorNotificationsBySystem";
+      Schema + $@"deleteOverduePersonNotificationsBySystem";
 
     #endregion
   }

@@ -12,8 +12,8 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
 		{ }
 
 		public string GetRemotePDsBySystem => Schema + "Get_RemotePDs_BySystem";
-        public string CreateRemotePD => Schema + "Create_RemotePD";
-		public string UpdateRemotePD => Schema + "Update_RemotePD";
+        public string CreateRemotePD => "remotePDs.CreateRemotePD";
+		public string UpdateRemotePD => "remotePDs.UpdateRemotePD";
         public string DeleteRemotePDsBySystem => Schema + "Delete_RemotePDs_BySystem";
 
         // SQL of update 1150, run as query text.

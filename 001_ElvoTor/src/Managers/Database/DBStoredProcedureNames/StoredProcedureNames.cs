@@ -84,10 +84,10 @@ public static class StoredProcedureNames
         new(Config.Schema);
 
     public static OverdueEmployeesNotificationsStoredProcedureNames OverdueEmployeesNotifications { get; private set; } =
-        new(Config.Schema);
+        new("overduePersonsNotifications");
 
     public static OverdueVisitorsNotificationsStoredProcedureNames OverdueVisitorsNotifications { get; private set; } =
-        new(Config.Schema);
+        new("overduePersonsNotifications");
 
     public static BackupReminderNotificationsStoredProcedureNames BackupReminderNotifications { get; private set; } =
         new("backupReminderNotifications");
@@ -123,7 +123,7 @@ public static class StoredProcedureNames
         new(Config.Schema);
 
     public static ControllersStoredProcedureNames Controllers { get; private set; } =
-        new(Config.Schema);
+        new("controllers");
 
     /// <summary>
     /// Firmware upgrade sessions and their items are separate groups, each built from the same

@@ -5,12 +5,13 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2401_2500
     using ElvoTor.Managers.DBUpdates.Utils;
 
     /// <summary>
-    /// Creates the procedures that the jobs transceiver calls, over [jobs].[jobs] after step 2414.
+    /// Creates the procedures that the jobs transceiver calls, over [jobs].[jobs] after step 2414, and
+    /// gives [jobs].[GetJobsBySystem] (update 470) the columns the jobs field indexer reads.
     /// </summary>
     [DBUpdateInformation(2426, "Create the job stored procedures of the program")]
     public class DBUpdate_2426 : DBUpdateBase
     {
-        private const string SP_GET_JOBS_BY_SYSTEM = @"CREATE PROCEDURE [dbo].[Get_Jobs_BySystem]
+        private const string SP_GET_JOBS_BY_SYSTEM = @"ALTER PROCEDURE [jobs].[GetJobsBySystem]
     @idSystem INT, @elementType TINYINT
 AS
     SELECT [IDSystem], [ID], [IDElement], [IDCKey], CAST([Type] AS TINYINT) AS [Type], CAST([Status] AS TINYINT) AS [Status], [Reason], [CreationDateTime],

@@ -5,21 +5,22 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2401_2500
     using ElvoTor.Managers.DBUpdates.Utils;
 
     /// <summary>
-    /// Creates the procedures that the controllers and remote PDs transceivers call, over
-    /// [dbo].[Controllers] and [remotePDs].[RemotePDsTable] after step 2414. A controller's ID is the
-    /// identity its table gives it.
+    /// Gives the procedures that the controllers and remote PDs transceivers call, over
+    /// [dbo].[Controllers] and [remotePDs].[RemotePDsTable] after step 2414, the parameters they pass
+    /// and the columns they read: the [controllers] procedures of updates 2004-2007 (altered by 2028
+    /// and 2029) and [remotePDs].[CreateRemotePD] and [UpdateRemotePD] (707, 709, 742, 2034, 2044).
     /// </summary>
-    [DBUpdateInformation(2430, "Create the controller and remote PD stored procedures of the program")]
+    [DBUpdateInformation(2430, "Change the controller and remote PD stored procedures to the parameters and columns of the program")]
     public class DBUpdate_2430 : DBUpdateBase
     {
-        private const string SP_GET_CONTROLLERS_BY_SYSTEM = @"CREATE PROCEDURE [dbo].[Get_Controllers_BySystem]
+        private const string SP_GET_CONTROLLERS_BY_SYSTEM = @"ALTER PROCEDURE [controllers].[GetControllersBySystem]
     @IDSystem INT
 AS
     SELECT [SystemId] AS [IDSystem], [Id] AS [ID], [Name], [Marking], [IPAddress], [Port], [LastHeartbeat], [UseCustomIP], [ServerGenericCertificateThumbprint],
         [ServerCertificateThumbprint], [LastControllerCheck], [CertificateCA], [ServerCertificateExpirationDate]
     FROM [dbo].[Controllers] WHERE [SystemId] = @IDSystem ORDER BY [Id];";
 
-        private const string SP_CREATE_CONTROLLER = @"CREATE PROCEDURE [dbo].[Create_Controller]
+        private const string SP_CREATE_CONTROLLER = @"ALTER PROCEDURE [controllers].[CreateController]
     @IDSystem INT, @IDController INT, @Name NVARCHAR(50), @Marking NVARCHAR(50), @IPAddress NVARCHAR(30), @Port NVARCHAR(10), @LastHeartbeat DATETIME, @UseCustomIP BIT,
     @ServerCertificateThumbprint NVARCHAR(128), @ServerGenericCertificateThumbprint NVARCHAR(128), @LastControllerCheck DATETIME, @CertificateCA VARBINARY(MAX), @ServerCertificateExpirationDate DATETIME
 AS
@@ -28,7 +29,7 @@ AS
     VALUES (@IDSystem, @Name, @Marking, @IPAddress, @Port, @LastHeartbeat, @UseCustomIP, @ServerCertificateThumbprint, @ServerGenericCertificateThumbprint,
         @LastControllerCheck, @CertificateCA, @ServerCertificateExpirationDate);";
 
-        private const string SP_UPDATE_CONTROLLER = @"CREATE PROCEDURE [dbo].[Update_Controller]
+        private const string SP_UPDATE_CONTROLLER = @"ALTER PROCEDURE [controllers].[UpdateController]
     @IDSystem INT, @IDController INT, @Name NVARCHAR(50), @Marking NVARCHAR(50), @IPAddress NVARCHAR(30), @Port NVARCHAR(10), @LastHeartbeat DATETIME, @UseCustomIP BIT,
     @ServerCertificateThumbprint NVARCHAR(128), @ServerGenericCertificateThumbprint NVARCHAR(128), @LastControllerCheck DATETIME, @CertificateCA VARBINARY(MAX), @ServerCertificateExpirationDate DATETIME
 AS
@@ -37,7 +38,7 @@ AS
         [LastControllerCheck] = @LastControllerCheck, [CertificateCA] = @CertificateCA, [ServerCertificateExpirationDate] = @ServerCertificateExpirationDate
     WHERE [SystemId] = @IDSystem AND [Id] = @IDController;";
 
-        private const string SP_DELETE_CONTROLLERS_BY_SYSTEM = @"CREATE PROCEDURE [dbo].[Delete_Controllers_BySystem]
+        private const string SP_DELETE_CONTROLLERS_BY_SYSTEM = @"ALTER PROCEDURE [controllers].[DeleteControllersBySystem]
     @IDSystem INT
 AS
     DELETE FROM [dbo].[Controllers] WHERE [SystemId] = @IDSystem;";
@@ -49,7 +50,7 @@ AS
         [Hostname], [LastHeartbeat], [Status], [Version], [WallPDCertificate], [WallPDCertificatePrivate], [WallPDCertificateExpirationDate], [UseStaticIP], [IPAddress], [SubnetMask], [Gateway], [DNS]
     FROM [remotePDs].[RemotePDsTable] WHERE [IDSystem] = @idSystem ORDER BY [ID];";
 
-        private const string SP_CREATE_REMOTE_PD = @"CREATE PROCEDURE [dbo].[Create_RemotePD]
+        private const string SP_CREATE_REMOTE_PD = @"ALTER PROCEDURE [remotePDs].[CreateRemotePD]
     @idSystem INT, @id INT, @idExternal VARCHAR(36), @name NVARCHAR(50), @marking NVARCHAR(25), @type TINYINT, @cliqGroup INT, @cliqUid INT, @macAddress NVARCHAR(17),
     @firmwareVersionMajor INT, @firmwareVersionMinor INT, @firmwareVersionStamp INT, @hostname NVARCHAR(63), @lastHeartbeat DATETIME, @status TINYINT, @version INT,
     @wallPDCertificate VARBINARY(MAX), @wallPDCertificatePrivate VARBINARY(MAX), @wallPDCertificateExpirationDate DATETIME, @useStaticIP BIT, @ipAddress NVARCHAR(32),
@@ -62,7 +63,7 @@ AS
         @firmwareVersionStamp, @hostname, @lastHeartbeat, @status, @version, @wallPDCertificate, @wallPDCertificatePrivate, @wallPDCertificateExpirationDate,
         @useStaticIP, @ipAddress, @subnetMask, @gateway, @dns);";
 
-        private const string SP_UPDATE_REMOTE_PD = @"CREATE PROCEDURE [dbo].[Update_RemotePD]
+        private const string SP_UPDATE_REMOTE_PD = @"ALTER PROCEDURE [remotePDs].[UpdateRemotePD]
     @idSystem INT, @id INT, @name NVARCHAR(50), @marking NVARCHAR(25), @cliqGroup INT, @cliqUid INT, @macAddress NVARCHAR(17),
     @firmwareVersionMajor INT, @firmwareVersionMinor INT, @firmwareVersionStamp INT, @hostname NVARCHAR(63), @lastHeartbeat DATETIME, @status TINYINT,
     @wallPDCertificate VARBINARY(MAX), @wallPDCertificatePrivate VARBINARY(MAX), @wallPDCertificateExpirationDate DATETIME, @useStaticIP BIT, @ipAddress NVARCHAR(32),

@@ -7,6 +7,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2401_2500
     /// <summary>
     /// Creates or replaces the procedures that the key and cylinder audit trail transceivers call, over
     /// the audit trail tables after steps 2050, 2091 and 2105; the create procedures return the new item ID.
+    /// The by-system deletes of updates 523 and 524 take the system as the transceivers pass it.
     /// </summary>
     [DBUpdateInformation(2438, "Create the key and cylinder audit trail stored procedures of the program")]
     public class DBUpdate_2438 : DBUpdateBase
@@ -47,7 +48,7 @@ AS
 AS
     DELETE FROM [auditTrailKeys].[CurrentProject] WHERE [DateTime] < @Date;";
 
-        private const string SP_KEYS_DELETE_BY_SYSTEM = @"CREATE PROCEDURE [auditTrailKeys].[DeleteAuditTrailBySystem]
+        private const string SP_KEYS_DELETE_BY_SYSTEM = @"ALTER PROCEDURE [dbo].[AuditTrailKeys_DeleteAuditTrailBySystem]
     @IDSystem INT
 AS
     DELETE FROM [auditTrailKeys].[CurrentProject] WHERE [fnSystemID] = @IDSystem;";
@@ -82,7 +83,7 @@ AS
 AS
     DELETE FROM [auditTrailCylinders].[CurrentProject] WHERE [DateTime] < @Date;";
 
-        private const string SP_CYLINDERS_DELETE_BY_SYSTEM = @"CREATE PROCEDURE [auditTrailCylinders].[DeleteAuditTrailBySystem]
+        private const string SP_CYLINDERS_DELETE_BY_SYSTEM = @"ALTER PROCEDURE [dbo].[AuditTrailCylinders_DeleteAuditTrailBySystem]
     @IDSystem INT
 AS
     DELETE FROM [auditTrailCylinders].[CurrentProject] WHERE [fnSystemID] = @IDSystem;";

@@ -28,11 +28,6 @@ AS
     INSERT INTO [dbo].[cylinderFirmwareUpgradeSessions] ([ID], [IDSystem], [UpgradeType], [IDPerson], [CreatedBy], [IDCKey], [SessionDateTime], [StartTime])
     VALUES (@ID, @IDSystem, 0, 0, '', @IDCKey, @SessionDateTime, @SessionDateTime);";
 
-        private const string SP_DELETE_SESSIONS_BY_SYSTEM = @"CREATE PROCEDURE [dbo].[Delete_CylinderFirmwareUpgradeSessions_BySystem]
-    @IDSystem INT
-AS
-    DELETE FROM [dbo].[cylinderFirmwareUpgradeSessions] WHERE [IDSystem] = @IDSystem;";
-
         private const string SP_GET_ITEMS_BY_SESSION = @"CREATE PROCEDURE [dbo].[Get_CylinderFirmwareUpgradeSessionItems_BySession]
     @id_system INT, @id_session INT
 AS
@@ -80,7 +75,6 @@ AS
             connection.CreateQuery(SP_GET_SESSION_BY_ID).Execute();
             connection.CreateQuery(SP_GET_SESSIONS_BY_SYSTEM).Execute();
             connection.CreateQuery(SP_CREATE_SESSION).Execute();
-            connection.CreateQuery(SP_DELETE_SESSIONS_BY_SYSTEM).Execute();
             connection.CreateQuery(SP_GET_ITEMS_BY_SESSION).Execute();
             connection.CreateQuery(SP_CREATE_ITEM).Execute();
             connection.CreateQuery(SP_DELETE_ITEMS_BY_SYSTEM).Execute();
