@@ -13,7 +13,7 @@ AS
 
         internal const string dbupdate_controllers_2027 = @"ALTER TABLE [dbo].[Controllers] ADD [UseCustomIP] BIT NOT NULL DEFAULT (0);";
 
-        // [Id] is an identity column (update 2001), so @IDController is taken but not inserted.
+        // [Id] is an identity column (update 2001), so @IDController is taken but not inserted here; update 2430 stores it in a column of its own.
         internal const string dbupdate_stored_procedures_2028 = @"ALTER PROCEDURE [controllers].[CreateController]
     @IDSystem INT, @IDController INT, @Name NVARCHAR(50), @Marking NVARCHAR(50), @IPAddress NVARCHAR(30), @Port NVARCHAR(10),
     @LastHeartbeat DATETIME, @UseCustomIP BIT

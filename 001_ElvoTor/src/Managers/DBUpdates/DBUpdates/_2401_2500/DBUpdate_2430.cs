@@ -9,14 +9,18 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2401_2500
     /// [dbo].[Controllers] and [remotePDs].[RemotePDsTable] after step 2414, the parameters they pass
     /// and the columns they read: the [controllers] procedures of updates 2004-2007 (altered by 2028
     /// and 2029) and [remotePDs].[CreateRemotePD] and [UpdateRemotePD] (707, 709, 742, 2034, 2044).
+    /// A controller is stored, updated and read under the ID its caller gives, in its own column beside
+    /// the table's identity, so that each system can have its controller 1.
     /// </summary>
     [DBUpdateInformation(2430, "Change the controller and remote PD stored procedures to the parameters and columns of the program")]
     public class DBUpdate_2430 : DBUpdateBase
     {
+        private const string ALT_CONTROLLERS = @"ALTER TABLE [dbo].[Controllers] ADD [IDController] INT NOT NULL DEFAULT (0)";
+
         private const string SP_GET_CONTROLLERS_BY_SYSTEM = @"ALTER PROCEDURE [controllers].[GetControllersBySystem]
     @IDSystem INT
 AS
-    SELECT [SystemId] AS [IDSystem], [Id] AS [ID], [Name], [Marking], [IPAddress], [Port], [LastHeartbeat], [UseCustomIP], [ServerGenericCertificateThumbprint],
+    SELECT [SystemId] AS [IDSystem], [IDController] AS [ID], [Name], [Marking], [IPAddress], [Port], [LastHeartbeat], [UseCustomIP], [ServerGenericCertificateThumbprint],
         [ServerCertificateThumbprint], [LastControllerCheck], [CertificateCA], [ServerCertificateExpirationDate]
     FROM [dbo].[Controllers] WHERE [SystemId] = @IDSystem ORDER BY [Id];";
 
@@ -24,9 +28,9 @@ AS
     @IDSystem INT, @IDController INT, @Name NVARCHAR(50), @Marking NVARCHAR(50), @IPAddress NVARCHAR(30), @Port NVARCHAR(10), @LastHeartbeat DATETIME, @UseCustomIP BIT,
     @ServerCertificateThumbprint NVARCHAR(128), @ServerGenericCertificateThumbprint NVARCHAR(128), @LastControllerCheck DATETIME, @CertificateCA VARBINARY(MAX), @ServerCertificateExpirationDate DATETIME
 AS
-    INSERT INTO [dbo].[Controllers] ([SystemId], [Name], [Marking], [IPAddress], [Port], [LastHeartbeat], [UseCustomIP], [ServerCertificateThumbprint], [ServerGenericCertificateThumbprint],
+    INSERT INTO [dbo].[Controllers] ([SystemId], [IDController], [Name], [Marking], [IPAddress], [Port], [LastHeartbeat], [UseCustomIP], [ServerCertificateThumbprint], [ServerGenericCertificateThumbprint],
         [LastControllerCheck], [CertificateCA], [ServerCertificateExpirationDate])
-    VALUES (@IDSystem, @Name, @Marking, @IPAddress, @Port, @LastHeartbeat, @UseCustomIP, @ServerCertificateThumbprint, @ServerGenericCertificateThumbprint,
+    VALUES (@IDSystem, @IDController, @Name, @Marking, @IPAddress, @Port, @LastHeartbeat, @UseCustomIP, @ServerCertificateThumbprint, @ServerGenericCertificateThumbprint,
         @LastControllerCheck, @CertificateCA, @ServerCertificateExpirationDate);";
 
         private const string SP_UPDATE_CONTROLLER = @"ALTER PROCEDURE [controllers].[UpdateController]
@@ -36,7 +40,7 @@ AS
     UPDATE [dbo].[Controllers] SET [Name] = @Name, [Marking] = @Marking, [IPAddress] = @IPAddress, [Port] = @Port, [LastHeartbeat] = @LastHeartbeat, [UseCustomIP] = @UseCustomIP,
         [ServerCertificateThumbprint] = @ServerCertificateThumbprint, [ServerGenericCertificateThumbprint] = @ServerGenericCertificateThumbprint,
         [LastControllerCheck] = @LastControllerCheck, [CertificateCA] = @CertificateCA, [ServerCertificateExpirationDate] = @ServerCertificateExpirationDate
-    WHERE [SystemId] = @IDSystem AND [Id] = @IDController;";
+    WHERE [SystemId] = @IDSystem AND [IDController] = @IDController;";
 
         private const string SP_DELETE_CONTROLLERS_BY_SYSTEM = @"ALTER PROCEDURE [controllers].[DeleteControllersBySystem]
     @IDSystem INT
@@ -87,6 +91,7 @@ AS
 
         public override void Execute(IDatabaseConnection connection)
         {
+            connection.CreateQuery(ALT_CONTROLLERS).Execute();
             connection.CreateQuery(SP_GET_CONTROLLERS_BY_SYSTEM).Execute();
             connection.CreateQuery(SP_CREATE_CONTROLLER).Execute();
             connection.CreateQuery(SP_UPDATE_CONTROLLER).Execute();
