@@ -63,7 +63,8 @@ namespace ElvoTor.Tests.Managers
                 var connection = new Fake<IDatabaseConnection>();
                 connection.On["CreateQuery"] = args => { texts.Add((string)args[0]); return new Fake<IDatabaseQuery>().Object; };
                 services.Fake<IDatabaseManager>().On["GenerateDatabaseConnection"] = args => connection.Object;
-                services.Fake<ILocationManager>().Answer = call => Path.GetTempPath();
+                string folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
+                services.Fake<ILocationManager>().Answer = call => folder;
                 foreach (var type in types.Where(t => t != null && t.BaseType == typeof(DBUpdateBase)).OrderBy(t => t.GetCustomAttribute<DBUpdateInformationAttribute>().ID))
                     try { ((DBUpdateBase)Activator.CreateInstance(type)).Execute(connection.Object); } catch (Exception) { }
             }
