@@ -10,12 +10,15 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2401_2500
     /// and the columns they read: the [controllers] procedures of updates 2004-2007 (altered by 2028
     /// and 2029) and [remotePDs].[CreateRemotePD] and [UpdateRemotePD] (707, 709, 742, 2034, 2044).
     /// A controller is stored, updated and read under the ID its caller gives, in its own column beside
-    /// the table's identity, so that each system can have its controller 1.
+    /// the table's identity, so that each system can have its controller 1; the controllers stored
+    /// before keep the ID they were read under.
     /// </summary>
     [DBUpdateInformation(2430, "Change the controller and remote PD stored procedures to the parameters and columns of the program")]
     public class DBUpdate_2430 : DBUpdateBase
     {
         private const string ALT_CONTROLLERS = @"ALTER TABLE [dbo].[Controllers] ADD [IDController] INT NOT NULL DEFAULT (0)";
+
+        private const string SET_CONTROLLER_IDS = @"UPDATE [dbo].[Controllers] SET [IDController] = [Id]";
 
         private const string SP_GET_CONTROLLERS_BY_SYSTEM = @"ALTER PROCEDURE [controllers].[GetControllersBySystem]
     @IDSystem INT
@@ -92,6 +95,7 @@ AS
         public override void Execute(IDatabaseConnection connection)
         {
             connection.CreateQuery(ALT_CONTROLLERS).Execute();
+            connection.CreateQuery(SET_CONTROLLER_IDS).Execute();
             connection.CreateQuery(SP_GET_CONTROLLERS_BY_SYSTEM).Execute();
             connection.CreateQuery(SP_CREATE_CONTROLLER).Execute();
             connection.CreateQuery(SP_UPDATE_CONTROLLER).Execute();
