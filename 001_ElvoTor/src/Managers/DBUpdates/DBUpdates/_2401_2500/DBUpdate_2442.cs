@@ -7,19 +7,11 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2401_2500
     /// <summary>
     /// Creates the procedures that the cylinder firmware upgrade session, session item and encrypted
     /// firmware transceivers call (update 1026 made Create_EncryptedFirmware), over the tables after
-    /// step 2414. A session is keyed on its system and its ID, which are counted per system, and is
-    /// stored without a person, as the program creates it.
+    /// step 2414.
     /// </summary>
     [DBUpdateInformation(2442, "Create the cylinder firmware upgrade session and encrypted firmware stored procedures of the program")]
     public class DBUpdate_2442 : DBUpdateBase
     {
-        private const string ALT_SESSIONS_DROP_KEYS = @"ALTER TABLE [dbo].[cylinderFirmwareUpgradeSessions] DROP CONSTRAINT [FK_cylinderFirmwareUpgradeSessions_persons], CONSTRAINT [PK_cylinderFirmwareUpgradeSessions]";
-
-        private const string ALT_SESSIONS_PERSON = @"ALTER TABLE [dbo].[cylinderFirmwareUpgradeSessions] ALTER COLUMN [IDPerson] INT NULL";
-
-        private const string ALT_SESSIONS_ADD_KEYS = @"ALTER TABLE [dbo].[cylinderFirmwareUpgradeSessions] ADD CONSTRAINT [PK_cylinderFirmwareUpgradeSessions] PRIMARY KEY CLUSTERED ([IDSystem], [ID]),
-    CONSTRAINT [FK_cylinderFirmwareUpgradeSessions_persons] FOREIGN KEY ([IDSystem], [IDPerson]) REFERENCES [dbo].[Persons] ([IDSystem], [ID])";
-
         private const string SP_GET_SESSION_BY_ID = @"CREATE PROCEDURE [dbo].[Get_CylinderFirmwareUpgradeSession_ByID]
     @IDSystem INT, @ID INT
 AS
@@ -80,9 +72,6 @@ AS
 
         public override void Execute(IDatabaseConnection connection)
         {
-            connection.CreateQuery(ALT_SESSIONS_DROP_KEYS).Execute();
-            connection.CreateQuery(ALT_SESSIONS_PERSON).Execute();
-            connection.CreateQuery(ALT_SESSIONS_ADD_KEYS).Execute();
             connection.CreateQuery(SP_GET_SESSION_BY_ID).Execute();
             connection.CreateQuery(SP_GET_SESSIONS_BY_SYSTEM).Execute();
             connection.CreateQuery(SP_CREATE_SESSION).Execute();
