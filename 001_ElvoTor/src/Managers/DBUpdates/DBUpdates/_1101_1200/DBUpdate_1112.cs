@@ -29,8 +29,8 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
         /// <param name="connection">Connection à la base de données</param>
         public override void Execute(IDatabaseConnection connection)
         {
-            // If update 1074 is already recorded, the procedure already has this definition, so
-            // the step does nothing.
+            // Update 1074 is now the one that creates [cylinders].[GetCylindersBySystem], which every
+            // database these updates make has applied, so the step does nothing.
             int updateId = 1074;
 
             if (ServiceLocator.Current.GetService<IDatabaseManager>().IsDBUpdateApplied(updateId, connection))
