@@ -6,18 +6,29 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._701_800
 {
     /// <summary>
     /// Comes after 738 so that CreateRemotePD takes ExternalID as VarChar only once the RemotePDs
-    /// column has been changed.
+    /// column has been changed; alters the procedure as update 707 made it.
     /// </summary>
     [DBUpdateInformation(739, "Change Stored Procedure [remotePDs].[CreateRemotePD] to handle ExternalID as VarChar")]
     public class DBUpdate_739 : DBUpdateBase
     {
+        private const string SQL_PROCEDURE = @"ALTER PROCEDURE [remotePDs].[CreateRemotePD]
+    @SystemID INT, @DeviceID INT, @IDExternal VARCHAR(36), @Name NVARCHAR(50), @Marking VARCHAR(1),
+    @NumberOfMemories TINYINT, @SizeMMLength INT, @SizeMMWidth INT, @MacAddress VARCHAR(17),
+    @FirmwareMajorNumber INT, @FirmwareMinorNumber INT, @FirmwareStampNumber INT
+AS
+    INSERT INTO [remotePDs].[remotePDs]
+        ([SystemID], [DeviceID], [IDExternal], [Name], [Marking], [NumberOfMemories], [SizeMMLength], [SizeMMWidth], [MacAddress],
+         [FirmwareMajorNumber], [FirmwareMinorNumber], [FirmwareStampNumber])
+    VALUES
+        (@SystemID, @DeviceID, @IDExternal, @Name, @Marking, @NumberOfMemories, @SizeMMLength, @SizeMMWidth, @MacAddress,
+         @FirmwareMajorNumber, @FirmwareMinorNumber, @FirmwareStampNumber)";
+
         public DBUpdate_739() { }
 
         public override void Execute(IDatabaseConnection connection)
         {
-            // The returned count is ignored; whether the procedure is replaced depends only on the
-            // script's own statements.
-            int added = connection.CreateQuery("DBQueries.UpdateDB.Update739.query").Execute();
+            // The returned count is ignored.
+            int added = connection.CreateQuery(SQL_PROCEDURE).Execute();
         }
     }
 }

@@ -7,14 +7,15 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._701_800
     /// <summary>
     /// Creates the remote PD table in the remotePDs schema (step 706) with the columns that the later
     /// steps do not add (1150 Version, 2009 Hostname, 2014 LastHeartbeat, 2033 Status, 2088 and 2096
-    /// the wall PD fields), and the two procedures that steps 1151 to 2044 change.
+    /// the wall PD fields), and alters the two procedures of steps 707 and 709 (739) to it, which
+    /// steps 1151 to 2044 change.
     /// </summary>
-    [DBUpdateInformation(742, "Create the table [remotePDs].[RemotePDsTable] and its stored procedures CreateRemotePD and UpdateRemotePD")]
+    [DBUpdateInformation(742, "Create the table [remotePDs].[RemotePDsTable] and alter its stored procedures CreateRemotePD and UpdateRemotePD")]
     public class DBUpdate_742 : DBUpdateBase
     {
         private const string TABLE_REMOTE_PDS = @"CREATE TABLE [remotePDs].[RemotePDsTable] ([IDSystem] INT NOT NULL, [ID] INT NOT NULL, [IDExternal] VARCHAR(36) NULL, [Name] NVARCHAR(50) NULL, [Marking] NVARCHAR(25) NULL, [Type] TINYINT NOT NULL DEFAULT (0), [CLIQGroup] INT NOT NULL DEFAULT (0), [CLIQUID] INT NOT NULL DEFAULT (0), [MACAddress] NVARCHAR(17) NULL, [FirmwareVersionMajor] INT NOT NULL DEFAULT (0), [FirmwareVersionMinor] INT NOT NULL DEFAULT (0), [FirmwareVersionStamp] INT NOT NULL DEFAULT (0), CONSTRAINT [PK_RemotePDsTable] PRIMARY KEY ([IDSystem], [ID]))";
 
-        private const string SP_CREATE_REMOTE_PD = @"CREATE PROCEDURE [remotePDs].[CreateRemotePD]
+        private const string SP_CREATE_REMOTE_PD = @"ALTER PROCEDURE [remotePDs].[CreateRemotePD]
     @idSystem INT, @id INT, @idExternal VARCHAR(36), @name NVARCHAR(50), @marking NVARCHAR(25), @type TINYINT,
     @cliqGroup INT, @cliqUid INT, @macAddress NVARCHAR(17),
     @firmwareVersionMajor INT, @firmwareVersionMinor INT, @firmwareVersionStamp INT
@@ -26,7 +27,7 @@ AS
         (@idSystem, @id, @idExternal, @name, @marking, @type, @cliqGroup, @cliqUid, @macAddress,
          @firmwareVersionMajor, @firmwareVersionMinor, @firmwareVersionStamp);";
 
-        private const string SP_UPDATE_REMOTE_PD = @"CREATE PROCEDURE [remotePDs].[UpdateRemotePD]
+        private const string SP_UPDATE_REMOTE_PD = @"ALTER PROCEDURE [remotePDs].[UpdateRemotePD]
     @idSystem INT, @id INT, @name NVARCHAR(50), @marking NVARCHAR(25), @cliqGroup INT, @cliqUid INT, @macAddress NVARCHAR(17),
     @firmwareVersionMajor INT, @firmwareVersionMinor INT, @firmwareVersionStamp INT
 AS
