@@ -312,92 +312,106 @@ END";
 	ADD [NotifyBackupReminders] BIT NOT NULL DEFAULT(0),
 	    [BackupScheduleData] VARBINARY(MAX) NULL;";
 
-        public const string SP_UpdateConfiguration_BackupReminders = @"CREATE OR ALTER PROCEDURE [configuration].[UpdateConfiguration]
-		@fnResynchDays				SMALLINT,
-		@fnResynchOperations		SMALLINT,
-		@fnDaysBetweenResynch		SMALLINT,
-		@fnAuditTrailKeys			INT,
-		@fnAuditTrailCylinders		INT,
-		@fnAuditTrailAccessMatrix	INT,
-		@fnDayStartTime				SMALLINT,
-		@fnDayEndTime				SMALLINT,
-		@fcCylinderPattern			NVARCHAR(30),
-		@fnSmartSynchActived		INT,
-		@fnTimeForFullSynch			SMALLINT,
-		@fcRfidReadTransparency		CHAR(1),
-		@fnTouchPasswords			INT,
-		@fnForceToApplyDynamicKeyChangedManually INT = 0,
-		@NOTIFY_BACKUP_REMINDERS	BIT = 0,
-		@BACKUP_REMINDERS			VARBINARY(MAX) = NULL
-AS
-BEGIN
-	SET NOCOUNT ON;
-	UPDATE	[configuration].[configuration] SET
-			fnResynchDays = @fnResynchDays,
-			fnResynchOperations = @fnResynchOperations,
-			fnDaysBetweenResynch = @fnDaysBetweenResynch,
-			fnAuditTrailKeys = @fnAuditTrailKeys,
-			fnAuditTrailCylinders = @fnAuditTrailCylinders,
-			fnAuditTrailAccessMatrix = @fnAuditTrailAccessMatrix,
-			fnDayStartTime = @fnDayStartTime,
-			fnDayEndTime = @fnDayEndTime,
-			fcCylinderPattern = @fcCylinderPattern,
-			fnSmartSynchActived = @fnSmartSynchActived,
-			fnTimeForFullSynch = @fnTimeForFullSynch,
-			fcRfidReadTransparency = @fcRfidReadTransparency,
-			fnTouchPasswords = @fnTouchPasswords,
-			fbForceToApplyDynamicKeyChangedManually = @fnForceToApplyDynamicKeyChangedManually,
-			NotifyBackupReminders = @NOTIFY_BACKUP_REMINDERS,
-			BackupScheduleData = @BACKUP_REMINDERS;
-	SELECT * FROM [configuration].[configuration];
-	RETURN 0
-END";
+        public const string SP_UpdateConfiguration_BackupReminders = @"ALTER PROCEDURE [configuration].[UpdateConfiguration](
+	@NAME								NVARCHAR(50),
+	@ADDRESS							NVARCHAR(50),
+	@ZIPCODE							NVARCHAR(10),
+	@CITY								NVARCHAR(30),
+	@PROVINCE							NVARCHAR(30),
+	@COUNTRY							NVARCHAR(30),
+	@PHONE								NVARCHAR(35),
+	@EMAIL								NVARCHAR(100),
+	@LOGO								VARBINARY(MAX),
+	@AA_CODE							TINYINT,
+	@TIME_FORMAT						TINYINT,
+	@DATE_FORMAT						TINYINT,
+	@HAND_IN_DEFAULT_DAYS				INTEGER,
+	@EMPLOYEE_VALIDITY_DEFAULT_DAYS		INTEGER,
+	@ALLOW_USER_TO_CONFIGURE_DST		BIT,
+	@NOTIFY_OVERDUE_KEYS				BIT,
+	@NOTIFY_OVERDUE_EMPLOYEES			BIT,
+	@NOTIFY_OVERDUE_VISITORS			BIT,
+	@ALLOW_EDITING_ALTERNATIVE_MARKINGS	BIT,
+	@USE_JOB_LIST_FOR_DYNAMIC_KEYS		BIT,
+	@NOTIFY_BACKUP_REMINDERS			BIT = 0,
+	@BACKUP_REMINDERS					VARBINARY(MAX) = NULL
+) AS
+	UPDATE [configuration].[Configuration] SET
+	[CompanyDataName]=@NAME,
+	[CompanyDataAddress]=@ADDRESS,
+	[CompanyDataZipCode]=@ZIPCODE,
+	[CompanyDataCity]=@CITY,
+	[CompanyDataProvince]=@PROVINCE,
+	[CompanyDataCountry]=@COUNTRY,
+	[CompanyDataPhone]=@PHONE,
+	[CompanyDataEmail]=@EMAIL,
+	[CompanyDataLogo]=@LOGO,
+	[AACode]=@AA_CODE,
+	[TimeFormat]=@TIME_FORMAT,
+	[DateFormat]=@DATE_FORMAT,
+	[HandInDefaultDays]=@HAND_IN_DEFAULT_DAYS,
+	[EmployeeValidityDefaultDays]=@EMPLOYEE_VALIDITY_DEFAULT_DAYS,
+	[AllowUserConfigureDST]=@ALLOW_USER_TO_CONFIGURE_DST,
+	[NotifyOverdueKeys]=@NOTIFY_OVERDUE_KEYS,
+	[NotifyOverdueEmployees]=@NOTIFY_OVERDUE_EMPLOYEES,
+	[NotifyOverdueVisitors]=@NOTIFY_OVERDUE_VISITORS,
+	[AllowEditingAltMarkings]=@ALLOW_EDITING_ALTERNATIVE_MARKINGS,
+	[UseJobListForDynamicKeys]=@USE_JOB_LIST_FOR_DYNAMIC_KEYS,
+	[NotifyBackupReminders]=@NOTIFY_BACKUP_REMINDERS,
+	[BackupScheduleData]=@BACKUP_REMINDERS;";
 
         public const string ALT_Configuration_LastBackupRemindersGeneratedDateTime = @"ALTER TABLE [configuration].[configuration]
 	ADD [LastBackupRemindersGeneratedDateTime] DATETIME NULL;";
 
-        public const string SP_UpdateConfiguration = @"CREATE OR ALTER PROCEDURE [configuration].[UpdateConfiguration]
-		@fnResynchDays				SMALLINT,
-		@fnResynchOperations		SMALLINT,
-		@fnDaysBetweenResynch		SMALLINT,
-		@fnAuditTrailKeys			INT,
-		@fnAuditTrailCylinders		INT,
-		@fnAuditTrailAccessMatrix	INT,
-		@fnDayStartTime				SMALLINT,
-		@fnDayEndTime				SMALLINT,
-		@fcCylinderPattern			NVARCHAR(30),
-		@fnSmartSynchActived		INT,
-		@fnTimeForFullSynch			SMALLINT,
-		@fcRfidReadTransparency		CHAR(1),
-		@fnTouchPasswords			INT,
-		@fnForceToApplyDynamicKeyChangedManually INT = 0,
-		@NOTIFY_BACKUP_REMINDERS	BIT = 0,
-		@BACKUP_REMINDERS			VARBINARY(MAX) = NULL,
-		@LAST_BACKUP_REMINDERS_GENERATED_DATETIME DATETIME = NULL
-AS
-BEGIN
-	SET NOCOUNT ON;
-	UPDATE	[configuration].[configuration] SET
-			fnResynchDays = @fnResynchDays,
-			fnResynchOperations = @fnResynchOperations,
-			fnDaysBetweenResynch = @fnDaysBetweenResynch,
-			fnAuditTrailKeys = @fnAuditTrailKeys,
-			fnAuditTrailCylinders = @fnAuditTrailCylinders,
-			fnAuditTrailAccessMatrix = @fnAuditTrailAccessMatrix,
-			fnDayStartTime = @fnDayStartTime,
-			fnDayEndTime = @fnDayEndTime,
-			fcCylinderPattern = @fcCylinderPattern,
-			fnSmartSynchActived = @fnSmartSynchActived,
-			fnTimeForFullSynch = @fnTimeForFullSynch,
-			fcRfidReadTransparency = @fcRfidReadTransparency,
-			fnTouchPasswords = @fnTouchPasswords,
-			fbForceToApplyDynamicKeyChangedManually = @fnForceToApplyDynamicKeyChangedManually,
-			NotifyBackupReminders = @NOTIFY_BACKUP_REMINDERS,
-			BackupScheduleData = @BACKUP_REMINDERS,
-			LastBackupRemindersGeneratedDateTime = @LAST_BACKUP_REMINDERS_GENERATED_DATETIME;
-	SELECT * FROM [configuration].[configuration];
-	RETURN 0
-END";
+        public const string SP_UpdateConfiguration = @"ALTER PROCEDURE [configuration].[UpdateConfiguration](
+	@NAME								NVARCHAR(50),
+	@ADDRESS							NVARCHAR(50),
+	@ZIPCODE							NVARCHAR(10),
+	@CITY								NVARCHAR(30),
+	@PROVINCE							NVARCHAR(30),
+	@COUNTRY							NVARCHAR(30),
+	@PHONE								NVARCHAR(35),
+	@EMAIL								NVARCHAR(100),
+	@LOGO								VARBINARY(MAX),
+	@AA_CODE							TINYINT,
+	@TIME_FORMAT						TINYINT,
+	@DATE_FORMAT						TINYINT,
+	@HAND_IN_DEFAULT_DAYS				INTEGER,
+	@EMPLOYEE_VALIDITY_DEFAULT_DAYS		INTEGER,
+	@ALLOW_USER_TO_CONFIGURE_DST		BIT,
+	@NOTIFY_OVERDUE_KEYS				BIT,
+	@NOTIFY_OVERDUE_EMPLOYEES			BIT,
+	@NOTIFY_OVERDUE_VISITORS			BIT,
+	@ALLOW_EDITING_ALTERNATIVE_MARKINGS	BIT,
+	@USE_JOB_LIST_FOR_DYNAMIC_KEYS		BIT,
+	@NOTIFY_BACKUP_REMINDERS			BIT = 0,
+	@BACKUP_REMINDERS					VARBINARY(MAX) = NULL,
+	@LAST_BACKUP_REMINDERS_GENERATED_DATETIME	DATETIME = NULL
+) AS
+	UPDATE [configuration].[Configuration] SET
+	[CompanyDataName]=@NAME,
+	[CompanyDataAddress]=@ADDRESS,
+	[CompanyDataZipCode]=@ZIPCODE,
+	[CompanyDataCity]=@CITY,
+	[CompanyDataProvince]=@PROVINCE,
+	[CompanyDataCountry]=@COUNTRY,
+	[CompanyDataPhone]=@PHONE,
+	[CompanyDataEmail]=@EMAIL,
+	[CompanyDataLogo]=@LOGO,
+	[AACode]=@AA_CODE,
+	[TimeFormat]=@TIME_FORMAT,
+	[DateFormat]=@DATE_FORMAT,
+	[HandInDefaultDays]=@HAND_IN_DEFAULT_DAYS,
+	[EmployeeValidityDefaultDays]=@EMPLOYEE_VALIDITY_DEFAULT_DAYS,
+	[AllowUserConfigureDST]=@ALLOW_USER_TO_CONFIGURE_DST,
+	[NotifyOverdueKeys]=@NOTIFY_OVERDUE_KEYS,
+	[NotifyOverdueEmployees]=@NOTIFY_OVERDUE_EMPLOYEES,
+	[NotifyOverdueVisitors]=@NOTIFY_OVERDUE_VISITORS,
+	[AllowEditingAltMarkings]=@ALLOW_EDITING_ALTERNATIVE_MARKINGS,
+	[UseJobListForDynamicKeys]=@USE_JOB_LIST_FOR_DYNAMIC_KEYS,
+	[NotifyBackupReminders]=@NOTIFY_BACKUP_REMINDERS,
+	[BackupScheduleData]=@BACKUP_REMINDERS,
+	[LastBackupRemindersGeneratedDateTime]=@LAST_BACKUP_REMINDERS_GENERATED_DATETIME;";
 
         public const string ALT_Users_UserRights = @"ALTER TABLE [dbo].[Users]
 	ADD [UserRights] VARBINARY(MAX) NULL;";

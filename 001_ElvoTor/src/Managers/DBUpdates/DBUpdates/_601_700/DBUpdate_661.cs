@@ -13,11 +13,11 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._601_700
     {
         private const string SQL_PROCEDURE = @"ALTER PROCEDURE [electronicKeys].[CreateElectronicKey]
     @Idk INT, @IdkCylinderSystem INT, @CylinderType INT, @Marking VARCHAR(100), @ProjectIdk INT, @AltMarking VARCHAR(100), @OutIdk INT OUT,
-    @ArticleNumber NVARCHAR(50)
+    @LastDSTUpdate DATETIME, @ArticleNumber NVARCHAR(50)
 AS
 BEGIN
-    INSERT INTO [electronicKeys].[ElectronicKeys] (Idk, IdkCylinderSystem, CylinderType, Marking, ProjectIdk, AltMarking, ArticleNumber)
-    VALUES (@Idk, @IdkCylinderSystem, @CylinderType, @Marking, @ProjectIdk, @AltMarking, @ArticleNumber);
+    INSERT INTO [electronicKeys].[ElectronicKeys] (Idk, IdkCylinderSystem, CylinderType, Marking, ProjectIdk, AltMarking, LastDSTUpdate, ArticleNumber)
+    VALUES (@Idk, @IdkCylinderSystem, @CylinderType, @Marking, @ProjectIdk, @AltMarking, @LastDSTUpdate, @ArticleNumber);
     SELECT @OutIdk = SCOPE_IDENTITY();
 END";
 

@@ -13,11 +13,11 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._701_800
     {
         private const string SQL_PROCEDURE = @"ALTER PROCEDURE [electronicKeys].[CreateElectronicKey]
     @Idk INT, @IdkCylinderSystem INT, @CylinderType INT, @Marking VARCHAR(100), @ProjectIdk INT, @AltMarking VARCHAR(100), @OutIdk INT OUT,
-    @ArticleNumber NVARCHAR(50), @UseSchedule BIT, @IDExternal VARCHAR(36)
+    @LastDSTUpdate DATETIME, @ArticleNumber NVARCHAR(50), @UseSchedule BIT, @IDExternal VARCHAR(36)
 AS
 BEGIN
-    INSERT INTO [electronicKeys].[ElectronicKeys] (Idk, IdkCylinderSystem, CylinderType, Marking, ProjectIdk, AltMarking, ArticleNumber, UseSchedule, IDExternal)
-    VALUES (@Idk, @IdkCylinderSystem, @CylinderType, @Marking, @ProjectIdk, @AltMarking, @ArticleNumber, @UseSchedule, @IDExternal);
+    INSERT INTO [electronicKeys].[ElectronicKeys] (Idk, IdkCylinderSystem, CylinderType, Marking, ProjectIdk, AltMarking, LastDSTUpdate, ArticleNumber, UseSchedule, IDExternal)
+    VALUES (@Idk, @IdkCylinderSystem, @CylinderType, @Marking, @ProjectIdk, @AltMarking, @LastDSTUpdate, @ArticleNumber, @UseSchedule, @IDExternal);
     SELECT @OutIdk = SCOPE_IDENTITY();
 END";
 

@@ -301,22 +301,19 @@ CREATE UNIQUE INDEX [IX_Columns_Main] ON [columns].[Columns]([IDSystem], [IDUser
         internal const string DBUpdate_478 = @"ALTER TABLE [electronicKeys].[ElectronicKeys] ADD [LastDSTUpdate] DATETIME NULL;";
 
         internal const string DBUpdate_479 = @"ALTER PROCEDURE [electronicKeys].[CreateElectronicKey](
-		@IDSystem 			INTEGER,
-		@IDStatus			INTEGER,
-		@IDSchedule 		INTEGER,
-		@IDPerson 			INTEGER,
-		@Name 				CHAR(250),
-		@Description 		VARCHAR(MAX),
-		@Type 				INTEGER,
-		@TransponderNr 		CHAR(250),
-		@HardwareNumber 	CHAR(250),
-		@CardNumber 		CHAR(250),
-		@LastUpdate 		DATETIME,
-        @JobElementStatus   INTEGER,
-        @LastDSTUpdate 		DATETIME
+		@Idk 				INT,
+		@IdkCylinderSystem 	INT,
+		@CylinderType 		INT,
+		@Marking 			VARCHAR(100),
+		@ProjectIdk 		INT,
+		@AltMarking 		VARCHAR(100),
+		@OutIdk 			INT OUT,
+		@LastDSTUpdate 		DATETIME
 ) AS
-	INSERT INTO [electronicKeys].[ElectronicKeys]([IDSystem], [IDStatus], [IDSchedule], [IDPerson], [Name], [Description], [Type], [TransponderNr], [HardwareNumber], [CardNumber], [LastUpdate], [JobElementStatus], [LastDSTUpdate])
-		VALUES(@IDSystem, @IDStatus, @IDSchedule, @IDPerson, @Name, @Description, @Type, @TransponderNr, @HardwareNumber, @CardNumber, @LastUpdate, @JobElementStatus, @LastDSTUpdate);
-	SELECT @@IDENTITY;";
+BEGIN
+	INSERT INTO [electronicKeys].[ElectronicKeys]([Idk], [IdkCylinderSystem], [CylinderType], [Marking], [ProjectIdk], [AltMarking], [LastDSTUpdate])
+		VALUES(@Idk, @IdkCylinderSystem, @CylinderType, @Marking, @ProjectIdk, @AltMarking, @LastDSTUpdate);
+	SELECT @OutIdk = SCOPE_IDENTITY();
+END";
     }
 }
