@@ -5,10 +5,10 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2401_2500
     using ElvoTor.Managers.DBUpdates.Utils;
 
     /// <summary>
-    /// Adds the firmware upgrade session, electronic key and C-Key counters to
-    /// [systemCounters].[SystemCounters] and lets its create and update procedures write every counter.
+    /// Adds the firmware upgrade session counter to [systemCounters].[SystemCounters] (step 1100 adds
+    /// the electronic key and C-Key counters) and lets its create and update procedures write every counter.
     /// </summary>
-    [DBUpdateInformation(2417, "Add the firmware upgrade session, electronic key and C-Key counters to the SystemCounters table and its stored procedures")]
+    [DBUpdateInformation(2417, "Add the firmware upgrade session counter to the SystemCounters table, and every counter to its stored procedures")]
     public class DBUpdate_2417 : DBUpdateBase
     {
         public DBUpdate_2417()
@@ -38,9 +38,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2401_2500
 
             const string ADD_COLUMNS =
 @"ALTER TABLE [systemCounters].[SystemCounters] ADD
-	[NextIDCylinderFirmwareUpgradeSession] INT NOT NULL DEFAULT(0),
-	[NextIDElectronicKey] INT NOT NULL DEFAULT(0),
-	[NextIDCKey] INT NOT NULL DEFAULT(0)";
+	[NextIDCylinderFirmwareUpgradeSession] INT NOT NULL DEFAULT(0)";
 
             const string CREATE_SYSTEM_COUNTERS =
 @"ALTER PROCEDURE [systemCounters].[CreateSystemCounters]

@@ -8,6 +8,36 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._701_800
     [DBUpdateInformation(1121, "Change Stored Procedure [systemCounters].[UpdateSystemCounters] to support NextIDElectronicKey field")]
     public class DBUpdate_1121 : DBUpdateBase
     {
+        private const string SQL_PROCEDURE = @"ALTER PROCEDURE [systemCounters].[UpdateSystemCounters]
+	@id_system INT,
+	@next_key_line INT,
+	@next_mechanical_key INT,
+	@next_cylinder_group INT,
+	@next_cylinder INT,
+	@next_handout INT,
+	@next_handin INT,
+	@next_cylinder_accesses_index INT,
+	@next_job INT,
+	@next_person INT,
+	@next_user INT,
+	@next_schedule_template INT,
+	@next_electronic_key INT
+AS
+	UPDATE [systemCounters].[SystemCounters] SET
+		[NextIDKeyLine] = @next_key_line,
+		[NextIDMechanicalKey] = @next_mechanical_key,
+		[NextIDCylinderGroup] = @next_cylinder_group,
+		[NextIDCylinder] = @next_cylinder,
+		[NextIDHandOut] = @next_handout,
+		[NextIDHandIn] = @next_handin,
+		[NextCylinderAccessesIndex] = @next_cylinder_accesses_index,
+		[NextIDJob] = @next_job,
+		[NextIDPerson] = @next_person,
+		[NextIDUser] = @next_user,
+		[NextIDScheduleTemplate] = @next_schedule_template,
+		[NextIDElectronicKey] = @next_electronic_key
+	WHERE [IDSystem] = @id_system";
+
         public DBUpdate_1121()
         {
         }
@@ -22,7 +52,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._701_800
                 return;
             }
 
-            int rowsChanged = connection.CreateQuery("[systemCounters].[UpdateSystemCounters]").Execute();
+            int rowsChanged = connection.CreateQuery(SQL_PROCEDURE).Execute();
         }
 
     }
