@@ -5,8 +5,8 @@ using ElvoTor.Managers.DBUpdates.Utils;
 namespace ElvoTor.Managers.DBUpdates.DBUpdates._701_800
 {
     /// <summary>
-    /// Comes after 738 so that CreateRemotePD takes ExternalID as VarChar only once the RemotePDs
-    /// column has been changed; alters the procedure as update 707 made it.
+    /// Alters CreateRemotePD as update 707 made it, so that it takes ExternalID as the VarChar(36)
+    /// that update 738 makes of the RemotePDs column.
     /// </summary>
     [DBUpdateInformation(739, "Change Stored Procedure [remotePDs].[CreateRemotePD] to handle ExternalID as VarChar")]
     public class DBUpdate_739 : DBUpdateBase
