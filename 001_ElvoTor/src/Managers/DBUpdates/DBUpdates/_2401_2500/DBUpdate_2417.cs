@@ -5,12 +5,12 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2401_2500
     using ElvoTor.Managers.DBUpdates.Utils;
 
     /// <summary>
-    /// Adds the firmware upgrade session, electronic key and C-Key counters to
-    /// [systemCounters].[SystemCounters], lets its create and update procedures write every counter, and
-    /// its read procedure return the hand-out and hand-in counters of update 224 as the INT the program
-    /// reads.
+    /// Adds the firmware upgrade session counter to [systemCounters].[SystemCounters] (step 1100 adds
+    /// the electronic key and C-Key counters), lets its create and update procedures write every
+    /// counter, and its read procedure return the hand-out and hand-in counters of update 224 as the
+    /// INT the program reads.
     /// </summary>
-    [DBUpdateInformation(2417, "Add the firmware upgrade session, electronic key and C-Key counters to the SystemCounters table and its stored procedures")]
+    [DBUpdateInformation(2417, "Add the firmware upgrade session counter to the SystemCounters table, and every counter to its stored procedures")]
     public class DBUpdate_2417 : DBUpdateBase
     {
         public DBUpdate_2417()
@@ -40,9 +40,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2401_2500
 
             const string ADD_COLUMNS =
 @"ALTER TABLE [systemCounters].[SystemCounters] ADD
-	[NextIDCylinderFirmwareUpgradeSession] INT NOT NULL DEFAULT(0),
-	[NextIDElectronicKey] INT NOT NULL DEFAULT(0),
-	[NextIDCKey] INT NOT NULL DEFAULT(0)";
+	[NextIDCylinderFirmwareUpgradeSession] INT NOT NULL DEFAULT(0)";
 
             const string CREATE_SYSTEM_COUNTERS =
 @"ALTER PROCEDURE [systemCounters].[CreateSystemCounters]
