@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using ElvoTor.Managers.Database.DBStoredProcedureNames;
 using ElvoTor.Managers.Database.Interfaces;
 using ElvoTor.Managers.DBUpdates.DataModel.Base;
 using ElvoTor.Managers.DBUpdates.Utils;
@@ -74,13 +75,30 @@ namespace ElvoTor.Tests.Database
                 }
             }
 
-            foreach (var procedure in schema.Procedures)
+            // A procedure is checked again as the program runs it: those it calls by name. SQL Server
+            // creates the others over tables that no update makes, and they fail only when run.
+            var called = new HashSet<string>(ProgramProcedureNames().Select(n => n.Name).Where(n => !n.Any(char.IsWhiteSpace))
+                .Select(n => SplitName(n)).Where(p => p.Length == 2).Select(Key), StringComparer.OrdinalIgnoreCase);
+            foreach (var procedure in schema.Procedures.Where(p => called.Contains(p.Key)))
             {
                 schema.update = procedure.Value.Update + ", procedure " + procedure.Key;
                 schema.checking = procedure.Value;
                 schema.CheckBody(procedure.Value.Body, false, false);
             }
             return schema;
+        }
+
+        // Each stored procedure name the program's name classes build, with the class and property that build it.
+        public static IEnumerable<(string Owner, string Name)> ProgramProcedureNames()
+        {
+            foreach (var group in typeof(StoredProcedureNames).GetProperties(BindingFlags.Public | BindingFlags.Static).Select(p => p.GetValue(null)))
+            {
+                var owners = new List<object> { group };
+                owners.AddRange(group.GetType().GetProperties().Where(p => p.PropertyType.Name.EndsWith("StoredProcedureNames")).Select(p => p.GetValue(group)));
+                foreach (var owner in owners)
+                    foreach (var property in owner.GetType().GetProperties().Where(p => p.PropertyType == typeof(string)))
+                        yield return (owner.GetType().Name + "." + property.Name, (string)property.GetValue(owner));
+            }
         }
 
         // A connection whose queries and commands run against this model.

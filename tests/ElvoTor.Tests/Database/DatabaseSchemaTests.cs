@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
-using ElvoTor.Managers.Database.DBStoredProcedureNames;
 using Xunit;
 
 namespace ElvoTor.Tests.Database
@@ -20,21 +18,14 @@ namespace ElvoTor.Tests.Database
         public void EveryProcedureNameIsOneSchemaAndOneProcedureThatTheUpdatesMake()
         {
             var wrong = new List<string>();
-            foreach (var group in typeof(StoredProcedureNames).GetProperties(BindingFlags.Public | BindingFlags.Static).Select(p => p.GetValue(null)))
+            foreach (var (owner, name) in DatabaseSchema.ProgramProcedureNames())
             {
-                var owners = new List<object> { group };
-                owners.AddRange(group.GetType().GetProperties().Where(p => p.PropertyType.Name.EndsWith("StoredProcedureNames")).Select(p => p.GetValue(group)));
-                foreach (var owner in owners)
-                    foreach (var property in owner.GetType().GetProperties().Where(p => p.PropertyType == typeof(string)))
-                    {
-                        string name = (string)property.GetValue(owner);
-                        if (name.Any(char.IsWhiteSpace)) continue; // an update's SQL script, not a name
-                        var parts = DatabaseSchema.SplitName(name);
-                        if (parts.Length != 2 || parts.Any(string.IsNullOrEmpty))
-                            wrong.Add(owner.GetType().Name + "." + property.Name + " = " + name + ": not schema.procedure");
-                        else if (!DatabaseSchema.Built.Procedures.ContainsKey(parts[0] + "." + parts[1]))
-                            wrong.Add(owner.GetType().Name + "." + property.Name + " = " + name + ": no update makes it");
-                    }
+                if (name.Any(char.IsWhiteSpace)) continue; // an update's SQL script, not a name
+                var parts = DatabaseSchema.SplitName(name);
+                if (parts.Length != 2 || parts.Any(string.IsNullOrEmpty))
+                    wrong.Add(owner + " = " + name + ": not schema.procedure");
+                else if (!DatabaseSchema.Built.Procedures.ContainsKey(parts[0] + "." + parts[1]))
+                    wrong.Add(owner + " = " + name + ": no update makes it");
             }
             Assert.True(wrong.Count == 0, wrong.Count + " names:\n" + string.Join("\n", wrong));
         }
