@@ -16,7 +16,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._501_600
             // Recreates on system and user the index that 525 dropped. It fails if an index with
             // this name already exists.
             string query = @"CREATE NONCLUSTERED INDEX [CK_SystemID_UserID]
-                ON [cKeyTasks].[CKeyTasks]([IDSystem] ASC, [IDSender] ASC);";
+                ON [cKeyTasks].[CurrentProject]([fnSystemID] ASC, [fnUserID] ASC);";
             IDatabaseRows r = connection
                 .CreateQuery(query)
                 .ExecuteQuery();
