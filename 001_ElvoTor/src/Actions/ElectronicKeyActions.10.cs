@@ -63,7 +63,7 @@ namespace ElvoTor.Actions
 					if (borkenKey.Status == KeyStatus.HandedOut)
 					{
 						ParameterManager.AddParameter(new SetupHandInReportParameter(false));
-						HandOut handOut = borkenKey.HandOut;
+						_ = borkenKey.HandOut;
 						bool handedIn = ServiceLocator.Current.GetService<IHandInActions>().HandInElectronicKey(CreateHandInForChangeElectronicKey(borkenKey), false, true);
 						borkenKey.AssignEntity(ServiceLocator.Current.GetService<IElectronicKeysService>().GetElectronicKeyByID(borkenKey.IDSystem, borkenKey.ID));
 					}

@@ -133,13 +133,13 @@ namespace ElvoTor.Commands
                 {
                     ServiceLocator.Current.GetService<IRemotePDActions>().ShowCard();
                 }
-                if (x is HandOutInTextTemplate && ((HandOutInTextTemplate)x).TemplateType != Types.Configuration.HandOutInTextTemplateType.HandIn)
-                {
-                    ServiceLocator.Current.GetService<IHandOutInTextTemplatesActions>().ShowHandOutTextTemplateCard((HandOutInTextTemplate)x);
-                }
                 if (x is HandOutInTextTemplate && ((HandOutInTextTemplate)x).TemplateType == Types.Configuration.HandOutInTextTemplateType.HandIn)
                 {
                     ServiceLocator.Current.GetService<IHandOutInTextTemplatesActions>().ShowHandInTextTemplateCard((HandOutInTextTemplate)x);
+                }
+                else if (x is HandOutInTextTemplate)
+                {
+                    ServiceLocator.Current.GetService<IHandOutInTextTemplatesActions>().ShowHandOutTextTemplateCard((HandOutInTextTemplate)x);
                 }
                 if (x is ScheduleTemplate)
                 {
