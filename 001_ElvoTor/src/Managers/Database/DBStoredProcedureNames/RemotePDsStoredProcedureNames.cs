@@ -14,7 +14,7 @@ namespace ElvoTor.Managers.Database.DBStoredProcedureNames
 		public string GetRemotePDsBySystem => Schema + "Get_RemotePDs_BySystem";
         public string CreateRemotePD => "remotePDs.CreateRemotePD";
 		public string UpdateRemotePD => "remotePDs.UpdateRemotePD";
-        public string DeleteRemotePDsBySystem => Schema + "Delete_RemotePDs_BySystem";
+        public string DeleteRemotePDsBySystem => "remotePDs.DeleteRemotePDsBySystem";
 
         // SQL of update 1150, run as query text.
         public string AddVersionField => "ALTER TABLE [remotePDs].[RemotePDsTable] ADD [Version] INT NOT NULL DEFAULT ((1));";

@@ -83,11 +83,6 @@ AS
         [IPAddress] = @ipAddress, [SubnetMask] = @subnetMask, [Gateway] = @gateway, [DNS] = @dns
     WHERE [IDSystem] = @idSystem AND [ID] = @id;";
 
-        private const string SP_DELETE_REMOTE_PDS_BY_SYSTEM = @"CREATE PROCEDURE [dbo].[Delete_RemotePDs_BySystem]
-    @idSystem INT
-AS
-    DELETE FROM [remotePDs].[RemotePDsTable] WHERE [IDSystem] = @idSystem;";
-
         public DBUpdate_2430()
         {
         }
@@ -103,7 +98,6 @@ AS
             connection.CreateQuery(SP_GET_REMOTE_PDS_BY_SYSTEM).Execute();
             connection.CreateQuery(SP_CREATE_REMOTE_PD).Execute();
             connection.CreateQuery(SP_UPDATE_REMOTE_PD).Execute();
-            connection.CreateQuery(SP_DELETE_REMOTE_PDS_BY_SYSTEM).Execute();
         }
     }
 }
