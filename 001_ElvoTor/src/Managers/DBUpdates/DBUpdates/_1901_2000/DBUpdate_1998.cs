@@ -6,17 +6,27 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1901_2000
 
     /// <summary>
     /// Creates the procedures that steps 2009 to 2016 execute: they add the Hostname and LastHeartbeat
-    /// columns to the remote PD table, make CreateRemotePD and UpdateRemotePD write the columns that
-    /// exist, and reset the stored columns of the dynamic key job list.
+    /// columns to the remote PD and controller tables, make CreateRemotePD, UpdateRemotePD,
+    /// CreateController and UpdateController write the columns that exist, and reset the stored
+    /// columns of the dynamic key job list.
     /// </summary>
-    [DBUpdateInformation(1998, "Create the stored procedures that steps 2009 to 2016 run on the remote PDs and jobs")]
+    [DBUpdateInformation(1998, "Create the stored procedures that steps 2009 to 2016 run on the remote PDs, controllers and jobs")]
     public class DBUpdate_1998 : DBUpdateBase
     {
         private const string SP_ADD_COLUMN_HOSTNAME = @"CREATE PROCEDURE [remotePDs].[AddColumn__Hostname] AS
     ALTER TABLE [remotePDs].[RemotePDsTable] ADD [Hostname] NVARCHAR(63) NULL;";
 
+        // Step 2014 runs this procedure just before its twin in [controllers], and 2015 and 2016 run the
+        // controllers' ChangeStoredProcedure__ twins after it. Their schema is made by step 2003, after
+        // this update, so this procedure makes the three when 2014 runs it.
         private const string SP_ADD_COLUMN_LAST_HEARTBEAT = @"CREATE PROCEDURE [remotePDs].[AddColumn__LastHeartbeat] AS
-    ALTER TABLE [remotePDs].[RemotePDsTable] ADD [LastHeartbeat] DATETIME NULL;";
+    ALTER TABLE [remotePDs].[RemotePDsTable] ADD [LastHeartbeat] DATETIME NULL;
+    EXEC(N'CREATE PROCEDURE [controllers].[AddColumn__LastHeartbeat] AS
+    ALTER TABLE [dbo].[Controllers] ADD [LastHeartbeat] DATETIME NULL;');
+    EXEC(N'CREATE PROCEDURE [controllers].[ChangeStoredProcedure__UpdateController] AS
+    EXEC(N''ALTER PROCEDURE [controllers].[UpdateController] @id INT, @name NVARCHAR(50), @marking NVARCHAR(50), @ipAddress NVARCHAR(30), @port NVARCHAR(10), @lastHeartbeat DATETIME AS UPDATE [dbo].[Controllers] SET [Name] = @name, [Marking] = @marking, [IPAddress] = @ipAddress, [Port] = @port, [LastHeartbeat] = @lastHeartbeat WHERE [Id] = @id;'')');
+    EXEC(N'CREATE PROCEDURE [controllers].[ChangeStoredProcedure__CreateController] AS
+    EXEC(N''ALTER PROCEDURE [controllers].[CreateController] @systemId INT, @name NVARCHAR(50), @marking NVARCHAR(50), @ipAddress NVARCHAR(30), @port NVARCHAR(10), @lastHeartbeat DATETIME AS INSERT INTO [dbo].[Controllers] ([SystemId], [Name], [Marking], [IPAddress], [Port], [LastHeartbeat]) VALUES (@systemId, @name, @marking, @ipAddress, @port, @lastHeartbeat);'')');";
 
         private const string SP_CHANGE_CREATE_REMOTE_PD = @"CREATE PROCEDURE [remotePDs].[ChangeStoredProcedure__CreateRemotePD] AS
     IF COL_LENGTH('[remotePDs].[RemotePDsTable]', 'LastHeartbeat') IS NULL

@@ -22,7 +22,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2001_2100
             // that write it.
             int rowsAffected = connection.CreateQuery("EXECUTE [remotePDs].[AddColumn__LastHeartbeat]")
                 .Execute();
-            rowsAffected = connection.CreateQuery("ALTER TABLE [dbo].[Controllers] ADD [LastHeartbeat] DATETIME NULL")
+            rowsAffected = connection.CreateQuery("EXECUTE [controllers].[AddColumn__LastHeartbeat]")
                 .Execute();
         }
 

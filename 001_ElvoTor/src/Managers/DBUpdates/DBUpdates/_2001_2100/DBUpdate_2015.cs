@@ -22,11 +22,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2001_2100
             // well as Hostname.
             int rowsAffected = connection.CreateQuery("EXECUTE [remotePDs].[ChangeStoredProcedure__UpdateRemotePD]")
                 .Execute();
-            rowsAffected = connection.CreateQuery(@"ALTER PROCEDURE [controllers].[UpdateController]
-    @id INT, @name NVARCHAR(50), @marking NVARCHAR(50), @ipAddress NVARCHAR(30), @port NVARCHAR(10), @lastHeartbeat DATETIME
-AS
-    UPDATE [dbo].[Controllers] SET [Name] = @name, [Marking] = @marking, [IPAddress] = @ipAddress, [Port] = @port, [LastHeartbeat] = @lastHeartbeat
-    WHERE [Id] = @id;")
+            rowsAffected = connection.CreateQuery("EXECUTE [controllers].[ChangeStoredProcedure__UpdateController]")
                 .Execute();
         }
 

@@ -22,11 +22,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2001_2100
             // well as Hostname.
             int rowsAffected = connection.CreateQuery("EXECUTE [remotePDs].[ChangeStoredProcedure__CreateRemotePD]")
                 .Execute();
-            rowsAffected = connection.CreateQuery(@"ALTER PROCEDURE [controllers].[CreateController]
-    @systemId INT, @name NVARCHAR(50), @marking NVARCHAR(50), @ipAddress NVARCHAR(30), @port NVARCHAR(10), @lastHeartbeat DATETIME
-AS
-    INSERT INTO [dbo].[Controllers] ([SystemId], [Name], [Marking], [IPAddress], [Port], [LastHeartbeat])
-    VALUES (@systemId, @name, @marking, @ipAddress, @port, @lastHeartbeat);")
+            rowsAffected = connection.CreateQuery("EXECUTE [controllers].[ChangeStoredProcedure__CreateController]")
                 .Execute();
         }
 
