@@ -2,8 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ElvoTor.Actions;
-using ElvoTor.CLIQ.CLIQObjects;
 using ElvoTor.CLIQApi.CLIQAPICommands;
+using ElvoTor.CLIQApi.CLIQAPICommands.Base;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.Lists.AuditTrailList;
@@ -35,7 +35,7 @@ namespace ElvoTor.CLIQApi.Utils
         {
             List<CLIQAPIAuditTrailEventInformation> events = new List<CLIQAPIAuditTrailEventInformation>();
             HexadecimalUtils hexadecimalUtils = new HexadecimalUtils();
-            CLIQDateTime clock = new CLIQDateTime();
+            CLIQAPICommand reader = new CLIQAPICommand();
 
             foreach (string frameHex in (resultData ?? "").Split(new string[] { ElvoTor.Actions.Definitions.CommandSeparator }, StringSplitOptions.RemoveEmptyEntries))
             {
@@ -76,15 +76,7 @@ namespace ElvoTor.CLIQApi.Utils
 
                 for (int offset = 0; offset < response.DTA.Length; offset += AuditTrailEventLength)
                 {
-                    byte[] data = response.DTA;
-                    CLIQAPIAuditTrailEventInformation auditTrailEvent = new CLIQAPIAuditTrailEventInformation();
-                    auditTrailEvent.FCode = (CLIQAPIFCode)data[offset];
-                    auditTrailEvent.Group = GetWord(data, offset + 1);
-                    auditTrailEvent.UID = GetWord(data, offset + 3);
-                    auditTrailEvent.DateTime = clock.CLIQDateTimeToDateTime(GetWord(data, offset + 5), (ushort)(GetWord(data, offset + 7) & 0b00111111_11111111));
-                    auditTrailEvent.Command = data[offset + 10];
-                    auditTrailEvent.CommandResult = data[offset + 11];
-                    events.Add(auditTrailEvent);
+                    events.Add(reader.GetAuditTrailEventFromData(response.DTA, offset));
                 }
             }
 
@@ -98,11 +90,6 @@ namespace ElvoTor.CLIQApi.Utils
             }
 
             return new ElectronicKeyActions().GetKeyAuditTrailItems(electronicKey, events);
-        }
-
-        private static ushort GetWord(byte[] data, int index)
-        {
-            return (ushort)((data[index + 1] << 8) + data[index]);
         }
     }
 }

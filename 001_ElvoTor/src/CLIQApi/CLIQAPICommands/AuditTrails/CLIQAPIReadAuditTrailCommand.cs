@@ -44,20 +44,9 @@ namespace ElvoTor.CLIQApi.CLIQAPICommands.AuditTrails
             // The event record is exactly 12 bytes: code, group word, UID word, two time words,
             // then command and result bytes.
             cliqAPIResponse.CheckDataLength(12);
-            var clock = new CLIQDateTime();
-            var cliqAPIAuditTrailEventInformation = new CLIQAPIAuditTrailEventInformation();
             try
             {
-                cliqAPIAuditTrailEventInformation.FCode = (CLIQAPIFCode)cliqAPIResponse.DTA[0];
-                cliqAPIAuditTrailEventInformation.Group = GetWordFromData(cliqAPIResponse.DTA, 1);
-                cliqAPIAuditTrailEventInformation.UID = GetWordFromData(cliqAPIResponse.DTA, 3);
-                // Only the low 14 bits of this word are passed to the date conversion; the top two
-                // bits are masked off, e.g. 0xC123 becomes 0x0123.
-                ushort wordFromData = (ushort)(GetWordFromData(cliqAPIResponse.DTA, 7) & 0b00111111_11111111);
-                cliqAPIAuditTrailEventInformation.DateTime = clock.CLIQDateTimeToDateTime(GetWordFromData(cliqAPIResponse.DTA, 5), wordFromData);
-                cliqAPIAuditTrailEventInformation.Command = cliqAPIResponse.DTA[10];
-                cliqAPIAuditTrailEventInformation.CommandResult = cliqAPIResponse.DTA[11];
-                return cliqAPIAuditTrailEventInformation;
+                return GetAuditTrailEventFromData(cliqAPIResponse.DTA, 0);
             }
             catch (Exception ex)
             {

@@ -155,6 +155,25 @@ namespace ElvoTor.CLIQApi.CLIQAPICommands.Base
             return ((UInt16)((data[firstByteIndex0B + 1] << 8) + data[firstByteIndex0B]));
         }
 
+        /// <summary>
+        /// Reads an audit trail event of 12 bytes from the index: code, group word, UID word, two
+        /// time words, then command and result bytes.
+        /// </summary>
+        public CLIQAPIAuditTrailEventInformation GetAuditTrailEventFromData(byte[] data, int firstByteIndex0B)
+        {
+            var cliqAPIAuditTrailEventInformation = new CLIQAPIAuditTrailEventInformation();
+            cliqAPIAuditTrailEventInformation.FCode = (CLIQAPIFCode)data[firstByteIndex0B];
+            cliqAPIAuditTrailEventInformation.Group = GetWordFromData(data, firstByteIndex0B + 1);
+            cliqAPIAuditTrailEventInformation.UID = GetWordFromData(data, firstByteIndex0B + 3);
+            // Only the low 14 bits of this word are passed to the date conversion; the top two
+            // bits are masked off, e.g. 0xC123 becomes 0x0123.
+            ushort wordFromData = (ushort)(GetWordFromData(data, firstByteIndex0B + 7) & 0b00111111_11111111);
+            cliqAPIAuditTrailEventInformation.DateTime = new CLIQDateTime().CLIQDateTimeToDateTime(GetWordFromData(data, firstByteIndex0B + 5), wordFromData);
+            cliqAPIAuditTrailEventInformation.Command = data[firstByteIndex0B + 10];
+            cliqAPIAuditTrailEventInformation.CommandResult = data[firstByteIndex0B + 11];
+            return cliqAPIAuditTrailEventInformation;
+        }
+
         public byte[] GetBytesFromData(byte[] data, int firstByteIndex0B, int len)
         {
             byte[] result = new byte[len];
