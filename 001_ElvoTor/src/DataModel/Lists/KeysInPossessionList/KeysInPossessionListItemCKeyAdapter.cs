@@ -15,10 +15,17 @@ namespace ElvoTor.DataModel.Lists.KeysInPossessionList
         {
             this.cKey = cKey;
             IDSystem = cKey.IDSystem;
-            KeysInPossessionListItemType itemType = KeysInPossessionListItemType.NormalCKey;
-            if (cKey.Type == CKeyType.Master) itemType = KeysInPossessionListItemType.MasterCKey;
-            if (cKey.Type == CKeyType.SubMaster) itemType = KeysInPossessionListItemType.SubmasterCKey;
-            ID = new KeysInPossessionListItemID(itemType, cKey.ID);
+            ID = new KeysInPossessionListItemID(ItemType(cKey), cKey.ID);
+        }
+
+        /// <summary>
+        /// The item type of a C-key, which follows its role.
+        /// </summary>
+        public static KeysInPossessionListItemType ItemType(CKey cKey)
+        {
+            if (cKey.Type == CKeyType.Master) return KeysInPossessionListItemType.MasterCKey;
+            if (cKey.Type == CKeyType.SubMaster) return KeysInPossessionListItemType.SubmasterCKey;
+            return KeysInPossessionListItemType.NormalCKey;
         }
 
         public override string Name => cKey.Name;

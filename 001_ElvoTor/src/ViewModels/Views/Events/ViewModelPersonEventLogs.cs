@@ -4,7 +4,6 @@ using ElvoTor.DataModel.Lists.KeysInPossessionList;
 using ElvoTor.DataModel.SubModel.Person;
 using ElvoTor.Parameters.Events;
 using ElvoTor.Services.Interfaces;
-using ElvoTor.Types.CKeys;
 using ElvoTor.Types.HandOutIn;
 using ElvoTor.UIModel.Events;
 using ElvoTor.Utils.DependencyInjection;
@@ -66,9 +65,8 @@ namespace ElvoTor.ViewModels.Views.Events
                         break;
                     case HandOutKeyType.CKey:
                         CKey cKey = ServiceLocator.Current.GetService<ICKeysService>().GetCKeyByID(idSystem, handOut.IDKey);
-                        item.Type = cKey?.Type == CKeyType.Master ? KeysInPossessionListItemType.MasterCKey
-                            : cKey?.Type == CKeyType.SubMaster ? KeysInPossessionListItemType.SubmasterCKey : KeysInPossessionListItemType.NormalCKey;
-                        if (cKey != null) { item.Name = cKey.Name; item.Marking = cKey.Marking; }
+                        item.Type = KeysInPossessionListItemType.NormalCKey;
+                        if (cKey != null) { item.Type = KeysInPossessionListItemCKeyAdapter.ItemType(cKey); item.Name = cKey.Name; item.Marking = cKey.Marking; }
                         break;
                 }
                 HandOutItems.Add(item);
