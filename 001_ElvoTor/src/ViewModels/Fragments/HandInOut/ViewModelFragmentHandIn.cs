@@ -86,6 +86,7 @@ namespace ElvoTor.ViewModels.Fragments.HandInOut
                 SetupHandInParameter parameter = ParameterManager.GetParameter<SetupHandInParameter>();
                 UISource = parameter.UISource;
                 Element = parameter.Element;
+                ClearHandIn();
             }
 
             SetKey(Element);
@@ -179,15 +180,23 @@ namespace ElvoTor.ViewModels.Fragments.HandInOut
             // After a hand-in the page is ready for the next key.
             if (done)
             {
-                Key = null;
-                HandOut = null;
-                TextTemplate = null;
-                HandInText = "";
-                Changed(nameof(Key));
-                Changed(nameof(HandOut));
-                Changed(nameof(TextTemplate));
-                Changed(nameof(HandInText));
+                ClearHandIn();
             }
+        }
+
+        /// <summary>
+        /// Clears what the last hand-in or visit chose.
+        /// </summary>
+        private void ClearHandIn()
+        {
+            Key = null;
+            HandOut = null;
+            TextTemplate = null;
+            HandInText = "";
+            Changed(nameof(Key));
+            Changed(nameof(HandOut));
+            Changed(nameof(TextTemplate));
+            Changed(nameof(HandInText));
         }
     }
 }

@@ -95,6 +95,9 @@ namespace ElvoTor.ViewModels.Fragments.HandInOut
                 Operation = parameter.Operation;
                 UISource = parameter.UISource;
                 Element = parameter.Element;
+                Key = null;
+                Person = null;
+                TextTemplate = null;
             }
 
             Setup();
