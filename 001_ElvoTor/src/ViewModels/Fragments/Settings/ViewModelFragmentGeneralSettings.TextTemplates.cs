@@ -1,7 +1,6 @@
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.DataModel;
 using ElvoTor.Services.Interfaces;
-using ElvoTor.Utils.Commands;
 using ElvoTor.Utils.DependencyInjection;
 using System;
 using System.Collections.ObjectModel;
