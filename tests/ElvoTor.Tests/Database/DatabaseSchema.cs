@@ -24,6 +24,8 @@ namespace ElvoTor.Tests.Database
             public bool AnyColumn; // a view or a table whose columns can't be told
             public readonly Dictionary<string, string> Defaults = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase); // column: its default constraint's name ("" unnamed)
             public readonly List<string> PrimaryKey = new List<string>();
+            public string PrimaryKeyName; // its constraint's name
+            public readonly HashSet<string> NotNull = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
         }
 
         internal sealed class Procedure
@@ -219,6 +221,8 @@ namespace ElvoTor.Tests.Database
                     {
                         if (element.TableElementType != TableElementType.NotSpecified) kind = element.TableElementType;
                         if (dropped == null) continue;
+                        if (kind == TableElementType.Constraint && string.Equals(dropped.PrimaryKeyName, element.Name.Value, StringComparison.OrdinalIgnoreCase))
+                            dropped.PrimaryKey.Clear();
                         if (kind == TableElementType.Constraint)
                             foreach (var column in dropped.Defaults.Where(d => string.Equals(d.Value, element.Name.Value, StringComparison.OrdinalIgnoreCase)).Select(d => d.Key).ToList()) dropped.Defaults.Remove(column);
                         else if (kind != TableElementType.Column) continue;
@@ -232,6 +236,8 @@ namespace ElvoTor.Tests.Database
                     var altered = NeedTable(s.SchemaObjectName, conditional, "alters table");
                     if (altered != null && !altered.AnyColumn && !altered.Columns.Contains(s.ColumnIdentifier.Value))
                         Fail(conditional, "alters column " + s.ColumnIdentifier.Value + " that " + Key(s.SchemaObjectName) + " does not have");
+                    if (altered != null && s.AlterTableAlterColumnOption == AlterTableAlterColumnOption.NotNull) altered.NotNull.Add(s.ColumnIdentifier.Value);
+                    else if (altered != null && s.DataType != null) altered.NotNull.Remove(s.ColumnIdentifier.Value);
                     break;
                 case AlterTableStatement s:
                     NeedTable(s.SchemaObjectName, conditional, "alters table");
@@ -294,11 +300,17 @@ namespace ElvoTor.Tests.Database
         private static void AddConstraints(Table table, TableDefinition definition)
         {
             foreach (var column in definition?.ColumnDefinitions ?? new List<ColumnDefinition>())
+            {
                 if (column.DefaultConstraint != null) table.Defaults[column.ColumnIdentifier.Value] = column.DefaultConstraint.ConstraintIdentifier?.Value ?? "";
+                if (column.Constraints.OfType<NullableConstraintDefinition>().Any(c => !c.Nullable)) table.NotNull.Add(column.ColumnIdentifier.Value);
+            }
             foreach (var constraint in definition?.TableConstraints.OfType<DefaultConstraintDefinition>() ?? Enumerable.Empty<DefaultConstraintDefinition>())
                 table.Defaults[constraint.Column.Value] = constraint.ConstraintIdentifier?.Value ?? "";
             foreach (var key in definition?.TableConstraints.OfType<UniqueConstraintDefinition>().Where(c => c.IsPrimaryKey) ?? Enumerable.Empty<UniqueConstraintDefinition>())
+            {
                 table.PrimaryKey.AddRange(key.Columns.Select(c => c.Column.MultiPartIdentifier.Identifiers.Last().Value));
+                table.PrimaryKeyName = key.ConstraintIdentifier?.Value;
+            }
         }
 
         // A procedure's body, read in its own schema: when it is created, the columns of the tables

@@ -106,7 +106,7 @@ namespace ElvoTor.Tests.ViewModels
                 var handIn = new HandInActions();
                 bool clean;
                 try { clean = handIn.ShowSelectHandInCleanOption(); }
-                catch (System.IO.FileNotFoundException) { clean = handIn.ShowSelectHandInCleanOption(); } // Mono has no WPF: the first view type fails to load once
+                catch (System.IO.FileNotFoundException e) when (e.FileName.StartsWith("PresentationFramework")) { clean = handIn.ShowSelectHandInCleanOption(); } // Mono has no WPF: the first view type fails to load once
                 Assert.True(handIn.HandInElectronicKey(HandInOf(handOut), clean, false));
                 Assert.Equal(new object[] { KeyStatus.InStock, 0, 30, 30, KeyValidityMode.Never }, new object[] { key.Status, key.IDKeyHolder, key.IDHandIn, handOut.IDHandIn, key.ValidityMode });
                 Assert.Equal(AccessType.OFF_OFF, accesses.GetAccessA(4));
