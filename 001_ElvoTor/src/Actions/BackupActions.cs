@@ -685,13 +685,13 @@ namespace ElvoTor.Actions
 
                     MessageDialogManager.ShowInformation(LanguageManager[MessageDialogMessages.SystemRestoreOk]);
 
-                    // This uses CurrentSystem without a null check. The branch above does not
-                    // assign it, so a restore that created a new system depends on the context
-                    // already holding one here.
-                    var newEvent = new EventFileManagement(EventFileManagementType.RestoreSingleBackup, ProgramContext.Current.System.CurrentSystem.ID)
+                    // The branch above does not assign CurrentSystem, so when the context holds
+                    // no system the restored one is read from the database by its number.
+                    var restoredSystem = ProgramContext.Current.System.CurrentSystem ?? ServiceLocator.Current.GetService<ISystemsService>().GetSystemInDatabaseBySystemNumber(stringMKSToImport);
+                    var newEvent = new EventFileManagement(EventFileManagementType.RestoreSingleBackup, restoredSystem.ID)
                     {
-                        IDSystem = ProgramContext.Current.System.CurrentSystem.ID,
-                        MKS = ProgramContext.Current.System.CurrentSystem.SystemNumber,
+                        IDSystem = restoredSystem.ID,
+                        MKS = restoredSystem.SystemNumber,
                         EventType = EventFileManagementType.RestoreSingleBackup,
                         FileName = Path.GetFileName(filenameToImport),
                         DateTime = DateTime.Now,
