@@ -477,7 +477,9 @@ namespace ElvoTor.Actions
                 cKeysService.DisableCKey(cKey);
                 ServiceLocator.Current.GetService<ICLIQAPISystemKeys>().DisableSystemKey(cKey.IDSystem, cKey.CLIQGroup, cKey.CLIQUID);
 
-                MessageManager.Process<AuthenticatedCKeyDisabledMessage>(new AuthenticatedCKeyDisabledMessage());
+                // Only disabling the session's own key ends the session.
+                if (ProgramContext.Current.Authentication.AuthenticatedCKey == null || ProgramContext.Current.Authentication.AuthenticatedCKey.ID == cKey.ID)
+                    MessageManager.Process<AuthenticatedCKeyDisabledMessage>(new AuthenticatedCKeyDisabledMessage());
             }
             catch (CustomException cex)
             {
@@ -930,8 +932,8 @@ namespace ElvoTor.Actions
                         if (resultAuth == CLIQAPICKeyAuthenticationResult.PUKDisabled)
                         {
                             MessageDialogManager.ShowInformation(LanguageManager[nameof(ChangeCKeyPIN_Strings.PUKDisabled)]);
-                            // A disabled PUK disables the session key, not the key being reset.
-                            DisableCKey(ProgramContext.Current.Authentication.AuthenticatedCKey);
+                            // A disabled PUK disables the key being reset.
+                            DisableCKey(cKeyToReset);
                             return;
                         }
 
