@@ -87,6 +87,7 @@ namespace ElvoTor.Actions
                 // batch. It spans all keys, so a later permission job for the same element is not
                 // encoded again. It is only marked as sent.
                 var linkedJobsSent = new HashSet<int>();
+                var processedJobs = new List<Job>();
 
                 LogManager.LogRemote(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(1415492) + jobcount.ToString() + A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(1415515));
 
@@ -102,6 +103,10 @@ namespace ElvoTor.Actions
                     progressViewActions.SetProgressViewTextAndProgressBarData(ViewProgressTaskIDs.SendJobsToController, msg, 0, jobcount, i);
 
                     var currentJob = jobs[i];
+                    if (processedJobs.Any(p => p.ID == currentJob.ID))
+                    {
+                        continue;
+                    }
 
                     // Jobs are sorted by their start date. The "last" schedule, validity or audit
                     // trail job picked below is therefore the one with the latest start date. If a
@@ -109,6 +114,7 @@ namespace ElvoTor.Actions
                     // it.
                     var pendingJobs = jobsService.GetKeyJobsNotInControllerByKey(currentJob.ElectronicKey, false).ToList();
                     pendingJobs.Sort(this.CompareJobByDateFrom);
+                    processedJobs.AddRange(pendingJobs);
 
                     var openSession = ContainsRemotePDJob(pendingJobs);
                     var openedSession = false;
@@ -176,6 +182,10 @@ namespace ElvoTor.Actions
 
                         if (sendJob && isAnAuthorization)
                         {
+                            if (realJob != null)
+                            {
+                                sentToController.Add(realJob);
+                            }
                             realJob = pendingJobs[j];
                         }
 
@@ -333,7 +343,7 @@ namespace ElvoTor.Actions
                             // commands and close session, along with the sealing key used to
                             // encode it.
                             realJob.RemoteCommandData = BuildCommandPayload(openSessionData, remoteCommandsData, closeSessionData);
-                            realJob.JobKey = sealingKey.GetData();
+                            realJob.JobKey = sealingKey?.GetData();
                             realJob.HasAuditTrails = hasAuditTrails;
                         }
 
