@@ -32,6 +32,12 @@ namespace ElvoTor.Actions
             //Recupero gli stati dei lavori dal controller
             RestResult<List<ControllerJobStatusInformation>> m_GetJobStatuses = await m_ControllerService.GetJobStatusesFromController();
 
+            if (m_GetJobStatuses == null || !m_GetJobStatuses.IsOK() || m_GetJobStatuses.Data == null)
+            {
+                LogManager.LogRemote("ReceiveJobsFromController: unable to read job statuses from the controller");
+                return false;
+            }
+
             // Only jobs of the current system are compared, so statuses from other systems stay in
             // the list and are deleted and counted as well.
             var m_CurrentSystemDynamicKeyJobs = m_DynamicKeyJobsService
@@ -99,8 +105,8 @@ namespace ElvoTor.Actions
             LogManager.LogRemote("Ending ReceiveJobsFromController");
             MessageDialogManager.ShowInformation(m_DisplayMessage);
 
-            // Always true once the steps have run; failures are not reported through the return
-            // value.
+            // Always true once the steps have run; only a failure to read the job statuses is
+            // reported through the return value.
             return true;
         }
 
