@@ -90,7 +90,7 @@ namespace ElvoTor.Actions
 
         /// <summary>
         /// async void, so callers cannot await this method or see its exceptions; any failure is
-        /// swallowed by the catch after the timer and detector are resumed.
+        /// logged and shown by the catch after the timer and detector are resumed.
         /// </summary>
         public async void RequestReadController(ObservableCollection<Job> selectedJobs)
         {
@@ -161,13 +161,17 @@ namespace ElvoTor.Actions
                                         dynamicKeyJobsService.UpdateDynamicJob(job);
                                     }
                                     // LinkedJobs holds child job IDs separated by ",", e.g.
-                                    // "12,15" resets jobs 12 and 15; a non-numeric entry makes
-                                    // int.Parse throw, which ends up in the catch below.
+                                    // "12,15" resets jobs 12 and 15; a non-numeric entry is
+                                    // skipped, so the resets of the deleted jobs still commit.
                                     var ids2 = job.LinkedJobs.Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries);
                                     int idscount = ids2.Length;
                                     for (int j = 0; j < idscount; j++)
                                     {
-                                        var childid = int.Parse(ids2[j]);
+                                        int childid;
+                                        if (!int.TryParse(ids2[j], out childid))
+                                        {
+                                            continue;
+                                        }
                                         var childjob = dynamicKeyJobsService.GetDynamicKeyJobByID(job.IDSystem, childid);
                                         // A linked ID with no matching job in this system is
                                         // skipped.
@@ -196,10 +200,13 @@ namespace ElvoTor.Actions
 
                 MessageDialogManager.ShowInformation(LanguageManager["JobsSentToController"]);
             }
-            catch
+            catch (Exception ex)
             {
+                this.LogManager.LogRemote($"An error has occurred while requesting controller read: {ex}");
+                MessageManager.Send(new RefreshJobListRequestMessage());
                 MessageManager.Send(new ResumeConnectionStatusTimerRequestMessage());
                 MessageManager.Send(new ResumeLockchartKeyDetectorRequestMessage());
+                MessageDialogManager.ShowInformation(ex.Message);
             }
         }
 
