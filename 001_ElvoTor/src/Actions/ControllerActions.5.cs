@@ -128,13 +128,13 @@ namespace ElvoTor.Actions
 
                     foreach (KeyRemoteUpdatedInformation keyRemote in remoteUpdateResult.Data)
                     {
-                        // The key is looked up by group and UID within the current system. The
-                        // result is dereferenced without a null check.
+                        // The key is looked up by group and UID within the current system. Keys
+                        // not stored locally are skipped.
                         ElectronicKey key = electronicKeysService.GetElectronicKeyByCLIQOIdentity(bookID, keyRemote.Group, keyRemote.UID);
 
                         // Only keys whose remote update time changed are written back, so
                         // re-running with the same data writes nothing.
-                        if (keyRemote.UpdatedDateTime != key.LastRemoteUpdate)
+                        if (key != null && keyRemote.UpdatedDateTime != key.LastRemoteUpdate)
                         {
                             key.LastRemoteUpdate = keyRemote.UpdatedDateTime;
                             new UpdateElectronicKeyCommand().Execute(key);
