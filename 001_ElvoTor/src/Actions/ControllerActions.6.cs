@@ -53,6 +53,8 @@ namespace ElvoTor.Actions
                     MessageDialogManager.ShowInformation(LanguageManager[1239]);
 
                 ProgramContext.Current.Remote.ShowRunAsAdmin = false;
+
+                MessageManager.Send(new ResumeConnectionStatusTimerRequestMessage());
             }
             else
             {
@@ -143,6 +145,12 @@ namespace ElvoTor.Actions
                         controllersService.UpdateController(localController);
 
                         ProgramContext.Current.Remote.ControllerCertificateThumbprint = lockControllerResult.Data.ControllerCertificateThumbprint;
+                    }
+                    else
+                    {
+                        File.Delete(localCertificateFile);
+
+                        throw new Exception();
                     }
 
                     ServiceLocator.Current.GetService<IBackupActions>().DoSystemBackup(true, "");
