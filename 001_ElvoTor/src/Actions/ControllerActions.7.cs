@@ -55,9 +55,9 @@ namespace ElvoTor.Actions
       /// <returns>Task&lt;ObservableCollection&lt;ControllerJob&gt;&gt;.</returns>
       public async Task<ObservableCollection<ControllerJob>> GetResultOperationsAsync(bool showResultAfterFinish)
       {
-         // Every exception is swallowed here, so a caller sees null both for a failed request and
-         // for a failure part-way through processing. By that point some jobs may already be
-         // deleted locally and cleared on the controller.
+         // Every exception is logged (and shown unless silent) here, so a caller sees null both
+         // for a failed request and for a failure part-way through processing. By that point some
+         // jobs may already be deleted locally and cleared on the controller.
          try
          {
             this.LogManager.LogRemote(EventIds.Remote.Controller.GetResultOperations);
@@ -108,7 +108,7 @@ namespace ElvoTor.Actions
                            // LinkedJobs lists the local job IDs executed as one controller job,
                            // separated by a delimiter. For example, "12,15" with "," as the
                            // delimiter gives two passes, for job 12 and job 15. Empty entries are
-                           // dropped, and a non-numeric entry throws in int.Parse below.
+                           // dropped, and a non-numeric entry counts as a job not found locally.
                            string[] linkedJobs = controllerJobs[controllerJobsCounter].LinkedJobs.Split(new string[] { LanguageResources.Delimiters.splitLinkedJobsLastOperations }, StringSplitOptions.RemoveEmptyEntries);
                            int linkedJobsLength = linkedJobs.Length;
                            bool authorizationsAlreadyAddedInControllerJobs = false;
@@ -119,8 +119,8 @@ namespace ElvoTor.Actions
 
                            for (int linkedJobsCounter = 0; linkedJobsCounter < linkedJobsLength; linkedJobsCounter++)
                            {
-                              int linkedJobID = int.Parse(linkedJobs[linkedJobsCounter]);
-                              ElvoTor.DataModel.Job tmpJob = new DynamicKeyJobLazyFinder().Get(ProgramContext.Current.System.CurrentSystem.ID, linkedJobID);
+                              int linkedJobID;
+                              ElvoTor.DataModel.Job tmpJob = int.TryParse(linkedJobs[linkedJobsCounter], out linkedJobID) ? new DynamicKeyJobLazyFinder().Get(ProgramContext.Current.System.CurrentSystem.ID, linkedJobID) : null;
 
                               // A linked ID that no longer exists locally flags the whole batch as
                               // having errors and marks the outer controller job UnknownJob.
@@ -336,10 +336,15 @@ namespace ElvoTor.Actions
                }
             }
          }
-         catch (Exception)
+         catch (Exception ex)
          {
+            this.LogManager.LogException(ex);
+            if (showResultAfterFinish == false)
+            {
+               this.MessageDialogManager.ShowInformation(string.Format(this.LanguageManager[LanguageResources.ControllerReturnedError], ex.Message));
+            }
          }
-         // Reached when the controller request failed or an exception was swallowed.
+         // Reached when the controller request failed or an exception was caught.
          return null;
       }
 
@@ -377,17 +382,22 @@ namespace ElvoTor.Actions
             for (int tmpRevalidatedKeysInformationCounter = 0; tmpRevalidatedKeysInformationCounter < tmpRevalidatedKeysInformationLength; tmpRevalidatedKeysInformationCounter++)
             {
                RevalidatedKey currentRevalidatedKeyFromCC = tmpRevalidatedKeysInformation.RevalidatedKeys[tmpRevalidatedKeysInformationCounter];
+               // The key is looked up locally under its CLIQ group and UID. An unknown key gets
+               // no notification.
+               ElvoTor.DataModel.ElectronicKey tmpRevalidatedElectronicKey = electronicKeyService.GetElectronicKeyByCLIQOIdentity(systemID, currentRevalidatedKeyFromCC.Group, currentRevalidatedKeyFromCC.UID);
+               if (tmpRevalidatedElectronicKey == null)
+               {
+                  continue;
+               }
                RevalidatedKeyNotification notification = new RevalidatedKeyNotification();
                notification.IDSystem = systemID;
-               // This assumes every revalidated key exists locally under its CLIQ group and UID.
-               // An unknown key throws at .ID before the confirm step.
-               notification.IDKey = electronicKeyService.GetElectronicKeyByCLIQOIdentity(systemID, currentRevalidatedKeyFromCC.Group, currentRevalidatedKeyFromCC.UID).ID;
+               notification.IDKey = tmpRevalidatedElectronicKey.ID;
                notification.Status = NotificationStatus.New;
                notification.DateOfRevalidation = currentRevalidatedKeyFromCC.RevalidatedDateTime;
                revalidatedKeysNotificationsService.CreateRevalidatedKeyNotification(notification);
             }
 
-            // The refresh message is sent only when at least one notification was created.
+            // The refresh message is sent only when the controller reported at least one key.
             if (tmpRevalidatedKeysInformationLength > 0)
             {
                this.MessageManager.Send(new RevalidatedKeyNotificationDeletedMessage());
