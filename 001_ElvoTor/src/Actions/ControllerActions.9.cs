@@ -35,7 +35,7 @@ namespace ElvoTor.Actions
             try
             {
                 // The connection status timer and notifications are stopped while the network is
-                // scanned. They are restarted only after the progress view returns.
+                // scanned. They are restarted once the progress view returns or fails.
                 MessageManager.Send(new PauseConnectionStatusTimerRequestMessage());
 
                 ServiceLocator.Current.GetService<ElvoTor.Managers.Notifications.Interfaces.INotificationsManager>().Stop();
@@ -47,10 +47,6 @@ namespace ElvoTor.Actions
                 progressViewActions.ShowProgressView(ViewProgressTaskIDs.ScanNetwork, LanguageManager["Action"], true, LanguageManager["SearchingControllersInNetwork"],
                                       (() => {
                                       }), true);
-
-                MessageManager.Send(new ResumeConnectionStatusTimerRequestMessage());
-
-                ServiceLocator.Current.GetService<ElvoTor.Managers.Notifications.Interfaces.INotificationsManager>().Start();
 
                 return true;
             }
@@ -71,9 +67,14 @@ namespace ElvoTor.Actions
                     MessageDialogManager.ShowError(LanguageManager["SearchingControllersInNetworkError"]);
                 }
 
-                // Returning false leaves the timer and notifications in the state set at the
-                // start. The resume calls above are not reached on this path.
+                // The timer and notifications are resumed in the finally block below.
                 return false;
+            }
+            finally
+            {
+                MessageManager.Send(new ResumeConnectionStatusTimerRequestMessage());
+
+                ServiceLocator.Current.GetService<ElvoTor.Managers.Notifications.Interfaces.INotificationsManager>().Start();
             }
         }
 
