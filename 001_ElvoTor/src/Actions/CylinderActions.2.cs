@@ -118,16 +118,18 @@ namespace ElvoTor.Actions
                         // The new cylinder goes directly after the group's current last member:
                         // group position plus member count plus one. For example, a group at 20
                         // with 3 cylinders places it at 24.
-                        cylinder.Position = cylinderGroup.Position + cylinderGroup.CylinderQty + 1;
+                        var newPosition = cylinderGroup.Position + cylinderGroup.CylinderQty + 1;
                         cylinder.IDCylinderGroup = cylinderGroup.ID;
 
-                        // Everything from the slot after the new cylinder is shifted up by one.
-                        // This shift starts at Position + 1, not at Position itself.
-                        cylindersService.MoveCylinderPositionsInDB(cylinder.IDSystem, cylinder.Position + 1, 1);
-                        cylindersService.MoveCylinderPositionsInMemory(cylinder.IDSystem, cylinder.Position + 1, 1);
+                        // Everything from the new cylinder's slot onwards is shifted up by one.
+                        // The new position is assigned only after the shift.
+                        cylindersService.MoveCylinderPositionsInDB(cylinder.IDSystem, newPosition, 1);
+                        cylindersService.MoveCylinderPositionsInMemory(cylinder.IDSystem, newPosition, 1);
 
-                        cylinderGroupService.MoveCylinderGroupPositionsInDB(cylinder.IDSystem, cylinder.Position + 1, 1);
-                        cylinderGroupService.MoveCylinderGroupPositionsInMemory(cylinder.IDSystem, cylinder.Position + 1, 1);
+                        cylinderGroupService.MoveCylinderGroupPositionsInDB(cylinder.IDSystem, newPosition, 1);
+                        cylinderGroupService.MoveCylinderGroupPositionsInMemory(cylinder.IDSystem, newPosition, 1);
+
+                        cylinder.Position = newPosition;
 
                         cylindersService.UpdateCylinder(cylinder);
 
