@@ -323,7 +323,7 @@ namespace ElvoTor.Actions
                {
                   // A group whose last cylinder slot lies just above this group's header counts as
                   // the group above; the first match ends the search.
-                  if (item.Position + (item as CylinderListItemCylinderGroupAdapter).UnderlyingCylinderGroup.CylinderQty == cylinderGroupAdapter.Position - 1)
+                  if (item.Position + (item as CylinderListItemCylinderGroupAdapter).UnderlyingCylinderGroup.CylinderQty == cylinderGroup.Position - 1)
                   {
                      abovingGroup = (item as CylinderListItemCylinderGroupAdapter).UnderlyingCylinderGroup;
                      break;
@@ -383,7 +383,7 @@ namespace ElvoTor.Actions
             {
                // No group ends right above, so the item just before the header is taken as a
                // single cylinder; the cast yields null and throws if that item is not a cylinder.
-               var cylinderAboveGroup = (allListItems.Find(x => x.Position == cylinderGroupAdapter.Position - 1) as CylinderListItemCylinderAdapter).UnderlyingCylinder;
+               var cylinderAboveGroup = (allListItems.Find(x => x.Position == cylinderGroup.Position - 1) as CylinderListItemCylinderAdapter).UnderlyingCylinder;
 
                // This list is never read below; the loop after it walks the group's cylinders in
                // ascending order.

@@ -56,7 +56,7 @@ namespace ElvoTor.Actions
                         // The group directly below starts right after this group's header and all
                         // its cylinders, at Position + CylinderQty + 1. Example: a group at 5
                         // holding 3 cylinders is followed by an item at 9.
-                        if (cylinderGroupAdapter.Position + (cylinderGroupAdapter as CylinderListItemCylinderGroupAdapter).UnderlyingCylinderGroup.CylinderQty + 1 == item.Position)
+                        if (movingCylinderGroup.Position + (cylinderGroupAdapter as CylinderListItemCylinderGroupAdapter).UnderlyingCylinderGroup.CylinderQty + 1 == item.Position)
                         {
                             cylinderGroupBellow = (item as CylinderListItemCylinderGroupAdapter).UnderlyingCylinderGroup;
                             break;
@@ -119,7 +119,7 @@ namespace ElvoTor.Actions
                     // When no group follows, the next row must be a single cylinder at Position +
                     // 1; if none exists, Find returns null and the dereference throws, so the
                     // transaction is never completed.
-                    cylinderBellow = (currentCylinderList.Find(i => i.Type != CylinderListItemTypeType.G && i.Position == cylinderGroupAdapter.Position + 1) as CylinderListItemCylinderAdapter).UnderlyingCylinder;
+                    cylinderBellow = (currentCylinderList.Find(i => i.Type != CylinderListItemTypeType.G && i.Position == movingCylinderGroup.Position + 1) as CylinderListItemCylinderAdapter).UnderlyingCylinder;
 
                     // The lone cylinder below is parked far away so the group and its cylinders
                     // can each move down by one without clashing with it.
