@@ -208,7 +208,7 @@ namespace ElvoTor.Actions
             if (documentInDatabase.LastDocumentType == BackwardsStorageDocumentType.A2B)
             {
               stringList2 = documentInDatabase.LastGetItemsField<string>("IDCenter");
-              stringList6 = documentInDatabase.GetItemsField<string>("IDMasterKeyDefinition");
+              stringList6 = documentInDatabase.LastGetItemsField<string>("IDMasterKeyDefinition");
             }
           }
           Cylinder cylinder = new Cylinder();
