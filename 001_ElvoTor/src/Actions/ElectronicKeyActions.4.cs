@@ -276,10 +276,10 @@ namespace ElvoTor.Actions
                 if (ServiceLocator.Current.GetService<ICLIQLicenseManager>().IsRemoteLicensed())
                 {
                     var lostKeys = new List<ElectronicKey>(ServiceLocator.Current.GetService<IElectronicKeysService>().GetLostBrokenElectronicKeysBySystem(electronicKey.IDSystem));
-                    // The returned key is removed from the list, since the stored status may still
-                    // count it as lost or broken for this system. Sending an empty list is
+                    // The returned key is removed from the list unless its new status is lost or
+                    // broken. Sending an empty list is
                     // allowed, and the call is not awaited.
-                    lostKeys.RemoveAll(key => key.ID == electronicKey.ID);
+                    lostKeys.RemoveAll(key => key.ID == electronicKey.ID && electronicKey.Status != KeyStatus.Lost && electronicKey.Status != KeyStatus.Broken);
                     ServiceLocator.Current.GetService<IControllerActions>().SendLostKeysAsync(lostKeys);
                 }
 
