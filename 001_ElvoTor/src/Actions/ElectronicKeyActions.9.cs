@@ -184,7 +184,7 @@ namespace ElvoTor.Actions {
                             }
                         }
                     }
-                    if (handOutReplacement) {
+                    if (handOutReplacement && replacementKey != null) {
                         HandOut handOut = new HandOut();
                         handOut.IDSystem = ProgramContext.Current.System.CurrentSystem.ID;
                         handOut.CreationDateTime = DateTime.Now;
