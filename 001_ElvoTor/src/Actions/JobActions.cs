@@ -168,8 +168,8 @@ namespace ElvoTor.Actions
                 Job duplicateJob = GetDuplicateJob(cylinderJobs, jobListCylinderItem);
                 if (duplicateJob != null)
                 {
-                    // The shared Job objects are changed in place, so TaskQty and Status also
-                    // change on the jobs the service returned.
+                    // The shared Job objects are changed in place, so TaskQty also
+                    // changes on the jobs the service returned.
                     duplicateJob.TaskQty++;
                 }
                 else
@@ -199,8 +199,9 @@ namespace ElvoTor.Actions
                     }
                 }
 
-                job.Status = jobStatus;
-                filteredJobs.Add(job);
+                Job filteredJob = jobStatus != job.Status ? job.CloneEntity() : job;
+                filteredJob.Status = jobStatus;
+                filteredJobs.Add(filteredJob);
             }
 
             return filteredJobs;
@@ -1215,7 +1216,8 @@ namespace ElvoTor.Actions
         
         /// <summary>
         /// Each input row is expanded into all planned jobs of its cylinder and side. Two input
-        /// rows for the same cylinder and side add those jobs twice.
+        /// rows for the same cylinder and side add those jobs twice. A row listed as NotAllowed
+        /// for the authenticated C-key is skipped.
         /// </summary>
         private ObservableCollection<Job> GetCylinderJobsToResendToLOT(ObservableCollection<Job> inputJobs)
         {
@@ -1227,6 +1229,10 @@ namespace ElvoTor.Actions
             for (int i = 0; i < numJobs; i++)
             {
                 Job job = inputJobs[i];
+                if (job.Status == JobStatus.NotAllowed)
+                {
+                    continue;
+                }
 
                 ObservableCollection<Job> resentJobs = cylinderJobsService.GetPlannedJobsByCylinder(job.Cylinder, job.CylinderSide);
 
@@ -1515,12 +1521,12 @@ namespace ElvoTor.Actions
                                     LOUKMaxSize = jobInformationList[jobCount].Job.Cylinder.ListSizesB.LOUKMaxSize;
                                 }
 
-                                // A zero maximum on either list stops the whole capacity scan with
-                                // break, not only this job. All later jobs then skip the check and
-                                // stay in jobs2.
+                                // A zero maximum on either list skips the check for this job
+                                // only, and the job stays in jobs2.
                                 if (LOAKMaxSize == 0 || LOUKMaxSize == 0)
                                 {
-                                    break;
+                                    jobCount++;
+                                    continue;
                                 }
 
                                 // A reprogramming job rewrites the lists from scratch, so it is
@@ -2100,9 +2106,6 @@ namespace ElvoTor.Actions
                 Utils.Jobs.JobProcessors.JobProcessorLOTJob jobProcessorLOTJob = new Utils.Jobs.JobProcessors.JobProcessorLOTJob();
 
                 int numJobs = jobs.Count;
-                // This is a count of tasks, not jobs, but it is compared with a count of finished
-                // jobs below.
-                int numCylinderJobs = 0;
                 int jobsFinished = 0;
                 List<List<CKeyTask>> cKeyTasksList = new List<List<CKeyTask>>();
                 for (int i = 0; i < numJobs; i++)
@@ -2110,10 +2113,6 @@ namespace ElvoTor.Actions
                     Job job = jobs[i];
                     List<CKeyTask> cKeyTasks = cKeyTasksService.GetCKeyTasksByJob(job);
                     cKeyTasksList.Add(cKeyTasks);
-                    if (cKeyTasks != null)
-                    {
-                        numCylinderJobs += cKeyTasks.Count;
-                    }
                 }
 
                 // Intentar obtener y aplicar las tareas en cada caso/cilindro
@@ -2228,10 +2227,8 @@ namespace ElvoTor.Actions
                 // Borrar el fichero TSK
                 try
                 {
-                    // The replacement key's task list is wiped only when the finished job count
-                    // equals the total task count, which is only the case when every job has
-                    // exactly one task.
-                    if (jobsFinished == numCylinderJobs)
+                    // The replacement key's task list is wiped only when every job finished.
+                    if (jobsFinished == numJobs)
                     {
                         CLIQAPI.CKeyTasks.DeleteKeyLOT();
                     }
@@ -2276,6 +2273,11 @@ namespace ElvoTor.Actions
                 for (int i = 0; i < numSummarizedJobs; i++)
                 {
                     Job job = summarizedJobs[i];
+                    // A row listed as NotAllowed for the authenticated C-key is skipped.
+                    if (job.Status == JobStatus.NotAllowed)
+                    {
+                        continue;
+                    }
                     ObservableCollection<Job> allJobs = cylinderJobsService.GetPlannedJobsByCylinder(job.Cylinder, job.CylinderSide);
 
                     int numAllJobs = allJobs.Count;
