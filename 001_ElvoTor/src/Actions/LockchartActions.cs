@@ -680,9 +680,8 @@ namespace ElvoTor.Actions {
                             }
                             LOALListItem lOALListItem = addDeltaLoalList[0];
                             bool groupSIDWrong = lOALListItem.Cylinder.GroupSIDWrong;
-                            // currentGroup is always read from side A, even when the first item is
-                            // on side B.
-                            int currentGroup = lOALListItem.Cylinder.CLIQGroupA;
+                            // currentGroup is read from the side of the first item.
+                            int currentGroup = lOALListItem.CylinderSide == LockchartAccessSide.B ? lOALListItem.Cylinder.CLIQGroupB : lOALListItem.Cylinder.CLIQGroupA;
                             cliquidValues.Clear();
                             if (lOALListItem.CylinderSide == LockchartAccessSide.A) {
                                 foreach (LOALListItem item2 in addDeltaLoalList.FindAll(c2 => (c2.Cylinder.CLIQGroupA == lOALListItem.Cylinder.CLIQGroupA))) {
@@ -704,9 +703,9 @@ namespace ElvoTor.Actions {
                                     }
                                 }
                             }
-                            // This removes every item that shares the group on either side, so the
-                            // next pass starts with another group.
-                            int posdel = addDeltaLoalList.RemoveAll(c2 => (c2.Cylinder.CLIQGroupA == lOALListItem.Cylinder.CLIQGroupA) || (c2.Cylinder.CLIQGroupB == lOALListItem.Cylinder.CLIQGroupB));
+                            // This removes every item just collected, same side and same group, so
+                            // the next pass starts with another group or side.
+                            int posdel = addDeltaLoalList.RemoveAll(c2 => c2.CylinderSide == lOALListItem.CylinderSide && (c2.CylinderSide == LockchartAccessSide.B ? c2.Cylinder.CLIQGroupB : c2.Cylinder.CLIQGroupA) == currentGroup);
                             posindex += cliquidValues.Count;
                             // UIDs inside a group are sent in descending order.
                             cliquidValues = cliquidValues.OrderByDescending(x => x).ToList();

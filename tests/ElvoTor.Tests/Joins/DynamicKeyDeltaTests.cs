@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.Runtime.Remoting.Messaging;
 using ElvoTor.Actions;
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.CLIQApi.Interfaces;
@@ -68,6 +70,70 @@ namespace ElvoTor.Tests.Joins
             var adds = accesses.Calls.Where(c => c.MethodName.StartsWith("AddCylinderToDeltaLOAL")).ToList();
             Assert.Equal(new[] { "AddCylinderToDeltaLOAL_ShortSID", "AddCylinderToDeltaLOAL" }, adds.Select(c => c.MethodName));
             Assert.All(adds, c => Assert.Equal(new object[] { 1, 4 }, new[] { c.Args[1], c.Args[2] }));
+        }
+
+        // A cylinder newly granted on its side B is added under side B's group with side B's UID.
+        [Fact]
+        public void ASideBCylinderIsAddedUnderItsSideBGroup()
+        {
+            var granted = new Accesses();
+            granted.SetAccess(1, new AccessTypes(AccessType.OFF_OFF, AccessType.Plus_ON));
+            var adds = AddCommands(granted,
+                new Cylinder { ID = 1, AccessesIndex = 1, ProgrammedModeA = CLIQAPIProgrammingMode.Functional, CLIQGroupA = 3, CLIQUIDA = 7,
+                    ProgrammedModeB = CLIQAPIProgrammingMode.Functional, CLIQGroupB = 13, CLIQUIDB = 8 });
+            Assert.Equal(13, adds.Single().Args[4]);
+            Assert.Equal(new[] { 8 }, (List<int>)adds.Single().Args[5]);
+        }
+
+        // Cylinders of several groups whose side B is unused (group 0) each get their add command.
+        [Fact]
+        public void SingleSideCylindersOfSeveralGroupsAreAllAdded()
+        {
+            var granted = new Accesses();
+            granted.SetAccess(1, new AccessTypes(AccessType.Plus_ON, AccessType.OFF_OFF));
+            granted.SetAccess(2, new AccessTypes(AccessType.Plus_ON, AccessType.OFF_OFF));
+            var adds = AddCommands(granted,
+                new Cylinder { ID = 1, AccessesIndex = 1, ProgrammedModeA = CLIQAPIProgrammingMode.Functional, CLIQGroupA = 3, CLIQUIDA = 7 },
+                new Cylinder { ID = 2, AccessesIndex = 2, ProgrammedModeA = CLIQAPIProgrammingMode.Functional, CLIQGroupA = 5, CLIQUIDA = 9 });
+            Assert.Equal(new object[] { 5, 3 }, adds.Select(c => c.Args[4]));
+        }
+
+        // Applies the accesses to a delta-capable dynamic key of system 4, as the first test does,
+        // and gives the add commands sent to it.
+        private static List<IMethodCallMessage> AddCommands(Accesses granted, params Cylinder[] cylinders)
+        {
+            var key = new ElectronicKey { ID = 8, IDSystem = 4, FirmwareVersion = new FirmwareVersion(17, 0, 0) };
+            var accesses = new Fake<ICLIQAPIAccesses>();
+            var api = new Fake<ICLIQAPI>();
+            api.On["get_Accesses"] = a => accesses.Object;
+            SystemData system = ProgramContext.Current.System.CurrentSystem;
+            using (var services = new Registered())
+            {
+                services.Add(api.Object).Fake<ICLIQAPIInformation>().On["ReadLOAL"] = a => throw new InvalidOperationException(); // the key's list is empty
+                services.Fake<ILocationManager>();
+                services.Fake<ILanguageManager>();
+                services.Fake<IParameterManager>();
+                services.Fake<IConfigurationService>().On["get_Configuration"] = a => new Configuration();
+                services.Fake<ICLIQAPIActions>().On["IsSameElementInserted"] = a => SameElementInsertedResult.OK;
+                var authentication = services.Fake<IAuthenticationActions>();
+                authentication.On["AuthenticateCurrentCKey"] = a => CLIQAPICKeyAuthenticationResult.Authenticated;
+                authentication.On["AuthenticateIndirect"] = a => CLIQAPIIndirectAuthenticationResult.Authenticated;
+                services.Fake<IFirmwareActions>();
+                services.Fake<IEventActions>();
+                services.Fake<IElectronicKeysService>();
+                services.Fake<IAccessesService>().On["GetAccessesByID"] = a => granted;
+                services.Fake<ICylindersService>().On["GetCylindersBySystem"] = a => new ObservableCollection<Cylinder>(cylinders);
+                ProgramContext.Current.System.CurrentSystem = new SystemData { ID = 4, SystemNumber = "S-4" };
+                try
+                {
+                    new LockchartActions().ApplyDynamicKeyAccessesChanges(key, true);
+                }
+                finally
+                {
+                    ProgramContext.Current.System.CurrentSystem = system;
+                }
+            }
+            return accesses.Calls.Where(c => c.MethodName.StartsWith("AddCylinderToDeltaLOAL")).ToList();
         }
     }
 }
