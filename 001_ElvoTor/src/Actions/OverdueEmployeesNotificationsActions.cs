@@ -229,9 +229,9 @@ namespace ElvoTor.Actions
             if (employee.IDUser == 1)
                 return false;
 
-            // Unlike the scan and the created and updated checks, this comparison has no null or
-            // MinValue exclusion, and the employee's Status is not checked.
-            if (employee.EmployeeValidDateTime < DateTime.Now)
+            // As in the scan and the created and updated checks, a null or MinValue date is not
+            // overdue. The employee's Status is not checked.
+            if (employee.EmployeeValidDateTime != DateTime.MinValue && employee.EmployeeValidDateTime < DateTime.Now)
             {
                 // A notification is created only if none exists yet for this employee, so calling
                 // this twice adds at most one.
