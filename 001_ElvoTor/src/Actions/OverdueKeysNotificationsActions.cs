@@ -159,15 +159,15 @@ namespace ElvoTor.Actions
                         continue;
 
                     // Check if it already has a notification
-                    if (this.PersistedNotificationExists(NotificationKeyType.MechanicalKey, mk.ID))
+                    if (this.OverdueKeysNotificationsService.GetOverdueKeyNotificationByID(idSystem, NotificationKeyType.MechanicalKey, mk.ID) != null)
                         continue;
 
                     // Add new notification
                     OverdueKeyNotification notification = new OverdueKeyNotification(NotificationKeyType.MechanicalKey, mk.ID);
-                    // The notification is tied to the system passed in, while the check for an
-                    // existing one looks in the current system of the program context. When the
-                    // two systems differ, the check may miss a notification that is already
-                    // stored.
+                    // The notification is tied to the system passed in, and the check for an
+                    // existing one looks in that same system, so a notification that is already
+                    // stored is found even when it differs from the current system of the
+                    // program context.
                     notification.IDSystem = idSystem;
                     notification.Status = NotificationStatus.New;
                     this.OverdueKeysNotificationsService.CreateOverdueKeyNotification(notification);
@@ -197,7 +197,7 @@ namespace ElvoTor.Actions
                         continue;
 
                     // Check if it already has a notification
-                    if (this.PersistedNotificationExists(NotificationKeyType.ElectronicKey, ek.ID))
+                    if (this.OverdueKeysNotificationsService.GetOverdueKeyNotificationByID(idSystem, NotificationKeyType.ElectronicKey, ek.ID) != null)
                         continue;
 
                     // Add new notification
@@ -210,15 +210,18 @@ namespace ElvoTor.Actions
 
                 // C-Keys
                 ObservableCollection<CKey> cks = this.CKeysService.GetCKeysBySystem(idSystem);
-                // Unlike the two loops above, this loop does not check that HandOut is set. A
-                // handed-out C-key with no hand-out would throw here, and the finally block still
-                // clears the running flag.
+                // Like the two loops above, this loop skips a handed-out C-key with no hand-out,
+                // and the finally block still clears the running flag if the scan throws.
                 for (int i = 0; i < cks.Count; i++)
                 {
                     CKey ck = cks[i];
 
                     // Check only the handed out keys that are available
                     if (ck.Status != CKeyStatus.HandedOut)
+                        continue;
+
+                    // Check if there's a hand out
+                    if (ck.HandOut == null)
                         continue;
 
                     // If no handin date just make a hand out into mandatory so no need to check
@@ -230,7 +233,7 @@ namespace ElvoTor.Actions
                         continue;
 
                     // Check if it already has a notification
-                    if (this.PersistedNotificationExists(NotificationKeyType.CKey, ck.ID))
+                    if (this.OverdueKeysNotificationsService.GetOverdueKeyNotificationByID(idSystem, NotificationKeyType.CKey, ck.ID) != null)
                         continue;
 
                     // Add new notification
@@ -360,16 +363,6 @@ namespace ElvoTor.Actions
 
 
         #region Privates
-
-        /// <summary>
-        /// Looks the notification up in the current system of the program context, not in the
-        /// system given by the caller.
-        /// </summary>
-        private bool PersistedNotificationExists(NotificationKeyType keyType, int idKey)
-        {
-            OverdueKeyNotification notification = this.OverdueKeysNotificationsService.GetOverdueKeyNotificationByID(ProgramContext.Current.System.CurrentSystem.ID, keyType, idKey);
-            return notification != null;
-        }
 
         /// <summary>
         /// Maps a hand-out key type to the matching notification key type. Any other value maps to
