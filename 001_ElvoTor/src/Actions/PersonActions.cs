@@ -263,9 +263,10 @@ namespace ElvoTor.Actions
         private void ImportPersonsProgress(string path)
         {
             IProgressViewActions progressViewActions = ServiceLocator.Current.GetService<IProgressViewActions>();
+            StreamReader csv = null;
             try
             {
-                StreamReader csv = new StreamReader(File.OpenRead(path), Encoding.Default);
+                csv = new StreamReader(File.OpenRead(path), Encoding.Default);
                 progressViewActions.SetProgressViewText(ViewProgressTaskIDs.ImportPersons, LanguageManager[A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(1363126)], string.Empty);
                 ObservableCollection<Person> personsWithNoError = new ObservableCollection<Person>();
                 ObservableCollection<Person> personsWithNumberEdit = new ObservableCollection<Person>();
@@ -310,10 +311,10 @@ namespace ElvoTor.Actions
                         {
                             person.VisitorInDateTime = DateTime.Now;
                         }
-                        // An exit time before creation, or after the entry time, is replaced by
+                        // An exit time before creation, or before the entry time, is replaced by
                         // entry plus eight hours. For example, entry 09:00 gives exit 17:00. An
                         // exit left at DateTime.MinValue is kept as it is.
-                        if (person.CreationDateTime > person.VisitorOutDateTime || person.VisitorOutDateTime > person.VisitorInDateTime)
+                        if (person.CreationDateTime > person.VisitorOutDateTime || person.VisitorInDateTime > person.VisitorOutDateTime)
                         {
                             if (person.VisitorOutDateTime != DateTime.MinValue)
                             {
@@ -503,8 +504,8 @@ namespace ElvoTor.Actions
                 // row can be counted in more than one of them.
                 ParameterManager.AddParameter(new ImportPersonsResultParameter(personsWithNoErrorSkipped.Count, personsWithError.Count, personsWithNumberEdit.Count, personsWithNoErrorOverwritten.Count));
                 ViewImportPersonsResult viewImportPersonsResult = ViewManager.ShowViewDialog<ViewImportPersonsResult>(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(1363835));
-                // The reader is closed only on success. The early returns and the exception path
-                // leave the file stream open.
+                // The reader is closed here on success. The finally block closes it on the early
+                // returns and the exception path.
                 csv.Close();
             }
             catch (Exception ex)
@@ -515,6 +516,10 @@ namespace ElvoTor.Actions
             }
             finally
             {
+                if (csv != null)
+                {
+                    csv.Close();
+                }
                 progressViewActions.CloseViewProgress(ViewProgressTaskIDs.ImportPersons);
             }
         }
