@@ -242,7 +242,7 @@ namespace ElvoTor.Actions
         /// <summary>
         /// Reads the year, month, day, hour and minute back from fixed offsets, matching the layout
         /// written by BuildStatusChangedNotesDateTextTranslated. The text before the marker is
-        /// kept, and everything from startIndex + 18 onward is appended after the formatted date.
+        /// kept, and everything from startIndex + 28 onward is appended after the formatted date.
         /// </summary>
         private String ReplaceNextStatusChangedDate(String statusChangedNotes, int startIndex)
         {
@@ -257,7 +257,7 @@ namespace ElvoTor.Actions
             DateTime dateOfStatus = new DateTime(year, month, day, hour, minute, 0);
             // The date is re-rendered through DateAndTimeUtils for display.
             String newDateText = new DateAndTimeUtils().PrintDateAndShortTime(dateOfStatus);
-            String remainingString = statusChangedNotes.Substring(startIndex + 18);
+            String remainingString = statusChangedNotes.Substring(startIndex + 28);
             return replacedString + newDateText + remainingString;
         }
 
@@ -297,34 +297,34 @@ namespace ElvoTor.Actions
             String replacedString = statusChangedNotes.Substring(0, startIndex);
             String keyStatusInText = GetNextStatusChangedValue(statusChangedNotes, startIndex);
             String keyStatusTranslated = "";
-            if (keyStatusInText == "<Broken>")
+            if (keyStatusInText == "<Broken")
             {
                 keyStatusTranslated = _LanguageManager["ChangeKeyStatusDialog_BrokenText"];
             }
-            if (keyStatusInText == "<Lost>")
+            if (keyStatusInText == "<Lost")
             {
                 keyStatusTranslated = _LanguageManager["ChangeKeyStatusDialog_LostText"];
             }
-            if (keyStatusInText == "<InStock>")
+            if (keyStatusInText == "<InStock")
             {
                 keyStatusTranslated = _LanguageManager["ChangeKeyStatusDialog_InStockText"];
             }
-            if (keyStatusInText == "<InUse>")
+            if (keyStatusInText == "<InUse")
             {
                 keyStatusTranslated = _LanguageManager["ChangeKeyStatusDialog_InUseText"];
             }
-            // The text before the marker is kept, and everything from startIndex + 7 onward is
+            // The text before the marker is kept, and everything after the closing tag is
             // appended after the translated status.
-            String remainingString = statusChangedNotes.Substring(startIndex + 7);
+            String remainingString = statusChangedNotes.Substring(statusChangedNotes.IndexOf("</Notes>", startIndex) + 8);
             return replacedString + keyStatusTranslated + remainingString;
         }
 
         private String GetNextStatusChangedValue(String statusChangedNotes, int startIndex)
         {
             String result = "";
-            // Starts scanning four characters past the marker position and collects characters up
-            // to the next '>'.
-            startIndex += 4;   // For skipping the opening tag.
+            // Starts scanning just past the opening tag at the marker position and collects
+            // characters up to the next '>'.
+            startIndex = statusChangedNotes.IndexOf('>', startIndex) + 1;   // For skipping the opening tag.
             while (true)
             {
                 // If no '>' follows, the indexer runs past the end of the string and throws.
