@@ -155,15 +155,14 @@ namespace ElvoTor.Actions
 
                 MessageDialogManager.ShowInformation(LanguageManager[Localization.Resource.USERACTIONS_USERACTIVATESUCCESSFUL]);
 
-                // This log entry records the action as Deactivate even though the user is being
-                // activated.
+                // This log entry records the action as Activate.
                 LogManager.LogBusiness(new Logs.LogBusinessMessages.Persons.LogBusinessEditPersonMessage(
                     LogManager.GetCurrentUserInformation(),
                     new Logs.LogBusinessDataModel.LogBusinessCustomEntityIDInformation(
                     new Logs.Generators.CustomIdentity.UserCustomIDGenerator().GenerateCustomIdentity(user)),
                     Localization.Resource.USERACTIONS_USERACTIVATESUCCESSFUL,
                     Logs.Types.LogBusinessEntityType.User,
-                    Logs.Types.LogBusinessAction.Deactivate));
+                    Logs.Types.LogBusinessAction.Activate));
             }
             catch (Exception exception)
             {
