@@ -174,7 +174,7 @@ namespace ElvoTor.Actions
                     scope.Complete();
                 }
 
-                if (notificationsResult) MessageManager.Process(new OverdueEmployeesNewNotificationsMessage());
+                if (notificationsResult) MessageManager.Process(new OverdueVisitorsNewNotificationsMessage());
 
                 MessageDialogManager.ShowInformation(LanguageManager["cm.operateperson.activation.ok"]);
 
