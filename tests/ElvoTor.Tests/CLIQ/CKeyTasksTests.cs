@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using ElvoTor.CLIQApi.CLIQAPICommands;
 using ElvoTor.CLIQApi.Interfaces;
 using ElvoTor.CLIQApi.Parts;
@@ -74,6 +75,32 @@ namespace ElvoTor.Tests.CLIQ
                 Assert.Equal(CLIQAPIReadTaskFromCKeyResult.InvalidIndex, tasks.ReadCKeyTask(CLIQAPIPDPort.PD, 5).Result);
                 device.Answer = q => new CLIQAPIResponseCommand { ACK = CLIQAPIResponseACK.Active, SLN = 1, DTA = new byte[] { 0x11 } };
                 Assert.Equal(CLIQAPIReadTaskFromCKeyResult.Error, tasks.ReadCKeyTask(CLIQAPIPDPort.PD, 5).Result);
+            }
+            finally
+            {
+                settings.EncryptionMethod = method;
+            }
+        }
+
+        [Fact]
+        public void ADataBlockOfATasksResultIsReadBackWithoutItsStatusByte()
+        {
+            var device = Device.OnThePort();
+            var settings = ServiceLocator.Current.GetService<ICLIQAPISettings>();
+            var method = settings.EncryptionMethod;
+            settings.EncryptionMethod = CLIQAPIEncryptionMethod.None;
+            var tasks = new CLIQAPICKeyTasks();
+            try
+            {
+                // Done in the cylinder (0x11), then the cylinder's 20 bytes of list sizes.
+                var sizes = new byte[] { 10, 0, 20, 0, 30, 0, 40, 0, 0, 0, 1, 0, 2, 0, 3, 0, 4, 0, 0, 0 };
+                device.Answer = q => new CLIQAPIResponseCommand { ACK = CLIQAPIResponseACK.Executed, SLN = 21, DTA = new byte[] { 0x11 }.Concat(sizes).ToArray() };
+                var block = tasks.ReadCKeyTaskDataBlock(CLIQAPIPDPort.PD, 5, 1);
+                Assert.Equal(CLIQAPIReadTaskFromCKeyResult.OK, block.Result);
+                Assert.True(block.Executed);
+                Assert.Equal(sizes, block.Data);
+                Assert.Equal(0x43, device.Requests[0].CMD);
+                Assert.Equal(new byte[] { 5, 0, 1, 0 }, device.Requests[0].DTA);
             }
             finally
             {

@@ -145,10 +145,10 @@ namespace ElvoTor.CLIQApi.CLIQAPICommands.CKeyTasks
 
 				if (response.SLN > 1)
 				{
-					data = new byte[response.SLN];
-					// Copies SLN bytes from DTA; this assumes DTA holds at least SLN bytes, else
-					// the catch returns Error.
-					Array.Copy(response.DTA, 0, data, 0, data.Length);
+					data = new byte[response.SLN - 1];
+					// Copies the SLN - 1 bytes after the status byte from DTA; this assumes DTA
+					// holds at least SLN bytes, else the catch returns Error.
+					Array.Copy(response.DTA, 1, data, 0, data.Length);
 				}
 
 				return new CLIQAPIReadTaskFromCKeyResultInformation(CLIQAPIReadTaskFromCKeyResult.OK, hasOutput, data);
