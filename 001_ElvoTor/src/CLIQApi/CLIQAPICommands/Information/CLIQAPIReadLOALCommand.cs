@@ -66,7 +66,7 @@ namespace ElvoTor.CLIQApi.CLIQAPICommands.Information
             #endregion Send Command
 
             #region Evaluate Response
-            // There is no data length check here, so a reply shorter than 3 bytes is only caught
+            // There is no data length check here, so a reply shorter than 4 bytes is only caught
             // as a parse exception through the index access below.
             response.Result.ThrowException();
 
@@ -76,8 +76,8 @@ namespace ElvoTor.CLIQApi.CLIQAPICommands.Information
                 // fixed at zero and RightTime at 1 << 15 (32768), whatever the device returned.
                 var output = new CLIQAPIListInformation
                 {
-                    Group = response.DTA[0],
-                    UID = response.DTA[2],
+                    Group = (ushort)(response.DTA[0] | (response.DTA[1] << 8)),
+                    UID = (ushort)(response.DTA[2] | (response.DTA[3] << 8)),
                     HolidayBan = 0,
                     Index = 0,
                     RightDate = 0,
