@@ -61,8 +61,8 @@ namespace ElvoTor.CLIQApi.CLIQAPICommands.Programming
             try
             {
 
-                // A reply longer than 20 bytes adds the Schedule current size at 20 and SysLog at
-                // 22.
+                // A reply longer than 20 bytes adds the SysLog maximum at 10 and the SysLog
+                // current size at 22, so the current sizes start at 12.
                 if (response.SLN > 20)
                 {
                     output.LOTMaxSize = GetWordFromData(response.DTA, 0);
@@ -81,22 +81,22 @@ namespace ElvoTor.CLIQApi.CLIQAPICommands.Programming
                 }
                 else
                 {
-                    // Unlike the CKey variant, the short branch still reads six maximums at 0 to
-                    // 10, and the current values start at 12. The FAT current word at offset 18
+                    // The short branch reads five maximums at 0 to 8, and the current values
+                    // start at 10. The Schedule current word at offset 18
                     // fills the last 2 of the 20 bytes.
                     output.LOTMaxSize = GetWordFromData(response.DTA, 0);
                     output.LOALMaxSize = GetWordFromData(response.DTA, 2);
                     output.NATMaxSize = GetWordFromData(response.DTA, 4);
                     output.FATMaxSize = GetWordFromData(response.DTA, 6);
                     output.ScheduleMaxSize = GetWordFromData(response.DTA, 8);
-                    output.SysLogMaxSize = GetWordFromData(response.DTA, 10);
 
-                    // In the short branch ScheduleCurrentSize and SysLogCurrentSize keep their
+                    // In the short branch SysLogMaxSize and SysLogCurrentSize keep their
                     // defaults.
-                    output.LOTCurrentSize = GetWordFromData(response.DTA, 12);
-                    output.LOALCurrentSize = GetWordFromData(response.DTA, 14);
-                    output.NATCurrentSize = GetWordFromData(response.DTA, 16);
-                    output.FATCurrentSize = GetWordFromData(response.DTA, 18);
+                    output.LOTCurrentSize = GetWordFromData(response.DTA, 10);
+                    output.LOALCurrentSize = GetWordFromData(response.DTA, 12);
+                    output.NATCurrentSize = GetWordFromData(response.DTA, 14);
+                    output.FATCurrentSize = GetWordFromData(response.DTA, 16);
+                    output.ScheduleCurrentSize = GetWordFromData(response.DTA, 18);
                 }
                 return output;
 
