@@ -94,9 +94,10 @@ public class CLIQAPIRemotePDReadAuditTrailCommand : CLIQAPICommand
         // wraps around.
         AddWordToData((ushort)SecuredSessionCommandIndex);
 
-        // Start at line zero
+        // Start at line zero. A count of 0 reads every line, as the complete and date reads send
+        // it; a count that does not fit the byte reads every line too, and the reply is cut to it.
         AddWordToData(0);
-        AddByteToData(0);
+        AddByteToData(NumberOfLines <= byte.MaxValue ? (byte)NumberOfLines : (byte)0);
 
         // Command 160 is sent with the KProgSession key rather than session key A3.
         return new CLIQAPIQueryCommand(pdPort, 160, CommandData, KProgSession);
