@@ -76,7 +76,7 @@ namespace ElvoTor.CLIQApi.Parts
         private byte m_LineDataIndex;
         /// <summary>
         /// Holds the last parser or download error code. It is reset to 0 at the start of each
-        /// download, and the whole-image path returns it once both passes are done.
+        /// download, and both the whole-image and the page paths return it once reading ends.
         /// </summary>
         private long WINDOWS_LAST_ERROR_LINE = 0L;
         /// <summary>
@@ -453,8 +453,8 @@ namespace ElvoTor.CLIQApi.Parts
                 // length.
                 if (header.Length > 4)
                 {
-                    script[0] = header[4];
-                    script[1] = header[5];
+                    script[0] = header[header.Length - 2];
+                    script[1] = header[header.Length - 1];
                 }
                 else
                 {
@@ -1003,7 +1003,7 @@ namespace ElvoTor.CLIQApi.Parts
         }
 
         /// <summary>
-        /// Returns the bytes from position up to, but not including, the next LF, and leaves
+        /// Returns the bytes from position up to, but not including, the next LF or the end of data, and leaves
         /// position just past it. At end of data it returns an empty array.
         /// </summary>
         private byte[] ReadFirmwareLine(byte[] data, ref int position)
@@ -1016,7 +1016,7 @@ namespace ElvoTor.CLIQApi.Parts
                     return new byte[0];
 
                 position++;
-            } while (data[position] != 10);
+            } while (position < data.Length && data[position] != 10);
 
             byte[] line = new byte[position - start];
             Array.Copy(data, start, line, 0, line.Length);
@@ -1552,9 +1552,8 @@ namespace ElvoTor.CLIQApi.Parts
         }
 
         /// <summary>
-        /// Blocks on ReadByte until TryReceiveData bytes have been stored from index 0. It always
-        /// returns 0. How long ReadByte can block depends on the port's ReadTimeout, so the 2000 ms
-        /// check runs only between calls.
+        /// Reads until TryReceiveData bytes have been stored from index 0. It returns 0, or
+        /// ERROR_TIMEOUT when no byte is available once the 2000 ms poll window has run out.
         /// </summary>
         private short ReceiveDataPacket_ext()
         {
@@ -1564,6 +1563,15 @@ namespace ElvoTor.CLIQApi.Parts
             // Read until we read the "amount of bytes defined on the m_TryReiceiveData"
             while (true)
             {               
+                if (this.SerialPortInstance.BytesToRead == 0)
+                {
+                    if (this.EndTimeOut_Poll())
+                        return ERROR_TIMEOUT;
+
+                    Thread.Sleep(1);
+                    continue;
+                }
+
                 int inter_ReadByte = this.SerialPortInstance.ReadByte();
                 if (inter_ReadByte != -1)
                 {
@@ -1583,8 +1591,8 @@ namespace ElvoTor.CLIQApi.Parts
         }
 
         /// <summary>
-        /// Drains the line one byte at a time until 100 ms pass after the last restart of the poll
-        /// timer.
+        /// Drains the line one byte at a time, restarting the poll timer after each byte. It ends
+        /// once no byte arrives within the 2000 ms poll window.
         /// </summary>
         private int ReceiveDataAPacket_inter_FirmwareUpgradeDownload()
         {
@@ -2125,6 +2133,9 @@ namespace ElvoTor.CLIQApi.Parts
                 if (error != 0)
                     return error;
 
+                if (this.WINDOWS_LAST_ERROR_LINE != 0L)
+                    return (int)this.WINDOWS_LAST_ERROR_LINE;
+
                 // Send the last page
                 if (pageOpen)
                 {
@@ -2390,6 +2401,9 @@ namespace ElvoTor.CLIQApi.Parts
                 if (error != 0)
                     return error;
 
+                if (this.WINDOWS_LAST_ERROR_LINE != 0L)
+                    return (int)this.WINDOWS_LAST_ERROR_LINE;
+
                 // Send the last page
                 if (pageOpen)
                 {
@@ -2530,9 +2544,9 @@ namespace ElvoTor.CLIQApi.Parts
             while (!reader.EndOfStream)
             {
                 string line = reader.ReadLine();
-                // Sums the two hex characters at index 2 of every line. A line shorter than 4
+                // Sums the two hex characters at index 1 of every line. A line shorter than 3
                 // characters makes Substring throw.
-                firmwareSize += this.HexStringToInt(line.Substring(2, 2));
+                firmwareSize += this.HexStringToInt(line.Substring(1, 2));
             }
 
             int size = (totalMemorySize - 256 - (firmwareSize + reservedA + reservedB + reservedC)) / 12;
