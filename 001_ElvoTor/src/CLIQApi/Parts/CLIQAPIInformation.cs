@@ -93,7 +93,7 @@ namespace ElvoTor.CLIQApi.Parts
             }.Send(pdPort);
                       
             // Any status other than Authenticated, including an unrecognised one, gives false.
-            return (reply.AuthenticationStatus == CLIQAPIAuthenticationStatus.Authenticated);
+            return (reply != null && reply.AuthenticationStatus == CLIQAPIAuthenticationStatus.Authenticated);
         }
 
         public CLIQAPIReadKeyListSizes ReadKeyListSizes(CLIQAPIPDPort pdPort)
