@@ -432,15 +432,16 @@ namespace ElvoTor.CLIQApi.Parts
             byte[] textBytes = Encoding.ASCII.GetBytes(content);
 
             //PKCS7 Padding for encryption            
-            byte[] textPadded = new byte[textBytes.Length + 16];
-            // The plaintext is followed by sixteen bytes of value 16, whatever the text length is.
+            int toadd = 16 - (textBytes.Length % 16);
+            byte[] textPadded = new byte[textBytes.Length + toadd];
+            // The plaintext is followed by 1 to 16 bytes, each holding the count, to fill the last block.
             for (int i = 0; i < textBytes.Length; i++)
             {
                 textPadded[i] = textBytes[i];
             }
-            for (int i = 0; i < 16; i++)
+            for (int i = 0; i < toadd; i++)
             {
-                textPadded[textBytes.Length + i] = (byte) 16;
+                textPadded[textBytes.Length + i] = (byte) toadd;
             }
 
             ProtectedBytes updateKey = GetRemotePDKUpdate(remotePD.IDSystem, CLIQAPIFCode.WallPD, remotePD.CLIQGroup, remotePD.CLIQUID);
