@@ -169,7 +169,13 @@ namespace ElvoTor.CustomControls.AttachedProperties
                 };
 
             if (!command.CanExecute(commandParams))
+            {
+                columns.Fields.RemoveAt(oldDisplayIndex);
+                columns.Fields.Insert(oldIndex, fieldinfo);
+                columns.IsReordering = false;
+                e.Cancel = true;
                 return;
+            }
 
             command.Execute(commandParams);
 
