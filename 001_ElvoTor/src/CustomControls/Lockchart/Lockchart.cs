@@ -678,12 +678,12 @@ namespace ElvoTor.CustomControls.Lockchart
 		public void SetReportRange(int firstHorizontalItem, int lastHorizontalItem, int firstVerticalItem, int lastVerticalItem)
 		{
 			ClearSelection();
-			FirstHorizontalItemXPos = firstHorizontalItem;
-			LastHorizontalItemXPos = lastHorizontalItem;
-			FirstVerticalItemYPos = firstVerticalItem;
-			LastVerticalItemYPos = lastVerticalItem;
-			SelectedHorizontalItem = HorizontalItems[FirstHorizontalItemXPos - 1];
-			SelectedVerticalItem = VerticalItems[FirstVerticalItemYPos - 1];
+			FirstHorizontalItemXPos = firstHorizontalItem - 1;
+			LastHorizontalItemXPos = lastHorizontalItem - 1;
+			FirstVerticalItemYPos = firstVerticalItem - 1;
+			LastVerticalItemYPos = lastVerticalItem - 1;
+			SelectedHorizontalItem = HorizontalItems[FirstHorizontalItemXPos];
+			SelectedVerticalItem = VerticalItems[FirstVerticalItemYPos];
 
 			// HORIZONTAL
 			if (LastHorizontalItemXPos < FirstHorizontalItemXPos)
@@ -691,7 +691,7 @@ namespace ElvoTor.CustomControls.Lockchart
 				HorizontalInvertedSelection = true;
 				for (int i = LastHorizontalItemXPos; i <= FirstHorizontalItemXPos; i++)
 				{
-					SelectedHorizontalItems.Add(HorizontalItems[i - 1]);
+					SelectedHorizontalItems.Add(HorizontalItems[i]);
 				}
 			}
 			else
@@ -699,7 +699,7 @@ namespace ElvoTor.CustomControls.Lockchart
 				HorizontalInvertedSelection = false;
 				for (int i = FirstHorizontalItemXPos; i <= LastHorizontalItemXPos; i++)
 				{
-					SelectedHorizontalItems.Add(HorizontalItems[i - 1]);
+					SelectedHorizontalItems.Add(HorizontalItems[i]);
 				}
 			}
 
@@ -709,7 +709,7 @@ namespace ElvoTor.CustomControls.Lockchart
 				VerticalInvertedSelection = true;
 				for (int i = LastVerticalItemYPos; i <= FirstVerticalItemYPos; i++)
 				{
-					SelectedVerticalItems.Add(VerticalItems[i - 1]);
+					SelectedVerticalItems.Add(VerticalItems[i]);
 				}
 			}
 			else
@@ -717,7 +717,7 @@ namespace ElvoTor.CustomControls.Lockchart
 				VerticalInvertedSelection = false;
 				for (int i = FirstVerticalItemYPos; i <= LastVerticalItemYPos; i++)
 				{
-					SelectedVerticalItems.Add(VerticalItems[i - 1]);
+					SelectedVerticalItems.Add(VerticalItems[i]);
 				}
 			}
 
@@ -905,6 +905,11 @@ namespace ElvoTor.CustomControls.Lockchart
 		public void RepaintInfoLines()
 		{
 			if (_AfectingChangesToLockchart)
+			{
+				return;
+			}
+
+			if (_PartHorizontalInfoLine == null || _PartVerticalInfoLine == null)
 			{
 				return;
 			}
