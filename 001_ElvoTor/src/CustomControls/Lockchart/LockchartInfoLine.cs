@@ -156,7 +156,8 @@ namespace ElvoTor.CustomControls.Lockchart
                 // lead-in clamped at 0, then divided as integers by the item size to get the
                 // visible slot. For example, X = 100 with an item size of 32 gives (100 - 36) / 32
                 // = 2. An item size of 0 would throw here.
-                var posIndex = (int)Math.Max(0, mousePos.X - 36) / _AccessesSize;
+                var lead = _DrawOffset > 0 ? 1 : 0;
+                var posIndex = (int)((Math.Max(0, mousePos.X - 36) + lead * (_AccessesSize - _DrawOffset)) / _AccessesSize);
                 // Slots past the fetched status array have no status, so nothing is shown for
                 // them.
                 if (posIndex > _JobStatus.Length - 1)
@@ -169,7 +170,7 @@ namespace ElvoTor.CustomControls.Lockchart
                     {
                         // The slot index is turned into a list index by adding the first visible
                         // column, which is counted from 1. That is why 1 is subtracted.
-                        var col = (CylinderListItemAdapter)lockchart.HorizontalItems[posIndex + lockchart.FirstColumn - 1];
+                        var col = (CylinderListItemAdapter)lockchart.HorizontalItems[posIndex + lockchart.FirstColumn - 1 - lead];
                         var pendingJobs = ServiceLocator.Current.GetService<ICylinderJobsService>().GetCylinderJobsBySystem(col.IDSystem).ToList();
                         // Only pending jobs for this exact cylinder are listed; other jobs in the
                         // same system are ignored.
@@ -191,7 +192,8 @@ namespace ElvoTor.CustomControls.Lockchart
             }
             else
             {
-                var posIndex = (int)Math.Max(0, mousePos.Y - 36) / _AccessesSize;
+                var lead = _DrawOffset > 0 ? 1 : 0;
+                var posIndex = (int)((Math.Max(0, mousePos.Y - 36) + lead * (_AccessesSize - _DrawOffset)) / _AccessesSize);
                 if (posIndex > _JobStatus.Length - 1)
                     return;
                 if (_JobStatus[posIndex] == JobElementStatus.CylinderPending)
@@ -202,7 +204,7 @@ namespace ElvoTor.CustomControls.Lockchart
                     {
                         // The visible row index becomes a list index the same way as for columns,
                         // with the first row counted from 1.
-                        var row = (CylinderListItemAdapter)lockchart.VerticalItems[posIndex + lockchart.FirstRow - 1];
+                        var row = (CylinderListItemAdapter)lockchart.VerticalItems[posIndex + lockchart.FirstRow - 1 - lead];
                         var pendingJobs = ServiceLocator.Current.GetService<ICylinderJobsService>().GetCylinderJobsBySystem(row.IDSystem).ToList();
                         var jobs = pendingJobs.FindAll(p => p.Cylinder.ID == row.ID.ID && p.Status == Types.Jobs.JobStatus.Pending);
                         if (jobs.Count > 0)
@@ -447,7 +449,7 @@ namespace ElvoTor.CustomControls.Lockchart
                         // fraction given by the offset is still visible. The left part of the icon
                         // is cropped away to match. For example, with a 24-pixel-wide image and a
                         // ratio of 0.25, pixelOffsetX is 18, so the right 6 pixels are drawn.
-                        var ratio = _DrawOffset / realSize;
+                        var ratio = Math.Min(1d, _DrawOffset / realSize);
                         var w = ((BitmapSource)imageSource).PixelWidth;
                         var h = ((BitmapSource)imageSource).PixelHeight;
                         var barcodeWidth = ((BitmapSource)imageSource).PixelWidth;
@@ -468,7 +470,7 @@ namespace ElvoTor.CustomControls.Lockchart
                         rect.Intersect(new Rect(0, 0, _Size.Width, _Size.Height));
                         var realSize = Math.Min(_FixedSize, _AccessesSize);
                         // This is the same leading-edge crop, applied to the top of the icon.
-                        var ratio = _DrawOffset / realSize;
+                        var ratio = Math.Min(1d, _DrawOffset / realSize);
                         var h = ((BitmapSource)imageSource).PixelHeight;
                         var barcodeHeight = ((BitmapSource)imageSource).PixelHeight;
                         var barcodeWidth = ((BitmapSource)imageSource).PixelWidth;
