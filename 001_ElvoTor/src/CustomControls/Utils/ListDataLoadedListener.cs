@@ -166,9 +166,9 @@ namespace ElvoTor.CustomControls.Utils
             grid.IsSynchronizedWithCurrentItem = true;
 
             // Repeats the simulated click and SelectCurrentUnit every 10 ms until the grid reports
-            // a current item; an empty grid never gets one, so the loop does not end on empty
-            // data.
-            while (grid.CurrentItem == null)
+            // a current item; an empty grid never gets one, so the loop stops when there are no
+            // items.
+            while (grid.CurrentItem == null && grid.Items.Count > 0)
             {
                 //trick for binding issue that occured when user filtered the grid and cleared selected item - row editing did not happened on click
                 grid.RaiseEvent(new MouseButtonEventArgs(Mouse.PrimaryDevice, 0, MouseButton.Left) { RoutedEvent = Mouse.MouseDownEvent });
@@ -229,10 +229,13 @@ namespace ElvoTor.CustomControls.Utils
                 //WORKAROUND FOR TELERIK 2017.2 upgrade problem: we have to wait here a little bit
                 //for the selection to complete.
                 await Task.Delay(10);
-                // CurrentCell is not null-checked here, unlike in SelectFirstGridCell.
-                grid.CurrentCell.IsSelected = true;
-                grid.CurrentCell.Focusable = false;
-                grid.CurrentCell.Focus();
+                // The cell container may not be realized yet, so it is checked before use.
+                if (grid.CurrentCell != null)
+                {
+                    grid.CurrentCell.IsSelected = true;
+                    grid.CurrentCell.Focusable = false;
+                    grid.CurrentCell.Focus();
+                }
                 // Rebind runs after the selection, so the refreshed data is reloaded with the
                 // current row already set.
                 grid.Rebind();
