@@ -72,7 +72,7 @@ namespace ElvoTor
                 // "MsiDialogCloseClass" and the title in InstallTitle. If that window is not
                 // found, the parent handle is zero, so the search is not confined to the installer
                 // window.
-                IntPtr child_handle = FindWindowEx(main_handle, IntPtr.Zero, "Buttons", "OK");
+                IntPtr child_handle = FindWindowEx(main_handle, IntPtr.Zero, "Button", "OK");
                 // The installer window is activated before the OK button is sent message 0xF5,
                 // BM_CLICK, which presses it. The return values of these calls are not checked.
                 IntPtr activeResult = SetActiveWindow(main_handle);
