@@ -492,6 +492,7 @@ namespace ElvoTor.DataModel
 				TotalMemorySize = TotalMemorySize,
 				UpgradeCylinderFirmwaresMode = UpgradeCylinderFirmwaresMode,
 	            ListSizes = ListSizes.CloneEntity(),
+				ASICVersion = ASICVersion,
 				FirmwareVersion = FirmwareVersion
 			};
         }
@@ -525,6 +526,7 @@ namespace ElvoTor.DataModel
             GroupSIDWrong = cKey.GroupSIDWrong;
 			TotalMemorySize = cKey.TotalMemorySize;
 			UpgradeCylinderFirmwaresMode = cKey.UpgradeCylinderFirmwaresMode;
+			ASICVersion = cKey.ASICVersion;
 			// This shares the same FirmwareVersion instance as cKey.
 			FirmwareVersion = cKey.FirmwareVersion;
 
