@@ -19,10 +19,10 @@ namespace ElvoTor.DataModel
         private int _Position;
 
         /// <summary>
-        /// New groups start with this fixed external ID. Clone, assign and compare treat it like
+        /// New groups start with an empty external ID. Clone, assign and compare treat it like
         /// any other field.
         /// </summary>
-        private string _IDExternal = "1234";
+        private string _IDExternal = string.Empty;
 
         public string IDExternal
         {
