@@ -57,8 +57,8 @@ namespace ElvoTor.DataModel
         }
 
         /// <summary>
-        /// This ID hides the one in the base; code holding the object as the base type reads the
-        /// base member instead.
+        /// This ID hides the one in the base; the setter writes the base member too, so code
+        /// holding the object as the base type reads the same value.
         /// </summary>
         public int ID
         {
@@ -67,6 +67,7 @@ namespace ElvoTor.DataModel
             {
                 if (id == value) return;
                 id = value;
+                base.ID = value;
                 Changed(MethodInfo.GetCurrentMethod().Name);
             }
         }
