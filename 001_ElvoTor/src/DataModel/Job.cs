@@ -239,6 +239,7 @@ namespace ElvoTor.DataModel
                 {
                     this.idCKey = value; 
                     this.cKey = null; //Reset the lazy element, it will realod it when the next time the CKey getter is called.
+                    this.carrierKey = null; //Reset the lazy element, it will realod it when the next time the CarrierKey getter is called.
                     this.Changed("IDCKey");                    
                     // "Key" is raised as well, so listeners bound to that name refresh when IDCKey
                     // changes.
