@@ -90,13 +90,13 @@ namespace ElvoTor.DataModel.Lists.CylinderList
             // Sorting group between cylinders
             if (ItemType == CylinderListItemType.CylinderGroup)
             {
-                // Groups sort before rows of every other type. Between two non-group types the
-                // result is 1 both ways, so their relative order is not consistent.
+                // Groups sort before rows of every other type. Two non-group types are ordered
+                // by their item type.
                 return -1;
             }
             else
             {
-                return 1;
+                return (comparedCommunicationID.ItemType == CylinderListItemType.CylinderGroup || ItemType > comparedCommunicationID.ItemType) ? 1 : -1;
             }
         }
     }

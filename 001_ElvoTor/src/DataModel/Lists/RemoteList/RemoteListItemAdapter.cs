@@ -87,8 +87,8 @@ namespace ElvoTor.DataModel.Lists.RemoteList
         }
 
         /// <summary>
-        /// Entries of the same type are ordered by ID. Entries of different types always compare as
-        /// greater, whichever side the call is made from.
+        /// Entries of the same type are ordered by ID. Entries of different types are ordered by
+        /// their item type.
         /// </summary>
         public int CompareTo(object obj)
         {
@@ -107,7 +107,7 @@ namespace ElvoTor.DataModel.Lists.RemoteList
             if (ItemType == other.ItemType)
                 return 1;
 
-            return 1;
+            return ItemType.CompareTo(other.ItemType);
         }
     }
 }
