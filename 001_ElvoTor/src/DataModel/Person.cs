@@ -598,7 +598,8 @@ namespace ElvoTor.DataModel {
                     if (this.Type == PersonType.Employee) {
                         if (this.ID != 0) {// If the person already exists
                             return new EmployeeValidator().ValidateNumber(this.Number, this.ID);
-                        } else if (ServiceLocator.Current.GetService<IPersonsService>().ExistsPersonNumber(ProgramContext.Current.System.CurrentSystem.ID, this.Number, this.ID)) {
+                        } else if (ProgramContext.Current.System.CurrentSystem != null
+                            && ServiceLocator.Current.GetService<IPersonsService>().ExistsPersonNumber(ProgramContext.Current.System.CurrentSystem.ID, this.Number, this.ID)) {
                             return new CustomValidationResult(ServiceLocator.Current.GetService<ILanguageManager>()["DataValidator_PersonNumberExistsDuplicated"]);
                         }
                     } else {

@@ -133,9 +133,10 @@ namespace ElvoTor.DataModel.Validators {
 			}
 
 			// The uniqueness query runs only after the cheaper local checks pass, so an empty or
-			// malformed number never reaches the service.
+			// malformed number never reaches the service. With no current system loaded it is
+			// skipped.
 			if (result.Validated) {
-				if (PersonsService.ExistsPersonNumber(ProgramContext.Current.System.CurrentSystem.ID, value, idPerson)) {
+				if (ProgramContext.Current.System.CurrentSystem != null && PersonsService.ExistsPersonNumber(ProgramContext.Current.System.CurrentSystem.ID, value, idPerson)) {
 					result = new CustomValidationResult(LanguageManager["MESSAGE_PERSON_NUMBER_ALREADY_EXISTS"]);
 				}
 			}

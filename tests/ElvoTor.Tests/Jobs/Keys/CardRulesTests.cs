@@ -1,5 +1,7 @@
 using System;
+using ElvoTor.Context;
 using ElvoTor.DataModel;
+using ElvoTor.DataModel.SubModel.Person;
 using ElvoTor.DataModel.Validators;
 using ElvoTor.Managers.Languages;
 using ElvoTor.Managers.Languages.Interfaces;
@@ -55,6 +57,31 @@ namespace ElvoTor.Tests.Jobs.Keys
             Assert.Equal("valid", HandOut(e, 1, HandOutKeyType.CKey, 8, HandOutOperation.Edit, Day, open));
             Assert.Equal("valid", HandOut(e, 1, HandOutKeyType.ElectronicKey, 9, HandOutOperation.New, Day, open));
             Assert.Equal("valid", HandOut(e, 2, HandOutKeyType.CKey, 9, HandOutOperation.New, Day, open)); // no user linked
+        }
+
+        [Fact]
+        public void ACKeyHandedToAnUnknownEmployeeAsksForThePerson()
+        {
+            Assert.Equal("#msgHandOutsPersonIsMandatory", HandOut(HandOutPersonType.Employee, 5, HandOutKeyType.CKey, 9, HandOutOperation.New, Day, DateTime.MinValue));
+        }
+
+        [Fact]
+        public void ANewPersonsNumberPassesWhileNoSystemIsOpen()
+        {
+            SystemData system = ProgramContext.Current.System.CurrentSystem;
+            ProgramContext.Current.System.CurrentSystem = null;
+            try
+            {
+                Assert.Equal("valid", Check(() => new Person { Type = PersonType.Employee, Number = "12" }.ValidatePerson(nameof(Person.Number)).ValidationErrorMessage));
+                Assert.Equal("valid", Check(() => new EmployeeValidator().ValidateCard(new Person { FirstName = "Ana", LastName = "Ruiz", Number = "12",
+                    CreationDateTime = Day, EmployeeValidDateTime = Day }, InformationCardMode.Create, false).ValidationErrorMessage));
+                Assert.Equal("valid", Check(() => new VisitorValidator().ValidateCard(new Person { FirstName = "Ben", LastName = "Ode", Number = "12",
+                    CreationDateTime = Day, VisitorInDateTime = Day, VisitorOutDateTime = Day }, InformationCardMode.Create, false).ValidationErrorMessage));
+            }
+            finally
+            {
+                ProgramContext.Current.System.CurrentSystem = system;
+            }
         }
 
         [Fact]
