@@ -13,7 +13,7 @@ namespace ElvoTor.DataModel
     /// </summary>
     public class RemotePD : SystemIndexedEntity<int>
     {
-        private string _IDExternal = "1234";
+        private string _IDExternal = string.Empty;
         private RemotePDType _Type;
         private string _Name = string.Empty;
         private string _Marking = string.Empty;
