@@ -387,6 +387,9 @@ namespace ElvoTor.DataModel.Validators
             if (slot.ToTime == null)
                 return new CustomValidationResult(LanguageManager[LanguageResources.KEY_ADVANCED_SCHEDULE_SLOT_TO_TIME_MANDATORY]);
 
+            if (ToCompareInt(slot.FromDayOfWeek, slot.FromTime) >= ToCompareInt(slot.ToDayOfWeek, slot.ToTime))
+                return new CustomValidationResult(LanguageManager[LanguageResources.KEY_ADVANCED_SCHEDULE_SLOT_FROM_TO_VALUE_MUST_BE_SMALLER]);
+
             return new CustomValidationResult();
         }
 
