@@ -65,7 +65,12 @@ namespace ElvoTor.DataModel.Validators
 
             if (result.Validated && keyType == HandOutKeyType.CKey && personType == HandOutPersonType.Employee)
             {
-                int idUser = ServiceLocator.Current.GetService<IEmployeesService>().GetEmployeeByID(idSystem, idPerson).IDUser;
+                var employee = ServiceLocator.Current.GetService<IEmployeesService>().GetEmployeeByID(idSystem, idPerson);
+
+                if (employee == null)
+                    return new CustomValidationResult(LanguageManager["msgHandOutsPersonIsMandatory"]);
+
+                int idUser = employee.IDUser;
 
                 // An IDUser of 0 means the employee has no linked user, so the C-key rule does not
                 // apply.
