@@ -130,7 +130,7 @@ namespace ElvoTor.DataModel.Validators
                 // exist under a different system. The person's own ID is passed along with the
                 // number. This runs last so the service is only called for a value that already
                 // passed the local checks.
-                if (PersonsService.ExistsPersonNumber(ElvoTor.Context.ProgramContext.Current.System.CurrentSystem.ID, value, idPerson))
+                if (ElvoTor.Context.ProgramContext.Current.System.CurrentSystem != null && PersonsService.ExistsPersonNumber(ElvoTor.Context.ProgramContext.Current.System.CurrentSystem.ID, value, idPerson))
                 {
                     c = new ElvoTor.DataModel.Validators.DataModel.CustomValidationResult(LanguageManager["PM096"]);
                 }
