@@ -101,8 +101,22 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 							FileFormatsImportIssueReason.CannotFindKeyLine,
 							LanguageManager["LNG_CannotResolveKeyLineID"], accessesImported.PIDElement.ToString()
 						);
-						// Skipping here also skips the final save when this is the last record.
-						// The key still being built is then not written in this loop.
+						// When this is the last record, the key still being built is written here,
+						// as the final save below is skipped.
+						if (i == (int)howManyCount - 1 && createAccesses && accesses != null)
+						{
+							ServiceLocator.Current.GetService<IAccessesTransceiver>().CreateAccesses(accesses);
+							foreach (var skippedRefCylinderGroup in refCylinderGroups)
+							{
+								accesses.SetAccess(skippedRefCylinderGroup.AccessesIndex, new AccessTypes(
+									AccessType.Disabled, AccessType.None
+								));
+							}
+							if (accesses.ID.KeyType == AccessesKeyType.KeyLine)
+							{
+								keyLinesWithAccessesMatrix.Add(accesses.ID.IDKey);
+							}
+						}
 						continue;
 					}
 					break;

@@ -72,6 +72,21 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                     if (AdapterContext.ImportedData.Lookups.IDs.IDKeyLines.TryGetValue(item.PIDElement, out idKey) == false)
                     {
                         SkipElement(FileFormatsImportIssueElementType.Access, LanguageStrings.Resources.SGUFIAccessItemNumber, item.PIDElement.ToString(), FileFormatsImportIssueReason.CannotFindKeyLine, LanguageManager[LanguageStrings.Resources.KeyLineID], item.PIDElement.ToString());
+                        // When this is the last item, the open record is flushed here, as the
+                        // flush at the end of the loop is skipped.
+                        if (i == accessesCount - 1 && process && currentAccesses != null)
+                        {
+                            ServiceLocator.Current.GetService<IAccessesTransceiver>().CreateAccesses(currentAccesses);
+                            for (int j = 0; j < cylindersGroups.Count; j++)
+                            {
+                                currentAccesses.SetAccess(cylindersGroups[j].AccessesIndex, new AccessTypes(AccessType.Disabled, AccessType.None));
+                            }
+
+                            if (currentAccesses.ID.KeyType == AccessesKeyType.KeyLine)
+                            {
+                                thisAccessesUpdatedIDKeyLines.Add(currentAccesses.ID.IDKey);
+                            }
+                        }
                         continue;
                     }
                 }
@@ -260,8 +275,8 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                 }
 
                 // The last item flushes the open record, because no later key change will trigger
-                // a save. If the last item was skipped by a continue earlier in the loop, the open
-                // record is never saved.
+                // a save. A last item skipped for an unknown key line flushes it where it is
+                // skipped.
                 if (i == accessesCount - 1 && process)
                 {
                     ServiceLocator.Current.GetService<IAccessesTransceiver>().CreateAccesses(currentAccesses);
@@ -330,6 +345,32 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                     if (AdapterContext.ImportedData.Lookups.IDs.IDKeyLines.TryGetValue(item.PIDElement, out idKey) == false)
                     {
                         SkipElement(FileFormatsImportIssueElementType.Access, LanguageStrings.Resources.SGUFIAccessItemNumber, item.PIDElement.ToString(), FileFormatsImportIssueReason.CannotFindKeyLine, LanguageManager[LanguageStrings.Resources.KeyLineID], item.PIDElement.ToString());
+                        // When this is the last item, the open record is flushed here, as the
+                        // flush at the end of the loop is skipped.
+                        if (i == accessesCount - 1 && process && currentAccesses != null)
+                        {
+                            if (databaseAccesses == null)
+                            {
+                                if (accessesService.GetAccessesByID(AdapterContext.IDSystem, currentAccesses.ID.KeyType, currentAccesses.ID.IDKey) == null)
+                                {
+                                    accessesService.CreateAccesses(AdapterContext.IDSystem, currentAccesses.ID.KeyType, currentAccesses.ID.IDKey);
+                                    for (int j = 0; j < g1cylinderGroupsCount; j++)
+                                    {
+                                        currentAccesses.SetAccess(cylindersGroups[j].AccessesIndex, new AccessTypes(AccessType.Disabled, AccessType.None));
+                                    }
+                                }
+                                accessesService.UpdateAccesses(currentAccesses);
+                            }
+                            else
+                            {
+                                accessesService.UpdateAccesses(databaseAccesses);
+                            }
+
+                            if (currentAccesses.ID.KeyType == AccessesKeyType.KeyLine)
+                            {
+                                thisAccessesUpdatedIDKeyLines.Add(currentAccesses.ID.IDKey);
+                            }
+                        }
                         continue;
                     }
                 }
