@@ -59,7 +59,7 @@ namespace ElvoTor.FileFormats.A2B.Adapters
                 if (jobElementType != JobElement.DynamicKey && jobElementType != JobElement.KeyGroup) { throw new ElvoTor.CustomExceptions.Jobs.JobsImportingInvalidDataException(previousTaskList.PID.ToString(), "Global:SGUFIToA2BMigration.Jobs.Reference.Element.NotFound.Message", previousTaskList.PID.ToString()); }
                 // The element type is always Cylinder, whatever key type the import gives.
                 job.ElementType = JobElement.Cylinder;
-                // Returns 0 when the key group cannot be found.
+                // Throws when the key group cannot be found.
                 job.IDAuxElement = this.PopulateJobIdAuxElementByJobElementAndPIDKey(jobElementType, previousTaskList.PIDKey);
                 ElvoTor.DataModel.Cylinder cylinder;
                 // A missing cylinder leaves it null, so the next line throws.
@@ -204,12 +204,13 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 
             if (jobElement == JobElement.KeyGroup)
             {
-                // A key group is found by its old PID stored as an external ID string.
-                var keyGroup = ServiceLocator.Current.GetService<Services.Interfaces.IKeyGroupsService>().GetKeyGroupByExternalID(this.AdapterContext.IDSystem, pidKey.ToString());
+                // A key group keeps its old PID as its ID (its external ID is the file's IDGroup).
+                var keyGroup = ServiceLocator.Current.GetService<Services.Interfaces.IKeyGroupsService>().GetKeyGroupByID(this.AdapterContext.IDSystem, pidKey);
                 if (keyGroup != null)
                 {
                     return keyGroup.ID;
                 }
+                throw new ElvoTor.CustomExceptions.Jobs.JobsImportingInvalidDataException(pidKey.ToString(), "Global:SGUFIToA2BMigration.Jobs.Reference.Element.NotFound.Message", pidKey.ToString());
             }
 
             return 0;
