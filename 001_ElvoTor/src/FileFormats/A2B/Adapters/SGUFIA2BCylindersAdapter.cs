@@ -662,7 +662,7 @@ namespace ElvoTor.FileFormats.A2B.Adapters
                 ServiceLocator.Current.GetService<IEventActions>().GenerateCylinderImportCreationEvent(c, DateTime.Now, AdapterContext.MasterCKey);
                 var logManager = ServiceLocator.Current.GetService<ILogManager>();
 
-                if (ModelIsElectronic(c))
+                if (!ModelIsElectronic(c))
                 {
                     logManager.LogBusiness(new LogBusinessSGUFIImportMechanicalElementMessage(logManager.GetCurrentUserInformation(), AdapterContext.ImportedData.System.SystemNr, "Import", LogBusinessEntityType.Cylinder, new LogBusinessMechanicalEntityIDInformation(AdapterContext.MKS, c.Name, c.Marking), LogBusinessAction.MigrateSystem));
                 }
