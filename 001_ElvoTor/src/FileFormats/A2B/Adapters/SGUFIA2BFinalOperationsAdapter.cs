@@ -317,9 +317,12 @@ namespace ElvoTor.FileFormats.A2B.Adapters
                     accessType2 = AccessType.None;
                     break;
                 case CylinderType.E_:
-                case CylinderType._E:
                     accessType1 = cKeyOnAccessType;
                     accessType2 = AccessType.None;
+                    break;
+                case CylinderType._E:
+                    accessType1 = AccessType.None;
+                    accessType2 = cKeyOnAccessType;
                     break;
                 case CylinderType.EM:
                     accessType1 = cKeyOnAccessType;

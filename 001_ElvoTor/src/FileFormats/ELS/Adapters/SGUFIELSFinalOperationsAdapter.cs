@@ -332,13 +332,18 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                         outside = AccessType.None;
                         break;
                     }
-                // For single-sided types the key's access goes to the outside side and the inside
-                // side is None.
+                // For single-sided types the key's access goes to the electronic side and the
+                // other side is None: the outside for E_, the inside for _E.
                 case CylinderType.E_:
-                case CylinderType._E:
                     {
                         outside = tempCKeyAccess;
                         inside = AccessType.None;
+                        break;
+                    }
+                case CylinderType._E:
+                    {
+                        outside = AccessType.None;
+                        inside = tempCKeyAccess;
                         break;
                     }
                 // EM gives the key access on the outside and off on the inside.

@@ -404,12 +404,16 @@ namespace ElvoTor.FileFormats.XML.Adapters
                     firstSideAccess = AccessType.None;
                     break;
 
-                // Single-sided electronic cylinders put the key's access on the first side
-                // whatever the electronic side is, and set the second side to None.
+                // Single-sided electronic cylinders put the key's access on the electronic side
+                // and set the other side to None: the first side for E_, the second for _E.
                 case CylinderType.E_:
-                case CylinderType._E:
                     firstSideAccess = keyAccess;
                     secondSideAccess = AccessType.None;
+                    break;
+
+                case CylinderType._E:
+                    firstSideAccess = AccessType.None;
+                    secondSideAccess = keyAccess;
                     break;
 
                 // EM and ME mirror each other. The electronic side gets the key's access and the
