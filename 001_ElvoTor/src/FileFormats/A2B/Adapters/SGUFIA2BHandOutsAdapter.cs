@@ -72,7 +72,8 @@ namespace ElvoTor.FileFormats.A2B.Adapters
                     {
                         if (this.AdapterContext.ImportedData.Lookups.DictionaryOldIDElectronicKeys.TryGetValue(handOut.PIDKey, out electronicKey))
                         {
-                            if (electronicKey.Status == KeyStatus.HandedOut)
+                            electronicKey = electronicKeysService.GetElectronicKeyByID(electronicKey.IDSystem, electronicKey.ID);
+                            if (electronicKey.Status == KeyStatus.HandedOut && electronicKey.IDHandOut == 0)
                             {
                                 electronicKey.Status = KeyStatus.InStock;
                                 electronicKeysService.UpdateElectronicKey(electronicKey);
@@ -83,7 +84,8 @@ namespace ElvoTor.FileFormats.A2B.Adapters
                     {
                         if (this.AdapterContext.ImportedData.Lookups.DictionaryOldIDMechanicalKeys.TryGetValue(handOut.PIDKey, out mechanicalKey))
                         {
-                            if (mechanicalKey.Status == KeyStatus.HandedOut)
+                            mechanicalKey = mechanicalKeysService.GetMechanicalKeyByID(mechanicalKey.IDSystem, mechanicalKey.ID);
+                            if (mechanicalKey.Status == KeyStatus.HandedOut && mechanicalKey.IDHandOut == 0)
                             {
                                 mechanicalKey.Status = KeyStatus.InStock;
                                 mechanicalKeysService.UpdateMechanicalKey(mechanicalKey);
