@@ -52,7 +52,8 @@ namespace ElvoTor.FileFormats.A2B.Adapters
                 if(HistoricDetail != null)
                 {
                     // Every non-digit character is replaced by "0", so for example "09:15:30 PM"
-                    // becomes "09:15:30000". Colons are turned into zeros too.
+                    // becomes "09:15:30000". Colons in the in-time are kept; in the out-time they
+                    // are turned into zeros too.
                     string Newintime = "";
                     string Newouttime = "";
                     int WatsonIntParse;
@@ -61,7 +62,7 @@ namespace ElvoTor.FileFormats.A2B.Adapters
                     for (int j = 0; j < HistoricDetail.OldInTime.Length; j++)
                     {
                         var character = HistoricDetail.OldInTime[j];
-                        if(!int.TryParse(character.ToString(), out WatsonIntParse))
+                        if(character != ':' && !int.TryParse(character.ToString(), out WatsonIntParse))
                         {
                             Newintime += "0";
                         }
