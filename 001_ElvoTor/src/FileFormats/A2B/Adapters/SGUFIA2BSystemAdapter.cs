@@ -63,8 +63,8 @@ namespace ElvoTor.FileFormats.A2B.Adapters
             SystemData.CustomerPhone = "";
             SystemData.CustomerEmail = "";
             // Version was already set from AdapterContext.SystemVersion above; this later
-            // assignment overwrites it, so the record is always created with version 0.
-            SystemData.Version = 0;
+            // assignment keeps that same value.
+            SystemData.Version = AdapterContext.SystemVersion;
             // Only the value 2 maps to AES; every other number, including 0 or anything unknown,
             // falls back to DES.
             SystemData.EncryptionMode = ConvertEncryptionModeNumberFromELS(AdapterContext.ImportedData.SystemCLIQInfo.DatabaseEncryption);
