@@ -1,7 +1,10 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Text;
+using System.Threading;
+using ElvoTor.DataModel.SubModel.Schedules;
 using ElvoTor.FileFormats.Backup.DataParts;
 using ElvoTor.FileFormats.Backup.Types;
 using ElvoTor.FileFormats.Backup.DataParts.Sections;
@@ -9,6 +12,7 @@ using ElvoTor.FileFormats.Backup;
 using ElvoTor.Managers.Locations.Interfaces;
 using ElvoTor.Managers.Logs.Interfaces;
 using ElvoTor.Tests.CLIQ;
+using ElvoTor.Types.Schedules;
 using ElvoTor.Utils.Arrays;
 using ElvoTor.Utils.Security;
 using Xunit;
@@ -83,6 +87,35 @@ namespace ElvoTor.Tests.Jobs.Data
             // The stored data's hash sits right after the header.
             file[4 + BitConverter.ToInt32(file, 0)] ^= 0xFF;
             Assert.Throws<InvalidDataException>(() => new MBContext().GetRestoreSystemBackupContent(new MemoryStream(file)));
+        }
+
+        [Fact]
+        public void ScheduleTimesWrittenUnderRegionalSettingsWithAnotherTimeSeparatorAreRestored()
+        {
+            var regional = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            regional.DateTimeFormat.TimeSeparator = ".";
+            CultureInfo before = Thread.CurrentThread.CurrentCulture;
+            var written = new MBSectionAdvancedKeyScheduleSlot();
+            var standard = new MBSectionStandardKeySchedule();
+            try
+            {
+                Thread.CurrentThread.CurrentCulture = regional;
+                written.GetData(null, new KeyAdvancedScheduleSlot { FromDayOfWeek = ScheduleDayOfWeek.Monday, FromTime = new DateTime(2026, 3, 2, 8, 30, 0), ToDayOfWeek = ScheduleDayOfWeek.Friday, ToTime = new DateTime(2026, 3, 6, 17, 45, 0) });
+                var day = new KeyStandardScheduleDay { Enabled = true, FromTime = new DateTime(1, 1, 1, 7, 15, 0), ToTime = new DateTime(1, 1, 1, 19, 0, 0) };
+                standard.GetData(null, new KeyStandardSchedule { Sunday = day, Monday = day, Tuesday = day, Wednesday = day, Thursday = day, Friday = day, Saturday = day });
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = before;
+            }
+
+            var schedule = new KeyAdvancedSchedule();
+            written.SaveData(null, schedule);
+            KeyAdvancedScheduleSlot slot = Assert.Single(schedule.Slots);
+            Assert.Equal(new DateTime(2026, 3, 2, 8, 30, 0), slot.FromTime);
+            Assert.Equal(new DateTime(2026, 3, 6, 17, 45, 0), slot.ToTime);
+            Assert.Equal("07:15:00", standard.MondayFrom);
+            Assert.Equal("19:00:00", standard.SaturdayTo);
         }
     }
 }

@@ -77,9 +77,9 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
             FromDayOfWeek = (byte)slot.FromDayOfWeek;
             // A null FromTime is written as DateTime.MinValue, "0001-01-01 00:00:00". On restore
             // this reads back as that date rather than null, so null cannot survive a round trip.
-            FromTime = slot.FromTime != null ? ((DateTime)slot.FromTime).ToString(@"yyyy-MM-dd HH:mm:ss") : DateTime.MinValue.ToString(@"yyyy-MM-dd HH:mm:ss");
+            FromTime = slot.FromTime != null ? ((DateTime)slot.FromTime).ToString(@"yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) : DateTime.MinValue.ToString(@"yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
             ToDayOfWeek = (byte)slot.ToDayOfWeek;
-            ToTime = slot.ToTime != null ? ((DateTime)slot.ToTime).ToString(@"yyyy-MM-dd HH:mm:ss") : DateTime.MinValue.ToString(@"yyyy-MM-dd HH:mm:ss");
+            ToTime = slot.ToTime != null ? ((DateTime)slot.ToTime).ToString(@"yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture) : DateTime.MinValue.ToString(@"yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
         }
 
         /// <summary>

@@ -54,7 +54,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 			this.IDCKey = auditTrailItem.IDCKey;
 			// Format and restore parse share one format string; changing it on one side only
 			// breaks reading older or newer backups.
-			this.DateTime = auditTrailItem.DateTime.ToString(_fbb120bf87b8d4d4c808acb0885a10034._7309730194e3048419d2b31a1f2052378(26201));
+			this.DateTime = auditTrailItem.DateTime.ToString(_fbb120bf87b8d4d4c808acb0885a10034._7309730194e3048419d2b31a1f2052378(26201), CultureInfo.InvariantCulture);
 			this.Command = auditTrailItem.Command;
 			this.CommandResult = auditTrailItem.CommandResult;
 			this.IDRemotePD = auditTrailItem.IDRemotePD;

@@ -746,7 +746,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 
             // The format string here must match the one passed to ParseExact in SaveData. If the
             // two differ, a backup written with one cannot be read back with the other.
-            LastAuditTrailSavingDateTime = cylinder.LastAuditTrailSavingDateTime.ToString(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(172398));
+            LastAuditTrailSavingDateTime = cylinder.LastAuditTrailSavingDateTime.ToString(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(172398), System.Globalization.CultureInfo.InvariantCulture);
             
             ArticleNumber = cylinder.ArticleNumber;
 

@@ -105,7 +105,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
             FileName = eventFileManagement.FileName;
             // The date is written in a fixed invariant format, such as "2021-03-04 17:05:09".
             // Milliseconds and DateTimeKind are dropped.
-            EventDateTime = eventFileManagement.DateTime.ToString(@"yyyy-MM-dd HH:mm:ss");
+            EventDateTime = eventFileManagement.DateTime.ToString(@"yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
         }
 
         /// <summary>

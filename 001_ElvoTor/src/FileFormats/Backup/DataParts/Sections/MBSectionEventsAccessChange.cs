@@ -119,7 +119,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
             this.IDElement = eventInfo.ID.IDElement;
             // Stored to whole seconds, so milliseconds are lost. The format must match the
             // ParseExact pattern in SaveData.
-            this.AccessChangeDateTime = eventInfo.AccessChangeDateTime.ToString("yyyy-MM-dd HH':'mm':'ss");
+            this.AccessChangeDateTime = eventInfo.AccessChangeDateTime.ToString("yyyy-MM-dd HH':'mm':'ss", System.Globalization.CultureInfo.InvariantCulture);
             this.ElementChangedType = (byte)eventInfo.ElementChangedType;
             this.IDCKey = eventInfo.IDCKey;
             this.IDElementChanged = eventInfo.IDElementChanged;

@@ -132,7 +132,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 			Reason = (byte)job.Reason;
 			// Dates are kept as text in the storage format so SaveData can parse them back with
 			// ParseExact.
-			CreationDateTime = job.CreationDateTime.ToString(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(172398));
+			CreationDateTime = job.CreationDateTime.ToString(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(172398), System.Globalization.CultureInfo.InvariantCulture);
 			ElementType = (byte)job.ElementType;
 			IDElement = job.IDElement;
 			IDAuxElement = job.IDAuxElement;

@@ -274,11 +274,11 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
             Photo = person.Photo;
             // A missing date is stored as DateTime.MinValue, so after a restore it comes back as
             // MinValue, not null.
-            CreationDateTime = (person.CreationDateTime ?? DateTime.MinValue).ToString(DateTimeFormat);
-            EmployeeValidDateTime = (person.EmployeeValidDateTime ?? DateTime.MinValue).ToString(DateTimeFormat);
+            CreationDateTime = (person.CreationDateTime ?? DateTime.MinValue).ToString(DateTimeFormat, CultureInfo.InvariantCulture);
+            EmployeeValidDateTime = (person.EmployeeValidDateTime ?? DateTime.MinValue).ToString(DateTimeFormat, CultureInfo.InvariantCulture);
             IDUser = person.IDUser;
-            VisitorInDateTime = (person.VisitorInDateTime ?? DateTime.MinValue).ToString(DateTimeFormat);
-            VisitorOutDateTime = (person.VisitorOutDateTime ?? DateTime.MinValue).ToString(DateTimeFormat);
+            VisitorInDateTime = (person.VisitorInDateTime ?? DateTime.MinValue).ToString(DateTimeFormat, CultureInfo.InvariantCulture);
+            VisitorOutDateTime = (person.VisitorOutDateTime ?? DateTime.MinValue).ToString(DateTimeFormat, CultureInfo.InvariantCulture);
             AddressStreet = person.AddressStreet;
             AddressCity = person.AddressCity;
             AddressZipCode = person.AddressZipCode;
