@@ -490,10 +490,10 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
                                     IDExternal = @IDExternal
                                 WHERE
                                     IDSystem = @IDSystem AND
-                                    ID = @ID");
+                                    IDExternal = @ID");
                     query.AddParameter("@IDSystem", Managers.Database.Types.DatabaseParameterFieldType.Integer, idSystem);
                     query.AddParameter("@IDExternal", Managers.Database.Types.DatabaseParameterFieldType.String, newIDELSs[i]);
-                    query.AddParameter("@ID", Managers.Database.Types.DatabaseParameterFieldType.Integer, oldIDELSs[i]);
+                    query.AddParameter("@ID", Managers.Database.Types.DatabaseParameterFieldType.String, oldIDELSs[i]);
                     Int32 affectedRows = query.Execute();
                 }
 
@@ -513,10 +513,10 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
                                     IDExternal = @IDExternal
                                 WHERE
                                     IDSystem = @IDSystem AND
-                                    ID = @ID");
+                                    IDExternal = @ID");
                     query.AddParameter("@IDSystem", Managers.Database.Types.DatabaseParameterFieldType.Integer, idSystem);
                     query.AddParameter("@IDExternal", Managers.Database.Types.DatabaseParameterFieldType.String, newIDELKs[i]);
-                    query.AddParameter("@ID", Managers.Database.Types.DatabaseParameterFieldType.Integer, oldIDELKs[i]);
+                    query.AddParameter("@ID", Managers.Database.Types.DatabaseParameterFieldType.String, oldIDELKs[i]);
                     Int32 affectedRows = query.Execute();
                 }
 
@@ -535,10 +535,10 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
                                     IDExternal = @IDExternal
                                 WHERE
                                     IDSystem = @IDSystem AND
-                                    ID = @ID");
+                                    IDExternal = @ID");
                     query.AddParameter("@IDSystem", Managers.Database.Types.DatabaseParameterFieldType.Integer, idSystem);
                     query.AddParameter("@IDExternal", Managers.Database.Types.DatabaseParameterFieldType.String, newIDMKs[i]);
-                    query.AddParameter("@ID", Managers.Database.Types.DatabaseParameterFieldType.Integer, oldIDMKs[i]);
+                    query.AddParameter("@ID", Managers.Database.Types.DatabaseParameterFieldType.String, oldIDMKs[i]);
                     Int32 affectedRows = query.Execute();
                 }
 
@@ -557,10 +557,10 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
                                     IDExternal = @IDExternal
                                 WHERE
                                     IDSystem = @IDSystem AND
-                                    ID = @ID");
+                                    IDExternal = @ID");
                     query.AddParameter("@IDSystem", Managers.Database.Types.DatabaseParameterFieldType.Integer, idSystem);
                     query.AddParameter("@IDExternal", Managers.Database.Types.DatabaseParameterFieldType.String, newIDKGs[i]);
-                    query.AddParameter("@ID", Managers.Database.Types.DatabaseParameterFieldType.Integer, oldIDKGs[i]);
+                    query.AddParameter("@ID", Managers.Database.Types.DatabaseParameterFieldType.String, oldIDKGs[i]);
                     Int32 affectedRows = query.Execute();
                 }
 
@@ -580,10 +580,10 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
                                     IDExternal = @IDExternal
                                 WHERE
                                     IDSystem = @IDSystem AND
-                                    ID = @ID");
+                                    IDExternal = @ID");
                     query.AddParameter("@IDSystem", Managers.Database.Types.DatabaseParameterFieldType.Integer, idSystem);
                     query.AddParameter("@IDExternal", Managers.Database.Types.DatabaseParameterFieldType.String, newIDKLs[i]);
-                    query.AddParameter("@ID", Managers.Database.Types.DatabaseParameterFieldType.Integer, oldIDKLs[i]);
+                    query.AddParameter("@ID", Managers.Database.Types.DatabaseParameterFieldType.String, oldIDKLs[i]);
                     Int32 affectedRows = query.Execute();
                 }
             }
