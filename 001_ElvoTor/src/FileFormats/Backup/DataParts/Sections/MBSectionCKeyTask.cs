@@ -164,7 +164,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
             // ParseExact, e.g. 2019-03-07 14:05:09. Fractions of a second and any time zone or
             // kind information are dropped, so a restored value can differ from the stored one
             // below one second.
-            DateTime = auditTrailItem.DateTime.ToString("yyyy-MM-dd HH:mm:ss");
+            DateTime = auditTrailItem.DateTime.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
             Command = auditTrailItem.Command;
             CommandResult = auditTrailItem.CommandResult;
             CylinderSide = auditTrailItem.CylinderSide;
@@ -220,7 +220,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
         {
             IDSystem = notification.IDSystem;
             ID = notification.ID;
-            ReminderDateTime = notification.ReminderDateTime.ToString("yyyy-MM-dd HH:mm:ss");
+            ReminderDateTime = notification.ReminderDateTime.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
             Status = (byte)notification.Status;
         }
 
@@ -513,7 +513,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
             HandInText = handIn.HandInText;
             // Same fixed pattern as the other date fields so SaveData's ParseExact accepts it;
             // sub-second parts are lost.
-            CreationDateTime = handIn.CreationDateTime.ToString("yyyy-MM-dd HH:mm:ss");
+            CreationDateTime = handIn.CreationDateTime.ToString("yyyy-MM-dd HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
         }
 
         public void SaveData(
