@@ -748,48 +748,48 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
                 date = optionalDate.Value;
                 // This format string must be the same one SaveData passes to ParseExact. If only
                 // one side changes, every stored date fails to read back.
-                this.ValidityFrom = date.ToString(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(172398));
+                this.ValidityFrom = date.ToString(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(172398), CultureInfo.InvariantCulture);
             }
             else
             {
                 date = DateTime.MinValue;
-                this.ValidityFrom = date.ToString(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(172398));
+                this.ValidityFrom = date.ToString(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(172398), CultureInfo.InvariantCulture);
             }
             optionalDate = electronicKey.ValidityTo;
             if (optionalDate.HasValue)
             {
                 optionalDate = electronicKey.ValidityTo;
                 date = optionalDate.Value;
-                this.ValidityTo = date.ToString(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(172398));
+                this.ValidityTo = date.ToString(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(172398), CultureInfo.InvariantCulture);
             }
             else
             {
                 date = DateTime.MinValue;
-                this.ValidityTo = date.ToString(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(172398));
+                this.ValidityTo = date.ToString(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(172398), CultureInfo.InvariantCulture);
             }
             optionalDate = electronicKey.DSTSummer;
             if (optionalDate.HasValue)
             {
                 optionalDate = electronicKey.DSTSummer;
                 date = optionalDate.Value;
-                this.DSTSummer = date.ToString(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(172398));
+                this.DSTSummer = date.ToString(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(172398), CultureInfo.InvariantCulture);
             }
             else
             {
                 date = DateTime.MinValue;
-                this.DSTSummer = date.ToString(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(172398));
+                this.DSTSummer = date.ToString(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(172398), CultureInfo.InvariantCulture);
             }
             optionalDate = electronicKey.DSTWinter;
             if (optionalDate.HasValue)
             {
                 optionalDate = electronicKey.DSTWinter;
                 date = optionalDate.Value;
-                this.DSTWinter = date.ToString(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(172398));
+                this.DSTWinter = date.ToString(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(172398), CultureInfo.InvariantCulture);
             }
             else
             {
                 date = DateTime.MinValue;
-                this.DSTWinter = date.ToString(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(172398));
+                this.DSTWinter = date.ToString(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(172398), CultureInfo.InvariantCulture);
             }
             // The job element status is narrowed to a byte in the same unchecked way, so it must
             // stay between 0 and 255 to round-trip.
@@ -799,31 +799,31 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
             {
                 optionalDate = electronicKey.LastDSTUpdate;
                 date = optionalDate.Value;
-                this.LastDSTUpdate = date.ToString(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(172398));
+                this.LastDSTUpdate = date.ToString(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(172398), CultureInfo.InvariantCulture);
             }
             else
             {
                 date = DateTime.MinValue;
-                this.LastDSTUpdate = date.ToString(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(172398));
+                this.LastDSTUpdate = date.ToString(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(172398), CultureInfo.InvariantCulture);
             }
             this.StatusChangedNotes = electronicKey.StatusChangedNotes;
             // This date is not nullable on the key, so it is always formatted directly with no
             // fallback.
             date = electronicKey.LastAuditTrailSavingDateTime;
-            this.LastAuditTrailSavingDateTime = date.ToString(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(172398));
+            this.LastAuditTrailSavingDateTime = date.ToString(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(172398), CultureInfo.InvariantCulture);
             this.ArticleNumber = electronicKey.ArticleNumber;
             this.UseSchedule = electronicKey.UseSchedule;
             this.LOALMaxSize = electronicKey.LOALMaxSize;
             // Written with the shared format. SaveData also accepts empty text here and turns it
             // into MinValue.
             date = electronicKey.LastRemoteUpdate;
-            this.LastRemoteUpdate = date.ToString(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(172398));
+            this.LastRemoteUpdate = date.ToString(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(172398), CultureInfo.InvariantCulture);
             this.ScheduleMaxSize = electronicKey.ScheduleMaxSize;
             this.Revalidable = electronicKey.Revalidable;
             // The end of revalidation is a plain date here and always gets formatted. SaveData
             // reads empty text as MinValue.
             date = electronicKey.EndRevalidation;
-            this.EndRevalidation = date.ToString(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(172398));
+            this.EndRevalidation = date.ToString(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(172398), CultureInfo.InvariantCulture);
             this.AutomaticAT = electronicKey.AutomaticAT;
             this.LOTMaxSize = electronicKey.LOTMaxSize;
             this.LOTCurrentSize = electronicKey.LOTCurrentSize;
