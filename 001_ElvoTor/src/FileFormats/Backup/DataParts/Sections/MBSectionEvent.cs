@@ -87,7 +87,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
             IDElement = eventInfo.ID.IDElement;
             // Written with the same format string that SaveData parses with, so a restore
             // round-trips the timestamp down to the millisecond.
-            StatusChangeDateTime = eventInfo.StatusChangeDateTime.ToString(MBXmlNamespaceProvider.GetDateTimeFormatWithMilliseconds());
+            StatusChangeDateTime = eventInfo.StatusChangeDateTime.ToString(MBXmlNamespaceProvider.GetDateTimeFormatWithMilliseconds(), System.Globalization.CultureInfo.InvariantCulture);
             ElementStatus = eventInfo.ElementStatus;
             IDCKey = eventInfo.IDCKey;
             IDKeyHolder = eventInfo.IDKeyHolder;
@@ -169,7 +169,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
             IDEvent = eventInfo.IDEvent;
             ElementType = (byte)eventInfo.ID.ElementType;
             IDElement = eventInfo.ID.IDElement;
-            ImportCreationDateTime = eventInfo.ImportCreationDateTime.ToString(MBXmlNamespaceProvider.GetDateTimeFormatWithMilliseconds());
+            ImportCreationDateTime = eventInfo.ImportCreationDateTime.ToString(MBXmlNamespaceProvider.GetDateTimeFormatWithMilliseconds(), System.Globalization.CultureInfo.InvariantCulture);
             ElementStatus = eventInfo.ElementStatus;
             IDCKey = eventInfo.IDCKey;
         }
