@@ -66,11 +66,11 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
             PersonType = (byte)handOut.PersonType;
             // The same format string is used here and in SaveData; changing one side alone makes
             // older or newer backups unreadable.
-            HandOutDateTime = handOut.HandOutDateTime.ToString(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(172398));
-            HandInDateTime = handOut.HandInDateTime.ToString(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(172398));
+            HandOutDateTime = handOut.HandOutDateTime.ToString(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(172398), System.Globalization.CultureInfo.InvariantCulture);
+            HandInDateTime = handOut.HandInDateTime.ToString(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(172398), System.Globalization.CultureInfo.InvariantCulture);
             IDUser = handOut.IDUser;
             HandOutText = handOut.HandOutText;
-            CreationDateTime = handOut.CreationDateTime.ToString(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(172398));
+            CreationDateTime = handOut.CreationDateTime.ToString(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(172398), System.Globalization.CultureInfo.InvariantCulture);
             IDHandIn = handOut.IDHandIn;
         }
 
