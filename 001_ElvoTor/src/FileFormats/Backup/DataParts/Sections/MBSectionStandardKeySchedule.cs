@@ -87,73 +87,73 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
             // as "00:00:00". After a round trip, a null time comes back as midnight, not as null.
             // It can no longer be told apart from a real midnight.
             if (schedule.Sunday.FromTime != null)
-                SundayFrom = schedule.Sunday.FromTime.Value.ToString("HH:mm:ss");
+                SundayFrom = schedule.Sunday.FromTime.Value.ToString("HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
             else
-                SundayFrom = DateTime.MinValue.ToString("HH:mm:ss");
+                SundayFrom = DateTime.MinValue.ToString("HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
             if (schedule.Sunday.ToTime != null)
-                SundayTo = schedule.Sunday.ToTime.Value.ToString("HH:mm:ss");
+                SundayTo = schedule.Sunday.ToTime.Value.ToString("HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
             else
-                SundayTo = DateTime.MinValue.ToString("HH:mm:ss");
+                SundayTo = DateTime.MinValue.ToString("HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
 
             MondayEnabled = schedule.Monday.Enabled;
             if (schedule.Monday.FromTime != null)
-                MondayFrom = schedule.Monday.FromTime.Value.ToString("HH:mm:ss");
+                MondayFrom = schedule.Monday.FromTime.Value.ToString("HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
             else
-                MondayFrom = DateTime.MinValue.ToString("HH:mm:ss");
+                MondayFrom = DateTime.MinValue.ToString("HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
             if (schedule.Monday.ToTime != null)
-                MondayTo = schedule.Monday.ToTime.Value.ToString("HH:mm:ss");
+                MondayTo = schedule.Monday.ToTime.Value.ToString("HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
             else
-                MondayTo = DateTime.MinValue.ToString("HH:mm:ss");
+                MondayTo = DateTime.MinValue.ToString("HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
 
             TuesdayEnabled = schedule.Tuesday.Enabled;
             if (schedule.Tuesday.FromTime != null)
-                TuesdayFrom = schedule.Tuesday.FromTime.Value.ToString("HH:mm:ss");
+                TuesdayFrom = schedule.Tuesday.FromTime.Value.ToString("HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
             else
-                TuesdayFrom = DateTime.MinValue.ToString("HH:mm:ss");
+                TuesdayFrom = DateTime.MinValue.ToString("HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
             if (schedule.Tuesday.ToTime != null)
-                TuesdayTo = schedule.Tuesday.ToTime.Value.ToString("HH:mm:ss");
+                TuesdayTo = schedule.Tuesday.ToTime.Value.ToString("HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
             else
-                TuesdayTo = DateTime.MinValue.ToString("HH:mm:ss");
+                TuesdayTo = DateTime.MinValue.ToString("HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
 
             WednesdayEnabled = schedule.Wednesday.Enabled;
             if (schedule.Wednesday.FromTime != null)
-                WednesdayFrom = schedule.Wednesday.FromTime.Value.ToString("HH:mm:ss");
+                WednesdayFrom = schedule.Wednesday.FromTime.Value.ToString("HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
             else
-                WednesdayFrom = DateTime.MinValue.ToString("HH:mm:ss");
+                WednesdayFrom = DateTime.MinValue.ToString("HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
             if (schedule.Wednesday.ToTime != null)
-                WednesdayTo = schedule.Wednesday.ToTime.Value.ToString("HH:mm:ss");
+                WednesdayTo = schedule.Wednesday.ToTime.Value.ToString("HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
             else
-                WednesdayTo = DateTime.MinValue.ToString("HH:mm:ss");
+                WednesdayTo = DateTime.MinValue.ToString("HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
 
             ThursdayEnabled = schedule.Thursday.Enabled;
             if (schedule.Thursday.FromTime != null)
-                ThursdayFrom = schedule.Thursday.FromTime.Value.ToString("HH:mm:ss");
+                ThursdayFrom = schedule.Thursday.FromTime.Value.ToString("HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
             else
-                ThursdayFrom = DateTime.MinValue.ToString("HH:mm:ss");
+                ThursdayFrom = DateTime.MinValue.ToString("HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
             if (schedule.Thursday.ToTime != null)
-                ThursdayTo = schedule.Thursday.ToTime.Value.ToString("HH:mm:ss");
+                ThursdayTo = schedule.Thursday.ToTime.Value.ToString("HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
             else
-                ThursdayTo = DateTime.MinValue.ToString("HH:mm:ss");
+                ThursdayTo = DateTime.MinValue.ToString("HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
 
             FridayEnabled = schedule.Friday.Enabled;
             if (schedule.Friday.FromTime != null)
-                FridayFrom = schedule.Friday.FromTime.Value.ToString("HH:mm:ss");
+                FridayFrom = schedule.Friday.FromTime.Value.ToString("HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
             else
-                FridayFrom = DateTime.MinValue.ToString("HH:mm:ss");
+                FridayFrom = DateTime.MinValue.ToString("HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
             if (schedule.Friday.ToTime != null)
-                FridayTo = schedule.Friday.ToTime.Value.ToString("HH:mm:ss");
+                FridayTo = schedule.Friday.ToTime.Value.ToString("HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
             else
-                FridayTo = DateTime.MinValue.ToString("HH:mm:ss");
+                FridayTo = DateTime.MinValue.ToString("HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
 
             SaturdayEnabled = schedule.Saturday.Enabled;
             if (schedule.Saturday.FromTime != null)
-                SaturdayFrom = schedule.Saturday.FromTime.Value.ToString("HH:mm:ss");
+                SaturdayFrom = schedule.Saturday.FromTime.Value.ToString("HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
             else
-                SaturdayFrom = DateTime.MinValue.ToString("HH:mm:ss");
+                SaturdayFrom = DateTime.MinValue.ToString("HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
             if (schedule.Saturday.ToTime != null)
-                SaturdayTo = schedule.Saturday.ToTime.Value.ToString("HH:mm:ss");
+                SaturdayTo = schedule.Saturday.ToTime.Value.ToString("HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
             else
-                SaturdayTo = DateTime.MinValue.ToString("HH:mm:ss");
+                SaturdayTo = DateTime.MinValue.ToString("HH:mm:ss", System.Globalization.CultureInfo.InvariantCulture);
         }
 
         /// <summary>
