@@ -237,7 +237,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
                     // A full backup may hold many systems, so the matching one is looked up by the
                     // IDSystem read from the backup; a system backup holds one, at index 0.
                     if (context.BackupType == Types.ManagerBackupType.Full)
-                        systemIndex = GetSystemIndexByIDSystem(context, user.IDSystem);
+                        systemIndex = GetSystemIndexByIDSystem(context, this.IDSystem);
                     else if (context.BackupType == Types.ManagerBackupType.System)
                         systemIndex = 0;
 
