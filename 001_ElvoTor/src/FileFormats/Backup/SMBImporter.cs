@@ -368,7 +368,8 @@ namespace ElvoTor.FileFormats.Backup
                         {
                             foreach (SystemData sd in ServiceLocator.Current.GetService<ISystemsService>().GetSystems())
                             {
-                                if (backupManager.Data.Systems.Systems[0].SystemData.SystemNumber.Equals(sd.SystemNumber))
+                                if (sd.ID != backupManager.NewSystemID &&
+                                    backupManager.Data.Systems.Systems[0].SystemData.SystemNumber.Equals(sd.SystemNumber))
                                 {
                                     systemId = sd.ID;
                                     break;
