@@ -748,10 +748,13 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                     else
                     {
                         SkipElement(FileFormatsImportIssueElementType.CKey, cKey.Marking, cKey.ID.ToString(), FileFormatsImportIssueReason.CannotFindElectronicProduct, Language.withExternalID, electronicsProductExternalID.ToString());
-                        // This continue comes after the hand-in and hand-out records, user changes
-                        // and job updates for this key, so those are written even though the key
-                        // itself is not updated.
-                        continue;
+                        // The hand-in and hand-out records, user changes and job updates for a type
+                        // change are already written, so in that case the key itself is still
+                        // updated.
+                        if (!typeChanging)
+                        {
+                            continue;
+                        }
                     }
                 }
 
