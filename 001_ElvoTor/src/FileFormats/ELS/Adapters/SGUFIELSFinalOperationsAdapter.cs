@@ -140,7 +140,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
 
             // The plain value is kept here because it is needed three times: hashed for the
             // database, written to the supervisor password file, and shown to the operator.
-            ProtectedString userPassword = new ProtectedString("19105");
+            ProtectedString userPassword = new ProtectedString(ElvoTor.FileFormats.A2B.Adapters.SGUFIA2BFinalOperationsAdapter.GenerateInitialPassword());
 
             // Only the BCrypt hash is passed to SetUserPassword. BCrypt generates its own salt, so
             // hashing the same value twice gives different strings.
