@@ -95,17 +95,16 @@ namespace ElvoTor.FileFormats.SGUFIEngine.DataModel
             }
             else if ((tType > 31) && (tType <= 63))
             {
-                // The shift here is tType - 31, unlike tType - 1 in the first word, so type 32
-                // tests bit 1 of TrickFlags2 and bit 0 of that word is never tested.
-                return (((1 << (tType - 31)) & TrickFlags2) != 0);
+                // The shift here is tType - 32, so type 32 tests bit 0 of TrickFlags2.
+                return (((1 << (tType - 32)) & TrickFlags2) != 0);
             }
             else if ((tType > 63) && (tType <= 95))
             {
-                return (((1 << (tType - 63)) & TrickFlags3) != 0);
+                return (((1 << (tType - 64)) & TrickFlags3) != 0);
             }
             else if ((tType > 95) && (tType <= 127))
             {
-                return (((1 << (tType - 95)) & TrickFlags4) != 0);
+                return (((1 << (tType - 96)) & TrickFlags4) != 0);
             }
 
             return false;
