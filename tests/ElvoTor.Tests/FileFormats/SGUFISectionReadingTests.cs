@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Text;
 using ElvoTor.FileFormats.SGUFIEngine.DataModel;
+using ElvoTor.FileFormats.SGUFIEngine.DataModel.Sections.CatalogFamilies;
 using ElvoTor.FileFormats.SGUFIEngine.DataModel.Sections.DoorByKey;
 using ElvoTor.FileFormats.SGUFIEngine.DataModel.Sections.SystemsCounters;
 using ElvoTor.FileFormats.SGUFIEngine.Utils;
@@ -105,6 +107,49 @@ namespace ElvoTor.Tests.FileFormats
             Assert.True(second.IsLastVersion);
             Assert.Equal(12, second.ToVersion);
             Assert.Equal(-2, second.DoorType);
+            Assert.Equal(reader.Length, reader.Position);
+        }
+
+        [Fact]
+        public void MemoryStreamReaderDecodesPlainTextAndReadsOnlyTheRestToTheEnd()
+        {
+            var reader = Reader(w =>
+            {
+                w.Write(5); w.Write(Encoding.ASCII.GetBytes("Door1"));
+                w.Write(new byte[] { 7, 8, 9 });
+            });
+
+            Assert.Equal("Door1", reader.ReadString());
+            Assert.Equal(new byte[] { 7, 8, 9 }, reader.ReadToEnd());
+        }
+
+        [Fact]
+        public void CatalogProductRecordsFollowOneAnotherEndingWithTheirStatus()
+        {
+            Action<BinaryWriter, string> text = (w, value) => { w.Write(value.Length); w.Write(Encoding.ASCII.GetBytes(value)); };
+            var reader = Reader(w =>
+            {
+                for (int r = 0; r < 2; r++)
+                {
+                    w.Write(10 + r); w.Write(20 + r); w.Write(30 + r); w.Write(40 + r);
+                    text(w, "REF" + r); text(w, "Product" + r); text(w, "");
+                    w.Write(false);
+                    for (int f = 1; f <= 7; f++) text(w, "F" + f);
+                    text(w, "Description" + r);
+                    w.Write(50 + r); w.Write((short)(60 + r)); w.Write(70 + r); w.Write((short)(80 + r));
+                }
+            });
+
+            var first = new SGUFISectionCatalogProducts_1_0();
+            var second = new SGUFISectionCatalogProducts_1_0();
+            first.Read(reader, new SGUFIVersion(1, 0));
+            second.Read(reader, new SGUFIVersion(1, 0));
+
+            Assert.Equal(10, first.PIDCatalog);
+            Assert.Equal(80, first.ProductStatus);
+            Assert.Equal(11, second.PIDCatalog);
+            Assert.Equal("Product1", second.ProductName);
+            Assert.Equal(81, second.ProductStatus);
             Assert.Equal(reader.Length, reader.Position);
         }
     }

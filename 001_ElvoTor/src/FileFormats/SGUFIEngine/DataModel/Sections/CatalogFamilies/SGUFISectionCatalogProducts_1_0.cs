@@ -100,7 +100,6 @@ namespace ElvoTor.FileFormats.SGUFIEngine.DataModel.Sections.CatalogFamilies
             this.ProductType = reader.ReadShort();
             this.Flags = reader.ReadInteger();
             this.ProductStatus = reader.ReadShort();
-            this.PIDCatalog = reader.ReadInteger();
         }
 
         #endregion
