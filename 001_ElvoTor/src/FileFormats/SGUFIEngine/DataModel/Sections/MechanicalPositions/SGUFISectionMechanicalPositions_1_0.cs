@@ -258,8 +258,8 @@ namespace ElvoTor.FileFormats.SGUFIEngine.DataModel.Sections.MechanicalPositions
             GroupCommentLines = reader.ReadInteger();
             CanModifyKey = reader.ReadBoolean();
             MechQtySuperlock = reader.ReadInteger();
-            // This value is read to keep the stream position correct for the fields that follow,
-            // even though GroupKeyID is assigned again at the end of the method.
+            // GroupKeyID keeps the value read here; only a null is replaced at the end of the
+            // method.
             GroupKeyID = reader.ReadString();
             MissingKeys = reader.ReadInteger();
             State = reader.ReadShort();
@@ -271,8 +271,8 @@ namespace ElvoTor.FileFormats.SGUFIEngine.DataModel.Sections.MechanicalPositions
             DeletedStatus = reader.ReadShort();
 
             // This assignment runs after all reads, so it never affects the stream position. It
-            // sets GroupKeyID to an empty string whatever the file held.
-            GroupKeyID = "";
+            // keeps the GroupKeyID the file held and uses an empty string only when none was read.
+            GroupKeyID = GroupKeyID ?? "";
         }
     }
 }
