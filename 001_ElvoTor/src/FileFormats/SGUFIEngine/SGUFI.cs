@@ -367,7 +367,7 @@ namespace ElvoTor.FileFormats.SGUFIEngine {
 
 			try
             {
-                Tricks = new SGUFITrickInformation();
+                SGUFITrickInformation tricks = new SGUFITrickInformation();
 
                 // Read the length in byte
                 int il = sr.ReadInteger();
@@ -392,10 +392,10 @@ namespace ElvoTor.FileFormats.SGUFIEngine {
                 SGUFIEncrypter en = new SGUFIEncrypter();
                 cryptzone = en.Decrypt(cryptzone, mPassword);
 
-                if (!Tricks.Parse(cryptzone)) throw new SGUFITrickInformationCannotBeParsedException();
+                if (!tricks.Parse(cryptzone)) throw new SGUFITrickInformationCannotBeParsedException();
 
                 // Return the instanced trick info
-                return Tricks;
+                return tricks;
             }
             catch (Exception ex)
             {
@@ -799,10 +799,10 @@ namespace ElvoTor.FileFormats.SGUFIEngine {
                         sr = new CustomSGUFIMemoryStreamReader(ba);
                         break;
                     case SGUFITrickType.Ghost:
+                        ba = sr.ReadToEnd();
                         if (ba.Length == 0)
                             break;
 
-                        ba = sr.ReadToEnd();
                         ba = tr.ResolveGhost(Tricks, ba);
 
                         // Recreate the Stream
@@ -918,6 +918,7 @@ namespace ElvoTor.FileFormats.SGUFIEngine {
             ICustomStreamReader newStream = new CustomSGUFIMemoryStreamReader(sr.ReadFixedBytes(CheckLength(sr, tocItem.Length)));
 
             // Resolve eventual tricks
+            Tricks = tocItem.Tricks;
             newStream = ResolveTables(newStream);
 
             // Calculate the datavalue
