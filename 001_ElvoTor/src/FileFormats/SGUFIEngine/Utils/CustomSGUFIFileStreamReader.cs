@@ -48,7 +48,7 @@ namespace ElvoTor.FileFormats.SGUFIEngine.Utils
         public byte[] ReadStringAsBytes()
         {
             int length = ReadInteger();
-            string theString = ReadFixedString(length);
+            string theString = Encoding.GetEncoding(28591).GetString(ReadFixedBytes(length));
             length = theString.Length;
             byte[] theBytes = new byte[length];
 
