@@ -16,7 +16,7 @@ namespace ElvoTor.FileFormats.SGUFIEngine.Utils
 
         public byte[] ReadToEnd()
         {
-            return this.ToArray();
+            return this.ReadFixedBytes((int)(this.Length - this.Position));
         }
 
         /// <summary>
@@ -29,7 +29,7 @@ namespace ElvoTor.FileFormats.SGUFIEngine.Utils
             byte[] data = this.ReadFixedBytes(length);
 
             if (this.IsUTF8(data))
-                return Encoding.GetEncoding(1303533).GetString(data);
+                return Encoding.UTF8.GetString(data);
             else
                 return Encoding.GetEncoding(1250).GetString(data); //CP1250|Windows-1250 string
         }
