@@ -435,7 +435,7 @@ namespace ElvoTor.FileFormats.SGUFIEngine.Utils
             {
                 int sizeChunk = segmentLength;
 
-                if (i == totalSegments - 1)
+                if (i == totalSegments - 1 && remainingBytes > 0)
                 {
                     sizeChunk = remainingBytes;
                 }
@@ -663,7 +663,7 @@ namespace ElvoTor.FileFormats.SGUFIEngine.Utils
             {
                 int segmentLength = normalSegmentLength;
 
-                if (i == totalSegments - 1)
+                if (i == totalSegments - 1 && remainingBytes > 0)
                 {
                     segmentLength = (int)remainingBytes;
                 }
@@ -752,7 +752,7 @@ namespace ElvoTor.FileFormats.SGUFIEngine.Utils
             {
                 int segmentLength = normalSegmentLength;
 
-                if (i == wholeSegments - 1)
+                if (i == wholeSegments - 1 && remainingBytes > 0)
                 {
                     segmentLength = remainingBytes;
                 }
