@@ -822,10 +822,13 @@ namespace ElvoTor.FileFormats.XML.Adapters {
             else {
               lastKeyLineXMLID = authorisedKeyCuttingRef;
               // Existing key lines keep their stored cells unless the cylinder allows updates on
-              // import. In that case accesses is not reloaded, and the key line is not queued
-              // below.
+              // import. Otherwise accesses is not reloaded, the cached ref is cleared, and the key
+              // line is not queued below.
               if (hasExtendedKeyline || cylinder.UpdateAccessesOnImport) {
                 accesses = accessesService.GetAccessesByID(this.AdapterContext.IDSystem, AccessesKeyType.KeyLine, keyLine.ID);
+              }
+              else {
+                lastKeyLineXMLID = "";
               }
             }
           }
@@ -1106,9 +1109,10 @@ namespace ElvoTor.FileFormats.XML.Adapters {
           if (extendedElectronicKey == null) {
             copied = false;
           }
-          // Withdrawals in this pass apply only to extended electronic keys. The loop variable is
-          // named authorised but holds an unauthorised entry.
-          if (copied) {
+          // Withdrawals in this pass apply to extended electronic keys, and to existing ones on
+          // cylinders that allow updates on import. The loop variable is named authorised but
+          // holds an unauthorised entry.
+          if (copied || cylinder.UpdateAccessesOnImport) {
             if (lastElectronicKeyXMLID != electronicKeyRef || electronicKey == null) {
               if (!this.AdapterContext.DataLookups.ImportedElectronicKeys.TryGetValue(electronicKeyRef, out electronicKey)) {
                 continue;
