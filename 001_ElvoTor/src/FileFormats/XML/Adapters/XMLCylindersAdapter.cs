@@ -795,11 +795,10 @@ namespace ElvoTor.FileFormats.XML.Adapters
                     if (tag.StartsWith("Custom:Numbering:Position:"))
                     {
                         // Splitting "Custom:Numbering:Position:N" on ':' gives
-                        // ["Custom","Numbering","Position","N"], so element [1] is the text
-                        // "Numbering" and not the number at the end. int.Parse throws
-                        // FormatException on a non-numeric part, and a throw here ends the whole
-                        // Save loop.
-                        cylinderDB.Position = int.Parse(tag.Split(new char[] { ':' })[1]);
+                        // ["Custom","Numbering","Position","N"], so element [3] is the number at
+                        // the end. int.Parse throws FormatException on a non-numeric part, and a
+                        // throw here ends the whole Save loop.
+                        cylinderDB.Position = int.Parse(tag.Split(new char[] { ':' })[3]);
                     }
                     else
                     if (tag.StartsWith("Custom:MechanicalElement:"))
@@ -868,9 +867,9 @@ namespace ElvoTor.FileFormats.XML.Adapters
             if (tagDataList.Length < 3) return;
 
             // Splitting on ':' puts "MechanicalElement" at index 1 for a
-            // "Custom:MechanicalElement:..." tag, so int.Parse sees that word. This overload is
-            // reached only through the Save path.
-            int position = int.Parse(tagDataList[1]);
+            // "Custom:MechanicalElement:..." tag, so the position is read from index 2. This
+            // overload is reached only through the Save path.
+            int position = int.Parse(tagDataList[2]);
             string name = "";
             // The parts are joined with no separator, so the ':' characters that split the name
             // are dropped. "a:b" after the tag prefix becomes "ab".
@@ -889,9 +888,9 @@ namespace ElvoTor.FileFormats.XML.Adapters
             // both get the same number. The caller's id counter is pushed past it by ref. With id
             // 5, this element gets ID 5+1=6 and AccessesIndex 6, and the caller goes on from 6.
             logicalCylider.ID = numberingIndex + 1; AdapterContext.MaxIDCylinderUsed++;
-            // The external ID joins the parent cylinder's ID with the second tag part. Two tags
+            // The external ID joins the parent cylinder's ID with the third tag part. Two tags
             // that give the same key make Dictionary.Add throw ArgumentException.
-            logicalCylider.IDExternal = idExternal + "_Mechanical:" + tagDataList[1];
+            logicalCylider.IDExternal = idExternal + "_Mechanical:" + tagDataList[2];
             logicalCylider.Type = CylinderType.None;
             logicalCylider.Status = CylinderStatus.InStock;
             logicalCylider.AccessesIndex = ++numberingIndex;
@@ -946,7 +945,7 @@ namespace ElvoTor.FileFormats.XML.Adapters
             // next GetNext call could hand out the same ID or accesses index.
             logicalCylider.ID = service.GetNextIDCylinder(AdapterContext.IDSystem);
             service.UpdateSystemCounters();
-            logicalCylider.IDExternal = idExternal + "_Mechanical:" + tagDataList[1];
+            logicalCylider.IDExternal = idExternal + "_Mechanical:" + tagDataList[2];
             logicalCylider.Type = CylinderType.None;
             logicalCylider.Status = CylinderStatus.InStock;
             logicalCylider.AccessesIndex = service.GetNextCylinderAccessesIndex(AdapterContext.IDSystem);
