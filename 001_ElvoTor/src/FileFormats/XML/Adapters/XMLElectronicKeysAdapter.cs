@@ -64,9 +64,8 @@ namespace ElvoTor.FileFormats.XML.Adapters
             {
                 XMLElectronicKey xmlElectronicKey = AdapterContext.Data.ElectronicKeys[i];
 
-                // Byte.Parse inside the check throws for a prefix that is not a number from 0 to
-                // 255, for example "ab_1" or "300_1". That aborts the import before any key is
-                // saved.
+                // A prefix that is not a number from 0 to 255, for example "ab_1" or "300_1", is
+                // treated as not 35, so the key is kept.
                 if (!CheckElectronicKeyCompatibility(xmlElectronicKey))
                 {
                     compatibleKeys.Add(xmlElectronicKey);
@@ -537,8 +536,7 @@ namespace ElvoTor.FileFormats.XML.Adapters
             List<XMLElectronicKey> compatibleKeys = new List<XMLElectronicKey>();
             List<XMLElectronicKey> compatibleUprogKeys = new List<XMLElectronicKey>();
 
-            // The same compatibility filter as Save, including the Byte.Parse failure on a bad ID
-            // prefix.
+            // The same compatibility filter as Save, including the handling of a bad ID prefix.
             for (int i = 0; i < keysQty; i++)
             {
                 XMLElectronicKey xmlElectronicKey = AdapterContext.Data.ElectronicKeys[i];
@@ -856,9 +854,10 @@ namespace ElvoTor.FileFormats.XML.Adapters
                     }
                     if (electronicKey.ScheduleMode == KeyScheduleMode.Advanced)
                     {
-                        // The slots from the file are added to whatever slots the stored Advanced
-                        // schedule already holds.
+                        // The slots the stored Advanced schedule already holds are replaced by the
+                        // slots from the file.
                         KeyAdvancedSchedule advSchedule = (KeyAdvancedSchedule)electronicKey.ScheduleData;
+                        advSchedule.Slots.Clear();
 
                         if (xmlElectronicKey.UserKeyConfiguration.QuartzSettings.MultiWindowSchedule.AlwaysValid.AlwaysValid)
                         {
@@ -1133,7 +1132,8 @@ namespace ElvoTor.FileFormats.XML.Adapters
             }
 
             // b) Si el KeyGroup de la clave no es de 35
-            if (Byte.Parse(xmlElectronicKey.ID.Split('_')[0]) != 0x23)
+            byte keyGroupPrefix;
+            if (!Byte.TryParse(xmlElectronicKey.ID.Split('_')[0], out keyGroupPrefix) || keyGroupPrefix != 0x23)
             {
                 // The prefix before the first underscore is parsed as a decimal byte. Any value
                 // other than 35 returns false, and only exactly 35 returns true.
