@@ -132,7 +132,7 @@ namespace ElvoTor.FileFormats.A2B.Adapters
             MessageDialogManager.ShowInformation(string.Format(LanguageManager[1295933], manager.Name, randomPasswordProtectedString.GetData()));
         }
 
-        private static string GenerateInitialPassword()
+        internal static string GenerateInitialPassword()
         {
             // The alphabet has no I, O, l, 0 or 1, so characters that look alike cannot be
             // misread. It holds 57 characters.

@@ -10,6 +10,7 @@ using ElvoTor.Context;
 using ElvoTor.Utils;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.SubModel.Accesses;
+using ElvoTor.FileFormats.A2B.Adapters;
 using ElvoTor.FileFormats.XML.Adapters.Base;
 using ElvoTor.FileFormats.XML.AdapterUtils;
 using ElvoTor.Managers.Messages.Interfaces;
@@ -104,6 +105,7 @@ namespace ElvoTor.FileFormats.XML.Adapters
             SavePostNewSystemData();
             SavePreKeyLines();
             SavePreKeyGroups();
+            SavePreNewCKeysData();
             SavePostNewDynamicCKeyData();
             SavePreNewMasterCKeyData();
             SavePostSystemData();
@@ -298,7 +300,7 @@ namespace ElvoTor.FileFormats.XML.Adapters
 
             LogManager.LogBusiness(new LogBusinessCreateUserMessage(LogManager.GetCurrentUserInformation(), new LogBusinessCustomEntityIDInformation(new UserCustomIDGenerator().GenerateCustomIdentity(user)), StringTemplates.BusinessLoggerUserAdded));
 
-            ProtectedString supervisorPassword = new("1");
+            ProtectedString supervisorPassword = new(SGUFIA2BFinalOperationsAdapter.GenerateInitialPassword());
             // BCrypt generates a new salt on every call, so hashing the same password twice gives
             // different stored strings. Only the hash is stored through the transceiver.
             ProtectedString hashedPassword = new(BCrypt.Net.BCrypt.HashPassword(supervisorPassword.GetData()));
@@ -547,6 +549,7 @@ namespace ElvoTor.FileFormats.XML.Adapters
                 // match. Keys missing from the import are marked Lost.
                 if (!ExistsNewCKey(newCKeys, ckey.CLIQGroup, ckey.CLIQUID))
                 {
+                    CKeyStatus previousStatus = ckey.Status;
                     bool lostKey = false;
 
                     // Losing the master sets MasterCKeyChanged, which makes
@@ -597,7 +600,10 @@ namespace ElvoTor.FileFormats.XML.Adapters
                     {
                         // The hand-in must be created before IDUser is cleared, because
                         // CreateLostKeySubstituteHandIn reads lostCKey.IDUser to find the holder.
+                        CKeyStatus lostStatus = ckey.Status;
+                        ckey.Status = previousStatus;
                         HandIn handIn = CreateLostKeySubstituteHandIn(ckey);
+                        ckey.Status = lostStatus;
 
                         ckey.IDUser = 0;
                         if (handIn != null)
