@@ -54,8 +54,11 @@ namespace ElvoTor.FileFormats.XML.Adapters
 				// The ID comes from the file index, not from a counter. Skipped entries leave
 				// gaps. For example, if entry 0 is skipped, the first line gets ID 2.
 				importedKeyLine.ID = i + 1;
-				// Incremented once per created line, regardless of the ID that was assigned.
-				this.AdapterContext.MaxIDKeyLineUsed++;
+				// Tracks the highest ID assigned so far.
+				if (importedKeyLine.ID > this.AdapterContext.MaxIDKeyLineUsed)
+				{
+					this.AdapterContext.MaxIDKeyLineUsed = importedKeyLine.ID;
+				}
 				importedKeyLine.Name = GetString(keyCutting.Name, DataModelSizes.KeyLines.Name);
 				importedKeyLine.Marking = GetString(keyCutting.Marking, DataModelSizes.KeyLines.Marking);
 				importedKeyLine.AltMarking = "";
