@@ -1500,20 +1500,21 @@ namespace ElvoTor.FileFormats.XML.DataModel
                             Cylinder cylinder = cylinders[cyIndex];
                             if (!IsCylinderSkipped(cylinder))
                             {
-                                // Cylinders with one electronic side (E_ or _E) check only side A
-                                // of the lockchart. Double cylinders (EM, ME and EE) check side A
-                                // and side B separately.
+                                // Cylinders with one electronic side check that side of the
+                                // lockchart: side A for E_, side B for _E. Double cylinders (EM,
+                                // ME and EE) check side A and side B separately.
                                 if (IsElectricCylinder(cylinder))
                                 {
                                     if (IsAccessesElectricCylinder(cylinder))
                                     {
-                                        if (IsAccessLOAL(cylinder, LockchartAccessSide.A))
+                                        if (IsAccessLOAL(cylinder, LockchartAccessSide.A) || IsAccessLOAL(cylinder, LockchartAccessSide.B))
                                         {
-                                            if (IsAuthorisedForKeyToCylinder(kKeyAccesses, cylinder.AccessesIndex, LockchartAccessSide.A))
+                                            LockchartAccessSide plugSide = IsAccessLOAL(cylinder, LockchartAccessSide.A) ? LockchartAccessSide.A : LockchartAccessSide.B;
+                                            if (IsAuthorisedForKeyToCylinder(kKeyAccesses, cylinder.AccessesIndex, plugSide))
                                             {
                                                 XMLAuthorisedCylinder authorisedCylinder = new XMLAuthorisedCylinder();
                                                 authorisedCylinder.Ref = cylinder.IDExternal.ToString();
-                                                authorisedCylinder.Side = "A";
+                                                authorisedCylinder.Side = plugSide == LockchartAccessSide.A ? "A" : "B";
                                                 keyAccess.LOALCylinders.Add(authorisedCylinder);
                                             }
                                         }
@@ -2507,13 +2508,14 @@ namespace ElvoTor.FileFormats.XML.DataModel
                             {
                                 if (IsAccessesElectricCylinder(cylinder))
                                 {
-                                    if (IsAccessLOAL(cylinder, LockchartAccessSide.A))
+                                    if (IsAccessLOAL(cylinder, LockchartAccessSide.A) || IsAccessLOAL(cylinder, LockchartAccessSide.B))
                                     {
-                                        if (IsAuthorisedForKeyToCylinder(kKeyAccesses, cylinder.AccessesIndex, LockchartAccessSide.A))
+                                        LockchartAccessSide plugSide = IsAccessLOAL(cylinder, LockchartAccessSide.A) ? LockchartAccessSide.A : LockchartAccessSide.B;
+                                        if (IsAuthorisedForKeyToCylinder(kKeyAccesses, cylinder.AccessesIndex, plugSide))
                                         {
                                             XMLAuthorisedCylinder authorisedCylinder = new XMLAuthorisedCylinder();
                                             authorisedCylinder.Ref = cylinder.IDExternal.ToString();
-                                            authorisedCylinder.Side = "A";
+                                            authorisedCylinder.Side = plugSide == LockchartAccessSide.A ? "A" : "B";
                                             keyAccess.LOALCylinders.Add(authorisedCylinder);
                                         }
                                     }
@@ -3204,7 +3206,7 @@ namespace ElvoTor.FileFormats.XML.DataModel
         }
 
         /// <summary>
-        /// These are the types with at most one plug, whose rights sit in side A of the lockchart.
+        /// These are the types with at most one plug.
         /// </summary>
         private bool IsAccessesElectricCylinder(Cylinder cylinder)
         {
@@ -3626,9 +3628,10 @@ namespace ElvoTor.FileFormats.XML.DataModel
                 {
                     if (IsAccessesElectricCylinder(cylinder))
                     {
-                        if (IsAccessLOAL(cylinder, LockchartAccessSide.A))
+                        if (IsAccessLOAL(cylinder, LockchartAccessSide.A) || IsAccessLOAL(cylinder, LockchartAccessSide.B))
                         {
-                            if (IsAuthorisedForKeyToCylinder(kKeyAccesses, cylinder.AccessesIndex, LockchartAccessSide.A))
+                            LockchartAccessSide plugSide = IsAccessLOAL(cylinder, LockchartAccessSide.A) ? LockchartAccessSide.A : LockchartAccessSide.B;
+                            if (IsAuthorisedForKeyToCylinder(kKeyAccesses, cylinder.AccessesIndex, plugSide))
                             {
                                 if (electronicKey.Tags == null)
                                 {
