@@ -1,5 +1,6 @@
 using System.IO;
 using System.Xml.Serialization;
+using ElvoTor.FileFormats.XML.Types;
 using ElvoTor.FileFormats.A2B;
 using ElvoTor.FileFormats.ELS;
 using ElvoTor.FileFormats.XML;
@@ -58,5 +59,28 @@ namespace ElvoTor.Tests.Jobs.Data
                 Assert.Null(new A2BImporter().GetListOfSystemsInMigratonFile(path));
             }
         }
+
+        private static string ToXml<T>(T value)
+        {
+            var writer = new StringWriter();
+            new XmlSerializer(typeof(T)).Serialize(writer, value);
+            return writer.ToString();
+        }
+
+        [Fact]
+        public void AMultiWindowScheduleReadFromAFileIsWrittenAgainAsAMultiWindowSchedule()
+        {
+            var settings = new XMLQuartzSettings { IsBasicSchedule = false };
+            settings.MultiWindowSchedule.TimeWindows.Add(new XMLTimeWindow { StartDay = XMLWeekDay.MONDAY, StartTime = "08:00", EndDay = XMLWeekDay.FRIDAY, EndTime = "17:00" });
+
+            var read = (XMLQuartzSettings)new XmlSerializer(typeof(XMLQuartzSettings)).Deserialize(new StringReader(ToXml(settings)));
+
+            Assert.False(read.IsBasicSchedule);
+            string written = ToXml(read);
+            Assert.Contains("<multiWindowSchedule>", written);
+            Assert.Contains("<startTime>08:00</startTime>", written);
+            Assert.DoesNotContain("<basicSchedule", written);
+        }
+
     }
 }

@@ -137,6 +137,10 @@ namespace ElvoTor.FileFormats.XML.Sections
         /// </summary>
         public bool BasicScheduleSpecified => IsBasicSchedule;
 
-        public bool MultiWindowScheduleSpecified => !IsBasicSchedule;
+        public bool MultiWindowScheduleSpecified
+        {
+            get => !IsBasicSchedule;
+            set => IsBasicSchedule = !value;
+        }
     }
 }
