@@ -82,5 +82,12 @@ namespace ElvoTor.Tests.Jobs.Data
             Assert.DoesNotContain("<basicSchedule", written);
         }
 
+        [Fact]
+        public void AuditTrailsAndAuthorisedCylinderGroupsAreWrittenWithTheirElementIdentifier()
+        {
+            Assert.Contains("element=\"electronicPlugInPlugtable\"", ToXml(new XMLCylinderAuditTrail()));
+            Assert.Contains("element=\"keyInKeylist\"", ToXml(new XMLKeyAuditTrail()));
+            Assert.Contains("element=\"cylinderGroup\"", ToXml(new XMLAuthorisedCylinderGroup { Ref = "G1" }));
+        }
     }
 }

@@ -549,9 +549,10 @@ namespace ElvoTor.FileFormats.XML.Sections
         [XmlAttribute("element")]
         public string Element
         {
-            // This is a fixed value with no setter. Every cylinder audit trail reports
-            // "electronicPlugInPlugtable" whatever was read.
+            // This is a fixed value and the setter discards anything assigned. Every cylinder
+            // audit trail reports "electronicPlugInPlugtable" whatever was read.
             get { return "electronicPlugInPlugtable"; }
+            set { }
         }
 
         /// <summary>
@@ -623,9 +624,10 @@ namespace ElvoTor.FileFormats.XML.Sections
         [XmlAttribute("element")]
         public string Element
         {
-            // This is a fixed value with no setter. Every key audit trail reports "keyInKeylist",
-            // the same identifier XMLKeyAccess uses.
+            // This is a fixed value and the setter discards anything assigned. Every key audit
+            // trail reports "keyInKeylist", the same identifier XMLKeyAccess uses.
             get { return "keyInKeylist"; }
+            set { }
         }
 
         /// <summary>
