@@ -7,7 +7,7 @@ public class XMLAuthorisedCylinderGroup
     /// Fixed to the schema value cylinderGroup.
     /// </summary>
     [XmlAttribute("element")]
-    public string Element { get => "cylinderGroup"; }
+    public string Element { get => "cylinderGroup"; set { } }
 
     [XmlAttribute("ref")]
     public string Ref { get; set; }
