@@ -65,7 +65,8 @@ namespace ElvoTor.Managers.Alerts
             // A second start while a programming notice is up does nothing; the field is cleared
             // only by EndProgrammingDynamicKeyJobsAlert, so every start needs a matching end
             // before another can show.
-            if (alertProgrammingDynamicJobs != null) return;
+            if (alertProgrammingDynamicJobs != null || _programmingAlertPending) return;
+            _programmingAlertPending = true;
             double marginUnderAlert = 0;
             // Only the primary screen's height is measured, not the screen the main window is on.
             // At 1440 pixels the margin is 1440 - 1080 = 360; at 1200 or less it stays 0.
@@ -84,6 +85,13 @@ namespace ElvoTor.Managers.Alerts
 
                     // Some delay needed or it crashes.
                     await System.Threading.Tasks.Task.Delay(500);
+                }
+
+                _programmingAlertPending = false;
+                if (_programmingAlertCancelled)
+                {
+                    _programmingAlertCancelled = false;
+                    return;
                 }
 
                 // Done after the error notice is closed, because ChangeSize keeps the old manager
@@ -107,7 +115,11 @@ namespace ElvoTor.Managers.Alerts
 
         public void EndProgrammingDynamicKeyJobsAlert()
         {
-            if (alertProgrammingDynamicJobs == null) return;
+            if (alertProgrammingDynamicJobs == null)
+            {
+                if (_programmingAlertPending) _programmingAlertCancelled = true;
+                return;
+            }
 
             // Force the Telerik alert to happen on the main UI thread, since they can't do it themselves.
             System.Windows.Application.Current.Dispatcher.Invoke(new Action(async () =>
@@ -284,6 +296,8 @@ namespace ElvoTor.Managers.Alerts
         private CustomAlert alertProgrammingDynamicJobs;
         private CustomAlert alertJobsProgrammedSuccessfully;
         private CustomAlert alertState;
+        private volatile bool _programmingAlertPending;
+        private volatile bool _programmingAlertCancelled;
         private bool _useWindow;
         private IMessageManager _messageManager;
         private WpfScreen _currentScreen;
