@@ -486,9 +486,17 @@ namespace ElvoTor.Managers.BackwardsStorage
             // attributes, and each list item becomes an ELSSub child.
             xmlWriter.WriteStartElement(parentProperty.Name);                             // Open Tag ParentProperty.Name
 
+            // A nested object that is not set, as a file of an older version leaves it, gives an
+            // empty element.
+            if (parentProperty.GetValue(data) == null)
+            {
+                xmlWriter.WriteEndElement();
+                return;
+            }
+
             foreach (var nestedProperty in parentProperty.PropertyType.GetProperties())
             {
-                if (isGenericListType(nestedProperty.PropertyType))
+                if (isGenericListType(nestedProperty.PropertyType) && nestedProperty.PropertyType != typeof(string))
                 {
                     // The parent's value is read again for each nested property rather than once.
                     foreach (var element in (IEnumerable)nestedProperty.GetValue(parentProperty.GetValue(data)))
@@ -528,7 +536,7 @@ namespace ElvoTor.Managers.BackwardsStorage
                     // Serializable property types become attributes of the current element. All
                     // other properties are written afterwards as child elements, because XmlWriter
                     // accepts attributes only before any child content.
-                    if (property.PropertyType.IsSerializable)
+                    if (property.PropertyType.IsSerializable && !(property.PropertyType.IsGenericType && isGenericListType(property.PropertyType)))
                     {
                         Object propertyData = property.GetValue(data);
 
@@ -550,12 +558,28 @@ namespace ElvoTor.Managers.BackwardsStorage
                 for (int i = 0; i < listProperties.Count; i++)
                 {
                     PropertyInfo listProperty = listProperties[i];
-                    elsGenerateDocumentSectionProperties(xmlWriter, data, listProperty);
+                    if (listProperty.PropertyType.IsGenericType && isGenericListType(listProperty.PropertyType))
+                    {
+                        xmlWriter.WriteStartElement(listProperty.Name);
+                        IEnumerable listValue = (IEnumerable)listProperty.GetValue(data);
+                        if (listValue != null)
+                        {
+                            foreach (var element in listValue)
+                            {
+                                elsGenerateList(xmlWriter, element);
+                            }
+                        }
+                        xmlWriter.WriteEndElement();
+                    }
+                    else
+                    {
+                        elsGenerateDocumentSectionProperties(xmlWriter, data, listProperty);
+                    }
                 }
             }
             catch (Exception)
             {
-
+                throw;
             }
         }
 
