@@ -28,7 +28,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1001_1100
             "CONSTRAINT [CH_cylinderFirmwareUpgradeSessions_UpgradeType] CHECK ([UpgradeType]=(0) OR [UpgradeType]=(1) OR [UpgradeType]=(2) OR [UpgradeType]=(3) OR [UpgradeType]=(4) OR [UpgradeType]=(5) OR [UpgradeType]=(6) OR [UpgradeType]=(7)), " +
             "CONSTRAINT [FK_cylinderFirmwareUpgradeSessions_persons] FOREIGN KEY ([IDPerson]) REFERENCES [dbo].[persons] ([ID]) ON UPDATE NO ACTION ON DELETE NO ACTION, " +
             "CONSTRAINT [FK_cylinderFirmwareUpgradeSessions_systems] FOREIGN KEY ([IDSystem]) REFERENCES [dbo].[systems] ([IDSystem]) ON UPDATE NO ACTION ON DELETE NO ACTION" +
-            ") ON [PRIMARY] TEXTIMAGE_ON [PRIMARY]";
+            ") ON [PRIMARY]";
 
             int execute = connection.CreateQuery(SQL).Execute();
         }
