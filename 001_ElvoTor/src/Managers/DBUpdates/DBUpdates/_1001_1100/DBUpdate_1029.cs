@@ -91,16 +91,16 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1001_1100
                     // one.
                     try
                     {
-                        int IDSystem = listSizesSettings[j];
+                        int IDSystem = listSizesSettingsIDSystem[j];
                         byte[] listSizeBytes = null;
 
                         // A setting value of 0 never produces bytes, so no update is written for
                         // it.
-                        if (listSizesSettingsIDSystem[j] != 0)
+                        if (listSizesSettings[j] != 0)
                         {
                             // Looks up where the setting value appears in the ID list. That
                             // position is then used to pick the matching size values.
-                            int indexOfListSize = ListOf_int_ContainsValue(listSizesIDs, listSizesSettingsIDSystem[j]);
+                            int indexOfListSize = ListOf_int_ContainsValue(listSizesIDs, listSizesSettings[j]);
 
                             if (indexOfListSize != -1)
                             {
