@@ -21,7 +21,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1001_1100
         /// </summary>
         public override void Execute(IDatabaseConnection connection)
         {
-            if (!connection.CreateQuery("SELECT ID FROM dbo.cKeyLinks WITH (index=IX_cKeyLinks_IDUser) WHERE IDUser = @IDPerson").ExecuteQuery().HasRows())
+            if (!connection.CreateQuery("SELECT name FROM sys.indexes WHERE name = 'IX_cKeyLinks_IDUser' AND object_id = OBJECT_ID('dbo.cKeyLinks')").ExecuteQuery().HasRows())
             {
                 return;
             }
