@@ -21,7 +21,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1001_1100
         /// </summary>
         public override void Execute(IDatabaseConnection connection)
         {
-            if (!connection.CreateQuery("SELECT ID FROM dbo.MechanicalKeyLinks WITH (index=IX_MechanicalKeyLinks_IDUser) WHERE IDUser = @IDPerson").ExecuteQuery().HasRows())
+            if (!connection.CreateQuery("SELECT 1 FROM sys.indexes WHERE name = 'IX_MechanicalKeyLinks_IDUser' AND object_id = OBJECT_ID('dbo.MechanicalKeyLinks')").ExecuteQuery().HasRows())
             {
                 return;
             }
