@@ -127,14 +127,14 @@ where IDSystemVersion=@V and PID=@PID")
                     //Finally update the cylinders
                     for (int j = 0; j < cylinders.Count; j++)
                     {
-                        // PID is matched against the value that was just put into IDExternal, and
-                        // IDExternal is set from the cylinder's ID. Cylinders that were skipped
+                        // The row is matched by its cylinder ID, and IDExternal is set from the
+                        // value that was just put into IDExternal. Cylinders that were skipped
                         // above get no update.
                         IDatabaseQuery updateQuery = connection.CreateQuery(
-                            @"UPDATE cylinders.cylinders SET IDExternal=@IDExternal WHERE PID=@PID and IDSystemVersion=@IDSystemVersion")
+                            @"UPDATE cylinders.cylinders SET IDExternal=@IDExternal WHERE IDCylinder=@IDRow and IDSystemVersion=@IDSystemVersion")
                                 .AddParameter("@IDSystemVersion", DatabaseParameterFieldType.Integer, ID)
-                                .AddParameter("@PID", DatabaseParameterFieldType.String, cylinders[j].IDExternal)
-                                .AddParameter("@IDExternal", DatabaseParameterFieldType.Integer, cylinders[j].ID);
+                                .AddParameter("@IDRow", DatabaseParameterFieldType.Integer, cylinders[j].ID)
+                                .AddParameter("@IDExternal", DatabaseParameterFieldType.String, cylinders[j].IDExternal);
 
                         //Executes update
                         int result = updateQuery.Execute();
@@ -175,7 +175,7 @@ where IDSystemVersion=@V and PID=@PID")
                             ElectronicKey key = ((ElectronicKeyFieldIndexer)subRows.FieldIndexer).Read(subRows);
 
                             // Sets the in-memory IDExternal to the archived ID, which the update
-                            // below then uses as the PID filter.
+                            // below then writes.
                             key.IDExternal = elsOldIDs[j];//THIS IS THE RIGHT VALUE TO USE, IT'S THE VALUE STORED IN BACKWARDS STORAGE
 
                             electronicKeys.Add(key);
@@ -186,13 +186,13 @@ where IDSystemVersion=@V and PID=@PID")
                         //Finally update the keys
                         for (int j = 0; j < electronicKeys.Count; j++)
                         {
-                            // Matches on PID and system version and writes the key's ID into
-                            // IDExternal.
+                            // Matches on the key's ID and system version and writes the archived
+                            // value into IDExternal.
                             IDatabaseQuery updateQuery = connection.CreateQuery(
-                                @"UPDATE electronicKeys.electronicKeys SET IDExternal=@IDExternal WHERE PID=@PID and IDSystemVersion=@IDSystemVersion")
+                                @"UPDATE electronicKeys.electronicKeys SET IDExternal=@IDExternal WHERE IDElectronicKey=@IDRow and IDSystemVersion=@IDSystemVersion")
                                     .AddParameter("@IDSystemVersion", DatabaseParameterFieldType.Integer, ID)
-                                    .AddParameter("@PID", DatabaseParameterFieldType.String, electronicKeys[j].IDExternal)
-                                    .AddParameter("@IDExternal", DatabaseParameterFieldType.Integer, electronicKeys[j].ID);
+                                    .AddParameter("@IDRow", DatabaseParameterFieldType.Integer, electronicKeys[j].ID)
+                                    .AddParameter("@IDExternal", DatabaseParameterFieldType.String, electronicKeys[j].IDExternal);
 
                             //Executes update
                             int result = updateQuery.Execute();
@@ -237,12 +237,12 @@ where IDSystemVersion=@V and PID=@PID")
                         //Finally update the keys
                         for (int j = 0; j < mechanicalKeys.Count; j++)
                         {
-                            // Same PID and system version filter as the other passes.
+                            // Same row ID and system version filter as the other passes.
                             IDatabaseQuery updateQuery = connection.CreateQuery(
-                                @"UPDATE electronicKeys.mechanicalKeys SET IDExternal=@IDExternal WHERE PID=@PID and IDSystemVersion=@IDSystemVersion")
+                                @"UPDATE electronicKeys.mechanicalKeys SET IDExternal=@IDExternal WHERE IDMechanicalKey=@IDRow and IDSystemVersion=@IDSystemVersion")
                                     .AddParameter("@IDSystemVersion", DatabaseParameterFieldType.Integer, ID)
-                                    .AddParameter("@PID", DatabaseParameterFieldType.String, mechanicalKeys[j].IDExternal)
-                                    .AddParameter("@IDExternal", DatabaseParameterFieldType.Integer, mechanicalKeys[j].ID);
+                                    .AddParameter("@IDRow", DatabaseParameterFieldType.Integer, mechanicalKeys[j].ID)
+                                    .AddParameter("@IDExternal", DatabaseParameterFieldType.String, mechanicalKeys[j].IDExternal);
 
                             //Executes update
                             int result = updateQuery.Execute();
@@ -288,12 +288,12 @@ where IDSystemVersion=@V and PID=@PID")
                         //Finally update the key groups
                         for (int j = 0; j < keyGroups.Count; j++)
                         {
-                            // Writes the key group's ID into IDExternal.
+                            // Writes the archived value into the key group's IDExternal.
                             IDatabaseQuery updateQuery = connection.CreateQuery(
-                                @"UPDATE electronicKeys.groupKeys SET IDExternal=@IDExternal WHERE PID=@PID and IDSystemVersion=@IDSystemVersion")
+                                @"UPDATE electronicKeys.groupKeys SET IDExternal=@IDExternal WHERE IDKeyGroup=@IDRow and IDSystemVersion=@IDSystemVersion")
                                     .AddParameter("@IDSystemVersion", DatabaseParameterFieldType.Integer, ID)
-                                    .AddParameter("@PID", DatabaseParameterFieldType.String, keyGroups[j].IDExternal)
-                                    .AddParameter("@IDExternal", DatabaseParameterFieldType.Integer, keyGroups[j].ID);
+                                    .AddParameter("@IDRow", DatabaseParameterFieldType.Integer, keyGroups[j].ID)
+                                    .AddParameter("@IDExternal", DatabaseParameterFieldType.String, keyGroups[j].IDExternal);
 
                             //Executes update
                             int result = updateQuery.Execute();
@@ -339,12 +339,12 @@ where IDSystemVersion=@V and PID=@PID")
                         //Finally update the key lines
                         for (int j = 0; j < keyLines.Count; j++)
                         {
-                            // Writes the key line's ID into IDExternal.
+                            // Writes the archived value into the key line's IDExternal.
                             IDatabaseQuery updateQuery = connection.CreateQuery(
-                                @"UPDATE electronicKeys.keyLines SET IDExternal=@IDExternal WHERE PID=@PID and IDSystemVersion=@IDSystemVersion")
+                                @"UPDATE electronicKeys.keyLines SET IDExternal=@IDExternal WHERE IDKeyLine=@IDRow and IDSystemVersion=@IDSystemVersion")
                                     .AddParameter("@IDSystemVersion", DatabaseParameterFieldType.Integer, ID)
-                                    .AddParameter("@PID", DatabaseParameterFieldType.String, keyLines[j].IDExternal)
-                                    .AddParameter("@IDExternal", DatabaseParameterFieldType.Integer, keyLines[j].ID);
+                                    .AddParameter("@IDRow", DatabaseParameterFieldType.Integer, keyLines[j].ID)
+                                    .AddParameter("@IDExternal", DatabaseParameterFieldType.String, keyLines[j].IDExternal);
 
                             //Executes update
                             int result = updateQuery.Execute();
