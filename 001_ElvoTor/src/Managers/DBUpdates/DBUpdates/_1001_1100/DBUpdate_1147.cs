@@ -34,7 +34,8 @@ Create Or Alter procedure [cylinders].[UpdateCylinder](
 	@IDSubZone int,
 	@AntiFraudShutdown bit,
 	@DisassemblySet bit,
-	@StockPreferred bit
+	@StockPreferred bit,
+	@CurrentSize varchar(max) = null
 ) as
 	update cylinders.cylinders
 	set
@@ -53,7 +54,7 @@ Create Or Alter procedure [cylinders].[UpdateCylinder](
 
 	insert into cylinders.cylinderSizes
 		([IDSystemVersion],[IDCylinder],[Size],[Index])
-		select @IDSystemVersion,@ID,vals.val,vals.[index]-1 from STRING_SPLIT(@CurrentSize,';',1)vals;
+		select @IDSystemVersion,@ID,vals.value,vals.ordinal-1 from STRING_SPLIT(@CurrentSize,';',1)vals;
 
 	select cast(@@ROWCOUNT as bit);").Execute();
 		}
