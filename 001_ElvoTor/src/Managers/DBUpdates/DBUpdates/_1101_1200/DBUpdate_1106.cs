@@ -48,17 +48,17 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
                                 + "Else Begin If (@DynamicValidity = 0 AND @dynExpDate < @ActivationDate and @dynExpDate <>'9999-01-01 00:00:00.0000000') Begin SELECT -4 as id "
                                 + "End Else Begin If (@DynamicValidity = 1 AND @dynExpDate < @ActivationDate and @dynExpDate <>'9999-01-01 00:00:00.0000000') Begin SELECT -5 as id "
                                 + "End Else Begin If (@DynamicValidity = 2 AND @keyExpirationDate < @ActivationDate and @keyExpirationDate <>'9999-01-01 00:00:00.0000000') "
-                                + "Begin SELECT -11 as id End Else Begin If(@DeactivationDate <> '1970-01-01 01:00:00.000') Begin SET @DeactivationDate = @DeactivationDate + Convert(datetime, '23:59:59.9999', 114) End "
+                                + "Begin SELECT -11 as id End Else Begin If(@DeactivationDate <> '1970-01-01 01:00:00.000') Begin SET @DeactivationDate = DATEADD(microsecond, 999900, DATEADD(second, 86399, @DeactivationDate)) End "
                                 + "If(@SupportContractExpirationNotification <> '1970-01-01 01:00:00.000') Begin SET @SupportContractExpirationNotification = "
-                                + "@SupportContractExpirationNotification + Convert(datetime, '23:59:59.9999', 114) End If(@expirationDateNotification <> '1970-01-01 01:00:00.000') Begin SET "
-                                + "@expirationDateNotification = @expirationDateNotification + Convert(datetime, '23:59:59.9999', 114) End INSERT INTO [systems].[Systems] "
+                                + "DATEADD(microsecond, 999900, DATEADD(second, 86399, @SupportContractExpirationNotification)) End If(@expirationDateNotification <> '1970-01-01 01:00:00.000') Begin SET "
+                                + "@expirationDateNotification = DATEADD(microsecond, 999900, DATEADD(second, 86399, @expirationDateNotification)) End INSERT INTO [systems].[Systems] "
                                 + "([Name],[Key],[Iv],[ActivationDate],[DeactivationDate],[CylinderDatabaseType],[KeyDatabaseType],[MechanicalKeyDatabaseType]"
                                 + ",[SupportContractExpirationDate],[SupportContractExpirationNotification],[CustomerId],[SupportedAccessControlLevel],[SupportedPrimaryKeysLimit] "
                                 + ",[SupportedSecondaryKeysLimit],[SystemTypeId], [IsSyronoptic], [ExpirationDate], [ExpirationDateNotification], [CylinderExpirationDate], "
                                 + "[DynamicExpirationDate], [KeyExpirationDate], [DynamicValidity], [BrandingCode]) VALUES (@Name,@Key,@Iv,@ActivationDate,@DeactivationDate,@CylinderDatabaseType,@KeyDatabaseType,@MechanicalKeyDatabaseType," 
                                 + "@SupportContractExpirationDate,@SupportContractExpirationNotification,@CustomerId,@SupportedAccessControlLevel,@SupportedPrimaryKeysLimit," 
                                 + "@SupportedSecondaryKeysLimit,@SystemTypeId,@syronoptic,@expirationDate, @expirationDateNotification, @cylinderExpirationDate, " 
-                                + "@dynExpDate, @keyExpirationDate, @DynamicValidity, @BrandingCode) SELECT @SystemId = SCOPE_IDENTITY() SELECT @SystemId as id End End End End End End;")
+                                + "@dynExpDate, @keyExpirationDate, @DynamicValidity, @BrandingCode) SELECT @SystemId = SCOPE_IDENTITY() SELECT @SystemId as id End End End End End End End;")
                       .Execute();
         }
 
