@@ -62,10 +62,12 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
                     .AddParameter("id", DatabaseParameterFieldType.Integer, SystemID);
 
                 var rowsFindCSystem = databaseQuery.ExecuteQuery();
+                bool hasCSystem = rowsFindCSystem.HasRows();
+                rowsFindCSystem.Close();
 
-                // A system with no cSystem row is skipped, and its reader is still closed
-                // afterwards.
-                if (rowsFindCSystem.HasRows())
+                // A system with no cSystem row is skipped; the reader is closed before any
+                // update runs.
+                if (hasCSystem)
                 {
                     // System exist in cSystem we need to update the UseApproverKey
                     var rowsAffected = connection.CreateQuery(
@@ -76,7 +78,6 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
                         .Execute();
                 }
                  
-                rowsFindCSystem.Close();
             }
 
 
