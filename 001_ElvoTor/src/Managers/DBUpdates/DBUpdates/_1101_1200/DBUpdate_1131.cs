@@ -23,9 +23,9 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
             // Every column is assigned on each call, including UseApproverKey, which defaults to
             // NULL. Leaving a parameter out therefore writes its default, not the stored value.
             // @supportCylImpFromFile maps to supportImportCylinders, and
-            // @standardKeyAccessCardType maps to standardKeyAccessCard. @masterKeyValue is limited
-            // to varchar(512) here, while the create procedures accept varchar(MAX), so a longer
-            // value saved at creation may not fit on update. The UPDATE changes only the row whose
+            // @standardKeyAccessCardType maps to standardKeyAccessCard. @masterKeyValue is
+            // varchar(MAX) here, matching the create procedures, so a value saved at creation
+            // also fits on update. The UPDATE changes only the row whose
             // ID equals @ID; a missing ID changes nothing and raises no error. With SET NOCOUNT
             // ON, the caller gets no row count to detect that case.
             var rowsAffected = connection.CreateQuery(
@@ -39,7 +39,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
                     @masterKeyCyl2 int = 0,
                     @masterKeyGrip1 int = 0,
                     @masterKeyGrip2 int = 0,
-                    @masterKeyValue varchar(512) = null,
+                    @masterKeyValue varchar(MAX) = null,
                     @keyBittings varchar(MAX) = null,
                     @elecKeyBit varchar(MAX) = null,
                     @comment varchar(MAX) = null,
