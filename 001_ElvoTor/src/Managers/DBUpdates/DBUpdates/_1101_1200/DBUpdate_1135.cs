@@ -55,7 +55,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
                                     "[DynamicExpirationDate], [KeyExpirationDate], [DynamicValidity], [BrandingCode], [EnableApproverCkey]) VALUES (@Name,@Key,@Iv,@ActivationDate,@DeactivationDate,@CylinderDatabaseType,@KeyDatabaseType,@MechanicalKeyDatabaseType," +
                                     "@SupportContractExpirationDate,@SupportContractExpirationNotification,@CustomerId,@SupportedAccessControlLevel,@SupportedPrimaryKeysLimit," +
                                     "@SupportedSecondaryKeysLimit,@SystemTypeId,@syronoptic,@expirationDate, @expirationDateNotification, @cylinderExpirationDate, " +
-                                    "@dynExpDate, @keyExpirationDate, @DynamicValidity, @BrandingCode, @EnableApproverCkey) SELECT @SystemId = SCOPE_IDENTITY() SELECT @SystemId as id End End End End End End;")
+                                    "@dynExpDate, @keyExpirationDate, @DynamicValidity, @BrandingCode, @EnableApproverCkey) SELECT @SystemId = SCOPE_IDENTITY() SELECT @SystemId as id End End End End End End End;")
                       .Execute();
         }
 
