@@ -200,10 +200,10 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
 
                 //Finally we recheck the Accesses
                 AccessesFieldIndexer AccessIndexer = new AccessesFieldIndexer();
-                // lstAccesses holds the records exactly as loaded for this system.
-                // AccessesGenerateFix writes its result to the database only and never updates
-                // this list. Key group and electronic key checks later in this pass therefore
-                // compare against the parent records as they were before any fix.
+                // lstAccesses holds the records as loaded for this system, and AccessesGenerateFix
+                // adds the records it inserts. Updated records go to the database only, so key group
+                // and electronic key checks later in this pass compare against an updated parent
+                // record as it was before its fix.
                 List<ElvoTor.DataModel.Accesses> lstAccesses = new List<ElvoTor.DataModel.Accesses>();
 
                 command = connection.CreateCommand(StoredProcedureNames.Accesses.GetAccessesBySystem);
@@ -1122,6 +1122,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
                 command.AddParameter(StoredProcedureNames.Parameters.AccessesData, DatabaseParameterFieldType.ByteArray, ConvertAccessesTypes(accessEdited.AccessesData));
 
                 var queryResult = command.Execute();
+                lstAccesses.Add(accessEdited);
             }
         }
 
