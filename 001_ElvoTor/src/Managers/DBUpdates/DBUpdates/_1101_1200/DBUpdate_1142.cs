@@ -558,7 +558,8 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
                 // line's entry is empty, the key's entry is forced empty too.
                 if (pIdAccessType != AccessesKeyType.KeyLine)
                 {
-                    if (accesses.Find(c => c.ID.IDKey == pIdKeyLine && c.ID.KeyType == AccessesKeyType.KeyLine).GetAccess(cylGroup.AccessesIndex).IsEmpty())
+                    Accesses keyLineRow = accesses.Find(c => c.ID.IDKey == pIdKeyLine && c.ID.KeyType == AccessesKeyType.KeyLine);
+                    if (keyLineRow != null && keyLineRow.GetAccess(cylGroup.AccessesIndex).IsEmpty())
                     {
                         newAccess.SetAccess(cylGroup.AccessesIndex, AccessTypes.GetEmpty());
                         continue;
@@ -582,6 +583,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
             // Per cylinder, an entry is recomputed only when the key had no row, or when the check
             // reports it inconsistent. Otherwise the stored value is copied unchanged, so correct
             // entries survive the rewrite.
+            Accesses keyGroupRow = accesses.Find(c => c.ID.IDKey == pIdKeyGroup && c.ID.KeyType == AccessesKeyType.KeyGroup);
             foreach (Cylinder cyl in cylinders)
             {
                  if (pIdAccessType == AccessesKeyType.KeyLine && pKeyAccess != null)
@@ -595,7 +597,8 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
 
                 if (pIdAccessType != AccessesKeyType.KeyLine)
                 {
-                    if (accesses.Find(c => c.ID.IDKey == idKeyLine && c.ID.KeyType == AccessesKeyType.KeyLine).GetAccess(cyl.AccessesIndex).IsEmpty())
+                    Accesses keyLineRow = accesses.Find(c => c.ID.IDKey == idKeyLine && c.ID.KeyType == AccessesKeyType.KeyLine);
+                    if (keyLineRow != null && keyLineRow.GetAccess(cyl.AccessesIndex).IsEmpty())
                     {
                         newAccess.SetAccess(cyl.AccessesIndex, AccessTypes.GetEmpty());
                         continue;
@@ -607,7 +610,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
                     case CylinderType.E_:
                         if (pKeyAccess == null || checkIfCylinderHaveAccess(pKeyAccess, accesses, idKeyLine, pIdAccessType, cyl, pKeyDeviceType))
                         {
-                            if (pIdAccessType == AccessesKeyType.ElectronicKey)
+                            if (pIdAccessType == AccessesKeyType.ElectronicKey && keyGroupRow != null)
                             {
                                 // An electronic key inherits its key group's value for this
                                 // cylinder.
@@ -636,7 +639,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
                     case CylinderType._E:
                         if (pKeyAccess == null || checkIfCylinderHaveAccess(pKeyAccess, accesses, idKeyLine, pIdAccessType, cyl, pKeyDeviceType))
                         {
-                            if (pIdAccessType == AccessesKeyType.ElectronicKey)
+                            if (pIdAccessType == AccessesKeyType.ElectronicKey && keyGroupRow != null)
                             {
                                 var ekAccess = accesses.Find(c => c.ID.IDKey == pIdKeyGroup && c.ID.KeyType == AccessesKeyType.KeyGroup).GetAccess(cyl.AccessesIndex);
 
@@ -659,7 +662,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
                     case CylinderType.EM:
                         if (pKeyAccess == null || checkIfCylinderHaveAccess(pKeyAccess, accesses, idKeyLine, pIdAccessType, cyl, pKeyDeviceType))
                         {
-                            if (pIdAccessType == AccessesKeyType.ElectronicKey)
+                            if (pIdAccessType == AccessesKeyType.ElectronicKey && keyGroupRow != null)
                             {
                                 var ekAccess = accesses.Find(c => c.ID.IDKey == pIdKeyGroup && c.ID.KeyType == AccessesKeyType.KeyGroup).GetAccess(cyl.AccessesIndex);
 
@@ -682,7 +685,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
                     case CylinderType.ME:
                         if (pKeyAccess == null || checkIfCylinderHaveAccess(pKeyAccess, accesses, idKeyLine, pIdAccessType, cyl, pKeyDeviceType))
                         {
-                            if (pIdAccessType == AccessesKeyType.ElectronicKey)
+                            if (pIdAccessType == AccessesKeyType.ElectronicKey && keyGroupRow != null)
                             {
                                 var ekAccess = accesses.Find(c => c.ID.IDKey == pIdKeyGroup && c.ID.KeyType == AccessesKeyType.KeyGroup).GetAccess(cyl.AccessesIndex);
 
@@ -705,7 +708,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
                     case CylinderType.EE:
                         if (pKeyAccess == null || checkIfCylinderHaveAccess(pKeyAccess, accesses, idKeyLine, pIdAccessType, cyl, pKeyDeviceType))
                         {
-                            if (pIdAccessType == AccessesKeyType.ElectronicKey)
+                            if (pIdAccessType == AccessesKeyType.ElectronicKey && keyGroupRow != null)
                             {
                                 var ekAccess = accesses.Find(c => c.ID.IDKey == pIdKeyGroup && c.ID.KeyType == AccessesKeyType.KeyGroup).GetAccess(cyl.AccessesIndex);
 
@@ -739,7 +742,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
                     case CylinderType.M_:
                         if (pKeyAccess == null || checkIfCylinderHaveAccess(pKeyAccess, accesses, idKeyLine, pIdAccessType, cyl, pKeyDeviceType))
                         {
-                            if (pIdAccessType == AccessesKeyType.ElectronicKey)
+                            if (pIdAccessType == AccessesKeyType.ElectronicKey && keyGroupRow != null)
                             {
                                 newAccess.SetAccess(cyl.AccessesIndex, accesses.Find(c => c.ID.IDKey == pIdKeyGroup && c.ID.KeyType == AccessesKeyType.KeyGroup).GetAccess(cyl.AccessesIndex));
                                 break;
@@ -752,7 +755,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
                     case CylinderType._M:
                         if (pKeyAccess == null || checkIfCylinderHaveAccess(pKeyAccess, accesses, idKeyLine, pIdAccessType, cyl, pKeyDeviceType))
                         {
-                            if (pIdAccessType == AccessesKeyType.ElectronicKey)
+                            if (pIdAccessType == AccessesKeyType.ElectronicKey && keyGroupRow != null)
                             {
                                 newAccess.SetAccess(cyl.AccessesIndex, accesses.Find(c => c.ID.IDKey == pIdKeyGroup && c.ID.KeyType == AccessesKeyType.KeyGroup).GetAccess(cyl.AccessesIndex));
                                 break;
@@ -765,7 +768,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
                     case CylinderType.MM:
                         if (pKeyAccess == null || checkIfCylinderHaveAccess(pKeyAccess, accesses, idKeyLine, pIdAccessType, cyl, pKeyDeviceType))
                         {
-                            if (pIdAccessType == AccessesKeyType.ElectronicKey)
+                            if (pIdAccessType == AccessesKeyType.ElectronicKey && keyGroupRow != null)
                             {
                                 newAccess.SetAccess(cyl.AccessesIndex, accesses.Find(c => c.ID.IDKey == pIdKeyGroup && c.ID.KeyType == AccessesKeyType.KeyGroup).GetAccess(cyl.AccessesIndex));
                                 break;
@@ -778,7 +781,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
                     case CylinderType.None:
                         if (pKeyAccess == null || checkIfCylinderHaveAccess(pKeyAccess, accesses, idKeyLine, pIdAccessType, cyl, pKeyDeviceType))
                         {
-                            if (pIdAccessType == AccessesKeyType.ElectronicKey)
+                            if (pIdAccessType == AccessesKeyType.ElectronicKey && keyGroupRow != null)
                             {
                                 newAccess.SetAccess(cyl.AccessesIndex, accesses.Find(c => c.ID.IDKey == pIdKeyGroup && c.ID.KeyType == AccessesKeyType.KeyGroup).GetAccess(cyl.AccessesIndex));
                                 break;
