@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using ElvoTor.Managers.Database.DBStoredProcedureNames;
 using ElvoTor.Managers.Database.Interfaces;
 using ElvoTor.Managers.DBUpdates;
 using DBUpdates = ElvoTor.Managers.DBUpdates.DBUpdates;
@@ -10,6 +11,8 @@ using ElvoTor.Managers.DBUpdates.DataModel.Base;
 using ElvoTor.Managers.DBUpdates.Utils;
 using ElvoTor.Managers.Locations.Interfaces;
 using ElvoTor.Managers.Messages.Interfaces;
+using ElvoTor.Types.Accesses;
+using ElvoTor.Types.Cylinders;
 using Xunit;
 
 namespace ElvoTor.Tests.Managers
@@ -73,6 +76,92 @@ namespace ElvoTor.Tests.Managers
             Assert.Equal(2, updates.Count);
             Assert.Equal(new object[] { 2, 40, 7 }, new[] { updates[0]["@IDSystem"], updates[0]["@IDCKey"], updates[0]["@ID"] });
             Assert.Equal(new object[] { 3, 41, 9 }, new[] { updates[1]["@IDSystem"], updates[1]["@IDCKey"], updates[1]["@ID"] });
+        }
+
+        // Rows answered by column name, as the field indexers ask for them.
+        private static IDatabaseRows Rows(params Dictionary<string, object>[] table)
+        {
+            var columns = new List<string>();
+            int row = 0;
+            var rows = new Fake<IDatabaseRows>();
+            rows.On["CountRows"] = a => table.Length;
+            rows.On["HasRows"] = a => table.Length > 0;
+            rows.On["NextRow"] = a => ++row < table.Length;
+            rows.On["GetFieldIndex"] = a => { if (!columns.Contains((string)a[0])) columns.Add((string)a[0]); return columns.IndexOf((string)a[0]); };
+            rows.Answer = call =>
+            {
+                if (!call.MethodName.StartsWith("Get") || call.ArgCount != 1 || !(call.Args[0] is int i)) return null;
+                if (row < table.Length && i >= 0 && i < columns.Count && table[row].TryGetValue(columns[i], out object value)) return value;
+                return call.MethodName == "GetString" ? "" : null;
+            };
+            return rows.Object;
+        }
+
+        private static Dictionary<string, object> Row(params (string Column, object Value)[] values) => values.ToDictionary(v => v.Column, v => v.Value);
+
+        private static Dictionary<string, object> KeyLineAccesses(int keyLine, params AccessType[] data) =>
+            Row(("IDKey", keyLine), ("KeyType", (byte)AccessesKeyType.KeyLine), ("FirstIndex", 1), ("AccessesData", data.Select(a => (byte)a).ToArray()));
+
+        // Runs update 1139 on one system whose key lines, cylinder group (index 1), EE cylinder
+        // (index 2) and access records are given; returns the key lines whose rights it rewrites.
+        private static List<object> KeyLinesRewrittenBy1139(int[] keyLines, params Dictionary<string, object>[] accesses)
+        {
+            var answers = new Dictionary<string, IDatabaseRows>
+            {
+                [StoredProcedureNames.KeyLines.GetKeyLinesBySystem] = Rows(keyLines.Select(id => Row(("ID", id))).ToArray()),
+                [StoredProcedureNames.CylinderGroups.GetCylinderGroupsBySystem] = Rows(Row(("ID", 1), ("AccessesIndex", 1))),
+                [StoredProcedureNames.Cylinders.GetCylindersBySystem] = Rows(Row(("ID", 1), ("Type", (byte)CylinderType.EE), ("AccessesIndex", 2))),
+                [StoredProcedureNames.Accesses.GetAccessesBySystem] = Rows(accesses),
+            };
+            var rewritten = new List<object>();
+            var connection = new Fake<IDatabaseConnection>();
+            connection.On["CreateQuery"] = args =>
+            {
+                var query = new Fake<IDatabaseQuery>();
+                query.On["ExecuteQuery"] = a => Rows(Row()); // one system
+                return query.Object;
+            };
+            connection.On["CreateCommand"] = args =>
+            {
+                var command = new Fake<IDatabaseCommand>();
+                var parameters = new List<object>();
+                command.Answer = call =>
+                {
+                    if (call.MethodName == "AddParameter") { parameters.Add(call.Args[call.ArgCount - 1]); return command.Object; }
+                    if (call.MethodName == "ExecuteQuery")
+                    {
+                        var rows = answers.TryGetValue((string)args[0], out IDatabaseRows found) ? found : Rows();
+                        ((IDatabaseFieldIndexer)call.Args[0]).GenerateFieldIndexes(rows);
+                        return rows;
+                    }
+                    if (call.MethodName == "Execute" && (string)args[0] == StoredProcedureNames.Accesses.UpdateAccesses) rewritten.Add(parameters[1]);
+                    return null;
+                };
+                return command.Object;
+            };
+            using (new Registered())
+                new DBUpdates._1101_1200.DBUpdate_1139().Execute(connection.Object);
+            return rewritten;
+        }
+
+        [Fact]
+        public void AKeyLineWhoseCylinderRightsDifferIsRewrittenAfterAnotherKeyLineDiffered()
+        {
+            // Key line 1 differs in its cylinder group, key line 2 only in its EE cylinder.
+            var rewritten = KeyLinesRewrittenBy1139(new[] { 1, 2 },
+                KeyLineAccesses(1, AccessType.ON, AccessType.None, AccessType.OFF, AccessType.OFF),
+                KeyLineAccesses(2, AccessType.Disabled, AccessType.None, AccessType.Disabled, AccessType.Disabled));
+
+            Assert.Equal(new object[] { 1, 2 }, rewritten);
+        }
+
+        [Fact]
+        public void AKeyLineWithoutAnAccessRecordIsLeftAloneWhileTheOthersAreRewritten()
+        {
+            var rewritten = KeyLinesRewrittenBy1139(new[] { 1, 3 },
+                KeyLineAccesses(1, AccessType.ON, AccessType.None, AccessType.OFF, AccessType.OFF));
+
+            Assert.Equal(new object[] { 1 }, rewritten);
         }
 
         [Fact]

@@ -127,8 +127,8 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
                 }
                 iDatabaseRows7.Close();
                 // Collects the IDs of key lines whose stored rights differ from the defaults and
-                // must be rewritten. An ID can be added once by the group check and again by the
-                // cylinder check, and Contains below treats the duplicate as a single entry.
+                // must be rewritten. An ID is added once, by the group check or else by the
+                // cylinder check, and a key line without an access record is not checked.
                 System.Collections.Generic.List<int> list3 = new System.Collections.Generic.List<int>();
                 bool flat = false;
                 using (System.Collections.Generic.IEnumerator<ElvoTor.DataModel.KeyLine> enumerator = observableCollection.GetEnumerator())
@@ -146,6 +146,10 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
                         // key ID and key type. Key groups and electronic keys can share an ID with
                         // a key line, so the type filter keeps their records out.
                         access = list2.Find((ElvoTor.DataModel.Accesses a) => a.ID.IDKey == item7.ID && a.ID.KeyType == ElvoTor.Types.Accesses.AccessesKeyType.KeyLine);
+                        if (access == null)
+                        {
+                            continue;
+                        }
                         using (enumerator2 = observableCollection5.GetEnumerator())
                         {
                             while (enumerator2.MoveNext())
@@ -174,7 +178,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
                                 // The cylinder scan stops as soon as a difference has been
                                 // recorded, so a key line is added to the list at most once from
                                 // this loop.
-                                if (flat)
+                                if (list3.Contains(item7.ID))
                                 {
                                     break;
                                 }
@@ -256,6 +260,10 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
                         {
                             item7 = enumerator.Current;
                             ElvoTor.DataModel.Accesses accesses = list2.Find((ElvoTor.DataModel.Accesses a) => a.ID.IDKey == item7.ID && a.ID.KeyType == ElvoTor.Types.Accesses.AccessesKeyType.KeyLine);
+                            if (accesses == null)
+                            {
+                                continue;
+                            }
                             // A fresh Accesses object is built for each key line. It copies the
                             // system, key ID, key type and first index from the stored record.
                             // Every slot that is not set explicitly below keeps the AccessType
