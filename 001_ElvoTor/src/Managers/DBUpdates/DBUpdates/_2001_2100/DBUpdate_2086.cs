@@ -42,7 +42,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2001_2100
 
         // Days are passed as zero, so the new period equals the old idle time expressed in hours
         // and minutes only.
-        int newValue = offlineRevalidationTimeUtils.DaysHoursAndMinutesToValue(currentHours, currentMinutes, 0);
+        int newValue = offlineRevalidationTimeUtils.DaysHoursAndMinutesToValue(0, currentHours, currentMinutes);
 
         // Update the OfflineRevalidationPeriod field
         var query = connection.CreateQuery("update [configuration].[ConfigurationTable] set [ConfigurationValue] = @ConfigurationValue where [ConfigurationKey] = 256024");
