@@ -67,7 +67,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2001_2100
                                                          INNER JOIN [auditTrail].[AuditTrailGroupsTable] as ATg4  on ATg4.[AuditTrailGroupsRowID] = CYIL.[GroupRowID]
                                                          WHERE CAT.[CylinderSystemTag] = @CylinderSystemTag AND CAT.[CylinderSide] = @CylinderSide
                                                          UNION ALL
-                                                         SELECT ATa.[AuditTrailAccessesRowID] as [AuditTrailItemRowID], 0 as [CylinderRowID], null as [GroupID] from [auditTrail].[AuditTrailTable] as ATa
+                                                         SELECT ATa.[AuditTrailRowID] as [AuditTrailItemRowID], 0 as [CylinderRowID], null as [GroupID] from [auditTrail].[AuditTrailTable] as ATa
                                                            inner JOIN [auditTrail].[AuditTrailAccessesTable] as ATa4 on ATa4.[AuditTrailAccessesRowID] =ATa.[AuditTrailAccessesRowID]
                                                            WHERE [LockingSystemID] = @LockingSystemUniqueID) as ATg
                                                         LEFT JOIN [auditTrail].[AuditTrailTable] as ATt on ATt.[AuditTrailRowID] = ATg.[AuditTrailItemRowID]
