@@ -87,8 +87,8 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2101_2200
                         byte[] COptionsB = new byte[8];
 
                         for(int j = 0; j < cylinder.COptionsB.COptions.Length; j++) {
-                            // On side B the value replaced with 0 is 32, not 31.
-                            if(cylinder.COptionsB.COptions[j] == 32) {
+                            // On side B the value replaced with 0 is also 31, as on side A.
+                            if(cylinder.COptionsB.COptions[j] == 31) {
                                 COptionsB[j] = 0;
                             } else {
                                 COptionsB[j] = cylinder.COptionsB.COptions[j];
