@@ -85,7 +85,7 @@ Create Or Alter procedure [cylinders].[UpdateCylinder](
 
 	insert into cylinders.cylinderSizes
 		([IDSystemVersion],[IDCylinder],[Size],[Index])
-		select @IDSystemVersion,@ID,vals.val,vals.[index]-1 from STRING_SPLIT(@CurrentSize,';',1)vals;
+		select @IDSystemVersion,@ID,vals.value,vals.ordinal-1 from STRING_SPLIT(@CurrentSize,';',1)vals;
 
 	select cast(@@ROWCOUNT as bit);").Execute();
 
@@ -178,7 +178,7 @@ Create Or Alter procedure [cylinders].[CreateCylinder](
 	set @ID=@@IDENTITY;
 
 	insert into [cylinders].[cylinderSizes]([IDSystemVersion],[IDCylinder],[Size],[Index])
-		select @IDSystemVersion,@ID,vals.val,vals.[index]-1 from STRING_SPLIT(@CurrentSize,';',1)vals;
+		select @IDSystemVersion,@ID,vals.value,vals.ordinal-1 from STRING_SPLIT(@CurrentSize,';',1)vals;
 
 
 	select cast(@@ROWCOUNT as bit);").Execute();
