@@ -32,8 +32,8 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._401_500
         @JobElementStatus   INTEGER,
         @LastDSTUpdate 		DATETIME
 ) AS
-	INSERT INTO [electronicKeys].[ElectronicKeys]([IDSystem], [IDStatus], [IDSchedule], [IDPerson], [Name], [Description], [Type], [TransponderNr], [HardwareNumber], [CardNumber], [LastUpdate], [JobElementStatus], [LastDSTUpdate])
-		VALUES(@IDSystem, @IDStatus, @IDSchedule, @IDPerson, @Name, @Description, @Type, @TransponderNr, @HardwareNumber, @CardNumber, @LastUpdate, @JobElementStatus, @LastDSTUpdate);
+	INSERT INTO [electronicKeys].[ElectronicKeys]([IDSystem], [IDStatus], [IDSchedule], [IDPerson], [Name], [Description], [Type], [TransponderNr], [HardwareNumber], [CardNumber], [LastUpdate], [JobElementStatus])
+		VALUES(@IDSystem, @IDStatus, @IDSchedule, @IDPerson, @Name, @Description, @Type, @TransponderNr, @HardwareNumber, @CardNumber, @LastUpdate, @JobElementStatus);
 	SELECT @@IDENTITY;").Execute();
         }
     }
