@@ -43,8 +43,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._401_500
 	[HardwareNumber]=@HardwareNumber,
 	[CardNumber]=@CardNumber,
 	[LastUpdate]=@LastUpdate,
-    [JobElementStatus]=@JobElementStatus,
-    [LastDSTUpdate]=@LastDSTUpdate
+    [JobElementStatus]=@JobElementStatus
 	WHERE [ID]=@ID;").Execute();
         }
     }
