@@ -71,7 +71,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._401_500
 
             // Only the top folder is searched. An empty folder inserts nothing, and a missing
             // folder makes GetFiles throw.
-            string[] templateFilePaths = Directory.GetFiles(iLocationManager.GetDefaultHandOutInTemplatesLocation(), "CSV*.json", SearchOption.TopDirectoryOnly);
+            string[] templateFilePaths = Directory.GetFiles(iLocationManager.GetDefaultHandOutInTemplatesLocation(), "CSV*.csv", SearchOption.TopDirectoryOnly);
             int numOfTemplates = templateFilePaths.Length;
             for(int i=0; i< numOfTemplates; i++)
             {
@@ -83,7 +83,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._401_500
                 CreateTemplate(connection, templateName, 1, templateFilePaths[i]);
             }
 
-            templateFilePaths = Directory.GetFiles(iLocationManager.GetDefaultHandOutInTemplatesLocation(), "XML*.json", SearchOption.TopDirectoryOnly);
+            templateFilePaths = Directory.GetFiles(iLocationManager.GetDefaultHandOutInTemplatesLocation(), "XML*.xml", SearchOption.TopDirectoryOnly);
             numOfTemplates = templateFilePaths.Length;
             for (int i = 0; i < numOfTemplates; i++)
             {
