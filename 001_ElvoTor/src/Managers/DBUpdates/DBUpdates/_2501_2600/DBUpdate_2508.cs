@@ -8,7 +8,9 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2501_2600
     /// Sets the key line, key group, mechanical key, electronic key, C-Key and C-Key task procedures to
     /// the parameters the transceivers pass and the columns their field indexers read, and creates the
     /// ones no earlier update makes, and adds to the C-Key tasks table of update 499 the job and task
-    /// mark they read. It runs after update 2504, the last that changes these tables.
+    /// mark they read. It runs after update 2504, the last that changes these tables. The C-Key task
+    /// create procedure of update 503 tests a missing timestamp with IS NULL here, so a task created
+    /// without one is stored and returned under the current time.
     /// </summary>
     [DBUpdateInformation(2508, "Change and create the stored procedures of the keys, C-Keys and C-Key tasks to the parameters and columns the program uses")]
     public class DBUpdate_2508 : DBUpdateBase
@@ -300,6 +302,23 @@ AS
         ([IDSystem], [IDSender], [SenderName], [IDCKey], [CKeyName], [Timestamp], [Note], [State], [Key], [IDJob], [TaskMark])
     VALUES
         (@IDSystem, 0, '', 0, '', GETDATE(), '', 0, CONVERT(CHAR(36), NEWID()), @IDJob, @TaskMark);",
+
+            @"ALTER PROCEDURE [dbo].[cKeyTasks_CreateCKeyTask]
+    @fnSystemID INT, @fnUserID INT, @fcUserName NVARCHAR(25), @fcUserLastName NVARCHAR(50), @fnKeyID INT, @fcKeyName NVARCHAR(20),
+    @fnJobID INT, @fnCKeyTaskType INT, @fnStatus INT, @fnJobOrderID INT = 1, @fdTimestamp DATETIME = NULL,
+    @fnQuantityCylinders INT = 0, @fnExported SMALLINT = 0
+AS
+BEGIN
+    SET NOCOUNT ON;
+
+    IF @fdTimestamp IS NULL
+        SET @fdTimestamp = GETDATE();
+
+    INSERT INTO [cKeyTasks].[CurrentProject] (fnSystemID, fnUserID, fcUserName, fcUserLastName, fnKeyID, fcKeyName, fnJobID, fndTimestamp, fnCKeyTaskType, fnStatus, fnJobOrderID, fnQuantityCylinders, fnExported)
+    VALUES (@fnSystemID, @fnUserID, @fcUserName, @fcUserLastName, @fnKeyID, @fcKeyName, @fnJobID, ISNULL(@fdTimestamp, GETDATE()), @fnCKeyTaskType, @fnStatus, @fnJobOrderID, @fnQuantityCylinders, @fnExported);
+
+    SELECT * FROM [cKeyTasks].[CurrentProject] WHERE fndTimestamp = @fdTimestamp AND fnSystemID = @fnSystemID AND fnUserID = @fnUserID;
+END",
 
             @"CREATE PROCEDURE [cKeyTasks].[DeleteCKeyTasksByJob]
     @IDSystem INT, @IDJob INT
