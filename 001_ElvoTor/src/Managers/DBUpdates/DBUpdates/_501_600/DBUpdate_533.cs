@@ -94,7 +94,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._501_600
                         int referringAssemblyID = listReferringAssemblies[j];
                         if (referringAssemblyID != 0)
                         {
-                            int index = FindIndex(listCylinderIDs, referringAssemblyID);
+                            int index = FindIndex(listAssemblies, referringAssemblyID);
                             if (index != -1)
                             {
                                 listSizesB = listSizesUtils.GetBytes(listOffset1s[index],
