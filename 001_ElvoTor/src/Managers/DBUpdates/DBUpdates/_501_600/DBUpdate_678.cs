@@ -152,9 +152,9 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._501_600
                 case CylinderType.ME:
                     return new AccessTypes(AccessType.CKeyOFF, cKeyLevel);
                 case CylinderType.M_:
-                    return new AccessTypes(AccessType.CKeyOFF, AccessType.CKeyOFF);
+                    return new AccessTypes(AccessType.CKeyOFF, AccessType.None);
                 case CylinderType._M:
-                    return new AccessTypes(AccessType.CKeyOFF, AccessType.CKeyOFF);
+                    return new AccessTypes(AccessType.None, AccessType.CKeyOFF);
                 case CylinderType.MM:
                     return new AccessTypes(AccessType.CKeyOFF, AccessType.CKeyOFF);
                 default:
