@@ -84,7 +84,7 @@ BEGIN
 	DECLARE @talk SMALLINT;
 	DECLARE @i INT = 0;
 
-	DECLARE @fnConfigurationID INT = 0; 
+	DECLARE @fnConfigurationID INT; 
 	SELECT @fnConfigurationID = fnConfigurationID, @w = fnLocalSystemWidth, @h = fnLocalSystemHeight, @talk = fnTalking FROM [configuration].[configuration];
 	DECLARE @fnIsFirstTime SMALLINT;
 	IF @fnConfigurationID IS NULL 
@@ -112,7 +112,8 @@ BEGIN
 				fnSoftwareLanguageID, fnHardwareLanguageID, fnIntelliKeyID, ffIntelliKeyMinimumBalance,fcBoundToHardwareID,
 				fnActivatedCScan, fnUseAccessControllers,fnCurrentCulture, fcAnalysisDataAccessName,fnScheduleTypeID,fnFortnightID,
 				fbCheckForNewSoftwareOnStartUp,fnCloseSessionOnDownload, fnCheckCylindersOnCloseSession,
-			fnDefaultKeyTypeID, fnDefaultKeyValidityHours, fnCloseSessionOnDownloadCylinder, fcReaderPortName)
+			fnDefaultKeyTypeID, fnDefaultKeyValidityHours, fnCloseSessionOnDownloadCylinder, fcReaderPortName,
+			fnLocalSystemWidth, fnLocalSystemHeight, fnTalking)
 		VALUES (@fnConfigurationID, 	
 			@fnMasterTransponderID,
 			@fnCylinderPattern,
@@ -149,7 +150,10 @@ BEGIN
 			@fnDefaultKeyTypeID,
 			@fnDefaultKeyValidityHours,
 			@fnCloseSessionOnDownloadCylinder,
-			@fcReaderPortName);
+			@fcReaderPortName,
+			@w,
+			@h,
+			@talk);
 
 	if @fnIsFirstTime = 1
 	begin
@@ -159,7 +163,7 @@ BEGIN
 		exec dbo.[systems_GetID] @fnSystemID output;
 
 		insert into [users].[CurrentProject]
-           ([fnUserID], [fnSystemID], [fbDefaultUser].[fcName]
+           ([fnUserID], [fnSystemID], [fbDefaultUser], [fcName]
            ,[fcName_1]
            ,[fcName_2]
            ,[fnType]
