@@ -37,6 +37,8 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
             for (int i = 0; i < num; i++)
             {
                 string fileName = Path.GetFileName(files[i]);
+                if (fileName.Length < 8)
+                    continue;
                 // The name is taken by dropping the first 4 and last 4 characters of the file
                 // name. For example, a 20-character file name gives the 12 characters from index 4
                 // through 15.

@@ -24,6 +24,10 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
             for (int i = 0, count = templates.Length; i < count; i++)
             {
                 string fileName = Path.GetFileName(templates[i]);
+                if (fileName.Length < 8)
+                {
+                    continue;
+                }
                 string templateName = fileName.Substring(4, fileName.Length - 8);
 
                 // Update the DEU HandOut Template

@@ -39,6 +39,10 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._701_800
             for (int i = 0; i < count; i++)
             {
                 string fileName = Path.GetFileName(templates[i]);
+                if (fileName.Length < 8 || fileName.StartsWith("HOU-", System.StringComparison.OrdinalIgnoreCase))
+                {
+                    continue;
+                }
                 string templateName = fileName.Substring(4, fileName.Length - 8);
 
                 if (TemplateDoesNotExsists(templateName, currentTemplates))
@@ -53,7 +57,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._701_800
             for (int i = 0; i < count; i++)
             {
                 string fileName = Path.GetFileName(templates[i]);
-                string templateName = fileName.Substring(3, fileName.Length - 7);
+                string templateName = fileName.Substring(4, fileName.Length - 8);
 
                 if (TemplateDoesNotExsists(templateName, currentTemplates))
                 {
