@@ -16,7 +16,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._701_800
         {
             // This returns the system's devices in ascending ID order, which is insertion order
             // for the identity key. It uses CREATE, so the name must be free.
-            var numberOfRowsAffected = connection.CreateQuery("CREATE PROCEDURE [remotePDs].[[GetRemotePDsBySystem]]" +
+            var numberOfRowsAffected = connection.CreateQuery("CREATE PROCEDURE [remotePDs].[GetRemotePDsBySystem]" +
                 "(@SystemID INT)" +
                 "AS" +
                 " SELECT " +
