@@ -157,7 +157,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._701_800
                     var query = connection.CreateQuery("UPDATE [systemCounters].[systemCounters]" +
                         " SET" +
                         " [NextIDRemotePD] = @NextIDPD" +
-                        " WHERE [ID] = @ID");
+                        " WHERE [IDSystem] = @ID");
 
                     var dbParameter1 = query.AddParameter("NextIDPD", DatabaseParameterFieldType.Integer,
                         highestID + 1);
