@@ -108,11 +108,11 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._701_800
                             continue;
                         }
 
-                        // The row changes only where the stored size still equals the document's
-                        // old value.
+                        // The row changes only where the stored size is still NULL or equals the
+                        // document's old value.
                         var query = connection.CreateQuery("UPDATE [locks].[locks] SET" +
                             " [LOALMaxSize] = @NewValue" +
-                            " WHERE [ID] = @ID AND [LOALMaxSize] = @OldValue ");
+                            " WHERE [ID] = @ID AND ([LOALMaxSize] is null OR [LOALMaxSize] = @OldValue) ");
 
                         var commandAddParameter = query.AddParameter("NewValue", DatabaseParameterFieldType.Integer,
                             newSize);
