@@ -18,16 +18,16 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._701_800
             // a rerun skips the ALTER. The new columns are nullable. The UPDATE statements then
             // set every existing cylinder row to 0, so old rows hold a defined value instead of
             // NULL.
-            var numberOfRowsAffected = connection.CreateQuery("IF NOT " +
+            var numberOfRowsAffected = connection.CreateQuery("IF " +
                 "(SELECT COUNT(COLUMN_NAME) FROM INFORMATION_SCHEMA.COLUMNS " +
                 "WHERE TABLE_SCHEMA='cylinders' AND TABLE_NAME='cylinders' AND COLUMN_NAME='COptionsA') <= 0" +
-                " ALTER TABLE [cylinders].[cylinders] ADD [COptionsA] [int] NULL" +
+                " ALTER TABLE [cylinders].[cylinders] ADD [COptionsA] [int] NULL " +
                 "" +
                 "" +
-                "IF NOT " +
+                "IF " +
                 "(SELECT COUNT(COLUMN_NAME) FROM INFORMATION_SCHEMA.COLUMNS " +
                 "WHERE TABLE_SCHEMA='cylinders' AND TABLE_NAME='cylinders' AND COLUMN_NAME='COptionsB') <= 0" +
-                " ALTER TABLE [cylinders].[cylinders] ADD [COptionsB] [int] NULL" +
+                " ALTER TABLE [cylinders].[cylinders] ADD [COptionsB] [int] NULL " +
                 "" +
                 "" +
                 "IF Exists " +
