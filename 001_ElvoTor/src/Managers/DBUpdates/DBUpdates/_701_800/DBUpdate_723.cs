@@ -18,10 +18,10 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._701_800
         public override void Execute(IDatabaseConnection connection)
         {
             // @IDExternal is varchar(36) to match the widened column. The new row's key is
-            // returned through @ID with SCOPE_IDENTITY. This uses CREATE, so the name must be
-            // free.
+            // returned through @ID with SCOPE_IDENTITY. This uses ALTER, so the procedure must
+            // already exist.
             var numberOfRowsAffected = connection.CreateQuery("" +
-                "CREATE PROCEDURE [keyLines].[CreateKeyLine]" +
+                "ALTER PROCEDURE [keyLines].[CreateKeyLine]" +
                 "(@SystemID INT, @LineNumber int, @IDExternal varchar(36), @Name nvarchar(50), @FunctionalCKeyValidityID int, @AlwaysCtrlCKeyValidityID int," +
                 " @Type TINYINT, @ID INT OUTPUT) AS" +
                 " INSERT INTO [keyLines].[keyLines]" +
