@@ -18,9 +18,9 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._701_800
         public override void Execute(IDatabaseConnection connection)
         {
             // @IDExternal now matches the varchar(36) column. The new row's key is returned
-            // through @ID. This uses CREATE, so the procedure name must be free first.
+            // through @ID. This uses ALTER, so the procedure must already exist.
             var numberOfRowsAffected = connection.CreateQuery("" +
-                "CREATE PROCEDURE [cKeys].[CreateCKey] (@SystemID int, @IDExternal varchar(36), @Name nvarchar(50)," +
+                "ALTER PROCEDURE [cKeys].[CreateCKey] (@SystemID int, @IDExternal varchar(36), @Name nvarchar(50)," +
                 " @SlotNumber int, @ValidityID int," +
                 " @Type TINYINT, " +
                 " @ID int OUTPUT) as" +
