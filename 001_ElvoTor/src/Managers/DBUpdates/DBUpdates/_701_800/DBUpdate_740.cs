@@ -49,9 +49,8 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._701_800
             for (int i = 0; i < cTxtTemplateNames; i++)
             {
                 string fileName = Path.GetFileName(txtTemplateNames[i]);
-                // Keeps Length-8 characters starting at index 4. A seven-character name such as
-                // "RT_.txt" gives a negative length and throws.
-                string shortName = fileName.Substring(4, fileName.Length - 8);
+                // Keeps Length-7 characters starting at index 3, which strips "RT_" and ".txt".
+                string shortName = fileName.Substring(3, fileName.Length - 7);
 
                 // Templates inserted in this run are not added to the list, so the list only
                 // reflects rows read before the loop.
