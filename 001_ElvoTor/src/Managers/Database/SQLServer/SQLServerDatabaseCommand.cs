@@ -177,10 +177,11 @@ namespace ElvoTor.Managers.Database.SQLServer
         /// </summary>
         private IDatabaseRows ExecuteQuery(IDatabaseFieldIndexer fieldIndexer, int maxRows)
         {
+            SqlDataReader reader = null;
             try
             {
                 // Execute Command
-                SqlDataReader reader = _SQLCommand.ExecuteReader();
+                reader = _SQLCommand.ExecuteReader();
 
                 SQLServerDatabaseRows rows = new SQLServerDatabaseRows(reader);
 
@@ -195,6 +196,8 @@ namespace ElvoTor.Managers.Database.SQLServer
             }
             catch (Exception ex)
             {
+                if (reader != null)
+                    reader.Close();
                 throw new DatabaseManagerErrorExecutingCommandException(ex);
             }
         }

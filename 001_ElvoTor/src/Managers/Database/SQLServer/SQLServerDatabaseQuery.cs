@@ -126,10 +126,11 @@ namespace ElvoTor.Managers.Database.SQLServer
         /// </summary>
         private IDatabaseRows ExecuteQuery(IDatabaseFieldIndexer fieldIndexer, int maxRows)
         {
+            SqlDataReader reader = null;
             try
             {
                 // Execute Command
-                SqlDataReader reader = _SQLQuery.ExecuteReader();
+                reader = _SQLQuery.ExecuteReader();
 
                 SQLServerDatabaseRows rows = new SQLServerDatabaseRows(reader);
 
@@ -143,6 +144,8 @@ namespace ElvoTor.Managers.Database.SQLServer
             }
             catch (Exception ex)
             {
+                if (reader != null)
+                    reader.Close();
                 throw new DatabaseManagerErrorExecutingQueryException(ex);
             }
         }
