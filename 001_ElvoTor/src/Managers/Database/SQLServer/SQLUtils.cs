@@ -18,19 +18,17 @@ namespace ElvoTor.Managers.Database.SQLServer
             // decides the outcome.
             var instanceName = SQLServerManager.GetInstancesNames(32).Where(x => x.ToUpper() == "SQLEXPRESS").FirstOrDefault();
 
+            instanceName = SQLServerManager.GetInstancesNames(64).Where(x => x.ToUpper() == "SQLSERVER").FirstOrDefault();
+            // Returns false without touching the instance when no instance named SQLSERVER is
+            // found (case-insensitive).
+            if (string.IsNullOrEmpty(instanceName))
+                return false;
+
             var r1 = SQLServerManager.SetTCPIsEnabled(false);
             var r2 = SQLServerManager.StopInstance();
 
 
-            instanceName = SQLServerManager.GetInstancesNames(64).Where(x => x.ToUpper() == "SQLSERVER").FirstOrDefault();
-
-
-            // Returns false without reconfiguring when no instance named SQLSERVER is found
-            // (case-insensitive).
-            if (!string.IsNullOrEmpty(instanceName))
-                return EnableSQLEngine(instanceName, true, tcpPort, true);
-
-            return false;
+            return EnableSQLEngine(instanceName, true, tcpPort, true);
         }
 
         /// <summary>
