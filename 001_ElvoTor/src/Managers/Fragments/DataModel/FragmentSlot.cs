@@ -158,12 +158,13 @@ namespace ElvoTor.Managers.Fragments.DataModel
                 if (_IsFragmentInDictionary(fragmentID))
                 {
                     // Without keepAlive, the cached instance is removed and disposed, and a fresh
-                    // one is generated, which does not get DeferredConstructor or the size limits
-                    // here.
+                    // one is generated and given its deferred setup and the current size limits.
                     if (!keepAlive)
                     {
                         _AddPreviousFragment(_GetFragment(fragmentID), false);
                         fragment = generator(fragmentType);
+                        ((ViewModelFragment)fragment.DataContext).DeferredConstructor();
+                        _UpdateFragmentWithMaximizedValues(fragment);
                     }
                     else
                     {
