@@ -244,7 +244,7 @@ namespace ElvoTor.Managers.Logs
             try
             {
                 LogTechnical("Fixed Disk(s)");
-                ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT * FROM Win32_LogicalDisk", "SELECT * FROM Win32_DiskDrive");
+                ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT * FROM Win32_LogicalDisk");
                 foreach (ManagementObject wmi_HD in searcher.Get())
                 {
                     string type = "";
