@@ -56,5 +56,23 @@ namespace ElvoTor.Tests.Managers
             manager.Process(new KeyChanged());
             Assert.Single(received);
         }
+
+        [Fact]
+        public void StoppingOneMessageTypeHoldsBackThatTypeAlone()
+        {
+            var manager = new MessageManager(null);
+            manager.Subscribe<KeyChanged>(OnKeyChanged, true);
+            manager.Subscribe<KeyDeleted>(OnKeyDeleted, true);
+
+            manager.StopProcessingMessage<KeyChanged>();
+            manager.Process(new KeyDeleted());
+            Assert.Equal(new[] { "deleted" }, received);
+
+            manager.StopProcessingMessage<KeyDeleted>();
+            manager.ResumeProcessingMessage<KeyDeleted>();
+            manager.Process(new KeyChanged());
+            manager.Process(new KeyDeleted());
+            Assert.Equal(new[] { "deleted", "deleted" }, received);
+        }
     }
 }

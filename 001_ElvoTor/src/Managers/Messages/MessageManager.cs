@@ -24,7 +24,7 @@ namespace ElvoTor.Managers.Messages
         /// </summary>
         private ConcurrentDictionary<Type, List<MessageManagerSubscriberInfo>> messageSubscribers;
         /// <summary>
-        /// Any entry in this bag holds back every message type, not only the one that was added.
+        /// Each entry in this bag holds back only the message type that was added.
         /// </summary>
         private ConcurrentBag<Type> stopMessageProcessingMsgs;
         private Dispatcher uiDispatcher = null;
@@ -121,11 +121,9 @@ namespace ElvoTor.Managers.Messages
         /// <typeparam name="T"></typeparam>
         public void StopProcessingMessage<T>()
         {
-            // A second call while anything is already stopped adds nothing, so one
-            // ResumeProcessingMessage call empties the bag again.
-            Type msgToStopType;
-
-            if (!stopMessageProcessingMsgs.TryPeek(out msgToStopType))
+            // A second call for a type that is already stopped adds nothing, so one
+            // ResumeProcessingMessage call for that type resumes it again.
+            if (!stopMessageProcessingMsgs.Contains(typeof(T)))
             {
                 stopMessageProcessingMsgs.Add(typeof(T));
             }
@@ -139,8 +137,15 @@ namespace ElvoTor.Managers.Messages
         {
             Type msgToResumeType;
 
-            // Takes any entry, whatever T is, so this resumes all message types.
-            var success = stopMessageProcessingMsgs.TryTake(out msgToResumeType);
+            // Takes every entry and puts back those for other types, so only T is resumed.
+            var kept = new List<Type>();
+            while (stopMessageProcessingMsgs.TryTake(out msgToResumeType))
+            {
+                if (msgToResumeType != typeof(T))
+                    kept.Add(msgToResumeType);
+            }
+            foreach (var keptType in kept)
+                stopMessageProcessingMsgs.Add(keptType);
         }
         #endregion
 
@@ -318,9 +323,7 @@ namespace ElvoTor.Managers.Messages
 
         private bool _IsMsgStoppedForProcessing<T>()
         {
-            Type stopMsgToProcessType;
-
-            return stopMessageProcessingMsgs.TryPeek(out stopMsgToProcessType);
+            return stopMessageProcessingMsgs.Contains(typeof(T));
         }
         #endregion        
     }
