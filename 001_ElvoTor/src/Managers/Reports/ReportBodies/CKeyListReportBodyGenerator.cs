@@ -164,7 +164,7 @@ namespace ElvoTor.Managers.Reports.ReportBodies
                 headerTxtBox.Style.TextAlign = Telerik.Reporting.Drawing.HorizontalAlign.Left;
                 headerTxtBox.Style.Padding.Left = Unit.Point(3);
 
-                headerTxtBox.Bindings.Add(new Binding("Value", "DataSourceDefaultMember"));
+                headerTxtBox.Bindings.Add(new Binding("Value", "= Fields." + mappingPath));
 
                 this.reportTable.Body.SetCellContent(0, j, headerTxtBox);
             }

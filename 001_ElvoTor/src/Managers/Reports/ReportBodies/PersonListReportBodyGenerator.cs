@@ -142,8 +142,6 @@ namespace ElvoTor.Managers.Reports.ReportBodies
 
                 cell.Size = new SizeU(Unit.Point(columnWidth), Unit.Cm(1));
 
-                // Both bindings below set Value at render time and take the place of this
-                // expression, reading Fields.Content or Fields.Title whatever column this is.
                 cell.Value = "= Fields." + bindingPath;
                 cell.Style.Font.Size = Unit.Point(10);
                 cell.Style.BorderStyle.Bottom = BorderType.Solid;
@@ -151,13 +149,6 @@ namespace ElvoTor.Managers.Reports.ReportBodies
                 cell.Style.VerticalAlign = Telerik.Reporting.Drawing.VerticalAlign.Middle;
                 cell.Style.TextAlign = Telerik.Reporting.Drawing.HorizontalAlign.Left;
                 cell.Style.Padding.Left = Unit.Point(3);
-
-                // A spreadsheet export binds each cell to Content and a printed page to Title.
-                // Both come from the bound row item, not from bindingPath.
-                if (isExcel)
-                    cell.Bindings.Add(new Binding("Value", "Fields.Content"));
-                else
-                    cell.Bindings.Add(new Binding("Value", "Fields.Title"));
 
                 // Each cell links to the item's URI.
                 cell.Bindings.Add(new Binding("NavigateToUrl", "Fields.URI"));
