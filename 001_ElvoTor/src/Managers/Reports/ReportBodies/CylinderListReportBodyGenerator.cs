@@ -267,6 +267,9 @@ namespace ElvoTor.Managers.Reports.ReportBodies
 
             this.table1.RowGroups.Add(rowTableGroup);
 
+            // Extra body columns added so far by Excel type fields.
+            int columnOffset = 0;
+
             #region Columns
             
             if (isExcel)
@@ -334,11 +337,12 @@ namespace ElvoTor.Managers.Reports.ReportBodies
                         operatorTextBox.Bindings.Add(new Telerik.Reporting.Binding("NullValue", "=Fields." + "IsCardType"));
 
 
-                        // The three type cells fill columns i, i+1 and i+2, matching the three
+                        // The three type cells fill three adjacent columns, matching the three
                         // header columns created for this field.
-                        this.table1.Body.SetCellContent(0, i, data);
-                        this.table1.Body.SetCellContent(0, i + 1, logTypeTextBox);
-                        this.table1.Body.SetCellContent(0, i + 2, operatorTextBox);
+                        this.table1.Body.SetCellContent(0, i + columnOffset, data);
+                        this.table1.Body.SetCellContent(0, i + columnOffset + 1, logTypeTextBox);
+                        this.table1.Body.SetCellContent(0, i + columnOffset + 2, operatorTextBox);
+                        columnOffset += 2;
                     }
                     else
                     {
@@ -350,11 +354,11 @@ namespace ElvoTor.Managers.Reports.ReportBodies
                         data.Style.TextAlign = Telerik.Reporting.Drawing.HorizontalAlign.Left;
                         data.Style.Padding.Left = OtherUnit.Point(3);
                         data.Bindings.Add(new Telerik.Reporting.Binding("NullValue", "=Fields." + "IsCardType"));
-                        data.Bindings.Add(new Telerik.Reporting.Binding("Value", "=Fields." + "TimeStamp"));
+                        data.Bindings.Add(new Telerik.Reporting.Binding("Value", "=Fields." + fieldInfo));
 
-                        // The cell index is shifted by two, following the two extra body columns
-                        // the Excel type field adds.
-                        this.table1.Body.SetCellContent(0, i + 2, data);
+                        // The cell index is shifted by the two extra body columns each earlier
+                        // Excel type field adds.
+                        this.table1.Body.SetCellContent(0, i + columnOffset, data);
                     }
                 }
             }
@@ -432,7 +436,7 @@ namespace ElvoTor.Managers.Reports.ReportBodies
                         data.Style.TextAlign = Telerik.Reporting.Drawing.HorizontalAlign.Left;
                         data.Style.Padding.Left = OtherUnit.Point(3);
                         data.Bindings.Add(new Telerik.Reporting.Binding("NullValue", "=Fields." + "IsCardType"));
-                        data.Bindings.Add(new Telerik.Reporting.Binding("Value", "=Fields." + "DecoderMacAddress"));
+                        data.Bindings.Add(new Telerik.Reporting.Binding("Value", "=Fields." + fieldInfo));
 
                         // Outside Excel, each field maps to exactly one column, so index i is used
                         // unchanged.
