@@ -213,11 +213,6 @@ namespace Telerik.Reporting
         public List<TableGroup> RowGroups { get; } = new List<TableGroup>();
 
         public bool ColumnHeadersPrintOnEveryPage { get; set; }
-
-        public void SetCellContent(int rowIndex, int columnIndex, ReportItem item)
-        {
-            Body.SetCellContent(rowIndex, columnIndex, item);
-        }
     }
 }
 

@@ -175,7 +175,7 @@ namespace ElvoTor.Managers.Reports.ReportBodies
 
                 // Row 0 is the only body row. indexR matches the header column created at the same
                 // index.
-                this.table1.SetCellContent(0, indexR, textBox24);
+                this.table1.Body.SetCellContent(0, indexR, textBox24);
             }
         }
         #endregion

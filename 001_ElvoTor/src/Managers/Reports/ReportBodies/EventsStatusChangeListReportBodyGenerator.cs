@@ -151,7 +151,7 @@ namespace ElvoTor.Managers.Reports.ReportBodies
                 textBox24.Style.TextAlign = Telerik.Reporting.Drawing.HorizontalAlign.Left;
                 textBox24.Style.Padding.Left = Telerik.Reporting.Drawing.Unit.Point(3);
 
-                this.table1.SetCellContent(0, indexR, textBox24);
+                this.table1.Body.SetCellContent(0, indexR, textBox24);
             }
         }
         #endregion
