@@ -17,6 +17,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Interop;
 using System.Windows.Media.Imaging;
@@ -236,10 +237,10 @@ namespace ElvoTor.Managers.Reports.ReportBodies
             this.detailSection.Items.Add(this.titleTextBox);
             this.detailSection.Items.Add(this.table);
 
-            // The outer block is entered only when no entry has a key type other than CKey; an
-            // empty list also passes. The inner block then adds the electronic-key details when at
+            // The outer block is entered only when at least one entry has a key type other than
+            // CKey. The inner block then adds the electronic-key details when at
             // least one entry is an ElectronicKey.
-            if (this.handInList.ToList().Find(c => c.HandOut.KeyType != HandOutKeyType.CKey) == null)
+            if (this.handInList.ToList().Find(c => c.HandOut.KeyType != HandOutKeyType.CKey) != null)
             {
                 if (this.handInList.ToList().Find(c => c.HandOut.KeyType == HandOutKeyType.ElectronicKey) != null)
                 {
@@ -270,6 +271,8 @@ namespace ElvoTor.Managers.Reports.ReportBodies
 
             // Added for every key type, after the optional blocks. Their positions were already
             // computed in InitializeReportAdditionalInformationTextBox.
+            this.detailSection.Items.Add(this.additionalInformationTitleTextBox);
+            this.detailSection.Items.Add(this.doneByTitleTextBox);
             this.detailSection.Items.Add(this.doneByTextBox);
             this.detailSection.Items.Add(this.additionalInformationTextBox);
             this.detailSection.Items.Add(this.doneBySeparatorShape);
@@ -429,6 +432,10 @@ namespace ElvoTor.Managers.Reports.ReportBodies
             }
         }
 
+        [DllImport("gdi32.dll")]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        private static extern bool DeleteObject(IntPtr hObject);
+
         /// <summary>
         /// Converts a BitmapImage into a 100 x 100 System.Drawing.Image usable by a report PictureBox
         /// </summary>
@@ -445,14 +452,21 @@ namespace ElvoTor.Managers.Reports.ReportBodies
             using (MemoryStream memoryStream = new MemoryStream())
             {
                 encoder.Save(memoryStream);
-                image = System.Drawing.Image.FromStream(memoryStream);
+                using (System.Drawing.Image streamImage = System.Drawing.Image.FromStream(memoryStream))
+                {
+                    image = new System.Drawing.Bitmap(streamImage);
+                }
             }
 
             // Scales to exactly 100 x 100 px, regardless of the source aspect ratio.
             System.Drawing.Bitmap bitmapImage2 = new System.Drawing.Bitmap(image, 100, 100);
+            image.Dispose();
             // Converts the scaled GDI bitmap back through an HBITMAP and a WPF BitmapSource, then
             // re-encodes it as PNG, so the returned image is decoded from PNG data.
-            BitmapSource bitmapSource = Imaging.CreateBitmapSourceFromHBitmap(bitmapImage2.GetHbitmap(), IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+            IntPtr hBitmap = bitmapImage2.GetHbitmap();
+            BitmapSource bitmapSource = Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+            DeleteObject(hBitmap);
+            bitmapImage2.Dispose();
 
             encoder = new PngBitmapEncoder();
             encoder.Frames.Add(BitmapFrame.Create(bitmapSource));
@@ -460,7 +474,10 @@ namespace ElvoTor.Managers.Reports.ReportBodies
             using (MemoryStream memoryStream = new MemoryStream())
             {
                 encoder.Save(memoryStream);
-                image = System.Drawing.Image.FromStream(memoryStream);
+                using (System.Drawing.Image streamImage = System.Drawing.Image.FromStream(memoryStream))
+                {
+                    image = new System.Drawing.Bitmap(streamImage);
+                }
             }
 
             return image;
