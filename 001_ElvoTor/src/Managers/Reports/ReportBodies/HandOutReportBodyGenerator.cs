@@ -2,6 +2,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Windows.Interop;
 using System.Windows.Media.Imaging;
 using ElvoTor.Conversions;
@@ -181,7 +182,7 @@ namespace ElvoTor.Managers.Reports.ReportBodies
                 tBody.Size = new SizeU(Unit.Point(colWidth), Unit.Cm(1));
                 // The expression binds each cell to a property named exactly like the caption's
                 // resource key. Renaming either side breaks the binding.
-                tBody.Value = "= RepInfos." + repInfResources[i];
+                tBody.Value = "= Fields." + repInfResources[i];
                 tBody.Style.Font.Size = Unit.Point(9);
                 tBody.Style.BorderStyle.Bottom = BorderType.Solid;
                 tBody.Style.BorderWidth.Bottom = Unit.Point(0.5d);
@@ -1134,6 +1135,10 @@ namespace ElvoTor.Managers.Reports.ReportBodies
 
         }
 
+        [DllImport("gdi32.dll")]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        private static extern bool DeleteObject(IntPtr hObject);
+
         /// <summary>
         /// This turns a WPF BitmapImage into a System.Drawing image that Telerik can take. It
         /// round-trips through PNG, scales to 100x100 pixels, and round-trips again. The fixed size
@@ -1149,14 +1154,29 @@ namespace ElvoTor.Managers.Reports.ReportBodies
             using (var stream = new MemoryStream())
             {
                 encoder.Save(stream);
-                image = System.Drawing.Image.FromStream(stream);
+                using (var streamImage = System.Drawing.Image.FromStream(stream))
+                {
+                    image = new System.Drawing.Bitmap(streamImage);
+                }
             }
 
 
-            var tmpNewsize = new System.Drawing.Bitmap(image, 100, 100);
-            // The resized GDI bitmap goes back into WPF through an HBITMAP, so it can be
-            // PNG-encoded with the same encoder type.
-            var bmpSS1 = Imaging.CreateBitmapSourceFromHBitmap(tmpNewsize.GetHbitmap(), IntPtr.Zero, System.Windows.Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+            BitmapSource bmpSS1;
+            using (var tmpNewsize = new System.Drawing.Bitmap(image, 100, 100))
+            {
+                image.Dispose();
+                IntPtr hBitmap = tmpNewsize.GetHbitmap();
+                try
+                {
+                    // The resized GDI bitmap goes back into WPF through an HBITMAP, so it can be
+                    // PNG-encoded with the same encoder type.
+                    bmpSS1 = Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, System.Windows.Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+                }
+                finally
+                {
+                    DeleteObject(hBitmap);
+                }
+            }
             
             encoder = new PngBitmapEncoder();
             encoder.Frames.Add(BitmapFrame.Create(bmpSS1));
@@ -1164,7 +1184,10 @@ namespace ElvoTor.Managers.Reports.ReportBodies
             using (var stream = new MemoryStream())
             {
                 encoder.Save(stream);
-                image = System.Drawing.Image.FromStream(stream);
+                using (var streamImage = System.Drawing.Image.FromStream(stream))
+                {
+                    image = new System.Drawing.Bitmap(streamImage);
+                }
             }
 
             return image;
