@@ -228,6 +228,9 @@ namespace ElvoTor.Managers.Reports.ReportBodies
             tableGroup.Groupings.Add(new Telerik.Reporting.Grouping(null));
             this._table.RowGroups.Add(tableGroup);
 
+            // Number of extra body columns added by type fields already placed.
+            int columnOffset = 0;
+
             if (_isExcel)
             {
                 for (int i = 0; i < fieldCount; i++)
@@ -241,8 +244,8 @@ namespace ElvoTor.Managers.Reports.ReportBodies
                     // with a fixed 15 pt.
                     textBox.Size = new Telerik.Reporting.Drawing.SizeU(Telerik.Reporting.Drawing.Unit.Point(width), Telerik.Reporting.Drawing.Unit.Cm(1));
 
-                    // Type cells go at i, i + 1 and i + 2, matching the three header columns the
-                    // header loop added for the type field. Every other field's cell sits two
+                    // Type cells go at three adjacent columns, matching the three header columns
+                    // the header loop added for the type field. Every field after it sits two
                     // places to the right of its index to make room for them.
                     if (fieldInformation.Field == Columns.KeyList_Type)
                     {
@@ -285,9 +288,10 @@ namespace ElvoTor.Managers.Reports.ReportBodies
                         pathTextBox.Bindings.Add(new Binding("CabinetPath", "IIF(Fields.CabinetPath != 'root', 'Visible', 'Hidden')"));
                         pathTextBox.Bindings.Add(new Binding("Visible", "Fields.CabinetPath"));
 
-                        this._table.Body.SetCellContent(0, i, textBox);
-                        this._table.Body.SetCellContent(0, i + 1, iconTextBox);
-                        this._table.Body.SetCellContent(0, i + 2, pathTextBox);
+                        this._table.Body.SetCellContent(0, i + columnOffset, textBox);
+                        this._table.Body.SetCellContent(0, i + columnOffset + 1, iconTextBox);
+                        this._table.Body.SetCellContent(0, i + columnOffset + 2, pathTextBox);
+                        columnOffset += 2;
                     }
                     else
                     {
@@ -303,9 +307,9 @@ namespace ElvoTor.Managers.Reports.ReportBodies
                         textBox.Bindings.Add(new Binding("Visible", "Fields.CabinetPath"));
                         textBox.Bindings.Add(new Binding("CabinetPath", "IIF(Fields.CabinetPath != 'root', 'Visible', 'Hidden')"));
 
-                        // The offset of two lines this cell up under its header, which comes after
-                        // the two extra type header columns.
-                        this._table.Body.SetCellContent(0, i + 2, textBox);
+                        // The offset lines this cell up under its header, which comes after any
+                        // extra type header columns already added.
+                        this._table.Body.SetCellContent(0, i + columnOffset, textBox);
                     }
                 }
             }
