@@ -2356,6 +2356,10 @@ namespace ElvoTor.Managers.Reports.ReportBodies
 							{
 								c = YELLOW;
 							}
+							if (cylinderAccess.A == AccessType.ON_OFF)
+							{
+								c = PINK;
+							}
 							if (cylinderAccess.A == AccessType.ON_ON || cylinderAccess.A == AccessType.ON)
 							{
 								c = BLACK;
@@ -2424,6 +2428,10 @@ namespace ElvoTor.Managers.Reports.ReportBodies
 							if (cylinderAccess.A == AccessType.OFF_ON)
 							{
 								c = YELLOW;
+							}
+							if (cylinderAccess.A == AccessType.ON_OFF)
+							{
+								c = PINK;
 							}
 							if (cylinderAccess.A == AccessType.ON_ON || cylinderAccess.A == AccessType.ON)
 							{
