@@ -89,12 +89,12 @@ namespace ElvoTor.Managers.Reports.ReportBodies
             this.detail.CanShrink = true;
             this.detail.KeepTogether = true;
             
-            // All four items dock Fill inside one detail section, in the order they are added:
+            // All four items dock Top inside one detail section, in the order they are added:
             // persons heading, persons table, keys heading, keys table.
-            persons.Docking = DockingStyle.Fill;
-            ptablePersons.Docking = DockingStyle.Fill;
-            keys.Docking = DockingStyle.Fill;
-            ptableKeys.Docking = DockingStyle.Fill;
+            persons.Docking = DockingStyle.Top;
+            ptablePersons.Docking = DockingStyle.Top;
+            keys.Docking = DockingStyle.Top;
+            ptableKeys.Docking = DockingStyle.Top;
 
             this.detail.Items.Add(persons);
             this.detail.Items.Add(ptablePersons);
