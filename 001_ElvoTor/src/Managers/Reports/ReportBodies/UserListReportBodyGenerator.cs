@@ -148,7 +148,7 @@ namespace ElvoTor.Managers.Reports.ReportBodies
                 textBox1.Style.Padding.Left = Telerik.Reporting.Drawing.Unit.Point(3);
                 // The binding sets Value again from the same field, so it tracks the expression
                 // given just above.
-                textBox1.Bindings.Add(new Telerik.Reporting.Binding("Value", "Fields." + fieldName));
+                textBox1.Bindings.Add(new Telerik.Reporting.Binding("Value", "= Fields." + fieldName));
                 // Every data cell goes in body row 0, and column index colIndex lines up with the
                 // colIndex-th column group added in the header loop.
                 this.table1.Body.SetCellContent(0, colIndex, textBox1);
