@@ -68,7 +68,7 @@ namespace ElvoTor.Managers.Reports.ReportFooters
                 // edge of the 1 cm section.
                 _pageFooterTextBox.Location = new PointU(Telerik.Reporting.Drawing.Unit.Cm(23.5), Telerik.Reporting.Drawing.Unit.Cm(0.5));
                 _pageFooterTextBox.Size = new SizeU(Telerik.Reporting.Drawing.Unit.Cm(3), Telerik.Reporting.Drawing.Unit.Cm(0.5));
-                _pageFooterTextBox.Value = ServiceLocator.Current.GetService<ILanguageManager>()["C_29881"] + " " + @"=PageNumber";
+                _pageFooterTextBox.Value = ServiceLocator.Current.GetService<ILanguageManager>()["C_29881"] + " " + @"{PageNumber}";
                 _pageFooterTextBox.Style.Font.Size = Unit.Point(8);
         }
     }
