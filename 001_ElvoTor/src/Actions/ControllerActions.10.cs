@@ -87,7 +87,7 @@ namespace ElvoTor.Actions
                 // batch. It spans all keys, so a later permission job for the same element is not
                 // encoded again. It is only marked as sent.
                 var linkedJobsSent = new HashSet<int>();
-                var processedJobs = new List<Job>();
+                var processedJobIDs = new HashSet<int>();
 
                 LogManager.LogRemote(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(1415492) + jobcount.ToString() + A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(1415515));
 
@@ -103,7 +103,7 @@ namespace ElvoTor.Actions
                     progressViewActions.SetProgressViewTextAndProgressBarData(ViewProgressTaskIDs.SendJobsToController, msg, 0, jobcount, i);
 
                     var currentJob = jobs[i];
-                    if (processedJobs.Any(p => p.ID == currentJob.ID))
+                    if (processedJobIDs.Contains(currentJob.ID))
                     {
                         continue;
                     }
@@ -114,7 +114,7 @@ namespace ElvoTor.Actions
                     // it.
                     var pendingJobs = jobsService.GetKeyJobsNotInControllerByKey(currentJob.ElectronicKey, false).ToList();
                     pendingJobs.Sort(this.CompareJobByDateFrom);
-                    processedJobs.AddRange(pendingJobs);
+                    processedJobIDs.UnionWith(pendingJobs.Select(p => p.ID));
 
                     var openSession = ContainsRemotePDJob(pendingJobs);
                     var openedSession = false;

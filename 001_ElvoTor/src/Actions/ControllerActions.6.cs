@@ -53,8 +53,6 @@ namespace ElvoTor.Actions
                     MessageDialogManager.ShowInformation(LanguageManager[1239]);
 
                 ProgramContext.Current.Remote.ShowRunAsAdmin = false;
-
-                MessageManager.Send(new ResumeConnectionStatusTimerRequestMessage());
             }
             else
             {
@@ -63,10 +61,10 @@ namespace ElvoTor.Actions
                     CheckController();
                 }, true);
 
-                MessageManager.Send(new ResumeConnectionStatusTimerRequestMessage());
-
                 result = true;
             }
+
+            MessageManager.Send(new ResumeConnectionStatusTimerRequestMessage());
 
             return result;
         }

@@ -9,7 +9,6 @@ using ElvoTor.Managers.Logs.LogBusinessMessages.Keys;
 using ElvoTor.Managers.MessageDialogs.Types;
 using ElvoTor.Messages.KeyLines;
 using ElvoTor.Messages.Lockchart;
-using ElvoTor.Parameters.HandOutIn;
 using ElvoTor.Parameters.KeyBrokenLost;
 using ElvoTor.Parameters.Keys;
 using ElvoTor.Types;

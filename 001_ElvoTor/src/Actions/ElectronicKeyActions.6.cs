@@ -313,13 +313,11 @@ namespace ElvoTor.Actions
 
             int totalCylindersNewLOT = affectedCylindersItems.Count;
             int totalLotKeysAdded = 0;
-            int totalNoTaskItems = 0;
 
             // Primeiro deleta o LOT da nova chave eletrônica. Assim, garante que há espaço para os cilindros afetados pela chave perdida.
             // Ao deletar o LOT também tem que atualizar o parâmetro de tamanho do LOT na chave eletrônica em questão.
             CLIQAPI.CKeyTasks.DeleteKeyLOT();
-            // Matches the LOT that was just deleted. The final value is set again after the loop
-            // from the tasks written.
+            // Matches the LOT that was just deleted; each task written below adds one.
             replacementKey.LOTCurrentSize = 0;
 
             ProgressViewActions.SetProgressViewText(ViewProgressTaskIDs.SetElectronicKeyAsLost,
@@ -345,7 +343,6 @@ namespace ElvoTor.Actions
                     int idKeyLine = lockchartAccessesElectronicKeyForLOTReplacementTransition.Transition(affectedCylindersItems[i].Cylinder, electronicKey,
                                         affectedCylindersItems[i].CylinderSide, replacementKey.ID, false);
                     totalLotKeysAdded++;
-                    totalNoTaskItems++;
                     continue;
                 }
 
@@ -404,8 +401,6 @@ namespace ElvoTor.Actions
                         cKeyTasksService.CreateCKeyTask(new CKeyTask(replacementKey.IDSystem, idKeyLine, commandResult.TaskMark));
 
                     totalLotKeysAdded++;
-                    // The assignment after the loop sets the same value, counting only the
-                    // tasks that were written.
                     replacementKey.LOTCurrentSize++;
                 }
                 else
@@ -419,10 +414,6 @@ namespace ElvoTor.Actions
                                         false);
                 }
             }
-
-            // Example: 10 affected sides, of which 3 needed no task, 6 were written and 1 was
-            // rejected, gives a LOT size of 6.
-            replacementKey.LOTCurrentSize = totalLotKeysAdded - totalNoTaskItems;
 
             // Any side that fell back to edit mode makes the counts differ, and the user is told
             // that some cylinders still need programming.

@@ -5,7 +5,6 @@ using ElvoTor.Services.Interfaces;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.DataModel;
 using ElvoTor.Types.Notifications;
-using ElvoTor.Context;
 using ElvoTor.Types.Keys;
 using ElvoTor.Types.CKeys;
 using ElvoTor.Types.HandOutIn;

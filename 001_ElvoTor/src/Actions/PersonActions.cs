@@ -504,9 +504,6 @@ namespace ElvoTor.Actions
                 // row can be counted in more than one of them.
                 ParameterManager.AddParameter(new ImportPersonsResultParameter(personsWithNoErrorSkipped.Count, personsWithError.Count, personsWithNumberEdit.Count, personsWithNoErrorOverwritten.Count));
                 ViewImportPersonsResult viewImportPersonsResult = ViewManager.ShowViewDialog<ViewImportPersonsResult>(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(1363835));
-                // The reader is closed here on success. The finally block closes it on the early
-                // returns and the exception path.
-                csv.Close();
             }
             catch (Exception ex)
             {
