@@ -11,8 +11,6 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1001_1100
     [DBUpdateInformation(1026, "Create the stored procedures CreateCylinderFirmwareUpgradeSessionItem and Create_EncryptedFirmware")]
     public class DBUpdate_1026 : DBUpdateBase
     {
-        private const string SCHEMA_SESSION_ITEMS = @"CREATE SCHEMA [cylinderFirmwareUpgradeSessionItems]";
-
         private const string SP_CREATE_SESSION_ITEM = @"CREATE PROCEDURE [cylinderFirmwareUpgradeSessionItems].[CreateCylinderFirmwareUpgradeSessionItem] (@ID INT OUT, @CylinderIDSystem INT, @CylinderCID INT, @IDSession INT, @LockingData VARBINARY(MAX), @StartTime DATETIME, @FinishTime DATETIME, @Success BIT) AS
 BEGIN
     INSERT INTO [dbo].[cylinderFirmwareUpgradeSessionItems] ([CylinderIDSystem], [CylinderCID], [IDSession], [LockingData], [StartTime], [FinishTime], [Success])
@@ -30,7 +28,7 @@ END";
 
         public override void Execute(IDatabaseConnection connection)
         {
-            connection.CreateQuery(SCHEMA_SESSION_ITEMS).Execute();
+            this.CreateSchema(connection, "cylinderFirmwareUpgradeSessionItems");
             connection.CreateQuery(SP_CREATE_SESSION_ITEM).Execute();
             connection.CreateQuery(SP_CREATE_ENCRYPTED_FIRMWARE).Execute();
         }

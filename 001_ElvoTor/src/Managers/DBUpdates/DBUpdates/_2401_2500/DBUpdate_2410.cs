@@ -11,8 +11,6 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2401_2500
     [DBUpdateInformation(2410, "Create the tables of CLIQ cylinder groups and file management events")]
     public class DBUpdate_2410 : DBUpdateBase
     {
-        private const string SCHEMA_CLIQ_CYLINDER_GROUPS = @"CREATE SCHEMA [cliqCylinderGroups]";
-
         private const string TABLE_CLIQ_CYLINDER_GROUPS = @"CREATE TABLE [cliqCylinderGroups].[CLIQCylinderGroups] ([IDSystem] INT NOT NULL, [ID] INT NOT NULL, [IDExternal] VARCHAR(36) NULL, [Name] NVARCHAR(50) NULL, [DeviceType] TINYINT NOT NULL DEFAULT (0), [FuturePlanned] BIT NOT NULL DEFAULT (0), [GR] INT NOT NULL DEFAULT (0), [AccessesIndex] INT NOT NULL DEFAULT (0), CONSTRAINT [PK_CLIQCylinderGroups] PRIMARY KEY ([IDSystem], [ID]))";
 
         private const string TABLE_FILE_MANAGEMENT_EVENTS = @"CREATE TABLE [events].[EventsFileManagement] ([IDEvent] INT IDENTITY(1,1) NOT NULL, [IDSystem] INT NOT NULL, [MKS] NVARCHAR(50) NULL, [EventType] NVARCHAR(50) NULL, [FileName] NVARCHAR(260) NULL, [DateTime] DATETIME NOT NULL, CONSTRAINT [PK_EventsFileManagement] PRIMARY KEY ([IDEvent]))";
@@ -23,7 +21,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2401_2500
 
         public override void Execute(IDatabaseConnection connection)
         {
-            connection.CreateQuery(SCHEMA_CLIQ_CYLINDER_GROUPS).Execute();
+            this.CreateSchema(connection, "cliqCylinderGroups");
             connection.CreateQuery(TABLE_CLIQ_CYLINDER_GROUPS).Execute();
             connection.CreateQuery(TABLE_FILE_MANAGEMENT_EVENTS).Execute();
         }

@@ -14,8 +14,6 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._301_400
     {
         private const string TABLE_CYLINDERS_CURRENT_PROJECT = @"CREATE TABLE [cylinders].[CurrentProject] ([fnCylinderID] INT NOT NULL, [fnMasterID] INT NULL, [fnSystemID] INT NULL, [fcType] NVARCHAR(1) NULL, [fnUserID] INT NULL, [fnLockType] SMALLINT NULL, [fnLockMode] SMALLINT NULL, [fdDecodingDate] DATETIME NULL, [fnISLifeStatus] SMALLINT NULL, [fnNotes] NVARCHAR(100) NULL, [fnPinLength] TINYINT NULL, [fnKeyPinNumber] TINYINT NULL, [fnStatus] TINYINT NULL, [fnTimestamp] DATETIME NULL, [fnDataDownload] SMALLINT NULL, [fnDataUpload] SMALLINT NULL, [fnDataNewKey] SMALLINT NULL, [fnDataRemove] SMALLINT NULL, [fnReferingToCylinderID] INT NULL, [farBlockedCylinders] VARBINARY(1024) NULL, [farOffsets] VARBINARY(1024) NULL, [farTableAssembly] VARBINARY(1024) NULL, [farMecaShaftsBlocked] VARBINARY(32) NULL, [farMecaWafersNotBlocked] VARBINARY(32) NULL, [fcCylinderRepresentation] VARCHAR(50) NULL, [fnDefaultKeyTypeID] INT NULL, [fnLegalKeyTaskID] INT NULL, [foLegalDelegationArguments] VARCHAR(255) NULL, [fbEntryDisabled] BIT NULL, [farListSizesA] VARBINARY(1024) NULL, [farListSizesB] VARBINARY(1024) NULL)";
 
-        private const string SCHEMA_CYLINDERS_TEMP = @"CREATE SCHEMA [cylinderstemp]";
-
         private const string TABLE_CYLINDERS_TEMP_CURRENT_PROJECT = @"CREATE TABLE [cylinderstemp].[CurrentProject] ([fnCylinderTempID] INT NOT NULL, [fnCylinderID] INT NULL, [fnMasterID] INT NULL, [fnISAvailableID] INT NULL, [fnLastTimestamp] DATETIME NULL, [fnSystemID] INT NULL, [fcType] NVARCHAR(1) NULL, [fnUserID] INT NULL, [fnLockType] SMALLINT NULL, [fnLockMode] SMALLINT NULL, [fdDecodingDate] DATETIME NULL, [fnISLifeStatus] SMALLINT NULL, [fnNotes] NVARCHAR(100) NULL, [fnPinLength] TINYINT NULL, [fnKeyPinNumber] TINYINT NULL, [fnStatus] TINYINT NULL, [fnTimestamp] DATETIME NULL, [fnDataDownload] SMALLINT NULL, [fnDataUpload] SMALLINT NULL, [fnDataNewKey] SMALLINT NULL, [fnDataRemove] SMALLINT NULL, [fnReferingToCylinderID] INT NULL, [farBlockedCylinders] VARBINARY(1024) NULL, [farOffsets] VARBINARY(1024) NULL, [farTableAssembly] VARBINARY(1024) NULL, [farMecaShaftsBlocked] VARBINARY(32) NULL, [farMecaWafersNotBlocked] VARBINARY(32) NULL, [fcCylinderRepresentation] VARCHAR(50) NULL, [fnDefaultKeyTypeID] INT NULL, [fnLegalKeyTaskID] INT NULL, [foLegalDelegationArguments] VARCHAR(255) NULL)";
 
         public DBUpdate_394()
@@ -25,7 +23,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._301_400
         public override void Execute(IDatabaseConnection connection)
         {
             connection.CreateQuery(TABLE_CYLINDERS_CURRENT_PROJECT).Execute();
-            connection.CreateQuery(SCHEMA_CYLINDERS_TEMP).Execute();
+            this.CreateSchema(connection, "cylinderstemp");
             connection.CreateQuery(TABLE_CYLINDERS_TEMP_CURRENT_PROJECT).Execute();
         }
     }

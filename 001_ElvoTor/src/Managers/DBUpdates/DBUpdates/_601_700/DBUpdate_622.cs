@@ -12,15 +12,13 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._601_700
     [DBUpdateInformation(622, "Create the scheduleTemplates Schema")]
     public class DBUpdate_622 : DBUpdateBase
     {
-        private const string SQL_SCHEMA = @"CREATE SCHEMA [scheduleTemplates]";
-
         public DBUpdate_622() : base()
         {
         }
 
         public override void Execute(IDatabaseConnection connection)
         {
-            connection.CreateQuery(SQL_SCHEMA).Execute();
+            this.CreateSchema(connection, "scheduleTemplates");
         }
     }
 

@@ -12,15 +12,13 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._601_700
     [DBUpdateInformation(637, "Create the events schema")]
     public class DBUpdate_637 : DBUpdateBase
     {
-        private const string SQL_SCHEMA = @"CREATE SCHEMA [events]";
-
         public DBUpdate_637() : base()
         {
         }
 
         public override void Execute(IDatabaseConnection connection)
         {
-            connection.CreateQuery(SQL_SCHEMA).Execute();
+            this.CreateSchema(connection, "events");
         }
     }
 

@@ -10,8 +10,6 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._601_700
     [DBUpdateInformation(686, "Create the schema cylinderGroups and the table CylinderGroups")]
     public class DBUpdate_686 : DBUpdateBase
     {
-        private const string SCHEMA_CYLINDER_GROUPS = @"CREATE SCHEMA [cylinderGroups]";
-
         private const string TABLE_CYLINDER_GROUPS = @"CREATE TABLE [cylinderGroups].[CylinderGroups] ([IDSystem] INT NOT NULL, [ID] INT NOT NULL, [IDExternal] INT NULL, [Name] NVARCHAR(50) NULL, [CylinderQty] INT NOT NULL DEFAULT (0), [Position] INT NOT NULL DEFAULT (0), [Notes] NVARCHAR(MAX) NULL, [AccessesIndex] INT NOT NULL DEFAULT (0), CONSTRAINT [PK_CylinderGroups] PRIMARY KEY ([IDSystem], [ID]))";
 
         public DBUpdate_686()
@@ -20,7 +18,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._601_700
 
         public override void Execute(IDatabaseConnection connection)
         {
-            connection.CreateQuery(SCHEMA_CYLINDER_GROUPS).Execute();
+            this.CreateSchema(connection, "cylinderGroups");
             connection.CreateQuery(TABLE_CYLINDER_GROUPS).Execute();
         }
     }
