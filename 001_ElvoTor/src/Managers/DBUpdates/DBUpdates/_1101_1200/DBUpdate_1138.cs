@@ -2,7 +2,6 @@ using System.IO;
 using System.Text;
 using ElvoTor.DataModel.Sizes;
 using ElvoTor.Managers.Database.DBFieldNames;
-using ElvoTor.Managers.Database.DBStoredProcedureNames;
 using ElvoTor.Managers.Database.Interfaces;
 using ElvoTor.Managers.Database.Types;
 using ElvoTor.Managers.DBUpdates.DataModel.Base;

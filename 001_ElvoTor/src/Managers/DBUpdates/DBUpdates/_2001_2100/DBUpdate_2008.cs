@@ -65,7 +65,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2001_2100
                 // Each system gets one controller named "Main" on port 22002, with an empty
                 // marking and IP address. The empty strings satisfy the NOT NULL columns.
                 // The procedure that update 2004 made, with its parameters.
-                IDatabaseCommand cmd = connection.CreateCommand("[controllers].[CreateController]");
+                IDatabaseCommand cmd = connection.CreateCommand(Database.DBStoredProcedureNames.StoredProcedureNames.Controllers.CreateController);
                 _ = cmd.AddParameter("systemId", DatabaseParameterFieldType.Integer, systemId);
                 _ = cmd.AddParameter("name", DatabaseParameterFieldType.String, DataModelSizes.Controllers.Name, "Main");
                 _ = cmd.AddParameter("marking", DatabaseParameterFieldType.String, DataModelSizes.Controllers.Marking, "");

@@ -1,10 +1,6 @@
-using System.Collections.Generic;
-using ElvoTor.DataModel;
 using ElvoTor.Managers.DBUpdates.DataModel.Base;
 using ElvoTor.Managers.DBUpdates.Utils;
-using ElvoTor.Managers.Database.FieldIndexers;
 using ElvoTor.Managers.Database.Interfaces;
-using ElvoTor.Managers.Database.Types;
 using ElvoTor.Utils.DependencyInjection;
 
 namespace ElvoTor.Managers.DBUpdates.DBUpdates._2201_2300

@@ -315,7 +315,7 @@ BEGIN
         SET @fdTimestamp = GETDATE();
 
     INSERT INTO [cKeyTasks].[CurrentProject] (fnSystemID, fnUserID, fcUserName, fcUserLastName, fnKeyID, fcKeyName, fnJobID, fndTimestamp, fnCKeyTaskType, fnStatus, fnJobOrderID, fnQuantityCylinders, fnExported)
-    VALUES (@fnSystemID, @fnUserID, @fcUserName, @fcUserLastName, @fnKeyID, @fcKeyName, @fnJobID, ISNULL(@fdTimestamp, GETDATE()), @fnCKeyTaskType, @fnStatus, @fnJobOrderID, @fnQuantityCylinders, @fnExported);
+    VALUES (@fnSystemID, @fnUserID, @fcUserName, @fcUserLastName, @fnKeyID, @fcKeyName, @fnJobID, @fdTimestamp, @fnCKeyTaskType, @fnStatus, @fnJobOrderID, @fnQuantityCylinders, @fnExported);
 
     SELECT * FROM [cKeyTasks].[CurrentProject] WHERE fndTimestamp = @fdTimestamp AND fnSystemID = @fnSystemID AND fnUserID = @fnUserID;
 END",

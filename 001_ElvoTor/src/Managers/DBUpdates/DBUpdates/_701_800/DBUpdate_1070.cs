@@ -94,7 +94,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._701_800
                 data = Encoding.UTF8.GetString(byteArray);
             }
 
-            IDatabaseQuery query = connection.CreateQuery("INSERT INTO [handOutTextTemplates].[HandOutTextTemplates]([Name], [Type], [TemplateText]) VALUES(@name, @templateType, @templateText)");
+            IDatabaseQuery query = connection.CreateQuery(Resources.LocalDatabase.Updates._401_450.DBUpdate_477);
             IDatabaseQuery nameParameter = query.AddParameter("name", Managers.Database.Types.DatabaseParameterFieldType.String, DataModelSizes.HandOutInTextTemplates.Name, templateName);
             IDatabaseQuery typeParameter = query.AddParameter("templateType", Managers.Database.Types.DatabaseParameterFieldType.Byte, type);
             IDatabaseQuery templateParameter = query.AddParameter("templateText", Managers.Database.Types.DatabaseParameterFieldType.String, data);
