@@ -42,9 +42,9 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
                         data = Encoding.UTF8.GetString(byteArray);
                     }
 
-                    IDatabaseQuery query = connection.CreateQuery("[handInOutsTextTemplates].[UpdateHandInOutTextTemplate]");
-                    IDatabaseQuery nameParameter = query.AddParameter("Name", Managers.Database.Types.DatabaseParameterFieldType.String, DataModelSizes.HandOutInTextTemplates.Name, templateName);
-                    IDatabaseQuery templateParameter = query.AddParameter("Template", Managers.Database.Types.DatabaseParameterFieldType.String, data);
+                    IDatabaseQuery query = connection.CreateQuery("UPDATE [handOutTextTemplates].[HandOutTextTemplates] SET [TemplateText] = @templateText WHERE [Name] = @name");
+                    IDatabaseQuery nameParameter = query.AddParameter("name", Managers.Database.Types.DatabaseParameterFieldType.String, DataModelSizes.HandOutInTextTemplates.Name, templateName);
+                    IDatabaseQuery templateParameter = query.AddParameter("templateText", Managers.Database.Types.DatabaseParameterFieldType.String, data);
                     int rowsChanged = query.Execute();
                 }
             }

@@ -27,7 +27,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._701_800
             List<string> templates = new List<string>();
             // The first column of each row is the name of a template that already exists. These
             // names are used to skip duplicates.
-            IDatabaseRows rows = connection.CreateQuery("DBQueries.UpdateDB.Update740.query").ExecuteQuery();
+            IDatabaseRows rows = connection.CreateQuery("SELECT [Name] FROM [handOutTextTemplates].[HandOutTextTemplates]").ExecuteQuery();
             int cRows = rows.CountRows();
 
             for (int k = 0; k < cRows; k++)
@@ -94,8 +94,8 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._701_800
 
         }
         /// <summary>
-        /// Reads the whole file, decodes it as UTF-8 and stores the text with the name and type as
-        /// parameters of query2.
+        /// Reads the whole file, decodes it as UTF-8 and stores the text with the name and type, as
+        /// update 477 stores its templates.
         /// </summary>
         private void CreateTemplate(IDatabaseConnection connection, string templateName, int templateType, string fileName)
         {
@@ -109,10 +109,10 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._701_800
             }
 
             connection
-                .CreateQuery("DBQueries.UpdateDB.Update740.query2")
-                .AddParameter("DBQueries.Parameters.Names.Name", DatabaseParameterFieldType.String, ElvoTor.DataModel.Sizes.DataModelSizes.HandOutInTextTemplates.Name, templateName)
-                .AddParameter("DBQueries.Parameters.Names.Type", DatabaseParameterFieldType.Byte, templateType)
-                .AddParameter("DBQueries.Parameters.Names.Template", DatabaseParameterFieldType.String, text)
+                .CreateQuery(Resources.LocalDatabase.Updates._401_450.DBUpdate_477)
+                .AddParameter("name", DatabaseParameterFieldType.String, ElvoTor.DataModel.Sizes.DataModelSizes.HandOutInTextTemplates.Name, templateName)
+                .AddParameter("templateType", DatabaseParameterFieldType.Byte, templateType)
+                .AddParameter("templateText", DatabaseParameterFieldType.String, text)
                 .Execute();
 
         }
