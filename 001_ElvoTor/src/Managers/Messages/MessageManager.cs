@@ -24,9 +24,9 @@ namespace ElvoTor.Managers.Messages
         /// </summary>
         private ConcurrentDictionary<Type, List<MessageManagerSubscriberInfo>> messageSubscribers;
         /// <summary>
-        /// Each entry in this bag holds back only the message type that was added.
+        /// Each key in this set holds back only the message type that was added.
         /// </summary>
-        private ConcurrentBag<Type> stopMessageProcessingMsgs;
+        private ConcurrentDictionary<Type, byte> stopMessageProcessingMsgs;
         private Dispatcher uiDispatcher = null;
 
         /// <summary>
@@ -42,7 +42,7 @@ namespace ElvoTor.Managers.Messages
         public MessageManager(Dispatcher uiDispatcher)
         {
             messageSubscribers = new ConcurrentDictionary<Type, List<MessageManagerSubscriberInfo>>();
-            stopMessageProcessingMsgs = new ConcurrentBag<Type>();
+            stopMessageProcessingMsgs = new ConcurrentDictionary<Type, byte>();
             this.uiDispatcher = uiDispatcher;
         }
         #endregion
@@ -123,10 +123,7 @@ namespace ElvoTor.Managers.Messages
         {
             // A second call for a type that is already stopped adds nothing, so one
             // ResumeProcessingMessage call for that type resumes it again.
-            if (!stopMessageProcessingMsgs.Contains(typeof(T)))
-            {
-                stopMessageProcessingMsgs.Add(typeof(T));
-            }
+            stopMessageProcessingMsgs.TryAdd(typeof(T), 0);
         }
 
         /// <summary>
@@ -135,17 +132,8 @@ namespace ElvoTor.Managers.Messages
         /// <typeparam name="T"></typeparam>
         public void ResumeProcessingMessage<T>()
         {
-            Type msgToResumeType;
-
-            // Takes every entry and puts back those for other types, so only T is resumed.
-            var kept = new List<Type>();
-            while (stopMessageProcessingMsgs.TryTake(out msgToResumeType))
-            {
-                if (msgToResumeType != typeof(T))
-                    kept.Add(msgToResumeType);
-            }
-            foreach (var keptType in kept)
-                stopMessageProcessingMsgs.Add(keptType);
+            // Only T is resumed.
+            stopMessageProcessingMsgs.TryRemove(typeof(T), out _);
         }
         #endregion
 
@@ -323,7 +311,7 @@ namespace ElvoTor.Managers.Messages
 
         private bool _IsMsgStoppedForProcessing<T>()
         {
-            return stopMessageProcessingMsgs.Contains(typeof(T));
+            return stopMessageProcessingMsgs.ContainsKey(typeof(T));
         }
         #endregion        
     }

@@ -1,5 +1,4 @@
 using System;
-using ElvoTor.CLIQ.CLIQObjects;
 using ElvoTor.CLIQApi.CLIQAPICommands.Base;
 using ElvoTor.CLIQApi.Exceptions.QueryAndResponse;
 using ElvoTor.CLIQApi.Types;

@@ -76,8 +76,8 @@ namespace ElvoTor.CLIQApi.CLIQAPICommands.Information
                 // fixed at zero and RightTime at 1 << 15 (32768), whatever the device returned.
                 var output = new CLIQAPIListInformation
                 {
-                    Group = (ushort)(response.DTA[0] | (response.DTA[1] << 8)),
-                    UID = (ushort)(response.DTA[2] | (response.DTA[3] << 8)),
+                    Group = GetWordFromData(response.DTA, 0),
+                    UID = GetWordFromData(response.DTA, 2),
                     HolidayBan = 0,
                     Index = 0,
                     RightDate = 0,

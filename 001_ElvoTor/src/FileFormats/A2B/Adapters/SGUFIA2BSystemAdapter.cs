@@ -62,9 +62,6 @@ namespace ElvoTor.FileFormats.A2B.Adapters
             SystemData.CustomerCountry = GetString(AdapterContext.ImportedData.System.SystemCountry, DataModelSizes.System.CustomerCountry);
             SystemData.CustomerPhone = "";
             SystemData.CustomerEmail = "";
-            // Version was already set from AdapterContext.SystemVersion above; this later
-            // assignment keeps that same value.
-            SystemData.Version = AdapterContext.SystemVersion;
             // Only the value 2 maps to AES; every other number, including 0 or anything unknown,
             // falls back to DES.
             SystemData.EncryptionMode = ConvertEncryptionModeNumberFromELS(AdapterContext.ImportedData.SystemCLIQInfo.DatabaseEncryption);

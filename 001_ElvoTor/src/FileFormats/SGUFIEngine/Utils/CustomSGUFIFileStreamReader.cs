@@ -48,15 +48,7 @@ namespace ElvoTor.FileFormats.SGUFIEngine.Utils
         public byte[] ReadStringAsBytes()
         {
             int length = ReadInteger();
-            string theString = Encoding.GetEncoding(28591).GetString(ReadFixedBytes(length));
-            length = theString.Length;
-            byte[] theBytes = new byte[length];
-
-            for (int i = 0; i < length; i++)
-            {
-                theBytes[i] = Convert.ToByte(theString[i]);
-            }
-            return theBytes;
+            return ReadFixedBytes(length);
         }
 
         public long ReadLong()

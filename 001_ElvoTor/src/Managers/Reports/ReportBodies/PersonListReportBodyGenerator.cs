@@ -20,7 +20,6 @@ namespace ElvoTor.Managers.Reports.ReportBodies
         private Table table;
         private ReportInformation reportInformation;
         private bool isLandscape = false;
-        private bool isExcel = false;
 
         public PersonListReportBodyGenerator()
         {
@@ -33,7 +32,6 @@ namespace ElvoTor.Managers.Reports.ReportBodies
         /// </summary>
         public Report Generate(Report report, ReportInformation reportInformation, bool isLandscape, bool isExcel)
         {
-            this.isExcel = isExcel;
             this.isLandscape = isLandscape;
 
             this.report = report;
