@@ -441,7 +441,7 @@ namespace ElvoTor.Managers.Reports.ReportBodies
         /// </summary>
         /// <param name="bitmapImage">BitmapImage</param>
         /// <returns>System.Drawing.Image</returns>
-        private static System.Drawing.Image GetImage(BitmapImage bitmapImage)
+        internal static System.Drawing.Image GetImage(BitmapImage bitmapImage)
         {
             // WPF and System.Drawing do not share an image type, so the WPF bitmap is encoded to
             // PNG bytes that System.Drawing can read.

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
-using System.IO;
 using System.Linq;
-using System.Runtime.InteropServices;
-using System.Windows.Interop;
 using System.Windows.Media.Imaging;
 using ElvoTor.Conversions;
 using ElvoTor.DataModel;
@@ -508,11 +505,11 @@ namespace ElvoTor.Managers.Reports.ReportBodies
             scheduleModeStandardDaysMondayCheckBox.Sizing = ImageSizeMode.ScaleProportional;
             if (this.keyStandardSchedule.Monday.Enabled)
             {
-                scheduleModeStandardDaysMondayCheckBox.Value = bitmapToImage(checkedImage);
+                scheduleModeStandardDaysMondayCheckBox.Value = HandInReportBodyGenerator.GetImage(checkedImage);
             }
             else
             {
-                scheduleModeStandardDaysMondayCheckBox.Value = bitmapToImage(unCheckedImage);
+                scheduleModeStandardDaysMondayCheckBox.Value = HandInReportBodyGenerator.GetImage(unCheckedImage);
             }
 
             if (this.keyValidityMode != KeyValidityMode.FromTo)
@@ -576,11 +573,11 @@ namespace ElvoTor.Managers.Reports.ReportBodies
             scheduleModeStandardDaysTuesdayCheckBox.Sizing = ImageSizeMode.ScaleProportional;
             if (this.keyStandardSchedule.Tuesday.Enabled)
             {
-                scheduleModeStandardDaysTuesdayCheckBox.Value = bitmapToImage(checkedImage);
+                scheduleModeStandardDaysTuesdayCheckBox.Value = HandInReportBodyGenerator.GetImage(checkedImage);
             }
             else
             {
-                scheduleModeStandardDaysTuesdayCheckBox.Value = bitmapToImage(unCheckedImage);
+                scheduleModeStandardDaysTuesdayCheckBox.Value = HandInReportBodyGenerator.GetImage(unCheckedImage);
             }
 
             if (this.keyValidityMode != KeyValidityMode.FromTo)
@@ -639,11 +636,11 @@ namespace ElvoTor.Managers.Reports.ReportBodies
             scheduleModeStandardDaysWednesdayCheckBox.Sizing = ImageSizeMode.ScaleProportional;
             if (this.keyStandardSchedule.Wednesday.Enabled)
             {
-                scheduleModeStandardDaysWednesdayCheckBox.Value = bitmapToImage(checkedImage);
+                scheduleModeStandardDaysWednesdayCheckBox.Value = HandInReportBodyGenerator.GetImage(checkedImage);
             }
             else
             {
-                scheduleModeStandardDaysWednesdayCheckBox.Value = bitmapToImage(unCheckedImage);
+                scheduleModeStandardDaysWednesdayCheckBox.Value = HandInReportBodyGenerator.GetImage(unCheckedImage);
             }
 
             if (this.keyValidityMode != KeyValidityMode.FromTo)
@@ -702,11 +699,11 @@ namespace ElvoTor.Managers.Reports.ReportBodies
             scheduleModeStandardDaysThursdayCheckBox.Sizing = ImageSizeMode.ScaleProportional;
             if (this.keyStandardSchedule.Thursday.Enabled)
             {
-                scheduleModeStandardDaysThursdayCheckBox.Value = bitmapToImage(checkedImage);
+                scheduleModeStandardDaysThursdayCheckBox.Value = HandInReportBodyGenerator.GetImage(checkedImage);
             }
             else
             {
-                scheduleModeStandardDaysThursdayCheckBox.Value = bitmapToImage(unCheckedImage);
+                scheduleModeStandardDaysThursdayCheckBox.Value = HandInReportBodyGenerator.GetImage(unCheckedImage);
             }
 
             if (this.keyValidityMode != KeyValidityMode.FromTo)
@@ -765,11 +762,11 @@ namespace ElvoTor.Managers.Reports.ReportBodies
             ScheduleModeStandardDaysFridayCheckBox.Sizing = ImageSizeMode.ScaleProportional;
             if (this.keyStandardSchedule.Friday.Enabled)
             {
-                ScheduleModeStandardDaysFridayCheckBox.Value = bitmapToImage(checkedImage);
+                ScheduleModeStandardDaysFridayCheckBox.Value = HandInReportBodyGenerator.GetImage(checkedImage);
             }
             else
             {
-                ScheduleModeStandardDaysFridayCheckBox.Value = bitmapToImage(unCheckedImage);
+                ScheduleModeStandardDaysFridayCheckBox.Value = HandInReportBodyGenerator.GetImage(unCheckedImage);
             }
 
             if (this.keyValidityMode != KeyValidityMode.FromTo)
@@ -828,11 +825,11 @@ namespace ElvoTor.Managers.Reports.ReportBodies
             scheduleModeStandardDaysSaturdayCheckBox.Sizing = ImageSizeMode.ScaleProportional;
             if (this.keyStandardSchedule.Saturday.Enabled)
             {
-                scheduleModeStandardDaysSaturdayCheckBox.Value = bitmapToImage(checkedImage);
+                scheduleModeStandardDaysSaturdayCheckBox.Value = HandInReportBodyGenerator.GetImage(checkedImage);
             }
             else
             {
-                scheduleModeStandardDaysSaturdayCheckBox.Value = bitmapToImage(unCheckedImage);
+                scheduleModeStandardDaysSaturdayCheckBox.Value = HandInReportBodyGenerator.GetImage(unCheckedImage);
             }
 
             if (this.keyValidityMode != KeyValidityMode.FromTo)
@@ -892,11 +889,11 @@ namespace ElvoTor.Managers.Reports.ReportBodies
             scheduleModeStandardDaysSundayCheckBox.Sizing = ImageSizeMode.ScaleProportional;
             if (this.keyStandardSchedule.Sunday.Enabled)
             {
-                scheduleModeStandardDaysSundayCheckBox.Value = bitmapToImage(checkedImage);
+                scheduleModeStandardDaysSundayCheckBox.Value = HandInReportBodyGenerator.GetImage(checkedImage);
             }
             else
             {
-                scheduleModeStandardDaysSundayCheckBox.Value = bitmapToImage(unCheckedImage);
+                scheduleModeStandardDaysSundayCheckBox.Value = HandInReportBodyGenerator.GetImage(unCheckedImage);
             }
 
             if (this.keyValidityMode != KeyValidityMode.FromTo)
@@ -1133,64 +1130,6 @@ namespace ElvoTor.Managers.Reports.ReportBodies
         private void GenerateScheduleModeData()
         {
 
-        }
-
-        [DllImport("gdi32.dll")]
-        [return: MarshalAs(UnmanagedType.Bool)]
-        private static extern bool DeleteObject(IntPtr hObject);
-
-        /// <summary>
-        /// This turns a WPF BitmapImage into a System.Drawing image that Telerik can take. It
-        /// round-trips through PNG, scales to 100x100 pixels, and round-trips again. The fixed size
-        /// makes both check box images render the same inside the 0.4 cm box with proportional
-        /// scaling.
-        /// </summary>
-        private System.Drawing.Image bitmapToImage(BitmapImage bmp)
-        {
-            System.Drawing.Image image;
-            var encoder = new PngBitmapEncoder();
-            encoder.Frames.Add(BitmapFrame.Create(bmp));
-
-            using (var stream = new MemoryStream())
-            {
-                encoder.Save(stream);
-                using (var streamImage = System.Drawing.Image.FromStream(stream))
-                {
-                    image = new System.Drawing.Bitmap(streamImage);
-                }
-            }
-
-
-            BitmapSource bmpSS1;
-            using (var tmpNewsize = new System.Drawing.Bitmap(image, 100, 100))
-            {
-                image.Dispose();
-                IntPtr hBitmap = tmpNewsize.GetHbitmap();
-                try
-                {
-                    // The resized GDI bitmap goes back into WPF through an HBITMAP, so it can be
-                    // PNG-encoded with the same encoder type.
-                    bmpSS1 = Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, System.Windows.Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
-                }
-                finally
-                {
-                    DeleteObject(hBitmap);
-                }
-            }
-            
-            encoder = new PngBitmapEncoder();
-            encoder.Frames.Add(BitmapFrame.Create(bmpSS1));
-
-            using (var stream = new MemoryStream())
-            {
-                encoder.Save(stream);
-                using (var streamImage = System.Drawing.Image.FromStream(stream))
-                {
-                    image = new System.Drawing.Bitmap(streamImage);
-                }
-            }
-
-            return image;
         }
 
         private void GenerateInformationText()
