@@ -1500,46 +1500,28 @@ namespace ElvoTor.FileFormats.XML.DataModel
                             Cylinder cylinder = cylinders[cyIndex];
                             if (!IsCylinderSkipped(cylinder))
                             {
-                                // Cylinders with one electronic side check that side of the
-                                // lockchart: side A for E_, side B for _E. Double cylinders (EM,
-                                // ME and EE) check side A and side B separately.
+                                // Each side with an electronic plug is checked on its own side of
+                                // the lockchart: side A for E_, EM and EE, side B for _E, ME and EE.
                                 if (IsElectricCylinder(cylinder))
                                 {
-                                    if (IsAccessesElectricCylinder(cylinder))
+                                    if (IsAccessLOAL(cylinder, LockchartAccessSide.A))
                                     {
-                                        if (IsAccessLOAL(cylinder, LockchartAccessSide.A) || IsAccessLOAL(cylinder, LockchartAccessSide.B))
+                                        if (IsAuthorisedForKeyToCylinder(kKeyAccesses, cylinder.AccessesIndex, LockchartAccessSide.A))
                                         {
-                                            LockchartAccessSide plugSide = IsAccessLOAL(cylinder, LockchartAccessSide.A) ? LockchartAccessSide.A : LockchartAccessSide.B;
-                                            if (IsAuthorisedForKeyToCylinder(kKeyAccesses, cylinder.AccessesIndex, plugSide))
-                                            {
-                                                XMLAuthorisedCylinder authorisedCylinder = new XMLAuthorisedCylinder();
-                                                authorisedCylinder.Ref = cylinder.IDExternal.ToString();
-                                                authorisedCylinder.Side = plugSide == LockchartAccessSide.A ? "A" : "B";
-                                                keyAccess.LOALCylinders.Add(authorisedCylinder);
-                                            }
+                                            XMLAuthorisedCylinder authorisedCylinder = new XMLAuthorisedCylinder();
+                                            authorisedCylinder.Ref = cylinder.IDExternal.ToString();
+                                            authorisedCylinder.Side = "A";
+                                            keyAccess.LOALCylinders.Add(authorisedCylinder);
                                         }
                                     }
-                                    else
+                                    if (IsAccessLOAL(cylinder, LockchartAccessSide.B))
                                     {
-                                        if (IsAccessLOAL(cylinder, LockchartAccessSide.A))
+                                        if (IsAuthorisedForKeyToCylinder(kKeyAccesses, cylinder.AccessesIndex, LockchartAccessSide.B))
                                         {
-                                            if (IsAuthorisedForKeyToCylinder(kKeyAccesses, cylinder.AccessesIndex, LockchartAccessSide.A))
-                                            {
-                                                XMLAuthorisedCylinder authorisedCylinder = new XMLAuthorisedCylinder();
-                                                authorisedCylinder.Ref = cylinder.IDExternal.ToString();
-                                                authorisedCylinder.Side = "A";
-                                                keyAccess.LOALCylinders.Add(authorisedCylinder);
-                                            }
-                                        }
-                                        if (IsAccessLOAL(cylinder, LockchartAccessSide.B))
-                                        {
-                                            if (IsAuthorisedForKeyToCylinder(kKeyAccesses, cylinder.AccessesIndex, LockchartAccessSide.B))
-                                            {
-                                                XMLAuthorisedCylinder authorisedCylinder = new XMLAuthorisedCylinder();
-                                                authorisedCylinder.Ref = cylinder.IDExternal.ToString();
-                                                authorisedCylinder.Side = "B";
-                                                keyAccess.LOALCylinders.Add(authorisedCylinder);
-                                            }
+                                            XMLAuthorisedCylinder authorisedCylinder = new XMLAuthorisedCylinder();
+                                            authorisedCylinder.Ref = cylinder.IDExternal.ToString();
+                                            authorisedCylinder.Side = "B";
+                                            keyAccess.LOALCylinders.Add(authorisedCylinder);
                                         }
                                     }
                                 }
@@ -2506,41 +2488,24 @@ namespace ElvoTor.FileFormats.XML.DataModel
                             Cylinder cylinder = cylinders[cyIndex];
                             if (IsElectricCylinder(cylinder))
                             {
-                                if (IsAccessesElectricCylinder(cylinder))
+                                if (IsAccessLOAL(cylinder, LockchartAccessSide.A))
                                 {
-                                    if (IsAccessLOAL(cylinder, LockchartAccessSide.A) || IsAccessLOAL(cylinder, LockchartAccessSide.B))
+                                    if (IsAuthorisedForKeyToCylinder(kKeyAccesses, cylinder.AccessesIndex, LockchartAccessSide.A))
                                     {
-                                        LockchartAccessSide plugSide = IsAccessLOAL(cylinder, LockchartAccessSide.A) ? LockchartAccessSide.A : LockchartAccessSide.B;
-                                        if (IsAuthorisedForKeyToCylinder(kKeyAccesses, cylinder.AccessesIndex, plugSide))
-                                        {
-                                            XMLAuthorisedCylinder authorisedCylinder = new XMLAuthorisedCylinder();
-                                            authorisedCylinder.Ref = cylinder.IDExternal.ToString();
-                                            authorisedCylinder.Side = plugSide == LockchartAccessSide.A ? "A" : "B";
-                                            keyAccess.LOALCylinders.Add(authorisedCylinder);
-                                        }
+                                        XMLAuthorisedCylinder authorisedCylinder = new XMLAuthorisedCylinder();
+                                        authorisedCylinder.Ref = cylinder.IDExternal.ToString();
+                                        authorisedCylinder.Side = "A";
+                                        keyAccess.LOALCylinders.Add(authorisedCylinder);
                                     }
                                 }
-                                else
+                                if (IsAccessLOAL(cylinder, LockchartAccessSide.B))
                                 {
-                                    if (IsAccessLOAL(cylinder, LockchartAccessSide.A))
+                                    if (IsAuthorisedForKeyToCylinder(kKeyAccesses, cylinder.AccessesIndex, LockchartAccessSide.B))
                                     {
-                                        if (IsAuthorisedForKeyToCylinder(kKeyAccesses, cylinder.AccessesIndex, LockchartAccessSide.A))
-                                        {
-                                            XMLAuthorisedCylinder authorisedCylinder = new XMLAuthorisedCylinder();
-                                            authorisedCylinder.Ref = cylinder.IDExternal.ToString();
-                                            authorisedCylinder.Side = "A";
-                                            keyAccess.LOALCylinders.Add(authorisedCylinder);
-                                        }
-                                    }
-                                    if (IsAccessLOAL(cylinder, LockchartAccessSide.B))
-                                    {
-                                        if (IsAuthorisedForKeyToCylinder(kKeyAccesses, cylinder.AccessesIndex, LockchartAccessSide.B))
-                                        {
-                                            XMLAuthorisedCylinder authorisedCylinder = new XMLAuthorisedCylinder();
-                                            authorisedCylinder.Ref = cylinder.IDExternal.ToString();
-                                            authorisedCylinder.Side = "B";
-                                            keyAccess.LOALCylinders.Add(authorisedCylinder);
-                                        }
+                                        XMLAuthorisedCylinder authorisedCylinder = new XMLAuthorisedCylinder();
+                                        authorisedCylinder.Ref = cylinder.IDExternal.ToString();
+                                        authorisedCylinder.Side = "B";
+                                        keyAccess.LOALCylinders.Add(authorisedCylinder);
                                     }
                                 }
                             }
