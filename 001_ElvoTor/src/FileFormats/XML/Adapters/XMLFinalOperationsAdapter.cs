@@ -549,7 +549,6 @@ namespace ElvoTor.FileFormats.XML.Adapters
                 // match. Keys missing from the import are marked Lost.
                 if (!ExistsNewCKey(newCKeys, ckey.CLIQGroup, ckey.CLIQUID))
                 {
-                    CKeyStatus previousStatus = ckey.Status;
                     bool lostKey = false;
 
                     // Losing the master sets MasterCKeyChanged, which makes
@@ -600,10 +599,7 @@ namespace ElvoTor.FileFormats.XML.Adapters
                     {
                         // The hand-in must be created before IDUser is cleared, because
                         // CreateLostKeySubstituteHandIn reads lostCKey.IDUser to find the holder.
-                        CKeyStatus lostStatus = ckey.Status;
-                        ckey.Status = previousStatus;
                         HandIn handIn = CreateLostKeySubstituteHandIn(ckey);
-                        ckey.Status = lostStatus;
 
                         ckey.IDUser = 0;
                         if (handIn != null)
@@ -655,13 +651,6 @@ namespace ElvoTor.FileFormats.XML.Adapters
         /// <returns></returns>
         private HandIn CreateLostKeySubstituteHandIn(CKey lostCKey)
         {
-            // Returns null for a key that is not handed out, so only handed-out keys get a hand-in
-            // record.
-            if (lostCKey.Status != CKeyStatus.HandedOut)
-            {
-                return null;
-            }
-
             HandIn substituteHandIn = new HandIn();
             ISystemCountersService serviceSystemCounter = ServiceLocator.Current.GetService<ISystemCountersService>();
             substituteHandIn.ID = serviceSystemCounter.GetNextIDHandIn(lostCKey.IDSystem);
