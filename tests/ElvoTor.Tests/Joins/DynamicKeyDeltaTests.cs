@@ -29,45 +29,12 @@ namespace ElvoTor.Tests.Joins
         [Fact]
         public void AddCommandsCarryTheCountAsIndexAndTheKeysSystem()
         {
-            var key = new ElectronicKey { ID = 8, IDSystem = 4, FirmwareVersion = new FirmwareVersion(17, 0, 0) };
             var granted = new Accesses();
             granted.SetAccess(1, new AccessTypes(AccessType.Plus_ON, AccessType.OFF_OFF));
             granted.SetAccess(2, new AccessTypes(AccessType.Plus_ON, AccessType.OFF_OFF));
-            var accesses = new Fake<ICLIQAPIAccesses>();
-            var api = new Fake<ICLIQAPI>();
-            api.On["get_Accesses"] = a => accesses.Object;
-            SystemData system = ProgramContext.Current.System.CurrentSystem;
-            using (var services = new Registered())
-            {
-                services.Add(api.Object).Fake<ICLIQAPIInformation>().On["ReadLOAL"] = a => throw new InvalidOperationException(); // the key's list is empty
-                services.Fake<ILocationManager>();
-                services.Fake<ILanguageManager>();
-                services.Fake<IParameterManager>();
-                services.Fake<IConfigurationService>().On["get_Configuration"] = a => new Configuration();
-                services.Fake<ICLIQAPIActions>().On["IsSameElementInserted"] = a => SameElementInsertedResult.OK;
-                var authentication = services.Fake<IAuthenticationActions>();
-                authentication.On["AuthenticateCurrentCKey"] = a => CLIQAPICKeyAuthenticationResult.Authenticated;
-                authentication.On["AuthenticateIndirect"] = a => CLIQAPIIndirectAuthenticationResult.Authenticated;
-                services.Fake<IFirmwareActions>();
-                services.Fake<IEventActions>();
-                services.Fake<IElectronicKeysService>();
-                services.Fake<IAccessesService>().On["GetAccessesByID"] = a => granted;
-                services.Fake<ICylindersService>().On["GetCylindersBySystem"] = a => new ObservableCollection<Cylinder>
-                {   // each in groups of its own, one of them with a wrong group SID
-                    new Cylinder { ID = 1, AccessesIndex = 1, ProgrammedModeA = CLIQAPIProgrammingMode.Functional, CLIQGroupA = 3, CLIQUIDA = 7, CLIQGroupB = 13 },
-                    new Cylinder { ID = 2, AccessesIndex = 2, ProgrammedModeA = CLIQAPIProgrammingMode.Functional, CLIQGroupA = 5, CLIQUIDA = 9, CLIQGroupB = 15, GroupSIDWrong = true },
-                };
-                ProgramContext.Current.System.CurrentSystem = new SystemData { ID = 4, SystemNumber = "S-4" };
-                try
-                {
-                    new LockchartActions().ApplyDynamicKeyAccessesChanges(key, true);
-                }
-                finally
-                {
-                    ProgramContext.Current.System.CurrentSystem = system;
-                }
-            }
-            var adds = accesses.Calls.Where(c => c.MethodName.StartsWith("AddCylinderToDeltaLOAL")).ToList();
+            var adds = AddCommands(granted, // each in groups of its own, one of them with a wrong group SID
+                new Cylinder { ID = 1, AccessesIndex = 1, ProgrammedModeA = CLIQAPIProgrammingMode.Functional, CLIQGroupA = 3, CLIQUIDA = 7, CLIQGroupB = 13 },
+                new Cylinder { ID = 2, AccessesIndex = 2, ProgrammedModeA = CLIQAPIProgrammingMode.Functional, CLIQGroupA = 5, CLIQUIDA = 9, CLIQGroupB = 15, GroupSIDWrong = true });
             Assert.Equal(new[] { "AddCylinderToDeltaLOAL_ShortSID", "AddCylinderToDeltaLOAL" }, adds.Select(c => c.MethodName));
             Assert.All(adds, c => Assert.Equal(new object[] { 1, 4 }, new[] { c.Args[1], c.Args[2] }));
         }
@@ -98,8 +65,8 @@ namespace ElvoTor.Tests.Joins
             Assert.Equal(new object[] { 5, 3 }, adds.Select(c => c.Args[4]));
         }
 
-        // Applies the accesses to a delta-capable dynamic key of system 4, as the first test does,
-        // and gives the add commands sent to it.
+        // Applies the accesses to a delta-capable dynamic key of system 4 and gives the add
+        // commands sent to it.
         private static List<IMethodCallMessage> AddCommands(Accesses granted, params Cylinder[] cylinders)
         {
             var key = new ElectronicKey { ID = 8, IDSystem = 4, FirmwareVersion = new FirmwareVersion(17, 0, 0) };

@@ -39,7 +39,7 @@ namespace ElvoTor.Tests.RemoteController
         private const string ClientCertificate = "MIIBhzCCATGgAwIBAgIUNvLFAOY6ur7+vGXeWF7XEBfp+mUwDQYJKoZIhvcNAQELBQAwFzEVMBMGA1UEAwwMRWx2b1RvciB0ZXN0MCAXDTI2MTIxNDA0Mzg0MloYDzIxMjYxMTIwMDQzODQyWjAXMRUwEwYDVQQDDAxFbHZvVG9yIHRlc3QwXDANBgkqhkiG9w0BAQEFAANLADBIAkEA5WzHy69Poq4Mhoq9+EMm7tvLFaK+nH8szWXP0WjlrhFOwYEPkYjxf/FFbphPEvhNU10wfKbA4I90xCa0kAxPIwIDAQABo1MwUTAdBgNVHQ4EFgQU3ek3QFQYRYsFyZXE/IV5361lkw4wHwYDVR0jBBgwFoAU3ek3QFQYRYsFyZXE/IV5361lkw4wDwYDVR0TAQH/BAUwAwEB/zANBgkqhkiG9w0BAQsFAANBAGyu+t+/VzKEmlQXn9MUBiv6S6uzoDd/SuCTXSDkc4yLY1M8By9cXZPxhNRHZiILgwH/HDBkx8/TCxWFaG80rj4=";
 
         // The finders keep the first service they get; they are made to ask the registry again.
-        private static void ForgetFinderServices()
+        internal static void ForgetFinderServices()
         {
             typeof(DynamicKeyJobLazyFinder).GetField("_dynamicKeyJobsService", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             typeof(ElectronicKeyLazyFinder).GetField("_electronicKeysService", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);

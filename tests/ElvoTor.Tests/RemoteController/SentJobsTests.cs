@@ -13,7 +13,6 @@ using ElvoTor.Managers.Messages.Interfaces;
 using ElvoTor.RestUtils;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Types.Jobs;
-using ElvoTor.Utils.LazyFinders;
 using Xunit;
 
 namespace ElvoTor.Tests.RemoteController
@@ -21,9 +20,6 @@ namespace ElvoTor.Tests.RemoteController
     [Collection("ServiceLocator")] // the registry and the finders' services are shared
     public class SentJobsTests
     {
-        private static void ForgetFinderServices() =>
-            typeof(ElectronicKeyLazyFinder).GetField("_electronicKeysService", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-
         [Fact]
         public async Task TwoJobsOfAKeyWithNoRemoteCommandGoToTheControllerOnceUnderItsLastJob()
         {
@@ -50,7 +46,7 @@ namespace ElvoTor.Tests.RemoteController
                     sent.Add(((List<Job>)args[2]).ToList());
                     return Task.FromResult(new RestResult<bool>(HttpStatusCode.OK, true));
                 };
-                ForgetFinderServices();
+                ExecutedJobsTests.ForgetFinderServices();
                 ProgramContext.Current.System.CurrentSystem = new SystemData { ID = 2, SystemNumber = "S-2" };
                 try
                 {
@@ -67,7 +63,7 @@ namespace ElvoTor.Tests.RemoteController
                 finally
                 {
                     ProgramContext.Current.System.CurrentSystem = system;
-                    ForgetFinderServices();
+                    ExecutedJobsTests.ForgetFinderServices();
                 }
             }
         }
