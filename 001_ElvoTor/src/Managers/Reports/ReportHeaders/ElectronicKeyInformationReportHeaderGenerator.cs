@@ -295,12 +295,12 @@ namespace ElvoTor.Managers.Reports.ReportHeaders
         {
             picWincliq = new PictureBox();
             picWincliq.Location = new PointU(Unit.Cm(0.7), Unit.Cm(0.2));
-            picWincliq.MimeType = "image/jpeg";
+            picWincliq.MimeType = "image/x-icon";
             picWincliq.Size = new SizeU(Unit.Cm(2.2), Unit.Cm(1.9));
             picWincliq.Sizing = ImageSizeMode.ScaleProportional;
-            // The leading "=" makes Telerik evaluate this as an expression, so the file is read
-            // when the report is rendered, not when this method runs.
-            picWincliq.Value = @"=Image.FromFile(c:\\wincliq\\scripts\\lokales_icon.ico)";
+            // Telerik resolves this file path when the report is rendered, so the file is read
+            // then, not when this method runs.
+            picWincliq.Value = @"c:\wincliq\scripts\lokales_icon.ico";
         }
         /// <summary>
         /// This creates two boxes: the bold page information caption, and the report date and time
