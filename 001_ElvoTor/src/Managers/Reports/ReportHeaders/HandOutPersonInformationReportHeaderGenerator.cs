@@ -274,10 +274,9 @@ namespace ElvoTor.Managers.Reports.ReportHeaders
             m_systemNumber_header_text = new Telerik.Reporting.TextBox();
             this.m_systemNumber_header_text.Location = new Telerik.Reporting.Drawing.PointU(Telerik.Reporting.Drawing.Unit.Cm(13.5D), Telerik.Reporting.Drawing.Unit.Cm(1D));
             this.m_systemNumber_header_text.Size = new Telerik.Reporting.Drawing.SizeU(Telerik.Reporting.Drawing.Unit.Cm(5), Telerik.Reporting.Drawing.Unit.Cm(0.6D));
-            // The value is formatted once here, when the report is generated, with no converter
-            // parameter or culture. It is not evaluated from the data source.
-            DateTimeToStringConverter converter3 = new DateTimeToStringConverter();
-            this.m_systemNumber_header_text.Value = (string)converter3.Convert(m_reportInformation.HeaderInformation.ReportHandOutDateAndTime, null, null, null);
+            // The value is taken once here, when the report is generated, from the header
+            // information's system number. It is not evaluated from the data source.
+            this.m_systemNumber_header_text.Value = System.Convert.ToString(m_reportInformation.HeaderInformation.SystemNumber);
             this.m_systemNumber_header_text.Style.Font.Size = Unit.Point(10);
             this.m_systemNumber_header_text.Style.VerticalAlign = Telerik.Reporting.Drawing.VerticalAlign.Top;
             this.m_systemNumber_header_text.Style.TextAlign = Telerik.Reporting.Drawing.HorizontalAlign.Left;
