@@ -73,9 +73,9 @@ namespace ElvoTor.Managers.Reports.ReportHeaders
             _reportInformation = reportInformation;
             _reportTitle = reportInformation.ReportTitle;
             _person = person;
-            // The key is read only for users. For other persons _cKey is left as it stands, and
+            // The key is read only for users. For other persons _cKey is cleared, and
             // the key section is built only when it is non-null.
-            if (_person.IsUser) _cKey = _person.User.CKey;
+            _cKey = _person.IsUser ? _person.User.CKey : null;
 
             // GenerateStyles must run first because it creates every control. GeneratePageHeader
             // and GenerateReportHeader only add the fields it filled, so reversing the order would
@@ -130,13 +130,16 @@ namespace ElvoTor.Managers.Reports.ReportHeaders
             _reportHeaderSection.Items.Add(_reportHeaderLogoPictureBox);
             _reportHeaderSection.Items.Add(_reportHeaderReportDateTimeTitleTextBox);
             _reportHeaderSection.Items.Add(_reportHeaderReportDateAndTimeValueTextBox);
-            _reportHeaderSection.Items.Add(_emailTitleTextBox);
-            _reportHeaderSection.Items.Add(_personIDTitleTextBox);
-            _reportHeaderSection.Items.Add(_personNameTitleTextBox);
-            _reportHeaderSection.Items.Add(_personNoTitleTextBox);
-            _reportHeaderSection.Items.Add(_personNameValueTextBox);
-            _reportHeaderSection.Items.Add(_phoneTitleTextBox);
-            _reportHeaderSection.Items.Add(_phoneValueTextBox);
+            if (_person.Type == ElvoTor.DataModel.SubModel.Person.PersonType.Employee || _person.Type == ElvoTor.DataModel.SubModel.Person.PersonType.Visitor)
+            {
+                _reportHeaderSection.Items.Add(_emailTitleTextBox);
+                _reportHeaderSection.Items.Add(_personIDTitleTextBox);
+                _reportHeaderSection.Items.Add(_personNameTitleTextBox);
+                _reportHeaderSection.Items.Add(_personNoTitleTextBox);
+                _reportHeaderSection.Items.Add(_personNameValueTextBox);
+                _reportHeaderSection.Items.Add(_phoneTitleTextBox);
+                _reportHeaderSection.Items.Add(_phoneValueTextBox);
+            }
 
             // The same condition as in GenerateStyles. The key controls exist only when that step
             // ran.
@@ -239,7 +242,7 @@ namespace ElvoTor.Managers.Reports.ReportHeaders
             {
                 Location = new PointU(Unit.Cm(0), Unit.Cm(1)),
                 Size = new SizeU(Unit.Cm(4), Unit.Cm(0.6)),
-                Value = LanguageIndexes.LanguageKeys.PersonNo,
+                Value = ServiceLocator.Current.GetService<ILanguageManager>()[LanguageIndexes.LanguageKeys.PersonNo],
                 Style =
                 {
                     Font =
@@ -278,7 +281,7 @@ namespace ElvoTor.Managers.Reports.ReportHeaders
             {
                 Location = new PointU(Unit.Cm(4.5), Unit.Cm(1)),
                 Size = new SizeU(Unit.Cm(5), Unit.Cm(0.6)),
-                Value = LanguageIndexes.LanguageKeys.PersonName,
+                Value = ServiceLocator.Current.GetService<ILanguageManager>()[LanguageIndexes.LanguageKeys.PersonName],
                 Style =
                 {
                     Font =
@@ -380,7 +383,7 @@ namespace ElvoTor.Managers.Reports.ReportHeaders
             {
                 Location = new PointU(Unit.Cm(0), Unit.Cm(3.25)),
                 Size = new SizeU(Unit.Cm(5), Unit.Cm(0.6)),
-                Value = ServiceLocator.Current.GetService<ILanguageManager>()[LanguageIndexes.LanguageKeys.PersonID],
+                Value = ServiceLocator.Current.GetService<ILanguageManager>()[LanguageIndexes.LanguageKeys.PersonName],
                 Style =
                 {
                     Font =
@@ -412,7 +415,7 @@ namespace ElvoTor.Managers.Reports.ReportHeaders
             {
                 Location = new PointU(Unit.Cm(6.5), Unit.Cm(3.25)),
                 Size = new SizeU(Unit.Cm(5), Unit.Cm(0.6)),
-                Value = ServiceLocator.Current.GetService<ILanguageManager>()[LanguageIndexes.LanguageKeys.PersonNo],
+                Value = ServiceLocator.Current.GetService<ILanguageManager>()[LanguageIndexes.LanguageKeys.Email],
                 Style =
                 {
                     Font =
@@ -498,7 +501,7 @@ namespace ElvoTor.Managers.Reports.ReportHeaders
             {
                 Location = new PointU(Unit.Cm(0), Unit.Cm(3.25)),
                 Size = new SizeU(Unit.Cm(5), Unit.Cm(0.6)),
-                Value = ServiceLocator.Current.GetService<ILanguageManager>()[LanguageIndexes.LanguageKeys.PersonID],
+                Value = ServiceLocator.Current.GetService<ILanguageManager>()[LanguageIndexes.LanguageKeys.PersonName],
                 Style =
                 {
                     Font =
@@ -529,7 +532,7 @@ namespace ElvoTor.Managers.Reports.ReportHeaders
             {
                 Location = new PointU(Unit.Cm(6.5), Unit.Cm(3.25)),
                 Size = new SizeU(Unit.Cm(5), Unit.Cm(0.6)),
-                Value = ServiceLocator.Current.GetService<ILanguageManager>()[LanguageIndexes.LanguageKeys.PersonNo],
+                Value = ServiceLocator.Current.GetService<ILanguageManager>()[LanguageIndexes.LanguageKeys.Email],
                 Style =
                 {
                     Font =
