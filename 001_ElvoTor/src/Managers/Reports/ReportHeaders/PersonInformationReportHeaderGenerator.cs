@@ -207,7 +207,7 @@ namespace ElvoTor.Managers.Reports.ReportHeaders
             WatermarkDateTimeHeaderTextBox = new TextBox();
             WatermarkDateTimeHeaderTextBox.Location = new Telerik.Reporting.Drawing.PointU(Unit.Cm(4), Unit.Cm(1));
             WatermarkDateTimeHeaderTextBox.Size = new Telerik.Reporting.Drawing.SizeU(Unit.Cm(4), Unit.Cm(0.6));
-            WatermarkDateTimeHeaderTextBox.Value = "5/7/2022, 2:13:25 PM";
+            WatermarkDateTimeHeaderTextBox.Value = (string)new ElvoTor.ValueConverters.DateAndTime.DateTimeToStringConverter().Convert(System.DateTime.Now, null, null, null);
             WatermarkDateTimeHeaderTextBox.Style.Font.Size = Unit.Point(10);
             WatermarkDateTimeHeaderTextBox.Style.VerticalAlign = VerticalAlign.Top;
             WatermarkDateTimeHeaderTextBox.Style.TextAlign = HorizontalAlign.Left;
@@ -225,7 +225,7 @@ namespace ElvoTor.Managers.Reports.ReportHeaders
             WatermarkUserNameHeaderTextBox = new TextBox();
             WatermarkUserNameHeaderTextBox.Location = new Telerik.Reporting.Drawing.PointU(Unit.Cm(8.5), Unit.Cm(1));
             WatermarkUserNameHeaderTextBox.Size = new Telerik.Reporting.Drawing.SizeU(Unit.Cm(5), Unit.Cm(0.6));
-            WatermarkUserNameHeaderTextBox.Value = "sampleuser";
+            WatermarkUserNameHeaderTextBox.Value = ElvoTor.Context.ProgramContext.Current.Authentication.AuthenticatedUser.Name;
             WatermarkUserNameHeaderTextBox.Style.Font.Size = Unit.Point(10);
             WatermarkUserNameHeaderTextBox.Style.VerticalAlign = VerticalAlign.Top;
             WatermarkUserNameHeaderTextBox.Style.TextAlign = HorizontalAlign.Left;
