@@ -507,6 +507,8 @@ namespace ElvoTor.Managers.Reports
         {
             personKeys = new Dictionary<int, ObservableCollection<PersonKeyItem>>();
             personCylinders = new Dictionary<int, ObservableCollection<PersonCylinderItem>>();
+            personKeysBackup.Clear();
+            personCylindersBackup.Clear();
 
             ReportBook reportBook = new ReportBook();
             ReportInformation reportInfo = new ReportInformation();
@@ -565,6 +567,7 @@ namespace ElvoTor.Managers.Reports
         {
             personKeys = new Dictionary<int, ObservableCollection<PersonKeyItem>>();
             personKeys.Add(person.ID, keyItems);
+            personKeysBackup.Clear();
 
             handOuts = handOutList;
 
@@ -602,7 +605,7 @@ namespace ElvoTor.Managers.Reports
 
                     ReportInformation subreportInfo = new ReportInformation();
 
-                    report.DataSource = subreportInfo;
+                    subreport.DataSource = subreportInfo;
 
                     subreportInfo.ReportTitle = LanguageManager["102065"];
 
@@ -626,6 +629,7 @@ namespace ElvoTor.Managers.Reports
         {
             personKeys = new Dictionary<int, ObservableCollection<PersonKeyItem>>();
             personKeys.Add(person.ID, keyItems);
+            personKeysBackup.Clear();
 
             handIns = handInList;
 
@@ -1583,14 +1587,14 @@ namespace ElvoTor.Managers.Reports
         {
             DateTime dateTime = DateTime.Now;
 
-            return $"{title} {reportInfo.HeaderInformation.SystemNumber} {string.Format("102086", dateTime.Year, dateTime.Month, dateTime.Day, dateTime.Hour, dateTime.Minute, dateTime.Second)}";
+            return $"{title} {reportInfo.HeaderInformation.SystemNumber} {string.Format(LanguageManager["102086"], dateTime.Year, dateTime.Month, dateTime.Day, dateTime.Hour, dateTime.Minute, dateTime.Second)}";
         }
 
         private string UpdateReportTitle(ReportInformation reportInfo, string title, string subtitle)
         {
             DateTime dateTime = DateTime.Now;
 
-            return $"{title} {reportInfo.HeaderInformation.SystemNumber} {string.Format("102086", dateTime.Year, dateTime.Month, dateTime.Day, dateTime.Hour, dateTime.Minute, dateTime.Second)} {subtitle}";
+            return $"{title} {reportInfo.HeaderInformation.SystemNumber} {string.Format(LanguageManager["102086"], dateTime.Year, dateTime.Month, dateTime.Day, dateTime.Hour, dateTime.Minute, dateTime.Second)} {subtitle}";
         }
 
         /// <summary>
@@ -1602,9 +1606,9 @@ namespace ElvoTor.Managers.Reports
             DateTime dateTime = DateTime.Now;
 
             if (subtitle == "")
-                return $"{title} {systemNumber} {string.Format("102086", dateTime.Year, dateTime.Month, dateTime.Day, dateTime.Hour, dateTime.Minute, dateTime.Second)}";
+                return $"{title} {systemNumber} {string.Format(LanguageManager["102086"], dateTime.Year, dateTime.Month, dateTime.Day, dateTime.Hour, dateTime.Minute, dateTime.Second)}";
 
-            return $"{title} {systemNumber} {string.Format("102086", dateTime.Year, dateTime.Month, dateTime.Day, dateTime.Hour, dateTime.Minute, dateTime.Second)} {subtitle}";
+            return $"{title} {systemNumber} {string.Format(LanguageManager["102086"], dateTime.Year, dateTime.Month, dateTime.Day, dateTime.Hour, dateTime.Minute, dateTime.Second)} {subtitle}";
         }
 
         /// <summary>
