@@ -66,9 +66,9 @@ namespace ElvoTor.RestUtils
             //Set Security protocol
             ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
             // ServicePointManager settings are process-wide. Every request from any RestCaller
-            // uses whichever callback was set last, so the autodiscover callback stays in force
-            // after a discovery call until another method replaces it. The chain and
-            // sslPolicyErrors are ignored; only the thumbprint match decides.
+            // uses whichever callback was set last; discovery sets its callback on its own
+            // handler instead. The chain and sslPolicyErrors are ignored; only the thumbprint
+            // match decides.
             ServicePointManager.ServerCertificateValidationCallback = (sender, cert, chain, sslPolicyErrors) =>
             {
                 if (!IsControllerCertificateValid(cert))
@@ -229,7 +229,7 @@ namespace ElvoTor.RestUtils
             ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls11 | SecurityProtocolType.Tls12;
             // Discovery accepts either the pinned controller thumbprint or the generic one, so a
             // controller that has not been paired yet can still answer.
-            ServicePointManager.ServerCertificateValidationCallback = (sender, cert, chain, sslPolicyErrors) =>
+            clientHandler.ServerCertificateValidationCallback = (sender, cert, chain, sslPolicyErrors) =>
             {
                 if (!IsControllerOrGenericCertificateValid(cert))
                 {
