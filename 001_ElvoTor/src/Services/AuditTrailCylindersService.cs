@@ -151,6 +151,8 @@ namespace ElvoTor.Services
             catch
             {
                 _idCylinderAuditTrail = 0;
+                ClearEntities();
+                throw;
             }
             finally
             {

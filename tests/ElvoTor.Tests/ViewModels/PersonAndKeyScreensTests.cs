@@ -1,3 +1,4 @@
+using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Reflection;
@@ -8,6 +9,7 @@ using ElvoTor.CLIQ.CLIQObjects;
 using ElvoTor.Commands.Updates;
 using ElvoTor.Context;
 using ElvoTor.DataModel.Events;
+using ElvoTor.DataModel.Lists.AuditTrailList;
 using ElvoTor.DataModel;
 using ElvoTor.Managers.Database.Interfaces;
 using ElvoTor.Managers.Languages.Interfaces;
@@ -32,9 +34,9 @@ using Xunit;
 
 namespace ElvoTor.Tests.ViewModels
 {
-    // The jobs the person list, employee, key group, key line and text template cards and the
-    // event logs start, through the actions, commands and services they call (their view models
-    // hold WPF types, which Mono can't load).
+    // The jobs the person list, employee, key group, key line and text template cards, the
+    // event logs and the audit trail lists start, through the actions, commands and services they
+    // call (their view models hold WPF types, which Mono can't load).
     [Collection("ServiceLocator")] // the program's service registry, context and finders are shared and not thread-safe
     public class PersonAndKeyScreensTests
     {
@@ -161,6 +163,23 @@ namespace ElvoTor.Tests.ViewModels
                 Assert.Equal(8, statusChanges.GetEventsByElement(1, EventElementType.MechanicalKey, 8).Single().IDEvent);
                 Assert.Equal(EventElementType.ElectronicKey, accessChanges.GetEventsByElement(1, EventElementType.ElectronicKey, 7).Single().ID.ElementType);
                 Assert.Equal(9, accessChanges.GetEventsByElement(1, EventElementType.ElectronicKey, 9).Single().IDEvent);
+            }
+        }
+
+        [Fact]
+        public void ACylindersAuditTrailThatCannotBeReadIsAnErrorNotThePreviousCylindersTrail()
+        {
+            using (var services = Services(out _, out _))
+            {
+                services.Fake<IAuditTrailCylindersTransceiver>().On["GetAuditTrailByCylinder"] = a => (int)a[1] == 4
+                    ? new ObservableCollection<CylinderAuditTrailItem> { new CylinderAuditTrailItem { IDSystem = 1, ID = 1, IDCylinder = 4 } }
+                    : throw new InvalidOperationException("store");
+                var auditTrails = new AuditTrailCylindersService();
+
+                var shown = auditTrails.GetAuditTrailByCylinder(new Cylinder { IDSystem = 1, ID = 4 }, 1);
+                Assert.Equal(4, shown.Single().IDCylinder);
+                Assert.ThrowsAny<Exception>(() => auditTrails.GetAuditTrailByCylinder(new Cylinder { IDSystem = 1, ID = 5 }, 1));
+                Assert.Empty(shown);
             }
         }
 
