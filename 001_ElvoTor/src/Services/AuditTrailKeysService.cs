@@ -180,6 +180,8 @@ namespace ElvoTor.Services
             catch
             {
                 _idKeyAuditTrail = 0;
+                ClearEntities();
+                throw;
             }
             finally
             {
