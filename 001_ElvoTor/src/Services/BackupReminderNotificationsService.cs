@@ -131,9 +131,8 @@ namespace ElvoTor.Services
             total = toRemove.Count;
             for (int i = 0; i < total; i++)
             {
-                // Removes from Entities directly, not through RemoveEntity as the other delete
-                // methods do.
-                Entities.Remove(toRemove[i]);
+                // Removes through RemoveEntity, as the other delete methods do.
+                RemoveEntity(toRemove[i]);
             }
         }
 

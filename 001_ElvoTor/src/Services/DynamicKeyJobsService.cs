@@ -376,9 +376,8 @@ namespace ElvoTor.Services
 
             for (int i = 0; i < count; i++)
             {
-                // This removes the entity straight from the collection, not through RemoveEntity
-                // as DeleteJob does.
-                Entities.Remove(keyJobsToDelete[i]);
+                // Removes through RemoveEntity, as DeleteJob does.
+                RemoveEntity(keyJobsToDelete[i]);
                 DecrementDyanmicKeyAuditTrailJobsCounter(keyJobsToDelete[i].ElectronicKey);
             }
 
