@@ -164,8 +164,7 @@ namespace ElvoTor.Services
         {
             CheckDataLoaded();
 
-            // The index is zero-based. Only the list is changed, so the system can still be found
-            // by ID.
+            // The index is zero-based.
             RemoveEntitiesAt(index0B, 1);
         }
 

@@ -212,11 +212,17 @@ namespace ElvoTor.Services.Base
         public void RemoveEntitiesAt(int index, int numToRemove)
         {
             // Each call to RemoveAt shifts the later items down, so removing at the same index n
-            // times removes n items in a row. An index that is out of range throws. The dictionary
-            // is not updated.
+            // times removes n items in a row. An index that is out of range throws. Each removed
+            // entity is also removed from the dictionary.
             for (int n = 0; n < numToRemove; n++)
             {
+                TIndexedEntity entity = Entities[index];
                 Entities.RemoveAt(index);
+
+                if (!entity.ID.Equals(default(TIDType)))
+                {
+                    _DictEntities.Remove(entity.ID);
+                }
             }
         }
 
