@@ -158,11 +158,10 @@ namespace ElvoTor.Services
             }
             else
             {
-                // With nothing cached yet, every available column is recorded as chosen for the
-                // section. This stores the same collection held in the available-columns
-                // dictionary.
-                _columnsForUsers.Add(section, allColumns.Fields);
-                return allColumns;
+                // With nothing cached yet, the user's chosen columns are loaded and cached first,
+                // then the available columns are filtered against them.
+                GetColumnsByUser(section, idSystem, idUser);
+                return GetAvailableColumnsByUser(section, idSystem, idUser);
             }
         }
 
