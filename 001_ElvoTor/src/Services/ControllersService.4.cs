@@ -123,16 +123,18 @@ namespace ElvoTor.Services
                         parameterManager.AddParameter(new UpdateControllerSoftwareResultParameter(ControllerSoftwareUpdateResult.Error));
                     }
 
-                    // A major or minor mismatch adds an Error result, but execution still reaches
-                    // the Done result below in the same pass.
+                    // A major or minor mismatch adds an Error result and leaves the loop without
+                    // recording Done.
                     if (majorVersionToUpdate != getVersionResult.Data.MajorVersion)
                     {
                         parameterManager.AddParameter(new UpdateControllerSoftwareResultParameter(ControllerSoftwareUpdateResult.Error));
+                        break;
                     }
 
                     if (minorVersionToUpdate != getVersionResult.Data.MinorVersion)
                     {
                         parameterManager.AddParameter(new UpdateControllerSoftwareResultParameter(ControllerSoftwareUpdateResult.Error));
+                        break;
                     }
 
                     LogManager.LogRemote(HardcodedStrings.Log_LocalController_Controllers_UpdateControllerSoftware_UpdateRemoteSuccess);
