@@ -92,6 +92,8 @@ namespace ElvoTor.Services
             catch
             {
                 _currentSessionID = 0;
+                this.DataLoaded = false;
+                this.ClearEntities();
             }
             finally
             {
