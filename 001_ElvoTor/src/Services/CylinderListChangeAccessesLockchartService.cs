@@ -124,9 +124,10 @@ namespace ElvoTor.Services
                     DataLoaded = false;
                 }
 
+                bool reloaded = !DataLoaded;
                 LoadData(idSystem);
 
-                bool change = false;
+                bool change = reloaded;
 
                 if (_showAll != showAll)
                 {
@@ -677,11 +678,11 @@ namespace ElvoTor.Services
 
                 int count = 0;
 
-                // In Normal mode _listFiltered may not be the list that is displayed, yet the
-                // count taken here is used to remove rows from Entities as well.
-                for (int i = index + 1; i < _listFiltered.Count; i++)
+                // In Normal mode the count is taken from Entities, the list that is displayed.
+                IList<CylinderListItemAdapter> shown = _dataMode == CylinderListDataMode.Normal ? (IList<CylinderListItemAdapter>)Entities : _listFiltered;
+                for (int i = index + 1; i < shown.Count; i++)
                 {
-                    var item = _listFiltered[i];
+                    var item = shown[i];
 
                     if (item.ID.ItemType == CylinderListItemType.CylinderGroup || item.ID.ItemType == CylinderListItemType.Cylinder)
                     {
