@@ -308,6 +308,7 @@ namespace ElvoTor.Services
         {
             if (cylinderAdapter.UnderlyingCylinder.IDCylinderGroup == 0)
             {
+                this.GroupedCylindersNodes?.Add(cylinderAdapter);
                 this.InsertEntity(this.Entities.Count, cylinderAdapter);
             }
         }
@@ -348,9 +349,8 @@ namespace ElvoTor.Services
                 {
                     var cylinderAdapter = new CylinderListItemCylinderAdapter(cyl);
                     this.GroupedCylindersNodes.Insert(this.GroupedCylindersNodes.Count, cylinderAdapter);
-                    // Uses the tree's last index as the Entities index, which assumes both lists
-                    // have the same length.
-                    this.InsertEntity(this.GroupedCylindersNodes.Count - 1, cylinderAdapter);
+                    // Appended at the end of Entities, whose length can differ from the tree's.
+                    this.InsertEntity(this.Entities.Count, cylinderAdapter);
                     result = cylinderAdapter;
                 }
                 else
@@ -370,6 +370,7 @@ namespace ElvoTor.Services
             var toDelete = new ObservableCollection<CylinderListItemAdapter>();
             foreach (var cyl in cylinders)
             {
+                this.GroupedCylindersNodes?.RemoveAll(item => item.ID.ID == cyl.ID && item.ID.ItemType == CylinderListItemType.Cylinder);
                 for (int i = 0; i < this.Entities.Count; i++)
                 {
                     if (this.Entities[i].ID.ID == cyl.ID)
@@ -390,6 +391,7 @@ namespace ElvoTor.Services
             {
                 this.RemoveEntity(toDelete[i]);
             }
+            this.GroupedCylindersNodes?.Add(cylinderGroupAdapter);
             this.AddEntity(cylinderGroupAdapter);
         }
         public void DeleteCylinderGroup(CylinderListItemCylinderGroupAdapter cylinderGroupAdapter)
@@ -411,6 +413,10 @@ namespace ElvoTor.Services
 
             if (foundNode.ID != null)
             {
+                if (foundNode.NodeState == ListNodeState.Opened)
+                {
+                    this.CloseNode((CylinderListItemCylinderGroupAdapter)foundNode);
+                }
                 this.RemoveEntity(foundNode);
                 // Removes by reference. If the tree holds a different adapter instance for this
                 // group, nothing is removed there.
@@ -672,12 +678,13 @@ namespace ElvoTor.Services
 
                 int i = parentIndex + 1;
                 int entitiesToRemove = 0;
-                // The run of children is measured in CylinderListFilter in both modes, but
-                // parentIndex comes from Entities in Normal mode. Both are assumed to line up.
-                int listCnt = this.CylinderListFilter.Count;
+                // The run of children is measured in the same list that parentIndex comes from:
+                // Entities in Normal mode, CylinderListFilter otherwise.
+                var sourceList = (this.ListDataMode == CylinderListDataMode.Normal) ? this.Entities : this.CylinderListFilter;
+                int listCnt = sourceList.Count;
                 while (i < listCnt)
                 {
-                    var elem = this.CylinderListFilter[i];
+                    var elem = sourceList[i];
                     if (elem.ID.ItemType == CylinderListItemType.CylinderGroup)
                     {
                         break;
