@@ -43,8 +43,12 @@ namespace ElvoTor.Services
                 this.DataLoaded = false;
                 LoadDataOnce(idSystem, elementType, idElement);
             }
-            _currentElementType = elementType;
-            _currentEntityID = idElement;
+            // Recorded only after a successful load, so a failed load is tried again.
+            if (this.DataLoaded)
+            {
+                _currentElementType = elementType;
+                _currentEntityID = idElement;
+            }
             return Entities;
         }
 
