@@ -63,10 +63,13 @@ namespace ElvoTor.Services
                 LoadEventsElement(idSystem, elementType, idElement);
             }
 
-            // Set even when loading failed, so a later call for the same element returns the empty
-            // list without retrying until Reset or another element is requested.
-            _elementTypeChanged = elementType;
-            _idElement = idElement;
+            // Set only after a successful load, so a later call for the same element retries a
+            // failed load.
+            if (DataLoaded)
+            {
+                _elementTypeChanged = elementType;
+                _idElement = idElement;
+            }
             return Entities;
         }
 

@@ -63,10 +63,13 @@ namespace ElvoTor.Services
                 LoadEventsElement(idSystem, elementType, idElement);
             }
 
-            // Recorded even after a failed load, so a repeated request for the same element
-            // returns the cached list without reloading.
-            _elementTypeChanged = elementType;
-            _idElement = idElement;
+            // Recorded only after a successful load, so a repeated request for the same element
+            // returns the cached list without reloading, while a failed load is tried again.
+            if (DataLoaded)
+            {
+                _elementTypeChanged = elementType;
+                _idElement = idElement;
+            }
             return Entities;
         }
 
