@@ -195,14 +195,15 @@ namespace ElvoTor.Services
                 // key rows that follows it.
                 int offset = keyGroupIndex + 1;
                 int electronicKeysQty = 0;
-                int listCount = m_baseList.Count;
+                ObservableCollection<KeyListItemAdapter> scanList = m_dataMode == KeyListDataMode.Normal ? Entities : m_baseList;
+                int listCount = scanList.Count;
 
                 //skip all the electronic keys of the node
                 while (offset < listCount)
                 {
                     // The scan stops at the first row that is not an electronic key, which is the
                     // next group.
-                    switch (m_baseList[offset].ID.ItemType)
+                    switch (scanList[offset].ID.ItemType)
                     {
                         case KeyListItemType.ElectronicKey:
                             //increase electronic keys qty
@@ -218,8 +219,8 @@ namespace ElvoTor.Services
 
                 }
 
-                // In Normal mode the rows are counted in the base list but removed from Entities
-                // at the group's index there, so both lists must line up.
+                // In Normal mode the rows are counted in Entities and removed from Entities at the
+                // group's index there.
                 switch (m_dataMode)
                 {
                     case KeyListDataMode.Normal:
