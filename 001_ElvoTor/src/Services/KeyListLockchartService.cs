@@ -1157,7 +1157,8 @@ namespace ElvoTor.Services
                                 {
                                     if (this._keyList.Count > keyGroupIndex + 1)
                                     {
-                                        if (this._keyList[keyGroupIndex + 1].ID.ID == this._keyListFiltered[i].ID.ID)
+                                        if (this._keyList[keyGroupIndex + 1].ID.ID == this._keyListFiltered[i].ID.ID &&
+                                            this._keyList[keyGroupIndex + 1].ID.ItemType == KeyListItemType.ElectronicKey)
                                         {
                                             this._keyList[keyGroupIndex + 1] = this._keyListFiltered[i];
                                         }
@@ -1202,14 +1203,15 @@ namespace ElvoTor.Services
 
                 int posActualLockchart = keyLineIndex + 1;
                 int contActualKeys = 0;
-                // The count comes from _keyList even in Normal mode. keyLineIndex, however, comes
-                // from Entities in that mode, so the count depends on _keyList mirroring Entities.
-                int lenKeyList = this._keyList.Count;
+                // The count comes from the same list as keyLineIndex: Entities in Normal mode,
+                // _keyList in Filtered mode.
+                ObservableCollection<KeyListItemAdapter> rowList = this._dataMode == KeyListDataMode.Normal ? this.Entities : this._keyList;
+                int lenKeyList = rowList.Count;
                 bool isActualKeylineOpened = false;
 
                 while (posActualLockchart < lenKeyList)
                 {
-                    if (this._keyList[posActualLockchart].ID.ItemType == KeyListItemType.KeyLine)
+                    if (rowList[posActualLockchart].ID.ItemType == KeyListItemType.KeyLine)
                     {
                         break;
                     }
@@ -1291,11 +1293,12 @@ namespace ElvoTor.Services
 
                 int posActualLockchart = keyGroupIndex + 1;
                 int contActualKeys = 0;
-                int lenKeyList = this._keyList.Count;
+                ObservableCollection<KeyListItemAdapter> rowList = this._dataMode == KeyListDataMode.Normal ? this.Entities : this._keyList;
+                int lenKeyList = rowList.Count;
 
                 while (posActualLockchart < lenKeyList)
                 {
-                    if (this._keyList[posActualLockchart].ID.ItemType != KeyListItemType.ElectronicKey)
+                    if (rowList[posActualLockchart].ID.ItemType != KeyListItemType.ElectronicKey)
                     {
                         break;
                     }
