@@ -506,11 +506,11 @@ namespace ElvoTor.Services
                 var prevKeyItem = allKeys.FirstOrDefault(x => x.ID.ID == electronicKey.ID && x.ID.ItemType == KeyListItemType.ElectronicKey && x.DeviceType == electronicKey.DeviceType);
                 var newKeyItem = new KeyListItemElectronicKeyAdapter(electronicKey);
 
+                int prevIndex = allKeys.IndexOf(prevKeyItem);
                 var removeResult = allKeys.Remove(prevKeyItem);
 
-                // The replacement is appended at the end of allKeys, not put back at the old
-                // position.
-                allKeys.Add(newKeyItem);
+                // The replacement is put back at the old position in allKeys.
+                allKeys.Insert(prevIndex, newKeyItem);
             }
 
             if (element is MechanicalKey)
@@ -623,6 +623,8 @@ namespace ElvoTor.Services
             }
 
             RemoveEntity(entity);
+
+            allKeys?.Remove(allKeys.FirstOrDefault(x => x.ID.ID == electronicKeyAdapter.ID.ID && x.ID.ItemType == KeyListItemType.ElectronicKey));
         }
 
         /// <summary>
