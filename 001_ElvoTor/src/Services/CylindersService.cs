@@ -334,7 +334,7 @@ namespace ElvoTor.Services
 
 	/// <summary>
 	/// Clearing DataLoaded first makes the next load actually reach the transceiver. Without
-	/// forceReload only the entity list is cleared; the dictionary and group index are cleared on
+	/// forceReload the entity list and the group index are cleared; the dictionary is cleared on
 	/// the next load.
 	/// </summary>
 	public void Reset(int idSystem, bool forceReload)
@@ -347,6 +347,7 @@ namespace ElvoTor.Services
 	    else
 	    {
 		ClearEntities();
+		indexCylindersByParentCylinderGroup.Clear();
 	    }
 	}
 

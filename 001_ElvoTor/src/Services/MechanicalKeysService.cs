@@ -182,6 +182,7 @@ namespace ElvoTor.Services
 			else
 			{
 				ClearEntities();
+				ParentIndex.Clear();
 			}
 		}
 		#endregion
