@@ -238,6 +238,9 @@ namespace ElvoTor.Services
                 ObservableCollection<Person> persons = Transceiver.GetPersonsBySystem(idSystem);
 				int number = persons.Count;
 				ClearEntities();
+				_personDictionary.Clear();
+				_personEmployees.Clear();
+				_personVisitors.Clear();
 				for (int i = 0; i < number; i++)
 				{
 					int chart = 1;

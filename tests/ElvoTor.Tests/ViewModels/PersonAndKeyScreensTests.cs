@@ -184,6 +184,25 @@ namespace ElvoTor.Tests.ViewModels
         }
 
         [Fact]
+        public void APersonListReadAgainAfterAFailedWriteRenumbersOnlyTheSecondHolderOfANumber()
+        {
+            using (var services = Services(out _, out _))
+            {
+                // Two stored people share a number; the first write of the renumbered one fails.
+                var transceiver = services.Fake<IPersonsTransceiver>();
+                transceiver.On["GetPersonsBySystem"] = a => new ObservableCollection<Person>
+                    { new Person { IDSystem = 1, ID = 1, Number = "E7" }, new Person { IDSystem = 1, ID = 2, Number = "E7" } };
+                bool failing = true;
+                transceiver.On["UpdatePerson"] = a => { if (failing) { failing = false; throw new InvalidOperationException("store"); } return null; };
+                var persons = new PersonsService();
+
+                Assert.ThrowsAny<Exception>(() => persons.GetPersonsBySystem(1));
+                Assert.Equal(new[] { "E7", "E7_1" }, persons.GetPersonsBySystem(1).Select(p => p.Number));
+                Assert.Equal(new[] { 2, 2 }, transceiver.Calls.Where(c => c.MethodName == "UpdatePerson").Select(c => ((Person)c.Args[0]).ID));
+            }
+        }
+
+        [Fact]
         public void ATextTemplateIsAnnouncedToTheListsOfItsKindAndDeletedOnlyAfterYes()
         {
             using (var services = Services(out var dialogs, out var messages))
