@@ -46,6 +46,8 @@ namespace ElvoTor.Services
 
 		private ObservableCollection<Person> _persons = new ObservableCollection<Person>();
 
+		private int _loadedIdSystem;
+
 #endregion Private Fields
 
 #region Initialization
@@ -203,8 +205,8 @@ namespace ElvoTor.Services
 		}
 
 		/// <summary>
-		/// Which system is loaded is inferred from the first cached person; with nothing cached, a
-		/// different idSystem is not detected and DataLoaded alone decides.
+		/// Which system is loaded is inferred from the first cached person; with nothing cached, the
+		/// system of the last load decides.
 		/// </summary>
 		private void CheckDataLoaded(int idSystem)
 		{
@@ -218,6 +220,10 @@ namespace ElvoTor.Services
 					Reset(idSystem);
 					systemChanged = true;
 				}
+			}
+			else if (_loadedIdSystem != idSystem)
+			{
+				DataLoaded = false;
 			}
 			if (!systemChanged)
 			{
@@ -266,6 +272,7 @@ namespace ElvoTor.Services
 					}
 				}
 
+				_loadedIdSystem = idSystem;
 				DataLoaded = true;
 			}
 			finally

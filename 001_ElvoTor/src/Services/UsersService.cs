@@ -19,6 +19,8 @@ namespace ElvoTor.Services
 
         private IUsersTransceiver _transceiver;
 
+        private int _loadedIdSystem;
+
         public UsersService() : base(ElvoTor.Types.UI.ListEntityType.Users)
         {
         }
@@ -221,6 +223,10 @@ namespace ElvoTor.Services
                     this.DataLoaded = false;
                 }
             }
+            else if (this._loadedIdSystem != idSystem)
+            {
+                this.DataLoaded = false;
+            }
             // check if we need to refresh the data
             if (this.DataLoaded == true)
             {
@@ -239,6 +245,7 @@ namespace ElvoTor.Services
                     this.AddEntity(users[i]);
                 }
                 // set that we loaded the entries 
+                this._loadedIdSystem = idSystem;
                 this.DataLoaded = true;
             }
             finally
