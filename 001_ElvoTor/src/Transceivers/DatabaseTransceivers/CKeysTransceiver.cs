@@ -264,7 +264,7 @@ public class CKeysTransceiver : TransceiverBase, ICKeysTransceiver
             command.AddParameter("@id_user", DatabaseParameterFieldType.Integer, idUser);
             command.AddParameter("@id_system", DatabaseParameterFieldType.Integer, idSystem);
 
-            return command.ExecuteValue<int>() == 1;
+            return command.ExecuteValue<int>() >= 1;
         }
         catch (Exception e)
         {
