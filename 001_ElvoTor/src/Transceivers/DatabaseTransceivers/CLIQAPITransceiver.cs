@@ -420,6 +420,9 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                     // Execute the query
                     IDatabaseRows rows = cmd.ExecuteQuery(indexer);
 
+                    if (rows.CountRows() == 0)
+                        return list;
+
                     // Each pass reads the current row and then moves on; the loop ends when
                     // NextRow reports no further row.
                     do
@@ -570,6 +573,9 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                     // Execute the query
                     IDatabaseRows rows = cmd.ExecuteQuery(_GroupFieldIndexer);
 
+                    if (rows.CountRows() == 0)
+                        return list;
+
                     do
                     {
                         // Get the record's information
@@ -613,6 +619,9 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
 
                     // Execute the query
                     IDatabaseRows rows = cmd.ExecuteQuery(indexer);
+
+                    if (rows.CountRows() == 0)
+                        return list;
 
                     do
                     {
@@ -999,6 +1008,9 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                     // Execute the query
                     IDatabaseRows rows = cmd.ExecuteQuery(indexer);
 
+                    if (rows.CountRows() == 0)
+                        return list;
+
                     do
                     {
                         // Get the record's information
@@ -1140,6 +1152,9 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                     // Execute the query
                     IDatabaseRows rows = cmd.ExecuteQuery(indexer);
 
+                    if (rows.CountRows() == 0)
+                        return list;
+
                     do
                     {
                         // Get the record's information
@@ -1174,9 +1189,9 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                     IDatabaseCommand cmd = connection.CreateCommand(StoredProcedureNames.CLIQAPI.AESCryptoKeys.CreateCryptoKey);
                     IDatabaseCommand cmdRIDSystem = cmd.AddParameter("RIDSystem", DatabaseParameterFieldType.Integer, idSystem);
                     IDatabaseCommand cmdRIDFile = cmd.AddParameter("RIDFile", DatabaseParameterFieldType.Byte, idFile);
-                    // RSystemKey is declared as Byte here but as Integer in CreateSystemKey and
+                    // RSystemKey is declared as Integer, as in CreateSystemKey and
                     // DeleteCryptoKeysBySystemKey.
-                    IDatabaseCommand cmdRSystemKey = cmd.AddParameter("RSystemKey", DatabaseParameterFieldType.Byte, idSystemKey);
+                    IDatabaseCommand cmdRSystemKey = cmd.AddParameter("RSystemKey", DatabaseParameterFieldType.Integer, idSystemKey);
                     IDatabaseCommand cmdKeyData = cmd.AddParameter("KeyData", DatabaseParameterFieldType.ByteArray, cryptoKey.GetData());
 
                     // Execute the command
@@ -1261,9 +1276,9 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                     // Create the command and its parameters
                     IDatabaseCommand cmd = connection.CreateCommand(StoredProcedureNames.CLIQAPI.AESCryptoKeys.GetCryptoKey);
                     IDatabaseCommand cmdRIDSystem = cmd.AddParameter("RIDSystem", DatabaseParameterFieldType.Integer, idSystem);
-                    // Here RSystemKey is Byte and RIDFile is Integer, the reverse of the types
+                    // Here RIDFile is Integer, unlike the Byte type
                     // used in CreateCryptoKey.
-                    IDatabaseCommand cmdRSystemKey = cmd.AddParameter("RSystemKey", DatabaseParameterFieldType.Byte, idSystemKey);
+                    IDatabaseCommand cmdRSystemKey = cmd.AddParameter("RSystemKey", DatabaseParameterFieldType.Integer, idSystemKey);
                     IDatabaseCommand cmdRIDFile = cmd.AddParameter("RIDFile", DatabaseParameterFieldType.Integer, idFile);
 
                     // Execute the query
