@@ -283,10 +283,8 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                                                  .AddParameter("@idKeyHolder", DatabaseParameterFieldType.Integer, idPerson)
                                                  .AddParameter("@idSystem", DatabaseParameterFieldType.Integer, idSystem)
                     ;
-                // True only when the stored procedure returns exactly 1. Zero gives false, and so
-                // does any count above 1. A holder with two keys in the system is reported as
-                // holding none unless the procedure caps its result at 1.
-                return (cmd.ExecuteValue<int>() == 1);
+                // True when the stored procedure returns a count of 1 or more. Zero gives false.
+                return (cmd.ExecuteValue<int>() > 0);
             }
 
             catch (Exception ex)
