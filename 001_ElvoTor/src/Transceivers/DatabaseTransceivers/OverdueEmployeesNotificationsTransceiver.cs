@@ -68,6 +68,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                             // This opens a second connection while the reading one is still open.
                             // An error here aborts the whole read through the outer catch.
                             DeleteOverdueEmployeeNotification(employeesNotification);
+                            CreateOverdueEmployeeNotification(employeesNotificationList.First(n => n.ID == employeesNotification.ID && n.Employee == employeesNotification.Employee));
                             dr.NextRow();
                             continue;
                         }

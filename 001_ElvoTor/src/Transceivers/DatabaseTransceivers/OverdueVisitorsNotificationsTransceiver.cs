@@ -68,6 +68,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                             // open. If it throws, the outer catch wraps the error and the whole
                             // read fails, even though part of the list was already built.
                             DeleteOverdueVisitorNotification(visitorsNotification);
+                            CreateOverdueVisitorNotification(visitorsNotificationList.First(n => n.ID == visitorsNotification.ID && n.Visitor == visitorsNotification.Visitor));
                             dr.NextRow();
                             continue;
                         }
