@@ -23,7 +23,7 @@ namespace ElvoTor.UIModel.Columns.ColumnGenerators
 		{
 			return new ObservableCollection<ColumnsInformation>
 			{
-				new ColumnsInformation(Columns.CKeyUsers_Name, LanguageKeys.Columns.Name, 150, LanguageManager[LanguageKeys.Columns.Department], null, null, false, isSortable: true, isFilterable: true, available: true),
+				new ColumnsInformation(Columns.CKeyUsers_Name, LanguageKeys.Columns.Name, 150, LanguageManager[LanguageKeys.Columns.Name], null, null, false, isSortable: true, isFilterable: true, available: true),
 				new ColumnsInformation(Columns.CKeyUsers_Role, LanguageKeys.Columns.Role, 100, LanguageManager[LanguageKeys.Columns.Role], typeof(UserRoleToStringConverter), null, true, isSortable: false, isFilterable: true, available: true),
 				new ColumnsInformation(Columns.CKeyUsers_Status, LanguageKeys.Columns.Status, 100, LanguageManager[LanguageKeys.Columns.Status], typeof(UserStatusToStringConverter), null, true, isSortable: false, isFilterable: false, available: true),
 				new ColumnsInformation(Columns.CKeyUsers_LoginConfiguration, LanguageKeys.Columns.LoginConfiguration, 100, LanguageManager[LanguageKeys.Columns.LoginConfiguration], typeof(UserLoginAllowedToStringConverter), null, true, isSortable: false, isFilterable: false, available: true),
@@ -43,7 +43,7 @@ namespace ElvoTor.UIModel.Columns.ColumnGenerators
 		{
 			return new ObservableCollection<ColumnsInformation>
 			{
-				new ColumnsInformation(Columns.CKeyUsers_Name, LanguageKeys.Columns.Name, 150, LanguageManager[LanguageKeys.Columns.Department], null, null, false, isSortable: true, isFilterable: true, available: true),
+				new ColumnsInformation(Columns.CKeyUsers_Name, LanguageKeys.Columns.Name, 150, LanguageManager[LanguageKeys.Columns.Name], null, null, false, isSortable: true, isFilterable: true, available: true),
 				new ColumnsInformation(Columns.CKeyUsers_Role, LanguageKeys.Columns.Role, 100, LanguageManager[LanguageKeys.Columns.Role], typeof(UserRoleToStringConverter), null, true, isSortable: false, isFilterable: true, available: true),
 				new ColumnsInformation(Columns.CKeyUsers_Status, LanguageKeys.Columns.Status, 100, LanguageManager[LanguageKeys.Columns.Status], typeof(UserStatusToStringConverter), null, true, isSortable: false, isFilterable: false, available: true),
 				new ColumnsInformation(Columns.CKeyUsers_LoginConfiguration, LanguageKeys.Columns.LoginConfiguration, 100, LanguageManager[LanguageKeys.Columns.LoginConfiguration], typeof(UserLoginAllowedToStringConverter), null, true, isSortable: false, isFilterable: false, available: true),
