@@ -25,7 +25,7 @@ namespace ElvoTor.UIModel.Columns.ColumnGenerators
 			// items without affecting later calls.
 			return new ObservableCollection<ColumnsInformation>
 			{
-				new ColumnsInformation(UIModel.Columns.Columns.Users_Name, LanguageKeys.Columns.Name, 150, LanguageManager[LanguageKeys.Columns.Department], null, null, false, isSortable: true, isFilterable: true, available: true),
+				new ColumnsInformation(UIModel.Columns.Columns.Users_Name, LanguageKeys.Columns.Name, 150, LanguageManager[LanguageKeys.Columns.Name], null, null, false, isSortable: true, isFilterable: true, available: true),
 				new ColumnsInformation(UIModel.Columns.Columns.Users_Role, LanguageKeys.Columns.Role, 100, LanguageManager[LanguageKeys.Columns.Role], typeof(UserRoleToStringConverter), null, true, isSortable: false, isFilterable: true, available: true),
 				new ColumnsInformation(UIModel.Columns.Columns.Users_Status, LanguageKeys.Columns.Status, 100, LanguageManager[LanguageKeys.Columns.Status], typeof(UserStatusToStringConverter), null, true, isSortable: true, isFilterable: false, available: true),
 				new ColumnsInformation(UIModel.Columns.Columns.Users_LoginConfiguration, LanguageKeys.Columns.LoginConfiguration, 100, LanguageManager[LanguageKeys.Columns.LoginConfiguration], typeof(UserLoginAllowedToStringConverter), null, true, isSortable: false, isFilterable: false, available: true),
@@ -46,7 +46,7 @@ namespace ElvoTor.UIModel.Columns.ColumnGenerators
 		{
 			return new ObservableCollection<ColumnsInformation>
 			{
-				new ColumnsInformation(UIModel.Columns.Columns.Users_Name, LanguageKeys.Columns.Name, 150, LanguageManager[LanguageKeys.Columns.Department], null, null, false, isSortable: true, isFilterable: true, available: true),
+				new ColumnsInformation(UIModel.Columns.Columns.Users_Name, LanguageKeys.Columns.Name, 150, LanguageManager[LanguageKeys.Columns.Name], null, null, false, isSortable: true, isFilterable: true, available: true),
 				new ColumnsInformation(UIModel.Columns.Columns.Users_Role, LanguageKeys.Columns.Role, 100, LanguageManager[LanguageKeys.Columns.Role], typeof(UserRoleToStringConverter), null, true, isSortable: false, isFilterable: true, available: true),
 				new ColumnsInformation(UIModel.Columns.Columns.Users_Status, LanguageKeys.Columns.Status, 100, LanguageManager[LanguageKeys.Columns.Status], typeof(UserStatusToStringConverter), null, true, isSortable: true, isFilterable: false, available: true),
 				new ColumnsInformation(UIModel.Columns.Columns.Users_LoginConfiguration, LanguageKeys.Columns.LoginConfiguration, 100, LanguageManager[LanguageKeys.Columns.LoginConfiguration], typeof(UserLoginAllowedToStringConverter), null, true, isSortable: false, isFilterable: false, available: true),
