@@ -98,7 +98,7 @@ public class DSTUtils
                 year, transitionTime.Month, transitionTime.Day);
         {
             // This value assumes Sunday is the first day of the week, regardless of what the current culture thinks.
-            var gregorian = CultureInfo.CurrentCulture.Calendar;
+            var gregorian = new GregorianCalendar();
             const int startOfWeek = 1;
             // Start of the given week as a day of the month: week 1 gives 1, week 2 gives 8.
             var i = transitionTime.Week * 7 - (7 - startOfWeek);
