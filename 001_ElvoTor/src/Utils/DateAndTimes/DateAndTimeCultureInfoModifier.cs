@@ -3,6 +3,7 @@ using ElvoTor.Services.Interfaces;
 using ElvoTor.Types.Configuration;
 using ElvoTor.Utils.DependencyInjection;
 using System.Globalization;
+using System.Text;
 
 namespace ElvoTor.Utils.DateAndTimes
 {
@@ -120,14 +121,39 @@ namespace ElvoTor.Utils.DateAndTimes
 
             if (ConfigurationService.Configuration.DateTimeSettings.TimeFormat == TimeFormatSetting.Hours24)
             {
-                // In 24-hour mode an empty quoted literal is appended to the current culture's
-                // short time pattern.
-                cultureInfo.DateTimeFormat.ShortTimePattern = CultureInfo.CurrentCulture.DateTimeFormat.ShortTimePattern + " \"\"";
+                // In 24-hour mode the current culture's short time pattern is converted to
+                // 24-hour form.
+                cultureInfo.DateTimeFormat.ShortTimePattern = To24HourPattern(CultureInfo.CurrentCulture.DateTimeFormat.ShortTimePattern);
             }
             else
             {
                 cultureInfo.DateTimeFormat.ShortTimePattern = CultureInfo.CurrentCulture.DateTimeFormat.ShortTimePattern;
             }
+        }
+
+        private static string To24HourPattern(string pattern)
+        {
+            StringBuilder builder = new StringBuilder(pattern.Length);
+            char quote = '\0';
+            foreach (char c in pattern)
+            {
+                if (quote != '\0')
+                {
+                    if (c == quote)
+                        quote = '\0';
+                    builder.Append(c);
+                }
+                else if (c == '\'' || c == '"')
+                {
+                    quote = c;
+                    builder.Append(c);
+                }
+                else if (c == 'h')
+                    builder.Append('H');
+                else if (c != 't')
+                    builder.Append(c);
+            }
+            return builder.ToString().Trim();
         }
 
         #endregion
