@@ -147,8 +147,8 @@ namespace ElvoTor.Utils.DateAndTimes
             }
             else
             {
-                // "hh" is 1–12 with no AM/PM marker: 14:05 prints "02:05".
-                return dateTime.ToString("hh:mm");
+                // "hh" is 1–12, followed by the AM/PM marker: 14:05 prints "02:05" plus the marker.
+                return dateTime.ToString("hh:mm") + PrintAmPm(dateTime);
             }
         }
 
@@ -163,7 +163,7 @@ namespace ElvoTor.Utils.DateAndTimes
             }
             else
             {
-                return dateTime.ToString("hh:mm");
+                return dateTime.ToString("hh:mm") + PrintAmPm(dateTime);
             }
         }
 
