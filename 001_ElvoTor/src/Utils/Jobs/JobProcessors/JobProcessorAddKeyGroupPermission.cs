@@ -100,7 +100,7 @@ namespace ElvoTor.Utils.Jobs.JobProcessors
 
                         // A 24-byte block carries an extra word at offset 10 (SysLog max), so
                         // every current size sits two bytes later than in the 20-byte layout.
-                        // Offsets 8 and 18 (24-byte) or 8 (20-byte) are not read.
+                        // Offsets 8 and 20 (24-byte) or 8 (20-byte) are not read.
                         if (result.Data.Length == 24)
                         {
                             cylinderListSizes.LOAKMaxSize = GetWordFromData(result.Data, 0);
@@ -114,7 +114,7 @@ namespace ElvoTor.Utils.Jobs.JobProcessors
                             cylinderListSizes.LOUKCurrentSize = GetWordFromData(result.Data, 14);
                             cylinderListSizes.NATCurrentSize = GetWordFromData(result.Data, 16);
 
-                            cylinderListSizes.FATCurrentSize = GetWordFromData(result.Data, 20);
+                            cylinderListSizes.FATCurrentSize = GetWordFromData(result.Data, 18);
                         }
                         else if (result.Data.Length == 20)
                         {

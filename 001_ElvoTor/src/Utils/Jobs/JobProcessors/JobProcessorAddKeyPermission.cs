@@ -79,7 +79,7 @@ namespace ElvoTor.Utils.Jobs.JobProcessors
                         CylinderListSizes listsSize = new CylinderListSizes();
 
                         // 24-byte layout: the current sizes start at offset 12 and SysLog has its
-                        // maximum at offset 10. Offsets 8, 18 and 22 are not read.
+                        // maximum at offset 10. Offsets 8, 20 and 22 are not read.
                         if (fcodeResult.Data.Length == 24)
                         {
                             listsSize.LOAKMaxSize = GetWordFromData(fcodeResult.Data, 0);
@@ -90,7 +90,7 @@ namespace ElvoTor.Utils.Jobs.JobProcessors
                             listsSize.LOAKCurrentSize = GetWordFromData(fcodeResult.Data, 12);
                             listsSize.LOUKCurrentSize = GetWordFromData(fcodeResult.Data, 14);
                             listsSize.NATCurrentSize = GetWordFromData(fcodeResult.Data, 16);
-                            listsSize.FATCurrentSize = GetWordFromData(fcodeResult.Data, 20);
+                            listsSize.FATCurrentSize = GetWordFromData(fcodeResult.Data, 18);
                         }
                         else if (fcodeResult.Data.Length == 20)
                         {

@@ -105,7 +105,7 @@ namespace ElvoTor.Utils.Jobs.JobProcessors
                 if (sizeDataResult.Data != null && sizeDataResult.Data.Length > 0)
                 {
                     ElvoTor.DataModel.SubModel.Cylinders.CylinderListSizes cylinderListSizes = new DataModel.SubModel.Cylinders.CylinderListSizes();
-                    // The 24-byte layout has reserved words at offsets 8 and 18.
+                    // The 24-byte layout has reserved words at offsets 8 and 20.
                     if (sizeDataResult.Data.Length == 24) // dati dimensione del locking system classici
                     {
                         cylinderListSizes.LOAKMaxSize = GetWordFromData(sizeDataResult.Data, 0);
@@ -117,8 +117,8 @@ namespace ElvoTor.Utils.Jobs.JobProcessors
                         cylinderListSizes.LOAKCurrentSize = GetWordFromData(sizeDataResult.Data, 12);
                         cylinderListSizes.LOUKCurrentSize = GetWordFromData(sizeDataResult.Data, 14);
                         cylinderListSizes.NATCurrentSize = GetWordFromData(sizeDataResult.Data, 16);
+                        cylinderListSizes.FATCurrentSize = GetWordFromData(sizeDataResult.Data, 18);
                         // 2 byte riservati!
-                        cylinderListSizes.FATCurrentSize = GetWordFromData(sizeDataResult.Data, 20);
                     }
                     else if (sizeDataResult.Data.Length == 20) // dati dimensione del locking system diversi (V6)
                     {

@@ -69,12 +69,12 @@ namespace ElvoTor.Utils.Jobs.JobProcessors
                         cylinderListSizes.LOUKMaxSize = GetWordFromData(result.Data, 2);
                         cylinderListSizes.NATMaxSize = GetWordFromData(result.Data, 4);
                         cylinderListSizes.FATMaxSize = GetWordFromData(result.Data, 6);
-                        // Bytes 8-9 and 18-19 are skipped in this layout.
+                        // Bytes 8-9 and 20-23 are skipped in this layout.
                         cylinderListSizes.SysLogMaxSize = GetWordFromData(result.Data, 10);
                         cylinderListSizes.LOAKCurrentSize = GetWordFromData(result.Data, 12);
                         cylinderListSizes.LOUKCurrentSize = GetWordFromData(result.Data, 14);
                         cylinderListSizes.NATCurrentSize = GetWordFromData(result.Data, 16);
-                        cylinderListSizes.FATCurrentSize = GetWordFromData(result.Data, 20);
+                        cylinderListSizes.FATCurrentSize = GetWordFromData(result.Data, 18);
 
                     }
                     else if (result.Data.Length == 20)
