@@ -8,6 +8,7 @@ using ElvoTor.CLIQApi.CLIQAPICommands;
 using ElvoTor.CLIQApi.Exceptions.Firmwares;
 using ElvoTor.CLIQApi.Interfaces;
 using ElvoTor.CLIQApi.Parts;
+using ElvoTor.CLIQApi.Parts.DataModel.Commands;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.Base;
@@ -73,6 +74,32 @@ namespace ElvoTor.Tests.Jobs.Remote
                 job.Reason = JobReason.UpdateValidity; // no processor for it
                 Assert.False(new JobProcessor().ProcessJob(job, 1, CLIQAPIPDPort.PD));
                 Assert.Single(Cylinders.Calls, c => c.MethodName == nameof(ICylindersService.UpdateCylinder));
+            }
+        }
+
+        [Fact]
+        public void AnEmptyAuditTrailIsStoredEmptyAndTheSidesListSizesAreTakenFromTheSizesBlock()
+        {
+            using (var services = new Registered())
+            {
+                var cylinder = new Cylinder();
+                var job = CylinderJob(JobReason.ReadAuditTrail, cylinder, new JobExtraDataAuditTrailFilter());
+                services.Add(Cylinders.Object);
+                services.Fake<ICKeyTasksService>().Answer = call => new System.Collections.Generic.List<CKeyTask> { new CKeyTask(1, 31, 5), new CKeyTask(1, 31, 6) };
+                var trail = services.Fake<IAuditTrailCylindersService>();
+                services.Fake<IMessageManager>();
+                // The cylinder's audit trail comes back without a single event; its 24-byte list
+                // sizes block holds four maximums, a reserved word and SysLog, then the same six
+                // current sizes (LOAK 1, LOUK 2, NAT 3, FAT 4).
+                byte[] sizes = { 10, 0, 20, 0, 30, 0, 40, 0, 0, 0, 50, 0, 1, 0, 2, 0, 3, 0, 4, 0, 0, 0, 5, 0 };
+                var tasks = new Fake<ICLIQAPICKeyTasks>();
+                tasks.On[nameof(ICLIQAPICKeyTasks.ReadCKeyTaskDataBlock)] = a => new CLIQAPIReadTaskFromCKeyResultInformation(CLIQAPIReadTaskFromCKeyResult.OK, true, (short)a[1] == 5 ? new byte[0] : sizes);
+                services.Fake<ICLIQAPI>().On["get_CKeyTasks"] = a => tasks.Object;
+
+                Assert.True(new JobProcessor().ProcessJob(job, 1, CLIQAPIPDPort.PD));
+                Assert.Single(trail.Calls, c => c.MethodName == nameof(IAuditTrailCylindersService.DeleteCylinderAuditTrail));
+                Assert.DoesNotContain(trail.Calls, c => c.MethodName == nameof(IAuditTrailCylindersService.CreateAuditTrailItem));
+                Assert.Equal(new[] { 1, 2, 3, 4 }, new[] { cylinder.ListSizesB.LOAKCurrentSize, cylinder.ListSizesB.LOUKCurrentSize, cylinder.ListSizesB.NATCurrentSize, cylinder.ListSizesB.FATCurrentSize });
             }
         }
 

@@ -180,11 +180,10 @@ namespace ElvoTor.Utils.Jobs.JobProcessors
             int index = 0;
 
             int numberOfEventsIn = 0;
-            while (true)
+            while (index < data.Length)
             {
                 // Each record is 12 bytes: command (1), key OId (2), key index (2), time (5, of
-                // which four are read), status (2). At least one full record must be present,
-                // because the end-of-data check runs only after a record is decoded.
+                // which four are read), status (2). Decoding stops once the data is exhausted.
                 byte cmd = data[index];
                 index += 1;
                 int keyOId = cLIQAPICommand.GetWordFromData(data, index);
