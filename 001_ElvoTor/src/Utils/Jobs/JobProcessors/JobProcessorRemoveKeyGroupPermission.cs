@@ -197,7 +197,7 @@ namespace ElvoTor.Utils.Jobs.JobProcessors
 							new CylinderListSizes();
 
 						// A 24-byte block carries SysLogMaxSize at offset 10 and the current sizes
-						// at 12 to 20; offsets 8 and 18 are not read. Any length other than 24 or
+						// at 12 to 18; offsets 8 and 20 are not read. Any length other than 24 or
 						// 20 leaves every size at its default.
 						if (cliqApiReadTaskFromCKeyResultInformation.Data.Length == 24)
 						{
@@ -252,7 +252,7 @@ namespace ElvoTor.Utils.Jobs.JobProcessors
 							cylinderListSizes.FATCurrentSize =
 								GetWordFromData(
 									cliqApiReadTaskFromCKeyResultInformation.Data,
-									20
+									18
 								);
 						}
 						else if (cliqApiReadTaskFromCKeyResultInformation.Data.Length == 20)
