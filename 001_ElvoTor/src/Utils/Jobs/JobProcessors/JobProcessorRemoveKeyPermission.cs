@@ -69,8 +69,8 @@ namespace ElvoTor.Utils.Jobs.JobProcessors
                         CylinderListSizes newListSizes = new CylinderListSizes();
 
                         // A 24-byte block has a SysLog maximum at offset 10, which pushes the
-                        // current sizes to offsets 12, 14, 16 and 20. Offsets 8 and 18 are never
-                        // read.
+                        // current sizes to offsets 12, 14, 16 and 18. Offsets 8, 20 and 22 are
+                        // never read.
                         if (readTaskInfo.Data.Length == 24)
                         {
                             newListSizes.LOAKMaxSize = GetWordFromData(readTaskInfo.Data, 0);
@@ -81,7 +81,7 @@ namespace ElvoTor.Utils.Jobs.JobProcessors
                             newListSizes.LOAKCurrentSize = GetWordFromData(readTaskInfo.Data, 12);
                             newListSizes.LOUKCurrentSize = GetWordFromData(readTaskInfo.Data, 14);
                             newListSizes.NATCurrentSize = GetWordFromData(readTaskInfo.Data, 16);
-                            newListSizes.FATCurrentSize = GetWordFromData(readTaskInfo.Data, 20);
+                            newListSizes.FATCurrentSize = GetWordFromData(readTaskInfo.Data, 18);
                         }
                         else if (readTaskInfo.Data.Length == 20)
                         {
