@@ -44,12 +44,13 @@ namespace ElvoTor.Utils.Jobs.JobRemovers
             
                 var newAccessTypeKeyGroup = singleAccessKeyGroup.A;
                 if (job.CylinderSide == LockchartAccessSide.B) newAccessTypeKeyGroup = singleAccessKeyGroup.B;
-                // Only OFF_Plus, ON_Plus and Plus are reverted; e.g. Minus_Plus on a key stays
-                // unchanged.
+                // Every value ending in a pending Plus is reverted, as for a single key.
                 switch (newAccessTypeKeyGroup)
                 {
                     case AccessType.OFF_Plus: newAccessTypeKeyGroup = AccessType.OFF_OFF; break;
                     case AccessType.ON_Plus: newAccessTypeKeyGroup = AccessType.ON_OFF; break;
+                    case AccessType.Minus_Plus: newAccessTypeKeyGroup = AccessType.Minus_OFF; break;
+                    case AccessType.Plus_Plus: newAccessTypeKeyGroup = AccessType.Plus_OFF; break;
                     case AccessType.Plus: newAccessTypeKeyGroup = AccessType.OFF; break;
                 }
 

@@ -46,12 +46,13 @@ namespace ElvoTor.Utils.Jobs.JobRemovers
             
                 var     newAccessTypeKeyGroup = singleAccessKeyGroup.A;
                 if (job.CylinderSide == LockchartAccessSide.B) newAccessTypeKeyGroup = singleAccessKeyGroup.B;
-                // Only OFF_Minus, ON_Minus and Minus are restored; other combinations such as
-                // Plus_Minus are left unchanged.
+                // Every value ending in a pending Minus is restored, as for a single key.
                 switch (newAccessTypeKeyGroup)
                 {
                     case AccessType.OFF_Minus:  newAccessTypeKeyGroup = AccessType.OFF_ON;  break;
                     case AccessType.ON_Minus:   newAccessTypeKeyGroup = AccessType.ON_ON;   break;
+                    case AccessType.Minus_Minus: newAccessTypeKeyGroup = AccessType.Minus_ON; break;
+                    case AccessType.Plus_Minus: newAccessTypeKeyGroup = AccessType.Plus_ON;  break;
                     case AccessType.Minus:      newAccessTypeKeyGroup = AccessType.ON;      break;
                 }
 
