@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using ElvoTor.DataModel.SubModel.Schedules;
 using ElvoTor.Types.Schedules;
 using ElvoTor.Utils.KeySchedules;
@@ -51,6 +52,20 @@ namespace ElvoTor.Tests.Utils
 
             Assert.Empty(utils.KeyScheduleDataToBytes(KeyScheduleMode.None, schedule));
             Assert.Null(utils.BytesToKeyScheduleData(KeyScheduleMode.None, data));
+        }
+
+        [Fact]
+        public void AnEmptyAdvancedSlotComesBackWithoutTimes()
+        {
+            var schedule = new KeyAdvancedSchedule();
+            schedule.Slots.Add(utils.CreateNullKeyAdvancedScheduleSlot());
+
+            byte[] data = utils.KeyScheduleDataToBytes(KeyScheduleMode.Advanced, schedule);
+
+            Assert.Equal(new byte[] { 1, 0, 0, 0, 254, 255, 255, 254, 255, 255 }, data);
+            var back = (KeyAdvancedSchedule)utils.BytesToKeyScheduleData(KeyScheduleMode.Advanced, data);
+            Assert.Null(back.Slots.Single().FromTime);
+            Assert.Null(back.Slots.Single().ToTime);
         }
     }
 }

@@ -495,9 +495,8 @@ namespace ElvoTor.Utils.KeySchedules
         /// <returns></returns>
         private KeyAdvancedScheduleSlot BytesToAdvancedSchedule(byte[] scheduleDataInBytes, int iDataArray)
         {
-            // Unlike the standard decoder, 255 is not mapped back to null here; a null time
-            // encoded as 255, 255 decodes to MinValue plus 255 hours and 255 minutes, i.e.
-            // 0001-01-11 19:15.
+            // A time whose hour byte is 255 (the null marker written by the encoder) is read
+            // back as null.
             KeyAdvancedScheduleSlot slot = new KeyAdvancedScheduleSlot()
             {
                 FromDayOfWeek = (ScheduleDayOfWeek)scheduleDataInBytes[iDataArray],
@@ -505,11 +504,19 @@ namespace ElvoTor.Utils.KeySchedules
             };
             slot.FromTime = ((DateTime)slot.FromTime).AddHours(scheduleDataInBytes[iDataArray + 1]);
             slot.FromTime = ((DateTime)slot.FromTime).AddMinutes(scheduleDataInBytes[iDataArray + 2]);
+            if (scheduleDataInBytes[iDataArray + 1] == 255)
+            {
+                slot.FromTime = null;
+            }
 
             slot.ToDayOfWeek = (ScheduleDayOfWeek)scheduleDataInBytes[iDataArray + 3];
             slot.ToTime = DateTime.MinValue;
             slot.ToTime = ((DateTime)slot.ToTime).AddHours(scheduleDataInBytes[iDataArray + 4]);
             slot.ToTime = ((DateTime)slot.ToTime).AddMinutes(scheduleDataInBytes[iDataArray + 5]);
+            if (scheduleDataInBytes[iDataArray + 4] == 255)
+            {
+                slot.ToTime = null;
+            }
 
             return slot;
         }
