@@ -59,9 +59,9 @@ namespace ElvoTor.Utils.Lockchart
                 verticalKeys = horizontalItems;
                 horizontalCylinders = verticalItems;
 
-                // When flipped, the row count drops by one unless the last row is the final item.
-                // For example, rows 10..12 give 2 rows instead of 3.
-                if (toRow != verticalItems.Count)
+                // When flipped, the row count drops by one if the last row lies past the final item.
+                // For example, rows 10..12 of 11 items give 2 rows instead of 3.
+                if (toRow > verticalItems.Count)
                 {
                     verticalItemsViewPort--;
                 }
