@@ -281,7 +281,7 @@ namespace ElvoTor.Utils.Lockchart
 						}
 						else
 						{
-							return AddCylinderJob(cylinder, LockchartAccessSide.Both, accessCylinder,
+							return AddCylinderJob(cylinder, side, accessCylinder,
 								AccessTypes.Get(access, side, AccessType.Minus_Plus),
 								JobReason.AddElectronicKeyPermission, electronicKey);
 						}

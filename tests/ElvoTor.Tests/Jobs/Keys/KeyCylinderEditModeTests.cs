@@ -1,0 +1,85 @@
+using System.Collections.Generic;
+using System.Linq;
+using ElvoTor.Actions;
+using ElvoTor.Actions.Interfaces;
+using ElvoTor.CLIQApi.Types;
+using ElvoTor.Context;
+using ElvoTor.DataModel;
+using ElvoTor.DataModel.SubModel.Accesses;
+using ElvoTor.Managers.Messages;
+using ElvoTor.Managers.Messages.Interfaces;
+using ElvoTor.Services.Interfaces;
+using ElvoTor.Types.Accesses;
+using ElvoTor.Types.Cylinders;
+using ElvoTor.Types.Jobs;
+using ElvoTor.Types.Keys;
+using ElvoTor.Types.Lockchart;
+using ElvoTor.Utils.Lockchart;
+using Xunit;
+
+namespace ElvoTor.Tests.Jobs.Keys
+{
+    // A click on a key's cell of a cylinder in the lockchart's cylinder edit mode, as the
+    // lockchart's data editor passes it on: a grant or a withdrawal is planned as a cylinder job
+    // on the clicked side, and a second click undoes it together with its job.
+    [Collection("ServiceLocator")] // the program's service registry is shared and not thread-safe
+    public class KeyCylinderEditModeTests
+    {
+        private readonly Accesses keyAccesses = new Accesses(), groupAccesses = new Accesses();
+        private readonly List<Job> jobs = new List<Job>();
+        private readonly Cylinder cylinder = new Cylinder { IDSystem = 1, ID = 7, Type = CylinderType.EM, AccessesIndex = 3,
+            ProgrammedModeA = CLIQAPIProgrammingMode.Functional, CLIQGroupA = 10, CLIQUIDA = 20 };
+        private readonly ElectronicKey key = new ElectronicKey { IDSystem = 1, ID = 4, IDKeyGroup = 2, Status = KeyStatus.HandedOut,
+            ProgrammedMode = CLIQAPIProgrammingMode.Functional, CLIQGroup = 10, CLIQUID = 30 };
+
+        private bool Click()
+        {
+            var accesses = new Fake<IAccessesService>();
+            accesses.On["GetAccessesByID"] = a => (AccessesKeyType)a[1] == AccessesKeyType.KeyGroup ? groupAccesses : keyAccesses;
+            var cylinderJobs = new Fake<ICylinderJobsService>();
+            cylinderJobs.On["CreateCylinderJob"] = a => { jobs.Add((Job)a[0]); return null; };
+            cylinderJobs.On["GetCylinderJob"] = a => jobs.FirstOrDefault(j => j.IDElement == (int)a[1] && j.Reason == (JobReason)a[3]
+                && j.IDAuxElement == (int)a[4] && j.CylinderSide == (LockchartAccessSide)a[5]);
+            cylinderJobs.On["DeleteJob"] = a => { jobs.Remove((Job)a[0]); return null; };
+            cylinderJobs.On["AreTherePlannedJobsForCylinder"] = a => jobs.Count > 0;
+            var counters = new Fake<ISystemCountersService>();
+            counters.On["GetNextIDJob"] = a => 100 + jobs.Count;
+            SystemData system = ProgramContext.Current.System.CurrentSystem;
+            using (var services = new Registered())
+            {
+                services.Add<IAccessesService>(accesses.Object);
+                services.Add<ICylinderJobsService>(cylinderJobs.Object);
+                services.Add<ICylindersService>(new Fake<ICylindersService>().Object);
+                services.Add<ISystemCountersService>(counters.Object);
+                services.Add<IMessageManager>(new MessageManager(null));
+                services.Add<IJobActions>(new JobActions());
+                ProgramContext.Current.System.CurrentSystem = new SystemData { ID = 1, SystemNumber = "S-1" };
+                try
+                {
+                    return new LockchartAccessesElectronicKeyForCylinderEditModeTransition().Transition(cylinder, key, LockchartAccessSide.Both, false);
+                }
+                finally
+                {
+                    ProgramContext.Current.System.CurrentSystem = system;
+                }
+            }
+        }
+
+        [Fact]
+        public void AGrantToAKeyWhoseGroupIsLosingTheCylinderIsPlannedOnTheClickedSideAndUndoneWithItsJob()
+        {
+            keyAccesses.SetAccess(3, new AccessTypes(AccessType.Minus_OFF, AccessType.None));
+            groupAccesses.SetAccessA(3, AccessType.Minus);
+
+            Assert.True(Click()); // both sides asked: the programmed side A is used
+            Assert.Equal(AccessType.Minus_Plus, keyAccesses.GetAccessA(3));
+            var job = Assert.Single(jobs);
+            Assert.Equal((JobReason.AddElectronicKeyPermission, 4, LockchartAccessSide.A), (job.Reason, job.IDAuxElement, job.CylinderSide));
+
+            Assert.True(Click());
+            Assert.Equal(AccessType.Minus_OFF, keyAccesses.GetAccessA(3));
+            Assert.Empty(jobs);
+            Assert.Equal(JobElementStatus.None, cylinder.JobElementStatus);
+        }
+    }
+}
