@@ -22,7 +22,7 @@ namespace ElvoTor.Utils.Remote
             {
                 // Prefix 24 shifts all ones right by 24, leaving 0x000000FF; inverting gives
                 // 0xFFFFFF00.
-                uIntMask = ~(UInt32.MaxValue >> Convert.ToInt32(mask));
+                uIntMask = (uint)~((ulong)UInt32.MaxValue >> Convert.ToInt32(mask));
             }
 
             var first = IPToUInt(ipv4) & uIntMask;
