@@ -110,7 +110,7 @@ namespace ElvoTor.Utils.Search
            
             // Empty or whitespace-only text returns the whole source list rather than an empty
             // result, and FieldsAfected stays empty.
-            if (string.IsNullOrEmpty(_SearchCritera.Trim()))
+            if (string.IsNullOrEmpty(_SearchCritera) || string.IsNullOrEmpty(_SearchCritera.Trim()))
             {
                 if (SearchDone != null && _SourceData != null)
                 {
@@ -188,7 +188,7 @@ namespace ElvoTor.Utils.Search
                     if (_FieldDescriptors[j].PropertyInfo.DeclaringType == _SourceData[i].GetType().BaseType)
                     {
                         // Take the value of the property
-                        upperFieldValue = _FieldDescriptors[j].PropertyInfo.GetValue(_SourceData[i])
+                        upperFieldValue = (_FieldDescriptors[j].PropertyInfo.GetValue(_SourceData[i]) ?? string.Empty)
                             .ToString().ToUpper().Trim();
                     }
                     else
@@ -253,16 +253,16 @@ namespace ElvoTor.Utils.Search
 
                                 if (_SourceData[i] is KeyLostAffectedCylinderItem)
                                 {                                    
-                                    upperFieldValue = (_SourceData[i] as KeyLostAffectedCylinderItem).Cylinder.GetType()
+                                    upperFieldValue = ((_SourceData[i] as KeyLostAffectedCylinderItem).Cylinder.GetType()
                                                             .GetProperty(properties[k].Name)
-                                                            .GetValue((_SourceData[i] as KeyLostAffectedCylinderItem).Cylinder)
+                                                            .GetValue((_SourceData[i] as KeyLostAffectedCylinderItem).Cylinder) ?? string.Empty)
                                                             .ToString().ToUpper().Trim();
                                     break;
                                 }
 
                                 // Take the value of the property
-                                upperFieldValue = _SourceData[i].GetType().GetProperty(properties[k].Name)
-                                    .GetValue(_SourceData[i])
+                                upperFieldValue = (_SourceData[i].GetType().GetProperty(properties[k].Name)
+                                    .GetValue(_SourceData[i]) ?? string.Empty)
                                     .ToString().ToUpper().Trim();
 
                                 break;
