@@ -93,6 +93,11 @@ namespace ElvoTor.Utils.Search
 
                 propInfo = typeof(EntityType).GetProperty(fieldName);
 
+                if (propInfo == null)
+                {
+                    continue;
+                }
+
                 // A sealed member type, such as string, is searched as a whole; otherwise the
                 // second segment is searched on the member's type.
                 if (propInfo.PropertyType.IsSealed == true)
