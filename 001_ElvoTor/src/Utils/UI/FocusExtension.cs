@@ -59,7 +59,7 @@ namespace ElvoTor.Utils.UI
                 element.IsVisibleChanged += OnIsVisiblePropertyChanged;
             }
 
-            if ((bool)e.NewValue)
+            if ((bool?)e.NewValue == true)
             {
                 bool res = element.Focus();
                 var abc = Keyboard.Focus(element);
@@ -74,7 +74,7 @@ namespace ElvoTor.Utils.UI
             // then focuses once and detaches.
             if (element.IsVisible)
             {
-                if ((bool)((FrameworkElement)sender).GetValue(IsFocusedProperty))
+                if ((bool?)((FrameworkElement)sender).GetValue(IsFocusedProperty) == true)
                 {
                     element.IsVisibleChanged -= OnIsVisiblePropertyChanged;
                     var f = element.Focus();

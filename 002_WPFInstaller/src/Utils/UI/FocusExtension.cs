@@ -53,7 +53,7 @@ namespace WPFInstaller.Utils.UI
 				element.IsVisibleChanged += OnIsVisiblePropertyChanged;
 			}
 
-			if ((bool)e.NewValue)
+			if ((bool?)e.NewValue == true)
 			{
 				bool focus = element.Focus();
 				IInputElement inputElement = Keyboard.Focus(element);
@@ -65,7 +65,7 @@ namespace WPFInstaller.Utils.UI
 			var element = (FrameworkElement)s;
 			if (element.IsVisible)
 			{
-				if ((bool)((FrameworkElement)s).GetValue(IsFocusedProperty))
+				if ((bool?)((FrameworkElement)s).GetValue(IsFocusedProperty) == true)
 				{
 					// Unhooks itself before focusing, so focus is taken only on the first time the
 					// element becomes visible.
