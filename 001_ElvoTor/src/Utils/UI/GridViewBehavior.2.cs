@@ -342,8 +342,8 @@ namespace ElvoTor.Utils.UI
         /// path, and saves the row through UpdateEntityCommand only when the text differs. Only a
         /// cell whose content is a GridViewEditorPresenter, that is a cell in edit mode, is
         /// processed. The comparison uses ToString(), so a value of 5 and the text "5" count as
-        /// equal, while "5.0" counts as different. Any exception, including a null property value
-        /// or a non-TextBox editor, leaves the row unsaved.
+        /// equal, while "5.0" counts as different; a null value compares as empty text. Any
+        /// exception, such as a non-TextBox editor, leaves the row unsaved.
         /// </summary>
         private void CommitEdit(GridViewCell sender, bool updateEntityIfValuesAreDifferent = false)
         {
@@ -361,7 +361,7 @@ namespace ElvoTor.Utils.UI
                     {
                         if (prop.Name == colName)
                         {
-                            if (!prop.GetValue(sender.DataContext).ToString().Equals(txt))
+                            if (!Convert.ToString(prop.GetValue(sender.DataContext)).Equals(txt))
                             {
                                 differentValue = true;
                                 break;
@@ -481,6 +481,8 @@ namespace ElvoTor.Utils.UI
                 {
                     ServiceLocator.Current.GetService<ElvoTor.Managers.Views.Interfaces.IViewManager>().CloseView("GridViewNumericKeyboard");
                 }
+
+                GridView.BeginEdit();
             }
         }
 
