@@ -26,6 +26,13 @@ namespace ElvoTor.Utils.UI
         {
             if (AssociatedObject != null)
                 AssociatedObject.Loaded -= new System.Windows.RoutedEventHandler(this.OnGridViewLoaded);
+
+            if (this.GridView != null)
+            {
+                this.GridView.KeyDown -= this.GridViewKeyDown;
+                this.GridView.PreviewKeyDown -= this.GridViewPreviewKeyDown;
+                this.GridView.BeginningEdit -= this.OnRowBeginEdit;
+            }
         }
         #endregion
 
@@ -39,6 +46,9 @@ namespace ElvoTor.Utils.UI
         {
             await Application.Current.Dispatcher.BeginInvoke(new Action(() =>
             {
+                this.GridView.KeyDown -= this.GridViewKeyDown;
+                this.GridView.PreviewKeyDown -= this.GridViewPreviewKeyDown;
+                this.GridView.BeginningEdit -= this.OnRowBeginEdit;
                 this.GridView.KeyDown += this.GridViewKeyDown;
                 this.GridView.PreviewKeyDown += this.GridViewPreviewKeyDown;
                 this.GridView.BeginningEdit += this.OnRowBeginEdit;
@@ -47,13 +57,6 @@ namespace ElvoTor.Utils.UI
 
         private async void OnRowBeginEdit(object? sender, GridViewBeginningEditRoutedEventArgs e)
         {
-            await Application.Current.Dispatcher.BeginInvoke(new Action(() =>
-                {
-
-                }), DispatcherPriority.Input);
-
-            await Task.Delay(5);
-
             // Editing starts only if this ends up true. When the grid is read-only, it stays false
             // and no cell is ever opened.
             bool flag = false;
@@ -86,6 +89,15 @@ namespace ElvoTor.Utils.UI
                     // Columns that are not GridViewCustomColumn are always editable.
                     flag = true;
                 }
+
+                e.Cancel = !flag;
+
+                await Application.Current.Dispatcher.BeginInvoke(new Action(() =>
+                    {
+
+                    }), DispatcherPriority.Input);
+
+                await Task.Delay(5);
 
                 if (flag)
                 {
@@ -158,6 +170,8 @@ namespace ElvoTor.Utils.UI
                     // unhandled.
                     if (GridView.CopyPasteStarted)
                         return;
+
+                    e.Handled = true;
 
                     bool keepSelection = true;
                     int selecteMinItemIndex = -1;
