@@ -33,6 +33,7 @@ public partial class GridViewBehavior : Behavior<CustomRadGridView>
                             break;
                         }
 
+                        e.Handled = true;
                         var clearCopyPaste = true;
                         var lastIndex = -1;
                         var firstIndex = -1;
@@ -66,6 +67,11 @@ public partial class GridViewBehavior : Behavior<CustomRadGridView>
                                     }
                                 }
                             }
+                        }
+
+                        if (firstIndex == -1)
+                        {
+                            break;
                         }
 
                         GridView.Dispatcher.Invoke(() =>
@@ -108,8 +114,7 @@ public partial class GridViewBehavior : Behavior<CustomRadGridView>
 
                         if (clearCopyPaste)
                         {
-                            // When clearCopyPaste is set, one more dispatcher round runs before
-                            // the key is marked handled.
+                            // When clearCopyPaste is set, one more dispatcher round runs.
                             await Dispatcher.BeginInvoke(new Action(() =>
                             {
                             })).Task;
