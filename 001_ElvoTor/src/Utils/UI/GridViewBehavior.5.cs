@@ -163,7 +163,7 @@ namespace ElvoTor.Utils.UI
             }
 
             // Swapping the row indices lets a drag upward select the same block as a drag
-            // downward. Columns are not swapped, so a leftward drag selects no cells.
+            // downward. Columns are ordered in the loop below, so a leftward drag works too.
             if (startRow > endRow)
             {
                 int temp = endRow;
@@ -183,7 +183,7 @@ namespace ElvoTor.Utils.UI
                 // range is only selected up to that row.
                 if (row == null) return;
 
-                for (int j = dataStart.Column.DisplayIndex; j <= dataEnd.Column.DisplayIndex; j++)
+                for (int j = Math.Min(dataStart.Column.DisplayIndex, dataEnd.Column.DisplayIndex); j <= Math.Max(dataStart.Column.DisplayIndex, dataEnd.Column.DisplayIndex); j++)
                 {
                     GridViewCell gvc;
                     // Indexes Cells by DisplayIndex, which assumes the cells are in display order.
