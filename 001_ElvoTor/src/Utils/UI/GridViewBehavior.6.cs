@@ -30,9 +30,9 @@ namespace ElvoTor.Utils.UI
                 cell.Template = Application.Current.FindResource(CustomTemplateControl.NormalTemplate) as ControlTemplate;
                 clone.Template = Application.Current.FindResource(CustomTemplateControl.NormalTemplate) as ControlTemplate;
                 Border border;
-                // Trimming runs only when a previous row index above zero exists and more than one
+                // Trimming runs only when a previous row index exists and more than one
                 // cell is selected. A single selected cell has nothing to shrink back from.
-                if (GridView.CopyPasteInformation.LastIndex > 0)
+                if (GridView.CopyPasteInformation.LastIndex >= 0)
                 {
                     if (GridView.CopyPasteInformation.SelectedCells.Count > 1)
                     {
@@ -271,9 +271,14 @@ namespace ElvoTor.Utils.UI
                         // scrolling up, start and end are swapped so the loop still counts upward.
                         for (int i = start + 1; i < end; i++)
                         {
-                            // GetRowForItem returns a row only for realized items. The cast
-                            // assumes each row in the gap is currently generated.
-                            foreach (GridViewCell subCell in (GridView.GetRowForItem(GridView.Items[i]) as GridViewRowItem).Cells)
+                            // GetRowForItem returns a row only for realized items. Rows in the
+                            // gap that are not currently generated are skipped.
+                            var row = GridView.GetRowForItem(GridView.Items[i]) as GridViewRowItem;
+                            if (row == null)
+                            {
+                                continue;
+                            }
+                            foreach (GridViewCell subCell in row.Cells)
                             {
                                 for (int r = 0; r < GridView.CopyPasteInformation.SelectedCells.Count; r++)
                                 {
