@@ -392,6 +392,9 @@ namespace ElvoTor.Utils.UI
 						// differs from that cell's data.
 						count = clipboardContent.Length;
 
+						if (GridView.CopyPasteInformation.SelectedCells.Count == 0)
+							return;
+
 						var gridCell = GridView.CopyPasteInformation.SelectedCells[0];
 						var gridCellName = gridCell.DataColumn.DataMemberBinding.Path.Path;
 						var itemIndex = 0;
@@ -399,6 +402,9 @@ namespace ElvoTor.Utils.UI
 						for (int i = 0; i < count; i++)
 						{
 
+
+							if (itemIndex + GridView.CopyPasteInformation.StartIndex >= GridView.Items.Count)
+								return;
 
 							var item = GridView.Items[itemIndex + GridView.CopyPasteInformation.StartIndex];
 
@@ -416,7 +422,7 @@ namespace ElvoTor.Utils.UI
 									// A property is written and its record saved only when the
 									// value's string form differs from the clipboard text, so
 									// unchanged cells cause no update.
-									if (!p.GetValue(item).ToString().Equals(clipboardContent[i]))
+									if (!Convert.ToString(p.GetValue(item)).Equals(clipboardContent[i]))
 									{
 										item.GetType().GetProperty(gridCellName).SetValue(item, clipboardContent[i]);
 										UpdateEntityCommand.Execute(item);
@@ -426,6 +432,7 @@ namespace ElvoTor.Utils.UI
 
 							}
 
+							itemIndex++;
 						}
 
 					}
@@ -448,7 +455,7 @@ namespace ElvoTor.Utils.UI
 
 									if (p.Name == gridCellName)
 									{
-										if (!p.GetValue(((FrameworkElement)test).DataContext).ToString().Equals(clipboardContent[i]))
+										if (!Convert.ToString(p.GetValue(((FrameworkElement)test).DataContext)).Equals(clipboardContent[i]))
 										{
 											// The value is assigned as a string, so the bound
 											// property must accept a string.
@@ -492,7 +499,7 @@ namespace ElvoTor.Utils.UI
 
 								if (p.Name == gridCellName)
 								{
-									var val = p.GetValue(((FrameworkElement)test).DataContext).ToString();
+									var val = Convert.ToString(p.GetValue(((FrameworkElement)test).DataContext));
 									collection.Add(val);
 								}
 
