@@ -210,7 +210,7 @@ namespace ElvoTor.Utils.Users
             ILocationManager lm = ServiceLocator.Current.GetService<ILocationManager>();
             try
             {
-                if (ExistsPasswordFile())
+                if (ExistsBackupSupervisorPasswordFile())
                 {
                     string origFile = Path.Combine(lm.GetUsersApplicationDataLocation(), _backupSecureFileName);
                     string destFile = Path.Combine(lm.GetUsersApplicationDataLocation(), _secureFileName);

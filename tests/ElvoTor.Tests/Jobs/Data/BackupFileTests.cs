@@ -15,6 +15,7 @@ using ElvoTor.Tests.CLIQ;
 using ElvoTor.Types.Schedules;
 using ElvoTor.Utils.Arrays;
 using ElvoTor.Utils.Security;
+using ElvoTor.Utils.Users;
 using Xunit;
 
 namespace ElvoTor.Tests.Jobs.Data
@@ -116,6 +117,23 @@ namespace ElvoTor.Tests.Jobs.Data
             Assert.Equal(new DateTime(2026, 3, 6, 17, 45, 0), slot.ToTime);
             Assert.Equal("07:15:00", standard.MondayFrom);
             Assert.Equal("19:00:00", standard.SaturdayTo);
+        }
+
+        [Fact]
+        public void AFullRestoreThatFailsPutsTheSupervisorPasswordFileBack()
+        {
+            new SupervisorPasswordFileManager().AddSupervisorInfo(1, "MKS42", "Supervisor", new ProtectedString("s3cret"));
+            string passwords = Path.Combine(folders.Path, "GPUxData.dll");
+            byte[] before = File.ReadAllBytes(passwords);
+            var importer = new FMBImporter();
+
+            // Before the restore writes the database, the file is moved aside; the restore then
+            // fails before a supervisor of the backup is written.
+            typeof(FMBImporter).GetMethod("BackupSupervisorPasswordFiles", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(importer, null);
+            Assert.False(File.Exists(passwords));
+            typeof(FMBImporter).GetMethod("RestoreSupervisorPasswordFiles", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(importer, null);
+
+            Assert.Equal(before, File.ReadAllBytes(passwords));
         }
     }
 }
