@@ -2,6 +2,7 @@ using ElvoTor.Types.Cylinders;
 using System;
 using System.Globalization;
 using System.Security.Cryptography.X509Certificates;
+using System.Windows;
 using System.Windows.Data;
 
 namespace ElvoTor.ValueConverters.Cylinders
@@ -145,16 +146,20 @@ namespace ElvoTor.ValueConverters.Cylinders
             if ((bool)values[1] == false)
             { return false; }
 
-            // The third value is cast without a type check, so a non-bool there throws. Arrays
-            // longer than three skip this gate entirely.
+            // A non-bool third value gives false. Arrays longer than three skip this gate
+            // entirely.
             if(values.Length == 3)
             { 
-                if((bool)values[2] == false) {
+                if(values[2] is bool == false || (bool)values[2] == false) {
                     return false;
                 }
             }
 
-            // The status is unboxed without a null check, so a null values[0] throws.
+            // An unresolved status gives false. The status is unboxed without a null check, so
+            // a null values[0] throws.
+            if (values[0] == DependencyProperty.UnsetValue)
+            { return false; }
+
             CylinderStatus thisValue = (CylinderStatus)values[0];
 
             switch (thisValue)
