@@ -31,6 +31,10 @@ namespace ElvoTor.ValueConverters.General
                 return new Thickness(-25, 0, 0, 0);
             }
 
+            if (values[1] == null || values[1] == DependencyProperty.UnsetValue)
+            {
+                return new Thickness(-25+2, 0, 0, 0);
+            }
             double Max = double.Parse(values[1].ToString());
             double ExtraLeft = 0;
             if((ActualValue / Max) > 0.7)
