@@ -30,10 +30,10 @@ namespace ElvoTor.ValueConverters.General
                 }
             }
 
-            // Here values[1] must not be null, because GetType is called on it.
-            if (values[1].GetType().ToString() == "System.Boolean")
+            // Here values[1] may be null; the type checks below handle that case.
+            if (values[1] is bool)
             {
-                if (values[0].GetType().ToString() == "System.Boolean")
+                if (values[0] is bool)
                 {
                     if ((bool)values[1] == false || (bool)values[0] == false)
                     {
