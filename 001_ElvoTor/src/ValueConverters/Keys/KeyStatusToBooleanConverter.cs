@@ -95,8 +95,8 @@ namespace ElvoTor.ValueConverters.Keys
             if (values == null) return false;
             if (!(values[1] is Boolean)) return false;
             if (!(Boolean)values[1]) return false;
-            // A third entry that is not a Boolean throws InvalidCastException.
-            if (values.Length == 3 && !(Boolean)values[2]) return false;
+            // A third entry that is not a Boolean gives false.
+            if (values.Length == 3 && !(values[2] is Boolean && (Boolean)values[2])) return false;
             
             Int32 IDHandIn = 0;
             KeyStatus Status = KeyStatus.None;
