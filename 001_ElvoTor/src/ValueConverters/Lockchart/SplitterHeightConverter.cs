@@ -45,15 +45,15 @@ namespace ElvoTor.ValueConverters.Lockchart
                     // A stored splitter position beyond the new limit is clamped, so the view
                     // model never keeps a position the current size cannot show. The moved command
                     // then runs as if the user had dragged it.
-                    if (ViewModel.SplitterTop > Fragment.grdFragment.ActualHeight - Minimum)
+                    if (ViewModel.SplitterTop > Math.Max(0, Fragment.grdFragment.ActualHeight - Minimum))
                     {
-                        ViewModel.SplitterTop = Fragment.grdFragment.ActualHeight - Minimum;
+                        ViewModel.SplitterTop = Math.Max(0, Fragment.grdFragment.ActualHeight - Minimum);
                         ViewModel.OnSplitterMovedCommand.Execute(null);
                     }
 
-                    // This becomes negative once the fragment is smaller than Minimum. GridLength
-                    // rejects negative values with an exception.
-                    return new GridLength(Fragment.grdFragment.ActualHeight - Minimum);
+                    // This is held at zero once the fragment is smaller than Minimum, since
+                    // GridLength rejects negative values with an exception.
+                    return new GridLength(Math.Max(0, Fragment.grdFragment.ActualHeight - Minimum));
                 }
 
                 if (parameter.ToString().Equals("Width"))
@@ -62,13 +62,13 @@ namespace ElvoTor.ValueConverters.Lockchart
                     // MinWidth.
                     Double Minimum = grdBackingParent.ColumnDefinitions[1].Width.Value + grdBackingParent.ColumnDefinitions[2].MinWidth;
 
-                    if (ViewModel.SplitterLeft > Fragment.grdFragment.ActualWidth - Minimum)
+                    if (ViewModel.SplitterLeft > Math.Max(0, Fragment.grdFragment.ActualWidth - Minimum))
                     {
-                        ViewModel.SplitterLeft = Fragment.grdFragment.ActualWidth - Minimum;
+                        ViewModel.SplitterLeft = Math.Max(0, Fragment.grdFragment.ActualWidth - Minimum);
                         ViewModel.OnSplitterMovedCommand.Execute(null);
                     }
 
-                    return new GridLength(Fragment.grdFragment.ActualWidth - Minimum);
+                    return new GridLength(Math.Max(0, Fragment.grdFragment.ActualWidth - Minimum));
                 }
             }
 
