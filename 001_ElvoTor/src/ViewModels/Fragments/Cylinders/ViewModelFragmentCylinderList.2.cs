@@ -260,6 +260,9 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
 
         #region | Methods |
 
+        private bool filteredDataInformationShown;
+        private bool groupSelectionInformationShown;
+
         private bool MoveCylinderListItemDownCanExecute(object parameter)
         {
             var cylinderGroup = false;
@@ -268,14 +271,19 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
             CylinderListItemAdapter selectedItem = null;
 
             // Moving is refused while the list is filtered or sorted by column, because Position
-            // would not match the visible row order. This shows an information dialog every time
-            // the check runs, and the check can run repeatedly.
+            // would not match the visible row order. The information dialog is shown once each
+            // time the list enters that state, although the check can run repeatedly.
             if (CylinderListService.GetDataMode() == CylinderListDataMode.Filtered ||
                 CylinderListColumnsMode == CylinderListDataMode.Ordered)
             {
-                MessageDialogManager.ShowInformation(LanguageManager[nameof(GlobalDictionary.MSG_FILTERED_DATA)]);
+                if (!filteredDataInformationShown)
+                {
+                    filteredDataInformationShown = true;
+                    MessageDialogManager.ShowInformation(LanguageManager[nameof(GlobalDictionary.MSG_FILTERED_DATA)]);
+                }
                 return false;
             }
+            filteredDataInformationShown = false;
 
 
             // With no multi-selection, the single SelectedItem is copied into SelectedGridItems,
@@ -332,14 +340,19 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
                 {
                     if (cylinderGroup)
                     {
-                        if (!selectedItems.Contains(DataItems.Single(x => x.ID.ID == (selectedItems[i] as CylinderListItemCylinderGroupedAdapter).ID.ID)))
+                        if (!selectedItems.Contains(DataItems.Single(x => x.ID.ItemType == CylinderListItemType.CylinderGroup && x.ID.ID == (selectedItems[i] as CylinderListItemCylinderAdapter).UnderlyingCylinder.IDCylinderGroup)))
                         {
-                            MessageDialogManager.ShowInformation(LanguageManager[nameof(GlobalDictionary.MSG_SELECTED_ITEMS_CYLINDERS_GROUP)]);
+                            if (!groupSelectionInformationShown)
+                            {
+                                groupSelectionInformationShown = true;
+                                MessageDialogManager.ShowInformation(LanguageManager[nameof(GlobalDictionary.MSG_SELECTED_ITEMS_CYLINDERS_GROUP)]);
+                            }
                             return false;
                         }
                     }
                 }
             }
+            groupSelectionInformationShown = false;
 
 
             // If the lowest selected row is a cylinder inside a group, it may not be moved past
@@ -399,9 +412,14 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
             if (CylinderListService.GetDataMode() == CylinderListDataMode.Filtered ||
                 CylinderListColumnsMode == CylinderListDataMode.Ordered)
             {
-                MessageDialogManager.ShowInformation(LanguageManager[nameof(GlobalDictionary.MSG_FILTERED_DATA)]);
+                if (!filteredDataInformationShown)
+                {
+                    filteredDataInformationShown = true;
+                    MessageDialogManager.ShowInformation(LanguageManager[nameof(GlobalDictionary.MSG_FILTERED_DATA)]);
+                }
                 return false;
             }
+            filteredDataInformationShown = false;
 
 
             foreach (var item in SelectedGridItems)
@@ -444,14 +462,19 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
                 {
                     if (cylinderGroup)
                     {
-                        if (!selectedItems.Contains(DataItems.Single(x => x.ID.ID == (selectedItems[i] as CylinderListItemCylinderGroupedAdapter).ID.ID)))
+                        if (!selectedItems.Contains(DataItems.Single(x => x.ID.ItemType == CylinderListItemType.CylinderGroup && x.ID.ID == (selectedItems[i] as CylinderListItemCylinderAdapter).UnderlyingCylinder.IDCylinderGroup)))
                         {
-                            MessageDialogManager.ShowInformation(LanguageManager[nameof(GlobalDictionary.MSG_SELECTED_ITEMS_CYLINDERS_GROUP)]);
+                            if (!groupSelectionInformationShown)
+                            {
+                                groupSelectionInformationShown = true;
+                                MessageDialogManager.ShowInformation(LanguageManager[nameof(GlobalDictionary.MSG_SELECTED_ITEMS_CYLINDERS_GROUP)]);
+                            }
                             return false;
                         }
                     }
                 }
             }
+            groupSelectionInformationShown = false;
             // A grouped cylinder cannot move above its group's first cylinder, which is the one
             // with the lowest ID. This holds only when the row directly above it is not selected.
             // selectedItemo - 1 is safe because a grouped row always follows its group row.
