@@ -411,13 +411,16 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
             CylinderListService.SetDataMode(DataItems, CylinderListDataMode.Normal);
             var item = CylinderListService.CreateMultipleCylinder(cefM.Cylinders);
 
-            // When the result is a grouped cylinder, the item with the same ID is looked up and
+            // When the result is a grouped cylinder, the row of its cylinder group is looked up and
             // updated as a group so the group row reflects its new members.
             if(item is CylinderListItemCylinderGroupedAdapter)
             {
-                // First throws if the returned ID is not in DataItems. The created item must
-                // already have been inserted by CreateMultipleCylinder.
-                var foundItem = DataItems.First(x => x.ID == item.ID);
+                // First throws if the group row is not in DataItems. The group row must
+                // already be present after CreateMultipleCylinder.
+                var foundItem = DataItems.First(
+                    x => x.ID.ItemType == CylinderListItemType.CylinderGroup &&
+                         x.ID.ID ==
+                         ((CylinderListItemCylinderGroupedAdapter)item).UnderlyingCylinder.IDCylinderGroup);
                 CylinderListService.UpdateCylinderGroup((CylinderListItemCylinderGroupAdapter)foundItem);
             }
 
