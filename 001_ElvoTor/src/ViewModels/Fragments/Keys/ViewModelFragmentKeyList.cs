@@ -2539,6 +2539,8 @@ public class ViewModelFragmentKeyList : ViewModelSearchable<ElvoTor.DataModel.Li
 
         while (_searchingScannedKey)
         {
+            treeRefreshed = false;
+
             try
             {
                 foreach (ElvoTor.DataModel.Lists.KeyList.KeyListItemAdapter item in DataItems)
