@@ -33,9 +33,9 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         async void OpenAllNodes()
         {
             // The total counts every source row plus every key group of the system, so it can
-            // exceed the number of nodes actually opened; it also reads element 0, so an empty
-            // source list throws here.
-            int TotalNodesCount = SourceKeyListElementAdapters.Count + KeyGroupsService.GetKeyGroupsBySystem(SourceKeyListElementAdapters[0].IDSystem).Count;
+            // exceed the number of nodes actually opened; it reads element 0, so an empty
+            // source list gives a total of zero.
+            int TotalNodesCount = SourceKeyListElementAdapters.Count == 0 ? 0 : SourceKeyListElementAdapters.Count + KeyGroupsService.GetKeyGroupsBySystem(SourceKeyListElementAdapters[0].IDSystem).Count;
             int OpenedNodesCount = 0;
 
             IProgressViewActions ProgressViewActions = ServiceLocator.Current.GetService<IProgressViewActions>();
@@ -132,13 +132,13 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
 
             if (LockchartController.Flipped)
             {
-                // Selection is reset to the first row; this throws when the rebuilt list is empty.
-                FlippedSelectedKeyListElementAdapter = FlippedKeyListElementAdapters[0];
+                // Selection is reset to the first row, or cleared when the rebuilt list is empty.
+                FlippedSelectedKeyListElementAdapter = FlippedKeyListElementAdapters.Count > 0 ? FlippedKeyListElementAdapters[0] : null;
                 Changed("FlippedSelectedKeyListElementAdapter");
             }
             else
             {
-                SelectedKeyListElementAdapter = KeyListElementAdapters[0];
+                SelectedKeyListElementAdapter = KeyListElementAdapters.Count > 0 ? KeyListElementAdapters[0] : null;
                 Changed("SelectedKeyListElementAdapter");
             }
 
@@ -251,7 +251,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                     {
                         // The filtered group or line itself is kept only when
                         // ShowDirectDescendantsOnly is true; any other group is always kept.
-                        if (FilteredMemberID == BackFillKeyListElementAdapters[i].ID.ID)
+                        if (FilterMembersMode is KeyListItemType.KeyGroup && FilteredMemberID == BackFillKeyListElementAdapters[i].ID.ID)
                         {
                             if (FilterMembersMode is KeyListItemType.KeyLine && ShowDirectDescendantsOnly is true)
                             {
@@ -315,9 +315,9 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                                     AddFilteredMemberIDToRelatedAdapters(KeyListItemType.KeyGroup, CurrentElectronicKeyAdapter.UnderlyingElectronicKey.IDKeyGroup, ItemsToAdd);
                                     
                                     // This compares the same two values that the outer condition
-                                    // required to be equal, so the key is not added in this
+                                    // required to be equal, so the key is always added in this
                                     // branch.
-                                    if (FilteredMemberID != CurrentElectronicKeyAdapter.UnderlyingElectronicKey.IDKeyGroup)
+                                    if (FilteredMemberID == CurrentElectronicKeyAdapter.UnderlyingElectronicKey.IDKeyGroup)
                                     {
                                         ItemsToAdd.Add(BackFillKeyListElementAdapters[i]);
                                     }
