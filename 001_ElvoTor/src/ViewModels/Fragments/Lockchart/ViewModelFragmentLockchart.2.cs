@@ -326,9 +326,13 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                         // the expand step inserted.
                         int count = 0;
                         ObservableCollection<KeyListItemAdapter> completeKeyGroup = new ObservableCollection<KeyListItemAdapter>();
-                        foreach (var item in horizontalElements)
+                        for (int k = indexToScroll + 1; k < horizontalElements.Count; k++)
                         {
-                            var aux = (KeyListItemAdapter)item;
+                            var aux = (KeyListItemAdapter)horizontalElements[k];
+                            if (aux.ID.ItemType == KeyListItemType.KeyLine || aux.ID.ItemType == KeyListItemType.KeyGroup)
+                            {
+                                break;
+                            }
                             completeKeyGroup.Add(aux);
                         }
 
@@ -355,8 +359,8 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                             // expanded.
                             list = list.FindAll(s => s.Status != ElvoTor.Types.Keys.KeyStatus.Lost && s.Status != ElvoTor.Types.Keys.KeyStatus.Broken);
 
-                            // The count is taken over every electronic key in the displayed list,
-                            // not only the keys of this group.
+                            // The count is taken over the electronic keys displayed as children of
+                            // this group.
                             count = list.Count;
                         }
 
