@@ -404,23 +404,18 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart {
             try {
                 var jobs = lotJobsService.GetPendingCylinderJobsByReplacementKey(key);
                 var numJobs = jobs.Count;
-                var totalTasks = 0;
                 var executedJobs = 0;
 
                 var jobProcessor = new JobProcessorLOTJob();
                 var tasksByJob = new List<List<CKeyTask>>();
 
-                // The first pass collects every job's tasks and the total task count before any
-                // job is handled. A null task list counts as zero tasks and is treated as a job
-                // with nothing to check, so it counts as executed.
+                // The first pass collects every job's tasks before any job is handled. A null
+                // task list counts as zero tasks and is treated as a job with nothing to check, so
+                // it counts as executed.
                 for (var jobIndex = 0; jobIndex < numJobs; jobIndex++) {
                     var job = jobs[jobIndex];
                     var jobTasks = cKeyTasksService.GetCKeyTasksByJob(job);
                     tasksByJob.Add(jobTasks);
-
-                    if (jobTasks != null) {
-                        totalTasks += jobTasks.Count;
-                    }
                 }
 
                 for (var jobIndex = 0; jobIndex < numJobs; jobIndex++) {
@@ -501,9 +496,9 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart {
 
                 try {
                     // The key's task list is deleted only when this count of fully executed jobs
-                    // equals the total task count gathered in the first pass. A failure here is
+                    // equals the number of pending jobs. A failure here is
                     // logged and does not stop the job-list reset below.
-                    if (executedJobs == totalTasks) {
+                    if (executedJobs == numJobs) {
                         cliqApi.CKeyTasks.DeleteKeyLOT();
                     }
                 }
