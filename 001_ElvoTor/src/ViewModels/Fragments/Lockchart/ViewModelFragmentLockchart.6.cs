@@ -93,9 +93,9 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                     await Application.Current.Dispatcher.Invoke(async () =>
                     {
                         if (SelectedFilterTarget == SelectionKeyCylinderType.All || SelectedFilterTarget == SelectionKeyCylinderType.Key)
-                            OpenAllKeyList(isUIUpdate);
+                            await OpenAllKeyList(isUIUpdate);
                         if (SelectedFilterTarget == SelectionKeyCylinderType.All || SelectedFilterTarget == SelectionKeyCylinderType.Cylinder)
-                            OpenAllCylinderList(isUIUpdate);
+                            await OpenAllCylinderList(isUIUpdate);
                         KeyListLockchartService.SetDataMode(KeyItems, KeyListDataMode.Normal);
                         CylinderListLockchartService.SetDataMode(CylinderItems, CylinderListDataMode.Normal);
                     });
@@ -133,8 +133,8 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                     await Task.Delay(10);
                     await Application.Current.Dispatcher.Invoke(async () =>
                     {
-                        OpenAllKeyList(isUIUpdate);
-                        OpenAllCylinderList(isUIUpdate);
+                        await OpenAllKeyList(isUIUpdate);
+                        await OpenAllCylinderList(isUIUpdate);
                         KeyListLockchartService.SetDataMode(KeyItems, KeyListDataMode.Normal);
                         CylinderListLockchartService.SetDataMode(CylinderItems, CylinderListDataMode.Normal);
                     });
@@ -145,6 +145,8 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                     IsExpanding = false;
                     await Task.Delay(10);
 
+                    await Application.Current.Dispatcher.Invoke(async () =>
+                    {
                     // A flipped chart shows its key lines from FlippedKeyLineItems, so the rows
                     // opened must come from the same collection as the current view.
                     if (!UserConfigurationService.UserConfiguration.Lockchart.Flipped)
@@ -166,7 +168,8 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                     }
                     // The key list is opened once more after the key lines so that it shows the
                     // rows those key lines now hold.
-                    OpenAllKeyList(isUIUpdate);
+                    await OpenAllKeyList(isUIUpdate);
+                    });
                 }
                 catch
                 {
