@@ -90,6 +90,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
 
                 // Called again after the alert so the UI picks up the finished state, and the job
                 // list and lockchart are refreshed to show the changed status.
+                ProgramContext.Current.Lockchart.ProgrammingDynamicKeyAutomatically = false;
                 UpdateKeyProgramming();
                 MessageManager.Send(new RefreshJobListRequestMessage());
                 MessageManager.Send(new RefreshLockchartRequestMessage());
@@ -99,6 +100,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                 // On any exception the refresh messages are not sent; only the error alert and the
                 // programming update run.
                 AlertManager.ShowDynamicKeyJobsErrorProgrammingAlert(electronicKey);
+                ProgramContext.Current.Lockchart.ProgrammingDynamicKeyAutomatically = false;
                 UpdateKeyProgramming();
             }
             finally
