@@ -408,7 +408,10 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
 
                 // The first entry is selected so the list has a defined selection after the
                 // rebuild.
-                SelectedHorizontalItem = _horizontalTreeBindingSource[0];
+                if (_horizontalTreeBindingSource.Count > 0)
+                {
+                    SelectedHorizontalItem = _horizontalTreeBindingSource[0];
+                }
             }
             else
             {
@@ -421,7 +424,10 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
 
                 Changed("CylinderListVerticalDataSource");
 
-                SelectedVerticalItem = _verticalTreeBindingSource[0];
+                if (_verticalTreeBindingSource.Count > 0)
+                {
+                    SelectedVerticalItem = _verticalTreeBindingSource[0];
+                }
             }
 
             // Static delay to allow the focus to work fine.
@@ -502,7 +508,10 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                     }
 
                     Changed("CylinderListHorizontalDataSource");
-                    SelectedFilterItemStructure = _horizontalTreeBindingSource[0];
+                    if (_horizontalTreeBindingSource.Count > 0)
+                    {
+                        SelectedFilterItemStructure = _horizontalTreeBindingSource[0];
+                    }
                     Changed("HeaderItemsCollectionHorizontal");
                 }
                 else
@@ -515,7 +524,10 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                     }
 
                     Changed("CylinderListVerticalDataSource");
-                    SelectedFilterItemState = _verticalTreeBindingSource[0];
+                    if (_verticalTreeBindingSource.Count > 0)
+                    {
+                        SelectedFilterItemState = _verticalTreeBindingSource[0];
+                    }
                     Changed("HeaderItemsCollectionVertical");
                 }
 
