@@ -108,9 +108,10 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
           this.horizontalCylinderItems.Add((object) this.cylinderListItems[index]);
         }
         this.Changed("StaggerFlippedOffset");
-        // Assumes at least one item survived filtering; an empty collection throws here because
-        // groups are always added but plain cylinders can all be skipped.
-        this.SelectedHorizontalItem = (object) this.horizontalCylinderItems[0];
+        // Selects the first item only when one survived filtering, because groups are always
+        // added but plain cylinders can all be skipped.
+        if (this.horizontalCylinderItems.Count > 0)
+          this.SelectedHorizontalItem = (object) this.horizontalCylinderItems[0];
         this.Changed("SelectedHorizontalItem");
       }
       else
@@ -146,7 +147,8 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         this.Changed("StaggerOffset");
         // Writes the backing field and raises the notification by hand, unlike the horizontal
         // branch, which goes through the property setter.
-        this.selectedVerticalItem = this.verticalCylinderItems[0];
+        if (this.verticalCylinderItems.Count > 0)
+          this.selectedVerticalItem = this.verticalCylinderItems[0];
         this.Changed("SelectedVerticalItem");
       }
     }
