@@ -2250,10 +2250,11 @@ public class ViewModelFragmentKeyList : ViewModelSearchable<ElvoTor.DataModel.Li
 
     private async void OnMultipleMechanicalKeyCreated(MultipleMechanicalKeyCreatedMessage message)
     {
+        if (message.MechanicalKeys.Count == 0) return;
+
         KeyListService.SetDataMode(DataItems, KeyListDataMode.Normal);
 
-        // Only the last created key is added through the service and selected. An empty
-        // MechanicalKeys list would throw here.
+        // Only the last created key is added through the service and selected.
         MechanicalKey mechanicalKey = message.MechanicalKeys[message.MechanicalKeys.Count - 1];
 
         KeyListItemMechanicalKeyAdapter adapter = new KeyListItemMechanicalKeyAdapter(mechanicalKey);

@@ -424,10 +424,11 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
             this.c77aa77e1c09715a402eb2b68d68245fb = 0;
 			KeyListLockchartService.SetDataMode(this.KeyList, KeyListDataMode.Normal);
 
-            // Only the last key in the list is passed to the service; the rest of the list is not
-            // used here. The index is Count - 1, so an empty list throws
-            // ArgumentOutOfRangeException before any refresh is sent.
-            KeyListLockchartService.CreateMechanicalKey(new KeyListItemMechanicalKeyAdapter(message.MechanicalKeys[message.MechanicalKeys.Count - 1]));
+            // Only the last key in the list is passed to the service, which reopens its key line
+            // and so shows every key of the batch. An empty list adds nothing, and the refresh is
+            // still sent.
+            if (message.MechanicalKeys.Count > 0)
+                KeyListLockchartService.CreateMechanicalKey(new KeyListItemMechanicalKeyAdapter(message.MechanicalKeys[message.MechanicalKeys.Count - 1]));
 
             this.OnRefreshListMessage(new RefreshListLockchartMessage());
         }
