@@ -244,7 +244,7 @@ namespace ElvoTor.ViewModels.Fragments.Users
         {
             // Replaces at most the first entry with a matching ID; if no entry matches, the list
             // is left as it is.
-            for (var i = 0; i < DataItems.Count; i++)
+            for (var i = 0; DataItems != null && i < DataItems.Count; i++)
             {
                 if (DataItems[i].ID == message.User.ID)
                 {
