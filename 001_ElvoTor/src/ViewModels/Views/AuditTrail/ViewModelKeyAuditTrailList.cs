@@ -347,13 +347,16 @@ namespace ElvoTor.ViewModels.Views.AuditTrail
                 {
                     if (auditTrailItem.CKey.Status == CKeyStatus.HandedOut)
                     {
-                        // Reached only for handed-out keys; a missing user or person has no null
-                        // check here and throws into the load error.
+                        // Reached only for handed-out keys; a missing user or person leaves the
+                        // holder name empty.
                         User user = ServiceLocator.Current.GetService<IUsersService>().GetUserByID(ProgramContext.Current.System.CurrentSystem.ID, auditTrailItem.CKey.IDUser);
 
-                        Person person = ServiceLocator.Current.GetService<IPersonsService>().GetPersonByID(ProgramContext.Current.System.CurrentSystem.ID, user.IDEmployee);
+                        if (user != null)
+                        {
+                            Person person = ServiceLocator.Current.GetService<IPersonsService>().GetPersonByID(ProgramContext.Current.System.CurrentSystem.ID, user.IDEmployee);
 
-                        viewAuditTrailItem.KeyHolderCompleteName = new PersonUtils().GetPersonCompleteName(person);
+                            viewAuditTrailItem.KeyHolderCompleteName = new PersonUtils().GetPersonCompleteName(person);
+                        }
                     }
                 }
 
