@@ -445,6 +445,10 @@ namespace ElvoTor.ViewModels.Views.Columns
             // C], moving C to index 0 gives newIndex 1, so the list becomes [A, C, B].
             if (newIndex < obj.IndexToRemove)
             {
+                if (!CurrentColumns[obj.IndexToRemove].IsReorderable)
+                {
+                    return;
+                }
                 while (!CurrentColumns[newIndex].IsReorderable)
                 {
                     newIndex++;
