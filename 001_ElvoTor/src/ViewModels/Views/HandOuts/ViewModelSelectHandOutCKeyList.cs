@@ -207,8 +207,6 @@ namespace ElvoTor.ViewModels.Views.HandOuts
                 {
                     var mLoadedData = CKeysService.GetCKeysForHandOut(ProgramContext.Current.System.CurrentSystem.ID);
 
-                    DataItems = mLoadedData;
-
                     var mKeysParameter = new HandOutSelectKeyListParameter(new System.Collections.Generic.List<object>());
                     if (ParameterManager.ExistsParameter<HandOutSelectKeyListParameter>())
                     {
@@ -220,10 +218,12 @@ namespace ElvoTor.ViewModels.Views.HandOuts
                     {
                         if (mKeysParameter.Keys[mIndex] is CKey)
                         {
-                            var mCKey = DataItems.ToList().Find(c => c.ID == (mKeysParameter.Keys[mIndex] as CKey).ID);
-                            var mRemoved = DataItems.Remove(mCKey);
+                            var mCKey = mLoadedData.ToList().Find(c => c.ID == (mKeysParameter.Keys[mIndex] as CKey).ID);
+                            var mRemoved = mLoadedData.Remove(mCKey);
                         }
                     }
+
+                    DataItems = mLoadedData;
 
                     SearchContext.SetSourceData(DataItems);
                 }
