@@ -180,6 +180,11 @@ namespace ElvoTor.ViewModels.Views.KeyBrokenLost
 
         private void HandleSelectAllCommand(object o)
         {
+            if (Items == null)
+            {
+                return;
+            }
+
             try
             {
                 // Each item.Selected change can raise a check message, and each message recounts
@@ -204,6 +209,11 @@ namespace ElvoTor.ViewModels.Views.KeyBrokenLost
 
         private void HandleUnselectAllCommand(object o)
         {
+            if (Items == null)
+            {
+                return;
+            }
+
             try
             {
                 MessageManager.StopProcessingMessage<CylinderGroupItemCheckedMessage>();
@@ -223,6 +233,11 @@ namespace ElvoTor.ViewModels.Views.KeyBrokenLost
 
         private void HandleSelectCylindersCommand(object o)
         {
+            if (Items == null)
+            {
+                return;
+            }
+
             // Only the ticked items are passed on, in list order. If nothing is ticked, an empty
             // collection is still handed over before the view closes.
             ObservableCollection<KeyLostAffectedCylinderItem> items = new ObservableCollection<KeyLostAffectedCylinderItem>();
