@@ -456,9 +456,8 @@ namespace ElvoTor.ViewModels.Views.KeyBrokenLost
         {
             // Expanding a node changes DataItems while the foreach is still running over it. The
             // resulting exception is swallowed by the empty catch, and the while loop scans the
-            // list again from the start. found is never reset inside the loop, so once any node
-            // has been opened, the loop ends only when updateDataGridLine is cleared by a match or
-            // by the key count.
+            // list again from the start. found is reset at the start of each pass, so the loop also
+            // ends after a pass that opens no node.
             bool found = false;
             int currentkeyFound = 0;
             int keyInGroup = 0;
@@ -472,6 +471,7 @@ namespace ElvoTor.ViewModels.Views.KeyBrokenLost
             //Executa o Loop
             while (updateDataGridLine)
             {
+                found = false;
                 try
                 {
                     //Percorre todas as linhas do grid para identificar qual "KeyGroup" pertence
@@ -546,7 +546,7 @@ namespace ElvoTor.ViewModels.Views.KeyBrokenLost
                 //Caso nenhum nó tenha sido expandido, encerra a busca
                 if (!found)
                 {
-                    // No node was opened on any pass, so the list will not change and another pass
+                    // No node was opened on this pass, so the list will not change and another pass
                     // would find nothing new.
                     updateDataGridLine = false;
                 }
