@@ -652,6 +652,12 @@ namespace ElvoTor.ViewModels.Views.Keys
 
         private void ExecuteEditHandout(object parameter)
         {
+            // Check CLIQ hand-in/out user right
+            if(ServiceLocator.Current.GetService<IUserRightsActions>().CheckEditUserRight(UserRightItemType.HandInOutUserKey, true) == false)
+            {
+                return;
+            }
+
             if(CanExecuteEditHandout(parameter) == false)
             {
                 return;

@@ -221,12 +221,9 @@ namespace ElvoTor.ViewModels.Views.Keys
             return true;
         }
 
-        /// <summary>
-        /// Unlike Handout_Execute and Handin_Execute, this checks no hand-in/out user right before
-        /// acting.
-        /// </summary>
         private void EditHandout_Execute(object obj)
         {
+            if (!ServiceLocator.Current.GetService<IUserRightsActions>().CheckEditUserRight(UserRightItemType.HandInOutUserKey, true)) return;
             if (!EditHandout_CanExecute(obj)) return;
 
             if (ProgramContext.Current.IsReadOnlyMode)
