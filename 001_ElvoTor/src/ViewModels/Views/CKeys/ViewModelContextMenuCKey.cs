@@ -576,6 +576,8 @@ namespace ElvoTor.ViewModels.Views.CKeys
         {
             // The user is taken from the hand-out record rather than from the key, so the receipt
             // names whoever received the key.
+            if (CKey.HandOut == null)
+                return;
             DataModel.User user = ServiceLocator.Current.GetService<IUsersService>().GetUserByID(CKey.IDSystem, CKey.HandOut.IDUser);
             DataModel.Person per = ServiceLocator.Current.GetService<IEmployeesService>().GetEmployeeByID(user.IDSystem, user.IDEmployee);
             ObservableCollection<DataModel.HandIn> handIns = new ObservableCollection<DataModel.HandIn>();

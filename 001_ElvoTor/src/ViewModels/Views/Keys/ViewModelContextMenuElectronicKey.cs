@@ -895,6 +895,10 @@ namespace ElvoTor.ViewModels.Views.Keys
         {
             // The receipt person is looked up from the hand-out record, not from the current key
             // holder, since after hand-in the key may have no holder.
+            if(ElectronicKey.HandOut == null)
+            {
+                return;
+            }
             Person person = ServiceLocator.Current.GetService<IPersonsService>().GetPersonByID(ElectronicKey.IDSystem, ElectronicKey.HandOut.IDPerson);
 
             ObservableCollection<DataModel.HandIn> list_HandIns = new ObservableCollection<DataModel.HandIn>();

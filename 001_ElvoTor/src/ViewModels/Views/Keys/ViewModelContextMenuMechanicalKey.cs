@@ -363,6 +363,7 @@ namespace ElvoTor.ViewModels.Views.Keys
         {
             // Looks up the person by the hand-out's IDPerson in the key's system rather than using
             // KeyHolder. This needs HandOut to be non-null.
+            if (this.MechanicalKey.HandOut == null) return;
             Person person = ServiceLocator.Current.GetService<IPersonsService>().GetPersonByID(this.MechanicalKey.IDSystem, this.MechanicalKey.HandOut.IDPerson);
             ObservableCollection<DataModel.HandIn> handInCollection = new ObservableCollection<DataModel.HandIn>();
             ObservableCollection<PersonKeyItem> personKeyCylinderCollection = new ObservableCollection<PersonKeyItem>();
