@@ -513,9 +513,10 @@ namespace ElvoTor.ViewModels.Views.Keys
                 // Get the parameter
                 ScheduleTemplateSelectedParameter parameter = ParameterManager.GetParameter<ScheduleTemplateSelectedParameter>();
 
-                // Passes true for advanced support without checking the key's firmware, so any
-                // template mode can be loaded here.
-                ParameterManager.AddParameter(new SetupKeyScheduleParameter(KeyScheduleDesignMode.Edit, true, parameter.ScheduleTemplate.ScheduleMode, parameter.ScheduleTemplate.ScheduleData));
+                // Advanced support follows the key's stored firmware version, as when the card
+                // opens.
+                bool supportsAdvancedSchedule = new CLIQFirmwareUtils().SupportsAdvancedSchedule(OriginalElectronicKey.ASICVersion, OriginalElectronicKey.FirmwareVersion);
+                ParameterManager.AddParameter(new SetupKeyScheduleParameter(KeyScheduleDesignMode.Edit, supportsAdvancedSchedule, parameter.ScheduleTemplate.ScheduleMode, parameter.ScheduleTemplate.ScheduleData));
                 (FragmentKeySchedule.DataContext as ViewModelFragmentSchedule).SetupParameter();
             }
         }
@@ -626,9 +627,9 @@ namespace ElvoTor.ViewModels.Views.Keys
                                 {
                                     if (string.IsNullOrEmpty(keyJobs[i].LinkedJobs) == false)
                                     {
-                                        // This is a plain substring match on the ID text, so ID 1
-                                        // also matches a list that contains 12.
-                                        if (keyJobs[i].LinkedJobs.Contains(jobPendingUpdateSchedule.ID.ToString()))
+                                        // Each comma-separated entry is compared with the ID text
+                                        // as a whole.
+                                        if (keyJobs[i].LinkedJobs.Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries).Contains(jobPendingUpdateSchedule.ID.ToString()))
                                         {
                                             jobsIDToRemove.Add(keyJobs[i].ID);
 
