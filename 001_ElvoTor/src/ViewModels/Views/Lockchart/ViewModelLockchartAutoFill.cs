@@ -388,6 +388,7 @@ namespace ElvoTor.ViewModels.Views.Lockchart
 
             // BothSideVisible has no setter and so raises no notice of its own. It is raised here
             // after the flags have settled. The flag setters do not raise it.
+            Changed(() => SimpleSideVisible);
             Changed(() => BothSideVisible);
         }
 
