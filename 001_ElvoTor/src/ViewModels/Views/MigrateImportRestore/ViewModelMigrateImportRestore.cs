@@ -156,7 +156,7 @@ namespace ElvoTor.ViewModels.Views.MigrateImportRestore
                 private ManagementScope GetManagementScope(string machineName, ConnectionOptions connectionOptions, string path)
                 {
                     ManagementScope managementScope = new ManagementScope();
-                    managementScope.Path = new ManagementPath(@"\\" + machineName + path);
+                    managementScope.Path = new ManagementPath(@"\\" + machineName + @"\" + path.TrimStart('\\'));
                     managementScope.Options = connectionOptions;
                     // Connect runs here, so connection and access errors surface at this point and
                     // are not caught by any caller shown.
