@@ -152,16 +152,15 @@ namespace ElvoTor.ViewModels.Views.Systems
 
         #region "Support methods"
 
-        private Task LoadDataAsync()
+        private async Task LoadDataAsync()
         {
 
-            // Runs on a worker thread, so DataItems is replaced and filled there, not on the UI
-            // thread.
-            return Task.Run(() =>
+            // Only the fetch runs on a worker thread; DataItems is replaced and filled on the
+            // calling thread.
             {
                 try 
                 {
-                    ObservableCollection<SystemData> loadedSystems = SystemsService.GetSystems();
+                    ObservableCollection<SystemData> loadedSystems = await Task.Run(() => SystemsService.GetSystems());
 
                     int systemCount = loadedSystems.Count;
 
@@ -181,7 +180,7 @@ namespace ElvoTor.ViewModels.Views.Systems
                 }
 
                 
-            });
+            }
         }
 
 
