@@ -108,8 +108,8 @@ namespace ElvoTor.ViewModels.Views.Users
 			}
 			else
 			{
-				// With no match, SelectedLanguage stays null and the update would fail on reading
-				// its ID.
+				// With no match, SelectedLanguage stays null and the update keeps the stored
+				// language.
 				for (int i = 0; i < _languageList.Count; i++)
 				{
 					if (_languageList[i].LanguageID == selectedLanguageID)
@@ -292,7 +292,7 @@ namespace ElvoTor.ViewModels.Views.Users
 				}
 			}
 			
-			if (User.Language != SelectedLanguage.LanguageID)
+			if (SelectedLanguage != null && User.Language != SelectedLanguage.LanguageID)
 			{
 				User.Language = SelectedLanguage.LanguageID;
 
