@@ -46,6 +46,7 @@ namespace ElvoTor.Views.HandOut
         /// </summary>
         public override void Dispose()
         {
+			this.DataContext = null;
 			if (_ViewModelSelectHandOutEmployeeList != null)
 			{
 				object viewModel = this.ViewModelSelectHandOutEmployeeList;
@@ -63,9 +64,10 @@ namespace ElvoTor.Views.HandOut
 				this.ViewModelManager.DestroyViewModel(ref viewModel);
 			}
 			
-			// Unsubscribes last so the manager stops calling this window once its view models are
-			// gone.
+			// Unsubscribes after the view models are destroyed so the manager stops calling this
+			// window once they are gone.
 			this._UnsubscribeEvents();
+			base.Dispose();
         }
 
         /// <summary>
