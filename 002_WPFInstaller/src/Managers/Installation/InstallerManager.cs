@@ -412,7 +412,7 @@ namespace WPFInstaller.Managers.Installation
                                 // beyond the count taken before setup started, and only when the
                                 // file count changed. Example: 3 subdirectories before, 4 now, 25
                                 // files: progress is reported as 20 of 20.
-                                old_file_count = Directory.GetFiles(subdirectories_pre[subdirectories_pre.Length - 1]).Length;
+                                old_file_count = (subdirectories_pre.Length > 0) ? Directory.GetFiles(subdirectories_pre[subdirectories_pre.Length - 1]).Length : 0;
 
                                 if (subdirectories_pre_count != subdirectories_pre.Length)
                                 {
