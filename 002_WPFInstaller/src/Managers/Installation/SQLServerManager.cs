@@ -54,8 +54,8 @@ namespace WPFInstaller.Managers.Installation
 
         /// <summary>
         /// A named instance runs as the service "MSSQL$" plus its name, e.g. "SQLEXPRESS" gives
-        /// "MSSQL$SQLEXPRESS". Returns an empty string when no instance is selected or the service
-        /// cannot be queried.
+        /// "MSSQL$SQLEXPRESS"; the default instance runs as "MSSQLSERVER". Returns an empty string
+        /// when no instance is selected or the service cannot be queried.
         /// </summary>
         public static string GetStatus()
         {
@@ -65,7 +65,7 @@ namespace WPFInstaller.Managers.Installation
             {
                 try
                 {
-                    ServiceController ctl = new ServiceController("MSSQL$" + instance.Name);
+                    ServiceController ctl = new ServiceController(InstanceServiceName());
                     result = ctl.Status.ToString();
                 }
                 catch
@@ -336,7 +336,7 @@ namespace WPFInstaller.Managers.Installation
         {
             try
             {
-                ServiceController ServiceCtl = new ServiceController("MSSQL$" + instance.Name);
+                ServiceController ServiceCtl = new ServiceController(InstanceServiceName());
                 if (ServiceCtl.Status == ServiceControllerStatus.Running | ServiceCtl.Status == ServiceControllerStatus.StartPending | ServiceCtl.Status == ServiceControllerStatus.ContinuePending | ServiceCtl.Status == ServiceControllerStatus.Paused | ServiceCtl.Status == ServiceControllerStatus.PausePending)
                 {
                     ServiceCtl.Stop();
@@ -362,6 +362,11 @@ namespace WPFInstaller.Managers.Installation
             }
         }
 
+        private static string InstanceServiceName()
+        {
+            return string.Equals(instance.Name, "MSSQLSERVER", StringComparison.OrdinalIgnoreCase) ? "MSSQLSERVER" : "MSSQL$" + instance.Name;
+        }
+
         /// <summary>
         /// Stops only from Running, StartPending, ContinuePending, Paused or PausePending. A
         /// service that is already Stopped or StopPending returns true without waiting.
@@ -371,7 +376,7 @@ namespace WPFInstaller.Managers.Installation
             ServiceLocator.Current.GetService<Managers.Logs.Interfaces.ILogManager>().LogTechnical("SQLServerManager.StopInstance");
             try
             {
-                ServiceController ServiceCtl = new ServiceController("MSSQL$" + instance.Name);
+                ServiceController ServiceCtl = new ServiceController(InstanceServiceName());
                 if (ServiceCtl.Status == ServiceControllerStatus.Running | ServiceCtl.Status == ServiceControllerStatus.StartPending | ServiceCtl.Status == ServiceControllerStatus.ContinuePending | ServiceCtl.Status == ServiceControllerStatus.Paused | ServiceCtl.Status == ServiceControllerStatus.PausePending)
                 {
                     ServiceCtl.Stop();
@@ -507,7 +512,17 @@ namespace WPFInstaller.Managers.Installation
                 {
                     objectSQLMachine.ConnectionSettings.ProviderArchitecture = ProviderArchitecture.Use32bit;
                 }
-                instance = objectSQLMachine.ServerInstances[instanceName];
+                var found = objectSQLMachine.ServerInstances[instanceName];
+                if (found == null && !is64BitsComputer)
+                {
+                    objectSQLMachine = new ManagedComputer();
+                    objectSQLMachine.ConnectionSettings.ProviderArchitecture = ProviderArchitecture.Use64bit;
+                    found = objectSQLMachine.ServerInstances[instanceName];
+                }
+                if (found != null)
+                {
+                    instance = found;
+                }
             }
             catch (Exception ex)
             {
