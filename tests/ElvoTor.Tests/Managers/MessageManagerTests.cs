@@ -42,6 +42,19 @@ namespace ElvoTor.Tests.Managers
         }
 
         [Fact]
+        public void AHandlerSubscribedForTheUIAndForItsOwnThreadIsGoneAfterOneUnsubscribe()
+        {
+            var manager = new MessageManager(null);
+            manager.Subscribe<KeyChanged>(OnKeyChanged);
+            manager.Subscribe<KeyChanged>(OnKeyChanged, true);
+
+            manager.Unsubscribe<KeyChanged>(OnKeyChanged);
+            manager.Process(new KeyChanged());
+
+            Assert.Empty(received);
+        }
+
+        [Fact]
         public void StoppedMessagesAreDroppedUntilProcessingResumes()
         {
             var manager = new MessageManager(null);

@@ -181,6 +181,7 @@ namespace ElvoTor.Managers.Messages
                         if (((Action<T>)subscriberInfo[i].Action).Method == action.Method)
                         {
                             subscriberInfo.RemoveAt(i);
+                            --i;
                         }
                     }
                 }

@@ -84,12 +84,11 @@ namespace WPFInstaller.Managers.Messages
         }
 
         /// <summary>
-        /// Adds T only while nothing is blocked. Blocking is checked by emptiness, not by type, so
-        /// while any entry is present every message type is suppressed.
+        /// Adds T unless it is already blocked. Only messages of a blocked type are suppressed.
         /// </summary>
         public void StopProcessingMessage<T>()
         {
-            if (_blockedMessageTypes.TryPeek(out System.Type blockedMessageType))
+            if (_blockedMessageTypes.Contains(typeof(T)))
             {
                 return;
             }
@@ -98,11 +97,16 @@ namespace WPFInstaller.Managers.Messages
         }
 
         /// <summary>
-        /// Removes one blocked entry, whichever type it holds.
+        /// Removes the blocked entry for T, keeping entries of other types.
         /// </summary>
         public void ResumeProcessingMessage<T>()
         {
-            _blockedMessageTypes.TryTake(out System.Type blockedMessageType);
+            List<System.Type> keptTypes = new List<System.Type>();
+            while (_blockedMessageTypes.TryTake(out System.Type blockedMessageType))
+            {
+                if (blockedMessageType != typeof(T)) keptTypes.Add(blockedMessageType);
+            }
+            foreach (var type in keptTypes) _blockedMessageTypes.Add(type);
         }
 
         #region Private Methods
@@ -159,6 +163,7 @@ namespace WPFInstaller.Managers.Messages
                         if (((System.Action<T>)actions[i].Action).Method.Equals(action.Method))
                         {
                             actions.RemoveAt(i);
+                            i--;
                             continue;
                         }
                     }
@@ -304,7 +309,7 @@ namespace WPFInstaller.Managers.Messages
 
         private bool IsMessageBlockedForProcessing<T>()
         {
-            return _blockedMessageTypes.TryPeek(out System.Type blockedMessageType);
+            return _blockedMessageTypes.Contains(typeof(T));
         }
 
 
