@@ -98,6 +98,23 @@ namespace ElvoTor.Tests.Installer
         }
 
         [Fact]
+        public void TheDatabaseInstanceToUninstallIsFoundByItsUninstallEntry()
+        {
+            using (RegistryKey entry = Registry.CurrentUser.CreateSubKey(UninstallPath + "\\{" + product + "}"))
+            {
+                entry.SetValue("DisplayName", "SQLExpress");
+                entry.SetValue("InstallLocation", @"Software\Microsoft\Microsoft SQL Server");
+            }
+            Assert.Contains("{" + product + "}", StringUtils.GetDBInstanceGUID());
+
+            using (RegistryKey entry = Registry.CurrentUser.CreateSubKey(UninstallPath + "\\{" + product + "}"))
+            {
+                entry.SetValue("InstallLocation", @"Software\Microsoft\SQL Server");
+            }
+            Assert.Contains("{" + product + "}", StringUtils.GetDBInstanceGUID2());
+        }
+
+        [Fact]
         public void TheStoredSQLServerPasswordIsShiftedBackBeforeSetupGetsIt()
         {
             var stored = new SecureString();

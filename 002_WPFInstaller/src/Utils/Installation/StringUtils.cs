@@ -95,7 +95,7 @@ namespace WPFInstaller.Utils.Installation
         /// <summary>
         /// The first three lookups search for TelerikBI in the process's default registry view.
         /// Only if all of them find nothing does it search for SQLExpress through explicit 64-bit
-        /// views. OpenRemoteBaseKey on this machine's own name is what forces the 64-bit view.
+        /// views. OpenBaseKey with an explicit view is what forces the 64-bit view.
         /// </summary>
         public static List<string> GetDBInstanceGUID()
         {
@@ -104,8 +104,8 @@ namespace WPFInstaller.Utils.Installation
             string product = @"TelerikBI";
             string registrykeyname32 = @"Software\Microsoft\Microsoft SQL Server";
             string product32 = @"SQLExpress";
-            RegistryKey CUkey64 = RegistryKey.OpenRemoteBaseKey(RegistryHive.CurrentUser, Environment.MachineName, RegistryView.Registry64);
-            RegistryKey LMkey64 = RegistryKey.OpenRemoteBaseKey(RegistryHive.LocalMachine, Environment.MachineName, RegistryView.Registry64);
+            RegistryKey CUkey64 = RegistryKey.OpenBaseKey(RegistryHive.CurrentUser, RegistryView.Registry64);
+            RegistryKey LMkey64 = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
 
             result = result.Count == 0 ? GetGUID2(product, registrykeyname, Registry.CurrentUser.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Uninstall")) : result;
 
@@ -133,8 +133,8 @@ namespace WPFInstaller.Utils.Installation
             List<string> result = new List<string>();
             string product = @"SQLExpress";
             string registrykeyname = @"Software\Microsoft\SQL Server";
-            RegistryKey CUkey64 = RegistryKey.OpenRemoteBaseKey(RegistryHive.CurrentUser, Environment.MachineName, RegistryView.Registry64);
-            RegistryKey LMkey64 = RegistryKey.OpenRemoteBaseKey(RegistryHive.LocalMachine, Environment.MachineName, RegistryView.Registry64);
+            RegistryKey CUkey64 = RegistryKey.OpenBaseKey(RegistryHive.CurrentUser, RegistryView.Registry64);
+            RegistryKey LMkey64 = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64);
 
             result = result.Count == 0 ? GetGUID2(product, registrykeyname, CUkey64.OpenSubKey(@"Software\Microsoft\Windows\CurrentVersion\Uninstall")) : result;
 
