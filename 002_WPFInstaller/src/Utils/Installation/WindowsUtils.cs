@@ -62,7 +62,7 @@ namespace WPFInstaller.Utils.Installation
                 proc.FileName = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, System.Diagnostics.Process.GetCurrentProcess().MainModule.FileName);
                 // "runas" works only with UseShellExecute set, and it raises the elevation prompt.
                 proc.Verb = "runas";
-                proc.Arguments = (Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData));
+                proc.Arguments = "\"" + Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\"";
 
                 // Returns false whether the relaunch starts or is refused. Only a process that is
                 // already elevated returns true.
