@@ -224,6 +224,8 @@ namespace ElvoTor.ViewModels.Views.PIN
         /// </summary>
         private bool AcceptPINCanExecute(object param)
         {
+            if (param == null)
+                return false;
             //Cast param to a wpfPasswordBox to get its securePassword string
             ProtectedString password = ProtectedString.FromSecureString(((RadPasswordBox)param).SecurePassword);
 

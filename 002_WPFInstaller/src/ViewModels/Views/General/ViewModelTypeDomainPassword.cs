@@ -46,6 +46,8 @@ namespace WPFInstaller.ViewModels.Views.General
         private bool _canExecuteAcceptPasswordCommand(object args)
         {
             RadPasswordBox passwordBox = (RadPasswordBox)args;
+            if (passwordBox == null)
+                return false;
             // An empty password keeps Accept disabled.
             if (string.IsNullOrEmpty(ProtectedString.FromSecureString(passwordBox.SecurePassword).GetData()))
             {
