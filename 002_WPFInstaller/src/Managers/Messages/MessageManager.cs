@@ -25,7 +25,7 @@ namespace WPFInstaller.Managers.Messages
         private object _lockingObject = new object();
 
         private ConcurrentDictionary<System.Type, List<MessageManagerSubscriberInfo>> _subscribers;
-        private ConcurrentBag<System.Type> _blockedMessageTypes;
+        private ConcurrentDictionary<System.Type, byte> _blockedMessageTypes;
 
         private Dispatcher _uiDispatcher;
         #endregion Private Fields
@@ -35,7 +35,7 @@ namespace WPFInstaller.Managers.Messages
         public MessageManager(Dispatcher uiDispatcher)
         {
             _subscribers = new ConcurrentDictionary<System.Type, List<MessageManagerSubscriberInfo>>();
-            _blockedMessageTypes = new ConcurrentBag<System.Type>();
+            _blockedMessageTypes = new ConcurrentDictionary<System.Type, byte>();
             _uiDispatcher = uiDispatcher;
         }
 
@@ -88,12 +88,7 @@ namespace WPFInstaller.Managers.Messages
         /// </summary>
         public void StopProcessingMessage<T>()
         {
-            if (_blockedMessageTypes.Contains(typeof(T)))
-            {
-                return;
-            }
-
-            _blockedMessageTypes.Add(typeof(T));
+            _blockedMessageTypes.TryAdd(typeof(T), 0);
         }
 
         /// <summary>
@@ -101,12 +96,7 @@ namespace WPFInstaller.Managers.Messages
         /// </summary>
         public void ResumeProcessingMessage<T>()
         {
-            List<System.Type> keptTypes = new List<System.Type>();
-            while (_blockedMessageTypes.TryTake(out System.Type blockedMessageType))
-            {
-                if (blockedMessageType != typeof(T)) keptTypes.Add(blockedMessageType);
-            }
-            foreach (var type in keptTypes) _blockedMessageTypes.Add(type);
+            _blockedMessageTypes.TryRemove(typeof(T), out _);
         }
 
         #region Private Methods
@@ -309,7 +299,7 @@ namespace WPFInstaller.Managers.Messages
 
         private bool IsMessageBlockedForProcessing<T>()
         {
-            return _blockedMessageTypes.Contains(typeof(T));
+            return _blockedMessageTypes.ContainsKey(typeof(T));
         }
 
 
