@@ -1,13 +1,8 @@
 using System.Collections.Generic;
-using System.Linq;
-using ElvoTor.Actions;
-using ElvoTor.Actions.Interfaces;
 using ElvoTor.CLIQApi.Types;
 using ElvoTor.Context;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.SubModel.Accesses;
-using ElvoTor.Managers.Messages;
-using ElvoTor.Managers.Messages.Interfaces;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Types.Accesses;
 using ElvoTor.Types.Cylinders;
@@ -36,23 +31,10 @@ namespace ElvoTor.Tests.Jobs.Keys
         {
             var accesses = new Fake<IAccessesService>();
             accesses.On["GetAccessesByID"] = a => (AccessesKeyType)a[1] == AccessesKeyType.KeyGroup ? groupAccesses : keyAccesses;
-            var cylinderJobs = new Fake<ICylinderJobsService>();
-            cylinderJobs.On["CreateCylinderJob"] = a => { jobs.Add((Job)a[0]); return null; };
-            cylinderJobs.On["GetCylinderJob"] = a => jobs.FirstOrDefault(j => j.IDElement == (int)a[1] && j.Reason == (JobReason)a[3]
-                && j.IDAuxElement == (int)a[4] && j.CylinderSide == (LockchartAccessSide)a[5]);
-            cylinderJobs.On["DeleteJob"] = a => { jobs.Remove((Job)a[0]); return null; };
-            cylinderJobs.On["AreTherePlannedJobsForCylinder"] = a => jobs.Count > 0;
-            var counters = new Fake<ISystemCountersService>();
-            counters.On["GetNextIDJob"] = a => 100 + jobs.Count;
             SystemData system = ProgramContext.Current.System.CurrentSystem;
             using (var services = new Registered())
             {
-                services.Add<IAccessesService>(accesses.Object);
-                services.Add<ICylinderJobsService>(cylinderJobs.Object);
-                services.Add<ICylindersService>(new Fake<ICylindersService>().Object);
-                services.Add<ISystemCountersService>(counters.Object);
-                services.Add<IMessageManager>(new MessageManager(null));
-                services.Add<IJobActions>(new JobActions());
+                ReplacementKeyAuthorizationsTests.AddJobServices(services, jobs, accesses.Object);
                 ProgramContext.Current.System.CurrentSystem = new SystemData { ID = 1, SystemNumber = "S-1" };
                 try
                 {

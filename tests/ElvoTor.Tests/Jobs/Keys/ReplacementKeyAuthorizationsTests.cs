@@ -31,7 +31,9 @@ namespace ElvoTor.Tests.Jobs.Keys
         private readonly ElectronicKey lostKey = new ElectronicKey { IDSystem = 1, ID = 4, Status = KeyStatus.Lost };
         private readonly ElectronicKey replacement = new ElectronicKey { IDSystem = 1, ID = 5 };
 
-        private bool Copy(LockchartAccessSide side = LockchartAccessSide.A)
+        // The program's job actions over cylinder jobs kept in the given list, as the lockchart
+        // transitions plan and undo them.
+        internal static void AddJobServices(Registered services, List<Job> jobs, IAccessesService accesses)
         {
             var cylinderJobs = new Fake<ICylinderJobsService>();
             cylinderJobs.On["CreateCylinderJob"] = a => { jobs.Add((Job)a[0]); return null; };
@@ -41,14 +43,19 @@ namespace ElvoTor.Tests.Jobs.Keys
             cylinderJobs.On["AreTherePlannedJobsForCylinder"] = a => jobs.Count > 0;
             var counters = new Fake<ISystemCountersService>();
             counters.On["GetNextIDJob"] = a => 100 + jobs.Count;
+            services.Add<IAccessesService>(accesses);
+            services.Add<ICylinderJobsService>(cylinderJobs.Object);
+            services.Add<ICylindersService>(new Fake<ICylindersService>().Object);
+            services.Add<ISystemCountersService>(counters.Object);
+            services.Add<IMessageManager>(new MessageManager(null));
+            services.Add<IJobActions>(new JobActions());
+        }
+
+        private bool Copy(LockchartAccessSide side = LockchartAccessSide.A)
+        {
             using (var services = new Registered())
             {
-                services.Add<IAccessesService>(new Fake<IAccessesService>().Object);
-                services.Add<ICylinderJobsService>(cylinderJobs.Object);
-                services.Add<ICylindersService>(new Fake<ICylindersService>().Object);
-                services.Add<ISystemCountersService>(counters.Object);
-                services.Add<IMessageManager>(new MessageManager(null));
-                services.Add<IJobActions>(new JobActions());
+                AddJobServices(services, jobs, new Fake<IAccessesService>().Object);
                 return new LockchartAccessesElectronicKeyForCopyAuthorizationsTransition().Transition(cylinder, side, lostKey, replacement, source, target);
             }
         }
