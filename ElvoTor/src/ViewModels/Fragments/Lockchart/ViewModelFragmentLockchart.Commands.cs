@@ -26,70 +26,70 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
 {
     public partial class ViewModelFragmentLockchart : ViewModelSearchableLockchart<KeyListItemAdapter, CylinderListItemAdapter>
     {
-        private ICommand c6e547856ff8f4508199f779dd028cc46;
-        public ICommand OnSplitterMovedCommand { get { return c6e547856ff8f4508199f779dd028cc46; } set { c6e547856ff8f4508199f779dd028cc46 = value; } }
-        private ICommand c0040301500b43da846c689b6f286821c;
-        public ICommand VerticalColumnsChangedCommand { get { return c0040301500b43da846c689b6f286821c; } set { c0040301500b43da846c689b6f286821c = value; } }
-        private ICommand c49db626a6b03e060b5d5f72292571201;
-        public ICommand HorizontalColumnsChangedCommand { get { return c49db626a6b03e060b5d5f72292571201; } set { c49db626a6b03e060b5d5f72292571201 = value; } }
+        private ICommand onSplitterMovedCommand;
+        public ICommand OnSplitterMovedCommand { get { return onSplitterMovedCommand; } set { onSplitterMovedCommand = value; } }
+        private ICommand verticalColumnsChangedCommand;
+        public ICommand VerticalColumnsChangedCommand { get { return verticalColumnsChangedCommand; } set { verticalColumnsChangedCommand = value; } }
+        private ICommand horizontalColumnsChangedCommand;
+        public ICommand HorizontalColumnsChangedCommand { get { return horizontalColumnsChangedCommand; } set { horizontalColumnsChangedCommand = value; } }
 
-        private ICommand cc7f89032c01e662aa0ba2ade7336cf8b;
-        public ICommand ExpandLegendCommand { get { return cc7f89032c01e662aa0ba2ade7336cf8b; } set { cc7f89032c01e662aa0ba2ade7336cf8b = value; } }
-        private ICommand ceb4395247d14354eb7af994f90735d18;
-        public ICommand CollapseExpandLegendCommand { get { return ceb4395247d14354eb7af994f90735d18; } set { ceb4395247d14354eb7af994f90735d18 = value; } }
+        private ICommand expandLegendCommand;
+        public ICommand ExpandLegendCommand { get { return expandLegendCommand; } set { expandLegendCommand = value; } }
+        private ICommand collapseExpandLegendCommand;
+        public ICommand CollapseExpandLegendCommand { get { return collapseExpandLegendCommand; } set { collapseExpandLegendCommand = value; } }
 
-        private ICommand c20a5bf3586f29bae9fc16b35d31ad3ff;
-        public ICommand ShowSelectColumnsViewCommand { get { return c20a5bf3586f29bae9fc16b35d31ad3ff; } set { c20a5bf3586f29bae9fc16b35d31ad3ff = value; } }
-        private ICommand cd6a8389ce24cd8946824f3df51f71f85;
-        public ICommand FlipLockchartCommand { get { return cd6a8389ce24cd8946824f3df51f71f85; } set { cd6a8389ce24cd8946824f3df51f71f85 = value; } }
-        private ICommand cc8bbd0df9c458fcc7f43523ad1fe7789;
-        public ICommand ScanKeyCommand { get { return cc8bbd0df9c458fcc7f43523ad1fe7789; } set { cc8bbd0df9c458fcc7f43523ad1fe7789 = value; } }
-        private ICommand c7d3d55844182c52ffdd9fbbfa9408b0d;
-        public ICommand JobListCommand { get { return c7d3d55844182c52ffdd9fbbfa9408b0d; } set { c7d3d55844182c52ffdd9fbbfa9408b0d = value; } }
-        private ICommand c6dfd0f803d09dcec95ca2bac70254526;
-        public ICommand ShowReportCommand { get { return c6dfd0f803d09dcec95ca2bac70254526; } set { c6dfd0f803d09dcec95ca2bac70254526 = value; } }
-        private ICommand c57fad883e9d95027164f238a2c982a0a;
-        public ICommand AutoFillAccessesCommand { get { return c57fad883e9d95027164f238a2c982a0a; } set { c57fad883e9d95027164f238a2c982a0a = value; } }
+        private ICommand showSelectColumnsViewCommand;
+        public ICommand ShowSelectColumnsViewCommand { get { return showSelectColumnsViewCommand; } set { showSelectColumnsViewCommand = value; } }
+        private ICommand flipLockchartCommand;
+        public ICommand FlipLockchartCommand { get { return flipLockchartCommand; } set { flipLockchartCommand = value; } }
+        private ICommand scanKeyCommand;
+        public ICommand ScanKeyCommand { get { return scanKeyCommand; } set { scanKeyCommand = value; } }
+        private ICommand jobListCommand;
+        public ICommand JobListCommand { get { return jobListCommand; } set { jobListCommand = value; } }
+        private ICommand showReportCommand;
+        public ICommand ShowReportCommand { get { return showReportCommand; } set { showReportCommand = value; } }
+        private ICommand autoFillAccessesCommand;
+        public ICommand AutoFillAccessesCommand { get { return autoFillAccessesCommand; } set { autoFillAccessesCommand = value; } }
 
-        private ICommand ccfd05fe701157312ac857b59c88351e5;
-        public ICommand KeyEditModeCommand { get { return ccfd05fe701157312ac857b59c88351e5; } set { ccfd05fe701157312ac857b59c88351e5 = value; } }
-        private ICommand cc5a11b33cb039eec1b046530f7168959;
-        public ICommand CylinderEditModeCommand { get { return cc5a11b33cb039eec1b046530f7168959; } set { cc5a11b33cb039eec1b046530f7168959 = value; } }
+        private ICommand keyEditModeCommand;
+        public ICommand KeyEditModeCommand { get { return keyEditModeCommand; } set { keyEditModeCommand = value; } }
+        private ICommand cylinderEditModeCommand;
+        public ICommand CylinderEditModeCommand { get { return cylinderEditModeCommand; } set { cylinderEditModeCommand = value; } }
 
-        private ICommand c59f9f8e58f73aa030def2c1f48ef54ff;
-        public ICommand OpenKeyCardCommand { get { return c59f9f8e58f73aa030def2c1f48ef54ff; } set { c59f9f8e58f73aa030def2c1f48ef54ff = value; } }
-        private ICommand c54cf94e33cc517f341c03035f251d373;
-        public ICommand OpenCylinderCardCommand { get { return c54cf94e33cc517f341c03035f251d373; } set { c54cf94e33cc517f341c03035f251d373 = value; } }
+        private ICommand openKeyCardCommand;
+        public ICommand OpenKeyCardCommand { get { return openKeyCardCommand; } set { openKeyCardCommand = value; } }
+        private ICommand openCylinderCardCommand;
+        public ICommand OpenCylinderCardCommand { get { return openCylinderCardCommand; } set { openCylinderCardCommand = value; } }
 
-        private ICommand c14a5a55761087b9667a6d16d7c140207;
-        public ICommand ApplyDKChangesCommand { get { return c14a5a55761087b9667a6d16d7c140207; } set { c14a5a55761087b9667a6d16d7c140207 = value; } }
+        private ICommand applyDKChangesCommand;
+        public ICommand ApplyDKChangesCommand { get { return applyDKChangesCommand; } set { applyDKChangesCommand = value; } }
 
-        private ICommand c406dcbfd8f7a16d4002c4b9905e2b824;
-        public ICommand OpenCloseKeyNodesCommand { get { return c406dcbfd8f7a16d4002c4b9905e2b824; } private set { c406dcbfd8f7a16d4002c4b9905e2b824 = value; } }
-        private ICommand ce759261c084904cce2ad168df32a7eb0;
-        public ICommand OpenKeyNodesCommand { get { return ce759261c084904cce2ad168df32a7eb0; } private set { ce759261c084904cce2ad168df32a7eb0 = value; } }
-        private ICommand c08903537240c0d135eb252220364b37a;
-        public ICommand CloseKeyNodesCommand { get { return c08903537240c0d135eb252220364b37a; } private set { c08903537240c0d135eb252220364b37a = value; } }
+        private ICommand openCloseKeyNodesCommand;
+        public ICommand OpenCloseKeyNodesCommand { get { return openCloseKeyNodesCommand; } private set { openCloseKeyNodesCommand = value; } }
+        private ICommand openKeyNodesCommand;
+        public ICommand OpenKeyNodesCommand { get { return openKeyNodesCommand; } private set { openKeyNodesCommand = value; } }
+        private ICommand closeKeyNodesCommand;
+        public ICommand CloseKeyNodesCommand { get { return closeKeyNodesCommand; } private set { closeKeyNodesCommand = value; } }
 
-        private ICommand c1a29bf5fb2e7369b8611d8d247bb69f3;
-        public ICommand OpenCloseCylinderNodesCommand { get { return c1a29bf5fb2e7369b8611d8d247bb69f3; } private set { c1a29bf5fb2e7369b8611d8d247bb69f3 = value; } }
-        private ICommand c97c6457d5435d0d478b7561b522cb819;
-        public ICommand OpenCylinderNodesCommand { get { return c97c6457d5435d0d478b7561b522cb819; } private set { c97c6457d5435d0d478b7561b522cb819 = value; } }
-        private ICommand c18086d975f24b04d518d1e6465e6a2f2;
-        public ICommand CloseCylinderNodesCommand { get { return c18086d975f24b04d518d1e6465e6a2f2; } private set { c18086d975f24b04d518d1e6465e6a2f2 = value; } }
+        private ICommand openCloseCylinderNodesCommand;
+        public ICommand OpenCloseCylinderNodesCommand { get { return openCloseCylinderNodesCommand; } private set { openCloseCylinderNodesCommand = value; } }
+        private ICommand openCylinderNodesCommand;
+        public ICommand OpenCylinderNodesCommand { get { return openCylinderNodesCommand; } private set { openCylinderNodesCommand = value; } }
+        private ICommand closeCylinderNodesCommand;
+        public ICommand CloseCylinderNodesCommand { get { return closeCylinderNodesCommand; } private set { closeCylinderNodesCommand = value; } }
 
-        private ICommand c772fe568eabe480c0be423e0797a990a;
-        public ICommand FixAccessesCommand { get { return c772fe568eabe480c0be423e0797a990a; } private set { c772fe568eabe480c0be423e0797a990a = value; } }
+        private ICommand fixAccessesCommand;
+        public ICommand FixAccessesCommand { get { return fixAccessesCommand; } private set { fixAccessesCommand = value; } }
 
-        private ICommand ce9d86b22a24f5b323d15b170eb23291c;
-        public ICommand ClearTextButtonCommand { get { return ce9d86b22a24f5b323d15b170eb23291c; } private set { ce9d86b22a24f5b323d15b170eb23291c = value; } }
+        private ICommand clearTextButtonCommand;
+        public ICommand ClearTextButtonCommand { get { return clearTextButtonCommand; } private set { clearTextButtonCommand = value; } }
 
-        private ICommand c6b4c68bb3fb27fb9dec1e15b2c27cac7;
-        public ICommand CollapseTopButtonsCommand { get { return c6b4c68bb3fb27fb9dec1e15b2c27cac7; } private set { c6b4c68bb3fb27fb9dec1e15b2c27cac7 = value; } }
-        private ICommand cb332660459f04590b5a3f79e9114cfec;
-        public ICommand SetFilterCommand { get { return cb332660459f04590b5a3f79e9114cfec; } private set { cb332660459f04590b5a3f79e9114cfec = value; } }
-        private ICommand c42080502d56cc9b92985f650006135c2;
-        public ICommand ResetFilterCommand { get { return c42080502d56cc9b92985f650006135c2; } private set { c42080502d56cc9b92985f650006135c2 = value; } }
+        private ICommand collapseTopButtonsCommand;
+        public ICommand CollapseTopButtonsCommand { get { return collapseTopButtonsCommand; } private set { collapseTopButtonsCommand = value; } }
+        private ICommand setFilterCommand;
+        public ICommand SetFilterCommand { get { return setFilterCommand; } private set { setFilterCommand = value; } }
+        private ICommand resetFilterCommand;
+        public ICommand ResetFilterCommand { get { return resetFilterCommand; } private set { resetFilterCommand = value; } }
 
         /// <summary>
         /// Recomputes the low-resolution flag when the main window resizes, but only while the
