@@ -248,7 +248,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart {
         
         private void ExecuteShowJobList(object parameter) {
             // Returns without doing anything while this flag is set.
-            if (cd3a91ebcf177c97410f1f52482ffd4d8) {
+            if (jobListDisabled) {
                 return;
             }
             // Without the edit right for the job list, the list is shown in User login mode. The
@@ -281,14 +281,14 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart {
                 // Once this flag is set, which happens after the first report, the positions are
                 // passed shifted down by one. For example, rows 3 to 5 are sent as 2 to 4. The
                 // selection is saved before the dialog and restored afterwards.
-                if (c3f14c395d148379940234738019ff5e9) {
+                if (reportShown) {
                     ParameterManager.AddParameter(new ElvoTor.Parameters.Lockchart.LockchartReportSelectionParameter((firstVerticalPos - 1), (firstHorizontalPos - 1), (lastVerticalPos - 1), (lastHorizontalPos - 1), horizontalItems, verticalItems));
                 }
                 else {
                     ParameterManager.AddParameter(new ElvoTor.Parameters.Lockchart.LockchartReportSelectionParameter(firstVerticalPos, firstHorizontalPos, lastVerticalPos, lastHorizontalPos, horizontalItems, verticalItems));
                 }
                 LockchartActions.ShowReportSettings();
-                this.c3f14c395d148379940234738019ff5e9 = true;
+                this.reportShown = true;
                 LockchartController.SelectedLockchartHorizontalItem = selectedHorizontalItem;
                 LockchartController.SelectedLockchartVerticalItem = selectedVerticalItem;
                 LockchartController.ClearSelection();
@@ -328,7 +328,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart {
                 // Same one-based-to-shifted handling as in the report. Note that this parameter
                 // takes the horizontal position first, unlike the report parameter, which takes
                 // the vertical position first.
-                if (cb4e7f6145bc86bac20ad2901483d6cd7) {
+                if (autoFillPositionsShifted) {
                     ParameterManager.AddParameter(new ElvoTor.Parameters.Lockchart.LockchartAutoFillAccessesParameter((firstHorizontalPos - 1), (firstVerticalPos - 1), (lastHorizontalPos - 1), (lastVerticalPos - 1), horizontalItems, verticalItems, EditModeKeys, LockchartController.Flipped));
                 }
                 else {
@@ -347,7 +347,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart {
         }
         
         private void ExecuteFilter(object parameter) {
-            c709c4bf4e29930009bbc630b696a2db6();
+            RefreshFilteredLists();
         }
         
         /// <summary>
@@ -356,7 +356,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart {
         /// </summary>
         private void ExecuteClearFilter(object parameter) {
             SelectedFilterTarget = ElvoTor.Types.Lockchart.SelectionKeyCylinderType.All;
-            c709c4bf4e29930009bbc630b696a2db6();
+            RefreshFilteredLists();
         }
         
         /// <summary>
@@ -364,19 +364,19 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart {
         /// time between polls is 1 s plus the time the handler takes.
         /// </summary>
         private void InitializeTimers() {
-            ce8a2e839afe58505247c54cafedda727 = new System.Timers.Timer();
-            ce8a2e839afe58505247c54cafedda727.Interval = 1000D;
-            ce8a2e839afe58505247c54cafedda727.AutoReset = false;
-            ce8a2e839afe58505247c54cafedda727.Elapsed += new System.Timers.ElapsedEventHandler(this.KeyTimerElapsed);
-            c10931e4b4745775d5b40c6a67eae57fd = new System.Timers.Timer();
-            c10931e4b4745775d5b40c6a67eae57fd.Interval = 1000D;
-            c10931e4b4745775d5b40c6a67eae57fd.AutoReset = false;
-            c10931e4b4745775d5b40c6a67eae57fd.Elapsed += new System.Timers.ElapsedEventHandler(this.SystemKeyTimerElapsed);
+            keyTimer = new System.Timers.Timer();
+            keyTimer.Interval = 1000D;
+            keyTimer.AutoReset = false;
+            keyTimer.Elapsed += new System.Timers.ElapsedEventHandler(this.KeyTimerElapsed);
+            systemKeyTimer = new System.Timers.Timer();
+            systemKeyTimer.Interval = 1000D;
+            systemKeyTimer.AutoReset = false;
+            systemKeyTimer.Elapsed += new System.Timers.ElapsedEventHandler(this.SystemKeyTimerElapsed);
             // The blink timer, also one-shot, ends the blinking of the edit mode after five seconds.
-            c54c87156a22824da7f8dde81012b384d = new System.Timers.Timer();
-            c54c87156a22824da7f8dde81012b384d.Interval = 5000D;
-            c54c87156a22824da7f8dde81012b384d.AutoReset = false;
-            c54c87156a22824da7f8dde81012b384d.Elapsed += (sender, e) => BlinkingEditMode = false;
+            blinkTimer = new System.Timers.Timer();
+            blinkTimer.Interval = 5000D;
+            blinkTimer.AutoReset = false;
+            blinkTimer.Elapsed += (sender, e) => BlinkingEditMode = false;
         }
         
         private void SystemKeyTimerElapsed(object sender, System.Timers.ElapsedEventArgs e) {
@@ -393,9 +393,9 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart {
                 // when not paused means a tick that was already running during PauseKeyDetection
                 // does not restart polling. It also means at most one elapsed handler runs at a
                 // time per timer.
-                if (((cec107f51734667120bc9900d778d6acb == false) 
-                            && (c10931e4b4745775d5b40c6a67eae57fd != null))) {
-                    c10931e4b4745775d5b40c6a67eae57fd.Start();
+                if (((keyDetectionPaused == false) 
+                            && (systemKeyTimer != null))) {
+                    systemKeyTimer.Start();
                 }
             }
         }
@@ -423,18 +423,18 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart {
                         }
                         // Stops the insertion work from running again on every tick while the same
                         // key stays in.
-                        if ((c06bcf05d8a9382e1067cc7d0fea5c925 == ElvoTor.Types.Keys.KeyDetectorStatus.KeyInserted)) {
+                        if ((lastKeyStatus == ElvoTor.Types.Keys.KeyDetectorStatus.KeyInserted)) {
                             return;
                         }
-                        c06bcf05d8a9382e1067cc7d0fea5c925 = ElvoTor.Types.Keys.KeyDetectorStatus.KeyInserted;
-                        if ((c4823bef791bd402f22f03f392ac823cf == false)) {
+                        lastKeyStatus = ElvoTor.Types.Keys.KeyDetectorStatus.KeyInserted;
+                        if ((insertedKeyProgrammed == false)) {
                             ApplyDynamicKeyChangesAutomatically(detection.CurrentKey);
                         }
                         System.Windows.Application.Current.Dispatcher.Invoke(new System.Action(() => SelectScannedKey(detection.PreviousKey, detection.CurrentKey)));
                         // This flag is set by a change, removal, not-detected or not-valid event.
                         // A first insertion with the flag still false stops after the UI refresh
                         // and skips the step that follows.
-                        if ((c3e326557c0b51782f6246b1ad9124647 == false)) {
+                        if ((keyChangeSeen == false)) {
                             return;
                         }
                         if (ElvoTor.Context.ProgramContext.Current.IsReadOnlyMode) {
@@ -446,13 +446,13 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart {
                     // A direct swap from one key to another. The previous key is handled first,
                     // then the new key, so both sides of the change are seen.
                     case ElvoTor.Types.Keys.KeyDetectorStatus.KeyChanged:
-                        if ((c06bcf05d8a9382e1067cc7d0fea5c925 == ElvoTor.Types.Keys.KeyDetectorStatus.KeyChanged)) {
+                        if ((lastKeyStatus == ElvoTor.Types.Keys.KeyDetectorStatus.KeyChanged)) {
                             return;
                         }
-                        c06bcf05d8a9382e1067cc7d0fea5c925 = ElvoTor.Types.Keys.KeyDetectorStatus.KeyChanged;
-                        this.c3e326557c0b51782f6246b1ad9124647 = true;
+                        lastKeyStatus = ElvoTor.Types.Keys.KeyDetectorStatus.KeyChanged;
+                        this.keyChangeSeen = true;
                         ReleaseKeyBeingEdited(detection.PreviousKey);
-                        if ((c4823bef791bd402f22f03f392ac823cf == false)) {
+                        if ((insertedKeyProgrammed == false)) {
                             ApplyDynamicKeyChangesAutomatically(detection.CurrentKey);
                         }
                         System.Windows.Application.Current.Dispatcher.Invoke(new System.Action(() => SelectScannedKey(detection.PreviousKey, detection.CurrentKey)));
@@ -463,47 +463,47 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart {
                         System.Windows.Application.Current.Dispatcher.Invoke(new System.Action(RefreshLockchart));
                         break;
                     case ElvoTor.Types.Keys.KeyDetectorStatus.KeyRemoved:
-                        if ((c06bcf05d8a9382e1067cc7d0fea5c925 == ElvoTor.Types.Keys.KeyDetectorStatus.KeyRemoved)) {
+                        if ((lastKeyStatus == ElvoTor.Types.Keys.KeyDetectorStatus.KeyRemoved)) {
                             return;
                         }
-                        c3e326557c0b51782f6246b1ad9124647 = true;
-                        this.c4823bef791bd402f22f03f392ac823cf = false;
-                        c06bcf05d8a9382e1067cc7d0fea5c925 = ElvoTor.Types.Keys.KeyDetectorStatus.KeyRemoved;
+                        keyChangeSeen = true;
+                        this.insertedKeyProgrammed = false;
+                        lastKeyStatus = ElvoTor.Types.Keys.KeyDetectorStatus.KeyRemoved;
                         ReleaseKeyBeingEdited(detection.PreviousKey);
-                        System.Windows.Application.Current.Dispatcher.Invoke(new System.Action(ceaf1939e33ccae8766a2a16360d2793f));
+                        System.Windows.Application.Current.Dispatcher.Invoke(new System.Action(StopBlinkingAndRefresh));
                         break;
                     case ElvoTor.Types.Keys.KeyDetectorStatus.KeyNotDetected:
-                        this.c3e326557c0b51782f6246b1ad9124647 = true;
+                        this.keyChangeSeen = true;
                         // The flag is set before the duplicate check, so it is raised even on
                         // repeated not-detected ticks.
-                        if ((c06bcf05d8a9382e1067cc7d0fea5c925 == ElvoTor.Types.Keys.KeyDetectorStatus.KeyNotDetected)) {
+                        if ((lastKeyStatus == ElvoTor.Types.Keys.KeyDetectorStatus.KeyNotDetected)) {
                             return;
                         }
-                        this.c4823bef791bd402f22f03f392ac823cf = false;
-                        c06bcf05d8a9382e1067cc7d0fea5c925 = ElvoTor.Types.Keys.KeyDetectorStatus.KeyNotDetected;
+                        this.insertedKeyProgrammed = false;
+                        lastKeyStatus = ElvoTor.Types.Keys.KeyDetectorStatus.KeyNotDetected;
                         ReleaseKeyBeingEdited(detection.PreviousKey);
                         System.Windows.Application.Current.Dispatcher.Invoke(new System.Action(RefreshLockchart));
                         break;
                     case ElvoTor.Types.Keys.KeyDetectorStatus.KeyNotValid:
-                        this.c3e326557c0b51782f6246b1ad9124647 = true;
-                        if ((c06bcf05d8a9382e1067cc7d0fea5c925 == ElvoTor.Types.Keys.KeyDetectorStatus.KeyNotValid)) {
+                        this.keyChangeSeen = true;
+                        if ((lastKeyStatus == ElvoTor.Types.Keys.KeyDetectorStatus.KeyNotValid)) {
                             return;
                         }
-                        c06bcf05d8a9382e1067cc7d0fea5c925 = ElvoTor.Types.Keys.KeyDetectorStatus.KeyNotValid;
+                        lastKeyStatus = ElvoTor.Types.Keys.KeyDetectorStatus.KeyNotValid;
                         ReleaseKeyBeingEdited(detection.PreviousKey);
                         System.Windows.Application.Current.Dispatcher.Invoke(new System.Action(RefreshLockchart));
                         break;
                     // KeyNotChanged only records the status. Overwriting the last status lets a
                     // later KeyInserted, KeyRemoved or similar event be handled again.
                     case ElvoTor.Types.Keys.KeyDetectorStatus.KeyNotChanged:
-                        c06bcf05d8a9382e1067cc7d0fea5c925 = ElvoTor.Types.Keys.KeyDetectorStatus.KeyNotChanged;
+                        lastKeyStatus = ElvoTor.Types.Keys.KeyDetectorStatus.KeyNotChanged;
                         break;
                 }
             }
             finally {
-                if (((cec107f51734667120bc9900d778d6acb == false) 
-                            && (ce8a2e839afe58505247c54cafedda727 != null))) {
-                    ce8a2e839afe58505247c54cafedda727.Start();
+                if (((keyDetectionPaused == false) 
+                            && (keyTimer != null))) {
+                    keyTimer.Start();
                 }
             }
         }
@@ -513,12 +513,12 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart {
         /// the flag in its finally block and does not call Start again.
         /// </summary>
         private void PauseKeyDetection() {
-            this.cec107f51734667120bc9900d778d6acb = true;
-            if ((ce8a2e839afe58505247c54cafedda727 != null)) {
-                ce8a2e839afe58505247c54cafedda727.Enabled = false;
+            this.keyDetectionPaused = true;
+            if ((keyTimer != null)) {
+                keyTimer.Enabled = false;
             }
-            if ((c10931e4b4745775d5b40c6a67eae57fd != null)) {
-                c10931e4b4745775d5b40c6a67eae57fd.Enabled = false;
+            if ((systemKeyTimer != null)) {
+                systemKeyTimer.Enabled = false;
             }
         }
         
@@ -527,12 +527,12 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart {
         /// so polling resumes about 1000 ms later.
         /// </summary>
         private void ResumeKeyDetection() {
-            this.cec107f51734667120bc9900d778d6acb = false;
-            if ((ce8a2e839afe58505247c54cafedda727 != null)) {
-                ce8a2e839afe58505247c54cafedda727.Enabled = true;
+            this.keyDetectionPaused = false;
+            if ((keyTimer != null)) {
+                keyTimer.Enabled = true;
             }
-            if ((c10931e4b4745775d5b40c6a67eae57fd != null)) {
-                c10931e4b4745775d5b40c6a67eae57fd.Enabled = true;
+            if ((systemKeyTimer != null)) {
+                systemKeyTimer.Enabled = true;
             }
         }
         

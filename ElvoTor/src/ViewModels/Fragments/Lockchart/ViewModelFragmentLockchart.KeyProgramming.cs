@@ -35,16 +35,16 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart {
             try {
                 // The guard flag is set for the whole call, so a selection change that this method
                 // itself triggers comes back here and returns at once instead of recursing.
-                if (c04f025c2b5c0da2e733d67500ae42c6f) {
+                if (selectingScannedKey) {
                     return;
                 }
 
-                c04f025c2b5c0da2e733d67500ae42c6f = true;
+                selectingScannedKey = true;
 
                 var found = KeyListLockchartService.SearchScannedKey(scannedKey);
 
-                if (cb91b394aea93e4cea94338ccff222b02) {
-                    c77aa77e1c09715a402eb2b68d68245fb = 0;
+                if (resetKeySearchIndexOnScan) {
+                    keySearchIndex = 0;
                 }
 
                 if (found) {
@@ -81,7 +81,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart {
                         // The flag is cleared before the selected item is assigned, so the setter
                         // can react to the scanned key. The finally block clears it again on every
                         // path, including the early returns.
-                        c04f025c2b5c0da2e733d67500ae42c6f = false;
+                        selectingScannedKey = false;
 
                         if (verticalIndex != -1) {
                             SelectedVerticalItem = verticalItems[verticalIndex];
@@ -90,7 +90,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart {
                     else {
                         var horizontalIndex = FindElectronicKeyIndex(horizontalItems, scannedKey);
 
-                        c04f025c2b5c0da2e733d67500ae42c6f = false;
+                        selectingScannedKey = false;
 
                         if (horizontalIndex != -1) {
                             SelectedHorizontalItem = horizontalItems[horizontalIndex];
@@ -99,7 +99,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart {
                 }
             }
             finally {
-                c04f025c2b5c0da2e733d67500ae42c6f = false;
+                selectingScannedKey = false;
 
                 NotifySelectedItemsChanged();
             }
@@ -165,7 +165,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart {
 
                 var applyTask = Task.Run(() => {
                     if (ProgramContext.Current.System.CurrentSystem.UseLOTs) {
-                        c8e9fb11d842b260520987f33ab7b0556();
+                        ProgramReplacementKeyTasks();
                         return;
                     }
 
@@ -179,10 +179,10 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart {
                             pendingJob.CylinderSide = LockchartAccessSide.None;
                         }
 
-                        c749f7a936815b5be278450e9befc9ffd(pendingJob);
+                        ProgramPendingJob(pendingJob);
                     }
                     else if (!key.ProgrammingPending) {
-                        c807b4ba666984f3bc93c2688ee673107(key);
+                        RenewKeyRevalidation(key);
                     }
                 });
             }

@@ -33,11 +33,11 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         {
             // The pending flag is read and cleared before the search, so it applies to this scan
             // only; a scan that finds no key still consumes it.
-            bool editModePending = c04f025c2b5c0da2e733d67500ae42c6f;
-            c04f025c2b5c0da2e733d67500ae42c6f = false;
+            bool editModePending = selectingScannedKey;
+            selectingScannedKey = false;
             bool result = KeyListLockchartService.SearchScannedKey(message.ElectronicKey);
-            if (cb91b394aea93e4cea94338ccff222b02 == true)
-                c77aa77e1c09715a402eb2b68d68245fb = 0;
+            if (resetKeySearchIndexOnScan == true)
+                keySearchIndex = 0;
             if (result == true)
             {
                 // The scanned key becomes the key being edited only when the search found it. A
@@ -77,7 +77,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         {
             BlinkingEditMode = true;
             // The timer is started alongside the blinking flag.
-            c54c87156a22824da7f8dde81012b384d.Start();
+            blinkTimer.Start();
             Changed(() => BlinkingEditMode);
         }
 
@@ -125,9 +125,9 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         {
             // This flag is set by OnCylinderUpdatedForLockchart, which already rebuilt the list,
             // so the next CylinderUpdatedMessage is swallowed once and the flag is reset.
-            if (cab0884f1ef864e991d81eb9498659fed)
+            if (skipNextCylinderUpdate)
             {
-                cab0884f1ef864e991d81eb9498659fed = false;
+                skipNextCylinderUpdate = false;
                 return;
             }
             CylinderListItemCylinderAdapter newSelectedItem = new CylinderListItemCylinderAdapter(new Cylinder());
@@ -233,7 +233,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         {
             // This marks the follow-up CylinderUpdatedMessage as already handled, so
             // OnCylinderUpdated skips it instead of patching the list a second time.
-            this.cab0884f1ef864e991d81eb9498659fed = true;
+            this.skipNextCylinderUpdate = true;
             CylinderListLockchartService.SetDataMode(CylinderList, CylinderListDataMode.Normal);
             CylinderListItemType type = CylinderListItemType.Cylinder;
             // A nonzero old group ID means the cylinder was grouped before the change, so the
@@ -312,12 +312,12 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         /// <param name="message"></param>
         private void OnRefreshCylinderListForLockchartMesage(RefreshCylinderListLockchartMessage message)
         {
-            this.c9250cd9e5b7706751ffff5bc90cb5e69 = true;
-            this.cdb49ed2abea4926cceaea527081e95f0 = true;
+            this.refreshingCylinderList = true;
+            this.cylinderListRefreshed = true;
             int index = 0;
             int iDCylinderGroupIsInList = -1;
-            c5285e5967c39c827a1c129868135ab90 = message.IDCylGroup;
-            cba9a9a2b14d51ed64de0f8145a6d54e3 = message.Closed;
+            idCylinderGroup = message.IDCylGroup;
+            cylinderGroupClosed = message.Closed;
             // The cylinder list is reloaded for the current system with the active state and
             // structure filters before the visible collection is rebuilt.
             CylinderList = CylinderListLockchartService.GetCylinderListBySystem(ProgramContext.Current.System.CurrentSystem.ID, SelectedFilterStates, true, SelectedFilterStructure);
@@ -362,11 +362,11 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
 
 
 
-                c99fcba782d201815ad8567dc0147d90f = index;
+                selectedCylinderIndex = index;
                 SearchContext2.SetSourceData(CylinderList);
                 // The flag set at the start is cleared only after the search source is replaced
                 // and before the selection is assigned.
-                c9250cd9e5b7706751ffff5bc90cb5e69 = false;
+                refreshingCylinderList = false;
                 // This throws when the filtered list is empty, because index stays 0 on an empty
                 // collection.
                 selectedHorizontalItem = horizontalItems[index];
@@ -407,9 +407,9 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
 
 
 
-                c99fcba782d201815ad8567dc0147d90f = index;
+                selectedCylinderIndex = index;
                 SearchContext2.SetSourceData(CylinderList);
-                c9250cd9e5b7706751ffff5bc90cb5e69 = false;
+                refreshingCylinderList = false;
                 // Like the horizontal case, this fails if the filtered list is empty.
                 selectedVerticalItem = verticalItems[index];
                 Changed(() => VerticalItems);

@@ -38,31 +38,31 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
     {
         #region Fields
 
-        private bool c04f025c2b5c0da2e733d67500ae42c6f;
-        private bool c3e326557c0b51782f6246b1ad9124647;
-        private bool c3f14c395d148379940234738019ff5e9;
-        private bool c4823bef791bd402f22f03f392ac823cf;
-        private bool c83aab1b552e37346331b9de85c408b04;
-        private bool c9250cd9e5b7706751ffff5bc90cb5e69;
-        private bool c94d68907b029477cbd7596ef29c81da6;
-        private bool cab0884f1ef864e991d81eb9498659fed;
-        private bool cdb49ed2abea4926cceaea527081e95f0;
-        private bool cec107f51734667120bc9900d778d6acb;
-        private System.Timers.Timer c10931e4b4745775d5b40c6a67eae57fd;
-        private System.Timers.Timer ce8a2e839afe58505247c54cafedda727;
+        private bool selectingScannedKey;
+        private bool keyChangeSeen;
+        private bool reportShown;
+        private bool insertedKeyProgrammed;
+        private bool skipNextMechanicalKeyUpdate;
+        private bool refreshingCylinderList;
+        private bool updatingElectronicKey;
+        private bool skipNextCylinderUpdate;
+        private bool cylinderListRefreshed;
+        private bool keyDetectionPaused;
+        private System.Timers.Timer systemKeyTimer;
+        private System.Timers.Timer keyTimer;
         private ObservableCollection<object> verticalItems = new ObservableCollection<object>();
         private ObservableCollection<object> horizontalItems = new ObservableCollection<object>();
-        private int c77aa77e1c09715a402eb2b68d68245fb;
-        private int c99fcba782d201815ad8567dc0147d90f;
-        private ElvoTor.Types.Keys.KeyDetectorStatus c06bcf05d8a9382e1067cc7d0fea5c925;
-        private bool cb91b394aea93e4cea94338ccff222b02;
-        private bool c21fdee059fdaeb156f67a195d0a308d0;
-        private bool cd3a91ebcf177c97410f1f52482ffd4d8;
-        private bool cb4e7f6145bc86bac20ad2901483d6cd7;
-        private bool cba9a9a2b14d51ed64de0f8145a6d54e3;
-        private int c5285e5967c39c827a1c129868135ab90;
-        private KeyListItemAdapter c46ee75ffcf2ac64e8c2595f93e5657d7;
-        private System.Timers.Timer c54c87156a22824da7f8dde81012b384d;
+        private int keySearchIndex;
+        private int selectedCylinderIndex;
+        private ElvoTor.Types.Keys.KeyDetectorStatus lastKeyStatus;
+        private bool resetKeySearchIndexOnScan;
+        private bool programmingKey;
+        private bool jobListDisabled;
+        private bool autoFillPositionsShifted;
+        private bool cylinderGroupClosed;
+        private int idCylinderGroup;
+        private KeyListItemAdapter keySelectedBeforeProgramming;
+        private System.Timers.Timer blinkTimer;
         private object selectedVerticalItem;
         private object selectedHorizontalItem;
         private bool isUpdating;
@@ -157,7 +157,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                 this.SplitterTop = UserConfigurationService.UserConfiguration.Lockchart.SplitterTop;
                 this.HeaderLegendExpanded = UserConfigurationService.UserConfiguration.Lockchart.HeaderExpanded;
                 this.RefreshListColumns();
-                this.c709c4bf4e29930009bbc630b696a2db6();
+                this.RefreshFilteredLists();
                 this.ResumeKeyDetection();
             }
         }
@@ -320,7 +320,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         /// </summary>
         private void OnKeyLineCreated(KeyLineCreatedMessage message)
         {
-            this.c77aa77e1c09715a402eb2b68d68245fb = 0;
+            this.keySearchIndex = 0;
 			KeyListLockchartService.SetDataMode(this.KeyList, KeyListDataMode.Normal);
 
             KeyListItemKeyLineAdapter keyLine = new KeyListItemKeyLineAdapter(message.KeyLine);
@@ -334,19 +334,19 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
 
         private void OnKeyLineDeleted(KeyLineDeletedMessage message)
         {
-            this.c77aa77e1c09715a402eb2b68d68245fb = 0;
+            this.keySearchIndex = 0;
 			KeyListLockchartService.SetDataMode(this.KeyList, KeyListDataMode.Normal);
             KeyListLockchartService.DeleteKeyLine(message.KeyLine);
 
             // On deletions this call runs before the refresh, so its effect is in place when the
             // list is rebuilt.
-            this.cede7164c0e43b874097c43ba07f2a82d(true);
+            this.ResetKeyListData(true);
             this.OnRefreshListMessage(new RefreshListLockchartMessage());
 		}
 
         private void OnKeyLineUpdated(KeyLineUpdatedMessage message)
         {
-            this.c77aa77e1c09715a402eb2b68d68245fb = 0;
+            this.keySearchIndex = 0;
 			KeyListLockchartService.SetDataMode(this.KeyList, KeyListDataMode.Normal);
 
             KeyListItemKeyLineAdapter updatedKeyLine = new KeyListItemKeyLineAdapter(message.KeyLine);
@@ -358,7 +358,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
 
         private void OnMechanicalKeyCreated(MechanicalKeyCreatedMessage message)
         {
-            this.c77aa77e1c09715a402eb2b68d68245fb = 0;
+            this.keySearchIndex = 0;
 			KeyListLockchartService.SetDataMode(this.KeyList, KeyListDataMode.Normal);
 
             KeyListItemMechanicalKeyAdapter mechanicalKey = new KeyListItemMechanicalKeyAdapter(message.MechanicalKey);
@@ -369,12 +369,12 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
 
         private void OnMechanicalKeyDeleted(MechanicalKeyDeletedMessage message)
         {
-            this.c77aa77e1c09715a402eb2b68d68245fb = 0;
+            this.keySearchIndex = 0;
 			KeyListLockchartService.SetDataMode(this.KeyList, KeyListDataMode.Normal);
 
             KeyListLockchartService.DeleteMechanicalKey(message.MechanicalKey);
 
-            this.cede7164c0e43b874097c43ba07f2a82d(true);
+            this.ResetKeyListData(true);
             this.OnRefreshListMessage(new RefreshListLockchartMessage());
         }
 
@@ -385,13 +385,13 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         /// </summary>
         private void OnMechanicalKeyUpdated(MechanicalKeyUpdatedMessage message)
         {
-            if (this.c83aab1b552e37346331b9de85c408b04)
+            if (this.skipNextMechanicalKeyUpdate)
             {
-                this.c83aab1b552e37346331b9de85c408b04 = false;
+                this.skipNextMechanicalKeyUpdate = false;
                 return;
             }
 
-            this.c77aa77e1c09715a402eb2b68d68245fb = 0;
+            this.keySearchIndex = 0;
 			KeyListLockchartService.SetDataMode(this.KeyList, KeyListDataMode.Normal);
 
             KeyListItemMechanicalKeyAdapter mechanicalKey = new KeyListItemMechanicalKeyAdapter(message.MechanicalKey);
@@ -409,8 +409,8 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
             // Setting this flag makes the next MechanicalKeyUpdatedMessage return early. This
             // handler already applied the entity change and the key line move, so that later
             // message would repeat the work.
-            this.c83aab1b552e37346331b9de85c408b04 = true;
-            this.c77aa77e1c09715a402eb2b68d68245fb = 0;
+            this.skipNextMechanicalKeyUpdate = true;
+            this.keySearchIndex = 0;
 			KeyListLockchartService.SetDataMode(this.KeyList, KeyListDataMode.Normal);
             KeyListLockchartService.UpdateEntity(new KeyListItemMechanicalKeyAdapter(message.MechanicalKey), KeyListItemType.MechanicalKey);
             // The key line move runs after UpdateEntity, so the entity already carries its new
@@ -421,7 +421,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
 
         private void OnMultipleMechanicalKeyCreated(MultipleMechanicalKeyCreatedMessage message)
         {
-            this.c77aa77e1c09715a402eb2b68d68245fb = 0;
+            this.keySearchIndex = 0;
 			KeyListLockchartService.SetDataMode(this.KeyList, KeyListDataMode.Normal);
 
             // Only the last key in the list is passed to the service, which reopens its key line
@@ -440,16 +440,16 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         /// </summary>
         private void OnProgrammingKey(ProgrammingKeyMessage message)
         {
-            this.c21fdee059fdaeb156f67a195d0a308d0 = message.ProgrammingKey;
+            this.programmingKey = message.ProgrammingKey;
 
             if (message.ProgrammingKey)
             {
                 // The direct cast throws InvalidCastException if the selected item on the key axis
                 // is not a KeyListItemAdapter. A null selection is stored as null.
                 if (!this.LockchartController.Flipped)
-                    this.c46ee75ffcf2ac64e8c2595f93e5657d7 = (KeyListItemAdapter)this.SelectedVerticalItem;
+                    this.keySelectedBeforeProgramming = (KeyListItemAdapter)this.SelectedVerticalItem;
                 else
-                    this.c46ee75ffcf2ac64e8c2595f93e5657d7 = (KeyListItemAdapter)this.SelectedHorizontalItem;
+                    this.keySelectedBeforeProgramming = (KeyListItemAdapter)this.SelectedHorizontalItem;
             }
             else
             {
@@ -458,11 +458,11 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                     // The key items are rebuilt during a refresh, so selection is restored by
                     // searching the current items with the predicate. List.Find returns null when
                     // nothing matches, and that clears the selection.
-                    this.SelectedVerticalItem = this.verticalItems.OfType<KeyListItemAdapter>().ToList().Find(k => k.ID.ID == this.c46ee75ffcf2ac64e8c2595f93e5657d7?.ID.ID);
+                    this.SelectedVerticalItem = this.verticalItems.OfType<KeyListItemAdapter>().ToList().Find(k => k.ID.ID == this.keySelectedBeforeProgramming?.ID.ID);
                 }
                 else
                 {
-                    this.SelectedHorizontalItem = this.horizontalItems.OfType<KeyListItemAdapter>().ToList().Find(k => k.ID.ID == this.c46ee75ffcf2ac64e8c2595f93e5657d7?.ID.ID);
+                    this.SelectedHorizontalItem = this.horizontalItems.OfType<KeyListItemAdapter>().ToList().Find(k => k.ID.ID == this.keySelectedBeforeProgramming?.ID.ID);
                 }
             }
         }
@@ -547,7 +547,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
 
         private void OnKeyGroupUpdated(KeyGroupUpdatedMessage message)
         {
-            this.c77aa77e1c09715a402eb2b68d68245fb = 0;
+            this.keySearchIndex = 0;
 			KeyListLockchartService.SetDataMode(this.KeyList, KeyListDataMode.Normal);
 
             KeyListItemKeyGroupAdapter updatedKeyGroup = new KeyListItemKeyGroupAdapter(message.KeyGroup);
@@ -562,10 +562,10 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
 
         private void OnElectronicKeyUpdated(ElectronicKeyUpdatedMessage message)
         {
-            this.c77aa77e1c09715a402eb2b68d68245fb = 0;
+            this.keySearchIndex = 0;
             // This flag stays true from here until the last line of the method. If any step
             // between throws, it is left true.
-            this.c94d68907b029477cbd7596ef29c81da6 = true;
+            this.updatingElectronicKey = true;
 			KeyListLockchartService.SetDataMode(this.KeyList, KeyListDataMode.Normal);
 
             KeyListItemElectronicKeyAdapter updatedElectronicKey = new KeyListItemElectronicKeyAdapter(message.ElectronicKey);
@@ -573,13 +573,13 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
             KeyListLockchartService.UpdateEntity(updatedElectronicKey, KeyListItemType.ElectronicKey);
             // The returned task is not awaited. Its work may still be running when the refresh
             // message and the selection below are processed.
-            Task task = this.c608b26840641c7f21dae721a3b36ae93(true);
+            Task task = this.RequeryCommandsAsync(true);
 
             this.OnRefreshListMessage(new RefreshListLockchartMessage(updatedElectronicKey.ID.ID, KeyListItemType.ElectronicKey, false, null));
 
             this.OnListSelectionChanged(updatedElectronicKey);
 
-            this.c94d68907b029477cbd7596ef29c81da6 = false;
+            this.updatingElectronicKey = false;
         }
 		#endregion EntitiesChanges
 
@@ -594,9 +594,9 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         /// <summary>
         /// On key removal the blinking of the edit mode stops and the chart is repainted.
         /// </summary>
-        private void ceaf1939e33ccae8766a2a16360d2793f()
+        private void StopBlinkingAndRefresh()
         {
-            this.c54c87156a22824da7f8dde81012b384d.Stop();
+            this.blinkTimer.Stop();
             this.BlinkingEditMode = false;
             this.RefreshLockchart();
         }
@@ -604,7 +604,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         /// <summary>
         /// Resets the key list data of the current system, so the next read gets it fresh.
         /// </summary>
-        private void cede7164c0e43b874097c43ba07f2a82d(bool forceReload)
+        private void ResetKeyListData(bool forceReload)
         {
             KeyListLockchartService.Reset(ElvoTor.Context.ProgramContext.Current.System.CurrentSystem.ID, forceReload);
         }
@@ -613,7 +613,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         /// An updated key may have gained or lost pending jobs, so the commands that depend on
         /// them (apply dynamic key changes) are asked again on the UI thread.
         /// </summary>
-        private Task c608b26840641c7f21dae721a3b36ae93(bool requeryCommands)
+        private Task RequeryCommandsAsync(bool requeryCommands)
         {
             return Task.Run(() =>
             {
@@ -627,7 +627,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         /// shows them on their axes: keys on the vertical axis, cylinders on the horizontal one,
         /// swapped when flipped.
         /// </summary>
-        private void c709c4bf4e29930009bbc630b696a2db6()
+        private void RefreshFilteredLists()
         {
             if (this.SelectedFilterTarget == SelectionKeyCylinderType.Key || this.SelectedFilterTarget == SelectionKeyCylinderType.All)
                 this.RefreshKeyList();
@@ -693,13 +693,13 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         /// manager as progress. Marks the inserted key as handled, so it is not programmed again
         /// until it is removed.
         /// </summary>
-        private void c749f7a936815b5be278450e9befc9ffd(ElvoTor.DataModel.Job job)
+        private void ProgramPendingJob(ElvoTor.DataModel.Job job)
         {
             ElvoTor.DataModel.ElectronicKey key = job.ElectronicKey;
             try
             {
                 ElvoTor.Context.ProgramContext.Current.Lockchart.ProgrammingDynamicKeyAutomatically = true;
-                this.c4823bef791bd402f22f03f392ac823cf = true;
+                this.insertedKeyProgrammed = true;
                 switch (job.Type)
                 {
                     case JobType.Authorizations:
@@ -723,18 +723,18 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         /// <summary>
         /// A key with no pending job gets its revalidation window renewed.
         /// </summary>
-        private void c807b4ba666984f3bc93c2688ee673107(ElvoTor.DataModel.ElectronicKey key)
+        private void RenewKeyRevalidation(ElvoTor.DataModel.ElectronicKey key)
         {
-            this.c4823bef791bd402f22f03f392ac823cf = true;
+            this.insertedKeyProgrammed = true;
             this.ProgramKeyRevalidation(key, true);
         }
 
         /// <summary>
         /// With LOTs in use the inserted key carries the replacement tasks of the cylinders.
         /// </summary>
-        private void c8e9fb11d842b260520987f33ab7b0556()
+        private void ProgramReplacementKeyTasks()
         {
-            this.c4823bef791bd402f22f03f392ac823cf = true;
+            this.insertedKeyProgrammed = true;
             this.ProcessReplacementKeyTasks(ElvoTor.Context.ProgramContext.Current.Lockchart.KeyBeingEdited, true);
         }
 
