@@ -414,8 +414,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart {
                 // it counts as executed.
                 for (var jobIndex = 0; jobIndex < numJobs; jobIndex++) {
                     var job = jobs[jobIndex];
-                    var jobTasks = cKeyTasksService.GetCKeyTasksByJob(job);
-                    tasksByJob.Add(jobTasks);
+                    tasksByJob.Add(cKeyTasksService.GetCKeyTasksByJob(job));
                 }
 
                 for (var jobIndex = 0; jobIndex < numJobs; jobIndex++) {

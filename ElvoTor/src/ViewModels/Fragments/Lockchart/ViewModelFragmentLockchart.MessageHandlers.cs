@@ -91,8 +91,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
             // service modifies it, and ends with a full list rebuild so the chart and the
             // selection match the service data.
             CylinderListLockchartService.SetDataMode(CylinderList, CylinderListDataMode.Normal);
-            CylinderListItemCylinderGroupAdapter CylinderGroup = new CylinderListItemCylinderGroupAdapter(message.CylinderGroup);
-            CylinderListLockchartService.CreateCylinderGroup(CylinderGroup);
+            CylinderListLockchartService.CreateCylinderGroup(new CylinderListItemCylinderGroupAdapter(message.CylinderGroup));
             OnRefreshCylinderListForLockchartMesage(new RefreshCylinderListLockchartMessage());
         }
         /// <summary>
@@ -102,8 +101,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         private void OnCylinderGroupUpdated(CylinderGroupUpdatedMessage message)
         {
             CylinderListLockchartService.SetDataMode(CylinderList, CylinderListDataMode.Normal);
-            CylinderListItemCylinderGroupAdapter CylinderGroup = new CylinderListItemCylinderGroupAdapter(message.CylinderGroup);
-            CylinderListLockchartService.UpdateCylinderGroup(CylinderGroup);
+            CylinderListLockchartService.UpdateCylinderGroup(new CylinderListItemCylinderGroupAdapter(message.CylinderGroup));
             OnRefreshCylinderListForLockchartMesage(new RefreshCylinderListLockchartMessage());
         }
         /// <summary>
@@ -253,8 +251,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         private void OnCylinderCreated(CylinderCreatedMessage message)
         {
             CylinderListLockchartService.SetDataMode(CylinderList, CylinderListDataMode.Normal);
-            var cylinder = new CylinderListItemCylinderAdapter(message.Cylinder);
-            CylinderListLockchartService.CreateCylinder(cylinder);
+            CylinderListLockchartService.CreateCylinder(new CylinderListItemCylinderAdapter(message.Cylinder));
             OnRefreshCylinderListForLockchartMesage(new RefreshCylinderListLockchartMessage());
         }
 

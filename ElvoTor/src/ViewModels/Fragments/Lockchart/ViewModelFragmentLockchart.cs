@@ -323,8 +323,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
             this.keySearchIndex = 0;
 			KeyListLockchartService.SetDataMode(this.KeyList, KeyListDataMode.Normal);
 
-            KeyListItemKeyLineAdapter keyLine = new KeyListItemKeyLineAdapter(message.KeyLine);
-            KeyListLockchartService.CreateKeyLine(keyLine);
+            KeyListLockchartService.CreateKeyLine(new KeyListItemKeyLineAdapter(message.KeyLine));
 
             // A RefreshListLockchartMessage without arguments asks for a general refresh. The
             // update handlers pass the ID and item type instead, so the refresh can target that
@@ -361,9 +360,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
             this.keySearchIndex = 0;
 			KeyListLockchartService.SetDataMode(this.KeyList, KeyListDataMode.Normal);
 
-            KeyListItemMechanicalKeyAdapter mechanicalKey = new KeyListItemMechanicalKeyAdapter(message.MechanicalKey);
-
-            KeyListLockchartService.CreateMechanicalKey(mechanicalKey);
+            KeyListLockchartService.CreateMechanicalKey(new KeyListItemMechanicalKeyAdapter(message.MechanicalKey));
             this.OnRefreshListMessage(new RefreshListLockchartMessage());
         }
 
@@ -400,8 +397,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
 
             // A second adapter is built for the selection call instead of reusing the one given to
             // UpdateEntity.
-            KeyListItemMechanicalKeyAdapter selectedKey = new KeyListItemMechanicalKeyAdapter(message.MechanicalKey);
-            this.OnListSelectionChanged(selectedKey);
+            this.OnListSelectionChanged(new KeyListItemMechanicalKeyAdapter(message.MechanicalKey));
         }
 
         private void OnMechanicalKeyUpdatedForLockchart(MechanicalKeyUpdatedForLockchartMessage message)
