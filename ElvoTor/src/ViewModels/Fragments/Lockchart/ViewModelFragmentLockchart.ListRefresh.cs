@@ -23,8 +23,8 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
         /// <summary>
         /// on list selection changed.
         /// </summary>
-        /// <param name="updateExtra">the key.</param>
-        private void OnListSelectionChanged(KeyListItemAdapter updateExtra)
+        /// <param name="updatedItem">the key.</param>
+        private void OnListSelectionChanged(KeyListItemAdapter updatedItem)
         {
             ObservableCollection<CylinderListItemAdapter> items = new ObservableCollection<CylinderListItemAdapter>();
             //items to search
@@ -39,20 +39,20 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
 
                 // Only refreshes when the updated key is already in the visible key list; a key
                 // absent from the list leaves lists and selections unchanged.
-                if (tempWhereSearch.FirstOrDefault(t => t.ID.ID == updateExtra.ID.ID) == null)
+                if (tempWhereSearch.FirstOrDefault(t => t.ID.ID == updatedItem.ID.ID) == null)
                 {
                     return;
                 }
 
-                // The cast to UnloackSphereListItemAdapter reads the same ID as updateExtra.ID, so
+                // The cast to UnloackSphereListItemAdapter reads the same ID as updatedItem.ID, so
                 // this swaps the stale entry for the updated instance at the position found by the
                 // check above.
-                tempWhereSearch[tempWhereSearch.IndexOf(tempWhereSearch.FirstOrDefault(t => t.ID.ID == updateExtra.ID.ID))] = updateExtra;
+                tempWhereSearch[tempWhereSearch.IndexOf(tempWhereSearch.FirstOrDefault(t => t.ID.ID == updatedItem.ID.ID))] = updatedItem;
                 verticalItems = new ObservableCollection<object>(tempWhereSearch);
 
                 // Captured before the search runs, because the search rebuilds the cylinder list
                 // and the old selection object may no longer be in it.
-                var aux = (CylinderListItemAdapter)SelectedHorizontalItem;
+                var selectedCylinder = (CylinderListItemAdapter)SelectedHorizontalItem;
                 //Search button
                 SearchButtonCommand.Execute(null);
 
@@ -68,9 +68,9 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                 }
 
                 //locate item,if exists
-                if (tempWhereSearch.FirstOrDefault(t => t.ID.ID == updateExtra.ID.ID) != null)
+                if (tempWhereSearch.FirstOrDefault(t => t.ID.ID == updatedItem.ID.ID) != null)
                 {
-                    selectedVerticalItem = tempWhereSearch.FirstOrDefault(t => t.ID.ID == updateExtra.ID.ID);
+                    selectedVerticalItem = tempWhereSearch.FirstOrDefault(t => t.ID.ID == updatedItem.ID.ID);
                 }
                 else
                 {
@@ -79,11 +79,11 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                     selectedVerticalItem = verticalItems[0];
                 }
 
-                if (aux != null)
+                if (selectedCylinder != null)
                 {
                     // Matches by ID rather than by reference, because the search may produce new
                     // adapter instances; gives null if the cylinder was filtered out.
-                    selectedHorizontalItem = items.FirstOrDefault(i => i.ID == aux.ID);
+                    selectedHorizontalItem = items.FirstOrDefault(i => i.ID == selectedCylinder.ID);
                 }
                 else
                 {
@@ -109,17 +109,17 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                     tempWhereSearch.Add(item as KeyListItemAdapter);
                 }
 
-                if (tempWhereSearch.FirstOrDefault(t => t.ID.ID == updateExtra.ID.ID) == null)
+                if (tempWhereSearch.FirstOrDefault(t => t.ID.ID == updatedItem.ID.ID) == null)
                 {
                     return;
                 }
 
-                tempWhereSearch[tempWhereSearch.IndexOf(tempWhereSearch.FirstOrDefault(t => t.ID.ID == updateExtra.ID.ID))] = updateExtra;
+                tempWhereSearch[tempWhereSearch.IndexOf(tempWhereSearch.FirstOrDefault(t => t.ID.ID == updatedItem.ID.ID))] = updatedItem;
                 horizontalItems = new ObservableCollection<object>(tempWhereSearch);
 
                 // The cast to CylinderListItemAdapter assumes that in flipped mode the vertical
                 // selection is a cylinder.
-                var aux = (CylinderListItemAdapter)SelectedVerticalItem;
+                var selectedCylinder = (CylinderListItemAdapter)SelectedVerticalItem;
 
                 //Search button
                 SearchButtonCommand.Execute(null);
@@ -137,9 +137,9 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                 }
 
                 //locate item,if exists
-                if (tempWhereSearch.FirstOrDefault(t => t.ID.ID == updateExtra.ID.ID) != null)
+                if (tempWhereSearch.FirstOrDefault(t => t.ID.ID == updatedItem.ID.ID) != null)
                 {
-                    selectedHorizontalItem = tempWhereSearch.FirstOrDefault(t => t.ID.ID == updateExtra.ID.ID);
+                    selectedHorizontalItem = tempWhereSearch.FirstOrDefault(t => t.ID.ID == updatedItem.ID.ID);
                 }
                 else
                 {
@@ -147,9 +147,9 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                     selectedHorizontalItem = horizontalItems[0];
                 }
 
-                if (aux != null)
+                if (selectedCylinder != null)
                 {
-                    selectedVerticalItem = items.FirstOrDefault(i => i.ID == aux.ID);
+                    selectedVerticalItem = items.FirstOrDefault(i => i.ID == selectedCylinder.ID);
                 }
                 else
                 {
@@ -328,12 +328,12 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                         ObservableCollection<KeyListItemAdapter> completeKeyGroup = new ObservableCollection<KeyListItemAdapter>();
                         for (int k = indexToScroll + 1; k < horizontalElements.Count; k++)
                         {
-                            var aux = (KeyListItemAdapter)horizontalElements[k];
-                            if (aux.ID.ItemType == KeyListItemType.KeyLine || aux.ID.ItemType == KeyListItemType.KeyGroup)
+                            var keyItem = (KeyListItemAdapter)horizontalElements[k];
+                            if (keyItem.ID.ItemType == KeyListItemType.KeyLine || keyItem.ID.ItemType == KeyListItemType.KeyGroup)
                             {
                                 break;
                             }
-                            completeKeyGroup.Add(aux);
+                            completeKeyGroup.Add(keyItem);
                         }
 
                         List<KeyListItemElectronicKeyAdapter> list = new List<KeyListItemElectronicKeyAdapter>(completeKeyGroup.ToList().OfType<KeyListItemElectronicKeyAdapter>());
