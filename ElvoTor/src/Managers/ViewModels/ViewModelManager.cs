@@ -36,7 +36,7 @@ namespace ElvoTor.Managers.ViewModels
         /// </summary>
         public T CreateViewModel<T>(string viewID) where T : ViewModelBase, new()
         {
-            T Ret = (T)new T();
+            T Ret = new T();
             Ret.ViewID = viewID;
 
             _ViewModels.Add(Ret);

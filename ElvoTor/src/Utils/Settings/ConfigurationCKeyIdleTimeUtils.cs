@@ -9,7 +9,7 @@ namespace ElvoTor.Utils.Settings
         }
         public int ValueToCKeyIdleMinutes(int idleTime)
         {
-            return (int)(idleTime & 0x0000FFFF);
+            return idleTime & 0x0000FFFF;
         }
         public int HoursAndMinutesToValue(int hours, int minutes)
         {

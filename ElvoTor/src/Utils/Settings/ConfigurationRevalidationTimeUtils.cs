@@ -10,11 +10,11 @@ namespace ElvoTor.Utils.Settings
         }
         public int ValueToRevalidationHours(int idleTime)
         {
-            return (int)((idleTime & 0xFF00)>>8);
+            return (idleTime & 0xFF00)>>8;
         }
         public int ValueToRevalidationMinutes(int idleTime)
         {
-            return (int)(idleTime & 0xFF);
+            return idleTime & 0xFF;
         }
         public int ValueToTotalRevalidationMinutes(int idleTime)
         {

@@ -25,7 +25,7 @@ namespace ElvoTor.Utils.Jobs.JobTaskGenerators
         public List<CKeyTaskInformation> GenerateJobTasks(Job job)
         {
             List<CKeyTaskInformation> tasks = new List<CKeyTaskInformation>();
-            int idKeyGroup = ElectronicKeysService.GetElectronicKeyByID(job.IDSystem, (int)job.IDAuxElement).IDKeyGroup;
+            int idKeyGroup = ElectronicKeysService.GetElectronicKeyByID(job.IDSystem, job.IDAuxElement).IDKeyGroup;
             AccessType cylinderAccess = AccessesService.GetAccessesByID(job.IDSystem, AccessesKeyType.KeyGroup, idKeyGroup).GetAccess(job.Cylinder.AccessesIndex, job.CylinderSide);
             int groupNumber = job.Cylinder.CLIQGroupA;
             int userId = job.Cylinder.CLIQUIDA;

@@ -28,7 +28,7 @@ namespace ElvoTor.Utils.Jobs.JobTaskGenerators
 
             // The auxiliary element id is read as the key id; its group id then selects the group
             // access row that drives the switch.
-            int idKeyGroup = ElectronicKeysService.GetElectronicKeyByID(job.IDSystem, (int)job.IDAuxElement).IDKeyGroup;
+            int idKeyGroup = ElectronicKeysService.GetElectronicKeyByID(job.IDSystem, job.IDAuxElement).IDKeyGroup;
             AccessType cylinderAccess = AccessesService.GetAccessesByID(job.IDSystem, AccessesKeyType.KeyGroup, idKeyGroup).GetAccess(job.Cylinder.AccessesIndex, job.CylinderSide);
             int groupNumber = job.Cylinder.CLIQGroupA;
             int userId = job.Cylinder.CLIQUIDA;

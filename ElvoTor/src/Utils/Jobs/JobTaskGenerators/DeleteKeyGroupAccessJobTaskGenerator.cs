@@ -30,7 +30,7 @@ namespace ElvoTor.Utils.Jobs.JobTaskGenerators
             List<CKeyTaskInformation> tasks = new List<CKeyTaskInformation>();
             // The job's auxiliary element id is read as the key-group id, and the group's access
             // to this cylinder side decides which branch runs.
-            AccessType cylinderAccess = AccessesService.GetAccessesByID(job.IDSystem, AccessesKeyType.KeyGroup, (int)job.IDAuxElement).GetAccess(job.Cylinder.AccessesIndex, job.CylinderSide);
+            AccessType cylinderAccess = AccessesService.GetAccessesByID(job.IDSystem, AccessesKeyType.KeyGroup, job.IDAuxElement).GetAccess(job.Cylinder.AccessesIndex, job.CylinderSide);
             int groupNumber = job.Cylinder.CLIQGroupA;
             int userId = job.Cylinder.CLIQUIDA;
 
@@ -99,7 +99,7 @@ namespace ElvoTor.Utils.Jobs.JobTaskGenerators
                 // considered; others are skipped without a task.
                 if (key.ProgrammedMode == CLIQApi.Types.CLIQAPIProgrammingMode.Functional && key.CLIQGroup > 0 && key.CLIQUID > 0)
                 {
-                    AccessType cylinderAccess = serviceAccesses.GetAccessesByID(key.IDSystem, AccessesKeyType.ElectronicKey, (int)key.ID).GetAccess(cylinder.AccessesIndex, side);
+                    AccessType cylinderAccess = serviceAccesses.GetAccessesByID(key.IDSystem, AccessesKeyType.ElectronicKey, key.ID).GetAccess(cylinder.AccessesIndex, side);
                     int groupNumber = cylinder.CLIQGroupA;
                     int userId = cylinder.CLIQUIDA;
 
@@ -138,7 +138,7 @@ namespace ElvoTor.Utils.Jobs.JobTaskGenerators
                 ElectronicKey key = keys[i];
                 if (key.ProgrammedMode == CLIQApi.Types.CLIQAPIProgrammingMode.Functional && key.CLIQGroup > 0 && key.CLIQUID > 0)
                 {
-                    AccessType cylinderAccess = serviceAccesses.GetAccessesByID(key.IDSystem, AccessesKeyType.ElectronicKey, (int)key.ID).GetAccess(cylinder.AccessesIndex, side);
+                    AccessType cylinderAccess = serviceAccesses.GetAccessesByID(key.IDSystem, AccessesKeyType.ElectronicKey, key.ID).GetAccess(cylinder.AccessesIndex, side);
                     int groupNumber = cylinder.CLIQGroupA;
                     int userId = cylinder.CLIQUIDA;
 
@@ -177,7 +177,7 @@ namespace ElvoTor.Utils.Jobs.JobTaskGenerators
                 ElectronicKey key = keys[i];
                 if (key.ProgrammedMode == CLIQApi.Types.CLIQAPIProgrammingMode.Functional && key.CLIQGroup > 0 && key.CLIQUID > 0)
                 {
-                    AccessType cylinderAccess = serviceAccesses.GetAccessesByID(key.IDSystem, AccessesKeyType.ElectronicKey, (int)key.ID).GetAccess(cylinder.AccessesIndex, side);
+                    AccessType cylinderAccess = serviceAccesses.GetAccessesByID(key.IDSystem, AccessesKeyType.ElectronicKey, key.ID).GetAccess(cylinder.AccessesIndex, side);
                     int groupNumber = cylinder.CLIQGroupA;
                     int userId = cylinder.CLIQUIDA;
 

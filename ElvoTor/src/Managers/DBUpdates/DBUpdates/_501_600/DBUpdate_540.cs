@@ -35,7 +35,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._501_600
                 _ = rows.NextRow();
             }
 
-            IBackwardsStorageManager backwardsStorageManager = (IBackwardsStorageManager)ServiceLocator.Current.GetService<IBackwardsStorageManager>();
+            IBackwardsStorageManager backwardsStorageManager = ServiceLocator.Current.GetService<IBackwardsStorageManager>();
             // One protector instance serves every file, so each PID goes through the same
             // protection before it is stored.
             CLIQSecInfoDatabaseProtector dbProtector = new CLIQSecInfoDatabaseProtector();

@@ -41,7 +41,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._501_600
 
             // One manager instance serves every file. Its documents are read through the same
             // connection the update uses.
-            IBackwardsStorageManager backwardsStorageManager = (IBackwardsStorageManager)ServiceLocator.Current.GetService<IBackwardsStorageManager>();
+            IBackwardsStorageManager backwardsStorageManager = ServiceLocator.Current.GetService<IBackwardsStorageManager>();
 
             for (int i = 0; i < itemsCount; i++)
             {

@@ -50,7 +50,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._501_600
                 List<CKey> listCKeys = new List<CKey>();
                 for(int i=0;i<countCKeys;i++)
                 {
-                    CKey cKey = indexerCKeys.Read((IDatabaseRows)cKeysRows);
+                    CKey cKey = indexerCKeys.Read(cKeysRows);
                     listCKeys.Add(cKey);
                     cKeysRows.NextRow();
                 }
@@ -64,7 +64,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._501_600
                 List<Cylinder> listCylinders = new List<Cylinder>();
                 for (int i=0;i<countCylinders;i++)
                 {
-                    Cylinder cylinder = indexerCylinders.Read((IDatabaseRows)cylindersRows);
+                    Cylinder cylinder = indexerCylinders.Read(cylindersRows);
                     listCylinders.Add(cylinder);
                     cylindersRows.NextRow();
                 }
