@@ -511,9 +511,7 @@ namespace ElvoTor.Utils.Users
                 {
                     d.Write(binputData, 0, binputData.Length);
                 }
-                byte[] result = c.ToArray();
-
-                return result;
+                return c.ToArray();
             }
         }
 
@@ -533,8 +531,7 @@ namespace ElvoTor.Utils.Users
                     cryptoStream.Write(binputData, 0, binputData.Length);
                     cryptoStream.Close();
                 }
-                byte[] result = decrypted.ToArray();
-                return result;
+                return decrypted.ToArray();
             }
         }
         private byte[] CalculateInitIV(byte[] baseIV, int idSystem)

@@ -18,8 +18,7 @@ namespace ElvoTor.Managers.Logs.Generators.CustomIdentity
         public string GenerateCustomIdentity(CylinderGroup cylinderGroup)
         {
             // For example, a group named "Floor 2" gives "<Name label>: Floor 2".
-            string result = Resources.Name + ": " + cylinderGroup.Name;
-            return result;
+            return Resources.Name + ": " + cylinderGroup.Name;
         }
     }
 }

@@ -22,9 +22,7 @@ namespace ElvoTor.Managers.Logs.Generators.CustomIdentity
         public string GenerateCustomIdentity(SystemData system)
         {
             // Only the system number is used. For example, "<System label>: 1234".
-            string result = Resources.System + ": " + system.SystemNumber;
-
-            return result;
+            return Resources.System + ": " + system.SystemNumber;
         }
     }
 }

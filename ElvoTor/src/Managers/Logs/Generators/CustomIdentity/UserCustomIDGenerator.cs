@@ -17,8 +17,7 @@ namespace ElvoTor.Managers.Logs.Generators.CustomIdentity
         public string GenerateCustomIdentity(User user)
         {
             // For example, "<User label>: admin".
-            string result = Resources.User + ": " + user.Name;
-            return result;
+            return Resources.User + ": " + user.Name;
         }
     }
 }

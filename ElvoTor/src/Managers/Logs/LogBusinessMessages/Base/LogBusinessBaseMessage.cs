@@ -186,9 +186,7 @@ namespace ElvoTor.Managers.Logs.LogBusinessMessages.Base
 
             // Fields have no zero padding. For example, 2024-03-07 09:05:02.045 becomes
             // "2024-3-7_9h_5m_2s.45ms", so these strings do not sort by time.
-            string result = $"{date.Year}-{date.Month}-{date.Day}_{date.Hour}h_{date.Minute}m_{date.Second}s.{date.Millisecond}ms";
-
-            return result;
+            return $"{date.Year}-{date.Month}-{date.Day}_{date.Hour}h_{date.Minute}m_{date.Second}s.{date.Millisecond}ms";
         }
 
         /// <summary>
