@@ -76,9 +76,6 @@ namespace ElvoTor.Managers.Languages
         }
 
         /// <summary>
-        /// Gets the language text of the specified text ID.
-        /// </summary>
-        /// <summary>
         /// Looks up the text whose ID is the hidden string with this number.
         /// </summary>
         public string this[int hiddenTextID]
@@ -86,6 +83,9 @@ namespace ElvoTor.Managers.Languages
             get { return this[A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(hiddenTextID)]; }
         }
 
+        /// <summary>
+        /// Gets the language text of the specified text ID.
+        /// </summary>
         public string this[string textID]
         {
             get
