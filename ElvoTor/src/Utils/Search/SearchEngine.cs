@@ -68,8 +68,8 @@ namespace ElvoTor.Utils.Search
 
             for (int i = 0; i < searchableColumns; i++)
             {
-                // Value 0 is the "All" entry added by GetSearchableColumns, not a real property.
-                if ((int)fields[i].Field == 0)
+                // Columns.Unknown is the "All" entry added by GetSearchableColumns, not a real property.
+                if (fields[i].Field == Columns.Unknown)
                 {
                     continue;
                 }

@@ -1064,9 +1064,9 @@ namespace ElvoTor.Managers.Reports.ReportBodies
 
             if (handInList.ToList().Find(c => c.HandOut.KeyType == HandOutKeyType.ElectronicKey) != null)
             {
-                // Compares against the enum value 0, the default of KeyScheduleMode. That value
-                // uses the same short layout as a NormalKey with a standard schedule.
-                if (keyScheduleMode == 0)
+                // KeyScheduleMode.None, the default, uses the same short layout as a NormalKey
+                // with a standard schedule.
+                if (keyScheduleMode == KeyScheduleMode.None)
                 {
                     additionalInformationTitleTextBox.Location = new PointU(Unit.Cm(0.5), Unit.Cm(4.75));
                     additionalInformationTextBox.Location = new PointU(Unit.Cm(0.5), Unit.Cm(5.5));
