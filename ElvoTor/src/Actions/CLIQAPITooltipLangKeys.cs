@@ -1,7 +1,7 @@
 namespace ElvoTor.Actions
 {
     /// <summary>
-    /// Language keys used by ElectronicKeyActions.6; each key is its own name.
+    /// Language keys used by ElectronicKeyActions.DSTLostCylindersAndCopy; each key is its own name.
     /// </summary>
     public static class CLIQAPITooltipLangKeys
     {

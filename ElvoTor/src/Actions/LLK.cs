@@ -1,7 +1,7 @@
 namespace ElvoTor.Actions
 {
     /// <summary>
-    /// Language keys used by ElectronicKeyActions.10; each key is its own name.
+    /// Language keys used by ElectronicKeyActions.SetAsBroken; each key is its own name.
     /// </summary>
     public static class LLK
     {

@@ -1,7 +1,7 @@
 namespace ElvoTor.Actions
 {
     /// <summary>
-    /// Language keys used by ElectronicKeyActions.7; each key is its own name.
+    /// Language keys used by ElectronicKeyActions.CopyAndAuditTrailItems; each key is its own name.
     /// </summary>
     public static class LanguageResourcesIDs
     {

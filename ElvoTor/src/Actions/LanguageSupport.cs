@@ -1,7 +1,7 @@
 namespace ElvoTor.Actions
 {
     /// <summary>
-    /// Language keys used by CylinderActions.5; each key is its own name.
+    /// Language keys used by CylinderActions.CopyAndMove; each key is its own name.
     /// </summary>
     public static class LanguageSupport
     {

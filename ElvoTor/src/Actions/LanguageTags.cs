@@ -1,7 +1,7 @@
 namespace ElvoTor.Actions
 {
     /// <summary>
-    /// Language keys used by CylinderActions.2; each key is its own name.
+    /// Language keys used by CylinderActions.CreateUpdateDelete; each key is its own name.
     /// </summary>
     public static class LanguageTags
     {

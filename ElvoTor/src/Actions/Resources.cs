@@ -1,8 +1,9 @@
 namespace ElvoTor.Actions
 {
     /// <summary>
-    /// Language keys, log texts and the recommendations file name parts used by CylinderActions.6,
-    /// ElectronicKeyActions.8 and MigrationImportRestoreActions; each key and text is its own name.
+    /// Language keys, log texts and the recommendations file name parts used by
+    /// CylinderActions.GroupsPositionsAndHelpers, ElectronicKeyActions.SmartClone and
+    /// MigrationImportRestoreActions; each key and text is its own name.
     /// </summary>
     public static class Resources
     {
