@@ -210,20 +210,4 @@ namespace ElvoTor.Actions
             return false;
         }
     }
-
-    public class CylinderFirmwareUpgradeSessionItemsActions : ActionsBase, ICylinderFirmwareUpgradeSessionItemsActions
-    {
-        public CylinderFirmwareUpgradeSessionItemsActions()
-        {
-        }
-
-        public void ShowCylinderFirmwareUpgradeSessionItems(CylinderFirmwareUpgradeSession session)
-        {
-            // The session is handed over as a parameter before the view opens so the details card
-            // can read it.
-            ParameterManager.AddParameter(new UpgradeFirmwareSessionParameter(session));
-
-            ViewManager.ShowViewDialog<ViewUpgradeFirmwareSessionDetailsCard>("ViewUpgradeFirmwareSessionDetailsCard");
-        }
-    }
 }
