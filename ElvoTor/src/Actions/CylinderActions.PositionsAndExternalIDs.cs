@@ -31,49 +31,49 @@ namespace ElvoTor.Actions
     /// </summary>
     private void MakeCylinderPositions(bool oto, int IDSystem)
     {
-      int num = 0;
+      int systemId = 0;
       if (ProgramContext.Current.System.CurrentSystem != null)
-        num = ProgramContext.Current.System.CurrentSystem.ID;
+        systemId = ProgramContext.Current.System.CurrentSystem.ID;
       if (oto)
-        num = IDSystem;
-      IProgressViewActions service1 = DependencyInjection.ServiceLocator.Current.GetService<IProgressViewActions>();
+        systemId = IDSystem;
+      IProgressViewActions progressViewActions = DependencyInjection.ServiceLocator.Current.GetService<IProgressViewActions>();
       try
       {
-        ICylindersService service2 = DependencyInjection.ServiceLocator.Current.GetService<ICylindersService>();
-        ICylinderGroupsService service3 = DependencyInjection.ServiceLocator.Current.GetService<ICylinderGroupsService>();
+        ICylindersService cylindersService = DependencyInjection.ServiceLocator.Current.GetService<ICylindersService>();
+        ICylinderGroupsService cylinderGroupsService = DependencyInjection.ServiceLocator.Current.GetService<ICylinderGroupsService>();
         using (TransactionScope scope = DatabaseManager.GenerateTransactionScope())
         {
-          List<CylinderListItemAdapter> cylinderListItemAdapterList1 = DependencyInjection.ServiceLocator.Current.GetService<ICylinderListService>().GetFullCylinderListBySystem(num);
-          List<CylinderListItemAdapter> list = cylinderListItemAdapterList1.OrderBy<CylinderListItemAdapter, int>((Func<CylinderListItemAdapter, int>) (x => x.Position)).ToList<CylinderListItemAdapter>();
+          List<CylinderListItemAdapter> cylinderListItems = DependencyInjection.ServiceLocator.Current.GetService<ICylinderListService>().GetFullCylinderListBySystem(systemId);
+          List<CylinderListItemAdapter> orderedCylinderListItems = cylinderListItems.OrderBy<CylinderListItemAdapter, int>((Func<CylinderListItemAdapter, int>) (x => x.Position)).ToList<CylinderListItemAdapter>();
           // The first pass first moves every item above the current highest position, so that
           // writing new numbers never collides with one still held. For example, if the highest
           // position is 40, the items become 41, 42, 43 and so on, in list order.
-          int num1 = list.Count > 0 ? list[list.Count - 1].Position : 0;
-          int num2 = 1;
-          foreach (CylinderListItemAdapter cylinderListItemAdapter in cylinderListItemAdapterList1)
+          int highestPosition = orderedCylinderListItems.Count > 0 ? orderedCylinderListItems[orderedCylinderListItems.Count - 1].Position : 0;
+          int shiftOffset = 1;
+          foreach (CylinderListItemAdapter cylinderListItemAdapter in cylinderListItems)
           {
             if (cylinderListItemAdapter is CylinderListItemCylinderGroupAdapter)
             {
               CylinderGroup underlyingCylinderGroup = (cylinderListItemAdapter as CylinderListItemCylinderGroupAdapter).UnderlyingCylinderGroup;
-              underlyingCylinderGroup.Position = num1 + num2;
+              underlyingCylinderGroup.Position = highestPosition + shiftOffset;
               DependencyInjection.ServiceLocator.Current.GetService<ICylinderGroupsTransceiver>().UpdateCylinderGroup(underlyingCylinderGroup);
-              ++num2;
+              ++shiftOffset;
             }
             else if (cylinderListItemAdapter is CylinderListItemCylinderGroupedAdapter)
             {
               Cylinder underlyingCylinder = (cylinderListItemAdapter as CylinderListItemCylinderGroupedAdapter).UnderlyingCylinder;
-              underlyingCylinder.Position = num1 + num2;
+              underlyingCylinder.Position = highestPosition + shiftOffset;
               DependencyInjection.ServiceLocator.Current.GetService<ICylindersTransceiver>().UpdateCylinder(underlyingCylinder);
-              ++num2;
+              ++shiftOffset;
             }
             else
             {
               Cylinder cylinder = (cylinderListItemAdapter as CylinderListItemCylinderAdapter).UnderlyingCylinder;
-              cylinder.Position = num1 + num2;
+              cylinder.Position = highestPosition + shiftOffset;
               // A cylinder keeps its group link only when that group, or its own grouped entry, is
               // present in this system's list. Otherwise the link is cleared, so the second pass
               // renumbers it as an ungrouped cylinder.
-              if (cylinder.IDCylinderGroup != 0 && cylinderListItemAdapterList1.Find((Predicate<CylinderListItemAdapter>) (x =>
+              if (cylinder.IDCylinderGroup != 0 && cylinderListItems.Find((Predicate<CylinderListItemAdapter>) (x =>
               {
                 if (x.ID.ItemType == CylinderListItemType.CylinderGroup && x.ID.ID == cylinder.IDCylinderGroup)
                   return true;
@@ -81,50 +81,50 @@ namespace ElvoTor.Actions
               })) == null)
                 cylinder.IDCylinderGroup = 0;
               DependencyInjection.ServiceLocator.Current.GetService<ICylindersTransceiver>().UpdateCylinder(cylinder);
-              ++num2;
+              ++shiftOffset;
             }
           }
           // Resets so that the second read sees the positions and group links that were just
           // written, not cached ones.
-          service3.Reset(num, true);
-          service2.Reset(num, true);
+          cylinderGroupsService.Reset(systemId, true);
+          cylindersService.Reset(systemId, true);
           CylinderListItemAdapter cylinderListItemAdapter1;
           // The second pass writes the final numbers. A group takes the next number and its
           // cylinders, ordered by their shifted positions, follow it. For example, if a group gets
           // 5 and holds three cylinders, they get 6, 7 and 8, and the next item gets 9.
-          List<CylinderListItemAdapter> cylinderListItemAdapterList2 = DependencyInjection.ServiceLocator.Current.GetService<ICylinderListService>().GetFullCylinderListBySystem(num);
-          int num3 = 1;
-          foreach (CylinderListItemAdapter cylinderListItemAdapter2 in cylinderListItemAdapterList2)
+          List<CylinderListItemAdapter> shiftedCylinderListItems = DependencyInjection.ServiceLocator.Current.GetService<ICylinderListService>().GetFullCylinderListBySystem(systemId);
+          int nextPosition = 1;
+          foreach (CylinderListItemAdapter cylinderListItemAdapter2 in shiftedCylinderListItems)
           {
             cylinderListItemAdapter1 = cylinderListItemAdapter2;
             if (cylinderListItemAdapter1 is CylinderListItemCylinderGroupAdapter)
             {
               cylinderListItemAdapter1 = cylinderListItemAdapter2;
               CylinderGroup underlyingCylinderGroup = (cylinderListItemAdapter1 as CylinderListItemCylinderGroupAdapter).UnderlyingCylinderGroup;
-              List<Cylinder> groupCylinders = service2.GetCylindersByCylinderGroup(underlyingCylinderGroup).OrderBy<Cylinder, int>((Func<Cylinder, int>) (x => x.Position)).ToList<Cylinder>();
-              underlyingCylinderGroup.Position = num3;
+              List<Cylinder> groupCylinders = cylindersService.GetCylindersByCylinderGroup(underlyingCylinderGroup).OrderBy<Cylinder, int>((Func<Cylinder, int>) (x => x.Position)).ToList<Cylinder>();
+              underlyingCylinderGroup.Position = nextPosition;
               // Keeps the group's stored count equal to the cylinders actually found under it.
               underlyingCylinderGroup.CylinderQty = groupCylinders.Count;
               DependencyInjection.ServiceLocator.Current.GetService<ICylinderGroupsTransceiver>().UpdateCylinderGroup(underlyingCylinderGroup);
-              ++num3;
+              ++nextPosition;
               for (int index = 0; index < groupCylinders.Count; ++index)
               {
-                groupCylinders[index].Position = num3;
+                groupCylinders[index].Position = nextPosition;
                 DependencyInjection.ServiceLocator.Current.GetService<ICylindersTransceiver>().UpdateCylinder(groupCylinders[index]);
-                ++num3;
+                ++nextPosition;
               }
             }
             else if (cylinderListItemAdapter1 is CylinderListItemCylinderAdapter)
             {
               cylinderListItemAdapter1 = cylinderListItemAdapter2;
               Cylinder underlyingCylinder = (cylinderListItemAdapter1 as CylinderListItemCylinderAdapter).UnderlyingCylinder;
-              underlyingCylinder.Position = num3;
+              underlyingCylinder.Position = nextPosition;
               // A grouped cylinder was already numbered under its group, so it is neither written
               // here nor counted. Only cylinders with no group advance the counter.
               if (underlyingCylinder.IDCylinderGroup == 0)
               {
                 DependencyInjection.ServiceLocator.Current.GetService<ICylindersTransceiver>().UpdateCylinder(underlyingCylinder);
-                ++num3;
+                ++nextPosition;
               }
             }
           }
@@ -133,11 +133,11 @@ namespace ElvoTor.Actions
           scope.Complete();
         }
         // Resets again after the commit so later readers see the committed order.
-        service3.Reset(num, false);
-        service2.Reset(num, true);
+        cylinderGroupsService.Reset(systemId, false);
+        cylindersService.Reset(systemId, true);
         if (!oto)
         {
-          service1.CloseViewProgress(ViewProgressTaskIDs.RemakingCylinderPositions);
+          progressViewActions.CloseViewProgress(ViewProgressTaskIDs.RemakingCylinderPositions);
           MessageDialogManager.ShowInformation(LanguageManager[1389569]);
         }
       }
@@ -145,7 +145,7 @@ namespace ElvoTor.Actions
       {
         LogManager.LogException(ex);
         if (!oto)
-          service1.ThrowProgressException(ViewProgressTaskIDs.RemakingCylinderPositions, ex);
+          progressViewActions.ThrowProgressException(ViewProgressTaskIDs.RemakingCylinderPositions, ex);
       }
     }
 
@@ -156,121 +156,121 @@ namespace ElvoTor.Actions
     /// </summary>
     private void ReplaceExternalIDsCross(bool oto)
     {
-      IProgressViewActions service1 = DependencyInjection.ServiceLocator.Current.GetService<IProgressViewActions>();
-      IBackwardsStorageManager service2 = DependencyInjection.ServiceLocator.Current.GetService<IBackwardsStorageManager>();
-      ICylindersService service3 = DependencyInjection.ServiceLocator.Current.GetService<ICylindersService>();
-      ICylindersTransceiver service4 = DependencyInjection.ServiceLocator.Current.GetService<ICylindersTransceiver>();
-      List<string> list1 = new List<string>();
+      IProgressViewActions progressViewActions = DependencyInjection.ServiceLocator.Current.GetService<IProgressViewActions>();
+      IBackwardsStorageManager backwardsStorageManager = DependencyInjection.ServiceLocator.Current.GetService<IBackwardsStorageManager>();
+      ICylindersService cylindersService = DependencyInjection.ServiceLocator.Current.GetService<ICylindersService>();
+      ICylindersTransceiver cylindersTransceiver = DependencyInjection.ServiceLocator.Current.GetService<ICylindersTransceiver>();
+      List<string> matchedIDCenters = new List<string>();
       try
       {
-        BackwardsStorageDocument documentInDatabase = service2.GetDocumentInDatabase(ProgramContext.Current.System.CurrentSystem.ID, null);
+        BackwardsStorageDocument documentInDatabase = backwardsStorageManager.GetDocumentInDatabase(ProgramContext.Current.System.CurrentSystem.ID, null);
         if (documentInDatabase.DocumentType == BackwardsStorageDocumentType.XML)
         {
           if (!oto)
           {
-            service1.CloseViewProgress(ViewProgressTaskIDs.FixingCylinderExternalIDs);
+            progressViewActions.CloseViewProgress(ViewProgressTaskIDs.FixingCylinderExternalIDs);
             MessageDialogManager.ShowInformation(LanguageManager[1389656]);
           }
         }
         else
         {
-          List<Cylinder> list2 = service3.GetCylindersBySystem(ProgramContext.Current.System.CurrentSystem.ID).ToList<Cylinder>();
-          List<string> stringList1 = new List<string>();
-          List<string> stringList2 = new List<string>();
-          List<string> stringList3 = new List<string>();
-          List<string> stringList4 = new List<string>();
-          List<string> stringList5 = new List<string>();
-          List<string> stringList6 = new List<string>();
+          List<Cylinder> systemCylinders = cylindersService.GetCylindersBySystem(ProgramContext.Current.System.CurrentSystem.ID).ToList<Cylinder>();
+          List<string> barCodes = new List<string>();
+          List<string> idCenters = new List<string>();
+          List<string> cylinderIDsInSoftware = new List<string>();
+          List<string> positions = new List<string>();
+          List<string> externalIDs = new List<string>();
+          List<string> masterKeyDefinitionIDs = new List<string>();
           // Fields come from the current document when no later document exists or the later one
           // is XML. Otherwise they come from the later document.
           if (documentInDatabase.IsLastDocumentEmpty() || documentInDatabase.LastDocumentType == BackwardsStorageDocumentType.XML)
           {
-            stringList1 = documentInDatabase.GetItemsField<string>("BarCode");
-            stringList3 = documentInDatabase.GetItemsField<string>("CylinderIDInSoftware");
-            stringList4 = documentInDatabase.GetItemsField<string>("Position");
-            stringList5 = documentInDatabase.GetItemsField<string>("ExternalID");
+            barCodes = documentInDatabase.GetItemsField<string>("BarCode");
+            cylinderIDsInSoftware = documentInDatabase.GetItemsField<string>("CylinderIDInSoftware");
+            positions = documentInDatabase.GetItemsField<string>("Position");
+            externalIDs = documentInDatabase.GetItemsField<string>("ExternalID");
             if (documentInDatabase.DocumentType == BackwardsStorageDocumentType.ELS)
-              stringList2 = documentInDatabase.GetItemsField<string>("IDCenter");
+              idCenters = documentInDatabase.GetItemsField<string>("IDCenter");
             if (documentInDatabase.DocumentType == BackwardsStorageDocumentType.A2B)
             {
-              stringList2 = documentInDatabase.GetItemsField<string>("IDCenter");
-              stringList6 = documentInDatabase.GetItemsField<string>("IDMasterKeyDefinition");
+              idCenters = documentInDatabase.GetItemsField<string>("IDCenter");
+              masterKeyDefinitionIDs = documentInDatabase.GetItemsField<string>("IDMasterKeyDefinition");
             }
           }
           else
           {
-            stringList1 = documentInDatabase.LastGetItemsField<string>("BarCode");
-            stringList3 = documentInDatabase.LastGetItemsField<string>("CylinderIDInSoftware");
-            stringList4 = documentInDatabase.LastGetItemsField<string>("Position");
-            stringList5 = documentInDatabase.LastGetItemsField<string>("ExternalID");
+            barCodes = documentInDatabase.LastGetItemsField<string>("BarCode");
+            cylinderIDsInSoftware = documentInDatabase.LastGetItemsField<string>("CylinderIDInSoftware");
+            positions = documentInDatabase.LastGetItemsField<string>("Position");
+            externalIDs = documentInDatabase.LastGetItemsField<string>("ExternalID");
             if (documentInDatabase.LastDocumentType == BackwardsStorageDocumentType.ELS)
-              stringList2 = documentInDatabase.LastGetItemsField<string>("IDCenter");
+              idCenters = documentInDatabase.LastGetItemsField<string>("IDCenter");
             if (documentInDatabase.LastDocumentType == BackwardsStorageDocumentType.A2B)
             {
-              stringList2 = documentInDatabase.LastGetItemsField<string>("IDCenter");
-              stringList6 = documentInDatabase.LastGetItemsField<string>("IDMasterKeyDefinition");
+              idCenters = documentInDatabase.LastGetItemsField<string>("IDCenter");
+              masterKeyDefinitionIDs = documentInDatabase.LastGetItemsField<string>("IDMasterKeyDefinition");
             }
           }
           Cylinder cylinder = new Cylinder();
-          bool flag = false;
+          bool allRowsHaveBarCode = false;
           // The flag is true when every row has a barcode. An empty list also counts as true, and
           // then the loop does nothing.
-          if (stringList1.FindAll((Predicate<string>) (x => x != "")).Count<string>() == stringList1.Count)
-            flag = true;
-          for (int index = 0; index < stringList1.Count; ++index)
+          if (barCodes.FindAll((Predicate<string>) (x => x != "")).Count<string>() == barCodes.Count)
+            allRowsHaveBarCode = true;
+          for (int index = 0; index < barCodes.Count; ++index)
           {
-            if (flag)
+            if (allRowsHaveBarCode)
             {
               // A column is used to match a row only when this row has a value in it and the whole
               // column holds at most one non-empty value. A row that cannot be matched this way is
               // skipped.
-              if (stringList3[index] != "" && stringList3.Where<string>((Func<string, bool>) (x => x != "")).Count<string>() <= 1)
+              if (cylinderIDsInSoftware[index] != "" && cylinderIDsInSoftware.Where<string>((Func<string, bool>) (x => x != "")).Count<string>() <= 1)
               {
                 // Find returns null when nothing matches. In that case the row changes nothing.
-                cylinder = list2.Find((Predicate<Cylinder>) (x => x.Marking == stringList3[index]));
+                cylinder = systemCylinders.Find((Predicate<Cylinder>) (x => x.Marking == cylinderIDsInSoftware[index]));
               }
               else
               {
-                if (!(stringList4[index] != "") || stringList4.Where<string>((Func<string, bool>) (x => x != "")).Count<string>() > 1)
+                if (!(positions[index] != "") || positions.Where<string>((Func<string, bool>) (x => x != "")).Count<string>() > 1)
                   continue;
-                cylinder = list2.Find((Predicate<Cylinder>) (x => x.Position.ToString() == stringList4[index]));
+                cylinder = systemCylinders.Find((Predicate<Cylinder>) (x => x.Position.ToString() == positions[index]));
               }
             }
-            else if (stringList1[index] != "" && stringList1.Where<string>((Func<string, bool>) (x => x != "")).Count<string>() <= 1)
-              cylinder = list2.Find((Predicate<Cylinder>) (x => x.AltMarking == stringList1[index]));
-            else if (stringList4[index] != "" && stringList4.Where<string>((Func<string, bool>) (x => x != "")).Count<string>() <= 1)
+            else if (barCodes[index] != "" && barCodes.Where<string>((Func<string, bool>) (x => x != "")).Count<string>() <= 1)
+              cylinder = systemCylinders.Find((Predicate<Cylinder>) (x => x.AltMarking == barCodes[index]));
+            else if (positions[index] != "" && positions.Where<string>((Func<string, bool>) (x => x != "")).Count<string>() <= 1)
             {
-              cylinder = list2.Find((Predicate<Cylinder>) (x => x.Position.ToString() == stringList4[index]));
+              cylinder = systemCylinders.Find((Predicate<Cylinder>) (x => x.Position.ToString() == positions[index]));
             }
             else
             {
-              if (!(stringList5[index] != "") || stringList5.Where<string>((Func<string, bool>) (x => x != "")).Count<string>() > 1)
+              if (!(externalIDs[index] != "") || externalIDs.Where<string>((Func<string, bool>) (x => x != "")).Count<string>() > 1)
                 continue;
-              cylinder = list2.Find((Predicate<Cylinder>) (x => x.IDExternal == stringList5[index]));
+              cylinder = systemCylinders.Find((Predicate<Cylinder>) (x => x.IDExternal == externalIDs[index]));
             }
             if (cylinder != null)
             {
               // The list collects the IDCenter of every matched row so far, which gives the
               // running count of repeats used for the suffix.
-              list1.Add(stringList2[index]);
-              if (stringList6.Count > 0 && stringList6[index] != null)
+              matchedIDCenters.Add(idCenters[index]);
+              if (masterKeyDefinitionIDs.Count > 0 && masterKeyDefinitionIDs[index] != null)
               {
                 // A master key definition other than "-1" adds a zero-based occurrence suffix. For
                 // example, the third matched row with IDCenter "C7" gets "C7_2". A row with "-1",
                 // or with no master key definition, keeps the bare IDCenter.
-                if (!stringList6[index].Equals("-1"))
-                  cylinder.IDExternal = stringList2[index] + "_" + (list1.FindAll((Predicate<string>) (y => y == stringList2[index])).Count - 1).ToString();
+                if (!masterKeyDefinitionIDs[index].Equals("-1"))
+                  cylinder.IDExternal = idCenters[index] + "_" + (matchedIDCenters.FindAll((Predicate<string>) (y => y == idCenters[index])).Count - 1).ToString();
                 else
-                  cylinder.IDExternal = stringList2[index];
+                  cylinder.IDExternal = idCenters[index];
               }
               else
-                cylinder.IDExternal = stringList2[index];
-              service4.UpdateCylinderExternalID(cylinder);
+                cylinder.IDExternal = idCenters[index];
+              cylindersTransceiver.UpdateCylinderExternalID(cylinder);
             }
           }
           if (!oto)
           {
-            service1.CloseViewProgress(ViewProgressTaskIDs.FixingCylinderExternalIDs);
+            progressViewActions.CloseViewProgress(ViewProgressTaskIDs.FixingCylinderExternalIDs);
             MessageDialogManager.ShowInformation(LanguageManager[1389656]);
           }
         }
@@ -279,7 +279,7 @@ namespace ElvoTor.Actions
       {
         LogManager.LogException(ex);
         if (!oto)
-          service1.ThrowProgressException(ViewProgressTaskIDs.FixingCylinderExternalIDs, ex);
+          progressViewActions.ThrowProgressException(ViewProgressTaskIDs.FixingCylinderExternalIDs, ex);
       }
     }
     /// <summary>
