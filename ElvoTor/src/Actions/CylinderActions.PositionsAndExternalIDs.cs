@@ -44,7 +44,7 @@ namespace ElvoTor.Actions
         using (TransactionScope scope = DatabaseManager.GenerateTransactionScope())
         {
           List<CylinderListItemAdapter> cylinderListItems = DependencyInjection.ServiceLocator.Current.GetService<ICylinderListService>().GetFullCylinderListBySystem(systemId);
-          List<CylinderListItemAdapter> orderedCylinderListItems = cylinderListItems.OrderBy<CylinderListItemAdapter, int>((Func<CylinderListItemAdapter, int>) (x => x.Position)).ToList<CylinderListItemAdapter>();
+          List<CylinderListItemAdapter> orderedCylinderListItems = cylinderListItems.OrderBy<CylinderListItemAdapter, int>(x => x.Position).ToList<CylinderListItemAdapter>();
           // The first pass first moves every item above the current highest position, so that
           // writing new numbers never collides with one still held. For example, if the highest
           // position is 40, the items become 41, 42, 43 and so on, in list order.
@@ -73,12 +73,12 @@ namespace ElvoTor.Actions
               // A cylinder keeps its group link only when that group, or its own grouped entry, is
               // present in this system's list. Otherwise the link is cleared, so the second pass
               // renumbers it as an ungrouped cylinder.
-              if (cylinder.IDCylinderGroup != 0 && cylinderListItems.Find((Predicate<CylinderListItemAdapter>) (x =>
+              if (cylinder.IDCylinderGroup != 0 && cylinderListItems.Find(x =>
               {
                 if (x.ID.ItemType == CylinderListItemType.CylinderGroup && x.ID.ID == cylinder.IDCylinderGroup)
                   return true;
                 return x.ID.ItemType == CylinderListItemType.CylinderGrouped && x.ID.ID == cylinder.ID;
-              })) == null)
+              }) == null)
                 cylinder.IDCylinderGroup = 0;
               DependencyInjection.ServiceLocator.Current.GetService<ICylindersTransceiver>().UpdateCylinder(cylinder);
               ++shiftOffset;
@@ -101,7 +101,7 @@ namespace ElvoTor.Actions
             {
               cylinderListItemAdapter1 = cylinderListItemAdapter2;
               CylinderGroup underlyingCylinderGroup = (cylinderListItemAdapter1 as CylinderListItemCylinderGroupAdapter).UnderlyingCylinderGroup;
-              List<Cylinder> groupCylinders = cylindersService.GetCylindersByCylinderGroup(underlyingCylinderGroup).OrderBy<Cylinder, int>((Func<Cylinder, int>) (x => x.Position)).ToList<Cylinder>();
+              List<Cylinder> groupCylinders = cylindersService.GetCylindersByCylinderGroup(underlyingCylinderGroup).OrderBy<Cylinder, int>(x => x.Position).ToList<Cylinder>();
               underlyingCylinderGroup.Position = nextPosition;
               // Keeps the group's stored count equal to the cylinders actually found under it.
               underlyingCylinderGroup.CylinderQty = groupCylinders.Count;
@@ -215,7 +215,7 @@ namespace ElvoTor.Actions
           bool allRowsHaveBarCode = false;
           // The flag is true when every row has a barcode. An empty list also counts as true, and
           // then the loop does nothing.
-          if (barCodes.FindAll((Predicate<string>) (x => x != "")).Count<string>() == barCodes.Count)
+          if (barCodes.FindAll(x => x != "").Count<string>() == barCodes.Count)
             allRowsHaveBarCode = true;
           for (int index = 0; index < barCodes.Count; ++index)
           {
@@ -224,29 +224,29 @@ namespace ElvoTor.Actions
               // A column is used to match a row only when this row has a value in it and the whole
               // column holds at most one non-empty value. A row that cannot be matched this way is
               // skipped.
-              if (cylinderIDsInSoftware[index] != "" && cylinderIDsInSoftware.Where<string>((Func<string, bool>) (x => x != "")).Count<string>() <= 1)
+              if (cylinderIDsInSoftware[index] != "" && cylinderIDsInSoftware.Where<string>(x => x != "").Count<string>() <= 1)
               {
                 // Find returns null when nothing matches. In that case the row changes nothing.
-                cylinder = systemCylinders.Find((Predicate<Cylinder>) (x => x.Marking == cylinderIDsInSoftware[index]));
+                cylinder = systemCylinders.Find(x => x.Marking == cylinderIDsInSoftware[index]);
               }
               else
               {
-                if (!(positions[index] != "") || positions.Where<string>((Func<string, bool>) (x => x != "")).Count<string>() > 1)
+                if (!(positions[index] != "") || positions.Where<string>(x => x != "").Count<string>() > 1)
                   continue;
-                cylinder = systemCylinders.Find((Predicate<Cylinder>) (x => x.Position.ToString() == positions[index]));
+                cylinder = systemCylinders.Find(x => x.Position.ToString() == positions[index]);
               }
             }
-            else if (barCodes[index] != "" && barCodes.Where<string>((Func<string, bool>) (x => x != "")).Count<string>() <= 1)
-              cylinder = systemCylinders.Find((Predicate<Cylinder>) (x => x.AltMarking == barCodes[index]));
-            else if (positions[index] != "" && positions.Where<string>((Func<string, bool>) (x => x != "")).Count<string>() <= 1)
+            else if (barCodes[index] != "" && barCodes.Where<string>(x => x != "").Count<string>() <= 1)
+              cylinder = systemCylinders.Find(x => x.AltMarking == barCodes[index]);
+            else if (positions[index] != "" && positions.Where<string>(x => x != "").Count<string>() <= 1)
             {
-              cylinder = systemCylinders.Find((Predicate<Cylinder>) (x => x.Position.ToString() == positions[index]));
+              cylinder = systemCylinders.Find(x => x.Position.ToString() == positions[index]);
             }
             else
             {
-              if (!(externalIDs[index] != "") || externalIDs.Where<string>((Func<string, bool>) (x => x != "")).Count<string>() > 1)
+              if (!(externalIDs[index] != "") || externalIDs.Where<string>(x => x != "").Count<string>() > 1)
                 continue;
-              cylinder = systemCylinders.Find((Predicate<Cylinder>) (x => x.IDExternal == externalIDs[index]));
+              cylinder = systemCylinders.Find(x => x.IDExternal == externalIDs[index]);
             }
             if (cylinder != null)
             {
@@ -259,7 +259,7 @@ namespace ElvoTor.Actions
                 // example, the third matched row with IDCenter "C7" gets "C7_2". A row with "-1",
                 // or with no master key definition, keeps the bare IDCenter.
                 if (!masterKeyDefinitionIDs[index].Equals("-1"))
-                  cylinder.IDExternal = idCenters[index] + "_" + (matchedIDCenters.FindAll((Predicate<string>) (y => y == idCenters[index])).Count - 1).ToString();
+                  cylinder.IDExternal = idCenters[index] + "_" + (matchedIDCenters.FindAll(y => y == idCenters[index]).Count - 1).ToString();
                 else
                   cylinder.IDExternal = idCenters[index];
               }
