@@ -154,7 +154,7 @@ namespace ElvoTor.Actions
 
             var MKS = ProgramContext.Current.System.CurrentSystem.SystemNumber;
             // Fixed function code put on every wall device request built below.
-            const byte FCode = 38;
+            const byte FCode = (byte)ElvoTor.CLIQApi.Types.CLIQAPIFCode.WallPD;
 
             var ControllerService = ServiceLocator.Current.GetService<IControllersService>();
             var RemotePDService = ServiceLocator.Current.GetService<IRemotePDsService>();
