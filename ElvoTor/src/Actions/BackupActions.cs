@@ -830,8 +830,7 @@ namespace ElvoTor.Actions
         private string GetFullBackupFilename()
         {
             var actualDateTime = DateTime.Now;
-            var filename = LanguageManager[WordReplacements.WordFullDatabaseName] + String.Format(Constants.DatetimeFormatText, actualDateTime.Year, actualDateTime.Month, actualDateTime.Day, actualDateTime.Hour, actualDateTime.Minute, actualDateTime.Second);
-            return filename;
+            return LanguageManager[WordReplacements.WordFullDatabaseName] + String.Format(Constants.DatetimeFormatText, actualDateTime.Year, actualDateTime.Month, actualDateTime.Day, actualDateTime.Hour, actualDateTime.Minute, actualDateTime.Second);
         }
 
         /// <summary>
