@@ -47,15 +47,15 @@ public class HandInActions : ActionsBase, IHandInActions
 		LogManager.LogTechnical("[IN] HandInCKey IDKey: " + handIn.HandOut.IDKey);
 		try
 		{
-			IUsersService service = ServiceLocator.Current.GetService<IUsersService>();
+			IUsersService usersService = ServiceLocator.Current.GetService<IUsersService>();
 			CKey cKey = null;
 			User user = null;
 			using (TransactionScope transactionScope = DatabaseManager.GenerateTransactionScope())
 			{
-				ISystemCountersService service2 = ServiceLocator.Current.GetService<ISystemCountersService>();
-				int nextIDHandIn = service2.GetNextIDHandIn(handIn.IDSystem);
+				ISystemCountersService systemCountersService = ServiceLocator.Current.GetService<ISystemCountersService>();
+				int nextIDHandIn = systemCountersService.GetNextIDHandIn(handIn.IDSystem);
 				handIn.ID = nextIDHandIn;
-				service2.UpdateSystemCounters();
+				systemCountersService.UpdateSystemCounters();
 				ServiceLocator.Current.GetService<IHandInsService>().CreateHandIn(handIn);
 				cKey = ServiceLocator.Current.GetService<ICKeysService>().GetCKeyByID(handIn.IDSystem, handIn.HandOut.IDKey);
 				cKey.Status = CKeyStatus.InStock;
@@ -66,22 +66,22 @@ public class HandInActions : ActionsBase, IHandInActions
 				handOutByID.HandInDateTime = DateTime.Now;
 				handOutByID.IDHandIn = handIn.ID;
 				ServiceLocator.Current.GetService<IHandOutsService>().UpdateHandOut(handOutByID);
-				user = service.GetUserByID(handIn.IDSystem, handIn.HandOut.IDUser);
+				user = usersService.GetUserByID(handIn.IDSystem, handIn.HandOut.IDUser);
 				user.IDCKey = 0;
-				service.UpdateUser(user);
-				bool flag = ServiceLocator.Current.GetService<IOverdueKeysNotificationsActions>().CheckForKeyHandedIn(handIn.IDSystem, handIn.HandOut.KeyType, handIn.HandOut.IDKey);
+				usersService.UpdateUser(user);
+				bool overdueNotificationDeleted = ServiceLocator.Current.GetService<IOverdueKeysNotificationsActions>().CheckForKeyHandedIn(handIn.IDSystem, handIn.HandOut.KeyType, handIn.HandOut.IDKey);
 				if (!silent)
 				{
 					MessageDialogManager.ShowInformation(LanguageManager["KeyHandinSuccessfullyHandedIn"]);
 				}
 				transactionScope.Complete();
-				if (flag)
+				if (overdueNotificationDeleted)
 				{
 					MessageManager.Process(new OverdueKeyNotificationDeletedMessage());
 				}
 			}
-			service.Reset(handIn.IDSystem);
-			user = service.GetUserByID(handIn.IDSystem, handIn.HandOut.IDUser);
+			usersService.Reset(handIn.IDSystem);
+			user = usersService.GetUserByID(handIn.IDSystem, handIn.HandOut.IDUser);
 			LogManager.LogBusiness(new Managers.Logs.LogBusinessMessages.HandIn.LogBusinessHandInCKeyMessage(LogManager.GetCurrentUserInformation(), new Managers.Logs.LogBusinessDataModel.LogBusinessCustomEntityIDInformation(new Managers.Logs.Generators.CustomIdentity.HandInCKeyCustomIDGenerator().GenerateCustomIdentity(cKey, user)), "In"));
 			MessageManager.Send(new CKeyUpdatedMessage(cKey));
 			Person employeeByID = ServiceLocator.Current.GetService<IEmployeesService>().GetEmployeeByID(user.IDSystem, user.IDEmployee);
@@ -108,10 +108,10 @@ public class HandInActions : ActionsBase, IHandInActions
 			MechanicalKey mechanicalKey = null;
 			using (TransactionScope transactionScope = DatabaseManager.GenerateTransactionScope())
 			{
-				ISystemCountersService service = ServiceLocator.Current.GetService<ISystemCountersService>();
-				int nextIDHandIn = service.GetNextIDHandIn(handIn.IDSystem);
+				ISystemCountersService systemCountersService = ServiceLocator.Current.GetService<ISystemCountersService>();
+				int nextIDHandIn = systemCountersService.GetNextIDHandIn(handIn.IDSystem);
 				handIn.ID = nextIDHandIn;
-				service.UpdateSystemCounters();
+				systemCountersService.UpdateSystemCounters();
 				ServiceLocator.Current.GetService<IHandInsService>().CreateHandIn(handIn);
 				mechanicalKey = ServiceLocator.Current.GetService<IMechanicalKeysService>().GetMechanicalKeyByID(handIn.IDSystem, handIn.HandOut.IDKey);
 				mechanicalKey.Status = KeyStatus.InStock;
@@ -122,14 +122,14 @@ public class HandInActions : ActionsBase, IHandInActions
 				handOutByID.HandInDateTime = DateTime.Now;
 				handOutByID.IDHandIn = handIn.ID;
 				ServiceLocator.Current.GetService<IHandOutsService>().UpdateHandOut(handOutByID);
-				bool flag = ServiceLocator.Current.GetService<IOverdueKeysNotificationsActions>().CheckForKeyHandedIn(handIn.IDSystem, handIn.HandOut.KeyType, handIn.HandOut.IDKey);
+				bool overdueNotificationDeleted = ServiceLocator.Current.GetService<IOverdueKeysNotificationsActions>().CheckForKeyHandedIn(handIn.IDSystem, handIn.HandOut.KeyType, handIn.HandOut.IDKey);
 				ServiceLocator.Current.GetService<IEventActions>().GenerateMechanicalKeyStatusChangeEvent(mechanicalKey, DateTime.Now, ProgramContext.Current.Authentication.AuthenticatedCKey, "");
 				if (!silent)
 				{
 					MessageDialogManager.ShowInformation(LanguageManager["MechanicalKeyExchangeHandInSuccess"]);
 				}
 				transactionScope.Complete();
-				if (flag)
+				if (overdueNotificationDeleted)
 				{
 					MessageManager.Process(new OverdueKeyNotificationDeletedMessage());
 				}
@@ -171,10 +171,10 @@ public class HandInActions : ActionsBase, IHandInActions
 			ElectronicKey electronicKey = null;
 			using (TransactionScope transactionScope = DatabaseManager.GenerateTransactionScope())
 			{
-				ISystemCountersService service = ServiceLocator.Current.GetService<ISystemCountersService>();
-				int nextIDHandIn = service.GetNextIDHandIn(handIn.IDSystem);
+				ISystemCountersService systemCountersService = ServiceLocator.Current.GetService<ISystemCountersService>();
+				int nextIDHandIn = systemCountersService.GetNextIDHandIn(handIn.IDSystem);
 				handIn.ID = nextIDHandIn;
-				service.UpdateSystemCounters();
+				systemCountersService.UpdateSystemCounters();
 				ServiceLocator.Current.GetService<IHandInsService>().CreateHandIn(handIn);
 				electronicKey = ServiceLocator.Current.GetService<IElectronicKeysService>().GetElectronicKeyByID(handIn.IDSystem, handIn.HandOut.IDKey);
 				ElectronicKey electronicKey2 = electronicKey.CloneEntity();
@@ -200,13 +200,13 @@ public class HandInActions : ActionsBase, IHandInActions
 					MessageDialogManager.ShowInformation(LanguageManager["ErrorWhenRemovingAccessesWhileHandingInElectronicKey"]);
 				}
 				ServiceLocator.Current.GetService<IEventActions>().GenerateElectronicKeyStatusChangeEvent(electronicKey, DateTime.Now, ProgramContext.Current.Authentication.AuthenticatedCKey, "");
-				bool flag = ServiceLocator.Current.GetService<IOverdueKeysNotificationsActions>().CheckForKeyHandedIn(handIn.IDSystem, handIn.HandOut.KeyType, handIn.HandOut.IDKey);
+				bool overdueNotificationDeleted = ServiceLocator.Current.GetService<IOverdueKeysNotificationsActions>().CheckForKeyHandedIn(handIn.IDSystem, handIn.HandOut.KeyType, handIn.HandOut.IDKey);
 				if (!silent)
 				{
 					MessageDialogManager.ShowInformation(LanguageManager["ElectronicKeyExchangeHandInSuccess"]);
 				}
 				transactionScope.Complete();
-				if (flag)
+				if (overdueNotificationDeleted)
 				{
 					MessageManager.Process(new OverdueKeyNotificationDeletedMessage());
 				}
@@ -259,16 +259,16 @@ public class HandInActions : ActionsBase, IHandInActions
 
 	public bool CleanDynamicAccesses(ElectronicKey electronicKey)
 	{
-		ICLIQAPIActions service = ServiceLocator.Current.GetService<ICLIQAPIActions>();
-		IAccessesService service2 = ServiceLocator.Current.GetService<IAccessesService>();
-		IEventActions service3 = ServiceLocator.Current.GetService<IEventActions>();
-		bool flag = false;
-		List<int> list = new List<int>();
-		List<AccessTypes> list2 = new List<AccessTypes>();
+		ICLIQAPIActions cliqApiActions = ServiceLocator.Current.GetService<ICLIQAPIActions>();
+		IAccessesService accessesService = ServiceLocator.Current.GetService<IAccessesService>();
+		IEventActions eventActions = ServiceLocator.Current.GetService<IEventActions>();
+		bool accessesChanged = false;
+		List<int> changedAccessIndexes = new List<int>();
+		List<AccessTypes> previousAccessTypes = new List<AccessTypes>();
 		Accesses accesses = null;
 		try
 		{
-			accesses = service2.GetAccessesByID(electronicKey.IDSystem, AccessesKeyType.ElectronicKey, electronicKey.ID);
+			accesses = accessesService.GetAccessesByID(electronicKey.IDSystem, AccessesKeyType.ElectronicKey, electronicKey.ID);
 			if (accesses == null)
 			{
 				MessageDialogManager.ShowError(LanguageManager["KeyAccessReadingError"]);
@@ -286,9 +286,9 @@ public class HandInActions : ActionsBase, IHandInActions
 				{
 					continue;
 				}
-				flag = true;
-				list.Add(accessesIndex);
-				list2.Add(access);
+				accessesChanged = true;
+				changedAccessIndexes.Add(accessesIndex);
+				previousAccessTypes.Add(access);
 				accesses.SetAccess(accessesIndex, accessTypes);
 				LockchartAccessSide side = LockchartAccessSide.Both;
 				switch (cylindersBySystem[i].Type)
@@ -300,11 +300,11 @@ public class HandInActions : ActionsBase, IHandInActions
 					side = LockchartAccessSide.B;
 					break;
 				}
-				service3.GenerateDynamicKeyAccessChangeEvent(electronicKey, DateTime.Now, ProgramContext.Current.Authentication.AuthenticatedCKey, cylindersBySystem[i].ID, side, EventAccessChangeType.RemoveAccessRequired);
+				eventActions.GenerateDynamicKeyAccessChangeEvent(electronicKey, DateTime.Now, ProgramContext.Current.Authentication.AuthenticatedCKey, cylindersBySystem[i].ID, side, EventAccessChangeType.RemoveAccessRequired);
 			}
-			if (flag)
+			if (accessesChanged)
 			{
-				service2.UpdateAccesses(accesses);
+				accessesService.UpdateAccesses(accesses);
 			}
 			MessageManager.Send(new RefreshLockchartRequestMessage());
 			return true;
