@@ -481,15 +481,15 @@ namespace ElvoTor.Actions
 
                     this._ProgressViewActions.SetProgressViewBarMode(ViewProgressTaskIDs.CreateCylinderGroup, true, false);
 
-                    string str = LanguageManager[LangResources.ProcessingCylinders];
-                    string str2 = string.Format(str, 0, cylindersCount);
+                    string progressFormat = LanguageManager[LangResources.ProcessingCylinders];
+                    string progressText = string.Format(progressFormat, 0, cylindersCount);
 
-                    this._ProgressViewActions.SetProgressViewTextAndProgressBarData(ViewProgressTaskIDs.CreateCylinderGroup, str2, 0, cylindersCount, 0);
+                    this._ProgressViewActions.SetProgressViewTextAndProgressBarData(ViewProgressTaskIDs.CreateCylinderGroup, progressText, 0, cylindersCount, 0);
 
                     for (int i = 0; i < cylindersCount; i++)
                     {
-                        str2 = string.Format(str, i + 1, cylindersCount);
-                        this._ProgressViewActions.SetProgressViewTextAndProgressBarData(ViewProgressTaskIDs.CreateCylinderGroup, str2, 1, cylindersCount, i + 1);
+                        progressText = string.Format(progressFormat, i + 1, cylindersCount);
+                        this._ProgressViewActions.SetProgressViewTextAndProgressBarData(ViewProgressTaskIDs.CreateCylinderGroup, progressText, 1, cylindersCount, i + 1);
 
                         Cylinder cylinder = cylinders[i];
 
@@ -522,10 +522,10 @@ namespace ElvoTor.Actions
                     int totalCountProcess = (cylindersShouldGoUp.Count + cylindersShouldGoDown.Count) + cylindersShouldGoUp.Count; // (1, ..., n, n+1...) ... n es el número de los que se van hacia abajo. los restantes se van hacia arriba.
                     int actualCounter = 0;
 
-                    str = LanguageManager[LangResources.MovingCylindersDown];
-                    str2 = string.Format(str, actualCounter, totalCountProcess);
+                    progressFormat = LanguageManager[LangResources.MovingCylindersDown];
+                    progressText = string.Format(progressFormat, actualCounter, totalCountProcess);
 
-                    this._ProgressViewActions.SetProgressViewTextAndProgressBarData(ViewProgressTaskIDs.CreateCylinderGroup, str2, 0, totalCountProcess, actualCounter);
+                    this._ProgressViewActions.SetProgressViewTextAndProgressBarData(ViewProgressTaskIDs.CreateCylinderGroup, progressText, 0, totalCountProcess, actualCounter);
 
                     cylindersCount = cylindersShouldGoUp.Count;
                     // Pass one writes the ungrouped cylinders at their temporary, offset
@@ -533,8 +533,8 @@ namespace ElvoTor.Actions
                     for (int i = cylindersCount - 1; i >= 0; i--)
                     {
                         actualCounter++;
-                        str2 = string.Format(str, actualCounter, totalCountProcess);
-                        this._ProgressViewActions.SetProgressViewTextAndProgressBarData(ViewProgressTaskIDs.CreateCylinderGroup, str2, 0, totalCountProcess, actualCounter);
+                        progressText = string.Format(progressFormat, actualCounter, totalCountProcess);
+                        this._ProgressViewActions.SetProgressViewTextAndProgressBarData(ViewProgressTaskIDs.CreateCylinderGroup, progressText, 0, totalCountProcess, actualCounter);
 
                         _CylindersService.UpdateCylinder(cylindersShouldGoUp[i]); // Se envían los q hay q mover hacia arriba
                     }
@@ -545,8 +545,8 @@ namespace ElvoTor.Actions
                     for (int i = cylindersCount - 1; i >= 0; i--)
                     {
                         actualCounter++;
-                        str2 = string.Format(str, actualCounter, totalCountProcess);
-                        this._ProgressViewActions.SetProgressViewTextAndProgressBarData(ViewProgressTaskIDs.CreateCylinderGroup, str2, 0, totalCountProcess, actualCounter);
+                        progressText = string.Format(progressFormat, actualCounter, totalCountProcess);
+                        this._ProgressViewActions.SetProgressViewTextAndProgressBarData(ViewProgressTaskIDs.CreateCylinderGroup, progressText, 0, totalCountProcess, actualCounter);
 
                         _CylindersService.UpdateCylinder(cylindersShouldGoDown[i]); // Se envían los q hay q mover hacia abajo
                     }
@@ -558,8 +558,8 @@ namespace ElvoTor.Actions
                     for (int i = cylindersCount - 1; i >= 0; i--)
                     {
                         actualCounter++;
-                        str2 = string.Format(str, actualCounter, totalCountProcess);
-                        this._ProgressViewActions.SetProgressViewTextAndProgressBarData(ViewProgressTaskIDs.CreateCylinderGroup, str2, 0, totalCountProcess, actualCounter);
+                        progressText = string.Format(progressFormat, actualCounter, totalCountProcess);
+                        this._ProgressViewActions.SetProgressViewTextAndProgressBarData(ViewProgressTaskIDs.CreateCylinderGroup, progressText, 0, totalCountProcess, actualCounter);
 
                         cylindersShouldGoUp[i].Position += 1000000;
                         _CylindersService.UpdateCylinder(cylindersShouldGoUp[i]);
@@ -570,13 +570,13 @@ namespace ElvoTor.Actions
 
                     count = cylinderGroupsObsColl.Count;
 
-                    str = LanguageManager[LangResources.SynchronizingCylinderGroups];
-                    str2 = string.Format(str, 0, count);
+                    progressFormat = LanguageManager[LangResources.SynchronizingCylinderGroups];
+                    progressText = string.Format(progressFormat, 0, count);
 
                     for (int i = 0; i < count; i++)
                     {
-                        str2 = string.Format(str, i + 1, count);
-                        this._ProgressViewActions.SetProgressViewTextAndProgressBarData(ViewProgressTaskIDs.CreateCylinderGroup, str2, 0, count, i + 1);
+                        progressText = string.Format(progressFormat, i + 1, count);
+                        this._ProgressViewActions.SetProgressViewTextAndProgressBarData(ViewProgressTaskIDs.CreateCylinderGroup, progressText, 0, count, i + 1);
 
                         CylinderGroup cg = cylinderGroups[i];
                         int countOfPreviousExistingCylinders = 0;
@@ -686,8 +686,8 @@ namespace ElvoTor.Actions
 
                     // These working lists are changed in place by every shift below. Each later
                     // shift sees the positions left by the earlier ones.
-                    List<Cylinder> auxList1 = this._CylindersService.GetCylindersBySystem(cylinderGroup.IDSystem).OrderBy(c => c.Position).ToList();
-                    List<CylinderGroup> auxList2 = cylinderGroupsObsColl.OrderBy(c => c.Position).ToList();
+                    List<Cylinder> cylindersByPosition = this._CylindersService.GetCylindersBySystem(cylinderGroup.IDSystem).OrderBy(c => c.Position).ToList();
+                    List<CylinderGroup> cylinderGroupsByPosition = cylinderGroupsObsColl.OrderBy(c => c.Position).ToList();
 
                     // Es necesario actualizar las posiciones de los cilindros, ya sea que se agreguen o eliminen cilindros del grupo. 
 
@@ -700,37 +700,37 @@ namespace ElvoTor.Actions
                         Cylinder cylinderToUnmap = cylindersToUnmap[i];
                         cylinderToUnmap.IDCylinderGroup = 0; // Sin grupo de cilindros
 
-                        int count2 = auxList1.Count;
+                        int count2 = cylindersByPosition.Count;
                         for (int j = 0; j < count2; j++)
                         {
-                            if (auxList1[j].ID != cylinderToUnmap.ID)
+                            if (cylindersByPosition[j].ID != cylinderToUnmap.ID)
                             {
-                                if (auxList1[j].Position > cylinderToUnmap.Position)
+                                if (cylindersByPosition[j].Position > cylinderToUnmap.Position)
                                 {
-                                    Cylinder cyl = auxList1[j];
+                                    Cylinder cyl = cylindersByPosition[j];
                                     cyl.Position -= 1;
 
-                                    if (!listToGoDown.Any(c => c.ID == cyl.ID)) listToGoDown.Add(auxList1[j]);
+                                    if (!listToGoDown.Any(c => c.ID == cyl.ID)) listToGoDown.Add(cylindersByPosition[j]);
                                 }
                             }
                         }
 
-                        count2 = auxList2.Count;
+                        count2 = cylinderGroupsByPosition.Count;
                         for (int j = 0; j < count2; j++)
                         {
-                            if (auxList2[j].Position > cylinderToUnmap.Position)
+                            if (cylinderGroupsByPosition[j].Position > cylinderToUnmap.Position)
                             {
-                                CylinderGroup cg = auxList2[j];
+                                CylinderGroup cg = cylinderGroupsByPosition[j];
                                 cg.Position -= 1;
 
-                                if (!cylinderGroupToGoDown.Any(c => c.ID == cg.ID)) cylinderGroupToGoDown.Add(auxList2[j]);
+                                if (!cylinderGroupToGoDown.Any(c => c.ID == cg.ID)) cylinderGroupToGoDown.Add(cylinderGroupsByPosition[j]);
                             }
                         }
 
                         // Se mueve la posición de este cilindro hacia el final
-                        cylinderToUnmap.Position = auxList1.Count + auxList2.Count;
+                        cylinderToUnmap.Position = cylindersByPosition.Count + cylinderGroupsByPosition.Count;
 
-                        if (!listToGoDown.Any(c => c.ID == cylinderToUnmap.ID)) listToGoDown.Add(auxList1.Where(c => c.ID == cylinderToUnmap.ID).ToList()[0]);
+                        if (!listToGoDown.Any(c => c.ID == cylinderToUnmap.ID)) listToGoDown.Add(cylindersByPosition.Where(c => c.ID == cylinderToUnmap.ID).ToList()[0]);
                     }
 
                     // Cilindros que se mapean al grupo, ordenados por posición
@@ -744,32 +744,32 @@ namespace ElvoTor.Actions
 
                         // Se desplazan hacia arriba
                         // 1. Cilindros
-                        int count2 = auxList1.Count;
+                        int count2 = cylindersByPosition.Count;
                         for (int j = 0; j < count2; j++)
                         {
-                            if (auxList1[j].ID != cylinderToMap.ID)
+                            if (cylindersByPosition[j].ID != cylinderToMap.ID)
                             {
-                                if (auxList1[j].Position > cylinderToMap.Position)
+                                if (cylindersByPosition[j].Position > cylinderToMap.Position)
                                 {
-                                    Cylinder cyl = auxList1[j];
+                                    Cylinder cyl = cylindersByPosition[j];
                                     cyl.Position -= 1;
 
-                                    if (!listToGoDown.Any(c => c.ID == cyl.ID)) listToGoDown.Add(auxList1[j]);
+                                    if (!listToGoDown.Any(c => c.ID == cyl.ID)) listToGoDown.Add(cylindersByPosition[j]);
                                 }
                             }
                         }
 
                         // 2. Grupos
-                        count2 = auxList2.Count;
+                        count2 = cylinderGroupsByPosition.Count;
 
                         for (int j = 0; j < count2; j++)
                         {
-                            if (auxList2[j].Position > cylinderToMap.Position)
+                            if (cylinderGroupsByPosition[j].Position > cylinderToMap.Position)
                             {
-                                CylinderGroup cg = auxList2[j];
+                                CylinderGroup cg = cylinderGroupsByPosition[j];
                                 cg.Position -= 1;
 
-                                if (!cylinderGroupToGoDown.Any(c => c.ID == cg.ID)) cylinderGroupToGoDown.Add(auxList2[j]);
+                                if (!cylinderGroupToGoDown.Any(c => c.ID == cg.ID)) cylinderGroupToGoDown.Add(cylinderGroupsByPosition[j]);
                             }
                         }
 
@@ -778,34 +778,34 @@ namespace ElvoTor.Actions
 
                         // Se desplazan hacia abajo los que ocupan la nueva posición
                         // 1. Cilindros
-                        count2 = auxList1.Count;
+                        count2 = cylindersByPosition.Count;
                         for (int j = 0; j < count2; j++)
                         {
-                            if (auxList1[j].ID == cylinderToMap.ID)
+                            if (cylindersByPosition[j].ID == cylinderToMap.ID)
                             {
-                                auxList1[j].Position = cylinderToMap.Position;
+                                cylindersByPosition[j].Position = cylinderToMap.Position;
 
-                                if (!listToGoDown.Any(c => c.ID == cylinderToMap.ID)) listToGoDown.Add(auxList1[j]);
+                                if (!listToGoDown.Any(c => c.ID == cylinderToMap.ID)) listToGoDown.Add(cylindersByPosition[j]);
                             }
-                            else if (auxList1[j].Position >= cylinderToMap.Position)
+                            else if (cylindersByPosition[j].Position >= cylinderToMap.Position)
                             {
-                                Cylinder cyl = auxList1[j];
+                                Cylinder cyl = cylindersByPosition[j];
                                 cyl.Position += 1;
 
-                                if (!listToGoDown.Any(c => c.ID == cyl.ID)) listToGoDown.Add(auxList1[j]);
+                                if (!listToGoDown.Any(c => c.ID == cyl.ID)) listToGoDown.Add(cylindersByPosition[j]);
                             }
                         }
 
                         // 2. Grupos
-                        count2 = auxList2.Count;
+                        count2 = cylinderGroupsByPosition.Count;
                         for (int j = 0; j < count2; j++)
                         {
-                            if (auxList2[j].Position >= cylinderToMap.Position)
+                            if (cylinderGroupsByPosition[j].Position >= cylinderToMap.Position)
                             {
-                                CylinderGroup cg = auxList2[j];
+                                CylinderGroup cg = cylinderGroupsByPosition[j];
                                 cg.Position += 1;
 
-                                if (!cylinderGroupToGoDown.Any(c => c.ID == cg.ID)) cylinderGroupToGoDown.Add(auxList2[j]);
+                                if (!cylinderGroupToGoDown.Any(c => c.ID == cg.ID)) cylinderGroupToGoDown.Add(cylinderGroupsByPosition[j]);
                             }
                         }
                     }
@@ -816,10 +816,10 @@ namespace ElvoTor.Actions
                     int count2main = listToGoDown.Count;
                     int actual_progress_count = 0;
 
-                    string str = LanguageManager[LangResources.ProcessingCylinders];
-                    string str2 = string.Format(str, actual_progress_count, count2main);
+                    string progressFormat = LanguageManager[LangResources.ProcessingCylinders];
+                    string progressText = string.Format(progressFormat, actual_progress_count, count2main);
 
-                    this._ProgressViewActions.SetProgressViewTextAndProgressBarData(ViewProgressTaskIDs.UpdateCylinderGroup, str2, 0, count2main, actual_progress_count);
+                    this._ProgressViewActions.SetProgressViewTextAndProgressBarData(ViewProgressTaskIDs.UpdateCylinderGroup, progressText, 0, count2main, actual_progress_count);
 
                     // Rows from the first changed position onward are shifted by 15000 first, out
                     // of the way of the rewrites. Each changed cylinder is then written at its
@@ -829,8 +829,8 @@ namespace ElvoTor.Actions
                     for (int i = 0; i < listToGoDown.Count; i++)
                     {
                         actual_progress_count++;
-                        str2 = string.Format(str, actual_progress_count, count2main);
-                        this._ProgressViewActions.SetProgressViewTextAndProgressBarData(ViewProgressTaskIDs.UpdateCylinderGroup, str2, 0, count2main, actual_progress_count);
+                        progressText = string.Format(progressFormat, actual_progress_count, count2main);
+                        this._ProgressViewActions.SetProgressViewTextAndProgressBarData(ViewProgressTaskIDs.UpdateCylinderGroup, progressText, 0, count2main, actual_progress_count);
 
                         _CylindersService.UpdateCylinder(listToGoDown[i]);
                     }
