@@ -684,22 +684,22 @@ namespace ElvoTor.Actions {
                             int currentGroup = lOALListItem.CylinderSide == LockchartAccessSide.B ? lOALListItem.Cylinder.CLIQGroupB : lOALListItem.Cylinder.CLIQGroupA;
                             cliquidValues.Clear();
                             if (lOALListItem.CylinderSide == LockchartAccessSide.A) {
-                                foreach (LOALListItem item2 in addDeltaLoalList.FindAll(c2 => (c2.Cylinder.CLIQGroupA == lOALListItem.Cylinder.CLIQGroupA))) {
-                                    if (item2.CylinderSide == LockchartAccessSide.A) {
+                                foreach (LOALListItem sameGroupItem in addDeltaLoalList.FindAll(c2 => (c2.Cylinder.CLIQGroupA == lOALListItem.Cylinder.CLIQGroupA))) {
+                                    if (sameGroupItem.CylinderSide == LockchartAccessSide.A) {
                                         eventActions.GenerateDynamicKeyAccessChangeEvent(dynamicKey, DateTime.Now, 
-                                            ElvoTor.Context.ProgramContext.Current.Authentication.AuthenticatedCKey, item2.Cylinder.ID, 
-                                            item2.CylinderSide, EventAccessChangeType.SettingAccessProgrammed);
-                                        cliquidValues.Add(item2.Cylinder.CLIQUIDA);
+                                            ElvoTor.Context.ProgramContext.Current.Authentication.AuthenticatedCKey, sameGroupItem.Cylinder.ID, 
+                                            sameGroupItem.CylinderSide, EventAccessChangeType.SettingAccessProgrammed);
+                                        cliquidValues.Add(sameGroupItem.Cylinder.CLIQUIDA);
                                     }
                                 }
                             }
                             if (lOALListItem.CylinderSide == LockchartAccessSide.B) {
-                                foreach (LOALListItem item2 in addDeltaLoalList.FindAll(c2 => (c2.Cylinder.CLIQGroupB == lOALListItem.Cylinder.CLIQGroupB))) {
-                                    if (item2.CylinderSide == LockchartAccessSide.B) {
+                                foreach (LOALListItem sameGroupItem in addDeltaLoalList.FindAll(c2 => (c2.Cylinder.CLIQGroupB == lOALListItem.Cylinder.CLIQGroupB))) {
+                                    if (sameGroupItem.CylinderSide == LockchartAccessSide.B) {
                                         eventActions.GenerateDynamicKeyAccessChangeEvent(dynamicKey, DateTime.Now, 
-                                            ElvoTor.Context.ProgramContext.Current.Authentication.AuthenticatedCKey, item2.Cylinder.ID, 
-                                            item2.CylinderSide, EventAccessChangeType.SettingAccessProgrammed);
-                                        cliquidValues.Add(item2.Cylinder.CLIQUIDB);
+                                            ElvoTor.Context.ProgramContext.Current.Authentication.AuthenticatedCKey, sameGroupItem.Cylinder.ID, 
+                                            sameGroupItem.CylinderSide, EventAccessChangeType.SettingAccessProgrammed);
+                                        cliquidValues.Add(sameGroupItem.Cylinder.CLIQUIDB);
                                     }
                                 }
                             }
