@@ -120,8 +120,8 @@ namespace ElvoTor.Services
         /// <summary>
         /// Next summer and winter daylight saving transitions, set by UpdateDSTTransitions.
         /// </summary>
-        private DateTime? c3fb8063cf752273b016beb082d9fbf9a;
-        private DateTime? c6112d5456fcaa8a3b1a4e2297bee76d7;
+        private DateTime? _nextSummerTransition;
+        private DateTime? _nextWinterTransition;
 
         /// <summary>
         /// Login and logout times sent with the status requests, as a pair.

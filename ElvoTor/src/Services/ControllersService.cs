@@ -395,13 +395,13 @@ namespace ElvoTor.Services
             // null, so callers must handle a missing transition.
             if (TimeZoneInfo.Local.SupportsDaylightSavingTime)
             {
-                c3fb8063cf752273b016beb082d9fbf9a = new DSTUtils().GetNextSummerTransition();
-                c6112d5456fcaa8a3b1a4e2297bee76d7 = new DSTUtils().GetNextWinterTransition();
+                _nextSummerTransition = new DSTUtils().GetNextSummerTransition();
+                _nextWinterTransition = new DSTUtils().GetNextWinterTransition();
                 return;
             }
 
-            c3fb8063cf752273b016beb082d9fbf9a = null;
-            c6112d5456fcaa8a3b1a4e2297bee76d7 = null;
+            _nextSummerTransition = null;
+            _nextWinterTransition = null;
         }
 
         /// <summary>
