@@ -2,9 +2,8 @@ using System;
 
 namespace ElvoTor.Services
 {
-    // Routes, file names, log texts and localization keys of the remote controller calls. The
-    // first commit names these constants but does not hold their texts, so each constant
-    // carries its own name.
+    // Routes, file names, log texts and localization keys of the remote controller calls. Each
+    // constant carries its own name as its text.
 
     internal static class RestAPI
     {

@@ -1,8 +1,8 @@
 namespace ElvoTor.Transceivers.DatabaseTransceivers
 {
     // Parameter names, column names and exception texts the transceivers name through these
-    // classes. The first commit does not hold their texts; each constant carries its own name,
-    // as the transceivers that pass plain parameter names do.
+    // classes. Each constant carries its own name as its text, as the transceivers that pass
+    // plain parameter names do.
 
     internal static class FieldNames
     {
