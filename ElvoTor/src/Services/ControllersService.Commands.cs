@@ -67,7 +67,7 @@ namespace ElvoTor.Services
             return response;
         }
 
-        public async Task<RestResult<bool>> PostFirstCommandAsync()
+        public async Task<RestResult<bool>> PostRestartCommandAsync()
         {
             RestCaller rest = new RestCaller();
             string requestUri = RestCaller.AddSubRouteToURI(cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(1405227), cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(1405499));
@@ -84,7 +84,7 @@ namespace ElvoTor.Services
             return new RestResult<bool>(response.StatusCode, response.Data);
         }
 
-        public async Task<RestResult<bool>> PostSecondCommandAsync()
+        public async Task<RestResult<bool>> PostRestartAfterRenewalCommandAsync()
         {
             RestCaller rest = new RestCaller();
             string requestUri = RestCaller.AddSubRouteToURI(cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(1405227), cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(1405564));

@@ -97,12 +97,12 @@ namespace ElvoTor.Services
 
         public async Task RestartControllerAsync()
         {
-            await PostFirstCommandAsync();
+            await PostRestartCommandAsync();
         }
 
         public async Task RestartControllerAfterRenewalAsync()
         {
-            await PostSecondCommandAsync();
+            await PostRestartAfterRenewalCommandAsync();
         }
 
         public Task<RestResult<bool>> ConfirmControllerCertifcateRenewalAsync()
