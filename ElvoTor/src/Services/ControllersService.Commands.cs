@@ -107,9 +107,7 @@ namespace ElvoTor.Services
             // reaches the caller with whatever data came back.
             requestUri = RestCaller.AddParameterToURI(requestUri, cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(1405694), value);
 
-            var response = await rest.PostAsync<bool>(requestUri, true, true);
-
-            return response;
+            return await rest.PostAsync<bool>(requestUri, true, true);
         }
 
         public async Task<RestResult<bool>> ConfirmWallPDCertifcatesRenewalAsync(List<WallPDCertificateRenewalConfirmation> confirmations)

@@ -144,13 +144,7 @@ namespace ElvoTor.Services
         /// <returns>Awaitable task returning a Boolean value indicating if the jobs have been cleared</returns>
         public async Task<RestResult<bool>> ClearExecutedJobsFromController(string transactionID)
         {
-            RestResult<bool> result = new RestResult<bool>(default, default);
-
-            // The local result only supplies a default; it is always replaced by the transceiver's
-            // result.
-            result = await ClearExecutedJobsDataFromController(transactionID);
-
-            return result;
+            return await ClearExecutedJobsDataFromController(transactionID);
         }
 
         /// <summary>
@@ -159,11 +153,7 @@ namespace ElvoTor.Services
         /// <returns>Awaitable task returning a collection with the jobs statuses</returns>
         public async Task<RestResult<List<ControllerJobStatusInformation>>> GetJobStatusesFromController()
         {
-            RestResult<List<ControllerJobStatusInformation>> result = new RestResult<List<ControllerJobStatusInformation>>(default, default);
-
-            result = await GetControllerJobsStatus();
-
-            return result;
+            return await GetControllerJobsStatus();
         }
 
         /// <summary>
@@ -174,11 +164,7 @@ namespace ElvoTor.Services
         /// <returns>Information on the remotely updated keys</returns>
         public async Task<RestResult<List<KeyRemoteUpdatedInformation>>> GetRemoteUpdatedKeys(AACode aaCode, String mks)
         {
-            RestResult<List<KeyRemoteUpdatedInformation>> result = new RestResult<List<KeyRemoteUpdatedInformation>>(default, default);
-
-            result = await RequestGetKeyUpdatedLocalcoyCloud(aaCode, mks);
-
-            return result;
+            return await RequestGetKeyUpdatedLocalcoyCloud(aaCode, mks);
         }
 
         #region Electronic Keys Revalidation
@@ -189,11 +175,7 @@ namespace ElvoTor.Services
         /// <returns>Awaitable task returning a Boolean value indicating if the operation has been carried out</returns>
         public async Task<RestResult<bool>> SetElectronicKeysForRevalidationAsync(List<RevalidableElectronicKey> revalidableKeys)
         {
-            RestResult<bool> result = new RestResult<bool>(default, default);
-
-            result = await RevalidateRemoteElectronicKeysAsync(revalidableKeys);
-
-            return result;
+            return await RevalidateRemoteElectronicKeysAsync(revalidableKeys);
         }
 
         /// <summary>
@@ -213,12 +195,8 @@ namespace ElvoTor.Services
             CLIQAPIFCode fCode, int cliqGroup, int cliqUID,
             bool revalidable, DateTime endRevalidation, string wallPDTransactionID, string revalidationCommand)
         {
-            RestResult<bool> result = new RestResult<bool>(default, default);
-
-            result = await SetElectronicKey(revalidable, endRevalidation, aaCode, mks, fCode, cliqGroup, cliqUID,
+            return await SetElectronicKey(revalidable, endRevalidation, aaCode, mks, fCode, cliqGroup, cliqUID,
                 wallPDTransactionID, revalidationCommand);
-
-            return result;
         }
 
         /// <summary>
@@ -227,11 +205,7 @@ namespace ElvoTor.Services
         /// <returns>Awaitable task returning the Revalidated Keys Report List of Objects of managed controllers</returns>
         public async Task<RestResult<RevalidatedKeysControllerInformation>> GetRevalidatedKeysReportAsync()
         {
-            RestResult<RevalidatedKeysControllerInformation> result = new RestResult<RevalidatedKeysControllerInformation>(default, default);
-
-            result = await GetRevalidatedKeysController();
-
-            return result;
+            return await GetRevalidatedKeysController();
         }
 
         /// <summary>
@@ -240,11 +214,7 @@ namespace ElvoTor.Services
         /// <returns>Awaitable task returning a Boolean value indicating if the confirmation has been carried out</returns>
         public async Task<RestResult<bool>> ConfirmRevalidatedKeysAsync(string transactionID)
         {
-            RestResult<bool> result = new RestResult<bool>(default, default);
-
-            result = await ConfirmRevalidatedKeysController(transactionID);
-
-            return result;
+            return await ConfirmRevalidatedKeysController(transactionID);
         }
 
         /// <summary>
@@ -253,11 +223,7 @@ namespace ElvoTor.Services
         /// <returns>Awaitable task returning a Boolean value indicating if the jobs have been correctly deleted</returns>
         public async Task<RestResult<bool>> DeleteRevalidationJobs()
         {
-            RestResult<bool> result = new RestResult<bool>(default, default);
-
-            result = await DeleteRevalidatedKeysController();
-
-            return result;
+            return await DeleteRevalidatedKeysController();
         }
         #endregion
 
@@ -268,11 +234,7 @@ namespace ElvoTor.Services
         /// <returns>Awaitable task returning a Boolean value indicating if the KRL has been correctly sent</returns>
         public async Task<RestResult<bool>> SendLostKeysAsync(byte[] krlHeader, byte[] krlBody, List<KRLKey> keys)
         {
-            RestResult<bool> result = new RestResult<bool>(default, default);
-
-            result = await SendKRLData(krlHeader, krlBody, keys);
-
-            return result;
+            return await SendKRLData(krlHeader, krlBody, keys);
         }
         #endregion
 
