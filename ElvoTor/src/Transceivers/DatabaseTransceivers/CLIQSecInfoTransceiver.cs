@@ -70,8 +70,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
             {
                 //An unexpected exception was thrown (probably a database exception, but not necessarily)
                 //wrap it up into a DatabaseManagerBaseException and throw it 
-                DatabaseManagerBaseException exception = new DatabaseManagerBaseException("CLIQSecInfoTransceiver::GetCLIQSecInfoBySystem()->Unexpected exception", exc);
-                throw exception;
+                throw new DatabaseManagerBaseException("CLIQSecInfoTransceiver::GetCLIQSecInfoBySystem()->Unexpected exception", exc);
             }
         }
 
@@ -96,8 +95,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                     if (rowsAffected != 1)
                     {
                         //We should have one row affected and ony one or something went really wrong (probablt in the stored procedure)
-                        DatabaseManagerBaseException exception = new DatabaseManagerBaseException("CLIQSecInfoTransceiver::CreateCLIQSecInfo()-> Database problem (probably in the stored procedure)");
-                        throw exception;
+                        throw new DatabaseManagerBaseException("CLIQSecInfoTransceiver::CreateCLIQSecInfo()-> Database problem (probably in the stored procedure)");
                     }
                 }
                 catch (DatabaseManagerBaseException exc1)
@@ -108,8 +106,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                 {
                     //An unexpected exception was thrown (probably a database exception, but not necessarily)
                     //wrap it up into a DatabaseManagerBaseException and throw it 
-                    DatabaseManagerBaseException exception = new DatabaseManagerBaseException("CLIQSecInfoTransceiver::CreateCLIQSecInfo()->Unexpected exception", exc2);
-                    throw exception;
+                    throw new DatabaseManagerBaseException("CLIQSecInfoTransceiver::CreateCLIQSecInfo()->Unexpected exception", exc2);
                 }
             }
         }
@@ -134,8 +131,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                     if (rowsAffected != 1)
                     {
                         //We should have one row affected and ony one or something went really wrong (probablt in the stored procedure)
-                        DatabaseManagerBaseException exception = new DatabaseManagerBaseException("CLIQSecInfoTransceiver::UpdateCLIQSecInfo()-> Database problem (probably in the stored procedure)");
-                        throw exception;
+                        throw new DatabaseManagerBaseException("CLIQSecInfoTransceiver::UpdateCLIQSecInfo()-> Database problem (probably in the stored procedure)");
                     }
                 }
                 catch (DatabaseManagerBaseException exc1)
@@ -146,8 +142,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                 {
                     //An unexpected exception was thrown (probably a database exception, but not necessarily)
                     //wrap it up into a DatabaseManagerBaseException and throw it 
-                    DatabaseManagerBaseException exception = new DatabaseManagerBaseException("CLIQSecInfoTransceiver::UpdateCLIQSecInfo()->Unexpected exception", exc2);
-                    throw exception;
+                    throw new DatabaseManagerBaseException("CLIQSecInfoTransceiver::UpdateCLIQSecInfo()->Unexpected exception", exc2);
                 }
             }
         }
@@ -168,8 +163,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
             catch (Exception exc2)
             {
                 //wrap it up into a DatabaseManagerBaseException and throw it 
-                DatabaseManagerBaseException exception = new DatabaseManagerBaseException("CLIQSecInfoTransceiver::DeleteCLIQSecInfoBySystem()->Unexpected exception", exc2);
-                throw exception;
+                throw new DatabaseManagerBaseException("CLIQSecInfoTransceiver::DeleteCLIQSecInfoBySystem()->Unexpected exception", exc2);
             }
             finally
             {

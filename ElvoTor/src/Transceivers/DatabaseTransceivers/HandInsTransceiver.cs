@@ -83,8 +83,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
             {
                 //An unexpected exception was thrown (probably a database exception, but not necessarily)
                 //wrap it up into a DatabaseManagerBaseException and throw it 
-                DatabaseManagerBaseException exception = new DatabaseManagerBaseException("HandInsTransceiver::GetHandInsBySystem()-> Unexpected exception", exc);
-                throw exception;
+                throw new DatabaseManagerBaseException("HandInsTransceiver::GetHandInsBySystem()-> Unexpected exception", exc);
             }
         }
 
@@ -109,8 +108,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                     // again as the inner exception of another DatabaseManagerBaseException.
                     if (rows.CountRows() != 1)
                     {
-                        DatabaseManagerBaseException exception = new DatabaseManagerBaseException("HandInsTransceiver::GetHandInByID()->Expected number of data rows...although no error occured");
-                        throw exception;
+                        throw new DatabaseManagerBaseException("HandInsTransceiver::GetHandInByID()->Expected number of data rows...although no error occured");
                     }
 
                     /* Read the data from the rows */
@@ -125,8 +123,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
             {
                 //An unexpected exception was thrown (probably a database exception, but not necessarily)
                 //wrap it up into a DatabaseManagerBaseException and throw it 
-                DatabaseManagerBaseException exception = new DatabaseManagerBaseException("HandInsTransceiver::GetHandInByID()->Unexpected exception", exc);
-                throw exception;
+                throw new DatabaseManagerBaseException("HandInsTransceiver::GetHandInByID()->Unexpected exception", exc);
             }
         }
 
@@ -152,8 +149,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                     if (rowsAffected != 1)
                     {
                         //We should have one row affected and ony one or something went really wrong (probablt in the stored procedure)
-                        DatabaseManagerBaseException exception = new DatabaseManagerBaseException("HandInsTransceiver::CreateHandIn()-> Database problem (probably in the stored procedure)");
-                        throw exception;
+                        throw new DatabaseManagerBaseException("HandInsTransceiver::CreateHandIn()-> Database problem (probably in the stored procedure)");
                     }
                 }
                 catch (DatabaseManagerBaseException exc1)
@@ -165,8 +161,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                 {
                     //An unexpected exception was thrown (probably a database exception, but not necessarily)
                     //wrap it up into a DatabaseManagerBaseException and throw it 
-                    DatabaseManagerBaseException exception = new DatabaseManagerBaseException("HandInsTransceiver::CreateHandIn()->Unexpected exception", exc2);
-                    throw exception;
+                    throw new DatabaseManagerBaseException("HandInsTransceiver::CreateHandIn()->Unexpected exception", exc2);
                 }
             }
         }
@@ -188,8 +183,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
             {
                 //An unexpected exception was thrown (probably a database exception, but not necessarily)
                 //wrap it up into a DatabaseManagerBaseException and throw it 
-                DatabaseManagerBaseException exception = new DatabaseManagerBaseException("HandInsTransceiver::DeleteHandInsBySystem()-> Unexpected exception", exc2);
-                throw exception;
+                throw new DatabaseManagerBaseException("HandInsTransceiver::DeleteHandInsBySystem()-> Unexpected exception", exc2);
             }
             finally
             {

@@ -106,8 +106,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
             {
                 //An unexpected exception was thrown (probably a database exception, but not necessarily)
                 //wrap it up into a DatabaseManagerBaseException and throw it 
-                DatabaseManagerBaseException exception = new DatabaseManagerBaseException("OverdueKeysNotificationsTransceiver::GetOverdueKeysNotificationsBySystem->Unexpected exception", exc);
-                throw exception;
+                throw new DatabaseManagerBaseException("OverdueKeysNotificationsTransceiver::GetOverdueKeysNotificationsBySystem->Unexpected exception", exc);
             }
         }
 
@@ -138,8 +137,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                     if (l_iRowsAffected != 1)
                     {
                         //We should have one row affected and ony one or something went really wrong (probablt in the stored procedure)
-                        DatabaseManagerBaseException l_Exception = new DatabaseManagerBaseException("CLIQSecInfoTransceiver::CreateCLIQSecInfo()-> Database problem (probably in the stored procedure)");
-                        throw l_Exception;
+                        throw new DatabaseManagerBaseException("CLIQSecInfoTransceiver::CreateCLIQSecInfo()-> Database problem (probably in the stored procedure)");
                     }
                 }
                 catch (DatabaseManagerBaseException exc1)
@@ -153,8 +151,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                 {
                     //An unexpected exception was thrown (probably a database exception, but not necessarily)
                     //wrap it up into a DatabaseManagerBaseException and throw it 
-                    DatabaseManagerBaseException exception = new DatabaseManagerBaseException("OverdueKeysNotificationsTransceiver::CreateOverdueKeyNotification()->Unexpected exception", exc2);
-                    throw exception;
+                    throw new DatabaseManagerBaseException("OverdueKeysNotificationsTransceiver::CreateOverdueKeyNotification()->Unexpected exception", exc2);
                 }
             }
         }
@@ -182,8 +179,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
             {
                 //An unexpected exception was thrown (probably a database exception, but not necessarily)
                 //wrap it up into a DatabaseManagerBaseException and throw it 
-                DatabaseManagerBaseException exception = new DatabaseManagerBaseException("OverdueKeysNotificationsTransceiver::SetOverdueKeyNotificationsAsSeen->Unexpected exception", exc2);
-                throw exception;
+                throw new DatabaseManagerBaseException("OverdueKeysNotificationsTransceiver::SetOverdueKeyNotificationsAsSeen->Unexpected exception", exc2);
             }
             finally
             {
@@ -209,8 +205,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
             {
                 //An unexpected exception was thrown (probably a database exception, but not necessarily)
                 //wrap it up into a DatabaseManagerBaseException and throw it 
-                DatabaseManagerBaseException exception = new DatabaseManagerBaseException("OverdueKeysNotificationsTransceiver::DeleteOverdueKeysNotifications()-> Unexpected exception", exc2);
-                throw exception;
+                throw new DatabaseManagerBaseException("OverdueKeysNotificationsTransceiver::DeleteOverdueKeysNotifications()-> Unexpected exception", exc2);
             }
             finally
             {
@@ -240,8 +235,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
             {
                 //An unexpected exception was thrown (probably a database exception, but not necessarily)
                 //wrap it up into a DatabaseManagerBaseException and throw it 
-                DatabaseManagerBaseException exception = new DatabaseManagerBaseException("OverdueKeysNotificationsTransceiver::DeleteOverdueKeyNotification() -> Unexpected exception", exc2);
-                throw exception;
+                throw new DatabaseManagerBaseException("OverdueKeysNotificationsTransceiver::DeleteOverdueKeyNotification() -> Unexpected exception", exc2);
             }
             finally
             {
@@ -267,8 +261,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
             {
                 //An unexpected exception was thrown (probably a database exception, but not necessarily)
                 //wrap it up into a DatabaseManagerBaseException and throw it 
-                DatabaseManagerBaseException exception = new DatabaseManagerBaseException("OverdueKeysNotificationsTransceiver::DeleteOverdueKeyNotifications()-> Unexpected exception", exc2);
-                throw exception;
+                throw new DatabaseManagerBaseException("OverdueKeysNotificationsTransceiver::DeleteOverdueKeyNotifications()-> Unexpected exception", exc2);
             }
             finally
             {
