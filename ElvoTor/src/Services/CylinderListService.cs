@@ -262,14 +262,14 @@ namespace ElvoTor.Services
 
             for (int i = 0; i < cylinders.Count; i++)
             {
-                var cylinderAdapter = new CylinderListItemCylinderAdapter((Cylinder)cylinders[i]);
+                var cylinderAdapter = new CylinderListItemCylinderAdapter(cylinders[i]);
                 list.Add(cylinderAdapter);
             }
             
             var cylinderGroups = this.CylinderGroupsService.GetCylinderGroupsBySystem(idSystem);
             for (int i = 0; i < cylinderGroups.Count; i++)
             {
-                var cylinderGroupAdapter = new CylinderListItemCylinderGroupAdapter((CylinderGroup)cylinderGroups[i]);
+                var cylinderGroupAdapter = new CylinderListItemCylinderGroupAdapter(cylinderGroups[i]);
                 list.Add(cylinderGroupAdapter);
             }
 
@@ -845,7 +845,7 @@ namespace ElvoTor.Services
                     // their group is opened.
                     if(cylinders[i].IDCylinderGroup == 0)
                     {
-                        var cylinderAdapter = new CylinderListItemCylinderAdapter((Cylinder)cylinders[i]);
+                        var cylinderAdapter = new CylinderListItemCylinderAdapter(cylinders[i]);
                         list.Add(cylinderAdapter);
                     }
                 }
@@ -853,7 +853,7 @@ namespace ElvoTor.Services
                 var cylinderGroups = this.CylinderGroupsService.GetCylinderGroupsBySystem(idSystem);
                 for (int i = 0; i < cylinderGroups.Count; i++)
                 {
-                    var cylinderGroupAdapter = new CylinderListItemCylinderGroupAdapter((CylinderGroup)cylinderGroups[i]);
+                    var cylinderGroupAdapter = new CylinderListItemCylinderGroupAdapter(cylinderGroups[i]);
                     list.Add(cylinderGroupAdapter);
                 }
 
