@@ -6,6 +6,7 @@ using ElvoTor.Managers.Database.Interfaces;
 using ElvoTor.Managers.Database.Types;
 using ElvoTor.CLIQApi.Parts.DataModel.Entities;
 using ElvoTor.CLIQApi.Types;
+using ElvoTor.CLIQApi.Utils;
 using ElvoTor.Transceivers.DatabaseTransceivers.Base;
 using ElvoTor.Transceivers.Interfaces;
 using ElvoTor.Utils.Security;
@@ -254,7 +255,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                     IDatabaseCommand cmdRIDSystem = cmd.AddParameter("RIDSystem", DatabaseParameterFieldType.Integer, idSystem);
                     IDatabaseCommand cmdRAACompany = cmd.AddParameter("RAACompany", DatabaseParameterFieldType.Byte, (byte)aaCompany);
                     // MKS is sent as a string of size 15, the same size used by GetIDSystemByMKS.
-                    IDatabaseCommand cmdMKS = cmd.AddParameter("MKS", DatabaseParameterFieldType.String, 15, mks);
+                    IDatabaseCommand cmdMKS = cmd.AddParameter("MKS", DatabaseParameterFieldType.String, CLIQAPIMKSUtils.MKSLength, mks);
                     IDatabaseCommand cmdSystemType = cmd.AddParameter("SystemType", DatabaseParameterFieldType.Integer, systemType);
                     IDatabaseCommand cmdKdm = cmd.AddParameter("Kdm", DatabaseParameterFieldType.ByteArray, kdm.GetData());
                     IDatabaseCommand cmdKdes = cmd.AddParameter("Kdes", DatabaseParameterFieldType.ByteArray, kdes.GetData());
@@ -357,7 +358,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
 				{
 					// Create the command and its parameters
 					IDatabaseCommand cmd = connection.CreateCommand(StoredProcedureNames.CLIQAPI.AESSystems.GetIDSystemByMKS);
-					IDatabaseCommand cmdMKS = cmd.AddParameter("MKS", DatabaseParameterFieldType.String, 15, mks);
+					IDatabaseCommand cmdMKS = cmd.AddParameter("MKS", DatabaseParameterFieldType.String, CLIQAPIMKSUtils.MKSLength, mks);
 
 					// Execute the query
 					IDatabaseRows rows = cmd.ExecuteQuery();
