@@ -121,7 +121,7 @@ namespace ElvoTor.Services
 
             // The outcome of this check is not used here, so data and status are passed on
             // unchanged even when the call is not OK.
-            bool b = restCaller.IsResultOK(result);
+            bool resultOK = restCaller.IsResultOK(result);
             return new RestResult<ControllerSoftwareFileInfoForCLM>(result.StatusCode, result.Data);
         }
 
