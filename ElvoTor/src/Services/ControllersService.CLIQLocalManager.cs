@@ -85,26 +85,26 @@ namespace ElvoTor.Services
                 // Null ExtraData is sent as an empty string, so the server never receives null for
                 // this field. Bytes are decoded as ASCII, so any byte above 127 arrives as '?' and
                 // cannot be recovered from the stored text.
-                string ed = "";
+                string extraData = "";
                 if (jobs[i].ExtraData != null)
                 {
-                    ed = System.Text.Encoding.ASCII.GetString(jobs[i].ExtraData);
+                    extraData = System.Text.Encoding.ASCII.GetString(jobs[i].ExtraData);
             }
 
-                controllerJob.ExtraData = ed;
+                controllerJob.ExtraData = extraData;
 
                 controllerJob.HasAuditTrails = jobs[i].HasAuditTrails;
                 controllerJob.LinkedJobs = jobs[i].LinkedJobs;
 
                 // Same rule as ExtraData: null becomes an empty string, and only 7-bit ASCII
                 // content survives the decoding unchanged.
-                string rcd = "";
+                string remoteCommandData = "";
                 if (jobs[i].RemoteCommandData != null)
                 {
-                    rcd = System.Text.Encoding.ASCII.GetString(jobs[i].RemoteCommandData);
+                    remoteCommandData = System.Text.Encoding.ASCII.GetString(jobs[i].RemoteCommandData);
             }
 
-                controllerJob.RemoteCommandData = rcd;
+                controllerJob.RemoteCommandData = remoteCommandData;
 
                 controllerJobs.Add(controllerJob);
             }
@@ -175,7 +175,7 @@ namespace ElvoTor.Services
         /// <summary>
         /// Sets an electronic key in a list of controllers asynchronously.
         /// </summary>
-        public async Task<RestResult<bool>> SetElectronicKey(bool hasRevalidation, DateTime revalidationDateTime, CLIQAACode aacode, string mks, CLIQAPIFCode fcode, int group, int uid, string ds, string ts)
+        public async Task<RestResult<bool>> SetElectronicKey(bool hasRevalidation, DateTime revalidationDateTime, CLIQAACode aacode, string mks, CLIQAPIFCode fcode, int group, int uid, string wallPDTransactionID, string revalidationCommand)
         {
             RestCaller restCaller = new RestCaller();
 
@@ -183,16 +183,16 @@ namespace ElvoTor.Services
 
             // Without revalidation the key is sent with 1900-01-01 00:00:00 as its revalidation
             // time, so this date must not be used as a real revalidation time.
-            DateTime rvdt = new DateTime(1900, 01, 01, 00, 00, 00);
+            DateTime endRevalidation = new DateTime(1900, 01, 01, 00, 00, 00);
             if (hasRevalidation)
             {
                 // Seconds and sub-seconds are dropped, so revalidation is set to whole minutes;
                 // for example 14:37:52.480 is sent as 14:37:00. Kind is not carried over, so the
                 // result is Unspecified.
-                rvdt = new DateTime(revalidationDateTime.Year, revalidationDateTime.Month, revalidationDateTime.Day, revalidationDateTime.Hour, revalidationDateTime.Minute, 00);
+                endRevalidation = new DateTime(revalidationDateTime.Year, revalidationDateTime.Month, revalidationDateTime.Day, revalidationDateTime.Hour, revalidationDateTime.Minute, 00);
             }
 
-            RevalidableElectronicKey revalidableElectronicKey = new RevalidableElectronicKey(aacode, mks, fcode, group, uid, rvdt, ds, ts);
+            RevalidableElectronicKey revalidableElectronicKey = new RevalidableElectronicKey(aacode, mks, fcode, group, uid, endRevalidation, wallPDTransactionID, revalidationCommand);
             RestResult<bool> result = await restCaller.PostAsync<RevalidableElectronicKey, bool>(restUrl, revalidableElectronicKey, true);
 
             if (!restCaller.IsResultOK(result))

@@ -55,7 +55,7 @@ namespace ElvoTor.Services.Interfaces
         /// <summary>
         /// Sets an electronic key in a list of controllers asynchronously.
         /// </summary>
-        Task<RestResult<bool>> SetElectronicKey(bool hasRevalidation, DateTime revalidationDateTime, CLIQAACode aacode, string mks, CLIQAPIFCode fcode, int group, int uid, string ds, string ts);
+        Task<RestResult<bool>> SetElectronicKey(bool hasRevalidation, DateTime revalidationDateTime, CLIQAACode aacode, string mks, CLIQAPIFCode fcode, int group, int uid, string wallPDTransactionID, string revalidationCommand);
 
         /// <summary>
         /// Sets a list of revalidable electronic key in a list of controllers asynchronously.
