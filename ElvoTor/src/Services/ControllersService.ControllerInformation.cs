@@ -169,7 +169,7 @@ namespace ElvoTor.Services
             return new RestResult<List<ControllerJobStatusInformation>>(result.StatusCode, controllerJobStatusInformationList);
         }
 
-        public async Task<RestResult<List<KeyRemoteUpdatedInformation>>> RequestGetKeyUpdatedLocalcoyCloud(AACode aaCode, string keyId)
+        public async Task<RestResult<List<KeyRemoteUpdatedInformation>>> RequestGetKeyUpdatedLocalCopy(AACode aaCode, string keyId)
         {
              RestCaller restCaller = new RestCaller();
 

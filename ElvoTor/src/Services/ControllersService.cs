@@ -164,7 +164,7 @@ namespace ElvoTor.Services
         /// <returns>Information on the remotely updated keys</returns>
         public async Task<RestResult<List<KeyRemoteUpdatedInformation>>> GetRemoteUpdatedKeys(AACode aaCode, String mks)
         {
-            return await RequestGetKeyUpdatedLocalcoyCloud(aaCode, mks);
+            return await RequestGetKeyUpdatedLocalCopy(aaCode, mks);
         }
 
         #region Electronic Keys Revalidation
