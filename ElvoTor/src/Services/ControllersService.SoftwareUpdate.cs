@@ -227,7 +227,7 @@ namespace ElvoTor.Services
                 LogManager.LogRemote(HardcodedStrings.Log_LocalController_Controllers_CheckControllerSoftwareToUpdate_CheckSoftwareToUpdadeLog + majorVersionToUpdate.ToString() + HardcodedStrings.Log_String_Dot + minorVersionToUpdate.ToString());
                 LogManager.LogRemote(HardcodedStrings.Log_LocalController_Controllers_CheckControllerSoftwareToUpdate_RemoteSoftwareVersionLog + getVersionResult.Data.MajorVersion.ToString() + HardcodedStrings.Log_String_Dot + getVersionResult.Data.MinorVersion.ToString());
 
-                // Only a version that CheckVersionIsNew accepts as newer starts an update;
+                // Only a file version that IsControllerVersionLower finds newer starts an update;
                 // otherwise NotNeeded is returned without contacting the controller again.
                 if (!IsControllerVersionLower(getVersionResult.Data, majorVersionToUpdate, minorVersionToUpdate))
                 {
