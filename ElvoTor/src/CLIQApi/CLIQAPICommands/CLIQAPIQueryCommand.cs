@@ -85,7 +85,7 @@ namespace ElvoTor.CLIQApi.CLIQAPICommands
             // Per a les peticions realitzades des del PC el valor de SRC es un identificador entre 128 i 191
             this.SRC = this.GetNextSRC();
 
-            this.CMD = (byte)commandCode;
+            this.CMD = commandCode;
             // The cast keeps only the low byte, so command data longer than 255 bytes gives a
             // wrong SLN and a truncated copy.
             this.SLN = (byte)command.Length; //El quart byte (SLN) indica la quantitat de bytes que continè l'array DTA

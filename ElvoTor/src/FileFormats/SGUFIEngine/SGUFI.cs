@@ -934,7 +934,7 @@ namespace ElvoTor.FileFormats.SGUFIEngine {
             {
                 ForwardCompatibility.RecordLength = sr.ReadInteger();
                 ForwardCompatibility.RecordStart = (int)sr.Position;
-                ForwardCompatibility.RecordEnd = (((int)ForwardCompatibility.RecordStart) + ForwardCompatibility.RecordLength);
+                ForwardCompatibility.RecordEnd = (ForwardCompatibility.RecordStart + ForwardCompatibility.RecordLength);
             }
             return sr;
         }

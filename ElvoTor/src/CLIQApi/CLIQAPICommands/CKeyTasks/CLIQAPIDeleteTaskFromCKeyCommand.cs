@@ -123,7 +123,7 @@ namespace ElvoTor.CLIQApi.CLIQAPICommands.CKeyTasks
             AddWordToData((UInt16)TaskMark);
 
             // Return 
-            return new CLIQAPIQueryCommand(pdPort, (byte)Convert.ToByte('E'), this.CommandData, SessionKey);
+            return new CLIQAPIQueryCommand(pdPort, Convert.ToByte('E'), this.CommandData, SessionKey);
         }
 
 

@@ -130,11 +130,11 @@ namespace ElvoTor.CLIQApi.CLIQAPICommands.CKeyTasks
 
 				// A first byte of 17 or 18 marks the block as having output; any other value
 				// leaves hasOutput false.
-				if (response.DTA[0] == (byte)Convert.ToByte(17))
+				if (response.DTA[0] == Convert.ToByte(17))
 				{
 					hasOutput = true;
 				}
-				if (response.DTA[0] == (byte)Convert.ToByte(18))
+				if (response.DTA[0] == Convert.ToByte(18))
 				{
 					hasOutput = true;
 				}
@@ -203,7 +203,7 @@ namespace ElvoTor.CLIQApi.CLIQAPICommands.CKeyTasks
 			AddWordToData((UInt16)DataBlock);
 
 			// Return 
-			return new CLIQAPIQueryCommand(pdPort, (byte)Convert.ToByte('C'), this.CommandData, SessionKey);
+			return new CLIQAPIQueryCommand(pdPort, Convert.ToByte('C'), this.CommandData, SessionKey);
 		}
 
 

@@ -245,7 +245,7 @@ namespace ElvoTor.CLIQApi.CLIQAPICommands.CKeyTasks
             AddWordToData((UInt16)ImageType);
 
             // Return 
-            return new CLIQAPIQueryCommand(pdPort, (byte)Convert.ToByte('J'), this.CommandData, SessionKey);
+            return new CLIQAPIQueryCommand(pdPort, Convert.ToByte('J'), this.CommandData, SessionKey);
         }
 
 

@@ -166,7 +166,7 @@ namespace ElvoTor.CLIQApi.CLIQAPICommands.CKeyTasks
             
 
             // Return 
-            return new CLIQAPIQueryCommand(pdPort, (byte)Convert.ToByte('J'), this.CommandData, SessionKey);
+            return new CLIQAPIQueryCommand(pdPort, Convert.ToByte('J'), this.CommandData, SessionKey);
         }
 
 

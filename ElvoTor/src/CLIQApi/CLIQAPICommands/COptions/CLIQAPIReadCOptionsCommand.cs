@@ -125,7 +125,7 @@ namespace ElvoTor.CLIQApi.CLIQAPICommands.COptions
 
 
             // Return 
-            return new CLIQAPIQueryCommand(pdPort, (byte)Convert.ToByte('9'), this.CommandData, null);
+            return new CLIQAPIQueryCommand(pdPort, Convert.ToByte('9'), this.CommandData, null);
         }
 
 

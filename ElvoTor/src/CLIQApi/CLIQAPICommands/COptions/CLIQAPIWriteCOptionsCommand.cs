@@ -112,7 +112,7 @@ namespace ElvoTor.CLIQApi.CLIQAPICommands.COptions
             AddBytesToData(COptions);
 
             // Return 
-            return new CLIQAPIQueryCommand(pdPort, (byte)Convert.ToByte(':'), this.CommandData, SessionKey);
+            return new CLIQAPIQueryCommand(pdPort, Convert.ToByte(':'), this.CommandData, SessionKey);
         }
 
 

@@ -26,7 +26,7 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 
 		public void Save()
 		{
-			int howManyCount = (int)AdapterContext.ImportedData.Accesses.Count;
+			int howManyCount = AdapterContext.ImportedData.Accesses.Count;
 			// The order matters. Element type, then PID, then XBlock puts all records of one key
 			// next to each other, and the boundary check in the main loop depends on that. If two
 			// records of the same key were not adjacent, a second Accesses for that key would be
@@ -42,7 +42,7 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 
 			ProgressViewActions.SetProgressViewProgressBarData (
 				ViewProgressTaskIDs.SaveA2B, 0, 
-				(int)howManyCount, 0
+				howManyCount, 0
 			);
 
 			AccessesKeyType lastAccessesKeyType = AccessesKeyType.None;
@@ -72,14 +72,14 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 			// the indexes in ascending order.
 			refCylinderGroups.Sort((x, y) => x.AccessesIndex.CompareTo(y.AccessesIndex));
 
-			for (int i = 0; i < (int)howManyCount; i++)
+			for (int i = 0; i < howManyCount; i++)
 			{
 				// Cancellation is checked before each record. Keys already flushed by
 				// CreateAccesses stay written if the import stops.
 				ProgressViewActions.CancelIfNeeded (ViewProgressTaskIDs.SaveA2B);
 				ProgressViewActions.SetProgressViewProgressBarData (
 					ViewProgressTaskIDs.SaveA2B, 0, 
-					(int)howManyCount, (int)i + 1
+					howManyCount, i + 1
 				);
 				SGUFISectionAccesses_1_1 accessesImported = AdapterContext.ImportedData.Accesses [i];
 
@@ -103,7 +103,7 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 						);
 						// When this is the last record, the key still being built is written here,
 						// as the final save below is skipped.
-						if (i == (int)howManyCount - 1 && createAccesses && accesses != null)
+						if (i == howManyCount - 1 && createAccesses && accesses != null)
 						{
 							ServiceLocator.Current.GetService<IAccessesTransceiver>().CreateAccesses(accesses);
 							foreach (var skippedRefCylinderGroup in refCylinderGroups)
@@ -283,7 +283,7 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 					// j 0 gives 1, and XBlock 2 with j 5 gives 131078. The result must match the
 					// keys of CylindersByOldAccessesIndex. Positions with no matching cylinder are
 					// skipped silently.
-					kAID = accessesImported.XBlock * 65535 + ((int)j) + 1 + accessesImported.XBlock;
+					kAID = accessesImported.XBlock * 65535 + j + 1 + accessesImported.XBlock;
 
 					Cylinder cylinder = null;
 
@@ -346,7 +346,7 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 				}
 
 				//final guardado multisistema
-				if (i == (int)howManyCount - 1 && createAccesses)
+				if (i == howManyCount - 1 && createAccesses)
 				{
 					ServiceLocator.Current.GetService<IAccessesTransceiver>().CreateAccesses(accesses);
 					int howManyCylinderGroups = refCylinderGroups.Count;

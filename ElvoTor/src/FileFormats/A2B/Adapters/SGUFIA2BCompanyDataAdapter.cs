@@ -33,7 +33,7 @@ namespace ElvoTor.FileFormats.A2B.Adapters
         {
             try
             {
-                ProgressViewActions.SetProgressViewProgressBarData(ViewProgressTaskIDs.SaveA2B, 0, 1, (int)0);
+                ProgressViewActions.SetProgressViewProgressBarData(ViewProgressTaskIDs.SaveA2B, 0, 1, 0);
 
                 // Check is this is a restore or import.
                 if (ServiceLocator.Current.GetService<ISystemsService>().CountSystemsInDatabase() > 1)
@@ -101,7 +101,7 @@ namespace ElvoTor.FileFormats.A2B.Adapters
             {
                 // Runs on every exit path, including the early returns, so the progress bar always
                 // reaches its end.
-                ProgressViewActions.SetProgressViewProgressBarData(ViewProgressTaskIDs.SaveA2B, 0, 1, (int)1);
+                ProgressViewActions.SetProgressViewProgressBarData(ViewProgressTaskIDs.SaveA2B, 0, 1, 1);
             }
         }
 

@@ -25,7 +25,7 @@ namespace ElvoTor.FileFormats.A2B.Adapters
         /// </summary>
         public void Save()
         {
-            ProgressViewActions.SetProgressViewProgressBarData(ViewProgressTaskIDs.SaveA2B, 0, 1, (int)0);
+            ProgressViewActions.SetProgressViewProgressBarData(ViewProgressTaskIDs.SaveA2B, 0, 1, 0);
 
             ElvoTor.DataModel.SystemCounters systemCounters = new ElvoTor.DataModel.SystemCounters();
 
@@ -55,7 +55,7 @@ namespace ElvoTor.FileFormats.A2B.Adapters
             // Creates a new counters row for this system rather than updating an existing one.
             ServiceLocator.Current.GetService<ISystemCountersTransceiver>().CreateSystemCounters(systemCounters);
 
-            ProgressViewActions.SetProgressViewProgressBarData(ViewProgressTaskIDs.SaveA2B, 0, 1, (int)1);
+            ProgressViewActions.SetProgressViewProgressBarData(ViewProgressTaskIDs.SaveA2B, 0, 1, 1);
         }
 
         #endregion Public methods

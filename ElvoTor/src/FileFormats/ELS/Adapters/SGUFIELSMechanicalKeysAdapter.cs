@@ -97,21 +97,21 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                 mechanicalKey.IDKeyHolder = 0;
                 mechanicalKey.Status = KeyStatus.InStock;
 
-                IMechanicalKeysTransceiver mechanicalKeysTransceiver = (IMechanicalKeysTransceiver)ServiceLocator.Current.GetService<IMechanicalKeysTransceiver>();
+                IMechanicalKeysTransceiver mechanicalKeysTransceiver = ServiceLocator.Current.GetService<IMechanicalKeysTransceiver>();
                 mechanicalKeysTransceiver.CreateMechanicalKey(mechanicalKey);
 
                 AdapterContext.ImportedMechanicalKeys++;
 
-                IEventActions eventActions = (IEventActions)ServiceLocator.Current.GetService<IEventActions>();
+                IEventActions eventActions = ServiceLocator.Current.GetService<IEventActions>();
                 eventActions.GenerateMechanicalKeyImportCreationEvent(mechanicalKey, DateTime.Now, AdapterContext.MasterCKey);
 
-                ILogManager logManager = (ILogManager)ServiceLocator.Current.GetService<ILogManager>();
+                ILogManager logManager = ServiceLocator.Current.GetService<ILogManager>();
                 logManager.LogBusiness(new LogBusinessSGUFIImportMechanicalElementMessage(logManager.GetCurrentUserInformation(), AdapterContext.ImportedData.System.SystemNr, LanguageManager[2067], LogBusinessEntityType.MechanicalKey, new LogBusinessMechanicalEntityIDInformation(AdapterContext.MKS, mechanicalKey.Name, mechanicalKey.Marking), LogBusinessAction.Import));
 
                 AdapterContext.Issues.ImportedCount++;
             }
 
-            IMechanicalKeysService mechanicalKeysService = (IMechanicalKeysService)ServiceLocator.Current.GetService<IMechanicalKeysService>();
+            IMechanicalKeysService mechanicalKeysService = ServiceLocator.Current.GetService<IMechanicalKeysService>();
             // Reset runs once after all keys are written, so it sees the full set. It is skipped
             // if the loop throws.
             mechanicalKeysService.Reset(AdapterContext.IDSystem, true);
@@ -125,8 +125,8 @@ namespace ElvoTor.FileFormats.ELS.Adapters
         {
             SGUFIAdapterConverters converters = new SGUFIAdapterConverters();
 
-            IMechanicalKeysService mechanicalKeysService = (IMechanicalKeysService)ServiceLocator.Current.GetService<IMechanicalKeysService>();
-            ISystemCountersService systemCountersService = (ISystemCountersService)ServiceLocator.Current.GetService<ISystemCountersService>();
+            IMechanicalKeysService mechanicalKeysService = ServiceLocator.Current.GetService<IMechanicalKeysService>();
+            ISystemCountersService systemCountersService = ServiceLocator.Current.GetService<ISystemCountersService>();
 
             int total = AdapterContext.ImportedData.MechanicalKeys.Count;
             ProgressViewActions.SetProgressViewProgressBarData(ViewProgressTaskIDs.UpdateELS, 0, total, 0);
@@ -295,7 +295,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                     }
                 }
 
-                ILogManager logManager = (ILogManager)ServiceLocator.Current.GetService<ILogManager>();
+                ILogManager logManager = ServiceLocator.Current.GetService<ILogManager>();
                 if (isNew)
                 {
                     // New keys go through the service here, while Save uses the transceiver.
@@ -303,7 +303,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
 
                     AdapterContext.ImportedMechanicalKeys++;
 
-                    IEventActions eventActions = (IEventActions)ServiceLocator.Current.GetService<IEventActions>();
+                    IEventActions eventActions = ServiceLocator.Current.GetService<IEventActions>();
                     eventActions.GenerateMechanicalKeyImportCreationEvent(mechanicalKey, DateTime.Now, AdapterContext.MasterCKey);
 
                     logManager.LogBusiness(new LogBusinessSGUFIImportMechanicalElementMessage(logManager.GetCurrentUserInformation(), AdapterContext.ImportedData.System.SystemNr, LanguageManager[2067], LogBusinessEntityType.MechanicalKey, new LogBusinessMechanicalEntityIDInformation(AdapterContext.MKS, mechanicalKey.Name, mechanicalKey.Marking), LogBusinessAction.ImportExtension));
@@ -312,7 +312,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                 }
                 else
                 {
-                    IEventActions eventActions = (IEventActions)ServiceLocator.Current.GetService<IEventActions>();
+                    IEventActions eventActions = ServiceLocator.Current.GetService<IEventActions>();
                     // The old import creation event is deleted before a new one is made, so each
                     // key keeps a single current creation event. It is rewritten on every
                     // re-import, even when no field changed.

@@ -213,7 +213,7 @@ namespace ElvoTor.FileFormats.SGUFIEngine.Utils
 					{
 						LShrTable[i] = (ushort)(LShrTable[i - 1] * 2);
 					}
-					LongShrTable[i] = (uint)(LongShrTable[i - 1] * 2);
+					LongShrTable[i] = LongShrTable[i - 1] * 2;
 				}
 			}
 
@@ -236,12 +236,12 @@ namespace ElvoTor.FileFormats.SGUFIEngine.Utils
 			}
 			public uint shr(uint basic, uint n)
 			{
-				return (uint)(basic / this.LongShrTable[n & 31]);
+				return basic / this.LongShrTable[n & 31];
 			}
 			public uint shl(uint basic, uint n)
 			{
 
-				return (uint)(basic * this.LongShrTable[n & 31]);
+				return basic * this.LongShrTable[n & 31];
 			}
 			public byte LO(ushort Word)
 			{

@@ -36,7 +36,7 @@ namespace ElvoTor.FileFormats.XML.Adapters
                 // IDs follow the position in the file: the third key in the file gets ID 3.
                 // MaxIDMechanicalKeyUsed rises by one per key, so after the loop it has grown by
                 // the number of keys in the file.
-                mechanicalKey.ID = (int)iMechanicalKey + 1;
+                mechanicalKey.ID = iMechanicalKey + 1;
                 AdapterContext.MaxIDMechanicalKeyUsed++;
                 mechanicalKey.IDExternal = xmlMechanicalKey.ID;
                 string xmlRef = xmlMechanicalKey.KeyCuttingReference.Ref;

@@ -2684,7 +2684,7 @@ namespace ElvoTor.FileFormats.XML.DataModel
 
             System.Text.StringBuilder sb = new StringBuilder();
 
-            total = (int)(strAddress.Length / 2);
+            total = strAddress.Length / 2;
 	        
             for (counter = 0; counter < total; counter++)
 	        {

@@ -162,7 +162,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
                 this.PUK = HexadecimalUtils.ByteArrayToHexadecimal(systemKey.PUK.GetData());
             if (systemKey.KUpdate != null)
                 this.KUpdate = HexadecimalUtils.ByteArrayToHexadecimal(systemKey.KUpdate.GetData());
-            this.Version = (int)systemKey.Version;
+            this.Version = systemKey.Version;
             if (systemKey.KV2HMacKey != null)
                 this.KV2HMacKey = HexadecimalUtils.ByteArrayToHexadecimal(systemKey.KV2HMacKey.GetData());
         }

@@ -46,7 +46,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 			for (i = 0; i < count; i++)
 			{
 				sectionJob = new MBSectionJob();
-				sectionJob.GetData(context, (ElvoTor.DataModel.Job)cylinderJobs[i]);
+				sectionJob.GetData(context, cylinderJobs[i]);
 				this.Jobs.Add(sectionJob);
 			}
 
@@ -57,7 +57,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 			for (i = 0; i < count; i++)
 			{
 				sectionJob = new MBSectionJob();
-				sectionJob.GetData(context, (ElvoTor.DataModel.Job)dynamicKeyJobs[i]);
+				sectionJob.GetData(context, dynamicKeyJobs[i]);
 				this.Jobs.Add(sectionJob);
 			}
 
@@ -68,7 +68,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 			for (i = 0; i < count; i++)
 			{
 				sectionJob = new MBSectionJob();
-				sectionJob.GetData(context, (ElvoTor.DataModel.Job)lotJobs[i]);
+				sectionJob.GetData(context, lotJobs[i]);
 				this.Jobs.Add(sectionJob);
 			}
 		}
