@@ -99,11 +99,7 @@ namespace ElvoTor.DataModel.Validators
 
             // Notes are checked only for special characters, with no length limit in this
             // validator.
-            CustomValidationResult validationResult = ValidateNoSpecialCharacters(value);
-
-
-
-            return validationResult;
+            return ValidateNoSpecialCharacters(value);
 
         }
 

@@ -84,9 +84,7 @@ namespace ElvoTor.DataModel.Validators
         /// </summary>
         public CustomValidationResult ValidateLength(string value)
         {
-            CustomValidationResult validationResult = new CustomValidationResult();
-
-            return validationResult;
+            return new CustomValidationResult();
         }
 
         public CustomValidationResult ValidateNotes(string value)
@@ -94,9 +92,7 @@ namespace ElvoTor.DataModel.Validators
             if (IgnoreValidations)
                 return new CustomValidationResult();
 
-            CustomValidationResult validationResult = ValidateNoSpecialCharacters(value);
-
-            return validationResult;
+            return ValidateNoSpecialCharacters(value);
         }
 
         /// <summary>

@@ -89,11 +89,7 @@ namespace ElvoTor.DataModel.Validators
 
 
             // The name is the only field checked when the template is validated as a whole.
-            CustomValidationResult validationResult = ValidateName(value.Name);
-
-
-
-            return validationResult;
+            return ValidateName(value.Name);
 
         }
 

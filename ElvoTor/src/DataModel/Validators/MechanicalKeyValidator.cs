@@ -62,9 +62,7 @@ namespace ElvoTor.DataModel.Validators
             if (IgnoreValidations)
                 return new CustomValidationResult();
 
-            CustomValidationResult validationResult = ValidateNoSpecialCharacters(value);
-
-            return validationResult;
+            return ValidateNoSpecialCharacters(value);
         }
 
         /// <summary>

@@ -259,8 +259,7 @@ namespace ElvoTor.FileFormats.SGUFIEngine {
 
 		private ICustomStreamReader CreateStreamReader(string path)
         {
-            ICustomStreamReader sr = new CustomSGUFIFileStreamReader(path, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read);
-            return sr;
+            return new CustomSGUFIFileStreamReader(path, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.Read);
         }
 
         private static int CheckLength(ICustomStreamReader sr, int length)
@@ -710,9 +709,7 @@ namespace ElvoTor.FileFormats.SGUFIEngine {
             // TABLE OF CONTENT
             byte[] tocBytes = sr.ReadFixedBytes(CheckLength(sr, len));
 
-            SGUFITOC toc = ParseTableOfContent(tocBytes);
-
-            return toc;
+            return ParseTableOfContent(tocBytes);
         }
         private ICustomStreamReader DecompressStream(ICustomStreamReader sr)
         {

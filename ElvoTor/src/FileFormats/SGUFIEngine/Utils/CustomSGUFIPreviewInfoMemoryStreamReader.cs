@@ -20,8 +20,7 @@ namespace ElvoTor.FileFormats.SGUFIEngine.Utils
             byte[] data = new byte[4];
             int length = this.Read(data, 0, data.Length);
 
-            int value = (data[0] << 24) | (data[1] << 16) | (data[2] << 8) | data[3];
-            return value;
+            return (data[0] << 24) | (data[1] << 16) | (data[2] << 8) | data[3];
         }
 
         /// <summary>
@@ -33,8 +32,7 @@ namespace ElvoTor.FileFormats.SGUFIEngine.Utils
             byte[] data = new byte[2];
             int length = this.Read(data, 0, data.Length);
 
-            UInt16 value = (UInt16)((data[0] << 8) | data[1]);
-            return value;
+            return (UInt16)((data[0] << 8) | data[1]);
         }
 
         /// <summary>
@@ -46,8 +44,7 @@ namespace ElvoTor.FileFormats.SGUFIEngine.Utils
             byte[] data = new byte[2];
             int length = this.Read(data, 0, data.Length);
 
-            short value = (short)((data[0] << 8) | data[1]);
-            return value;
+            return (short)((data[0] << 8) | data[1]);
         }
 
         /// <summary>

@@ -14,9 +14,7 @@ namespace ElvoTor.FileFormats.SGUFIEngine.Utils
             byte[] bytesToConvert = new byte[4];
 
             Array.Copy(data, startIndex, bytesToConvert, 0, 4);
-            int value = (bytesToConvert[0] << 24) | (bytesToConvert[1] << 16) | (bytesToConvert[2] << 8) | bytesToConvert[3];
-
-            return value;
+            return (bytesToConvert[0] << 24) | (bytesToConvert[1] << 16) | (bytesToConvert[2] << 8) | bytesToConvert[3];
         }
     }
 }

@@ -702,9 +702,7 @@ namespace ElvoTor.FileFormats.SGUFIEngine.Utils
             var method = cryptoServiceProvider.GetType().GetMethod("_NewEncryptor", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
 
             object[] parameters = new object[] { key, cryptoServiceProvider.Mode, cryptoServiceProvider.IV, cryptoServiceProvider.FeedbackSize, 1 };
-            ICryptoTransform transform = method.Invoke(cryptoServiceProvider, parameters) as ICryptoTransform;
-
-            return transform;
+            return method.Invoke(cryptoServiceProvider, parameters) as ICryptoTransform;
         }
 
         /// <summary>
@@ -791,9 +789,7 @@ namespace ElvoTor.FileFormats.SGUFIEngine.Utils
             var method = cryptoServiceProvider.GetType().GetMethod ("_NewEncryptor",System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
 
             object[] parameters = new object[] { key, cryptoServiceProvider.Mode, cryptoServiceProvider.IV, cryptoServiceProvider.FeedbackSize, 1};
-            ICryptoTransform transform = method.Invoke(cryptoServiceProvider, parameters) as ICryptoTransform;
-
-            return transform;
+            return method.Invoke(cryptoServiceProvider, parameters) as ICryptoTransform;
         }
 
         public ProtectedString ResolveTrickPassword(SGUFITrickInformation trickInfo)
