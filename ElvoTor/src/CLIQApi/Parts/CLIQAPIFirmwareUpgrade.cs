@@ -733,7 +733,7 @@ namespace ElvoTor.CLIQApi.Parts
             }
             catch
             {
-                return (int)0x0202;
+                return ERROR_COMPORT_OPEN;
             }
         }
 
@@ -743,7 +743,7 @@ namespace ElvoTor.CLIQApi.Parts
         private int CloseComPort()
         {
             if (m_SerialPort == null)
-                return (int)0x0202;
+                return ERROR_COMPORT_OPEN;
 
             try
             {
@@ -752,7 +752,7 @@ namespace ElvoTor.CLIQApi.Parts
             }
             catch
             {
-                return (int)0x0204;
+                return ERROR_COMPORT_CLOSE;
             }
         }
 
@@ -1718,7 +1718,7 @@ namespace ElvoTor.CLIQApi.Parts
 
             bool inter_FirmwareLastErrorConvert = false;
 
-            if (pResponse.ACK != ((byte)0x11))
+            if (pResponse.ACK != (byte)CLIQAPIResponseACK.Executed)
             {
                 pError = pResponse.ACK;
                 inter_FirmwareLastErrorConvert = true;
@@ -1788,49 +1788,49 @@ namespace ElvoTor.CLIQApi.Parts
         /// </summary>
         private bool IsErrorCodeKnown(short pError)
         {
-            if (pError == ((short)0x0082))
+            if (pError == (short)CLIQAPIResponseACK.TimeOutReceivingResponse)
                 return true;
 
-            if (pError == ((short)0x0083))
+            if (pError == (short)CLIQAPIResponseACK.WrongKeyInResponse)
                 return true;
 
-            if (pError == ((short)0x0084))
+            if (pError == (short)CLIQAPIResponseACK.WrongAddressInResponse)
                 return true;
 
-            if (pError == ((short)0x0086))
+            if (pError == (short)CLIQAPIResponseACK.WrongDataLengthInResponse)
                 return true;
 
-            if (pError == ((short)0x0087))
+            if (pError == (short)CLIQAPIResponseACK.WrongChecksumInResponse)
                 return true;
 
-            if (pError == ((short)0x0088))
+            if (pError == (short)CLIQAPIResponseACK.TimeOutWhileSending)
                 return true;
 
-            if (pError == ((short)0x0089))
+            if (pError == (short)CLIQAPIResponseACK.WrongKeyInCommand)
                 return true;
 
-            if (pError == ((short)0x008B))
+            if (pError == (short)CLIQAPIResponseACK.WrongChecksumInCommand)
                 return true;
 
-            if (pError == ((short)(0x0098)))
+            if (pError == (short)CLIQAPIResponseACK.TimeOutWhileSWSendingCommandToPD)
                 return true;
 
-            if (pError == ((short)(0x0099)))
+            if (pError == (short)CLIQAPIResponseACK.WrongKeySentToPD)
                 return true;
 
-            if (pError == ((short)(0x009A)))
+            if (pError == (short)CLIQAPIResponseACK.WrongDataLengthSendToPD)
                 return true;
 
-            if (pError == ((short)(0x009B)))
+            if (pError == (short)CLIQAPIResponseACK.WrongChecksumSentToPD)
                 return true;
 
-            if (pError == ((short)0x0010))
+            if (pError == (short)CLIQAPIResponseACK.InProgress)
                 return true;
 
-            if (pError == ((short)(0x0224)))
+            if (pError == ERROR_RESPONSE_CHECKSUM)
                 return true;
 
-            if (pError == ((short)(0x0230)))
+            if (pError == ERROR_TIMEOUT)
                 return true;
 
             return false;
@@ -1858,7 +1858,7 @@ namespace ElvoTor.CLIQApi.Parts
                         if ((pError == ((short)0x0000)) || (!this.IsErrorCodeKnown(pError)))
                             return pError;
 
-                    } while (pError == ((short)0x10));
+                    } while (pError == (short)CLIQAPIResponseACK.InProgress);
                 }
             }
 
