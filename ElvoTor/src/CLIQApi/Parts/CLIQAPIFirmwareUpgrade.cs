@@ -1,6 +1,7 @@
 namespace ElvoTor.CLIQApi.Parts
 {
     using ElvoTor.Actions.Interfaces;
+    using ElvoTor.CLIQApi.CLIQAPICommands;
     using ElvoTor.CLIQApi.CLIQAPICommands.CKeyTasks;
     using ElvoTor.CLIQApi.CLIQAPICommands.Information;
     using ElvoTor.CLIQApi.CLIQAPICommands.Programming;
@@ -1701,7 +1702,7 @@ namespace ElvoTor.CLIQApi.Parts
 
             // Anything other than 0x84 here means the reply is out of step, so the line is drained
             // before returning.
-            if (pResponse.KEY != ((byte)0x84))
+            if (pResponse.KEY != CLIQAPIResponseCommand.ValidKEY)
             {
                 int aux = ReceiveDataAPacket_inter_FirmwareUpgradeDownload();
                 return ERROR_RESPONSE_KEY;
