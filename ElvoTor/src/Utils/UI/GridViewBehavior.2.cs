@@ -396,7 +396,7 @@ namespace ElvoTor.Utils.UI
         private void SetCurrentCell(GridViewCell prevCell, GridViewCell sender, bool setNewGridCurrentCell = true, bool beginningEdit = false, bool setFocus = false)
         {
             // Stores the grid's current cell as it was before any change made below.
-            c94df36120c4cdc98b1386fb38e740751 = GridView.CurrentCellInfo;
+            m_prevGridViewCell = GridView.CurrentCellInfo;
 
             if (setNewGridCurrentCell == true)
             {

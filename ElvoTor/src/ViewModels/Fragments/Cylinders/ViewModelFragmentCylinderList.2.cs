@@ -29,107 +29,107 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
 {
     public partial class ViewModelFragmentCylinderList : ViewModelSearchable<CylinderListItemAdapter>
     {
-        private ICommand c9942907c7d3a8e611b8135be5de8f755;
+        private ICommand showCylinderFirmwareUpgradeSessionsCommand;
         public ICommand ShowCylinderFirmwareUpgradeSessionsCommand
         {
             get
             {
-                return c9942907c7d3a8e611b8135be5de8f755;
+                return showCylinderFirmwareUpgradeSessionsCommand;
             }
             private set
             {
-                c9942907c7d3a8e611b8135be5de8f755 = value;
+                showCylinderFirmwareUpgradeSessionsCommand = value;
             }
         }
 
-        private ICommand c585a2cce0c5fe6400c5c2fd3ab215c3c;
+        private ICommand remakeCylinderListCommand;
         public ICommand RemakeCylinderListCommand
         {
             get
             {
-                return c585a2cce0c5fe6400c5c2fd3ab215c3c;
+                return remakeCylinderListCommand;
             }
             private set
             {
-                c585a2cce0c5fe6400c5c2fd3ab215c3c = value;
+                remakeCylinderListCommand = value;
             }
         }
 
-        private ICommand cd3852971749612c57d3dc0d76fe1e5fd;
+        private ICommand fixCylinderExternalID;
         public ICommand FixCylinderExternalID
         {
             get
             {
-                return cd3852971749612c57d3dc0d76fe1e5fd;
+                return fixCylinderExternalID;
             }
             private set
             {
-                cd3852971749612c57d3dc0d76fe1e5fd = value;
+                fixCylinderExternalID = value;
             }
         }
 
-        private ICommand c0de0baec7d6fb72cf952704dc478e0fc;
+        private ICommand openCloseNodesCommand;
         public ICommand OpenCloseNodesCommand
         {
             get
             {
-                return c0de0baec7d6fb72cf952704dc478e0fc;
+                return openCloseNodesCommand;
             }
             private set
             {
-                c0de0baec7d6fb72cf952704dc478e0fc = value;
+                openCloseNodesCommand = value;
             }
         }
 
-        private ICommand cab1c939020cde2d4018da8a596830788;
+        private ICommand openNodesCommand;
         public ICommand OpenNodesCommand
         {
             get
             {
-                return cab1c939020cde2d4018da8a596830788;
+                return openNodesCommand;
             }
             private set
             {
-                cab1c939020cde2d4018da8a596830788 = value;
+                openNodesCommand = value;
             }
         }
 
-        private ICommand cf43cebef241f3d8cd219c5eab3e29dec;
+        private ICommand closeNodesCommand;
         public ICommand CloseNodesCommand
         {
             get
             {
-                return cf43cebef241f3d8cd219c5eab3e29dec;
+                return closeNodesCommand;
             }
             private set
             {
-                cf43cebef241f3d8cd219c5eab3e29dec = value;
+                closeNodesCommand = value;
             }
         }
 
-        private ICommand cb332660459f04590b5a3f79e9114cfec;
+        private ICommand setFilterCommand;
         public ICommand SetFilterCommand
         {
             get
             {
-                return cb332660459f04590b5a3f79e9114cfec;
+                return setFilterCommand;
             }
             private set
             {
-                cb332660459f04590b5a3f79e9114cfec = value;
+                setFilterCommand = value;
             }
         }
 
-        private ICommand c42080502d56cc9b92985f650006135c2;
+        private ICommand resetFilterCommand;
         public ICommand ResetFilterCommand
         {
             get
             {
-                return c42080502d56cc9b92985f650006135c2;
+                return resetFilterCommand;
             }
             private set
             {
-                c42080502d56cc9b92985f650006135c2 = value;
+                resetFilterCommand = value;
             }
         }
 
