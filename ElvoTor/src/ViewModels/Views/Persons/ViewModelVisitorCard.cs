@@ -655,7 +655,7 @@ namespace ElvoTor.ViewModels.Views.Persons
                 ParameterManager.AddParameter(showVisitorCardParameter);
             }
 
-            // Per Issue 457 (do not display visitor out time if it equals new DateTime(0001, 1, 1, 0, 0, 0): minimim C# date value
+            // A visitor out time equal to DateTime.MinValue (0001-01-01 00:00:00) is not displayed
             if (Visitor.VisitorOutDateTime != null)
             {
                 // A stored out time of DateTime.MinValue means "not yet out". It is shown as an
@@ -997,7 +997,7 @@ namespace ElvoTor.ViewModels.Views.Persons
                 return;
             }
 
-            // Per Issue 457 (do not display visitor out time if it equals new DateTime(0001, 1, 1, 0, 0, 0): minimim C# date value
+            // A visitor out time equal to DateTime.MinValue (0001-01-01 00:00:00) is not displayed
             if (Visitor.VisitorOutDateTime == null)
             {
                 // An empty out time is stored as DateTime.MinValue. This is the reverse of the
@@ -1076,7 +1076,7 @@ namespace ElvoTor.ViewModels.Views.Persons
                 return;
             }
 
-            // Per Issue 457 (do not display visitor out time if it equals new DateTime(0001, 1, 1, 0, 0, 0): minimim C# date value
+            // A visitor out time equal to DateTime.MinValue (0001-01-01 00:00:00) is not displayed
             if (Visitor.VisitorOutDateTime == null)
             {
                 // An empty out time is stored as DateTime.MinValue, the same as in the update
