@@ -238,8 +238,7 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
                     }
                 }
 
-                Task refreshTask = this.RefreshDataAsync(true);
-                await refreshTask;
+                await this.RefreshDataAsync(true);
                 this.SearchContext.SetSourceData(this.DataItems);
                 this.Changed(nameof(BusyVisibility));
                 // The current search text is applied again because the search source data has just

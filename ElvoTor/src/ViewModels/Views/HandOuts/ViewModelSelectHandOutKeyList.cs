@@ -218,8 +218,7 @@ namespace ElvoTor.ViewModels.Views.HandOuts
                             if(mechanicalKey.Status == KeyStatus.InStock)
                             {
                                 stock++;
-                                KeyListItemMechanicalKeyAdapter mechanicalKeyAdapter = new KeyListItemMechanicalKeyAdapter(mechanicalKey);
-                                data.Add(mechanicalKeyAdapter);
+                                data.Add(new KeyListItemMechanicalKeyAdapter(mechanicalKey));
                             }                            
                         }
                         if(stock > 0)
@@ -246,8 +245,7 @@ namespace ElvoTor.ViewModels.Views.HandOuts
                                     if( electronicKey.Status == KeyStatus.InStock)
                                     {
                                         stock++;
-                                        KeyListItemElectronicKeyAdapter electronicKeyAdapter = new KeyListItemElectronicKeyAdapter(electronicKey);
-                                        data.Add(electronicKeyAdapter);
+                                        data.Add(new KeyListItemElectronicKeyAdapter(electronicKey));
                                     }
                                 }
                                 if(stock > 0)

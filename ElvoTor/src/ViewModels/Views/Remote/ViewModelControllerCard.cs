@@ -126,8 +126,7 @@ namespace ElvoTor.ViewModels.Views.Remote
         {
             var validator = new ControllerValidator();
             var result = validator.ValidateCard(Controller);
-            bool ok = result.Validated;
-            return ok;
+            return result.Validated;
         }
 
         private void OnUpdateController(object data)
