@@ -335,12 +335,12 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
         /// A license change can alter what this screen offers, so the whole program context is
         /// applied again.
         /// </summary>
-        private void On_LicenseChangedMessage(LicenseChangedMessage cefM)
+        private void On_LicenseChangedMessage(LicenseChangedMessage message)
         {
             OnNewProgramContextAvailable();
         }
 
-        private void On_EncryptedFirmwaresChangedMessage(EncryptedFirmwaresChangedMessage cefM)
+        private void On_EncryptedFirmwaresChangedMessage(EncryptedFirmwaresChangedMessage message)
         {
             _updateFirmwareVisbilityIsSet = false;
             // Tells bindings to read UpdateFirwareVisible again after the firmware set has
@@ -349,10 +349,10 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
         }
 
         private async void On_CylinderUpdatedMessage(
-            CylinderUpdatedMessage cefM)
+            CylinderUpdatedMessage message)
         {
             // Messages with no cylinder are ignored. The re-search below then does not run either.
-            if (cefM.Cylinder is null)
+            if (message.Cylinder is null)
                 return;
 
             // Rows exist only after a search, so the row update is skipped until one has run.
@@ -360,9 +360,9 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
             {
                 // Matches the row by reference to the cylinder object in the message. A row
                 // holding a different instance of the same cylinder is not updated here.
-                var item = DataItems.FirstOrDefault(x => x.ID.ItemType == CylinderListItemType.Cylinder && ((CylinderListItemCylinderAdapter)x).UnderlyingCylinder == cefM.Cylinder);
+                var item = DataItems.FirstOrDefault(x => x.ID.ItemType == CylinderListItemType.Cylinder && ((CylinderListItemCylinderAdapter)x).UnderlyingCylinder == message.Cylinder);
                 if (item is not null)
-                    ((CylinderListItemCylinderAdapter)item).UpdateValues(cefM.Cylinder);
+                    ((CylinderListItemCylinderAdapter)item).UpdateValues(message.Cylinder);
             }
 
             // Runs a new search so that conditional formatting picks up the changed values,
@@ -370,9 +370,9 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
             await ResearchWhenContionalFormatAndNotFilteredAsync();
         }
 
-        private void On_CylinderCreatedMessage(CylinderCreatedMessage cefM)
+        private void On_CylinderCreatedMessage(CylinderCreatedMessage message)
         {
-            var item = new CylinderListItemCylinderAdapter(cefM.Cylinder);
+            var item = new CylinderListItemCylinderAdapter(message.Cylinder);
 
             // The data mode is switched to Normal before each insert or delete, so the change
             // applies to the unfiltered list that SetSourceData then publishes.
@@ -385,10 +385,10 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
             this.SelectedItem = item;
         }
 
-        private void On_CylinderDeletedMessage(CylinderDeletedMessage cefM)
+        private void On_CylinderDeletedMessage(CylinderDeletedMessage message)
         {
             CylinderListService.SetDataMode(DataItems, CylinderListDataMode.Normal);
-            CylinderListService.DeleteCylinder(cefM.Cylinder);
+            CylinderListService.DeleteCylinder(message.Cylinder);
 
             SearchContext.SetSourceData(DataItems);
 
@@ -400,16 +400,16 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
             // remaining item sits below it, the selection becomes null.
             for(int i = 0; i < DataItems.Count; i++)
             {
-                if (DataItems[i].Position <= cefM.Cylinder.Position)
+                if (DataItems[i].Position <= message.Cylinder.Position)
                     selected = DataItems[i];
             }
             this.SelectedItem = selected;
         }
 
-        private void On_MultipleCylinderCreatedMessage(MultipleCylinderCreatedMessage cefM)
+        private void On_MultipleCylinderCreatedMessage(MultipleCylinderCreatedMessage message)
         {
             CylinderListService.SetDataMode(DataItems, CylinderListDataMode.Normal);
-            var item = CylinderListService.CreateMultipleCylinder(cefM.Cylinders);
+            var item = CylinderListService.CreateMultipleCylinder(message.Cylinders);
 
             // When the result is a grouped cylinder, the row of its cylinder group is looked up and
             // updated as a group so the group row reflects its new members.
@@ -430,14 +430,14 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
             this.SelectedItem = item;
         }
 
-        private void On_CylinderGroupCreatedMessage(CylinderGroupCreatedMessage cefM)
+        private void On_CylinderGroupCreatedMessage(CylinderGroupCreatedMessage message)
         {
             // Resets the cylinder and group caches for the group's system before the new row is
             // built from them.
-            CylindersService.Reset(cefM.CylinderGroup.IDSystem, false);
-            CylinderGroupsService.Reset(cefM.CylinderGroup.IDSystem, false);
+            CylindersService.Reset(message.CylinderGroup.IDSystem, false);
+            CylinderGroupsService.Reset(message.CylinderGroup.IDSystem, false);
 
-            var item = new CylinderListItemCylinderGroupAdapter(cefM.CylinderGroup);
+            var item = new CylinderListItemCylinderGroupAdapter(message.CylinderGroup);
 
             CylinderListService.SetDataMode(DataItems, CylinderListDataMode.Normal);
             CylinderListService.CreateCylinderGroup(item);
@@ -446,20 +446,20 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
 
             // Resets the list cache after the source data has been handed to the search context,
             // so the search keeps the updated collection.
-            CylinderListService.Reset(cefM.CylinderGroup.IDSystem, true);
+            CylinderListService.Reset(message.CylinderGroup.IDSystem, true);
 
             Changed(nameof(DataItems));
             // Single throws unless exactly one group row has this ID. The created group must be
             // present once after the insert above.
             this.SelectedItem = DataItems.Single(
                 x => x.ID.ItemType == CylinderListItemType.CylinderGroup &&
-                     ((CylinderListItemCylinderGroupAdapter)x).ID.ID == cefM.CylinderGroup.ID);
+                     ((CylinderListItemCylinderGroupAdapter)x).ID.ID == message.CylinderGroup.ID);
         }
 
-        private void On_CylinderGroupDeletedMessage(CylinderGroupDeletedMessage cefM)
+        private void On_CylinderGroupDeletedMessage(CylinderGroupDeletedMessage message)
         {
             CylinderListService.SetDataMode(DataItems, CylinderListDataMode.Normal);
-            CylinderListService.DeleteCylinderGroup(cefM.CylinderGroup);
+            CylinderListService.DeleteCylinderGroup(message.CylinderGroup);
 
             SearchContext.SetSourceData(DataItems);
 
@@ -469,7 +469,7 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
             // above the deleted group's position wins, or null if there is none.
             for (int i = 0; i < DataItems.Count; i++)
             {
-                if (DataItems[i].Position <= cefM.CylinderGroup.Position)
+                if (DataItems[i].Position <= message.CylinderGroup.Position)
                     selected = DataItems[i];
             }
             this.SelectedItem = selected;

@@ -181,7 +181,7 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
         /// </summary>
         private async void CleanSearch()
         {
-            await SearchDataItemsAsync(textBox_PATTERN);
+            await SearchDataItemsAsync(SearchPattern);
         }
 
         private void GetCylinderListShowAllConfiguration()
@@ -477,16 +477,16 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
             groupSelectionInformationShown = false;
             // A grouped cylinder cannot move above its group's first cylinder, which is the one
             // with the lowest ID. This holds only when the row directly above it is not selected.
-            // selectedItemo - 1 is safe because a grouped row always follows its group row.
+            // selectedIndex - 1 is safe because a grouped row always follows its group row.
             for (int i = 0; i < selectedItems.Count; i++)
             {
                 if (selectedItems[i] is CylinderListItemCylinderGroupedAdapter)
                 {
                     selectedItem = selectedItems[i] as CylinderListItemCylinderAdapter;
                     var cylinderGroupCylinders = CylindersService.GetCylindersByCylinderGroup(CylinderGroupsService.GetCylinderGroupByID(selectedItem.IDSystem, (selectedItem as CylinderListItemCylinderAdapter).UnderlyingCylinder.IDCylinderGroup)).OrderBy(x => x.ID).ToList();
-                    var selectedItemo = DataItems.IndexOf(DataItems.Single(x => x.ID.ID == selectedItem.ID.ID));
+                    var selectedIndex = DataItems.IndexOf(DataItems.Single(x => x.ID.ID == selectedItem.ID.ID));
                     //Check if selection has cylinder group
-                    if (!selectedItems.Contains(DataItems[selectedItemo - 1]))
+                    if (!selectedItems.Contains(DataItems[selectedIndex - 1]))
                     {
                         if (cylinderGroupCylinders[0].ID == selectedItem.ID.ID)
                         {

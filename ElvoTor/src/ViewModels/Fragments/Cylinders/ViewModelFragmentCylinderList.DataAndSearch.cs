@@ -47,7 +47,7 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
         /// <summary>
         /// The search text typed in the list.
         /// </summary>
-        private string textBox_PATTERN => SearchTextLabel;
+        private string SearchPattern => SearchTextLabel;
 
         private void SetCurrentSearchField()
         {
@@ -108,7 +108,7 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
         {
             await PrepareData(reset);
             SearchContext.SetSourceData(DataItems);
-            SearchContext.Search(textBox_PATTERN);
+            SearchContext.Search(SearchPattern);
         }
 
         private Task SearchDataItemsAsync(string pattern)
