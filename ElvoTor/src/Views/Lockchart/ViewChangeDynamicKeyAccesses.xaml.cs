@@ -12,7 +12,7 @@ using System;
 namespace ElvoTor.Views.Lockchart
 {
 	/// <summary>
-	/// Interaction logic for ViewLockchartChangeDynamicKeyAccesses.xaml
+	/// Interaction logic for ViewChangeDynamicKeyAccesses.xaml
 	/// </summary>
 	public partial class ViewChangeDynamicKeyAccesses : MoveableWindow
 	{
