@@ -32,7 +32,7 @@ namespace ElvoTor.Views.Lockchart
 			this.DataContext = ServiceLocator.Current.GetService<IViewModelManager>().CreateViewModel<ViewModelLockchartCKeys>();
 			// Subscription and maximizing wait until the content has rendered, so ActualWidth and
 			// ActualHeight are real sizes when the offsets are computed.
-			this.ContentRendered += ViewChangeDynamicKeyAccesses_ContentRendered;
+			this.ContentRendered += ViewLockchartCKeys_ContentRendered;
 		}
 
 		public override void Dispose()
@@ -80,7 +80,7 @@ namespace ElvoTor.Views.Lockchart
 			return CurrentScreen.DeviceBounds.Left;
 		}
 
-		private void ViewChangeDynamicKeyAccesses_ContentRendered(object sender, EventArgs e)
+		private void ViewLockchartCKeys_ContentRendered(object sender, EventArgs e)
 		{
 			SubscribeToMessages();
 			this.WindowState = WindowState.Maximized;
