@@ -601,11 +601,11 @@ namespace ElvoTor.Actions
 
                         // A system backup is checked for first, and a full backup is checked only
                         // if that test fails. A file that is neither is rejected without a retry.
-                        systemBackupFile = ((ISMBImporter)new SMBImporter()).IsSystemBackupFile(backupEditFile);
+                        systemBackupFile = new SMBImporter().IsSystemBackupFile(backupEditFile);
 
                         if (!systemBackupFile)
                         {
-                            fullBackupFile = ((IFMBImporter)new FMBImporter()).IsFullBackupFile(backupEditFile);
+                            fullBackupFile = new FMBImporter().IsFullBackupFile(backupEditFile);
                             if (!fullBackupFile)
                             {
                                 MessageDialogManager.ShowInformation(LanguageManager[LanguageConstants.NOT_A_BACKUP_FILE_TEXT]);
@@ -1515,7 +1515,7 @@ namespace ElvoTor.Actions
                     {
                         MessageDialogManager.ShowInformation(LanguageManager[LanguageConstants.CKEY_IS_LOCKED_NEED_TO_RESET_PIN_TEXT]);
 
-                        if (!ServiceLocator.Current.GetService<ICKeyActions>().ShowResetPIN(pdPort, (CLIQAPIElementIdentity)cliqAPICKeyIdentityExtended, isApproverPin))
+                        if (!ServiceLocator.Current.GetService<ICKeyActions>().ShowResetPIN(pdPort, cliqAPICKeyIdentityExtended, isApproverPin))
                         {
                             MessageDialogManager.ShowInformation(LanguageManager[LanguageConstants.CKEY_PIN_BLOCKED_TEXT]);
                             return CLIQAPICKeyAuthenticationResult.PINBlocked;
@@ -1721,7 +1721,7 @@ namespace ElvoTor.Actions
                                         return CLIQAPICKeyAuthenticationResult.PINBlocked;
                                     }
 
-                                    if (!ServiceLocator.Current.GetService<ICKeyActions>().ShowResetPIN(pdPort, (CLIQAPIElementIdentity)cliqAPICKeyIdentityExtended, kswid))
+                                    if (!ServiceLocator.Current.GetService<ICKeyActions>().ShowResetPIN(pdPort, cliqAPICKeyIdentityExtended, kswid))
                                     {
                                         MessageDialogManager.ShowInformation(LanguageManager[LanguageConstants.CKEY_PIN_BLOCKED_TEXT]);
                                         return CLIQAPICKeyAuthenticationResult.PINBlocked;
@@ -1742,7 +1742,7 @@ namespace ElvoTor.Actions
                                         return CLIQAPICKeyAuthenticationResult.PINBlocked;
                                     }
 
-                                    if (!ServiceLocator.Current.GetService<ICKeyActions>().ShowResetPIN(pdPort, (CLIQAPIElementIdentity)cliqAPICKeyIdentityExtended, isApproverPin))
+                                    if (!ServiceLocator.Current.GetService<ICKeyActions>().ShowResetPIN(pdPort, cliqAPICKeyIdentityExtended, isApproverPin))
                                     {
                                         MessageDialogManager.ShowInformation(LanguageManager[LanguageConstants.CKEY_PIN_BLOCKED_TEXT]);
                                         return CLIQAPICKeyAuthenticationResult.PINBlocked;

@@ -679,7 +679,7 @@ namespace ElvoTor.Services
                 int count = 0;
 
                 // In Normal mode the count is taken from Entities, the list that is displayed.
-                IList<CylinderListItemAdapter> shown = _dataMode == CylinderListDataMode.Normal ? (IList<CylinderListItemAdapter>)Entities : _listFiltered;
+                IList<CylinderListItemAdapter> shown = _dataMode == CylinderListDataMode.Normal ? Entities : _listFiltered;
                 for (int i = index + 1; i < shown.Count; i++)
                 {
                     var item = shown[i];

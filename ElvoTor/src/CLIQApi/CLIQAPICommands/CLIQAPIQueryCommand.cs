@@ -272,16 +272,16 @@ namespace ElvoTor.CLIQApi.CLIQAPICommands
             switch (pb)
             {
                 case CLIQAPIPDPort.SystemKey:
-                    return (byte)32; //Reader, tb utilitzem aquest
+                    return 32; //Reader, tb utilitzem aquest
                 case CLIQAPIPDPort.Key:
-                    return (byte)64; //Reader
+                    return 64; //Reader
                 case CLIQAPIPDPort.Cylinder:
-                    return (byte)96; //Port
+                    return 96; //Port
                 case CLIQAPIPDPort.PD:
-                    return (byte)160; //PD 
+                    return 160; //PD 
                 default:
                     // An unknown port gives address 0.
-                    return (byte)0;
+                    return 0;
             }
         }
 

@@ -199,12 +199,12 @@ namespace ElvoTor.CLIQApi.Parts
 
                 CLIQAPIFirmwareStatus firmwareStatus = this._CLIQAPIInformation.ReadFirmwareStatus(pdPort);
 
-                if (firmwareStatus.ASICVersion != ((byte)2))
+                if (firmwareStatus.ASICVersion != 2)
                     throw new CLIQAPICommandNotValidForThisASICVersionException();
 
                 // 0x0010 is the default image type. The parse step overwrites it with the value
                 // found in the file or in the script name.
-                short inter_CUstatus = ((short)0x0010);
+                short inter_CUstatus = 0x0010;
 
                 int inter_pPageAddress = 0;
 
@@ -383,7 +383,7 @@ namespace ElvoTor.CLIQApi.Parts
 
                 CLIQAPIFirmwareStatus firmwareStatus = this._CLIQAPIInformation.ReadFirmwareStatus(pdPort);
 
-                if (firmwareStatus.ASICVersion != ((byte)2))
+                if (firmwareStatus.ASICVersion != 2)
                     throw new CLIQAPICommandNotValidForThisASICVersionException();
 
 
@@ -392,7 +392,7 @@ namespace ElvoTor.CLIQApi.Parts
                 // The total memory size must be current before GetLOALMaxSize uses it below.
                 ICKeyActions.UpdateCKeyTotalMemorySizeIfNeeded(pdPort, cKey);
 
-                short inter_CUstatus = ((short)0x0010);
+                short inter_CUstatus = 0x0010;
 
                 int inter_pPageAddress = 0;
 
@@ -509,7 +509,7 @@ namespace ElvoTor.CLIQApi.Parts
 
 
                 // Step 2
-                if (ICLIQAPICKeyTasks.WriteCKeyTaskSendFirmwareVersionAndImageType(CLIQAPIPDPort.SystemKey, CLIQAPIFCode.Unknown, 0, 0, inter_segment, inter_extsegment, inter_offset, ((short)0x0010)).Result
+                if (ICLIQAPICKeyTasks.WriteCKeyTaskSendFirmwareVersionAndImageType(CLIQAPIPDPort.SystemKey, CLIQAPIFCode.Unknown, 0, 0, inter_segment, inter_extsegment, inter_offset, 0x0010).Result
                     != CLIQAPISendCKeyTaskResult.OK)
                     throw new Exception(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(1330593));
 
@@ -531,7 +531,7 @@ namespace ElvoTor.CLIQApi.Parts
                     throw new Exception(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(1330885));
 
                 // Step 7
-                if (ICLIQAPICKeyTasks.WriteCKeyTaskSendFirmwareVersionAndImageType(CLIQAPIPDPort.SystemKey, CLIQAPIFCode.Unknown, 0, 0, inter_segment, inter_extsegment, inter_offset, ((short)0x0060)).Result
+                if (ICLIQAPICKeyTasks.WriteCKeyTaskSendFirmwareVersionAndImageType(CLIQAPIPDPort.SystemKey, CLIQAPIFCode.Unknown, 0, 0, inter_segment, inter_extsegment, inter_offset, 0x0060).Result
                     != CLIQAPISendCKeyTaskResult.OK)
                     throw new Exception(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(1330982));
 
@@ -1479,7 +1479,7 @@ namespace ElvoTor.CLIQApi.Parts
             byte[] data, ref ElvoTor.CLIQApi.CLIQAPICommands.Special.CLIQAPISpecialCommand packet)
         {
             // 130 (0x82) is the command KEY byte. Responses are expected with 0x84.
-            packet.KEY = ((byte)130);
+            packet.KEY = 130;
             packet.ADR = this.GetDestinationAddress(port);
             packet.SRC = this.GetNextSourceCounter();
             packet.CMD = command;
@@ -1848,7 +1848,7 @@ namespace ElvoTor.CLIQApi.Parts
             {
                 short pError = this.SendDataPacket_inter_FirmwareUpgradeDownload(pData);
 
-                if (pError == ((short)(0x0000)))
+                if (pError == 0x0000)
                 {
                     do
                     {
@@ -1856,7 +1856,7 @@ namespace ElvoTor.CLIQApi.Parts
 
                         // Success or an unknown code returns at once. A known code other than 0x10
                         // ends the wait and falls through to the retries-exceeded code.
-                        if ((pError == ((short)0x0000)) || (!this.IsErrorCodeKnown(pError)))
+                        if ((pError == 0x0000) || (!this.IsErrorCodeKnown(pError)))
                             return pError;
 
                     } while (pError == (short)CLIQAPIResponseACK.InProgress);
@@ -1928,7 +1928,7 @@ namespace ElvoTor.CLIQApi.Parts
 
                 // Gaps between records stay 0xFF, the erased value.
                 for (int i = 1; i <= highestAddress - lowestAddress + 1; i++)
-                    imageStream.WriteByte((byte)255);
+                    imageStream.WriteByte(255);
 
                 this.m_SOFToken = 0;
                 this.m_SOFLineLength = 0;
@@ -2212,7 +2212,7 @@ namespace ElvoTor.CLIQApi.Parts
                 MemoryStream imageStream = new MemoryStream();
 
                 for (int i = 1; i <= highestAddress - lowestAddress + 1; i++)
-                    imageStream.WriteByte((byte)255);
+                    imageStream.WriteByte(255);
 
                 this.m_SOFToken = 0;
                 this.m_SOFLineLength = 0;

@@ -398,9 +398,9 @@ namespace ElvoTor.CustomControls.AttachedProperties
             if (!column.IsReadOnly)
             {
                 column.ValidatesOnDataErrors = GridViewValidationMode.Default;
-                ((GridViewBoundColumnBase)column).DataMemberBinding.ValidatesOnExceptions = true;
-                ((GridViewBoundColumnBase)column).DataMemberBinding.ValidatesOnNotifyDataErrors = true;
-                ((GridViewBoundColumnBase)column).DataMemberBinding.ValidatesOnDataErrors = true;
+                column.DataMemberBinding.ValidatesOnExceptions = true;
+                column.DataMemberBinding.ValidatesOnNotifyDataErrors = true;
+                column.DataMemberBinding.ValidatesOnDataErrors = true;
             }
 
             column.MinWidth = Themes.Utils.ColumnsMinWidth.MinWidth;
@@ -411,13 +411,13 @@ namespace ElvoTor.CustomControls.AttachedProperties
             column.Tag = (int)item.Field;
 
             column.HeaderCellStyle = Application.Current.FindResource("ElvoTor_GridViewHeaderRowTightLine2SelectedGlobalStyle2") as Style;
-            ((GridViewBoundColumnBase)column).EditorStyle = new EditorStyleSelector().SelectStyle(column, column);
+            column.EditorStyle = new EditorStyleSelector().SelectStyle(column, column);
             column.CellStyleSelector = new CellStyleSelector(item);
             column.ShowColumnWhenGrouped = false;
 
             if (item.ValueConverterType != null)
             {
-                ((GridViewBoundColumnBase)column).DataMemberBinding.Converter = CreateConverter(item.ValueConverterType);
+                column.DataMemberBinding.Converter = CreateConverter(item.ValueConverterType);
             }
             column.CellTemplateSelector = new ColumnTemplateSelector(fieldsAfected);
             return column;

@@ -80,10 +80,10 @@ namespace ElvoTor.CustomControls.Lockchart
         static LockchartSplitter()
         {
             bodyPartName = StringResources.Get(155000);
-            ItemsColumnProperty = DependencyProperty.Register(StringResources.Get(26664), typeof(ColumnDefinition), typeof(LockchartSplitter), new UIPropertyMetadata((PropertyChangedCallback)null));
-            AccessesColumnProperty = DependencyProperty.Register(StringResources.Get(156737), typeof(ColumnDefinition), typeof(LockchartSplitter), new UIPropertyMetadata((PropertyChangedCallback)null));
-            ItemsRowProperty = DependencyProperty.Register(StringResources.Get(26647), typeof(RowDefinition), typeof(LockchartSplitter), new UIPropertyMetadata((PropertyChangedCallback)null));
-            AccessesRowProperty = DependencyProperty.Register(StringResources.Get(156766), typeof(RowDefinition), typeof(LockchartSplitter), new UIPropertyMetadata((PropertyChangedCallback)null));
+            ItemsColumnProperty = DependencyProperty.Register(StringResources.Get(26664), typeof(ColumnDefinition), typeof(LockchartSplitter), new UIPropertyMetadata(null));
+            AccessesColumnProperty = DependencyProperty.Register(StringResources.Get(156737), typeof(ColumnDefinition), typeof(LockchartSplitter), new UIPropertyMetadata(null));
+            ItemsRowProperty = DependencyProperty.Register(StringResources.Get(26647), typeof(RowDefinition), typeof(LockchartSplitter), new UIPropertyMetadata(null));
+            AccessesRowProperty = DependencyProperty.Register(StringResources.Get(156766), typeof(RowDefinition), typeof(LockchartSplitter), new UIPropertyMetadata(null));
             // Makes the control pick up its default style and template keyed on this type.
             FrameworkElement.DefaultStyleKeyProperty.OverrideMetadata(typeof(LockchartSplitter), new FrameworkPropertyMetadata(typeof(LockchartSplitter)));
         }

@@ -209,7 +209,7 @@ namespace ElvoTor.FileFormats.ELS
             _context.PreviousAACode = configurationService.GetConfigurationAACode();
             // A company code of 0 is treated as not yet set; only then is the inserted key's
             // company written, and the flag lets rollback restore the value read just above.
-            if ((int)_context.PreviousAACode.Value == 0)
+            if (_context.PreviousAACode.Value == 0)
             {
                 configurationService.UpdateConfigurationAACode(AACode.FromCLIQAACompany(_context.InsertedCKey.AACompany));
                 _context.ConfigurationAACodeUpdated = true;

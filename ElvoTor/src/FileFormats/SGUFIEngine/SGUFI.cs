@@ -742,7 +742,7 @@ namespace ElvoTor.FileFormats.SGUFIEngine {
             SGUFITrickResolver tr = new SGUFITrickResolver();
 
             // All Tricks
-            for (int i = (int)Tricks.TricksUsed - 1; i >= 0; i--)
+            for (int i = Tricks.TricksUsed - 1; i >= 0; i--)
             {
                 // Get the current Trick
                 SGUFITrickType curTrick = (SGUFITrickType)Tricks.FlagOrder[i];

@@ -171,7 +171,7 @@ namespace ElvoTor.FileFormats.XML
 
             // An undefined code means the database has no system yet, so it adopts the inserted
             // key's company instead of being compared.
-            if ((int)_adapterContext.PreviousAACode.Value == 0)
+            if (_adapterContext.PreviousAACode.Value == 0)
             {
                 _configurationService.UpdateConfigurationAACode(AACode.FromCLIQAACompany(_adapterContext.InsertedCKey.AACompany));
 

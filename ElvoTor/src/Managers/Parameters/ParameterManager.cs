@@ -58,7 +58,7 @@ namespace ElvoTor.Managers.Parameters
         {
             // Invoke blocks the caller until the delegate has run, so the parameter is stored
             // before AddParameter returns.
-            this.dispatcher.Invoke((Action)delegate
+            this.dispatcher.Invoke(delegate
             {
                 ParameterBase param2;
 
@@ -84,7 +84,7 @@ namespace ElvoTor.Managers.Parameters
 
             // NOTE!
             // We have to add this this call because some threads was coliding.
-            this.dispatcher.Invoke((Action)
+            this.dispatcher.Invoke(
             delegate
             {
                 // The key is the full type name, so this overload finds only parameters whose ID
@@ -118,7 +118,7 @@ namespace ElvoTor.Managers.Parameters
 
             // NOTE!
             // We have to add this this call because some threads was coliding.
-            this.dispatcher.Invoke((Action)
+            this.dispatcher.Invoke(
             delegate
             {
                 // Looked up by the caller's ID rather than the type name; T only sets the cast and
@@ -148,7 +148,7 @@ namespace ElvoTor.Managers.Parameters
 
             // NOTE!
             // We have to add this this call because some threads was coliding.
-            this.dispatcher.Invoke((Action)
+            this.dispatcher.Invoke(
             delegate
             {
                 // Uses the same type-name key as GetParameter<T>(), and does not remove the entry,

@@ -717,7 +717,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                         IDatabaseCommand cmdKeyVersion = cmd.AddParameter("KeyVersion", DatabaseParameterFieldType.Integer, 1);
                         // The cast to object picks the overload that takes a value and sends an
                         // explicit null, rather than leaving the parameter out.
-                        IDatabaseCommand cmdKeyV2HmacKey = cmd.AddParameter("KeyV2HmacKey", DatabaseParameterFieldType.ByteArray, (object)null);
+                        IDatabaseCommand cmdKeyV2HmacKey = cmd.AddParameter("KeyV2HmacKey", DatabaseParameterFieldType.ByteArray, null);
                     }
 
                     // Execute the command

@@ -45,11 +45,11 @@ namespace ElvoTor.UIModel.Columns
                 ColumnsInformation fieldInfo = fields.GetFieldInfo(i);
                 if (fieldInfo != null)
                 {
-                    stream.WriteByte((byte)1); // Write first tag
+                    stream.WriteByte(1); // Write first tag
                     // BitConverter writes in machine byte order, and RawToData reads with the same
                     // converter.
                     stream.Write(BitConverter.GetBytes((int)fieldInfo.Field), 0, 4);
-                    stream.WriteByte((byte)2); // Write second tag
+                    stream.WriteByte(2); // Write second tag
                     stream.Write(BitConverter.GetBytes(fieldInfo.Width), 0, 4);
                 }
             }

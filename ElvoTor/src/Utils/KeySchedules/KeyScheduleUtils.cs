@@ -328,7 +328,7 @@ namespace ElvoTor.Utils.KeySchedules
             {
                 // 255 marks a missing time; it cannot be confused with a real hour (0–23) or
                 // minute (0–59).
-                scheduleDayInBytes[1] = (byte)(255);
+                scheduleDayInBytes[1] = 255;
             }
             if (scheduleDay.FromTime != null)
             {
@@ -336,7 +336,7 @@ namespace ElvoTor.Utils.KeySchedules
             }
             else
             {
-                scheduleDayInBytes[2] = (byte)(255);
+                scheduleDayInBytes[2] = 255;
             }
             if (scheduleDay.ToTime != null)
             {
@@ -344,7 +344,7 @@ namespace ElvoTor.Utils.KeySchedules
             }
             else
             {
-                scheduleDayInBytes[3] = (byte)(255);
+                scheduleDayInBytes[3] = 255;
             }
             if (scheduleDay.ToTime != null)
             {
@@ -352,7 +352,7 @@ namespace ElvoTor.Utils.KeySchedules
             }
             else
             {
-                scheduleDayInBytes[4] = (byte)(255);
+                scheduleDayInBytes[4] = 255;
             }
 
             return scheduleDayInBytes;
@@ -377,7 +377,7 @@ namespace ElvoTor.Utils.KeySchedules
             }
             else
             {
-                scheduleSlotInBytes[1] = (byte)(255);
+                scheduleSlotInBytes[1] = 255;
             }
             if (scheduleSlot.FromTime != null)
             {
@@ -385,7 +385,7 @@ namespace ElvoTor.Utils.KeySchedules
             }
             else
             {
-                scheduleSlotInBytes[2] = (byte)(255);  // 255=null
+                scheduleSlotInBytes[2] = 255;  // 255=null
             }
 
             scheduleSlotInBytes[3] = (byte)scheduleSlot.ToDayOfWeek;
@@ -396,7 +396,7 @@ namespace ElvoTor.Utils.KeySchedules
             }
             else
             {
-                scheduleSlotInBytes[4] = (byte)(255);  // 255=null
+                scheduleSlotInBytes[4] = 255;  // 255=null
             }
             if (scheduleSlot.ToTime != null)
             {
@@ -404,7 +404,7 @@ namespace ElvoTor.Utils.KeySchedules
             }
             else
             {
-                scheduleSlotInBytes[5] = (byte)(255);  // 255=null
+                scheduleSlotInBytes[5] = 255;  // 255=null
             }
 
             return scheduleSlotInBytes;

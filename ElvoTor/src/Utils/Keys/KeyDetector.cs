@@ -288,7 +288,7 @@ namespace ElvoTor.Utils.Keys
             {
                 // Cleared here, so the next call starts from a null current C-key.
                 ProgramContext.Current.Lockchart.CKeyBeingEdited = null;
-                return new KeyDetectorResult(currentCKey, (CKey)null, KeyDetectorStatus.KeyRemoved);
+                return new KeyDetectorResult(currentCKey, null, KeyDetectorStatus.KeyRemoved);
             }
 
 

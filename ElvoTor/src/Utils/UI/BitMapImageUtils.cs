@@ -25,7 +25,7 @@ namespace ElvoTor.Utils.UI
         {
 
             BmpBitmapEncoder encoder = new BmpBitmapEncoder();
-            encoder.Frames.Add(BitmapFrame.Create((BitmapSource)bitmapImage));
+            encoder.Frames.Add(BitmapFrame.Create(bitmapImage));
 
             using (MemoryStream ms = new MemoryStream())
             {

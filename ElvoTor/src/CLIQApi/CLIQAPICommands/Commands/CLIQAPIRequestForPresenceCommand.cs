@@ -28,8 +28,8 @@ namespace ElvoTor.CLIQApi.CLIQAPICommands.Commands
             // The null MKS is derived from AACompany, so it has to be set after AACompany.
             MKS = new CLIQAPIMKSUtils().GetNullMKS(AACompany);
             FCode = CLIQAPIFCode.Unknown;
-            Group = (byte)0;
-            UID = (byte)0;
+            Group = 0;
+            UID = 0;
             Mode = CLIQAPIProgrammingMode.Functional;
             // DateTime.Now is local time, taken when the object is built rather than when it is
             // sent.

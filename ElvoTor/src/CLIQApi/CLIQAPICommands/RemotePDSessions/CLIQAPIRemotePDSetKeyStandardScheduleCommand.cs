@@ -148,7 +148,7 @@ namespace ElvoTor.CLIQApi.CLIQAPICommands.RemotePDSessions
         /// </summary>
         private ushort GetCLIQTimeNone()
         {
-            return (ushort)(24 * 60); // Number of minutes in a day, 24:00 !!!
+            return 24 * 60; // Number of minutes in a day, 24:00 !!!
         }
 
         #endregion

@@ -65,7 +65,7 @@ public class CLIQAPIReadTimeCommand : CLIQAPICommand
             clipTime &= time_0_is_OK;
 
             realTime = realTime.AddMinutes(clipTime);
-            int secondsTime = (int)response.DTA[4];
+            int secondsTime = response.DTA[4];
             realTime = realTime.AddSeconds(secondsTime);
 
             return realTime;

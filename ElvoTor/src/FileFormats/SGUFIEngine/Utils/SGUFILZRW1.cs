@@ -183,7 +183,7 @@ namespace ElvoTor.FileFormats.SGUFIEngine.Utils
                         // Moves the unread tail to the front of the buffer and tops it up, keeping
                         // a partial request contiguous.
                         Array.Copy(bufferIn, outStart - 1, bufferIn, 0, amountRead - outStart + 1);
-                        outposition = InputStream.Read(bufferIn, (int)amountRead - (int)outStart + 1, SourceSize - ((int)amountRead - (int)outStart + 1));
+                        outposition = InputStream.Read(bufferIn, (int)amountRead - outStart + 1, SourceSize - ((int)amountRead - outStart + 1));
                         if (outposition < 0)
                         {
                             throw new SGUFITrickDecompressingException(

@@ -68,7 +68,7 @@ namespace ElvoTor.FileFormats.SGUFIEngine.Utils
 				// Otherwise bytes 1 and 2 hold the first 16 control bits, read most significant
 				// first, and items start at byte 3.
 				i = 3;
-				input_bits = (ushort)(bitWise.shl((uint)Source[1], 8u) + Source[2]);
+				input_bits = (ushort)(bitWise.shl(Source[1], 8u) + Source[2]);
 				loops = 16;
 				while (i < SourceSize)
 				{
@@ -77,7 +77,7 @@ namespace ElvoTor.FileFormats.SGUFIEngine.Utils
 					if (loops == 0)
 					{
 						EnsureInRange(i + 1, Source.Length);
-						input_bits = (ushort)(bitWise.shl((uint)Source[i], 8u) + Source[i + 1]);
+						input_bits = (ushort)(bitWise.shl(Source[i], 8u) + Source[i + 1]);
 						loops = 16;
 						i = i + 2;
 					}
@@ -94,13 +94,13 @@ namespace ElvoTor.FileFormats.SGUFIEngine.Utils
 						EnsureInRange(i + 1, Source.Length);
 						// The offset is 12 bits: the whole first byte and the high nibble of the
 						// second. Example: bytes 0x12, 0x34 give offset 0x123 and length nibble 4.
-						hash = (int)(bitWise.shl((uint)Source[i], 4u) + bitWise.shr((uint)Source[i + 1], 4u));
+						hash = (int)(bitWise.shl(Source[i], 4u) + bitWise.shr(Source[i + 1], 4u));
 						// Offset zero marks a run: 16 bits of count plus 15, then one fill byte
 						// written count plus 1 times, so count 0 writes 16 bytes.
 						if (hash == 0)
 						{
 							EnsureInRange(i + 3, Source.Length);
-							length = (int)bitWise.shl((uint)Source[i + 1], 8u) + Source[i + 2] + 15;
+							length = (int)bitWise.shl(Source[i + 1], 8u) + Source[i + 2] + 15;
 							EnsureInRange(dest + length, Destination.Length);
 							for (int k = 0; k < length + 1; k++)
 							{
@@ -124,7 +124,7 @@ namespace ElvoTor.FileFormats.SGUFIEngine.Utils
 							dest = dest + length + 1;
 						}
 					}
-					input_bits = bitWise.shl(input_bits, (ushort)1);
+					input_bits = bitWise.shl(input_bits, 1);
 					--loops;
 				}
 			}
@@ -249,7 +249,7 @@ namespace ElvoTor.FileFormats.SGUFIEngine.Utils
 			}
 			public byte HI(ushort Word)
 			{
-				return (byte)(shr(Word, (ushort)(8)));
+				return (byte)(shr(Word, 8));
 			}
 		}
 	}

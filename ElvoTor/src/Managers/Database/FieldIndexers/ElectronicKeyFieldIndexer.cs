@@ -177,7 +177,7 @@ namespace ElvoTor.Managers.Database.FieldIndexers
         /// </summary>
         private static DateTime? NullIfMinValue(DateTime value)
         {
-            return value == DateTime.MinValue ? (DateTime?)null : value;
+            return value == DateTime.MinValue ? null : value;
         }
     }
 }

@@ -111,7 +111,7 @@ public class BackupRemindersReportBodyGenerator
             // The second column is 250 points wide and all others 130; the body loop repeats this
             // rule so that cell widths match their headers.
             if (i == 1)
-                width = (double)250;
+                width = 250;
 
             _table.Body.Columns.Add(new TableBodyColumn());
             tableHeaderCell.Size = new Telerik.Reporting.Drawing.SizeU(Unit.Point(width), Unit.Cm(.5));
@@ -145,7 +145,7 @@ public class BackupRemindersReportBodyGenerator
             var width = (double)130;
 
             if (rowIndex == 1)
-                width = (double)250;
+                width = 250;
 
             tableFilterCell.Size = new Telerik.Reporting.Drawing.SizeU(Unit.Point(width), Unit.Cm(1));
             tableFilterCell.Value = "=Fields." + bindingPath;

@@ -63,9 +63,9 @@ namespace ElvoTor.Managers.Reports.ReportBodies
         {
             // Detail
             this._detailSection = new global::Telerik.Reporting.DetailSection();
-            ((global::Telerik.Reporting.ReportSectionBase)this._detailSection).Height = global::Telerik.Reporting.Drawing.Unit.Cm(13.5);
-            ((global::Telerik.Reporting.ReportSection)this._detailSection).KeepTogether = false;
-            ((global::Telerik.Reporting.ReportSectionBase)this._detailSection).Items.AddRange(new Telerik.Reporting.ReportItemBase[] {
+            this._detailSection.Height = global::Telerik.Reporting.Drawing.Unit.Cm(13.5);
+            this._detailSection.KeepTogether = false;
+            this._detailSection.Items.AddRange(new Telerik.Reporting.ReportItemBase[] {
             _table});
         }
 

@@ -396,8 +396,8 @@ namespace ElvoTor.Managers.Reports.ReportBodies
 				// First estimate of the page columns, assuming 30 cylinders per page
 				// (MAX_CYLINDERS - 1). A range of 1 to 45 gives ceil(45 / 30) = 2. Both branches
 				// below always overwrite it.
-				int horizontalCount = (int)Math.Ceiling(((double)(lrrp.LastHorizontal - lrrp.FirstHorizontal + 1) / (double)(MAX_CYLINDERS - 1)));
-				int verticalCount = (int)Math.Ceiling(((double)(lrrp.LastVertical - lrrp.FirstVertical + 1) / (double)MAX_KEYS));
+				int horizontalCount = (int)Math.Ceiling(((double)(lrrp.LastHorizontal - lrrp.FirstHorizontal + 1) / (MAX_CYLINDERS - 1)));
+				int verticalCount = (int)Math.Ceiling(((double)(lrrp.LastVertical - lrrp.FirstVertical + 1) / MAX_KEYS));
 
                 ColumnsDataModel gulliKeysColumns = ElvoTor.Utils.DependencyInjection.ServiceLocator.Current.GetService<IColumnsService>().GetColumnsByUser(ColumnsSection.LockchartKeys, ProgramContext.Current.System.CurrentSystem.ID, ProgramContext.Current.Authentication.AuthenticatedUser.ID);
                 ColumnsDataModel gulliCylindersColumns = ElvoTor.Utils.DependencyInjection.ServiceLocator.Current.GetService<IColumnsService>().GetColumnsByUser(ColumnsSection.LockchartCylinders, ProgramContext.Current.System.CurrentSystem.ID, ProgramContext.Current.Authentication.AuthenticatedUser.ID);
@@ -434,8 +434,8 @@ namespace ElvoTor.Managers.Reports.ReportBodies
 
 					// Integer page counts rounded up, so a partial last slice still gets its own
 					// page. For example, 45 cylinders at 26 per page gives 2.
-					horizontalCount = (int)Math.Ceiling(((double)(lrrp.LastHorizontal - lrrp.FirstHorizontal + 1) / (double)CHUNK_PER_GULLIPAGE));
-					verticalCount = (int)Math.Ceiling(((double)(lrrp.LastVertical - lrrp.FirstVertical + 1) / (double)CHUNK_PER_KEYPAGE));
+					horizontalCount = (int)Math.Ceiling(((double)(lrrp.LastHorizontal - lrrp.FirstHorizontal + 1) / CHUNK_PER_GULLIPAGE));
+					verticalCount = (int)Math.Ceiling(((double)(lrrp.LastVertical - lrrp.FirstVertical + 1) / CHUNK_PER_KEYPAGE));
 				}
 				else
 				{
@@ -457,8 +457,8 @@ namespace ElvoTor.Managers.Reports.ReportBodies
                         CHUNK_PER_KEYPAGE = MAX_KEYS - 3 * (gulliCylindersColumns.Fields.Count - 3);
                     }
 
-                    horizontalCount = (int)Math.Ceiling(((double)(lrrp.LastHorizontal - lrrp.FirstHorizontal + 1) / (double)CHUNK_PER_GULLIPAGE));
-                    verticalCount = (int)Math.Ceiling(((double)(lrrp.LastVertical - lrrp.FirstVertical + 1) / (double)CHUNK_PER_KEYPAGE));
+                    horizontalCount = (int)Math.Ceiling(((double)(lrrp.LastHorizontal - lrrp.FirstHorizontal + 1) / CHUNK_PER_GULLIPAGE));
+                    verticalCount = (int)Math.Ceiling(((double)(lrrp.LastVertical - lrrp.FirstVertical + 1) / CHUNK_PER_KEYPAGE));
 				}
 
 
@@ -1046,7 +1046,7 @@ namespace ElvoTor.Managers.Reports.ReportBodies
 
             // A full page of cylinders spans 520 points, less 101 for each key column past three.
             // Each extra key column takes width from the grid.
-            float gulliHeaderWidth = CHUNK_CYLINDER_WIDTH - 101f * ((float)(keyRows - 3));
+            float gulliHeaderWidth = CHUNK_CYLINDER_WIDTH - 101f * (keyRows - 3);
 			// Worked numbers: 3 key columns give 31 columns, 5 give 21, 6 give 15 and 7 give 8.
 			// The first column of each label row holds the rotated field name, so the grid gets
 			// one column fewer.
@@ -1960,7 +1960,7 @@ namespace ElvoTor.Managers.Reports.ReportBodies
 
 			ProgressView.CancelIfNeeded(ViewProgressTaskIDs.GeneratingLockchartReport);
 
-			float gulliHeaderWidth = CHUNK_CYLINDER_WIDTH - 101f * ((float)(cylinderRows - 3));
+			float gulliHeaderWidth = CHUNK_CYLINDER_WIDTH - 101f * (cylinderRows - 3);
 			// Five cylinder columns give 31 - 10 = 21 key columns; more than six take 3 more off.
 			// A short last slice shrinks to the remaining keys plus one label column.
 			int columnCount = MAX_CYLINDERS - 5 * (cylinderRows - 3);

@@ -396,7 +396,7 @@ namespace ElvoTor.Utils.Jobs.JobProcessors
             // Reads a little-endian 16-bit word: the byte at firstByteIndex0B is the low byte and
             // the next one the high byte. For example, bytes 0x34, 0x12 give 0x1234 (4660). The
             // index must leave room for two bytes, or an IndexOutOfRangeException is thrown.
-            return (ushort)(((int)data[firstByteIndex0B + 1] << 8) + ((int)data[firstByteIndex0B] & 0xFF));
+            return (ushort)((data[firstByteIndex0B + 1] << 8) + (data[firstByteIndex0B] & 0xFF));
         }
     }
 }

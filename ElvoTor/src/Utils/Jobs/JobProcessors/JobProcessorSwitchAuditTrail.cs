@@ -98,9 +98,9 @@ namespace ElvoTor.Utils.Jobs.JobProcessors
                     // becomes 0x04 when disabling. A byte already in the wanted state is left as
                     // is.
                     if ((optionsSideA[1] % 2 == 0) && (enableAuditTrail == true))
-                        optionsSideA[1] = (byte)(optionsSideA[1] + (byte)1);
+                        optionsSideA[1] = (byte)(optionsSideA[1] + 1);
                     if ((optionsSideA[1] % 2 != 0) && (enableAuditTrail == false))
-                        optionsSideA[1] = (byte)(optionsSideA[1] - (byte)1);
+                        optionsSideA[1] = (byte)(optionsSideA[1] - 1);
                     
                     job.Cylinder.COptionsA = new CLIQAPICOptions(optionsSideA);
                     job.Cylinder.COptionsA.AuditTrailEnabled = enableAuditTrail;
@@ -112,9 +112,9 @@ namespace ElvoTor.Utils.Jobs.JobProcessors
                     enableAuditTrail = extraData.EnableAuditTrail;
 
                     if ((optionsSideA[1] % 2 == 0) && (enableAuditTrail == true))
-                        optionsSideA[1] = (byte)(optionsSideA[1] + (byte)1);
+                        optionsSideA[1] = (byte)(optionsSideA[1] + 1);
                     if ((optionsSideA[1] % 2 != 0) && (enableAuditTrail == false))
-                        optionsSideA[1] = (byte)(optionsSideA[1] - (byte)1);
+                        optionsSideA[1] = (byte)(optionsSideA[1] - 1);
 
                     job.Cylinder.COptionsB = new CLIQAPICOptions(optionsSideA);
                     job.Cylinder.COptionsB.AuditTrailEnabled = enableAuditTrail;

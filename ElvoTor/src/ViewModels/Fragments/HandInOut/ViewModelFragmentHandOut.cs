@@ -124,7 +124,7 @@ namespace ElvoTor.ViewModels.Fragments.HandInOut
                 HandOut = current.CloneEntity();
                 Key = Element;
                 Person = HandOut.PersonType == HandOutPersonType.Visitor
-                    ? (object)new VisitorLazyFinder().Get(HandOut.IDSystem, HandOut.IDPerson)
+                    ? new VisitorLazyFinder().Get(HandOut.IDSystem, HandOut.IDPerson)
                     : new EmployeeLazyFinder().Get(HandOut.IDSystem, HandOut.IDPerson);
             }
             else

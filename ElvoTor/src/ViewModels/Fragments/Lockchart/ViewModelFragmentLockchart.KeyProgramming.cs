@@ -307,7 +307,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart {
 
                         // If the user confirms, the schedule is cut down to the key's capacity.
                         // For example, 12 slots with a capacity of 10 writes slots 1 to 10.
-                        slotCount = Math.Min(slotCount, (int)schedulesSize);
+                        slotCount = Math.Min(slotCount, schedulesSize);
                     }
 
 

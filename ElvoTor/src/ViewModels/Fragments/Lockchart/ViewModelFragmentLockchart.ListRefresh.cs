@@ -212,7 +212,7 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
             sameState = refreshListLockchartMessage.Closed;
             originalType = refreshListLockchartMessage.KeyListItemType;
             proposedIndex = refreshListLockchartMessage.IndexToSelect;
-            KeyListItemAdapter keyListItemAdapter = (refreshListLockchartMessage as RefreshListLockchartMessage).KeyListItemAdapter;
+            KeyListItemAdapter keyListItemAdapter = refreshListLockchartMessage.KeyListItemAdapter;
 
             //update collection
             KeyList = (KeyListLockchartService.GetKeyListBySystem(

@@ -24,7 +24,7 @@ namespace ElvoTor.ViewModels.Fragments.Schedule
         /// <summary>
         /// The schedule of the active tab.
         /// </summary>
-        public object ScheduleData => ScheduleMode == KeyScheduleMode.Advanced ? (object)KeyAdvancedSchedule : KeyStandardSchedule;
+        public object ScheduleData => ScheduleMode == KeyScheduleMode.Advanced ? KeyAdvancedSchedule : KeyStandardSchedule;
 
         public KeyStandardSchedule KeyStandardSchedule { get; private set; } = new KeyStandardSchedule();
         public KeyAdvancedSchedule KeyAdvancedSchedule { get; private set; } = new KeyAdvancedSchedule();

@@ -579,8 +579,8 @@ namespace ElvoTor.ViewModels.Views.Cylinders
             // The card edits a clone, so the list item is left untouched until the user saves;
             // OriginalCylinder stays the adapter's own object and is the reference for change
             // detection.
-            this.Cylinder = (Cylinder)_cylinderAdapter.UnderlyingCylinder.CloneEntity();
-            this.OriginalCylinder = (Cylinder)_cylinderAdapter.UnderlyingCylinder;
+            this.Cylinder = _cylinderAdapter.UnderlyingCylinder.CloneEntity();
+            this.OriginalCylinder = _cylinderAdapter.UnderlyingCylinder;
 
             InitializeReadOnlyStates();
         }

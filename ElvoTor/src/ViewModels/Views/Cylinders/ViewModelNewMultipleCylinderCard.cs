@@ -75,7 +75,7 @@ namespace ElvoTor.ViewModels.Views.Cylinders
             {
                 if (mCylindersService == null)
                 {
-                    mCylindersService = (ICylindersService)ServiceLocator.Current.GetService<ICylindersService>();
+                    mCylindersService = ServiceLocator.Current.GetService<ICylindersService>();
                 }
                 return mCylindersService;
             }
@@ -218,7 +218,7 @@ namespace ElvoTor.ViewModels.Views.Cylinders
         {
             if (mMaxQty == -1)
             {
-                mMaxQty = (int) ApplicationLimits.Current.HowManyCylindersCanBeCreated(ProgramContext.Current.System.CurrentSystem.ID);
+                mMaxQty = ApplicationLimits.Current.HowManyCylindersCanBeCreated(ProgramContext.Current.System.CurrentSystem.ID);
             }
             return mMaxQty;
         }

@@ -55,7 +55,7 @@ namespace ElvoTor.ViewModels.Views.Keys
         private void SetupViewModel()
         {
             // The parameter's Element must be a KeyListItemKeyGroupAdapter, or the cast throws.
-            ShowContextMenuParameter parameterObject = (ShowContextMenuParameter)ParameterManager.GetParameter<ShowContextMenuParameter>();
+            ShowContextMenuParameter parameterObject = ParameterManager.GetParameter<ShowContextMenuParameter>();
             KeyListItemKeyGroupAdapter = (KeyListItemKeyGroupAdapter)parameterObject.Element;
             KeyGroup = KeyListItemKeyGroupAdapter.UnderlyingKeyGroup;
         }

@@ -53,7 +53,7 @@ namespace ElvoTor.ViewModels.Views.Keys
         private void SetupViewModel()
         {
             // The parameter's Element must be a KeyListItemKeyLineAdapter, or the cast throws.
-            ShowContextMenuParameter parameterObject = (ShowContextMenuParameter)ParameterManager.GetParameter<ShowContextMenuParameter>();
+            ShowContextMenuParameter parameterObject = ParameterManager.GetParameter<ShowContextMenuParameter>();
             KeyListItemKeyLineAdapter = (KeyListItemKeyLineAdapter)parameterObject.Element;
             KeyLine = KeyListItemKeyLineAdapter.UnderlyingKeyLine;
         }

@@ -136,7 +136,7 @@ namespace ElvoTor.ViewModels.Views.Keys
         {
             // The parameter's Element must be a KeyListItemMechanicalKeyAdapter. Any other row
             // type makes the cast throw.
-            ShowContextMenuParameter parameterObject = (ShowContextMenuParameter)ParameterManager.GetParameter<ShowContextMenuParameter>();
+            ShowContextMenuParameter parameterObject = ParameterManager.GetParameter<ShowContextMenuParameter>();
             KeyListItemMechanicalKeyAdapter = (KeyListItemMechanicalKeyAdapter)parameterObject.Element;
             MechanicalKey = KeyListItemMechanicalKeyAdapter.UnderlyingMechanicalKey;
         }

@@ -235,7 +235,7 @@ namespace ElvoTor.ViewModels.Views.Persons
                 {
                     // A null value is ignored, so the title keeps its previous text. The change
                     // notice is still raised either way.
-                    __VisitorTitle = (string)value;
+                    __VisitorTitle = value;
                 }
 
                 // Property change notices in this class are raised with LanguageStrings keys. Each

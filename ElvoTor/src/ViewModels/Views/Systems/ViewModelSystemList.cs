@@ -351,13 +351,13 @@ namespace ElvoTor.ViewModels.Views.Systems
             bool isFullBackup = false;
 
             //Comprobar que el fichero es de tipo sistema
-            isSystemBackup = ((ISMBImporter)new SMBImporter()).IsSystemBackupFile(strFileName);
+            isSystemBackup = new SMBImporter().IsSystemBackupFile(strFileName);
             // The file is first checked as a system backup, and only if that fails is it checked
             // as a full backup, so at most one flag is set.
             if (!isSystemBackup)
             {
                 //Comprobar que el fichero es de tipo Full
-                isFullBackup = ((IFMBImporter)new FMBImporter()).IsFullBackupFile(strFileName);
+                isFullBackup = new FMBImporter().IsFullBackupFile(strFileName);
 
                 if (!isFullBackup)
                 {

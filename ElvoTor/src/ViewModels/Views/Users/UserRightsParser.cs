@@ -33,7 +33,7 @@ namespace ElvoTor.ViewModels.Views.Users
 
                 // Only the low byte of the mode is written. Values above 255 are cut down to their
                 // low 8 bits.
-                memoryStream.Write( BitConverter.GetBytes( ( short )( byte )userRight.Mode ), 0, 1 );
+                memoryStream.Write( BitConverter.GetBytes( ( byte )userRight.Mode ), 0, 1 );
                 memoryStream.Write( BitConverter.GetBytes( ( int )userRight.ItemType ), 0, 4 );
                 memoryStream.WriteByte( ( byte )userRight.ValueType );
             }
@@ -50,7 +50,7 @@ namespace ElvoTor.ViewModels.Views.Users
 
             byte[] raw = new byte[ memoryStream.Length ];
 
-            if( memoryStream.Read( raw, 0, raw.Length ) != ( int )raw.Length )
+            if( memoryStream.Read( raw, 0, raw.Length ) != raw.Length )
             {
                 throw new Exception( );
             }

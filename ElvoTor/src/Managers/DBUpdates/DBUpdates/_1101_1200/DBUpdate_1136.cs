@@ -196,13 +196,13 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
                             // (E_/_E) or CKeyOFF (EM/ME). A cylinder where both sides are idle
                             // does not count as access.
                             case CylinderType.E_:
-                                if (((accesses0.A == keyFuncAccess) || accesses0.A == AccessType.CKeyOFF) && (byte)accesses0.B == 0)
+                                if (((accesses0.A == keyFuncAccess) || accesses0.A == AccessType.CKeyOFF) && accesses0.B == 0)
                                     continue;
 
                                 hasAnyAccess = true;
                                 break;
                             case CylinderType._E:
-                                if (((accesses0.B == keyFuncAccess) || accesses0.B == AccessType.CKeyOFF) && (byte)accesses0.A == 0)
+                                if (((accesses0.B == keyFuncAccess) || accesses0.B == AccessType.CKeyOFF) && accesses0.A == 0)
                                     continue;
 
                                 hasAnyAccess = true;
@@ -228,7 +228,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
                             // A None cylinder counts as access only when both of its sides are
                             // nonzero. Types without a case here (MM, M_, _M) never count.
                             case CylinderType.None:
-                                if ((byte)accesses0.A != 0 && (byte)accesses0.B != 0)
+                                if (accesses0.A != 0 && accesses0.B != 0)
                                     hasAnyAccess = true;
                                 break;
                         }

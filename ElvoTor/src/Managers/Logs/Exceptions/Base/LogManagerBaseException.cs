@@ -5,7 +5,7 @@ namespace ElvoTor.Managers.Logs.Exceptions.Base;
 
 public class LogManagerBaseException : CustomException
 {
-	public LogManagerBaseException() : base("", (Exception)null) { }
+	public LogManagerBaseException() : base("", null) { }
 	public LogManagerBaseException(Exception innerException) : base("", innerException) { }
 	public LogManagerBaseException(string message, Exception innerException) : base(message, innerException) { }
 

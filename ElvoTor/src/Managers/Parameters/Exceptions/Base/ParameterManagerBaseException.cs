@@ -5,7 +5,7 @@ namespace ElvoTor.Managers.Parameters.Exceptions.Base;
 
 public class ParameterManagerBaseException : CustomException
 {
-    public ParameterManagerBaseException() : base("", (Exception)null)
+    public ParameterManagerBaseException() : base("", null)
     {
     }
 

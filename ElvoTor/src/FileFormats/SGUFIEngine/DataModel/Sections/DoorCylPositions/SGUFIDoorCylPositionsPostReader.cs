@@ -33,7 +33,7 @@ namespace ElvoTor.FileFormats.SGUFIEngine.DataModel.Sections.DoorCylPositions
 
             // Add throws if the same element type and PID pair appears twice, even when the
             // positions differ.
-            importContext.Data.Lookups.DictionaryDoorCylPositions.Add(new Tuple<int, int>((int)doorCylPosition.ElementType, doorCylPosition.ElementPID), doorCylPosition.DCPosition);
+            importContext.Data.Lookups.DictionaryDoorCylPositions.Add(new Tuple<int, int>(doorCylPosition.ElementType, doorCylPosition.ElementPID), doorCylPosition.DCPosition);
         }
     }
 }
