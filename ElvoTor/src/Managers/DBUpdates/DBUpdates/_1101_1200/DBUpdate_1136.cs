@@ -41,25 +41,25 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
             // command runs, so only one result set is open on the connection at a time.
             IDatabaseRows rows = connection.CreateQuery("SELECT [ID], [SystemNumber] FROM [systems].[Systems]").ExecuteQuery();
 
-            int num = rows.CountRows();
-            List<int> licenceIDs = new List<int>();
+            int systemCount = rows.CountRows();
+            List<int> systemIDs = new List<int>();
 
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < systemCount; i++)
             {
                 int id = rows.GetInteger(0);
                 string name = rows.GetString(1).Trim();
-                licenceIDs.Add(id);
+                systemIDs.Add(id);
 
                 rows.NextRow();
             }
 
             rows.Close();
 
-            num = licenceIDs.Count;
+            systemCount = systemIDs.Count;
 
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < systemCount; i++)
             {
-                int idSystem = licenceIDs[i];
+                int idSystem = systemIDs[i];
 
                 CKeyFieldIndexer cKeyFieldIndexer = new CKeyFieldIndexer();
                 ObservableCollection<CKey> cKeys = new ObservableCollection<CKey>();
@@ -69,11 +69,11 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
 
                 rows = command.ExecuteQuery(cKeyFieldIndexer);
 
-                int num0 = rows.CountRows();
+                int rowCount = rows.CountRows();
 
                 // Rows are read by counting, not by testing for the end, so the count from
                 // CountRows must match what NextRow walks through.
-                for (int j = 1; j <= num0; j++)
+                for (int j = 1; j <= rowCount; j++)
                 {
                     CKey cKey = cKeyFieldIndexer.Read(rows);
                     cKeys.Add(cKey);
@@ -91,9 +91,9 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
 
                 rows = command.ExecuteQuery(cylinderGroupFieldIndexer);
 
-                num0 = rows.CountRows();
+                rowCount = rows.CountRows();
 
-                for (int y = 1; y <= num0; y++)
+                for (int y = 1; y <= rowCount; y++)
                 {
                     CylinderGroup cylinderGroup = cylinderGroupFieldIndexer.Read(rows);
                     cylinderGroups.Add(cylinderGroup);
@@ -111,9 +111,9 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
 
                 rows = command.ExecuteQuery(cylinderFieldIndexer);
 
-                num0 = rows.CountRows();
+                rowCount = rows.CountRows();
 
-                for (int y = 1; y <= num0; y++)
+                for (int y = 1; y <= rowCount; y++)
                 {
                     Cylinder cylinder = cylinderFieldIndexer.Read(rows);
                     cylinders.Add(cylinder);
@@ -131,9 +131,9 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
 
                 rows = command.ExecuteQuery(accessesFieldIndexer);
 
-                num0 = rows.CountRows();
+                rowCount = rows.CountRows();
 
-                for (int y = 1; y <= num0; y++)
+                for (int y = 1; y <= rowCount; y++)
                 {
                     Accesses access = accessesFieldIndexer.Read(rows);
                     accesses.Add(access);
@@ -187,7 +187,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
                         if (hasAnyAccess)
                             break;
 
-                        AccessTypes accesses0 = cKeyAccess.GetAccess(cylinder.AccessesIndex);
+                        AccessTypes cylinderAccess = cKeyAccess.GetAccess(cylinder.AccessesIndex);
 
                         switch (cylinder.Type)
                         {
@@ -196,31 +196,31 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
                             // (E_/_E) or CKeyOFF (EM/ME). A cylinder where both sides are idle
                             // does not count as access.
                             case CylinderType.E_:
-                                if (((accesses0.A == keyFuncAccess) || accesses0.A == AccessType.CKeyOFF) && accesses0.B == 0)
+                                if (((cylinderAccess.A == keyFuncAccess) || cylinderAccess.A == AccessType.CKeyOFF) && cylinderAccess.B == 0)
                                     continue;
 
                                 hasAnyAccess = true;
                                 break;
                             case CylinderType._E:
-                                if (((accesses0.B == keyFuncAccess) || accesses0.B == AccessType.CKeyOFF) && accesses0.A == 0)
+                                if (((cylinderAccess.B == keyFuncAccess) || cylinderAccess.B == AccessType.CKeyOFF) && cylinderAccess.A == 0)
                                     continue;
 
                                 hasAnyAccess = true;
                                 break;
                             case CylinderType.EM:
-                                if (((accesses0.A == keyFuncAccess) || accesses0.A == AccessType.CKeyOFF) && accesses0.B == AccessType.CKeyOFF)
+                                if (((cylinderAccess.A == keyFuncAccess) || cylinderAccess.A == AccessType.CKeyOFF) && cylinderAccess.B == AccessType.CKeyOFF)
                                     continue;
 
                                 hasAnyAccess = true;
                                 break;
                             case CylinderType.ME:
-                                if (((accesses0.B == keyFuncAccess) || accesses0.B == AccessType.CKeyOFF) && accesses0.A == AccessType.CKeyOFF)
+                                if (((cylinderAccess.B == keyFuncAccess) || cylinderAccess.B == AccessType.CKeyOFF) && cylinderAccess.A == AccessType.CKeyOFF)
                                     continue;
 
                                 hasAnyAccess = true;
                                 break;
                             case CylinderType.EE:
-                                if (((accesses0.A == keyFuncAccess) || accesses0.A == AccessType.CKeyOFF) && ((accesses0.B == keyFuncAccess) || accesses0.B == AccessType.CKeyOFF))
+                                if (((cylinderAccess.A == keyFuncAccess) || cylinderAccess.A == AccessType.CKeyOFF) && ((cylinderAccess.B == keyFuncAccess) || cylinderAccess.B == AccessType.CKeyOFF))
                                     continue;
 
                                 hasAnyAccess = true;
@@ -228,7 +228,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
                             // A None cylinder counts as access only when both of its sides are
                             // nonzero. Types without a case here (MM, M_, _M) never count.
                             case CylinderType.None:
-                                if (accesses0.A != 0 && accesses0.B != 0)
+                                if (cylinderAccess.A != 0 && cylinderAccess.B != 0)
                                     hasAnyAccess = true;
                                 break;
                         }
@@ -322,10 +322,10 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
         /// </summary>
         private byte[] GetAccessBytes(AccessType[] data)
         {
-            int num = data.Length;
-            byte[] accessesData = new byte[num];
+            int count = data.Length;
+            byte[] accessesData = new byte[count];
 
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < count; i++)
             {
                 accessesData[i] = (byte)data[i];
             }

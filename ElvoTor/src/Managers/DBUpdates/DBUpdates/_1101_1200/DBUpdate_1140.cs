@@ -508,7 +508,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
         {
             // Returns true when the stored slot for this cylinder needs rebuilding and false when
             // it is acceptable. The name reads the other way round from the result.
-            int IDKeyLine = accessStart.IDSystem;
+            int IDSystem = accessStart.IDSystem;
             SubModel.Accesses.AccessTypes accessType = accessStart.GetAccess(cylinder.AccessesIndex);
 
             if (accessesKeyType == AccessesKeyType.KeyLine)
@@ -544,17 +544,17 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
             // Allowed values for an electronic half. A key line may only hold ON. A dynamic key
             // may hold any of the sixteen paired types. Every other key may hold ON, OFF, Disabled
             // or Empty.
-            List<AccessType> lstTYpes = new List<AccessType>();
+            List<AccessType> lstTypes = new List<AccessType>();
             if (accessesKeyType == AccessesKeyType.KeyLine)
             {
-                lstTYpes = new List<AccessType>() {
+                lstTypes = new List<AccessType>() {
                     AccessType.ON
                     };
             }
             else if (keyDeviceType == KeyDeviceType.DynamicKey)
             {
 
-                lstTYpes = new List<AccessType>() {
+                lstTypes = new List<AccessType>() {
                     AccessType.OFF_OFF,
                     AccessType.OFF_ON,
                     AccessType.OFF_Disable,
@@ -576,7 +576,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
             }
             else
             {
-                lstTYpes = new List<AccessType>() {
+                lstTypes = new List<AccessType>() {
                     AccessType.ON,
                     AccessType.OFF,
                     AccessType.Disabled,
@@ -590,7 +590,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
             switch (cylinder.Type)
             {
                 case CylinderType.EE:
-                    if (lstTYpes.Contains(accessType.A) && lstTYpes.Contains(accessType.B))
+                    if (lstTypes.Contains(accessType.A) && lstTypes.Contains(accessType.B))
                     {
                         // break leaves the switch and reaches the final return false, meaning the
                         // slot fits its type.
@@ -599,21 +599,21 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
                     return true;
 
                 case CylinderType.EM:
-                    if (lstTYpes.Contains(accessType.A) && accessType.B == AccessType.Disabled)
+                    if (lstTypes.Contains(accessType.A) && accessType.B == AccessType.Disabled)
                     {
                         break;
                     }
                     return true;
 
                 case CylinderType.E_:
-                    if (lstTYpes.Contains(accessType.A) && (byte)accessType.B == 0)
+                    if (lstTypes.Contains(accessType.A) && (byte)accessType.B == 0)
                     {
                         break;
                     }
                     return true;
 
                 case CylinderType.ME:
-                    if (accessType.A == AccessType.Disabled && lstTYpes.Contains(accessType.B))
+                    if (accessType.A == AccessType.Disabled && lstTypes.Contains(accessType.B))
                     {
                         break;
                     }
@@ -634,7 +634,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
                     return true;
 
                 case CylinderType._E:
-                    if ((byte)accessType.A == 0 && lstTYpes.Contains(accessType.B))
+                    if ((byte)accessType.A == 0 && lstTypes.Contains(accessType.B))
                     {
                         break;
                     }
@@ -673,7 +673,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
         /// <summary>
         /// Generate access
         /// </summary>
-        private void AccessesGenerateFix(ElvoTor.DataModel.Accesses accessStart, List<ElvoTor.DataModel.Accesses> lstAccesses, int IDKeyLine, AccessesKeyType accessKeyTYpe, int IDKey, int IDKeyLineParent, List<CylinderGroup> lstCylinderGroup, List<Cylinder> lstCylinders, IDatabaseConnection idc, KeyDeviceType keyDeviceType = KeyDeviceType.None, int IDKeyGroup = 0)
+        private void AccessesGenerateFix(ElvoTor.DataModel.Accesses accessStart, List<ElvoTor.DataModel.Accesses> lstAccesses, int IDSystem, AccessesKeyType accessKeyType, int IDKey, int IDKeyLineParent, List<CylinderGroup> lstCylinderGroup, List<Cylinder> lstCylinders, IDatabaseConnection idc, KeyDeviceType keyDeviceType = KeyDeviceType.None, int IDKeyGroup = 0)
         {
             //First, we clone the access
             ElvoTor.DataModel.Accesses accessEdited = new ElvoTor.DataModel.Accesses();
@@ -692,9 +692,9 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
             {
                 // Every caller passes the system id in the third argument, so the new record is
                 // attached to that system. A new record always starts at FirstIndex 1.
-                accessEdited.IDSystem = IDKeyLine;
+                accessEdited.IDSystem = IDSystem;
                 accessEdited.ID.IDKey = IDKey;
-                accessEdited.ID.KeyType = accessKeyTYpe;
+                accessEdited.ID.KeyType = accessKeyType;
                 accessEdited.FirstIndex = 1;
             }
 
@@ -727,7 +727,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
             {
                 // A key line keeps its empty slots as they were, and every non-empty slot is
                 // recomputed.
-                if (accessKeyTYpe == AccessesKeyType.KeyLine && accessStart != null)
+                if (accessKeyType == AccessesKeyType.KeyLine && accessStart != null)
                 {
                     if (accessStart.GetAccess(cg.AccessesIndex).IsEmpty())
                     {
@@ -739,7 +739,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
                 // A key group or electronic key gets no access where its parent key line has none.
                 // This lookup relies on the parent key line's record being in lstAccesses; if Find
                 // returns null, the GetAccess call throws.
-                if (accessKeyTYpe != AccessesKeyType.KeyLine)
+                if (accessKeyType != AccessesKeyType.KeyLine)
                 {
                     if (lstAccesses.Find(x => x.ID.IDKey == IDKeyLineParent && x.ID.KeyType == AccessesKeyType.KeyLine).GetAccess(cg.AccessesIndex).IsEmpty())
                     {
@@ -766,7 +766,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
             foreach (Cylinder cy in lstCylinders)
             {
 
-                if (accessKeyTYpe == AccessesKeyType.KeyLine && accessStart != null)
+                if (accessKeyType == AccessesKeyType.KeyLine && accessStart != null)
                 {
                     if (accessStart.GetAccess(cy.AccessesIndex).IsEmpty())
                     {
@@ -775,7 +775,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
                     }
                 }
 
-                if (accessKeyTYpe != AccessesKeyType.KeyLine)
+                if (accessKeyType != AccessesKeyType.KeyLine)
                 {
                     if (lstAccesses.Find(x => x.ID.IDKey == IDKeyLineParent && x.ID.KeyType == AccessesKeyType.KeyLine).GetAccess(cy.AccessesIndex).IsEmpty())
                     {
@@ -793,9 +793,9 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
 
                         // The parent id passed here lets the check compare the child against its
                         // key line's slot for this cylinder.
-                        if (accessStart == null || IsCylinderAccessOK(accessStart, lstAccesses, IDKeyLineParent, accessKeyTYpe, cy, keyDeviceType))
+                        if (accessStart == null || IsCylinderAccessOK(accessStart, lstAccesses, IDKeyLineParent, accessKeyType, cy, keyDeviceType))
                         {
-                            if (accessKeyTYpe == AccessesKeyType.ElectronicKey)
+                            if (accessKeyType == AccessesKeyType.ElectronicKey)
                             {
 
                                 // An electronic key takes this cylinder's access from its key
@@ -841,9 +841,9 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
                         break;
 
                     case CylinderType._E:
-                        if (accessStart == null || IsCylinderAccessOK(accessStart, lstAccesses, IDKeyLineParent, accessKeyTYpe, cy, keyDeviceType))
+                        if (accessStart == null || IsCylinderAccessOK(accessStart, lstAccesses, IDKeyLineParent, accessKeyType, cy, keyDeviceType))
                         {
-                            if (accessKeyTYpe == AccessesKeyType.ElectronicKey)
+                            if (accessKeyType == AccessesKeyType.ElectronicKey)
                             {
                                 SubModel.Accesses.AccessTypes accessOriginal = lstAccesses.Find(x => x.ID.IDKey == IDKeyGroup && x.ID.KeyType == AccessesKeyType.KeyGroup).GetAccess(cy.AccessesIndex);
 
@@ -877,9 +877,9 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
                         break;
 
                     case CylinderType.EM:
-                        if (accessStart == null || IsCylinderAccessOK(accessStart, lstAccesses, IDKeyLineParent, accessKeyTYpe, cy, keyDeviceType))
+                        if (accessStart == null || IsCylinderAccessOK(accessStart, lstAccesses, IDKeyLineParent, accessKeyType, cy, keyDeviceType))
                         {
-                            if (accessKeyTYpe == AccessesKeyType.ElectronicKey)
+                            if (accessKeyType == AccessesKeyType.ElectronicKey)
                             {
                                 SubModel.Accesses.AccessTypes accessOriginal = lstAccesses.Find(x => x.ID.IDKey == IDKeyGroup && x.ID.KeyType == AccessesKeyType.KeyGroup).GetAccess(cy.AccessesIndex);
 
@@ -915,9 +915,9 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
                         break;
 
                     case CylinderType.ME:
-                        if (accessStart == null || IsCylinderAccessOK(accessStart, lstAccesses, IDKeyLineParent, accessKeyTYpe, cy, keyDeviceType))
+                        if (accessStart == null || IsCylinderAccessOK(accessStart, lstAccesses, IDKeyLineParent, accessKeyType, cy, keyDeviceType))
                         {
-                            if (accessKeyTYpe == AccessesKeyType.ElectronicKey)
+                            if (accessKeyType == AccessesKeyType.ElectronicKey)
                             {
                                 SubModel.Accesses.AccessTypes accessOriginal = lstAccesses.Find(x => x.ID.IDKey == IDKeyGroup && x.ID.KeyType == AccessesKeyType.KeyGroup).GetAccess(cy.AccessesIndex);
 
@@ -953,9 +953,9 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
                         break;
 
                     case CylinderType.EE:
-                        if (accessStart == null || IsCylinderAccessOK(accessStart, lstAccesses, IDKeyLineParent, accessKeyTYpe, cy, keyDeviceType))
+                        if (accessStart == null || IsCylinderAccessOK(accessStart, lstAccesses, IDKeyLineParent, accessKeyType, cy, keyDeviceType))
                         {
-                            if (accessKeyTYpe == AccessesKeyType.ElectronicKey)
+                            if (accessKeyType == AccessesKeyType.ElectronicKey)
                             {
                                 SubModel.Accesses.AccessTypes accessOriginal = lstAccesses.Find(x => x.ID.IDKey == IDKeyGroup && x.ID.KeyType == AccessesKeyType.KeyGroup).GetAccess(cy.AccessesIndex);
 
@@ -1008,9 +1008,9 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
                         break;
 
                     case CylinderType.M_:
-                        if (accessStart == null || IsCylinderAccessOK(accessStart, lstAccesses, IDKeyLineParent, accessKeyTYpe, cy, keyDeviceType))
+                        if (accessStart == null || IsCylinderAccessOK(accessStart, lstAccesses, IDKeyLineParent, accessKeyType, cy, keyDeviceType))
                         {
-                            if (accessKeyTYpe == AccessesKeyType.ElectronicKey)
+                            if (accessKeyType == AccessesKeyType.ElectronicKey)
                             {
 
                                 // Mechanical-only cylinders have no electronic half to convert, so
@@ -1030,9 +1030,9 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
                         break;
 
                     case CylinderType._M:
-                        if (accessStart == null || IsCylinderAccessOK(accessStart, lstAccesses, IDKeyLineParent, accessKeyTYpe, cy, keyDeviceType))
+                        if (accessStart == null || IsCylinderAccessOK(accessStart, lstAccesses, IDKeyLineParent, accessKeyType, cy, keyDeviceType))
                         {
-                            if (accessKeyTYpe == AccessesKeyType.ElectronicKey)
+                            if (accessKeyType == AccessesKeyType.ElectronicKey)
                             {
 
                                 accessEdited.SetAccess(cy.AccessesIndex, lstAccesses.Find(x => x.ID.IDKey == IDKeyGroup && x.ID.KeyType == AccessesKeyType.KeyGroup).GetAccess(cy.AccessesIndex));
@@ -1049,9 +1049,9 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
                         break;
 
                     case CylinderType.MM:
-                        if (accessStart == null || IsCylinderAccessOK(accessStart, lstAccesses, IDKeyLineParent, accessKeyTYpe, cy, keyDeviceType))
+                        if (accessStart == null || IsCylinderAccessOK(accessStart, lstAccesses, IDKeyLineParent, accessKeyType, cy, keyDeviceType))
                         {
-                            if (accessKeyTYpe == AccessesKeyType.ElectronicKey)
+                            if (accessKeyType == AccessesKeyType.ElectronicKey)
                             {
 
                                 accessEdited.SetAccess(cy.AccessesIndex, lstAccesses.Find(x => x.ID.IDKey == IDKeyGroup && x.ID.KeyType == AccessesKeyType.KeyGroup).GetAccess(cy.AccessesIndex));
@@ -1068,9 +1068,9 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
                         break;
 
                     case CylinderType.None:
-                        if (accessStart == null || IsCylinderAccessOK(accessStart, lstAccesses, IDKeyLineParent, accessKeyTYpe, cy, keyDeviceType))
+                        if (accessStart == null || IsCylinderAccessOK(accessStart, lstAccesses, IDKeyLineParent, accessKeyType, cy, keyDeviceType))
                         {
-                            if (accessKeyTYpe == AccessesKeyType.ElectronicKey)
+                            if (accessKeyType == AccessesKeyType.ElectronicKey)
                             {
 
                                 accessEdited.SetAccess(cy.AccessesIndex, lstAccesses.Find(x => x.ID.IDKey == IDKeyGroup && x.ID.KeyType == AccessesKeyType.KeyGroup).GetAccess(cy.AccessesIndex));
