@@ -256,7 +256,7 @@ namespace ElvoTor.Managers.Fragments.DataModel
             {
                 if (!keep)
                 {
-                    var flag = _AllocatedFragments.Remove(fragment.FragmentID);
+                    var removed = _AllocatedFragments.Remove(fragment.FragmentID);
                     // The instance taken from the dictionary is the one disposed, not necessarily
                     // the fragment argument.
                     fragmentIngrid.Dispose();

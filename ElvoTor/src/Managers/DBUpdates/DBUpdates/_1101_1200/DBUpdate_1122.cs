@@ -49,21 +49,21 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
             // The system IDs are gathered and the reader is closed before the per-system queries
             // run on the same connection.
             int rows = systemRows.CountRows();
-            List<int> list = new List<int>();
+            List<int> systemIDs = new List<int>();
             for (int i = 0; i < rows; i++)
             {
                 int SystemID = systemRows.GetInteger(0);
                 string Name = systemRows.GetString(1).Trim();
-                list.Add(SystemID);
+                systemIDs.Add(SystemID);
                 systemRows.NextRow();
             }
             systemRows.Close();
 
-            rows = list.Count;
+            rows = systemIDs.Count;
             for (int s = 0; s < rows; s++)
             {
-                // list contains all system ckeys in DB
-                int systemId = list[s];
+                // systemIDs contains all system IDs in DB
+                int systemId = systemIDs[s];
 
                 // Reads every electronic key of the system through the GetElectronicKeysBySystem
                 // procedure.

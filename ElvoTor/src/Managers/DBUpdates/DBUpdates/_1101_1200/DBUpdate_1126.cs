@@ -45,21 +45,21 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
             // The system IDs are collected first and the reader is closed before any per-system
             // command runs on the same connection.
             int rows = systemRows.CountRows();
-            List<int> list = new List<int>();
+            List<int> systemIDs = new List<int>();
             for (int i = 0; i < rows; i++)
             {
                 int SystemID = systemRows.GetInteger(0);
                 string Name = systemRows.GetString(1).Trim();
-                list.Add(SystemID);
+                systemIDs.Add(SystemID);
                 systemRows.NextRow();
             }
             systemRows.Close();
 
-            rows = list.Count;
+            rows = systemIDs.Count;
             for (int s = 0; s < rows; s++)
             {
-                // list contains all system ckeys in DB
-                int systemId = list[s];
+                // systemIDs contains all system IDs in DB
+                int systemId = systemIDs[s];
 
                 // Reads every C-Key of the system through the GetCKeysBySystem procedure.
                 CKeyFieldIndexer indexer = new CKeyFieldIndexer();

@@ -41,20 +41,20 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
                 .ExecuteQuery();
 
             int rows = systemRows.CountRows();
-            List<int> list = new List<int>();
+            List<int> systemIDs = new List<int>();
             for (int i = 0; i < rows; i++)
             {
                 int SystemID = systemRows.GetInteger(0);
                 string Name = systemRows.GetString(1).Trim();
-                list.Add(SystemID);
+                systemIDs.Add(SystemID);
                 systemRows.NextRow();
             }
             systemRows.Close();
 
-            rows = list.Count;
+            rows = systemIDs.Count;
             for (int s = 0; s < rows; s++)
             {
-                int SystemID = list[s];
+                int SystemID = systemIDs[s];
 
                 // Define if any system exist in cSystem table
                 var databaseQuery = connection

@@ -29,11 +29,11 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
             string[] files = Directory.GetFiles(ServiceLocator.Current.GetService<ILocationManager>().GetDefaultHandOutInTemplatesLocation(),
                 $"{LocationManager.HandOutInTemplateDefaultExtension}*", SearchOption.TopDirectoryOnly);
 
-            int num;
+            int fileCount;
 
-            num = files.Length;
+            fileCount = files.Length;
 
-            for (int i = 0; i < num; i++)
+            for (int i = 0; i < fileCount; i++)
             {
                 string fileName = Path.GetFileName(files[i]);
                 if (fileName.Length < 8)

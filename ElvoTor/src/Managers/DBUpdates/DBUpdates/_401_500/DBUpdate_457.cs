@@ -31,54 +31,54 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._401_500
         public override void Execute(IDatabaseConnection connection)
         {
             ObservableCollection<HandOutInTextTemplate> templates = new ObservableCollection<HandOutInTextTemplate>();
-            var res = connection.CreateQuery(SQLUpdate457.res.SelectTemplates);
-            HandOutInTextTemplateFieldIndexer indexer = new HandOutInTextTemplateFieldIndexer();
-            var rows = res.ExecuteQuery(indexer);
+            var templatesQuery = connection.CreateQuery(SQLUpdate457.res.SelectTemplates);
+            HandOutInTextTemplateFieldIndexer templateIndexer = new HandOutInTextTemplateFieldIndexer();
+            var templateRows = templatesQuery.ExecuteQuery(templateIndexer);
 
-            int count = rows.CountRows();
-            for (int i = 0; i < count; i++)
+            int templateCount = templateRows.CountRows();
+            for (int i = 0; i < templateCount; i++)
             {
-                HandOutInTextTemplate template = indexer.Read(rows);
+                HandOutInTextTemplate template = templateIndexer.Read(templateRows);
                 templates.Add(template);
 
-                rows.NextRow();
+                templateRows.NextRow();
             }
 
-            rows.Close();
+            templateRows.Close();
 
             ObservableCollection<HandOut> handouts = new ObservableCollection<HandOut>();
-            var res2 = connection.CreateQuery(SQLUpdate457.res.SelectHandOuts);
-            HandOutFieldIndexer indexer2 = new HandOutFieldIndexer();
-            var rows2 = res2.ExecuteQuery(indexer2);
-            int count2 = rows2.CountRows();
-            for (int i = 0; i < count2; i++)
+            var handOutsQuery = connection.CreateQuery(SQLUpdate457.res.SelectHandOuts);
+            HandOutFieldIndexer handOutIndexer = new HandOutFieldIndexer();
+            var handOutRows = handOutsQuery.ExecuteQuery(handOutIndexer);
+            int handOutCount = handOutRows.CountRows();
+            for (int i = 0; i < handOutCount; i++)
             {
-                HandOut handout = indexer2.Read(rows2);
+                HandOut handout = handOutIndexer.Read(handOutRows);
                 handouts.Add(handout);
 
-                rows2.NextRow();
+                handOutRows.NextRow();
             }
 
-            rows2.Close();
+            handOutRows.Close();
 
             ObservableCollection<HandIn> handins = new ObservableCollection<HandIn>();
-            var res3 = connection.CreateQuery(SQLUpdate457.res.SelectHandIns);
-            HandInFieldIndexer indexer3 = new HandInFieldIndexer();
-            var rows3 = res3.ExecuteQuery(indexer3);
-            int count3 = rows3.CountRows();
-            for (int i = 0; i < count3; i++)
+            var handInsQuery = connection.CreateQuery(SQLUpdate457.res.SelectHandIns);
+            HandInFieldIndexer handInIndexer = new HandInFieldIndexer();
+            var handInRows = handInsQuery.ExecuteQuery(handInIndexer);
+            int handInCount = handInRows.CountRows();
+            for (int i = 0; i < handInCount; i++)
             {
-                HandIn handins2 = indexer3.Read(rows3);
-                handins.Add(handins2);
+                HandIn handin = handInIndexer.Read(handInRows);
+                handins.Add(handin);
 
-                rows3.NextRow();
+                handInRows.NextRow();
             }
 
-            rows3.Close();
+            handInRows.Close();
 
             // The loop bound is the row count read earlier, which matches the size of the
             // templates list.
-            for (int i = 0; i < count; i++)
+            for (int i = 0; i < templateCount; i++)
             {
                 if (!string.IsNullOrEmpty(templates[i].TemplateText))
                 {
@@ -97,15 +97,15 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._401_500
                         var provider = new RtfFormatProvider();
                         string sRTF = provider.Export(document);
 
-                        var res5 = connection.CreateQuery(SQLUpdate457.res.UpdateTemplate)
+                        var updateQuery = connection.CreateQuery(SQLUpdate457.res.UpdateTemplate)
                             .AddParameter(CodeIdentifiers.FIELD_TEMPLATETEXT,Managers.Database.Types.DatabaseParameterFieldType.String,  sRTF)
                             .AddParameter(CodeIdentifiers.FIELD_ID, Managers.Database.Types.DatabaseParameterFieldType.Integer, templates[i].ID);
-                        var iRes3 = res5.Execute();
+                        var rowsAffected = updateQuery.Execute();
                     }
                 }                
             }
 
-            for (int i = 0; i < count2; i++)
+            for (int i = 0; i < handOutCount; i++)
             {
                 // Null or empty texts are skipped. Only non-empty, non-RTF texts are rewritten.
                 if (!string.IsNullOrEmpty(handouts[i].HandOutText))
@@ -125,16 +125,16 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._401_500
                             var provider = new RtfFormatProvider();
                             string sRTF = provider.Export(document);
 
-                            var res5 = connection.CreateQuery(SQLUpdate457.res.UpdateHandOut)
+                            var updateQuery = connection.CreateQuery(SQLUpdate457.res.UpdateHandOut)
                                 .AddParameter(CodeIdentifiers.FIELD_HANDOUTTEXT, Managers.Database.Types.DatabaseParameterFieldType.String, sRTF)
                                 .AddParameter(CodeIdentifiers.FIELD_ID, Managers.Database.Types.DatabaseParameterFieldType.Integer, handouts[i].ID);
-                            var iRes3 = res5.Execute();
+                            var rowsAffected = updateQuery.Execute();
                         }
                     }
                 }
             }
 
-            for (int i = 0; i < count3; i++)
+            for (int i = 0; i < handInCount; i++)
             {
                 if (!string.IsNullOrEmpty(handins[i].HandInText))
                 {
@@ -152,10 +152,10 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._401_500
                             var provider = new RtfFormatProvider();
                             string sRTF = provider.Export(document);
 
-                            var res5 = connection.CreateQuery(SQLUpdate457.res.UpdateHandIn)
+                            var updateQuery = connection.CreateQuery(SQLUpdate457.res.UpdateHandIn)
                                 .AddParameter(CodeIdentifiers.FIELD_HANDINTEXT, Managers.Database.Types.DatabaseParameterFieldType.String, sRTF)
                                 .AddParameter(CodeIdentifiers.FIELD_ID, Managers.Database.Types.DatabaseParameterFieldType.Integer, handins[i].ID);
-                            var iRes3 = res5.Execute();
+                            var rowsAffected = updateQuery.Execute();
                         }
                     }
                 }
