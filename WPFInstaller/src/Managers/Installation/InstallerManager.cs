@@ -326,9 +326,9 @@ namespace WPFInstaller.Managers.Installation
 
                         if (Directory.Exists(Helpers.Resources.Constants.SQLSERVER_USER_FOLDER_PATH))
                         {
-                            List<string> dirs2 = new List<string>(Directory.EnumerateDirectories(Helpers.Resources.Constants.SQLSERVER_USER_FOLDER_PATH));
+                            List<string> sqlServerUserDirs = new List<string>(Directory.EnumerateDirectories(Helpers.Resources.Constants.SQLSERVER_USER_FOLDER_PATH));
 
-                            foreach (string dir in dirs2)
+                            foreach (string dir in sqlServerUserDirs)
                             {
                                 if (dir.Contains(Helpers.Resources.Constants.SQLSERVER_DBINSTANCE32BITS_FOLDER_NAME))
                                 {
@@ -587,15 +587,15 @@ namespace WPFInstaller.Managers.Installation
             // machine_version at position 2, and the result is "1.2.3".
             for (int i = 0; (i < machineVersion.Count()) && (i < userVersion.Count()); i++)
             {
-                int iResult1 = 0;
-                int iResult2 = 0;
+                int machineVersionPart = 0;
+                int userVersionPart = 0;
 
-                if (!int.TryParse(machineVersion[i], out iResult1))
+                if (!int.TryParse(machineVersion[i], out machineVersionPart))
                 {
                     machine_version = "";
                     break;
                 }
-                if (!int.TryParse(userVersion[i], out iResult2))
+                if (!int.TryParse(userVersion[i], out userVersionPart))
                 {
                     user_version = "";
                     break;

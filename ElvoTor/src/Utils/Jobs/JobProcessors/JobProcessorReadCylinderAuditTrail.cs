@@ -193,16 +193,16 @@ namespace ElvoTor.Utils.Jobs.JobProcessors
                 // The two time words are read in reverse order: the word at offset +2 is the
                 // second argument, masked to its low 14 bits, and the word at offset 0 is the
                 // first argument.
-                UInt16 cliqDateTimeValue1 = cLIQAPICommand.GetWordFromData(data, index + 2);
-                UInt16 cliqDateTimeValue2 = cLIQAPICommand.GetWordFromData(data, index);
-                UInt16 cliqDateTimeValue3 = (UInt16)(cliqDateTimeValue1 & 0x3FFF);
+                UInt16 rawCliqTime = cLIQAPICommand.GetWordFromData(data, index + 2);
+                UInt16 cliqDate = cLIQAPICommand.GetWordFromData(data, index);
+                UInt16 cliqTime = (UInt16)(rawCliqTime & 0x3FFF);
 
-                DateTime tmpDateTime = cLIQDateTime.CLIQDateTimeToDateTime(cliqDateTimeValue2, cliqDateTimeValue3);
+                DateTime eventDateTime = cLIQDateTime.CLIQDateTimeToDateTime(cliqDate, cliqTime);
                 // Moves past all five time bytes, although only four are read above.
                 index += 5;
-                byte statusValue1 = data[index];
+                byte commandValue = data[index];
                 index += 1;
-                byte statusValue2 = data[index];
+                byte commandResultValue = data[index];
                 index += 1;
 
                 DataModel.ElectronicKey? electronicKey = null;
@@ -225,7 +225,7 @@ namespace ElvoTor.Utils.Jobs.JobProcessors
                         DataModel.HandOut? handOut = ServiceLocator.Current.GetService<IHandOutsService>().GetHandOutsByElement(
                             cylinderAuditTrailItem.IDSystem,
                             HandOutKeyType.CKey,
-                            cKey.ID).ToList().Find(x => (x.HandOutDateTime < tmpDateTime) && (x.HandIn != null && x.HandIn.CreationDateTime > tmpDateTime));
+                            cKey.ID).ToList().Find(x => (x.HandOutDateTime < eventDateTime) && (x.HandIn != null && x.HandIn.CreationDateTime > eventDateTime));
                         if (handOut != null)
                         {
                             cylinderAuditTrailItem.IDKeyHolder = handOut.IDPerson;
@@ -249,7 +249,7 @@ namespace ElvoTor.Utils.Jobs.JobProcessors
                         DataModel.HandOut? handOut = ServiceLocator.Current.GetService<IHandOutsService>().GetHandOutsByElement(
                             cylinderAuditTrailItem.IDSystem,
                             HandOutKeyType.ElectronicKey,
-                            electronicKey.ID).ToList().Find(x => (x.HandOutDateTime < tmpDateTime) && (x.HandIn != null && x.HandIn.CreationDateTime > tmpDateTime));
+                            electronicKey.ID).ToList().Find(x => (x.HandOutDateTime < eventDateTime) && (x.HandIn != null && x.HandIn.CreationDateTime > eventDateTime));
                         if (handOut != null)
                         {
                             cylinderAuditTrailItem.IDKeyHolder = handOut.IDPerson;
@@ -267,7 +267,7 @@ namespace ElvoTor.Utils.Jobs.JobProcessors
                 // unconditionally. All other events depend on the device type.
                 if (cylinderAuditTrailItem.IDCKey != 0)
                 {
-                    cylinderAuditTrailItem.DateTime = tmpDateTime;
+                    cylinderAuditTrailItem.DateTime = eventDateTime;
                 } else
                 {
                     // Se il device è un inserto o un modulo di import export, il tempo letto è completo di data e ora
@@ -275,7 +275,7 @@ namespace ElvoTor.Utils.Jobs.JobProcessors
                     if (electronicKey != null)
                     {
                         if (electronicKey.DeviceType != Types.Keys.KeyDeviceType.NormalKey)
-                            cylinderAuditTrailItem.DateTime = tmpDateTime;
+                            cylinderAuditTrailItem.DateTime = eventDateTime;
                         else
                             cylinderAuditTrailItem.DateTime = DateTime.MinValue;
                     } else
@@ -284,8 +284,8 @@ namespace ElvoTor.Utils.Jobs.JobProcessors
                         cylinderAuditTrailItem.DateTime = DateTime.MinValue;
                     }
                 }
-                cylinderAuditTrailItem.Command = statusValue1;
-                cylinderAuditTrailItem.CommandResult = statusValue2;
+                cylinderAuditTrailItem.Command = commandValue;
+                cylinderAuditTrailItem.CommandResult = commandResultValue;
                 // Side A leaves CylinderSide at its default. Only side B is set explicitly, to 2.
                 if (cylinderSide == LockchartAccessSide.B)
                     cylinderAuditTrailItem.CylinderSide = 2;

@@ -242,8 +242,8 @@ namespace ElvoTor.Utils.Jobs.JobProcessors
                     {
                         if (electronicKey.CLIQUID > 0)
                         {
-                            Types.Accesses.AccessType accessType2 = AccessesService.GetAccessesByID(electronicKey.IDSystem, Types.Accesses.AccessesKeyType.ElectronicKey, electronicKey.ID).GetAccess(cylinder.AccessesIndex, side);
-                            switch (accessType2)
+                            Types.Accesses.AccessType keyAccessType = AccessesService.GetAccessesByID(electronicKey.IDSystem, Types.Accesses.AccessesKeyType.ElectronicKey, electronicKey.ID).GetAccess(cylinder.AccessesIndex, side);
+                            switch (keyAccessType)
                             {
                                 case Types.Accesses.AccessType.ON:
                                 case Types.Accesses.AccessType.Plus:
