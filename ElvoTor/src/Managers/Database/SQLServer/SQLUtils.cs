@@ -24,8 +24,8 @@ namespace ElvoTor.Managers.Database.SQLServer
             if (string.IsNullOrEmpty(instanceName))
                 return false;
 
-            var r1 = SQLServerManager.SetTCPIsEnabled(false);
-            var r2 = SQLServerManager.StopInstance();
+            var setTcpResult = SQLServerManager.SetTCPIsEnabled(false);
+            var stopResult = SQLServerManager.StopInstance();
 
 
             return EnableSQLEngine(instanceName, true, tcpPort, true);
@@ -37,23 +37,23 @@ namespace ElvoTor.Managers.Database.SQLServer
         /// </summary>
         private static bool EnableSQLEngine(string instanceName, bool tcpEnabled, int tcpPort, bool sharedEnabled)
         {
-            var r1 = SQLServerManager.StopInstance();
+            var result = SQLServerManager.StopInstance();
 
-            bool __sharedEnabled = SQLServerManager.GetSharedIsEnabled();
+            bool currentSharedEnabled = SQLServerManager.GetSharedIsEnabled();
             // Each setting is toggled only when it differs, so a matching setting is left
             // untouched.
-            if (__sharedEnabled != sharedEnabled)
-                r1 = SQLServerManager.SetSharedIsEnabled(!__sharedEnabled);
+            if (currentSharedEnabled != sharedEnabled)
+                result = SQLServerManager.SetSharedIsEnabled(!currentSharedEnabled);
 
-            bool __tcpEnabled = SQLServerManager.GetTCPIsEnabled();
-            if (__tcpEnabled != tcpEnabled)
-                r1 = SQLServerManager.SetTCPIsEnabled(!__tcpEnabled);
+            bool currentTcpEnabled = SQLServerManager.GetTCPIsEnabled();
+            if (currentTcpEnabled != tcpEnabled)
+                result = SQLServerManager.SetTCPIsEnabled(!currentTcpEnabled);
 
-            int __tcpPort = SQLServerManager.GetTCPPort();
-            if (__tcpPort != tcpPort)
-                __tcpPort = SQLServerManager.SetTCPPort(tcpPort);
+            int currentTcpPort = SQLServerManager.GetTCPPort();
+            if (currentTcpPort != tcpPort)
+                currentTcpPort = SQLServerManager.SetTCPPort(tcpPort);
 
-            r1 = SQLServerManager.StartInstance();
+            result = SQLServerManager.StartInstance();
 
             return true;
         }

@@ -1103,8 +1103,8 @@ namespace ElvoTor.Managers.Reports.ReportBodies
 				// cylinders. After the last row, firstCylinder holds the end of the slice and
 				// becomes the next cursor.
 				firstCylinder = _lastGulliCylinder;
-				int counter1 = firstCylinder;
-                while (counter1 < _reportInformation.LockchartCylinders.Count)
+				int cylinderIndex = firstCylinder;
+                while (cylinderIndex < _reportInformation.LockchartCylinders.Count)
 				{
 					ProgressView.CancelIfNeeded(ViewProgressTaskIDs.GeneratingLockchartReport);
 
@@ -1134,7 +1134,7 @@ namespace ElvoTor.Managers.Reports.ReportBodies
 					}
 
 
-					LockchartCylinderReportItem cylinder = _reportInformation.LockchartCylinders[counter1];
+					LockchartCylinderReportItem cylinder = _reportInformation.LockchartCylinders[cylinderIndex];
 					PdfPCell cylinderCell = null;
 					SolidColorBrush brush = null;
 					float marginBottom = CHUNK_CYLINDER_MARGIN_BOTTOM;
@@ -1305,7 +1305,7 @@ namespace ElvoTor.Managers.Reports.ReportBodies
 						lCylinders.AddCell(cylinderCell);
 					}
 					firstCylinder++;
-					counter1++;
+					cylinderIndex++;
 				}
 
 				ProgressView.CancelIfNeeded(ViewProgressTaskIDs.GeneratingLockchartReport);
@@ -1442,20 +1442,20 @@ namespace ElvoTor.Managers.Reports.ReportBodies
 					if (access == null)
 					{
 						PdfTemplate template = _writer.DirectContent.CreateTemplate(CHUNK_ACCESS_HEIGHT, CHUNK_ACCESS_HEIGHT);
-						Color c1 = WHITE;
+						Color cellColor = WHITE;
 
 						if (k.Status == KeyStatus.Broken || k.Status == KeyStatus.Lost)
 						{
-							c1 = new Color(keyBrush.Color.R, keyBrush.Color.G, keyBrush.Color.B);
+							cellColor = new Color(keyBrush.Color.R, keyBrush.Color.G, keyBrush.Color.B);
 						}
 
 						if (cyl.Status == CylinderStatus.Broken || cyl.Status == CylinderStatus.Lost)
 						{
-							c1 = new Color(keyBrush.Color.R, keyBrush.Color.G, keyBrush.Color.B);
+							cellColor = new Color(keyBrush.Color.R, keyBrush.Color.G, keyBrush.Color.B);
 						}
 
-						template.SetColorStroke(c1);
-						template.SetColorFill(c1);
+						template.SetColorStroke(cellColor);
+						template.SetColorFill(cellColor);
 						template.MoveTo(0, 0);
 						template.LineTo(CHUNK_ACCESS_HEIGHT, 0);
 						template.LineTo(CHUNK_ACCESS_HEIGHT, CHUNK_ACCESS_HEIGHT);
@@ -2010,8 +2010,8 @@ namespace ElvoTor.Managers.Reports.ReportBodies
 
 				SolidColorBrush brush = null;
 				firstKey = _lastGulliLine;
-				int counter1 = firstKey;
-				while (counter1 < _reportInformation.LockchartKeys.Count)
+				int keyIndex = firstKey;
+				while (keyIndex < _reportInformation.LockchartKeys.Count)
 				{
 					ProgressView.CancelIfNeeded(ViewProgressTaskIDs.GeneratingLockchartReport);
 
@@ -2032,7 +2032,7 @@ namespace ElvoTor.Managers.Reports.ReportBodies
 						}
 					}
 
-					LockchartKeyReportItem key = _reportInformation.LockchartKeys[counter1];
+					LockchartKeyReportItem key = _reportInformation.LockchartKeys[keyIndex];
 					float marginBottom = CHUNK_KEYLINE_MARGIN_LEFT;
 
 					if (keyHeaders[j] == LanguageManager[BRISANIA.Int.Communication.Analysis.Gulliexport_SaveExcel_KeyColumn_Icon])
@@ -2199,7 +2199,7 @@ namespace ElvoTor.Managers.Reports.ReportBodies
 					}
 					lKeys.AddCell(keyCell);
 					firstKey++;
-					counter1++;
+					keyIndex++;
 				}
 			}
 

@@ -135,11 +135,11 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2101_2200
 
                 // IDSystem and ID together pick out the row. Both are integers put straight into
                 // the text, while the byte arrays go in as parameters.
-                string queryString2 = "UPDATE [cylinders].[Cylinders] SET COptionsA = @COptionsA, COptionsB = @COptionsB WHERE IDSystem = " + cylinder.IDSystem.ToString() + " AND ID = " + cylinder.ID.ToString();
-                IDatabaseQuery query2 = connection.CreateQuery(queryString2);
-                query2.AddParameter("@COptionsA", DatabaseParameterFieldType.ByteArray, cOptionsAAsBytes);
-                query2.AddParameter("@COptionsB", DatabaseParameterFieldType.ByteArray, cOptionsBAsBytes);
-                int rowsAffected = query2.Execute();
+                string updateQueryString = "UPDATE [cylinders].[Cylinders] SET COptionsA = @COptionsA, COptionsB = @COptionsB WHERE IDSystem = " + cylinder.IDSystem.ToString() + " AND ID = " + cylinder.ID.ToString();
+                IDatabaseQuery updateQuery = connection.CreateQuery(updateQueryString);
+                updateQuery.AddParameter("@COptionsA", DatabaseParameterFieldType.ByteArray, cOptionsAAsBytes);
+                updateQuery.AddParameter("@COptionsB", DatabaseParameterFieldType.ByteArray, cOptionsBAsBytes);
+                int rowsAffected = updateQuery.Execute();
             }
         }
         #endregion

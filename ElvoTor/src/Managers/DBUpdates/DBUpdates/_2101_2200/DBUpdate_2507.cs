@@ -137,11 +137,11 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._2101_2200
 
                 // The integer keys are put into the text directly. The options go in as byte-array
                 // parameters.
-                string queryString2 = "UPDATE site.Cylinders SET COptionsA = @COptionsA, COptionsB = @COptionsB WHERE IDSystem = " + cylinder.IDSystem.ToString() + " AND ID = " + cylinder.ID.ToString();
-                IDatabaseQuery query2 = connection.CreateQuery(queryString2);
-                query2.AddParameter("@COptionsA", DatabaseParameterFieldType.ByteArray, cOptionsAAsBytes);
-                query2.AddParameter("@COptionsB", DatabaseParameterFieldType.ByteArray, cOptionsBAsBytes);
-                int rowsAffected = query2.Execute();
+                string updateQueryString = "UPDATE site.Cylinders SET COptionsA = @COptionsA, COptionsB = @COptionsB WHERE IDSystem = " + cylinder.IDSystem.ToString() + " AND ID = " + cylinder.ID.ToString();
+                IDatabaseQuery updateQuery = connection.CreateQuery(updateQueryString);
+                updateQuery.AddParameter("@COptionsA", DatabaseParameterFieldType.ByteArray, cOptionsAAsBytes);
+                updateQuery.AddParameter("@COptionsB", DatabaseParameterFieldType.ByteArray, cOptionsBAsBytes);
+                int rowsAffected = updateQuery.Execute();
             }
         }
         #endregion

@@ -30,19 +30,19 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._701_800
 
             // System IDs are buffered and the reader is closed before documents are loaded and
             // procedures run on the same connection.
-            var databaseRows1 = connection.CreateQuery("SELECT [ID] FROM" +
+            var deviceRows = connection.CreateQuery("SELECT [ID] FROM" +
                 " [systems].[systems]").ExecuteQuery();
 
-            var numberOfRowsAffected = databaseRows1.CountRows();
+            var numberOfRowsAffected = deviceRows.CountRows();
             
             for (var row = 0; row < numberOfRowsAffected; ++row)
             {
-                var deviceID = databaseRows1.GetInteger(0);
+                var deviceID = deviceRows.GetInteger(0);
                 listOfSystemIDs.Add(deviceID);
-                var moveNext = databaseRows1.NextRow();
+                var moveNext = deviceRows.NextRow();
             }
 
-            databaseRows1.Close();
+            deviceRows.Close();
 
             var backwardsManager =
                             ServiceLocator.Current.GetService<IBackwardsStorageManager>();

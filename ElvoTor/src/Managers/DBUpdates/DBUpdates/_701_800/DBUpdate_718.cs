@@ -26,10 +26,10 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._701_800
         {
             // Only rows whose LOALMaxSize is still NULL are candidates. Rows that already hold a
             // value are never read here.
-            var databaseRows1 = connection.CreateQuery("SELECT [ID] FROM" +
+            var lockRows = connection.CreateQuery("SELECT [ID] FROM" +
                 " [locks].[locks] WHERE [LOALMaxSize] is null").ExecuteQuery();
 
-            var numberOfRowsAffected = databaseRows1.CountRows();
+            var numberOfRowsAffected = lockRows.CountRows();
 
             // The IDs are collected first, so the reader is consumed before documents are loaded
             // and updates run on the same connection.
@@ -37,9 +37,9 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._701_800
 
             for (var row = 0; row < numberOfRowsAffected; ++row)
             {
-                var lockID = databaseRows1.GetInteger(0);
+                var lockID = lockRows.GetInteger(0);
                 listOfLockIDs.Add(lockID);
-                var moveNext = databaseRows1.NextRow();
+                var moveNext = lockRows.NextRow();
             }
 
             var backwardsManager =
