@@ -752,8 +752,8 @@ namespace ElvoTor.CustomControls.Lockchart
 				_RealFlip = !_RealFlip;
 
 				// Keep a copy of selections in the original sense
-				object si = SelectedHorizontalItem;
-				object sii = SelectedVerticalItem;
+				object oldSelectedHorizontalItem = SelectedHorizontalItem;
+				object oldSelectedVerticalItem = SelectedVerticalItem;
 
 				// Get a list of objects
 				ObservableCollection<object> oldHorizontalItems = new ObservableCollection<object>();
@@ -775,11 +775,11 @@ namespace ElvoTor.CustomControls.Lockchart
 				HorizontalItems = null;
 				VerticalItems = null;
 
-				ColumnsDataModel temp1, temp2;
-				temp1 = VerticalColumns;
-				temp2 = HorizontalColumns;
-				VerticalColumns = temp2;
-				HorizontalColumns = temp1;
+				ColumnsDataModel oldVerticalColumns, oldHorizontalColumns;
+				oldVerticalColumns = VerticalColumns;
+				oldHorizontalColumns = HorizontalColumns;
+				VerticalColumns = oldHorizontalColumns;
+				HorizontalColumns = oldVerticalColumns;
 
 				// Calc -> Data
 				OnVerticalColumnsChangedCallback(VerticalColumns);
@@ -792,8 +792,8 @@ namespace ElvoTor.CustomControls.Lockchart
 				VerticalItems = oldHorizontalItems;
 				OnHorizontalItemsChangedCallback(HorizontalItems);
 				OnVerticalItemsChangedCallback(VerticalItems);
-				SelectedHorizontalItem = sii;
-				SelectedVerticalItem = si;
+				SelectedHorizontalItem = oldSelectedVerticalItem;
+				SelectedVerticalItem = oldSelectedHorizontalItem;
 
 				_AfectingChangesToLockchart = false;
 
@@ -2036,19 +2036,19 @@ namespace ElvoTor.CustomControls.Lockchart
 				PropertyInfo prop = item.GetType().GetProperty(fieldInfo.BindingPath);
 				if (prop != null)
 				{
-					object val = prop.GetValue(item);
+					object value = prop.GetValue(item);
 
 					if (fieldInfo.ValueConverterType != null)
 					{
-						string text = (string)converter.Convert(val, typeof(string), null, System.Globalization.CultureInfo.CurrentCulture);
+						string text = (string)converter.Convert(value, typeof(string), null, System.Globalization.CultureInfo.CurrentCulture);
 						float measuredWidth = measurer.MeasureString(graphics, text, font, 10);
 						maxTextWidth = Math.Max(maxTextWidth, measuredWidth);
 					}
 					else
 					{
-						if (val is string)
+						if (value is string)
 						{
-							string text = (string)val;
+							string text = (string)value;
 							float measuredWidth = measurer.MeasureString(graphics, text, font, 10);
 							maxTextWidth = Math.Max(maxTextWidth, measuredWidth);
 						}
@@ -2084,10 +2084,10 @@ namespace ElvoTor.CustomControls.Lockchart
 							// whose type is the declaring type supplies the object.
 							if (prop.DeclaringType == item.GetType())
 							{
-								object val = prop.GetValue(item);
-								if (val is string)
+								object value = prop.GetValue(item);
+								if (value is string)
 								{
-									string text = (string)val;
+									string text = (string)value;
 									float measuredWidth = measurer.MeasureString(graphics, text, font, 10);
 									maxTextWidth = Math.Max(maxTextWidth, measuredWidth);
 								}
@@ -2736,13 +2736,13 @@ namespace ElvoTor.CustomControls.Lockchart
 
 		private void OnMouseLeftButtonDownHorizontal(Point p)
 		{
-			int item = GetIndexItemDataGridOnMouse(p, false, false);
-			if (item == -1)
+			int indexOnMouse = GetIndexItemDataGridOnMouse(p, false, false);
+			if (indexOnMouse == -1)
 			{
 				return;
 			}
 
-			int itemIndex = item;
+			int itemIndex = indexOnMouse;
 			SelectedHorizontalItem = HorizontalItems[itemIndex];
 			RedrawAccesses();
 			RepaintHorizontalInfoLine();
@@ -2750,13 +2750,13 @@ namespace ElvoTor.CustomControls.Lockchart
 
 		private void OnMouseLeftButtonDownVertical(Point p)
 		{
-			int item = GetIndexItemDataGridOnMouse(p, false, true);
-			if (item == -1)
+			int indexOnMouse = GetIndexItemDataGridOnMouse(p, false, true);
+			if (indexOnMouse == -1)
 			{
 				return;
 			}
 
-			int itemIndex = item;
+			int itemIndex = indexOnMouse;
 			SelectedVerticalItem = VerticalItems[itemIndex];
 			RedrawAccesses();
 			RepaintVerticalInfoLine();
@@ -2917,28 +2917,28 @@ namespace ElvoTor.CustomControls.Lockchart
 			// e.Delta / RowHeight is integer division, done before Floor. One notch (120) at
 			// RowHeight 35 scrolls 3 items; a negative delta scrolls the other way. A delta
 			// smaller than RowHeight scrolls nothing.
-			int value = -(int)Math.Floor((double)(e.Delta / RowHeight));
+			int rowsToScroll = -(int)Math.Floor((double)(e.Delta / RowHeight));
 			if (_PART_VERTICALSCROLLBAR.IsEnabled)
 			{
-				_PART_VERTICALSCROLLBAR.Value += value;
+				_PART_VERTICALSCROLLBAR.Value += rowsToScroll;
 			}
 		}
 
 		private void VerticalMouseWheel(object sender, System.Windows.Input.MouseWheelEventArgs e)
 		{
-			int value = -(int)Math.Floor((double)(e.Delta / RowHeight));
+			int rowsToScroll = -(int)Math.Floor((double)(e.Delta / RowHeight));
 			if (_PART_VERTICALSCROLLBAR.IsEnabled)
 			{
-				_PART_VERTICALSCROLLBAR.Value += value;
+				_PART_VERTICALSCROLLBAR.Value += rowsToScroll;
 			}
 		}
 
 		private void HorizontalMouseWheel(object sender, System.Windows.Input.MouseWheelEventArgs e)
 		{
-			int value = -(int)Math.Floor((double)(e.Delta / RowHeight));
+			int rowsToScroll = -(int)Math.Floor((double)(e.Delta / RowHeight));
 			if (_PART_HORIZONTALSCROLLBAR.IsEnabled)
 			{
-				_PART_HORIZONTALSCROLLBAR.Value += value;
+				_PART_HORIZONTALSCROLLBAR.Value += rowsToScroll;
 			}
 		}
 

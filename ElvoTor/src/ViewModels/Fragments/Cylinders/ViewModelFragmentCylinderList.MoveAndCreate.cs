@@ -27,7 +27,7 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
             }
             if (!MoveCylinderListItemDownCanExecute(obj)) return;
 
-            ElvoTor.DataModel.Lists.CylinderList.CylinderListItemAdapter tmp = null;
+            ElvoTor.DataModel.Lists.CylinderList.CylinderListItemAdapter movedItem = null;
             List<ElvoTor.DataModel.Lists.CylinderList.CylinderListItemAdapter> selection = new List<ElvoTor.DataModel.Lists.CylinderList.CylinderListItemAdapter>();
             foreach (var i in SelectedGridItems)
             {
@@ -46,10 +46,10 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
                 // walk until a non-grouped item resets it.
                 if (selection[i] is ElvoTor.DataModel.Lists.CylinderList.CylinderListItemCylinderGroupedAdapter)
                 {
-                    var tmpGrChd = selection[i] as ElvoTor.DataModel.Lists.CylinderList.CylinderListItemCylinderGroupedAdapter;
+                    var groupedCylinder = selection[i] as ElvoTor.DataModel.Lists.CylinderList.CylinderListItemCylinderGroupedAdapter;
                     // Single throws if the parent group is absent from DataItems or listed twice,
                     // so every grouped item needs exactly one parent entry.
-                    if (selection.Contains(DataItems.Single(x => x.ID.ItemType == ElvoTor.DataModel.Lists.CylinderList.CylinderListItemType.CylinderGroup && x.ID.ID == tmpGrChd.UnderlyingCylinder.IDCylinderGroup)))
+                    if (selection.Contains(DataItems.Single(x => x.ID.ItemType == ElvoTor.DataModel.Lists.CylinderList.CylinderListItemType.CylinderGroup && x.ID.ID == groupedCylinder.UnderlyingCylinder.IDCylinderGroup)))
                     {
                         groupIsInSelection = true;
                         continue;
@@ -62,15 +62,15 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
 
                 if (groupIsInSelection) continue;
 
-                tmp = selection[i];
+                movedItem = selection[i];
 
-                if (tmp is ElvoTor.DataModel.Lists.CylinderList.CylinderListItemCylinderGroupAdapter)
+                if (movedItem is ElvoTor.DataModel.Lists.CylinderList.CylinderListItemCylinderGroupAdapter)
                 {
-                    ServiceLocator.Current.GetService<ICylinderActions>().MoveGroupDown(tmp,ShowAllChecked);
+                    ServiceLocator.Current.GetService<ICylinderActions>().MoveGroupDown(movedItem,ShowAllChecked);
                 }
                 else
                 {
-                    ServiceLocator.Current.GetService<ICylinderActions>().MoveCylinderDown(tmp, ShowAllChecked);
+                    ServiceLocator.Current.GetService<ICylinderActions>().MoveCylinderDown(movedItem, ShowAllChecked);
                 }
 
                 // The action only changes Position values; this pass reorders the bound
@@ -93,15 +93,15 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
                 // moved item highlighted.
                 if (selection.Count == 1)
                 {
-                    tmp = selection[selection.Count - 1];
+                    movedItem = selection[selection.Count - 1];
                     SelectedItem = null;
-                    if (tmp is ElvoTor.DataModel.Lists.CylinderList.CylinderListItemCylinderGroupAdapter)
+                    if (movedItem is ElvoTor.DataModel.Lists.CylinderList.CylinderListItemCylinderGroupAdapter)
                     {
-                        SelectedItem = DataItems[DataItems.IndexOf(DataItems.Single(x => x.ID == tmp.ID))];
+                        SelectedItem = DataItems[DataItems.IndexOf(DataItems.Single(x => x.ID == movedItem.ID))];
                     }
                     else
                     {
-                        SelectedItem = DataItems[DataItems.IndexOf(DataItems.Single(x => x.ID == tmp.ID))];
+                        SelectedItem = DataItems[DataItems.IndexOf(DataItems.Single(x => x.ID == movedItem.ID))];
                     }
                 } else
                 {
@@ -145,7 +145,7 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
 
             if (!MoveCylinderListItemUpCanExecute(obj)) return;
 
-            ElvoTor.DataModel.Lists.CylinderList.CylinderListItemAdapter tmp = null;
+            ElvoTor.DataModel.Lists.CylinderList.CylinderListItemAdapter movedItem = null;
             List<ElvoTor.DataModel.Lists.CylinderList.CylinderListItemAdapter> selection = new List<ElvoTor.DataModel.Lists.CylinderList.CylinderListItemAdapter>();
             foreach (var i in SelectedGridItems)
             {
@@ -160,13 +160,13 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
 			{
                 if (selection[i] is ElvoTor.DataModel.Lists.CylinderList.CylinderListItemCylinderGroupedAdapter)
                 {
-                    var tmpGrChd = selection[i] as ElvoTor.DataModel.Lists.CylinderList.CylinderListItemCylinderGroupedAdapter;
+                    var groupedCylinder = selection[i] as ElvoTor.DataModel.Lists.CylinderList.CylinderListItemCylinderGroupedAdapter;
                     // Unlike move-down, this also requires the previous selected entry to be a
                     // group, so a member is skipped only directly after its group or after an
                     // already skipped sibling. For i == 0 a grouped item with its parent selected
                     // would read selection[-1]; the parent sorts before its members, which keeps
                     // that case away only while that ordering holds.
-                    if (selection.Contains(DataItems.Single(x => x.ID.ItemType == ElvoTor.DataModel.Lists.CylinderList.CylinderListItemType.CylinderGroup && x.ID.ID == tmpGrChd.UnderlyingCylinder.IDCylinderGroup))
+                    if (selection.Contains(DataItems.Single(x => x.ID.ItemType == ElvoTor.DataModel.Lists.CylinderList.CylinderListItemType.CylinderGroup && x.ID.ID == groupedCylinder.UnderlyingCylinder.IDCylinderGroup))
                         && selection[i-1] is ElvoTor.DataModel.Lists.CylinderList.CylinderListItemCylinderGroupAdapter)
                     {
                         groupIsInSelection = true;
@@ -181,15 +181,15 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
 
                 if (groupIsInSelection) continue;
 
-                tmp = selection[i];
+                movedItem = selection[i];
 
-                if (tmp is ElvoTor.DataModel.Lists.CylinderList.CylinderListItemCylinderGroupAdapter)
+                if (movedItem is ElvoTor.DataModel.Lists.CylinderList.CylinderListItemCylinderGroupAdapter)
                 {
-                    ServiceLocator.Current.GetService<ICylinderActions>().MoveGroupUp(tmp ,ShowAllChecked);
+                    ServiceLocator.Current.GetService<ICylinderActions>().MoveGroupUp(movedItem ,ShowAllChecked);
                 }
                 else
                 {
-                    ServiceLocator.Current.GetService<ICylinderActions>().MoveCylinderUp(tmp, ShowAllChecked);
+                    ServiceLocator.Current.GetService<ICylinderActions>().MoveCylinderUp(movedItem, ShowAllChecked);
                 }
 
                 var changedItems = DataItems.OrderBy(x => x.Position).ToList();
@@ -206,15 +206,15 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
 
                 if (selection.Count == 1)
                 {
-                    tmp = selection[selection.Count - 1];
+                    movedItem = selection[selection.Count - 1];
                     SelectedItem = null;
-                    if (tmp is ElvoTor.DataModel.Lists.CylinderList.CylinderListItemCylinderGroupAdapter)
+                    if (movedItem is ElvoTor.DataModel.Lists.CylinderList.CylinderListItemCylinderGroupAdapter)
                     {
-                        SelectedItem = DataItems[DataItems.IndexOf(DataItems.Single(x => x.ID == tmp.ID))];
+                        SelectedItem = DataItems[DataItems.IndexOf(DataItems.Single(x => x.ID == movedItem.ID))];
                     }
                     else
                     {
-                        SelectedItem = DataItems[DataItems.IndexOf(DataItems.Single(x => x.ID == tmp.ID))];
+                        SelectedItem = DataItems[DataItems.IndexOf(DataItems.Single(x => x.ID == movedItem.ID))];
                     }
                     
                     
@@ -278,7 +278,7 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
                 return;
             }
             
-            var tmp = ViewManager.ShowViewDialog<ViewNewMultipleCylinderCard>("New Multi");
+            var view = ViewManager.ShowViewDialog<ViewNewMultipleCylinderCard>("New Multi");
         }
         #endregion
 
@@ -293,7 +293,7 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
                 MessageDialogManager.ShowReadOnlyMode();
                 return;
             }
-            var tmp = ViewManager.ShowViewDialog<ViewNewCylinderGroupCard>("NewCylinderGroupCard");
+            var view = ViewManager.ShowViewDialog<ViewNewCylinderGroupCard>("NewCylinderGroupCard");
         }
         #endregion
 
@@ -317,7 +317,7 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
             }
             
 
-			var tmp = ViewManager.ShowViewDialog<ViewNewCylinderCard>("New/EditCylinderCard");
+			var view = ViewManager.ShowViewDialog<ViewNewCylinderCard>("New/EditCylinderCard");
             
         }
         #endregion

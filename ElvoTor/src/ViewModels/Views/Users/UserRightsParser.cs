@@ -88,27 +88,27 @@ namespace ElvoTor.ViewModels.Views.Users
                     // 5.
                     for( int i = 0; i < data.Length; i++ )
                     {
-                        UserRightItemType userRightItemType = ( UserRightItemType )data[i];
+                        UserRightItemType storedMode = ( UserRightItemType )data[i];
 
                         i += 1;
 
-                        UserRightItemType userRightItemType2 = ( UserRightItemType )BitConverter.ToInt32( data, i );
+                        UserRightItemType itemType = ( UserRightItemType )BitConverter.ToInt32( data, i );
 
                         i += 4;
 
                         // Item types not in the default tree get null here. Their entry is skipped
                         // but still uses its 6 bytes, so the entries after it stay aligned.
-                        UserRightItem userRightItem = rights.Get( userRightItemType2 );
+                        UserRightItem userRightItem = rights.Get( itemType );
 
                         if( userRightItem != null )
                         {
-                            UserRightTreeViewItemValueType userRightTreeViewItemValueType = (UserRightTreeViewItemValueType)data[i];
-                            userRightItem.ValueType = userRightTreeViewItemValueType;
+                            UserRightTreeViewItemValueType valueType = (UserRightTreeViewItemValueType)data[i];
+                            userRightItem.ValueType = valueType;
                             
 
                             // Value types other than these three are still stored in ValueType,
                             // but no check flag is set for them.
-                            switch( userRightTreeViewItemValueType )
+                            switch( valueType )
                             {
                                 case UserRightTreeViewItemValueType.HideNo:
                                 {
@@ -160,46 +160,46 @@ namespace ElvoTor.ViewModels.Views.Users
             UserRightItems rights = new UserRightItems( idUser, userRole );
             
 
-            UserRightItem item01 = rights.AddUserRight( CreateUserRightLevel1( UserRights.UserRightItemType.KeyList, true, true, true, enabled, true ) );
-            rights.AddUserRight( item01, CreateUserRightLevel2( UserRights.UserRightItemType.ExportKeyList, true, false, true, enabled, false ) );
-            rights.AddUserRight( item01, CreateUserRightLevel2( UserRights.UserRightItemType.PrintKeyList, true, false, true, enabled, false ) );
-            rights.AddUserRight( item01, CreateUserRightLevel2( UserRights.UserRightItemType.PrintKeyReport, true, false, true, enabled, false ) );
+            UserRightItem keyListRight = rights.AddUserRight( CreateUserRightLevel1( UserRights.UserRightItemType.KeyList, true, true, true, enabled, true ) );
+            rights.AddUserRight( keyListRight, CreateUserRightLevel2( UserRights.UserRightItemType.ExportKeyList, true, false, true, enabled, false ) );
+            rights.AddUserRight( keyListRight, CreateUserRightLevel2( UserRights.UserRightItemType.PrintKeyList, true, false, true, enabled, false ) );
+            rights.AddUserRight( keyListRight, CreateUserRightLevel2( UserRights.UserRightItemType.PrintKeyReport, true, false, true, enabled, false ) );
             
            
-            rights.AddUserRight( item01, CreateUserRightLevel2( UserRights.UserRightItemType.SelfCreatedKeys, true, false, true, enabled, false ) );
-            rights.AddUserRight( item01, CreateUserRightLevel2( UserRights.UserRightItemType.KeyAuditTrail, true, false, true, enabled, false ) );
-            rights.AddUserRight( item01, CreateUserRightLevel2( UserRights.UserRightItemType.KeyEvent, true, false, true, enabled, false ) );
-            rights.AddUserRight( item01, CreateUserRightLevel2( UserRights.UserRightItemType.Validity, true, false, true, enabled, false ) );
-            rights.AddUserRight( item01, CreateUserRightLevel2( UserRights.UserRightItemType.KeyLost, true, false, true, enabled, false ) );
-            rights.AddUserRight( item01, CreateUserRightLevel2( UserRights.UserRightItemType.KeyBroken, true, false, true, enabled, false ) );
+            rights.AddUserRight( keyListRight, CreateUserRightLevel2( UserRights.UserRightItemType.SelfCreatedKeys, true, false, true, enabled, false ) );
+            rights.AddUserRight( keyListRight, CreateUserRightLevel2( UserRights.UserRightItemType.KeyAuditTrail, true, false, true, enabled, false ) );
+            rights.AddUserRight( keyListRight, CreateUserRightLevel2( UserRights.UserRightItemType.KeyEvent, true, false, true, enabled, false ) );
+            rights.AddUserRight( keyListRight, CreateUserRightLevel2( UserRights.UserRightItemType.Validity, true, false, true, enabled, false ) );
+            rights.AddUserRight( keyListRight, CreateUserRightLevel2( UserRights.UserRightItemType.KeyLost, true, false, true, enabled, false ) );
+            rights.AddUserRight( keyListRight, CreateUserRightLevel2( UserRights.UserRightItemType.KeyBroken, true, false, true, enabled, false ) );
                      
-            UserRightItem item02 = rights.AddUserRight( CreateUserRightLevel1( UserRights.UserRightItemType.CylinderList, true, true, true, enabled, true ) );
-            rights.AddUserRight( item02, CreateUserRightLevel2( UserRights.UserRightItemType.ExportCylinderList, true, false, true, enabled, false ) );
-            rights.AddUserRight( item02, CreateUserRightLevel2( UserRights.UserRightItemType.PrintCylinderList, true, false, true, enabled, false ) );
-            rights.AddUserRight( item02, CreateUserRightLevel2( UserRights.UserRightItemType.PrintCylinderReport, true, false, true, enabled, false ) );
-            rights.AddUserRight( item02, CreateUserRightLevel2( UserRights.UserRightItemType.SelfCreatedCylinders, true, false, true, enabled, false ) );            
-            rights.AddUserRight( item02, CreateUserRightLevel2( UserRights.UserRightItemType.CylinderAuditTrail, true, false, true, enabled, false ) );
-            rights.AddUserRight( item02, CreateUserRightLevel2( UserRights.UserRightItemType.CylinderEvent, true, false, true, enabled, false ) );
-            rights.AddUserRight( item02, CreateUserRightLevel2( UserRights.UserRightItemType.ReprogramCylinder, true, false, true, enabled, false ) );
-            rights.AddUserRight( item02, CreateUserRightLevel2( UserRights.UserRightItemType.CylinderLost, true, false, true, enabled, false ) );
-            rights.AddUserRight( item02, CreateUserRightLevel2( UserRights.UserRightItemType.CylinderBroken, true, false, true, enabled, false ) );            
+            UserRightItem cylinderListRight = rights.AddUserRight( CreateUserRightLevel1( UserRights.UserRightItemType.CylinderList, true, true, true, enabled, true ) );
+            rights.AddUserRight( cylinderListRight, CreateUserRightLevel2( UserRights.UserRightItemType.ExportCylinderList, true, false, true, enabled, false ) );
+            rights.AddUserRight( cylinderListRight, CreateUserRightLevel2( UserRights.UserRightItemType.PrintCylinderList, true, false, true, enabled, false ) );
+            rights.AddUserRight( cylinderListRight, CreateUserRightLevel2( UserRights.UserRightItemType.PrintCylinderReport, true, false, true, enabled, false ) );
+            rights.AddUserRight( cylinderListRight, CreateUserRightLevel2( UserRights.UserRightItemType.SelfCreatedCylinders, true, false, true, enabled, false ) );            
+            rights.AddUserRight( cylinderListRight, CreateUserRightLevel2( UserRights.UserRightItemType.CylinderAuditTrail, true, false, true, enabled, false ) );
+            rights.AddUserRight( cylinderListRight, CreateUserRightLevel2( UserRights.UserRightItemType.CylinderEvent, true, false, true, enabled, false ) );
+            rights.AddUserRight( cylinderListRight, CreateUserRightLevel2( UserRights.UserRightItemType.ReprogramCylinder, true, false, true, enabled, false ) );
+            rights.AddUserRight( cylinderListRight, CreateUserRightLevel2( UserRights.UserRightItemType.CylinderLost, true, false, true, enabled, false ) );
+            rights.AddUserRight( cylinderListRight, CreateUserRightLevel2( UserRights.UserRightItemType.CylinderBroken, true, false, true, enabled, false ) );            
             
-            UserRightItem item03 = rights.AddUserRight( CreateUserRightLevel1( UserRights.UserRightItemType.LockChart, true, true, true, enabled, true ) );             
-            rights.AddUserRight( item03, CreateUserRightLevel2( UserRights.UserRightItemType.PrintLockChart, true, false, true, enabled, false ) );          
+            UserRightItem lockChartRight = rights.AddUserRight( CreateUserRightLevel1( UserRights.UserRightItemType.LockChart, true, true, true, enabled, true ) );             
+            rights.AddUserRight( lockChartRight, CreateUserRightLevel2( UserRights.UserRightItemType.PrintLockChart, true, false, true, enabled, false ) );          
             
-            UserRightItem item04 = rights.AddUserRight( CreateUserRightLevel1( UserRights.UserRightItemType.JobList, true, true, true, enabled, true ) );             
-            rights.AddUserRight( item04, CreateUserRightLevel2( UserRights.UserRightItemType.SendJobsToCKey, true, false, true, enabled, false ) );            
+            UserRightItem jobListRight = rights.AddUserRight( CreateUserRightLevel1( UserRights.UserRightItemType.JobList, true, true, true, enabled, true ) );             
+            rights.AddUserRight( jobListRight, CreateUserRightLevel2( UserRights.UserRightItemType.SendJobsToCKey, true, false, true, enabled, false ) );            
 
-            UserRightItem item06 = rights.AddUserRight( CreateUserRightLevel1( UserRights.UserRightItemType.PersonsList, true, true, true, enabled, true ) );             
-            rights.AddUserRight( item06, CreateUserRightLevel2( UserRights.UserRightItemType.ImportPerson, true, false, true, enabled, false ) );            
-            rights.AddUserRight( item06, CreateUserRightLevel2( UserRights.UserRightItemType.ExportPerson, true, false, true, enabled, false ) );  
+            UserRightItem personsListRight = rights.AddUserRight( CreateUserRightLevel1( UserRights.UserRightItemType.PersonsList, true, true, true, enabled, true ) );             
+            rights.AddUserRight( personsListRight, CreateUserRightLevel2( UserRights.UserRightItemType.ImportPerson, true, false, true, enabled, false ) );            
+            rights.AddUserRight( personsListRight, CreateUserRightLevel2( UserRights.UserRightItemType.ExportPerson, true, false, true, enabled, false ) );  
           
             // Unlike the other root areas, Settings starts with FullYes unchecked.
-            UserRightItem item08 = rights.AddUserRight( CreateUserRightLevel1( UserRights.UserRightItemType.Settings, true, false, true, enabled, true ) );             
-            rights.AddUserRight( item08, CreateUserRightLevel2( UserRights.UserRightItemType.ApproverSetting, true, false, true, enabled, false ) );          
-            rights.AddUserRight( item08, CreateUserRightLevel2( UserRights.UserRightItemType.CKeyHandInOutListLostBroken, true, false, true, enabled, false ) );
-            rights.AddUserRight( item08, CreateUserRightLevel2( UserRights.UserRightItemType.HandInOutUserKey, true, false, true, enabled, false ) );
-            rights.AddUserRight( item08, CreateUserRightLevel2( UserRights.UserRightItemType.Maintenance, true, false, true, enabled, false ) );
+            UserRightItem settingsRight = rights.AddUserRight( CreateUserRightLevel1( UserRights.UserRightItemType.Settings, true, false, true, enabled, true ) );             
+            rights.AddUserRight( settingsRight, CreateUserRightLevel2( UserRights.UserRightItemType.ApproverSetting, true, false, true, enabled, false ) );          
+            rights.AddUserRight( settingsRight, CreateUserRightLevel2( UserRights.UserRightItemType.CKeyHandInOutListLostBroken, true, false, true, enabled, false ) );
+            rights.AddUserRight( settingsRight, CreateUserRightLevel2( UserRights.UserRightItemType.HandInOutUserKey, true, false, true, enabled, false ) );
+            rights.AddUserRight( settingsRight, CreateUserRightLevel2( UserRights.UserRightItemType.Maintenance, true, false, true, enabled, false ) );
      
             return rights;
         }
