@@ -91,18 +91,18 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
           {
             // Groups are always kept, but if none of their cylinders survive the same filters, the
             // node state becomes None so it shows no expander.
-            List<Cylinder> list = this.CylindersService.GetCylindersByCylinderGroup(((CylinderListItemCylinderGroupAdapter) this.cylinderListItems[index]).UnderlyingCylinderGroup).ToList<Cylinder>();
+            List<Cylinder> groupCylinders = this.CylindersService.GetCylindersByCylinderGroup(((CylinderListItemCylinderGroupAdapter) this.cylinderListItems[index]).UnderlyingCylinderGroup).ToList<Cylinder>();
             if (selectionStates == SelectionKeyCylinderStates.ActiveElements)
-              list = list.FindAll(CylinderPredicates.ActiveHorizontalPredicate ?? (CylinderPredicates.ActiveHorizontalPredicate = new Predicate<Cylinder>(CylinderPredicates.Instance.IsActiveHorizontal)));
+              groupCylinders = groupCylinders.FindAll(CylinderPredicates.ActiveHorizontalPredicate ?? (CylinderPredicates.ActiveHorizontalPredicate = new Predicate<Cylinder>(CylinderPredicates.Instance.IsActiveHorizontal)));
             if (selectionStructure == SelectionStructure.ElectronicElements)
             {
-              List<Cylinder> cylinderList = list;
+              List<Cylinder> cylinderList = groupCylinders;
               Predicate<Cylinder> match = cylinderFilterScope.ElectronicHorizontalPredicate;
               if (match == null)
                 match = cylinderFilterScope.ElectronicHorizontalPredicate = new Predicate<Cylinder>(cylinderFilterScope.IsElectronicHorizontal);
-              list = cylinderList.FindAll(match);
+              groupCylinders = cylinderList.FindAll(match);
             }
-            if (list.Count == 0)
+            if (groupCylinders.Count == 0)
               ((CylinderListItemCylinderGroupAdapter) this.cylinderListItems[index]).NodeState = ListNodeState.None;
           }
           this.horizontalCylinderItems.Add((object) this.cylinderListItems[index]);
@@ -128,18 +128,18 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
           }
           else
           {
-            List<Cylinder> list = this.CylindersService.GetCylindersByCylinderGroup(((CylinderListItemCylinderGroupAdapter) this.cylinderListItems[index]).UnderlyingCylinderGroup).ToList<Cylinder>();
+            List<Cylinder> groupCylinders = this.CylindersService.GetCylindersByCylinderGroup(((CylinderListItemCylinderGroupAdapter) this.cylinderListItems[index]).UnderlyingCylinderGroup).ToList<Cylinder>();
             if (selectionStates == SelectionKeyCylinderStates.ActiveElements)
-              list = list.FindAll(CylinderPredicates.ActiveVerticalPredicate ?? (CylinderPredicates.ActiveVerticalPredicate = new Predicate<Cylinder>(CylinderPredicates.Instance.IsActiveVertical)));
+              groupCylinders = groupCylinders.FindAll(CylinderPredicates.ActiveVerticalPredicate ?? (CylinderPredicates.ActiveVerticalPredicate = new Predicate<Cylinder>(CylinderPredicates.Instance.IsActiveVertical)));
             if (selectionStructure == SelectionStructure.ElectronicElements)
             {
-              List<Cylinder> cylinderList = list;
+              List<Cylinder> cylinderList = groupCylinders;
               Predicate<Cylinder> match = cylinderFilterScope.ElectronicVerticalPredicate;
               if (match == null)
                 match = cylinderFilterScope.ElectronicVerticalPredicate = new Predicate<Cylinder>(cylinderFilterScope.IsElectronicVertical);
-              list = cylinderList.FindAll(match);
+              groupCylinders = cylinderList.FindAll(match);
             }
-            if (list.Count == 0)
+            if (groupCylinders.Count == 0)
               ((CylinderListItemCylinderGroupAdapter) this.cylinderListItems[index]).NodeState = ListNodeState.None;
           }
           this.verticalCylinderItems.Add((object) this.cylinderListItems[index]);

@@ -336,11 +336,11 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                             completeKeyGroup.Add(keyItem);
                         }
 
-                        List<KeyListItemElectronicKeyAdapter> list = new List<KeyListItemElectronicKeyAdapter>(completeKeyGroup.ToList().OfType<KeyListItemElectronicKeyAdapter>());
+                        List<KeyListItemElectronicKeyAdapter> electronicKeys = new List<KeyListItemElectronicKeyAdapter>(completeKeyGroup.ToList().OfType<KeyListItemElectronicKeyAdapter>());
                         //task to get children
                         var states = SelectionKeyCylinderStates.AllElements;
-                        var stateFilter2 = ServiceLocator.Current.GetService<IUserConfigurationService>().UserConfiguration.Lists.LockchartShowStates;
-                        if (stateFilter2 == 1 || stateFilter2 == 3)
+                        var currentStateFilter = ServiceLocator.Current.GetService<IUserConfigurationService>().UserConfiguration.Lists.LockchartShowStates;
+                        if (currentStateFilter == 1 || currentStateFilter == 3)
                         {
                             states = SelectionKeyCylinderStates.ActiveElements;
                         }
@@ -357,11 +357,11 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                             // With active elements only, lost and scrapped keys are dropped before
                             // counting, because the active filter hid them when the group was
                             // expanded.
-                            list = list.FindAll(s => s.Status != ElvoTor.Types.Keys.KeyStatus.Lost && s.Status != ElvoTor.Types.Keys.KeyStatus.Broken);
+                            electronicKeys = electronicKeys.FindAll(s => s.Status != ElvoTor.Types.Keys.KeyStatus.Lost && s.Status != ElvoTor.Types.Keys.KeyStatus.Broken);
 
                             // The count is taken over the electronic keys displayed as children of
                             // this group.
-                            count = list.Count;
+                            count = electronicKeys.Count;
                         }
 
                         for (int i = 0; i < count; i++)
