@@ -137,17 +137,17 @@ namespace ElvoTor.CustomControls.Lockchart
                 // Items columns and rows grow by the pointer offset, and the access ones shrink by
                 // the same amount, so each pair keeps its total. For example, widths 300 and 500
                 // with the pointer 20 to the right give 320 and 480.
-                double value = ItemsColumn.ActualWidth + position.X - dragStart.X;
-                double value2 = AccessesColumn.ActualWidth - position.X + dragStart.X;
-                double value3 = ItemsRow.ActualHeight + position.Y - dragStart.Y;
-                double value4 = AccessesRow.ActualHeight - position.Y + dragStart.Y;
+                double itemsWidth = ItemsColumn.ActualWidth + position.X - dragStart.X;
+                double accessesWidth = AccessesColumn.ActualWidth - position.X + dragStart.X;
+                double itemsHeight = ItemsRow.ActualHeight + position.Y - dragStart.Y;
+                double accessesHeight = AccessesRow.ActualHeight - position.Y + dragStart.Y;
                 // Sizes are set as star values taken from the current pixel sizes, so the ratio
                 // holds when the grid resizes. They are clamped at zero because GridLength rejects
                 // negative values.
-                ItemsColumn.Width = new GridLength(Math.Max(value, 0.0), GridUnitType.Star);
-                AccessesColumn.Width = new GridLength(Math.Max(value2, 0.0), GridUnitType.Star);
-                ItemsRow.Height = new GridLength(Math.Max(value3, 0.0), GridUnitType.Star);
-                AccessesRow.Height = new GridLength(Math.Max(value4, 0.0), GridUnitType.Star);
+                ItemsColumn.Width = new GridLength(Math.Max(itemsWidth, 0.0), GridUnitType.Star);
+                AccessesColumn.Width = new GridLength(Math.Max(accessesWidth, 0.0), GridUnitType.Star);
+                ItemsRow.Height = new GridLength(Math.Max(itemsHeight, 0.0), GridUnitType.Star);
+                AccessesRow.Height = new GridLength(Math.Max(accessesHeight, 0.0), GridUnitType.Star);
                 // Forces a layout pass so ActualWidth and ActualHeight already show the new sizes
                 // when Moving reports them.
                 UpdateLayout();

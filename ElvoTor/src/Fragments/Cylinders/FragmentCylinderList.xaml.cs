@@ -53,7 +53,7 @@ public partial class FragmentCylinderList : CustomControls.Fragments.Fragment
     {
         // Reordering below only works on a list of cylinder adapters, so any other source cancels
         // the sort and keeps the current order.
-        if ((e.DataControl.ItemsSource is not IEnumerable<CylinderListItemAdapter> data1)) {
+        if ((e.DataControl.ItemsSource is not IEnumerable<CylinderListItemAdapter> sourceItems)) {
             e.Cancel = true;
             return;
         }
@@ -63,46 +63,46 @@ public partial class FragmentCylinderList : CustomControls.Fragments.Fragment
         // below depends on that.
         if ((e.OldSortingState == Telerik.Windows.Controls.SortingState.Descending)) {
             e.NewSortingState = Telerik.Windows.Controls.SortingState.None;
-            data1 = data1.OrderBy(c => PadNumbers(c.GetType().GetProperty((e.Column as Telerik.Windows.Controls.GridViewDataColumn).GetDataMemberName()).GetValue(c, null).ToString()));
+            sourceItems = sourceItems.OrderBy(c => PadNumbers(c.GetType().GetProperty((e.Column as Telerik.Windows.Controls.GridViewDataColumn).GetDataMemberName()).GetValue(c, null).ToString()));
         } else if ((e.OldSortingState == Telerik.Windows.Controls.SortingState.None)) {
             e.NewSortingState = Telerik.Windows.Controls.SortingState.Ascending;
-            data1 = data1.OrderByDescending(c => PadNumbers(c.GetType().GetProperty((e.Column as Telerik.Windows.Controls.GridViewDataColumn).GetDataMemberName()).GetValue(c, null).ToString()));
+            sourceItems = sourceItems.OrderByDescending(c => PadNumbers(c.GetType().GetProperty((e.Column as Telerik.Windows.Controls.GridViewDataColumn).GetDataMemberName()).GetValue(c, null).ToString()));
         } else {
             e.NewSortingState = Telerik.Windows.Controls.SortingState.Descending;
-            data1 = data1.OrderBy(c => c.Position);
+            sourceItems = sourceItems.OrderBy(c => c.Position);
         }
 
         // First pass keeps groups and ungrouped cylinders in their sorted order; grouped cylinders
         // are placed in the second pass.
         var data = new List<CylinderListItemAdapter>();
-        for (int i = 0, loopTo = data1.Count(); i < loopTo; i++) {
-            var item = data1.ElementAt(i);
+        for (int i = 0, loopTo = sourceItems.Count(); i < loopTo; i++) {
+            var item = sourceItems.ElementAt(i);
             if ((item is not CylinderListItemCylinderGroupedAdapter)) {
                 data.Add(item);
             }
         }
 
-        for (int i = 0, loopTo1 = data1.Count(); i < loopTo1; i++) {
-            var tempVar = data1.ElementAt(i);
-            if ((tempVar is CylinderListItemCylinderGroupedAdapter)) {
-                var item = (CylinderListItemCylinderGroupedAdapter)data1.ElementAt(i);
+        for (int i = 0, loopTo1 = sourceItems.Count(); i < loopTo1; i++) {
+            var sourceItem = sourceItems.ElementAt(i);
+            if ((sourceItem is CylinderListItemCylinderGroupedAdapter)) {
+                var item = (CylinderListItemCylinderGroupedAdapter)sourceItems.ElementAt(i);
                 // Each grouped cylinder goes after its group item and after members of that group
                 // already placed, so members stay in sorted order beneath it. Example: group at
                 // index 2 with one member placed gives 3 + 1 = 4. If no group item matches,
                 // IndexOf gives -1 and the count starts at 0.
-                int pos = data.IndexOf(data1.ToList().Find(c1 => c1.ID.ItemType == CylinderListItemType.CylinderGroup ? c1.ID.ID == item.UnderlyingCylinder.IDCylinderGroup : false)) + 1;
+                int pos = data.IndexOf(sourceItems.ToList().Find(c1 => c1.ID.ItemType == CylinderListItemType.CylinderGroup ? c1.ID.ID == item.UnderlyingCylinder.IDCylinderGroup : false)) + 1;
                 pos += data.FindAll(c1 => c1.ID.ItemType == CylinderListItemType.CylinderGrouped ? ((CylinderListItemCylinderGroupedAdapter)c1).UnderlyingCylinder.IDCylinderGroup == item.UnderlyingCylinder.IDCylinderGroup : false).Count;
                 data.Insert(pos, item);
             }
         }
 
         // dynamically set sorting
-        var targetCollection1 = (ObservableCollection<CylinderListItemAdapter>)e.DataControl.ItemsSource;
+        var targetCollection = (ObservableCollection<CylinderListItemAdapter>)e.DataControl.ItemsSource;
         // Moves items within the bound collection instead of replacing it, matching each item by
         // its type and ID. After step i, positions 0 to i equal data.
         for (int i = 0, loopTo2 = data.Count(); i < loopTo2; i++) {
-            int newPos = targetCollection1.ToList().IndexOf(targetCollection1.ToList().Find(c1 => c1.ID.ItemType == data.ElementAt(i).ID.ItemType ? c1.ID.ID == data.ElementAt(i).ID.ID : false));
-            targetCollection1.Move(newPos, i);
+            int newPos = targetCollection.ToList().IndexOf(targetCollection.ToList().Find(c1 => c1.ID.ItemType == data.ElementAt(i).ID.ItemType ? c1.ID.ID == data.ElementAt(i).ID.ID : false));
+            targetCollection.Move(newPos, i);
         }
 
         // The order is already applied to the collection, so the grid's own sort is cancelled.

@@ -47,7 +47,7 @@ namespace ElvoTor.Fragments.Keys
 				return;
 			}
 
-			ObservableCollection<KeyListItemAdapter> list;
+			ObservableCollection<KeyListItemAdapter> targetCollection;
 
 			// The previous state picks the next step in the cycle: None gives descending,
 			// Descending gives the original order, and anything else gives ascending.
@@ -237,7 +237,7 @@ namespace ElvoTor.Fragments.Keys
 			// The grid's ItemsSource is moved in place rather than replaced, so the row objects
 			// and their bindings stay the same; this cast assumes an ObservableCollection even
 			// though the earlier check only required IEnumerable.
-			list = (ObservableCollection<KeyListItemAdapter>)e.DataControl.ItemsSource;
+			targetCollection = (ObservableCollection<KeyListItemAdapter>)e.DataControl.ItemsSource;
 			// Distinct relies on the adapters' equality and keeps the first occurrence, so each
 			// row is moved only once.
 			source = source.Distinct().ToList();
@@ -247,13 +247,13 @@ namespace ElvoTor.Fragments.Keys
 			// device types.
 			for (int j = 0; j < source.Count(); j++)
 			{
-				for (int i = 0; i < list.Count(); i++)
+				for (int i = 0; i < targetCollection.Count(); i++)
 				{
-					if (list[i].DeviceType == source.ElementAt(j).DeviceType)
+					if (targetCollection[i].DeviceType == source.ElementAt(j).DeviceType)
 					{
-						if (list[i].ID == source.ElementAt(j).ID)
+						if (targetCollection[i].ID == source.ElementAt(j).ID)
 						{
-							list.Move(i, j);
+							targetCollection.Move(i, j);
 							break;
 						}
 					}

@@ -59,7 +59,7 @@ namespace ElvoTor.Utils.UI
         {
             // Editing starts only if this ends up true. When the grid is read-only, it stays false
             // and no cell is ever opened.
-            bool flag = false;
+            bool canEdit = false;
 
             if (!GridView.IsReadOnly)
             {
@@ -75,22 +75,22 @@ namespace ElvoTor.Utils.UI
                         // parse as an int, or int.Parse throws inside this async void method.
                         if (column.Tag != null)
                         {
-                            flag = cellEditionHandler.CanShowEditor(e.Cell.DataContext, int.Parse(column.Tag.ToString()));
+                            canEdit = cellEditionHandler.CanShowEditor(e.Cell.DataContext, int.Parse(column.Tag.ToString()));
                         }
                     }
                     else
                     {
                         // Custom columns without a handler are always editable.
-                        flag = true;
+                        canEdit = true;
                     }
                 }
                 else
                 {
                     // Columns that are not GridViewCustomColumn are always editable.
-                    flag = true;
+                    canEdit = true;
                 }
 
-                e.Cancel = !flag;
+                e.Cancel = !canEdit;
 
                 await Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                     {
@@ -99,7 +99,7 @@ namespace ElvoTor.Utils.UI
 
                 await Task.Delay(5);
 
-                if (flag)
+                if (canEdit)
                 {
                     // BeginEdit is skipped when the cell is already editing, so an edit in
                     // progress is not restarted.

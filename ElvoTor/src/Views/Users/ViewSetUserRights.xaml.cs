@@ -30,9 +30,9 @@ namespace ElvoTor.Views.Users
     {
       // DestroyViewModel takes a ref, so the context is copied into a local first; a property
       // cannot be passed by ref.
-      object tmp = DataContext;
-      ServiceLocator.Current.GetService<IViewModelManager>().DestroyViewModel(ref tmp);
-      tmp = null;
+      object viewModel = DataContext;
+      ServiceLocator.Current.GetService<IViewModelManager>().DestroyViewModel(ref viewModel);
+      viewModel = null;
 
       // Clearing DataContext drops bindings to the destroyed view model before the base cleanup
       // runs.

@@ -223,9 +223,9 @@ namespace ElvoTor.ViewModels.Views.Columns
             foreach (var item in _originalColumns)
             {
                 var add = true;
-                foreach (var item2 in _completeColumns)
+                foreach (var completeColumn in _completeColumns)
                 {
-                    if (item2.Field == item.Field)
+                    if (completeColumn.Field == item.Field)
                     {
                         add = false;
                         break;
