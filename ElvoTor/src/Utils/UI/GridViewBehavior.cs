@@ -440,27 +440,27 @@ namespace ElvoTor.Utils.UI
 					{
 						for (int i = 0; i < count; i++)
 						{
-							var test = GridView.CopyPasteInformation.SelectedCells[i];
-							if (((FrameworkElement)test).DataContext != null)
+							var selectedCell = GridView.CopyPasteInformation.SelectedCells[i];
+							if (((FrameworkElement)selectedCell).DataContext != null)
 							{
-								var props = ((FrameworkElement)test).DataContext.GetType().GetProperties();
+								var props = ((FrameworkElement)selectedCell).DataContext.GetType().GetProperties();
 
 
-								var count2 = props.Length;
-								var gridCellName = test.DataColumn.DataMemberBinding.Path.Path;
-								for (int h = 0; h < count2; h++)
+								var propertyCount = props.Length;
+								var gridCellName = selectedCell.DataColumn.DataMemberBinding.Path.Path;
+								for (int h = 0; h < propertyCount; h++)
 								{
 
 									var p = props[h];
 
 									if (p.Name == gridCellName)
 									{
-										if (!Convert.ToString(p.GetValue(((FrameworkElement)test).DataContext)).Equals(clipboardContent[i]))
+										if (!Convert.ToString(p.GetValue(((FrameworkElement)selectedCell).DataContext)).Equals(clipboardContent[i]))
 										{
 											// The value is assigned as a string, so the bound
 											// property must accept a string.
-											test.ParentRow.Item.GetType().GetProperty(test.DataColumn.DataMemberBinding.Path.Path).SetValue(test.ParentRow.Item, clipboardContent[i]);
-											UpdateEntityCommand.Execute(((FrameworkElement)test).DataContext);
+											selectedCell.ParentRow.Item.GetType().GetProperty(selectedCell.DataColumn.DataMemberBinding.Path.Path).SetValue(selectedCell.ParentRow.Item, clipboardContent[i]);
+											UpdateEntityCommand.Execute(((FrameworkElement)selectedCell).DataContext);
 											break;
 										}
 									}
@@ -476,7 +476,7 @@ namespace ElvoTor.Utils.UI
 			{
 				if (Keyboard.Modifiers == ModifierKeys.Control)
 				{
-					ObservableCollection<string> collection = new ObservableCollection<string>();
+					ObservableCollection<string> copiedValues = new ObservableCollection<string>();
 					// Cell values are copied in the order the cells were selected, not their order
 					// in the grid.
 					var count = GridView.CopyPasteInformation.SelectedCells.Count;
@@ -485,22 +485,22 @@ namespace ElvoTor.Utils.UI
 
 					for (int i = 0; i < count; i++)
 					{
-						var test = GridView.CopyPasteInformation.SelectedCells[i];
-						if (((FrameworkElement)test).DataContext != null)
+						var selectedCell = GridView.CopyPasteInformation.SelectedCells[i];
+						if (((FrameworkElement)selectedCell).DataContext != null)
 						{
-							var props = ((FrameworkElement)test).DataContext.GetType().GetProperties();
-							var count2 = props.Length;
-							var gridCellName = test.DataColumn.DataMemberBinding.Path.Path;
+							var props = ((FrameworkElement)selectedCell).DataContext.GetType().GetProperties();
+							var propertyCount = props.Length;
+							var gridCellName = selectedCell.DataColumn.DataMemberBinding.Path.Path;
 
-							for (int h = 0; h < count2; h++)
+							for (int h = 0; h < propertyCount; h++)
 							{
 
 								var p = props[h];
 
 								if (p.Name == gridCellName)
 								{
-									var val = Convert.ToString(p.GetValue(((FrameworkElement)test).DataContext));
-									collection.Add(val);
+									var value = Convert.ToString(p.GetValue(((FrameworkElement)selectedCell).DataContext));
+									copiedValues.Add(value);
 								}
 
 							}
@@ -508,17 +508,17 @@ namespace ElvoTor.Utils.UI
 					}
 
 
-					string collection2 = "";
+					string clipboardText = "";
 
-					foreach (var item in collection)
+					foreach (var item in copiedValues)
 					{
 						// Each value is followed by a newline, including the last one. When this
 						// text is pasted back, the trailing empty entry is dropped by the split
 						// above.
-						collection2 = collection2 + item + Environment.NewLine;
+						clipboardText = clipboardText + item + Environment.NewLine;
 					}
 
-					Clipboard.SetText(collection2);
+					Clipboard.SetText(clipboardText);
 					e.Handled = true;
 				}
 			}

@@ -33,36 +33,36 @@ namespace ElvoTor.ValueConverters.DateAndTime {
         /// </summary>
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture) {
             if (value == null) return "";
-            if (value is KeyListItemMechanicalKeyAdapter) { KeyListItemMechanicalKeyAdapter i = (KeyListItemMechanicalKeyAdapter) value;
-                if (i.Status == KeyStatus.HandedOut) {
-                    DateTime dt = i.HandInDateTime;
+            if (value is KeyListItemMechanicalKeyAdapter) { KeyListItemMechanicalKeyAdapter key = (KeyListItemMechanicalKeyAdapter) value;
+                if (key.Status == KeyStatus.HandedOut) {
+                    DateTime handInDateTime = key.HandInDateTime;
                     // DateTime.MinValue marks a hand-out with no due date and is shown as "not
                     // available" rather than as a year-1 date.
-                    if (i.HandInDateTime == DateTime.MinValue) return LanguageManager["Labels_NotAvailable"];
-                    return new DateAndTimeUtils().PrintDateAndTime(i.HandInDateTime);
+                    if (key.HandInDateTime == DateTime.MinValue) return LanguageManager["Labels_NotAvailable"];
+                    return new DateAndTimeUtils().PrintDateAndTime(key.HandInDateTime);
                 }
             }
-            if (value is KeyListItemElectronicKeyAdapter) { KeyListItemElectronicKeyAdapter i = (KeyListItemElectronicKeyAdapter) value;
-                if (i.Status == KeyStatus.HandedOut) {
-                    DateTime dt = i.HandInDateTime;
-                    if (i.HandInDateTime == DateTime.MinValue) return LanguageManager["Labels_NotAvailable"];
-                    return new DateAndTimeUtils().PrintDateAndTime(i.HandInDateTime);
+            if (value is KeyListItemElectronicKeyAdapter) { KeyListItemElectronicKeyAdapter key = (KeyListItemElectronicKeyAdapter) value;
+                if (key.Status == KeyStatus.HandedOut) {
+                    DateTime handInDateTime = key.HandInDateTime;
+                    if (key.HandInDateTime == DateTime.MinValue) return LanguageManager["Labels_NotAvailable"];
+                    return new DateAndTimeUtils().PrintDateAndTime(key.HandInDateTime);
                 }
             }
             // Domain keys keep the date under HandOut, so that object is dereferenced here while
             // the key is handed out.
-            if (value is ElectronicKey) { ElectronicKey i = (ElectronicKey) value;
-                if (i.Status == KeyStatus.HandedOut) {
-                    DateTime dt = i.HandOut.HandInDateTime;
-                    if (i.HandOut.HandInDateTime == DateTime.MinValue) return LanguageManager["Labels_NotAvailable"];
-                    return new DateAndTimeUtils().PrintDateAndTime(i.HandOut.HandInDateTime);
+            if (value is ElectronicKey) { ElectronicKey key = (ElectronicKey) value;
+                if (key.Status == KeyStatus.HandedOut) {
+                    DateTime handInDateTime = key.HandOut.HandInDateTime;
+                    if (key.HandOut.HandInDateTime == DateTime.MinValue) return LanguageManager["Labels_NotAvailable"];
+                    return new DateAndTimeUtils().PrintDateAndTime(key.HandOut.HandInDateTime);
                 }
             }
-            if (value is MechanicalKey) { MechanicalKey i = (MechanicalKey) value;
-                if (i.Status == KeyStatus.HandedOut) {
-                    DateTime dt = i.HandOut.HandInDateTime;
-                    if (i.HandOut.HandInDateTime == DateTime.MinValue) return LanguageManager["Labels_NotAvailable"];
-                    return new DateAndTimeUtils().PrintDateAndTime(i.HandOut.HandInDateTime);
+            if (value is MechanicalKey) { MechanicalKey key = (MechanicalKey) value;
+                if (key.Status == KeyStatus.HandedOut) {
+                    DateTime handInDateTime = key.HandOut.HandInDateTime;
+                    if (key.HandOut.HandInDateTime == DateTime.MinValue) return LanguageManager["Labels_NotAvailable"];
+                    return new DateAndTimeUtils().PrintDateAndTime(key.HandOut.HandInDateTime);
                 }
             }
             return "";

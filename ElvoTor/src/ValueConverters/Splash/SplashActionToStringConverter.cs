@@ -38,53 +38,53 @@ namespace ElvoTor.ValueConverters.Splash
 			// values[0] must be a SplashActionType; anything else, including WPF's UnsetValue,
 			// gives empty text. A null values[0] throws here.
 			if (values[0].GetType() != typeof(SplashActionType)) return "";
-			string ret;
-			SplashActionType sat = (SplashActionType)values[0];
-			switch(sat)
+			string text;
+			SplashActionType actionType = (SplashActionType)values[0];
+			switch(actionType)
 			{
 				case SplashActionType.CheckServerExists:
-					ret = LanguageManager[LanguageConstants.ElvoTor.ValueConverters.Splash.CheckServerExistsLanguageKey];
+					text = LanguageManager[LanguageConstants.ElvoTor.ValueConverters.Splash.CheckServerExistsLanguageKey];
 					break;
 				case SplashActionType.CheckDatabaseExists:
-					ret = LanguageManager[LanguageConstants.ElvoTor.ValueConverters.Splash.CheckDatabaseExistsLanguageKey];
+					text = LanguageManager[LanguageConstants.ElvoTor.ValueConverters.Splash.CheckDatabaseExistsLanguageKey];
 					break;
 				case SplashActionType.CreateDatabase:
-					ret = LanguageManager[LanguageConstants.ElvoTor.ValueConverters.Splash.CreateNewDatabaseLanguageKey];
+					text = LanguageManager[LanguageConstants.ElvoTor.ValueConverters.Splash.CreateNewDatabaseLanguageKey];
 					break;
 				case SplashActionType.CheckDBUpdatesTableExists:
-					ret = LanguageManager[LanguageConstants.ElvoTor.ValueConverters.Splash.CheckDBUpdatesTableExistsLanguageKey];
+					text = LanguageManager[LanguageConstants.ElvoTor.ValueConverters.Splash.CheckDBUpdatesTableExistsLanguageKey];
 					break;
 				case SplashActionType.CreateDBUpdatesTable:
-					ret = LanguageManager[LanguageConstants.ElvoTor.ValueConverters.Splash.CreateDBUpdatesTableLanguageKey];
+					text = LanguageManager[LanguageConstants.ElvoTor.ValueConverters.Splash.CreateDBUpdatesTableLanguageKey];
 					break;
 				case SplashActionType.LoadingDBUpdates:
-					ret = LanguageManager[LanguageConstants.ElvoTor.ValueConverters.Splash.LoadingDBUpdateLanguageKey];
+					text = LanguageManager[LanguageConstants.ElvoTor.ValueConverters.Splash.LoadingDBUpdateLanguageKey];
 					break;
 				case SplashActionType.ApplyDBUpdates:
 					// For ApplyDBUpdates, values[1] is the total and values[2] the current count;
 					// both must be boxed ints.
-					int t = (int)values[1];
-					int c = (int)values[2];
+					int total = (int)values[1];
+					int current = (int)values[2];
 					int percentage = 0;
 					// Integer division runs before Math.Round, so the percentage is truncated: 2
 					// of 3 gives 66, not 67. A current count of zero gives 0 without dividing.
-					if (c != 0) percentage = (int)Math.Round((double)((c*100)/t));
-					ret = string.Format(LanguageManager[LanguageConstants.ElvoTor.ValueConverters.Splash.ApplyingDBupdatesLanguageKey], percentage);
+					if (current != 0) percentage = (int)Math.Round((double)((current*100)/total));
+					text = string.Format(LanguageManager[LanguageConstants.ElvoTor.ValueConverters.Splash.ApplyingDBupdatesLanguageKey], percentage);
 					break;
 				case SplashActionType.CheckCLIQConnect:
-					ret = LanguageManager[LanguageConstants.ElvoTor.ValueConverters.Splash.CheckCliQConnectLanguageKey];
+					text = LanguageManager[LanguageConstants.ElvoTor.ValueConverters.Splash.CheckCliQConnectLanguageKey];
 					break;
 				case SplashActionType.MigrateData:
 					// This step's text is fixed in English and not looked up through the language
 					// manager.
-					ret = "Migrating data please wait...";
+					text = "Migrating data please wait...";
 					break;
 				default:
-					ret = "";
+					text = "";
 					break;
 			}
 
-			return  ret;
+			return  text;
 		}
         /// <summary>
         /// Not Implemented

@@ -386,12 +386,12 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
             if (selectedItems[selectedItems.Count - 1] is CylinderListItemCylinderGroupAdapter)
             {
                 selectedItem = selectedItems[selectedItems.Count - 1] as CylinderListItemCylinderGroupAdapter;
-                var cylinderGroup2 = (selectedItem as CylinderListItemCylinderGroupAdapter).UnderlyingCylinderGroup;
+                var lastSelectedGroup = (selectedItem as CylinderListItemCylinderGroupAdapter).UnderlyingCylinderGroup;
                 if ((selectedItem as CylinderListItemCylinderGroupAdapter).NodeState == ListNodeState.Opened)
                 {
 
                     //Check selection won't overwrite cylinder group
-                    if (DataItems.IndexOf(DataItems.Single(x => x.ID.ID == selectedItem.ID.ID)) + cylinderGroup2.CylinderQty ==
+                    if (DataItems.IndexOf(DataItems.Single(x => x.ID.ID == selectedItem.ID.ID)) + lastSelectedGroup.CylinderQty ==
                         DataItems.Count - 1)
                     {
                         return false;

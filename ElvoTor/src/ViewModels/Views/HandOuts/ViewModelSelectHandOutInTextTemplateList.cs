@@ -40,7 +40,7 @@ namespace ElvoTor.ViewModels.Views.HandOuts
 
             // The load runs on a worker thread and is not awaited, so the commands can exist
             // before DataItems is filled; the select command's guard covers that gap.
-            var t1 = GetDataItemsAsync();
+            var loadTask = GetDataItemsAsync();
 
             SetInitialProperties();
             SetCommands();

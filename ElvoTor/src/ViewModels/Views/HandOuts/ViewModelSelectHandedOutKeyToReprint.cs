@@ -45,7 +45,7 @@ namespace ElvoTor.ViewModels.Views.HandOuts
             SetParameters();
 
             // Not awaited; DataItems is swapped in from the worker thread when the query returns.
-            var t1 = GetDataItemsAsync();
+            var loadTask = GetDataItemsAsync();
 
             SetApplicationPropertyChangedEvent();
             SetInitialProperties();

@@ -538,7 +538,7 @@ namespace ElvoTor.ViewModels.Views.Keys
                 return;
             }
             // Copy key
-            bool lflag = ServiceLocator.Current.GetService<IElectronicKeyActions>().CopyElectronicKey(ElectronicKey);
+            bool lcopied = ServiceLocator.Current.GetService<IElectronicKeyActions>().CopyElectronicKey(ElectronicKey);
 
             // Both parameters are expected from the copy; if either is missing the copy was not
             // completed and nothing more is done.
@@ -1081,12 +1081,12 @@ namespace ElvoTor.ViewModels.Views.Keys
         /// </summary>
         private void UpdateScheduleEnabled()
         {
-            KeyStatus lvalue1 = ElectronicKey.Status;
-            KeyValidityMode lvalue2 = ElectronicKey.ValidityMode;
-            bool lvalue3 = ElectronicKey.UseSchedule;
+            KeyStatus lstatus = ElectronicKey.Status;
+            KeyValidityMode lvalidityMode = ElectronicKey.ValidityMode;
+            bool luseSchedule = ElectronicKey.UseSchedule;
 
             // S C H E D U L E
-            ScheduleEnabled = ((lvalue2 == KeyValidityMode.Never) ? false : (lvalue1 == KeyStatus.HandedOut || lvalue1 == KeyStatus.InStock)) && lvalue3;
+            ScheduleEnabled = ((lvalidityMode == KeyValidityMode.Never) ? false : (lstatus == KeyStatus.HandedOut || lstatus == KeyStatus.InStock)) && luseSchedule;
         }
 
         /// <summary>
