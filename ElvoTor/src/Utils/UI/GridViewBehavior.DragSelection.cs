@@ -400,13 +400,13 @@ namespace ElvoTor.Utils.UI
                         cloneBorder.Background = (SolidColorBrush)Application.Current.FindResource("SelectedBackgroundColor");
                         for (int i = 0; i < GridView.CopyPasteInformation.SelectedCells.Count; i++)
                         {
-                            Border border3;
-                            while ((border3 = GridView.CopyPasteInformation.SelectedCells[i].Template.FindName("BackgroundVisualElement",
+                            Border cellBorder;
+                            while ((cellBorder = GridView.CopyPasteInformation.SelectedCells[i].Template.FindName("BackgroundVisualElement",
                             GridView.CopyPasteInformation.SelectedCells[i]) as Border) == null)
                             {
                                 await Task.Delay(1);
                             }
-                            border3.Background = (SolidColorBrush)Application.Current.FindResource("SelectedBackgroundColor");
+                            cellBorder.Background = (SolidColorBrush)Application.Current.FindResource("SelectedBackgroundColor");
                         }
 
                         ObservableCollection<GridViewCell> selectedCellCollection = new ObservableCollection<GridViewCell>();
@@ -442,13 +442,13 @@ namespace ElvoTor.Utils.UI
 
                         foreach (var subCell in selectedCellCollection)
                         {
-                            Border border3;
-                            while ((border3 = subCell.Template.FindName("BackgroundVisualElement",
+                            Border cellBorder;
+                            while ((cellBorder = subCell.Template.FindName("BackgroundVisualElement",
                             subCell) as Border) == null)
                             {
                                 await Task.Delay(1);
                             }
-                            border3.Background = (SolidColorBrush)Application.Current.FindResource("SelectedBackgroundColor");
+                            cellBorder.Background = (SolidColorBrush)Application.Current.FindResource("SelectedBackgroundColor");
                             OnMouseEnter(subCell);
                             OnTextInput(subCell);
                         }
@@ -518,13 +518,13 @@ namespace ElvoTor.Utils.UI
 
                         foreach (var subCell in selectedCellCollection)
                         {
-                            Border border3;
-                            while ((border3 = subCell.Template.FindName("BackgroundVisualElement",
+                            Border cellBorder;
+                            while ((cellBorder = subCell.Template.FindName("BackgroundVisualElement",
                             subCell) as Border) == null)
                             {
                                 await Task.Delay(1);
                             }
-                            border3.Background = (SolidColorBrush)Application.Current.FindResource("DefaultBackgroundColorDark");
+                            cellBorder.Background = (SolidColorBrush)Application.Current.FindResource("DefaultBackgroundColorDark");
                             OnMouseEnter(subCell);
                             OnTextInput(subCell);
                         }
@@ -533,13 +533,13 @@ namespace ElvoTor.Utils.UI
                         // pasteable before this move must stop showing the selected colour.
                         for (int i = 0; i < GridView.CopyPasteInformation.SelectedCells.Count; i++)
                         {
-                            Border border3;
-                            while ((border3 = GridView.CopyPasteInformation.SelectedCells[i].Template.FindName("BackgroundVisualElement",
+                            Border cellBorder;
+                            while ((cellBorder = GridView.CopyPasteInformation.SelectedCells[i].Template.FindName("BackgroundVisualElement",
                             GridView.CopyPasteInformation.SelectedCells[i]) as Border) == null)
                             {
                                 await Task.Delay(1);
                             }
-                            border3.Background = (SolidColorBrush)Application.Current.FindResource("DefaultBackgroundColorDark");
+                            cellBorder.Background = (SolidColorBrush)Application.Current.FindResource("DefaultBackgroundColorDark");
                         }
                     }
                 }

@@ -118,9 +118,9 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
                     }
                     
                     SelectedGridItems.Clear();
-                    foreach (var i2 in selection.OrderByDescending(x => x.Position))
+                    foreach (var selectedListItem in selection.OrderByDescending(x => x.Position))
                     {
-                        SelectedGridItems.Add(i2);
+                        SelectedGridItems.Add(selectedListItem);
                     }
                 }
             }
@@ -235,9 +235,9 @@ namespace ElvoTor.ViewModels.Fragments.Cylinders
                     SelectedGridItems.Clear();
                     // Re-added in ascending order here, whereas move-down adds them in descending
                     // order.
-                    foreach (var i2 in selection)
+                    foreach (var selectedListItem in selection)
                     {
-                        SelectedGridItems.Add(i2);
+                        SelectedGridItems.Add(selectedListItem);
                     }
                 }
             }

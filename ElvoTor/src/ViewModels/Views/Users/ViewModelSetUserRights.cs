@@ -130,27 +130,27 @@ namespace ElvoTor.ViewModels.Views.Users
                 return;
             }
 
-            using( var Enumerator = UserRights.Items.GetEnumerator() )
+            using( var RootEnumerator = UserRights.Items.GetEnumerator() )
             {
-                while( Enumerator.MoveNext() == true )
+                while( RootEnumerator.MoveNext() == true )
                 {
-                    UserRightItem userRightItem = Enumerator.Current;
+                    UserRightItem rootRightItem = RootEnumerator.Current;
 
-                    using( var Enumerator1 = userRightItem.Items.GetEnumerator() )
+                    using( var ChildEnumerator = rootRightItem.Items.GetEnumerator() )
                     {
-                        while( Enumerator1.MoveNext() == true )
+                        while( ChildEnumerator.MoveNext() == true )
                         {
                             // This cast relies on every child being a UserRightBooleanItem, as the
                             // default tree builds them. A child of any other type would throw
                             // here.
-                            UserRightBooleanItem userRightItem2 = ( UserRightBooleanItem )Enumerator1.Current;
+                            UserRightBooleanItem childRightItem = ( UserRightBooleanItem )ChildEnumerator.Current;
 
-                            userRightItem2.HideNoChecked = true;
+                            childRightItem.HideNoChecked = true;
                         }
                     }
                             
                     // The children are set before their root.
-                    userRightItem.HideNoChecked = true;
+                    rootRightItem.HideNoChecked = true;
                 }
             }
         }
