@@ -1496,12 +1496,12 @@ namespace ElvoTor.CustomControls.Lockchart
 				_PartAccessesDataGrid.FirstColumn = hiddenColumns;
 				_PartHorizontalInfoLine.FirstItem = hiddenColumns;
 
-				double value = (hiddenColumns - 1) * RowHeight;
-				if (value > CurrentHorizontalScrollViewer.ScrollableHeight)
+				double scrollOffset = (hiddenColumns - 1) * RowHeight;
+				if (scrollOffset > CurrentHorizontalScrollViewer.ScrollableHeight)
 				{
-					_PartAccessesDataGrid.SetDrawHorizontalOffset(value - CurrentHorizontalScrollViewer.ScrollableHeight);
-					_PartHorizontalInfoLine.SetOffset(value - CurrentHorizontalScrollViewer.ScrollableHeight);
-					value = CurrentHorizontalScrollViewer.ScrollableHeight;
+					_PartAccessesDataGrid.SetDrawHorizontalOffset(scrollOffset - CurrentHorizontalScrollViewer.ScrollableHeight);
+					_PartHorizontalInfoLine.SetOffset(scrollOffset - CurrentHorizontalScrollViewer.ScrollableHeight);
+					scrollOffset = CurrentHorizontalScrollViewer.ScrollableHeight;
 				}
 				else
 				{
@@ -1509,7 +1509,7 @@ namespace ElvoTor.CustomControls.Lockchart
 					_PartHorizontalInfoLine.SetOffset(0);
 				}
 
-				CurrentHorizontalScrollViewer.ScrollToVerticalOffset(value);
+				CurrentHorizontalScrollViewer.ScrollToVerticalOffset(scrollOffset);
 			}
 			catch
 			{
@@ -1538,12 +1538,12 @@ namespace ElvoTor.CustomControls.Lockchart
 				_PartAccessesDataGrid.FirstRow = hiddenRows;
 				_PartVerticalInfoLine.FirstItem = hiddenRows;
 
-				double value = (hiddenRows - 1) * RowHeight;
-				if (value > CurrentVerticalScrollViewer.ScrollableHeight)
+				double scrollOffset = (hiddenRows - 1) * RowHeight;
+				if (scrollOffset > CurrentVerticalScrollViewer.ScrollableHeight)
 				{
-					_PartAccessesDataGrid.SetDrawVerticalOffset(value - CurrentVerticalScrollViewer.ScrollableHeight);
-					_PartVerticalInfoLine.SetOffset(value - CurrentVerticalScrollViewer.ScrollableHeight);
-					value = CurrentVerticalScrollViewer.ScrollableHeight;
+					_PartAccessesDataGrid.SetDrawVerticalOffset(scrollOffset - CurrentVerticalScrollViewer.ScrollableHeight);
+					_PartVerticalInfoLine.SetOffset(scrollOffset - CurrentVerticalScrollViewer.ScrollableHeight);
+					scrollOffset = CurrentVerticalScrollViewer.ScrollableHeight;
 				}
 				else
 				{
@@ -1551,7 +1551,7 @@ namespace ElvoTor.CustomControls.Lockchart
 					_PartVerticalInfoLine.SetOffset(0);
 				}
 
-				CurrentVerticalScrollViewer.ScrollToVerticalOffset(value);
+				CurrentVerticalScrollViewer.ScrollToVerticalOffset(scrollOffset);
 			}
 			catch
 			{

@@ -279,7 +279,7 @@ namespace ElvoTor.Utils.UI
                     this.GridView.CurrentCell.IsSelected = true;
                     // The current cell is made non-focusable before Focus is called on it.
                     this.GridView.CurrentCell.Focusable = false;
-                    bool s = this.GridView.CurrentCell.Focus();
+                    bool focused = this.GridView.CurrentCell.Focus();
                 }
             }            
         }

@@ -109,9 +109,9 @@ namespace ElvoTor.ViewModels.Views.HandOuts
         {
             if (ParameterManager.ExistsParameter<ShowSelectHandOutInTextTemplateParameter>())
             {
-                var s = ParameterManager.GetParameter<ShowSelectHandOutInTextTemplateParameter>();
+                var parameter = ParameterManager.GetParameter<ShowSelectHandOutInTextTemplateParameter>();
 
-                _templateType = s.TemplateType;
+                _templateType = parameter.TemplateType;
 
                 // Title is computed from _templateType, so bindings must be told to re-read it
                 // once the type is known.

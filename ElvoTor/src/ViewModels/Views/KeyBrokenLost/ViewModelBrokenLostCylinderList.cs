@@ -153,10 +153,10 @@ namespace ElvoTor.ViewModels.Views.KeyBrokenLost
 
         private void InitializeParameters()
         {
-            SetupBrokenLostKeyListParameter par = this.ParameterManager.GetParameter<SetupBrokenLostKeyListParameter>();
-            _electronicKey = par.ElectronicKey;
-            _jobCarrier = par.JobCarrier;
-            _LOTAvailableMemory = par.LOTAvailableMemory;
+            SetupBrokenLostKeyListParameter parameter = this.ParameterManager.GetParameter<SetupBrokenLostKeyListParameter>();
+            _electronicKey = parameter.ElectronicKey;
+            _jobCarrier = parameter.JobCarrier;
+            _LOTAvailableMemory = parameter.LOTAvailableMemory;
         }
 
         #endregion Initialization
@@ -276,16 +276,16 @@ namespace ElvoTor.ViewModels.Views.KeyBrokenLost
         /// </summary>
         private async void RunSearch(ObservableCollection<KeyLostAffectedCylinderItem> data)
         {
-            ObservableCollection<KeyLostAffectedCylinderItem> temp = new ObservableCollection<KeyLostAffectedCylinderItem>();
+            ObservableCollection<KeyLostAffectedCylinderItem> itemsCopy = new ObservableCollection<KeyLostAffectedCylinderItem>();
 
             for (int i = 0; i < data.Count; i++)
             {
-                temp.Add(data[i]);
+                itemsCopy.Add(data[i]);
             }
 
             if (!_DeadLockKeyActive)
             {
-                this._items = temp;
+                this._items = itemsCopy;
             }
 
             if (_DeadLockKeyActive)
