@@ -194,15 +194,15 @@ namespace ElvoTor.ViewModels.Bases
 			base.Dispose();
 		}
 
-		private void ReciveSelectedFilterChangedMessage(SelectedFilterChangedMessage m)
+		private void ReciveSelectedFilterChangedMessage(SelectedFilterChangedMessage message)
 		{
 			// Messages from other column sections are ignored, so one list's filter choice never
 			// changes another list's search.
-			if (m.Section != ColumnsSection)
+			if (message.Section != ColumnsSection)
 				return;
 			// Order matters here: sync the context to the chosen fields, search, then refresh cell
 			// highlights from the new results.
-			SearchEngine.SynchronizeSearchContext(m.Fields, SearchContext);
+			SearchEngine.SynchronizeSearchContext(message.Fields, SearchContext);
 			SearchContext.Search(SearchTextLabel);
 			SearchEngine.SynchronizeCells(Columns, SearchContext);
 		}

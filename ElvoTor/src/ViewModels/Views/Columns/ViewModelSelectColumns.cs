@@ -426,26 +426,26 @@ namespace ElvoTor.ViewModels.Views.Columns
             MessageManager.Unsubscribe<ColumnsToSortMessage>(MoveColumn);
         }
 
-        private void MoveColumn(ColumnsToSortMessage obj)
+        private void MoveColumn(ColumnsToSortMessage message)
         {
             // Indexes come from messages as well as from the up and down buttons. Out-of-range
             // targets or sources are ignored rather than thrown.
-            if (obj.IndexToInsert >= _currentColumns.Count)
+            if (message.IndexToInsert >= _currentColumns.Count)
             {
                 return;
             }
-            if (obj.IndexToRemove >= _currentColumns.Count)
+            if (message.IndexToRemove >= _currentColumns.Count)
             {
                 return;
             }
 
-            var newIndex = obj.IndexToInsert;
+            var newIndex = message.IndexToInsert;
             // When moving up, the target index is pushed forward past columns that are not
             // reorderable, so fixed leading columns keep their place. Example: with [A fixed, B,
             // C], moving C to index 0 gives newIndex 1, so the list becomes [A, C, B].
-            if (newIndex < obj.IndexToRemove)
+            if (newIndex < message.IndexToRemove)
             {
-                if (!CurrentColumns[obj.IndexToRemove].IsReorderable)
+                if (!CurrentColumns[message.IndexToRemove].IsReorderable)
                 {
                     return;
                 }
@@ -458,34 +458,34 @@ namespace ElvoTor.ViewModels.Views.Columns
             {
                 // When moving down or in place, the moved column itself must be reorderable,
                 // otherwise nothing changes.
-                if (!CurrentColumns[obj.IndexToRemove].IsReorderable)
+                if (!CurrentColumns[message.IndexToRemove].IsReorderable)
                 {
                     return;
                 }
             }
 
-            _currentColumns.RemoveAt(obj.IndexToRemove);
-            _currentColumns.Insert(newIndex, obj.Columns);
+            _currentColumns.RemoveAt(message.IndexToRemove);
+            _currentColumns.Insert(newIndex, message.Columns);
             // Sets the field without a change notification. SetDatagridItems then matches this
             // item by name and assigns SelectedItem through the property, which raises the
             // notification.
-            _selectedItem = obj.Columns;
+            _selectedItem = message.Columns;
             SetDatagridItems();
         }
 
-        private void ColumnsCheckedChangedMessageReceived(ColumnsCheckedChangedMessage obj)
+        private void ColumnsCheckedChangedMessageReceived(ColumnsCheckedChangedMessage message)
         {
             // IsChecked already holds the new state when the message arrives. The column is moved
             // to the opposite list and appended at its end.
-            if (obj.Columns.IsChecked)
+            if (message.Columns.IsChecked)
             {
-                var column = obj.Columns;
+                var column = message.Columns;
                 _availableColumns.Remove(column);
                 _currentColumns.Add(column);
             }
             else
             {
-                var column = obj.Columns;
+                var column = message.Columns;
                 _currentColumns.Remove(column);
                 _availableColumns.Add(column);
             }

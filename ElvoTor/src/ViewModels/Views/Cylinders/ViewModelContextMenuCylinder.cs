@@ -265,11 +265,11 @@ namespace ElvoTor.ViewModels.Views.Cylinders
             MessageManager.Unsubscribe<SwitchCylinderAuditTrailChangedMessage>(OnSwitchCylinderAuditTrailChanged);
         }
 
-        private void OnSwitchCylinderAuditTrailChanged(SwitchCylinderAuditTrailChangedMessage arg)
+        private void OnSwitchCylinderAuditTrailChanged(SwitchCylinderAuditTrailChangedMessage message)
         {
             // Goes through the property setter so the change notification fires and the bound menu
             // item refreshes.
-            AuditTrailActivated = arg.Activated;
+            AuditTrailActivated = message.Activated;
         }
 
         #endregion
