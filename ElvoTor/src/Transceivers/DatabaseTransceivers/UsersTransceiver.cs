@@ -48,10 +48,10 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                     // The row count is taken once before the loop; each pass reads the current row
                     // and only then advances, so the first row is read before the first NextRow
                     // call.
-                    int num = rows.CountRows();
+                    int rowCount = rows.CountRows();
                     // With zero rows the loop never runs and an empty collection is returned, not
                     // null.
-                    for (int i = 0; i < num; i++)
+                    for (int i = 0; i < rowCount; i++)
                     {
                         user = userFieldIndexer.Read(rows);
                         users.Add(user);
@@ -181,7 +181,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                 IDatabaseCommand command = connection.CreateCommand(StoredProcedureNames.Users.DeleteUsersBySystem).AddParameter(StringTable.Get(99861), DatabaseParameterFieldType.Integer, idSystem);
                 // The affected-row count is not checked, so a system with no users is deleted
                 // without error.
-                int num = command.Execute();
+                int affectedRows = command.Execute();
                 return;
             }
             catch (Exception ex)
@@ -234,7 +234,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                 byte[] rawRights = UserRightsParser.DataToRaw(items);
                 IDatabaseCommand command = connection.CreateCommand(StoredProcedureNames.Users.SetUserRights).AddParameter(StringTable.Get(99861), DatabaseParameterFieldType.Integer, idSystem).AddParameter(StringTable.Get(104804), DatabaseParameterFieldType.Integer, idUser).AddParameter(StringTable.Get(148162), DatabaseParameterFieldType.ByteArray, rawRights);
                 // The affected-row count is ignored here, unlike the single-user writes.
-                int num = command.Execute();
+                int affectedRows = command.Execute();
                 return;
             }
             catch (Exception ex)
