@@ -163,12 +163,12 @@ namespace ElvoTor.Actions
                                     // LinkedJobs holds child job IDs separated by ",", e.g.
                                     // "12,15" resets jobs 12 and 15; a non-numeric entry is
                                     // skipped, so the resets of the deleted jobs still commit.
-                                    var ids2 = job.LinkedJobs.Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries);
-                                    int idscount = ids2.Length;
+                                    var linkedIds = job.LinkedJobs.Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries);
+                                    int idscount = linkedIds.Length;
                                     for (int j = 0; j < idscount; j++)
                                     {
                                         int childid;
-                                        if (!int.TryParse(ids2[j], out childid))
+                                        if (!int.TryParse(linkedIds[j], out childid))
                                         {
                                             continue;
                                         }

@@ -106,11 +106,11 @@ namespace ElvoTor.Actions
 
 					var allRemotePdsCommands = new List<byte[]>();
 					allRemotePdsCommands.Add(setPresentTimeCommand);
-					var wrappedCommands3 = this.ApplyAAWrappingLayer(sessionOpenKrl, allRemotePdsCommands, sessionCloseKrl);
+					var wrappedCommands = this.ApplyAAWrappingLayer(sessionOpenKrl, allRemotePdsCommands, sessionCloseKrl);
 
 					// The wrapped bytes are stored as an ASCII string, so any byte above 127 would
 					// not survive this conversion unchanged.
-					krlkey.DisableCommand = System.Text.Encoding.ASCII.GetString(wrappedCommands3);
+					krlkey.DisableCommand = System.Text.Encoding.ASCII.GetString(wrappedCommands);
 
 					keys.Add(krlkey);
 				}

@@ -180,9 +180,9 @@ public partial class CylinderActions : Base.ActionsBase, Interfaces.ICylinderAct
 
             // Side A values are the default. They are replaced only when side B alone was chosen,
             // so Both is checked against side A's programming mode.
-            CLIQAPIProgrammingMode programmdMode1 = cylinder.ProgrammedModeA;
-            var group1 = cylinder.CLIQGroupA;
-            var uid1 = cylinder.CLIQUIDA;
+            CLIQAPIProgrammingMode programmedMode = cylinder.ProgrammedModeA;
+            var cliqGroup = cylinder.CLIQGroupA;
+            var cliqUid = cylinder.CLIQUIDA;
             if (lockchartAccessSide == LockchartAccessSide.B)
             {
                 if (!cylinder.COptionsB.AuditTrailEnabled)
@@ -192,9 +192,9 @@ public partial class CylinderActions : Base.ActionsBase, Interfaces.ICylinderAct
                     return;
                 }
 
-                programmdMode1 = cylinder.ProgrammedModeB;
-                var group2 = cylinder.CLIQGroupB;
-                var uid2 = cylinder.CLIQUIDB;
+                programmedMode = cylinder.ProgrammedModeB;
+                var cliqGroupB = cylinder.CLIQGroupB;
+                var cliqUidB = cylinder.CLIQUIDB;
             }
             else if (lockchartAccessSide == LockchartAccessSide.A)
             {
@@ -205,7 +205,7 @@ public partial class CylinderActions : Base.ActionsBase, Interfaces.ICylinderAct
                 }
             }
 
-            if (programmdMode1 != CLIQAPIProgrammingMode.Functional)
+            if (programmedMode != CLIQAPIProgrammingMode.Functional)
             {
                 MessageDialogManager.ShowInformation(LanguageManager[38199]);
                 return;

@@ -88,19 +88,19 @@ namespace ElvoTor.Actions
           // written, not cached ones.
           cylinderGroupsService.Reset(systemId, true);
           cylindersService.Reset(systemId, true);
-          CylinderListItemAdapter cylinderListItemAdapter1;
+          CylinderListItemAdapter listItem;
           // The second pass writes the final numbers. A group takes the next number and its
           // cylinders, ordered by their shifted positions, follow it. For example, if a group gets
           // 5 and holds three cylinders, they get 6, 7 and 8, and the next item gets 9.
           List<CylinderListItemAdapter> shiftedCylinderListItems = DependencyInjection.ServiceLocator.Current.GetService<ICylinderListService>().GetFullCylinderListBySystem(systemId);
           int nextPosition = 1;
-          foreach (CylinderListItemAdapter cylinderListItemAdapter2 in shiftedCylinderListItems)
+          foreach (CylinderListItemAdapter shiftedListItem in shiftedCylinderListItems)
           {
-            cylinderListItemAdapter1 = cylinderListItemAdapter2;
-            if (cylinderListItemAdapter1 is CylinderListItemCylinderGroupAdapter)
+            listItem = shiftedListItem;
+            if (listItem is CylinderListItemCylinderGroupAdapter)
             {
-              cylinderListItemAdapter1 = cylinderListItemAdapter2;
-              CylinderGroup underlyingCylinderGroup = (cylinderListItemAdapter1 as CylinderListItemCylinderGroupAdapter).UnderlyingCylinderGroup;
+              listItem = shiftedListItem;
+              CylinderGroup underlyingCylinderGroup = (listItem as CylinderListItemCylinderGroupAdapter).UnderlyingCylinderGroup;
               List<Cylinder> groupCylinders = cylindersService.GetCylindersByCylinderGroup(underlyingCylinderGroup).OrderBy<Cylinder, int>(x => x.Position).ToList<Cylinder>();
               underlyingCylinderGroup.Position = nextPosition;
               // Keeps the group's stored count equal to the cylinders actually found under it.
@@ -114,10 +114,10 @@ namespace ElvoTor.Actions
                 ++nextPosition;
               }
             }
-            else if (cylinderListItemAdapter1 is CylinderListItemCylinderAdapter)
+            else if (listItem is CylinderListItemCylinderAdapter)
             {
-              cylinderListItemAdapter1 = cylinderListItemAdapter2;
-              Cylinder underlyingCylinder = (cylinderListItemAdapter1 as CylinderListItemCylinderAdapter).UnderlyingCylinder;
+              listItem = shiftedListItem;
+              Cylinder underlyingCylinder = (listItem as CylinderListItemCylinderAdapter).UnderlyingCylinder;
               underlyingCylinder.Position = nextPosition;
               // A grouped cylinder was already numbered under its group, so it is neither written
               // here nor counted. Only cylinders with no group advance the counter.

@@ -286,7 +286,7 @@ namespace ElvoTor.Actions
                     }
                 }
 
-                ElvoTor.Views.AuditTrail.ViewSelectAuditTrailOptions viewSelectAuditTrailOptions2 = ViewManager.ShowViewDialog<ElvoTor.Views.AuditTrail.ViewSelectAuditTrailOptions>("Views/AuditTrail/ViewSelectAuditTrailOptions.xaml");
+                ElvoTor.Views.AuditTrail.ViewSelectAuditTrailOptions auditTrailOptionsView = ViewManager.ShowViewDialog<ElvoTor.Views.AuditTrail.ViewSelectAuditTrailOptions>("Views/AuditTrail/ViewSelectAuditTrailOptions.xaml");
 
                 if (!ParameterManager.ExistsParameter<ElvoTor.Parameters.AuditTrail.AuditTrailOptionsParameter>())
                 {

@@ -144,9 +144,9 @@ namespace ElvoTor.Actions
                         // new key again.
                         while (!newKeyInserted)
                         {
-                            MessageDialogButtonType messageDialogButtonType1 = MessageDialogManager.ShowInformation_No_Cancel_Yes(LanguageManager[E.l211502616fab9e1f02898992aa0b7485.l85cc8c73386beda59eac9f0d64b506b7()]);
+                            MessageDialogButtonType answer = MessageDialogManager.ShowInformation_No_Cancel_Yes(LanguageManager[E.l211502616fab9e1f02898992aa0b7485.l85cc8c73386beda59eac9f0d64b506b7()]);
 
-                            if (messageDialogButtonType1 == MessageDialogButtonType.Yes)
+                            if (answer == MessageDialogButtonType.Yes)
                             {
                                 // The retry passes false as the last argument, where the first
                                 // check passes true. The retry loop keeps asking until the new key
@@ -155,7 +155,7 @@ namespace ElvoTor.Actions
                                 continue;
                             }
 
-                            if (messageDialogButtonType1 != MessageDialogButtonType.Cancel)
+                            if (answer != MessageDialogButtonType.Cancel)
                             {
                                 break;
                             }

@@ -177,7 +177,7 @@ public class HandInActions : ActionsBase, IHandInActions
 				systemCountersService.UpdateSystemCounters();
 				ServiceLocator.Current.GetService<IHandInsService>().CreateHandIn(handIn);
 				electronicKey = ServiceLocator.Current.GetService<IElectronicKeysService>().GetElectronicKeyByID(handIn.IDSystem, handIn.HandOut.IDKey);
-				ElectronicKey electronicKey2 = electronicKey.CloneEntity();
+				ElectronicKey electronicKeyBeforeHandIn = electronicKey.CloneEntity();
 				electronicKey.Status = KeyStatus.InStock;
 				electronicKey.IDKeyHolder = 0;
 				electronicKey.IDHandIn = handIn.ID;

@@ -1481,7 +1481,7 @@ namespace ElvoTor.Actions
                 List<CKeyTaskJobInformation> jobInformationList = GenerateCylinderTasks(jobsToSend);
                 // A copy is used so that rejected jobs can be removed while jobInformationList is
                 // still being walked by index.
-                List<CKeyTaskJobInformation> jobs2 = new List<CKeyTaskJobInformation>(jobInformationList);
+                List<CKeyTaskJobInformation> acceptedJobInformationList = new List<CKeyTaskJobInformation>(jobInformationList);
 
                 int jobCount = 0;
                 while(jobCount < jobInformationList.Count)
@@ -1522,7 +1522,7 @@ namespace ElvoTor.Actions
                                 }
 
                                 // A zero maximum on either list skips the check for this job
-                                // only, and the job stays in jobs2.
+                                // only, and the job stays in acceptedJobInformationList.
                                 if (LOAKMaxSize == 0 || LOUKMaxSize == 0)
                                 {
                                     jobCount++;
@@ -1574,12 +1574,12 @@ namespace ElvoTor.Actions
                                     // Every non-audit-trail job of the cylinder is dropped from
                                     // this send, on both sides and not only on the failing side,
                                     // so the cylinder is never sent part of its jobs.
-                                    List<CKeyTaskJobInformation> tasksAddKeyToLOA = jobs2.FindAll(a => a.Job.Cylinder.ID == jobInformationList[jobCount].Job.Cylinder.ID);
+                                    List<CKeyTaskJobInformation> tasksAddKeyToLOA = acceptedJobInformationList.FindAll(a => a.Job.Cylinder.ID == jobInformationList[jobCount].Job.Cylinder.ID);
                                     foreach (CKeyTaskJobInformation task in tasksAddKeyToLOA)
                                     {
                                         if (task.Job.Type != JobType.AuditTrail)
                                         {
-                                            jobs2.Remove(task);
+                                            acceptedJobInformationList.Remove(task);
                                             numJobsToSend--;
                                         }
                                     }
@@ -1596,7 +1596,7 @@ namespace ElvoTor.Actions
                 }
 
                 // From here on, index i in the send loop refers to the filtered list.
-                jobInformationList = jobs2;
+                jobInformationList = acceptedJobInformationList;
 
                 // Conectar con la Clave Lógica (solo si la comunicación procede del puerto de la llave)
                 if (portToSendJobs == CLIQAPIPDPort.Key)
@@ -2011,8 +2011,8 @@ namespace ElvoTor.Actions
                                     cylindersService.UpdateCylinder(job.Cylinder);
 
                                     List<Job> cylinderJobs = new List<Job>(cylinderJobsService.GetCylinderJobsBySystem(job.Cylinder.IDSystem));
-                                    List<Job> jobs2 = new List<Job>(cylinderJobsService.GetCylinderJobsBySystem(job.Cylinder.IDSystem));
-                                    List<Job> reprogrammingJobs = jobs2.FindAll(x => (x.Cylinder == job.Cylinder) && (x.Reason == JobReason.Reprogramming) && (x.CylinderSide == job.CylinderSide));
+                                    List<Job> systemCylinderJobs = new List<Job>(cylinderJobsService.GetCylinderJobsBySystem(job.Cylinder.IDSystem));
+                                    List<Job> reprogrammingJobs = systemCylinderJobs.FindAll(x => (x.Cylinder == job.Cylinder) && (x.Reason == JobReason.Reprogramming) && (x.CylinderSide == job.CylinderSide));
                                     if (reprogrammingJobs.Count == 0)
                                     {
                                         ServiceLocator.Current.GetService<IJobActions>().CreateCylinderJob(job.Cylinder, JobType.Reprogram, JobReason.Reprogramming, 0, job.CylinderSide);
