@@ -584,10 +584,10 @@ namespace ElvoTor.Actions
                         // An existing group moves up by one slot for each selected cylinder that
                         // sat before it, since those cylinders left their old places. Example:
                         // selected cylinders at 2, 5 and 9 and a group at 7 move the group to 5.
-                        foreach (int pos2 in cylindersPositionsBefore)
+                        foreach (int positionBefore in cylindersPositionsBefore)
                         {
                             // Cualquier grupo de cilindros que tenga una posición mayor que cualquiera de las previas posiciones de los cilindros asignados a este nuevo grupo, se desplaza
-                            if (pos2 < cg.Position) countOfPreviousExistingCylinders++;
+                            if (positionBefore < cg.Position) countOfPreviousExistingCylinders++;
                         }
 
                         if (countOfPreviousExistingCylinders > 0)
@@ -700,8 +700,8 @@ namespace ElvoTor.Actions
                         Cylinder cylinderToUnmap = cylindersToUnmap[i];
                         cylinderToUnmap.IDCylinderGroup = 0; // Sin grupo de cilindros
 
-                        int count2 = cylindersByPosition.Count;
-                        for (int j = 0; j < count2; j++)
+                        int byPositionCount = cylindersByPosition.Count;
+                        for (int j = 0; j < byPositionCount; j++)
                         {
                             if (cylindersByPosition[j].ID != cylinderToUnmap.ID)
                             {
@@ -715,8 +715,8 @@ namespace ElvoTor.Actions
                             }
                         }
 
-                        count2 = cylinderGroupsByPosition.Count;
-                        for (int j = 0; j < count2; j++)
+                        byPositionCount = cylinderGroupsByPosition.Count;
+                        for (int j = 0; j < byPositionCount; j++)
                         {
                             if (cylinderGroupsByPosition[j].Position > cylinderToUnmap.Position)
                             {
@@ -744,8 +744,8 @@ namespace ElvoTor.Actions
 
                         // Se desplazan hacia arriba
                         // 1. Cilindros
-                        int count2 = cylindersByPosition.Count;
-                        for (int j = 0; j < count2; j++)
+                        int byPositionCount = cylindersByPosition.Count;
+                        for (int j = 0; j < byPositionCount; j++)
                         {
                             if (cylindersByPosition[j].ID != cylinderToMap.ID)
                             {
@@ -760,9 +760,9 @@ namespace ElvoTor.Actions
                         }
 
                         // 2. Grupos
-                        count2 = cylinderGroupsByPosition.Count;
+                        byPositionCount = cylinderGroupsByPosition.Count;
 
-                        for (int j = 0; j < count2; j++)
+                        for (int j = 0; j < byPositionCount; j++)
                         {
                             if (cylinderGroupsByPosition[j].Position > cylinderToMap.Position)
                             {
@@ -778,8 +778,8 @@ namespace ElvoTor.Actions
 
                         // Se desplazan hacia abajo los que ocupan la nueva posición
                         // 1. Cilindros
-                        count2 = cylindersByPosition.Count;
-                        for (int j = 0; j < count2; j++)
+                        byPositionCount = cylindersByPosition.Count;
+                        for (int j = 0; j < byPositionCount; j++)
                         {
                             if (cylindersByPosition[j].ID == cylinderToMap.ID)
                             {
@@ -797,8 +797,8 @@ namespace ElvoTor.Actions
                         }
 
                         // 2. Grupos
-                        count2 = cylinderGroupsByPosition.Count;
-                        for (int j = 0; j < count2; j++)
+                        byPositionCount = cylinderGroupsByPosition.Count;
+                        for (int j = 0; j < byPositionCount; j++)
                         {
                             if (cylinderGroupsByPosition[j].Position >= cylinderToMap.Position)
                             {
@@ -813,13 +813,13 @@ namespace ElvoTor.Actions
                     // Writes run in ascending position order after the block shift below.
                     listToGoDown.Sort((c1, c2) => c1.Position.CompareTo(c2.Position));
 
-                    int count2main = listToGoDown.Count;
+                    int changedCylinderCount = listToGoDown.Count;
                     int actual_progress_count = 0;
 
                     string progressFormat = LanguageManager[LangResources.ProcessingCylinders];
-                    string progressText = string.Format(progressFormat, actual_progress_count, count2main);
+                    string progressText = string.Format(progressFormat, actual_progress_count, changedCylinderCount);
 
-                    this._ProgressViewActions.SetProgressViewTextAndProgressBarData(ViewProgressTaskIDs.UpdateCylinderGroup, progressText, 0, count2main, actual_progress_count);
+                    this._ProgressViewActions.SetProgressViewTextAndProgressBarData(ViewProgressTaskIDs.UpdateCylinderGroup, progressText, 0, changedCylinderCount, actual_progress_count);
 
                     // Rows from the first changed position onward are shifted by 15000 first, out
                     // of the way of the rewrites. Each changed cylinder is then written at its
@@ -829,8 +829,8 @@ namespace ElvoTor.Actions
                     for (int i = 0; i < listToGoDown.Count; i++)
                     {
                         actual_progress_count++;
-                        progressText = string.Format(progressFormat, actual_progress_count, count2main);
-                        this._ProgressViewActions.SetProgressViewTextAndProgressBarData(ViewProgressTaskIDs.UpdateCylinderGroup, progressText, 0, count2main, actual_progress_count);
+                        progressText = string.Format(progressFormat, actual_progress_count, changedCylinderCount);
+                        this._ProgressViewActions.SetProgressViewTextAndProgressBarData(ViewProgressTaskIDs.UpdateCylinderGroup, progressText, 0, changedCylinderCount, actual_progress_count);
 
                         _CylindersService.UpdateCylinder(listToGoDown[i]);
                     }
@@ -861,9 +861,9 @@ namespace ElvoTor.Actions
                         }
                     }
 
-                    int count2cg = cylinderGroupToGoDown.Count;
+                    int changedGroupCount = cylinderGroupToGoDown.Count;
 
-                    for (int i = 0; i < count2cg; i++)
+                    for (int i = 0; i < changedGroupCount; i++)
                     {
                         this._CylinderGroupsService.UpdateCylinderGroup(cylinderGroupToGoDown[i]);
                     }
@@ -880,9 +880,9 @@ namespace ElvoTor.Actions
                     {
                         Accesses accesses = accessesObsColl[i];
                         bool containsASelectedCylinder = false;
-                        int count3 = cylindersToMap.Count;
+                        int mappedCylinderCount = cylindersToMap.Count;
 
-                        for (int j = 0; j < count3; j++)
+                        for (int j = 0; j < mappedCylinderCount; j++)
                         {
                             Cylinder cylinder = cylindersToMap[j];
 

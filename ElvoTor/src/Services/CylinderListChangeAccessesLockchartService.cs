@@ -192,23 +192,23 @@ namespace ElvoTor.Services
                                 {
                                     bool electronicCylindersA = false;
                                     var cg = CylinderGroupsService.GetCylinderGroupByID(_cylinderListBySystem[i].IDSystem, _cylinderListBySystem[i].ID.ID);
-                                    var cy2 = CylindersService.GetCylindersByCylinderGroup(cg);
-                                    for (int j2 = 0; j2 < cy2.Count; j2++)
+                                    var groupCylinders = CylindersService.GetCylindersByCylinderGroup(cg);
+                                    for (int j2 = 0; j2 < groupCylinders.Count; j2++)
                                     {
                                         if (electronicCylindersA)
                                         {
                                             break;
                                         }
 
-                                        if (cy2[j2].Status == CylinderStatus.InStock || cy2[j2].Status == CylinderStatus.Installed)
+                                        if (groupCylinders[j2].Status == CylinderStatus.InStock || groupCylinders[j2].Status == CylinderStatus.Installed)
                                         {
                                             // A null adapter makes ReturnMechanickOnly check this
                                             // Cylinder object directly.
-                                            if (ReturnMechanickOnly(null, cy2[j2]))
+                                            if (ReturnMechanickOnly(null, groupCylinders[j2]))
                                             {
-                                                if (cy2[j2].Type == CylinderType.EE || cy2[j2].Type == CylinderType.E_ || cy2[j2].Type == CylinderType._E || cy2[j2].Type == CylinderType.EM || cy2[j2].Type == CylinderType.ME)
+                                                if (groupCylinders[j2].Type == CylinderType.EE || groupCylinders[j2].Type == CylinderType.E_ || groupCylinders[j2].Type == CylinderType._E || groupCylinders[j2].Type == CylinderType.EM || groupCylinders[j2].Type == CylinderType.ME)
                                                 {
-                                                    if (cy2[j2].JobElementStatus != Types.Jobs.JobElementStatus.CylinderPending)
+                                                    if (groupCylinders[j2].JobElementStatus != Types.Jobs.JobElementStatus.CylinderPending)
                                                     {
                                                         electronicCylindersA = true;
                                                     }
@@ -536,9 +536,9 @@ namespace ElvoTor.Services
                         var cs = this.CylindersService.GetCylindersByCylinderGroup(g);
 
                         idx = GetIndexOfListOfCylinderGroup(cylinderGroupAdapter);
-                        var count2 = cs.Count;
+                        var groupCylinderCount = cs.Count;
                         var indexInsert = 0;
-                        for (int i = 0; i < count2; i++)
+                        for (int i = 0; i < groupCylinderCount; i++)
                         {
                             // The name is misleading: this flag means "not yet in the master list
                             // as a grouped row". The loop also finds the group's own position in
@@ -803,8 +803,8 @@ namespace ElvoTor.Services
                 }
 
                 var cgs = this.CylinderGroupsService.GetCylinderGroupsBySystem(idSystem);
-                var count2 = cgs.Count;
-                for (int i = 0; i < count2; i++)
+                var cylinderGroupCount = cgs.Count;
+                for (int i = 0; i < cylinderGroupCount; i++)
                 {
                     var cga = new CylinderListItemCylinderGroupAdapter(cgs[i]);
                     items.Add(cga);
