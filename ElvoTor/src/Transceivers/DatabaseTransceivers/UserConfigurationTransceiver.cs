@@ -60,32 +60,32 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                         userConfiguration = new UserConfiguration();
 
                         // Create a default user configuration if one doesn't exist in the database
-                        IDatabaseCommand cmd2 = cn.CreateCommand(StoredProcedureNames.UserConfiguration.CreateUserConfiguration);
-                        cmd2.AddParameter("@idSystem", DatabaseParameterFieldType.Integer, idSystem);
-                        cmd2.AddParameter("@idUser", DatabaseParameterFieldType.Integer, idUser);
-                        cmd2.AddParameter("@LockchartHeaderExpanded", DatabaseParameterFieldType.Boolean, userConfiguration.Lockchart.HeaderExpanded);
-                        cmd2.AddParameter("@LockchartSplitterLeft", DatabaseParameterFieldType.Double, userConfiguration.Lockchart.SplitterLeft);
-                        cmd2.AddParameter("@LockchartSplitterTop", DatabaseParameterFieldType.Double, userConfiguration.Lockchart.SplitterTop);
-                        cmd2.AddParameter("@LockchartZoomValue", DatabaseParameterFieldType.Integer, userConfiguration.Lockchart.ZoomValue);
-                        cmd2.AddParameter("@LockchartFlipped", DatabaseParameterFieldType.Boolean, userConfiguration.Lockchart.Flipped);
-                        cmd2.AddParameter("@CKeysLockchartHeaderExpanded", DatabaseParameterFieldType.Boolean, userConfiguration.CKeysLockchart.HeaderExpanded);
-                        cmd2.AddParameter("@CKeysLockchartSplitterLeft", DatabaseParameterFieldType.Double, userConfiguration.CKeysLockchart.SplitterLeft);
-                        cmd2.AddParameter("@CKeysLockchartSplitterTop", DatabaseParameterFieldType.Double, userConfiguration.CKeysLockchart.SplitterTop);
-                        cmd2.AddParameter("@CKeysLockchartZoomValue", DatabaseParameterFieldType.Integer, userConfiguration.CKeysLockchart.ZoomValue);
-                        cmd2.AddParameter("@CKeysLockchartFlipped", DatabaseParameterFieldType.Boolean, userConfiguration.CKeysLockchart.Flipped);
-                        cmd2.AddParameter("@ListsKeyListShowAll", DatabaseParameterFieldType.Boolean, userConfiguration.Lists.KeyListShowAll);
-                        cmd2.AddParameter("@ListsCylinderListShowAll", DatabaseParameterFieldType.Boolean, userConfiguration.Lists.CylinderListShowAll);
-                        cmd2.AddParameter("@ListsLockchartShowAll", DatabaseParameterFieldType.Boolean, userConfiguration.Lists.LockchartShowAll);
-                        cmd2.AddParameter("@ListsLockchartShowOnlyElectronic", DatabaseParameterFieldType.Boolean, userConfiguration.Lists.LockchartShowOnlyElectronic);
-                        cmd2.AddParameter("@ListsPersonListShowAll", DatabaseParameterFieldType.Boolean, userConfiguration.Lists.PersonListShowAll);
-                        cmd2.AddParameter("@ListsRemoteListShowAll", DatabaseParameterFieldType.Boolean, userConfiguration.Lists.RemoteListShowAll);
-                        cmd2.AddParameter("@ListsLockchartShowStates", DatabaseParameterFieldType.Integer, userConfiguration.Lists.LockchartShowStates);
-                        cmd2.AddParameter("@ListsLockchartShowStructure", DatabaseParameterFieldType.Integer, userConfiguration.Lists.LockchartShowStructure);
-                        cmd2.AddParameter("@ListsKeyListShowStructure", DatabaseParameterFieldType.Integer, userConfiguration.Lists.KeyListShowStructure);
+                        IDatabaseCommand createCmd = cn.CreateCommand(StoredProcedureNames.UserConfiguration.CreateUserConfiguration);
+                        createCmd.AddParameter("@idSystem", DatabaseParameterFieldType.Integer, idSystem);
+                        createCmd.AddParameter("@idUser", DatabaseParameterFieldType.Integer, idUser);
+                        createCmd.AddParameter("@LockchartHeaderExpanded", DatabaseParameterFieldType.Boolean, userConfiguration.Lockchart.HeaderExpanded);
+                        createCmd.AddParameter("@LockchartSplitterLeft", DatabaseParameterFieldType.Double, userConfiguration.Lockchart.SplitterLeft);
+                        createCmd.AddParameter("@LockchartSplitterTop", DatabaseParameterFieldType.Double, userConfiguration.Lockchart.SplitterTop);
+                        createCmd.AddParameter("@LockchartZoomValue", DatabaseParameterFieldType.Integer, userConfiguration.Lockchart.ZoomValue);
+                        createCmd.AddParameter("@LockchartFlipped", DatabaseParameterFieldType.Boolean, userConfiguration.Lockchart.Flipped);
+                        createCmd.AddParameter("@CKeysLockchartHeaderExpanded", DatabaseParameterFieldType.Boolean, userConfiguration.CKeysLockchart.HeaderExpanded);
+                        createCmd.AddParameter("@CKeysLockchartSplitterLeft", DatabaseParameterFieldType.Double, userConfiguration.CKeysLockchart.SplitterLeft);
+                        createCmd.AddParameter("@CKeysLockchartSplitterTop", DatabaseParameterFieldType.Double, userConfiguration.CKeysLockchart.SplitterTop);
+                        createCmd.AddParameter("@CKeysLockchartZoomValue", DatabaseParameterFieldType.Integer, userConfiguration.CKeysLockchart.ZoomValue);
+                        createCmd.AddParameter("@CKeysLockchartFlipped", DatabaseParameterFieldType.Boolean, userConfiguration.CKeysLockchart.Flipped);
+                        createCmd.AddParameter("@ListsKeyListShowAll", DatabaseParameterFieldType.Boolean, userConfiguration.Lists.KeyListShowAll);
+                        createCmd.AddParameter("@ListsCylinderListShowAll", DatabaseParameterFieldType.Boolean, userConfiguration.Lists.CylinderListShowAll);
+                        createCmd.AddParameter("@ListsLockchartShowAll", DatabaseParameterFieldType.Boolean, userConfiguration.Lists.LockchartShowAll);
+                        createCmd.AddParameter("@ListsLockchartShowOnlyElectronic", DatabaseParameterFieldType.Boolean, userConfiguration.Lists.LockchartShowOnlyElectronic);
+                        createCmd.AddParameter("@ListsPersonListShowAll", DatabaseParameterFieldType.Boolean, userConfiguration.Lists.PersonListShowAll);
+                        createCmd.AddParameter("@ListsRemoteListShowAll", DatabaseParameterFieldType.Boolean, userConfiguration.Lists.RemoteListShowAll);
+                        createCmd.AddParameter("@ListsLockchartShowStates", DatabaseParameterFieldType.Integer, userConfiguration.Lists.LockchartShowStates);
+                        createCmd.AddParameter("@ListsLockchartShowStructure", DatabaseParameterFieldType.Integer, userConfiguration.Lists.LockchartShowStructure);
+                        createCmd.AddParameter("@ListsKeyListShowStructure", DatabaseParameterFieldType.Integer, userConfiguration.Lists.KeyListShowStructure);
                         // Execute reports the number of affected rows. Exactly one row is expected
                         // for one user on one system, so 0 or more than 1 is treated as a failed
                         // insert.
-                        if (cmd2.Execute() != 1)
+                        if (createCmd.Execute() != 1)
                         {
                             throw new DatabaseManagerBaseException("Failed to create user configuration.");
                         }
