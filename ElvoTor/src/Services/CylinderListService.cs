@@ -93,12 +93,12 @@ namespace ElvoTor.Services
 
             bool applyFilter = false;
             // Any state other than AllElements counts as hiding.
-            bool cSA = (selectedFilterStates == SelectionKeyCylinderStates.AllElements) ? true : false;
-            if (this.showAllElements != cSA)
+            bool showAll = (selectedFilterStates == SelectionKeyCylinderStates.AllElements) ? true : false;
+            if (this.showAllElements != showAll)
             {
                 applyFilter = true;
             }
-            this.showAllElements = cSA;
+            this.showAllElements = showAll;
 
             // If the mode did not change, a reset still forces the filter pass, so a reload shows
             // the right items.

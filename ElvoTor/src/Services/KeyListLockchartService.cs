@@ -1589,8 +1589,8 @@ namespace ElvoTor.Services
             try
             {
                 this.LoadingData                    = true;
-                ObservableCollection<KeyLine> eL    = this.KeyLinesService.GetKeyLinesBySystem(ID_system);
-                int lenKeyLines                     = eL.Count;
+                ObservableCollection<KeyLine> keyLines    = this.KeyLinesService.GetKeyLinesBySystem(ID_system);
+                int lenKeyLines                     = keyLines.Count;
 
                 this.ClearEntities();
                 // Starts a fresh master list. It holds the same adapter instances as Entities, so
@@ -1598,7 +1598,7 @@ namespace ElvoTor.Services
                 this._masterKeyList = new ObservableCollection <KeyListItemAdapter>();
                 for (var i = 0; i < lenKeyLines; i++)
                 {
-                    KeyListItemKeyLineAdapter kla  = new KeyListItemKeyLineAdapter(eL[i]);
+                    KeyListItemKeyLineAdapter kla  = new KeyListItemKeyLineAdapter(keyLines[i]);
                     this.AddEntity(kla);
                     this._masterKeyList.Add(kla);
                 }
@@ -1623,7 +1623,7 @@ namespace ElvoTor.Services
             try
             {
                 this.LoadingData = true;
-                var eL = this.MechanicalKeysService.GetMechanicalKeysBySystem(ID_system);
+                var mechanicalKeys = this.MechanicalKeysService.GetMechanicalKeysBySystem(ID_system);
             }
             finally
             {
@@ -1640,7 +1640,7 @@ namespace ElvoTor.Services
             try
             {
                 this.LoadingData = true;
-                var eL = this.KeyGroupsService.GetKeyGroupsBySystem(ID_system);
+                var keyGroups = this.KeyGroupsService.GetKeyGroupsBySystem(ID_system);
             }
             finally
             {
@@ -1657,7 +1657,7 @@ namespace ElvoTor.Services
             try
             {
                 this.LoadingData = true;
-                var eL = this.ElectronicKeysService.GetElectronicKeysBySystem(ID_system);
+                var electronicKeys = this.ElectronicKeysService.GetElectronicKeysBySystem(ID_system);
             }
             finally
             {
@@ -1732,13 +1732,13 @@ namespace ElvoTor.Services
                     // Assumes the first visible row is a key line. In the Electronic and Physical
                     // views the first row is a key, and this cast throws.
                     var idSystem        = ((KeyListItemKeyLineAdapter)this.Entities[0]).UnderlyingKeyLine.IDSystem;
-                    ObservableCollection<KeyLine> eL    = this.KeyLinesService.GetKeyLinesBySystem(idSystem);
-                    int lenKeyLines     = eL.Count;
+                    ObservableCollection<KeyLine> keyLines    = this.KeyLinesService.GetKeyLinesBySystem(idSystem);
+                    int lenKeyLines     = keyLines.Count;
 
                     this.ClearEntities();
                     for (var i = 0; i < lenKeyLines; i++)
                     {
-                        KeyListItemKeyLineAdapter kla    = new KeyListItemKeyLineAdapter(eL[i]);
+                        KeyListItemKeyLineAdapter kla    = new KeyListItemKeyLineAdapter(keyLines[i]);
                         this.AddEntity(kla);
                     }
                 }

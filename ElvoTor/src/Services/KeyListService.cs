@@ -359,20 +359,20 @@ namespace ElvoTor.Services
 
                         if (returnSelectionStructure == SelectionStructure.ElectronicElements)
                         {
-                            ObservableCollection<ElectronicKey> elist = this.ElectronicKeysService.GetElectronicKeysBySystem(ProgramContext.Current.System.CurrentSystem.ID);
+                            ObservableCollection<ElectronicKey> electronicKeys = this.ElectronicKeysService.GetElectronicKeysBySystem(ProgramContext.Current.System.CurrentSystem.ID);
 
-                            for (int i = 0; i < elist.Count; i++)
+                            for (int i = 0; i < electronicKeys.Count; i++)
                             {
                                 if (returnSelectionStatus == SelectionKeyCylinderStates.ActiveElements)
                                 {
-                                    if (elist[i].Status == KeyStatus.HandedOut || elist[i].Status == KeyStatus.InStock)
+                                    if (electronicKeys[i].Status == KeyStatus.HandedOut || electronicKeys[i].Status == KeyStatus.InStock)
                                     {
-                                        this.AddEntity(new KeyListItemElectronicKeyAdapter(elist[i]));
+                                        this.AddEntity(new KeyListItemElectronicKeyAdapter(electronicKeys[i]));
                                     }
                                 }
                                 else
                                 {
-                                    this.AddEntity(new KeyListItemElectronicKeyAdapter(elist[i]));
+                                    this.AddEntity(new KeyListItemElectronicKeyAdapter(electronicKeys[i]));
                                 }
                             }
                         }

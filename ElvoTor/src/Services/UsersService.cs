@@ -57,7 +57,7 @@ namespace ElvoTor.Services
         public ObservableCollection<User> GetUsersForHandOut(int idSystem)
         {
             this.RefreshIfNeeded(idSystem);
-            ObservableCollection<User> lst = new ObservableCollection<User>();
+            ObservableCollection<User> usersForHandOut = new ObservableCollection<User>();
             foreach (User user in this.Entities)
             {
                 // Only active users who have no key assigned qualify; an IDCKey of 0 means no key.
@@ -65,11 +65,11 @@ namespace ElvoTor.Services
                 {
                     if (user.IDCKey == 0)
                     {
-                        lst.Add(user);
+                        usersForHandOut.Add(user);
                     }
                 }
             }
-            return lst;
+            return usersForHandOut;
         }
 
         /// <summary>
