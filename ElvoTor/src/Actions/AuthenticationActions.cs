@@ -2435,8 +2435,8 @@ namespace ElvoTor.Actions
                     ProgramContext.Current.System.CurrentSystem = systemData;
 
                     contextForDeltaFile.ImportMode = SGUFIImportMode.Replacement;
-                    bool elsProcessResult1 = elsImporter.UpdateSystem(contextForDeltaFile);
-                    if (!elsProcessResult1)
+                    bool elsProcessResult = elsImporter.UpdateSystem(contextForDeltaFile);
+                    if (!elsProcessResult)
                     {
                         LogManager.LogTechnical("AuthenticationActions.HandleFirstLogin Migrate: Save system failed");
                         MessageDialogManager.ShowError(LanguageManager[LanguageConstants.SYSTEM_NOT_IMPORTED_TEXT]);
@@ -2488,8 +2488,8 @@ namespace ElvoTor.Actions
                     ProgramContext.Current.System.CurrentSystem = systemData;
 
                     contextForDeltaFile.ImportMode = XMLImportMode.Replacement;
-                    bool xmlProcessResult1 = xmlImporter.UpdateSystem(contextForDeltaFile);
-                    if (!xmlProcessResult1)
+                    bool xmlProcessResult = xmlImporter.UpdateSystem(contextForDeltaFile);
+                    if (!xmlProcessResult)
                     {
                         LogManager.LogTechnical("AuthenticationActions.HandleFirstLogin Migrate: Save system failed");
                         MessageDialogManager.ShowError(LanguageManager[LanguageConstants.SYSTEM_NOT_IMPORTED_TEXT]);

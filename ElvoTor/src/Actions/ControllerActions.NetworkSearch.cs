@@ -200,11 +200,11 @@ namespace ElvoTor.Actions
                     // The span is end minus start, so it is one less than the number of addresses
                     // probed. For a range 10..20 it gives 10 while 11 addresses are tried. It is
                     // used as the progress total and is passed to every PingAddressAsync.
-                    int uInt = (int)(ipUintRange[1] - ipUintRange[0]);
+                    int addressSpan = (int)(ipUintRange[1] - ipUintRange[0]);
 
                     progressViewActions.SetProgressViewBarMode(ViewProgressTaskIDs.ScanNetwork, true, useIndeterministicProgressBar: true);
 
-                    progressViewActions.SetProgressViewTextAndProgressBarData(ViewProgressTaskIDs.ScanNetwork, LanguageManager["SearchingControllersInNetwork"] + " - " + minIP, 0, uInt, 0);
+                    progressViewActions.SetProgressViewTextAndProgressBarData(ViewProgressTaskIDs.ScanNetwork, LanguageManager["SearchingControllersInNetwork"] + " - " + minIP, 0, addressSpan, 0);
 
                     LogManager.LogRemote("Searching controllers from " + minIP);
 
@@ -216,7 +216,7 @@ namespace ElvoTor.Actions
                     {
                         string ipAddr = networkUtils.ToIPAddress(i).ToString();
 
-                        tasks.Add(PingAddressAsync(uInt, (int)(i - ipUintRange[0]), ipAddr));
+                        tasks.Add(PingAddressAsync(addressSpan, (int)(i - ipUintRange[0]), ipAddr));
                     }
 
                     // All probes must finish before the ARP table is re-read. Otherwise hosts

@@ -137,20 +137,20 @@ namespace ElvoTor.Actions
                             return false;
                         }
 
-                        var c = ParameterManager.GetParameter<CylinderSideSelectedParameter>();
+                        var sideSelection = ParameterManager.GetParameter<CylinderSideSelectedParameter>();
                         // The checks run in order so ticking both sides ends as Both. If neither
                         // side is ticked, Both from the start value is kept.
-                        if (c.ASide)
+                        if (sideSelection.ASide)
                         {
                             _lockchartAccessSide = LockchartAccessSide.A;
                         }
 
-                        if (c.BSide)
+                        if (sideSelection.BSide)
                         {
                             _lockchartAccessSide = LockchartAccessSide.B;
                         }
 
-                        if ((c.ASide) && (c.BSide))
+                        if ((sideSelection.ASide) && (sideSelection.BSide))
                         {
                             _lockchartAccessSide = LockchartAccessSide.Both;
                         }
