@@ -650,11 +650,11 @@ namespace ElvoTor.Actions
                     {
                         try
                         {
-                            SystemData systemAux = ServiceLocator.Current.GetService<ISystemsTransceiver>().GetSystemBySystemNumber(stringMKSToImport);
-                            CLIQAPI.Settings.EncryptionMethod = GetMethod(systemAux.EncryptionMode);
+                            SystemData importedSystem = ServiceLocator.Current.GetService<ISystemsTransceiver>().GetSystemBySystemNumber(stringMKSToImport);
+                            CLIQAPI.Settings.EncryptionMethod = GetMethod(importedSystem.EncryptionMode);
                             LogManager.LogBusiness(new LogBusinessRestoreSystemBackupMessage(LogManager.GetCurrentUserInformation(),
                                                                                                  new LogBusinessCustomEntityIDInformation(
-                                                                                                    new SystemCustomIDGenerator().GenerateCustomIdentity(systemAux)), "System backup restore"));
+                                                                                                    new SystemCustomIDGenerator().GenerateCustomIdentity(importedSystem)), "System backup restore"));
                         }
                         catch (Exception ex)
                         {

@@ -495,7 +495,7 @@ namespace ElvoTor.Actions {
                 
             } else {
                 LockchartAccessesElectronicKeyForCylinderEditModeTransition transitionForRemoveFillMode = new LockchartAccessesElectronicKeyForCylinderEditModeTransition();
-                bool resultr = transitionForRemoveFillMode.Transition(cylinder, key, side, true);
+                bool result = transitionForRemoveFillMode.Transition(cylinder, key, side, true);
 
                 bool cannotChangePinkAccess = !checkElectronicProgrammingCylinderElectronicPart(cylinder, side, key, false);
                 if (!canShowWarning) {
@@ -506,7 +506,7 @@ namespace ElvoTor.Actions {
 
         private void autofillAccessesDK_ModeCKeyJob(CKey cKey, Cylinder cylinder, LockchartAccessSide side) {
             LockchartAccessesCKeyForCylinderEditModeTransition transitionForRemoveFillMode = new LockchartAccessesCKeyForCylinderEditModeTransition();
-            bool resultr = transitionForRemoveFillMode.Transition(cylinder, cKey, side);
+            bool result = transitionForRemoveFillMode.Transition(cylinder, cKey, side);
         }
 
         private void autofillAccessesDK_ModeKeyGroup(KeyGroup keyGroup, Cylinder cylinder, LockchartAccessSide side, ref bool canShowWarning) {
