@@ -37,7 +37,7 @@ namespace ElvoTor.Services
         /// Holds a copy of the base list's items taken when the data mode is set; the copy does not
         /// follow later changes to the base list.
         /// </summary>
-        private ObservableCollection<KeyListItemAdapter> m_auxList = null;
+        private ObservableCollection<KeyListItemAdapter> m_baseListCopy = null;
 
         private ElectronicKey m_electronicKey;
         #endregion //end of members
@@ -46,7 +46,7 @@ namespace ElvoTor.Services
             : base(ListEntityType.KeyList)
         {
             m_baseList = new ObservableCollection<KeyListItemAdapter>();
-            m_auxList = new ObservableCollection<KeyListItemAdapter>();
+            m_baseListCopy = new ObservableCollection<KeyListItemAdapter>();
             m_dataMode = KeyListDataMode.Normal;
         }
 
@@ -85,13 +85,13 @@ namespace ElvoTor.Services
         {
             //set base list
             m_baseList = baseList;
-            //reset aux list
-            m_auxList.Clear();
+            //reset base list copy
+            m_baseListCopy.Clear();
             //copy base list
             for (int i = 0; i < baseList.Count; i++)
             {
                 // Items are shared with the base list, only the collection is separate.
-                m_auxList.Add(baseList[i]);
+                m_baseListCopy.Add(baseList[i]);
             }
             //set mode
             m_dataMode = dataMode;
