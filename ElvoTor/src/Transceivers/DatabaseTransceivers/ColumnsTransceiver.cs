@@ -141,7 +141,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                     dbc.AddParameter("@ID_System", Managers.Database.Types.DatabaseParameterFieldType.Integer, idSystem);
                     dbc.AddParameter("@ID_User", Managers.Database.Types.DatabaseParameterFieldType.Integer, userID);
 
-                    var r = dbc.Execute();
+                    var affectedRows = dbc.Execute();
 
                 }
             }
@@ -172,15 +172,15 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                         dbc.AddParameter("@ID_System", Managers.Database.Types.DatabaseParameterFieldType.Integer, idSystem);
                         dbc.AddParameter("@ID_User", Managers.Database.Types.DatabaseParameterFieldType.Integer, userID);
                         dbc.AddParameter("@Collection", Managers.Database.Types.DatabaseParameterFieldType.Integer, (int)section);
-                        var r = dbc.ExecuteQuery();
+                        var rows = dbc.ExecuteQuery();
                         // No stored layout for this user, system and list, or a failed query,
                         // clears the flag, so defaults are built, saved and returned; a stored row
                         // keeps it set and is parsed instead.
-                        if (r.HasRows(1))
+                        if (rows.HasRows(1))
                         {
-                            columnsData = r.GetBytes(0);
+                            columnsData = rows.GetBytes(0);
                         }
-                        if (!r.HasRows(1))
+                        if (!rows.HasRows(1))
                         {
                             defaultcolumns = false;
                         }
@@ -294,7 +294,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
 
                     dbc.AddParameter("@ID_System", Managers.Database.Types.DatabaseParameterFieldType.Integer, idSystem);
 
-                    var r = dbc.Execute();
+                    var affectedRows = dbc.Execute();
 
                 }
             }

@@ -136,7 +136,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                 command.AddParameter("IDSystem", DatabaseParameterFieldType.Integer, idSystem);
 
                 //execute
-                var iScan = command.Execute();
+                var affectedRows = command.Execute();
             }
             catch (Exception error)
             {
