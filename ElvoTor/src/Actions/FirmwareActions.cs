@@ -23,8 +23,8 @@ namespace ElvoTor.Actions
         /// </summary>
         public void UpdateFirmwareVersionIfNeeded(ElectronicKey electronicKey)
         {
-            CLIQFirmwareUtils fu = new CLIQFirmwareUtils();
-            if (!fu.IsFirmwareVersionEmpty(electronicKey.FirmwareVersion)) return;
+            CLIQFirmwareUtils firmwareUtils = new CLIQFirmwareUtils();
+            if (!firmwareUtils.IsFirmwareVersionEmpty(electronicKey.FirmwareVersion)) return;
 
             IElectronicKeysService ekService = ServiceLocator.Current.GetService<IElectronicKeysService>();
             ICLIQAPI cliqApi = ServiceLocator.Current.GetService<ICLIQAPI>();

@@ -135,8 +135,8 @@ namespace ElvoTor.Actions
 
                 ICLIQAPIRemotePD cliqApi = ServiceLocator.Current.GetService<ICLIQAPIRemotePD>();
             
-                ConfigurationRevalidationTimeUtils tu = new ConfigurationRevalidationTimeUtils();
-                var offlineTime = tu.ValueToTotalRevalidationMinutes(configurationService.Configuration.Remote.OfflineRevalidationPeriod);
+                ConfigurationRevalidationTimeUtils revalidationTimeUtils = new ConfigurationRevalidationTimeUtils();
+                var offlineTime = revalidationTimeUtils.ValueToTotalRevalidationMinutes(configurationService.Configuration.Remote.OfflineRevalidationPeriod);
 
                 LogManager.LogRemote("GenerateRemotePDConfigFile Started");
 
