@@ -35,7 +35,7 @@ namespace ElvoTor.Actions
          }
 
          ParameterManager.AddParameter(new CylinderCopyAuthorizationSetupParameter(cylinder));
-         var ret = ViewManager.ShowViewDialog<ViewSelectCylinderCopyAuthorizationList>(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(1326788));
+         var copyAuthorizationListView = ViewManager.ShowViewDialog<ViewSelectCylinderCopyAuthorizationList>(A.cf307839f74d29e44295ef1d31e5aee88.c45007e800a0fd57640906eef20e5f5c3(1326788));
          
          // Without a selection parameter the dialog was closed without choosing, so nothing is
          // copied.

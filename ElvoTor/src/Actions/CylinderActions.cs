@@ -413,14 +413,14 @@ namespace ElvoTor.Actions
                 // action.
                 if (hasPlannedJobsStatus)
                 {
-                    var res = MessageDialogManager.ShowQuestion_No_Cancel_Yes(LanguageManager["Question_NewInventoryDeletePlannedJobs"]);
+                    var answer = MessageDialogManager.ShowQuestion_No_Cancel_Yes(LanguageManager["Question_NewInventoryDeletePlannedJobs"]);
 
-                    if (res == MessageDialogButtonType.Yes)
+                    if (answer == MessageDialogButtonType.Yes)
                     {
                         deletePlannedJobs = true;
                     }
 
-                    if (res == MessageDialogButtonType.Cancel)
+                    if (answer == MessageDialogButtonType.Cancel)
                     {
                         return;
                     }
@@ -543,14 +543,14 @@ namespace ElvoTor.Actions
                 if (hasPlannedJobsStatus)
                 {
                     // There are planned jobs for this cylinder
-                    var res = MessageDialogManager.ShowQuestion_No_Cancel_Yes(LanguageManager["Question_NewInventoryDeletePlannedJobs"]);
+                    var answer = MessageDialogManager.ShowQuestion_No_Cancel_Yes(LanguageManager["Question_NewInventoryDeletePlannedJobs"]);
 
-                    if (res == MessageDialogButtonType.Yes)
+                    if (answer == MessageDialogButtonType.Yes)
                     {
                         deletePlannedJobs = true;
                     }
 
-                    if (res == MessageDialogButtonType.Cancel)
+                    if (answer == MessageDialogButtonType.Cancel)
                     {
                         return;
                     }
