@@ -243,7 +243,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                 IDatabaseCommand commandPCKey = dbConnection.CreateCommand(StoredProcedureNames.Jobs.DeleteJobsBySystem)
                                                         .AddParameter("@idSystem", DatabaseParameterFieldType.Integer, idSystem)
                 ; // End of seq
-                Int32 ret = commandPCKey.Execute();
+                Int32 affectedRows = commandPCKey.Execute();
             }
             catch (Exception ex)
             {
@@ -270,7 +270,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                                                         .AddParameter("@idJob", DatabaseParameterFieldType.Integer, job.ID)
                                                         .AddParameter("@cylinderSide", DatabaseParameterFieldType.Byte, job.CylinderSide)
                 ; // End of seq
-                Int32 ret = commandPCKey.Execute();
+                Int32 affectedRows = commandPCKey.Execute();
             }
             catch (Exception ex)
             {
@@ -298,7 +298,7 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                                                         .AddParameter("@idElement", DatabaseParameterFieldType.Integer, idDynamicKey)
                                                         .AddParameter("@elementType", DatabaseParameterFieldType.Byte, JobElement.DynamicKey)
                 ; // End of seq
-                Int32 ret = commandPCKey.Execute();
+                Int32 affectedRows = commandPCKey.Execute();
             }
             catch (Exception ex)
             {
