@@ -25,11 +25,11 @@ namespace ElvoTor.CLIQ.CLIQObjects
 
         public ushort GetCLIQDate(DateTime dateTime)
         {
-            byte year19 = (byte)(dateTime.Year % 100);
+            byte yearOfCentury = (byte)(dateTime.Year % 100);
             int century = (int)(Math.Truncate(dateTime.Year / 100.0)) % 100;
             // Day count within the century from 365 days per year, plus one day per four years,
             // plus the days of elapsed months.
-            ushort result = (ushort)(Math.Truncate(year19 * 365.0 + year19 / 4) + 31 * (dateTime.Month - 1) + dateTime.Day - month_table[dateTime.Month - 1]);
+            ushort result = (ushort)(Math.Truncate(yearOfCentury * 365.0 + yearOfCentury / 4) + 31 * (dateTime.Month - 1) + dateTime.Day - month_table[dateTime.Month - 1]);
             if (century == 20)
             {
                 if (((dateTime.Year & 3) != 0) || (dateTime.Month > 2))
@@ -39,7 +39,7 @@ namespace ElvoTor.CLIQ.CLIQObjects
             if (century == 21)
             {
                 result += 36525;
-                if ((dateTime.Year % 4 == 0) && (year19 > 0))
+                if ((dateTime.Year % 4 == 0) && (yearOfCentury > 0))
                 {
                     if (dateTime.Month > 3)
                         result--;

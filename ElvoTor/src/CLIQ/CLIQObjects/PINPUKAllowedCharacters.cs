@@ -8,9 +8,9 @@ namespace ElvoTor.CLIQ.CLIQObjects {
         /// Empty input passes, since the loop never runs and true is returned.
         /// </summary>
         public bool IsValidPINorPUK(ProtectedString pinOrPUK) {
-            string tmp = pinOrPUK.GetData();
-            for (int i = 0; i < tmp.Length; i++) {
-                if (!_isValidPINorPUKChar(tmp[i])) return false;
+            string pinOrPUKText = pinOrPUK.GetData();
+            for (int i = 0; i < pinOrPUKText.Length; i++) {
+                if (!_isValidPINorPUKChar(pinOrPUKText[i])) return false;
             }
 
             return true;

@@ -486,16 +486,16 @@ namespace ElvoTor.CLIQApi.Parts
                 listSize.ATBufferMaxSize = 0;
                 listSize.SysLogMaxSize = 0;
 
-                CLIQAPIWriteCKeyListSizesCommand list = new CLIQAPIWriteCKeyListSizesCommand(listSize, this._CLIQAPISettings.SessionKeyA2);
+                CLIQAPIWriteCKeyListSizesCommand writeListSizesCommand = new CLIQAPIWriteCKeyListSizesCommand(listSize, this._CLIQAPISettings.SessionKeyA2);
 
                 CLIQAPISystemType systemType = ServiceLocator.Current.GetService<ICLIQAPISystems>().GetSystemInformation(cKey.IDSystem).SystemType;
 
                 // RemoteDES systems use session key A3 and all other systems use A2. The same rule
                 // is applied wherever list sizes or results are exchanged.
                 if (systemType == CLIQAPISystemType.RemoteDES || systemType == CLIQAPISystemType.RemoteDESV2)
-                    list = new CLIQAPIWriteCKeyListSizesCommand(listSize, this._CLIQAPISettings.SessionKeyA3); 
+                    writeListSizesCommand = new CLIQAPIWriteCKeyListSizesCommand(listSize, this._CLIQAPISettings.SessionKeyA3); 
 
-                list.Send(pdPort);
+                writeListSizesCommand.Send(pdPort);
                 /* End of Command CLIQAPIWriteListSizesCommand */
 
                 /* Writing Script Tasks to CK2 */
@@ -695,14 +695,14 @@ namespace ElvoTor.CLIQApi.Parts
                 listSize.ATBufferMaxSize = (ushort)cKey.ListSizes.ATBufferMaxSize;
                 listSize.SysLogMaxSize = (ushort)cKey.ListSizes.SysLogMaxSize;
 
-                CLIQAPIWriteCKeyListSizesCommand list = new CLIQAPIWriteCKeyListSizesCommand(listSize, this._CLIQAPISettings.SessionKeyA2);
+                CLIQAPIWriteCKeyListSizesCommand writeListSizesCommand = new CLIQAPIWriteCKeyListSizesCommand(listSize, this._CLIQAPISettings.SessionKeyA2);
 
                 CLIQAPISystemType systemType = ServiceLocator.Current.GetService<ICLIQAPISystems>().GetSystemInformation(cKey.IDSystem).SystemType;
 
                 if (systemType == CLIQAPISystemType.RemoteDES || systemType == CLIQAPISystemType.RemoteDESV2)
-                    list = new CLIQAPIWriteCKeyListSizesCommand(listSize, this._CLIQAPISettings.SessionKeyA3);
+                    writeListSizesCommand = new CLIQAPIWriteCKeyListSizesCommand(listSize, this._CLIQAPISettings.SessionKeyA3);
 
-                list.Send(pdPort);
+                writeListSizesCommand.Send(pdPort);
 
                 // Delete LOT from CKEY
                 CLIQAPIDeleteLOTCommand deleteLOTCommand = new CLIQAPIDeleteLOTCommand(this._CLIQAPISettings.SessionKeyA2);
@@ -1133,7 +1133,7 @@ namespace ElvoTor.CLIQApi.Parts
         /// </summary>
         private bool GetScriptByte(ref ushort value)
         {
-            int aux = 0;
+            int byteValue = 0;
 
             for (int counter = 1; counter <= 2; counter++)
             {
@@ -1154,13 +1154,13 @@ namespace ElvoTor.CLIQApi.Parts
                     return false;
                 }
 
-                aux = 16 * aux + digit;
+                byteValue = 16 * byteValue + digit;
             }
 
             // Summing every byte of a record, including its checksum byte, gives 0 mod 256 for a
             // valid record.
-            this.m_SOFChecksum = (this.m_SOFChecksum + aux) & 255;
-            value = (ushort)aux;
+            this.m_SOFChecksum = (this.m_SOFChecksum + byteValue) & 255;
+            value = (ushort)byteValue;
 
             return true;
         }
@@ -1459,20 +1459,20 @@ namespace ElvoTor.CLIQApi.Parts
         /// </summary>
         private byte SendDataPacket_CMD(ElvoTor.CLIQApi.CLIQAPICommands.Special.CLIQAPISpecialCommand pResponse)
         {
-            int cks3 = 0;
-            cks3 = pResponse.KEY + pResponse.ADR + pResponse.SRC + pResponse.CMD + pResponse.SLN;
+            int checksum = 0;
+            checksum = pResponse.KEY + pResponse.ADR + pResponse.SRC + pResponse.CMD + pResponse.SLN;
 
             if (pResponse.SLN > 0)
             {
                 int i = 0;
                 while (i < pResponse.SLN)
                 {
-                    cks3 = cks3 + pResponse.DTA[i];
+                    checksum = checksum + pResponse.DTA[i];
                     i++;
                 }
             }
            
-            return (byte)(256 - (cks3 % 256));
+            return (byte)(256 - (checksum % 256));
         }
 
         private int BuildCommandPacket_inter_UploadingFWUpgrade(short port, byte command, 
@@ -1677,7 +1677,7 @@ namespace ElvoTor.CLIQApi.Parts
 
                 if (pError != 0)
                 {
-                    int aux = ReceiveDataAPacket_inter_FirmwareUpgradeDownload();
+                    int drainResult = ReceiveDataAPacket_inter_FirmwareUpgradeDownload();
 
                     return pError;
                 }
@@ -1704,14 +1704,14 @@ namespace ElvoTor.CLIQApi.Parts
             // before returning.
             if (pResponse.KEY != CLIQAPIResponseCommand.ValidKEY)
             {
-                int aux = ReceiveDataAPacket_inter_FirmwareUpgradeDownload();
+                int drainResult = ReceiveDataAPacket_inter_FirmwareUpgradeDownload();
                 return ERROR_RESPONSE_KEY;
             }
 
             // SLN must be at most 66, the 2 address bytes plus a 64-byte page.
             if (pResponse.SLN > 66)
             {
-                int aux = ReceiveDataAPacket_inter_FirmwareUpgradeDownload();
+                int drainResult = ReceiveDataAPacket_inter_FirmwareUpgradeDownload();
                 return ERROR_RESPONSE_LENGTH;
             }
 

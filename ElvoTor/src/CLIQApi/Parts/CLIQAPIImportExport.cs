@@ -929,13 +929,13 @@ namespace ElvoTor.CLIQApi.Parts
                 }
                 else
                 {
-                    byte b0 = encKeysInformation[start];
+                    byte recordTypeByte = encKeysInformation[start];
 
-                    if (importInfo.Header.Version == 1 && b0 != 'R')
+                    if (importInfo.Header.Version == 1 && recordTypeByte != 'R')
                     {
                         throw new CLIQAPIExportDataIsNotValidException(I18NLoader.Strings.c45007e800a0fd57640906eef20e5f5c3(1334444), null);
                     }
-                    if (importInfo.Header.Version == 2 && b0 != 'R' && b0 != 'r')
+                    if (importInfo.Header.Version == 2 && recordTypeByte != 'R' && recordTypeByte != 'r')
                     {
                         throw new CLIQAPIExportDataIsNotValidException(I18NLoader.Strings.c45007e800a0fd57640906eef20e5f5c3(1334444), null);
                     }

@@ -154,11 +154,11 @@ namespace ElvoTor.CLIQApi.Parts
                 LogManager.LogTechnical("Encrypting Common Update Key with SSL Key...");
                 // The stored value is the update key encrypted with the database key;
                 // GetCommonUpdateKey reverses this with the same key and method.
-                var encCommonUpdateKey2 = new ProtectedBytes(sslEnc.Encrypt(commonUpdateKey.GetData()));
-                LogManager.LogTechnical(encCommonUpdateKey2.ToString());
+                var encCommonUpdateKey = new ProtectedBytes(sslEnc.Encrypt(commonUpdateKey.GetData()));
+                LogManager.LogTechnical(encCommonUpdateKey.ToString());
 
                 // Overwrites any common update key already stored for the system.
-                base.Transceiver.UpdateSystemInformation(idSystem, encCommonUpdateKey2);
+                base.Transceiver.UpdateSystemInformation(idSystem, encCommonUpdateKey);
 
                 return true;
             }
