@@ -65,10 +65,10 @@ namespace ElvoTor.FileFormats.A2B.Adapters
             var existsReplacement = false;
             for (int i = 0; i < numC; i++)
             {
-                var item = AdapterContext.ImportedData.CKeys[i];
+                var sguCKey = AdapterContext.ImportedData.CKeys[i];
 
                 // Computes CKey type.
-                var ckeyType = converters.NumToCKeyTypeA2Manager(item.CKeyType);
+                var ckeyType = converters.NumToCKeyTypeA2Manager(sguCKey.CKeyType);
 
                 // Checks that a master is included in the file
                 if (ckeyType == CKeyType.Master)
@@ -106,7 +106,7 @@ namespace ElvoTor.FileFormats.A2B.Adapters
                 ProgressViewActions.SetProgressViewProgressBarData(ViewProgressTaskIDs.SaveA2B, 0, numC, i + 1);
 
                 // Gets the current C-Key item to migrate.
-                var item = AdapterContext.ImportedData.CKeys[i];
+                var sguCKey = AdapterContext.ImportedData.CKeys[i];
 
                 // Initialize the data model to be created.
                 var CKey = new CKey
@@ -120,7 +120,7 @@ namespace ElvoTor.FileFormats.A2B.Adapters
                 AdapterContext.ImportedData.Lookups.IDs.MaxIDCKey++;
                 // The file's own key ID is kept as the external reference, while ID is newly
                 // assigned here.
-                CKey.IDExternal = item.IDCKey.ToString();
+                CKey.IDExternal = sguCKey.IDCKey.ToString();
 
                 // Checks that the ID to be used is not lower or equal to 0.
                 if (CKey.ID <= 0)
@@ -132,9 +132,9 @@ namespace ElvoTor.FileFormats.A2B.Adapters
                     throw new CKeysImportingInvalidDataException(CKey.ID.ToString(), LanguageManager[LanguageTexts.CKeys10], CKey.ID.ToString());
                 }
                     // Fills the data module using specific converters.
-                    CKey.Name = GetString(item.CKeyName, DataModelSizes.CKeys.Name);
-                    CKey.Marking = GetString(item.CKeyMark, DataModelSizes.CKeys.Marking);
-                    CKey.Type = converters.NumToCKeyTypeA2Manager(item.CKeyType);
+                    CKey.Name = GetString(sguCKey.CKeyName, DataModelSizes.CKeys.Name);
+                    CKey.Marking = GetString(sguCKey.CKeyMark, DataModelSizes.CKeys.Marking);
+                    CKey.Type = converters.NumToCKeyTypeA2Manager(sguCKey.CKeyType);
 
                 // Check if it is Supercylinder type
                 if (CKey.Type == CKeyType.None)
@@ -153,13 +153,13 @@ namespace ElvoTor.FileFormats.A2B.Adapters
                     // Order matters: later checks win. A Master always ends HandedOut, and an
                     // OldMaster or a blocked key always ends Lost, even if the key is marked as
                     // planned.
-                    if (item.FuturePlanned) CKey.Status = CKeyStatus.Planned;
+                    if (sguCKey.FuturePlanned) CKey.Status = CKeyStatus.Planned;
                     if (CKey.Type == CKeyType.Master) CKey.Status = CKeyStatus.HandedOut;
                     if (CKey.Type == CKeyType.OldMaster) CKey.Status = CKeyStatus.Lost;
-                    if (IsDataCKeyBlocked(item)) CKey.Status = CKeyStatus.Lost;
+                    if (IsDataCKeyBlocked(sguCKey)) CKey.Status = CKeyStatus.Lost;
 
                     // Programming mode.
-                    CKey.ProgrammedMode = GetProgrammingMode(item.ProgrammedMode);
+                    CKey.ProgrammedMode = GetProgrammingMode(sguCKey.ProgrammedMode);
 
                 // Checks that the CKey has a valid programming mode and, if not, logs the issue and skips it.
                 if (CKey.ProgrammedMode != CLIQAPIProgrammingMode.Unknown &&
@@ -173,7 +173,7 @@ namespace ElvoTor.FileFormats.A2B.Adapters
                 }
 
                 // CLIQ-related data
-                CKey.CLIQGroup = item.RefGroup;
+                CKey.CLIQGroup = sguCKey.RefGroup;
                 switch (CKey.Type)
                 {
                     case CKeyType.Master:
@@ -201,7 +201,7 @@ namespace ElvoTor.FileFormats.A2B.Adapters
                         break;
                 }
                 
-                CKey.CLIQUID = item.RefUID;
+                CKey.CLIQUID = sguCKey.RefUID;
                 switch (CKey.Type)
                 {
                     case CKeyType.Master:
@@ -228,14 +228,14 @@ namespace ElvoTor.FileFormats.A2B.Adapters
                         CKey.Status = CKeyStatus.InStock;
                 }
 
-                CKey.Notes = GetString(item.AddInfo);
+                CKey.Notes = GetString(sguCKey.AddInfo);
                 // The Master is linked to hand-out 1, which matches the user ID 1 given to it
                 // above.
                 if (CKey.Type == CKeyType.Master) CKey.IDHandOut = 1;
-                CKey.GroupSIDWrong = item.GroupSIDWrong;
+                CKey.GroupSIDWrong = sguCKey.GroupSIDWrong;
                 // ASIC version defaults to 1 and becomes 2 only when the ASIC2 flag is set.
                 CKey.ASICVersion = 1;
-                if (item.ASIC2)
+                if (sguCKey.ASIC2)
                     CKey.ASICVersion = 2;
 
                 // Gets the electronic product hardware.
@@ -243,11 +243,11 @@ namespace ElvoTor.FileFormats.A2B.Adapters
                 // Start with an empty firmware version so keys with no known hardware still get a
                 // value.
                 CKey.FirmwareVersion = new FirmwareVersion();
-                var eHW = item.PIDElecProductHW;
+                var eHW = sguCKey.PIDElecProductHW;
                 // The hardware product ID falls back to the product ID when it is 0 or 999999999;
                 // both values are treated as unset.
                 if (eHW == 0 || eHW == 999999999)
-                    eHW = item.PIDElecProduct;
+                    eHW = sguCKey.PIDElecProduct;
                 // A key with no positive product ID is imported without memory sizes or firmware
                 // instead of being skipped.
                 if (eHW > 0)
@@ -291,13 +291,13 @@ namespace ElvoTor.FileFormats.A2B.Adapters
                 }
 
                 // Enable/Disable Auto-firmware-updating tasks
-                CKey.UpgradeCylinderFirmwaresMode = item.FWUPG == 1;
+                CKey.UpgradeCylinderFirmwaresMode = sguCKey.FWUPG == 1;
 
                 // Creates the C-Key object in the database.
                 ServiceLocator.Current.GetService<ICKeysTransceiver>().CreateCKey(CKey);
 
                 // Adds the ID in the dictionary.
-                AdapterContext.ImportedData.Lookups.DictionaryOldIDCKeys.Add(item.PID, CKey);
+                AdapterContext.ImportedData.Lookups.DictionaryOldIDCKeys.Add(sguCKey.PID, CKey);
 
                 // Sets as the master if needed.
                 if (CKey.Type == CKeyType.Master)

@@ -72,9 +72,9 @@ public class SGUFIA2BCylinderGroupsAdapter : SGUFIELSAdapterBase
                 ProgressViewActions.CancelIfNeeded(ViewProgressTaskIDs.SaveA2B);
                 ProgressViewActions.SetProgressViewProgressBarData(ViewProgressTaskIDs.SaveA2B, 0, doorsCount, i + 1);
 
-                var d = AdapterContext.ImportedData.Doors[i];
+                var door = AdapterContext.ImportedData.Doors[i];
 
-                var found = AdapterContext.ImportedData.Lookups.DictionaryOldIDCylinderGroups.TryGetValue(d.PID, out var cylinderGroup);
+                var found = AdapterContext.ImportedData.Lookups.DictionaryOldIDCylinderGroups.TryGetValue(door.PID, out var cylinderGroup);
 
                 // A PID that already maps to a group is skipped. This keeps a duplicate PID from
                 // making a second group or failing the dictionary Add further down.
@@ -90,18 +90,18 @@ public class SGUFIA2BCylinderGroupsAdapter : SGUFIELSAdapterBase
                 cylinderGroup.ID = AdapterContext.ImportedData.Lookups.IDs.MaxIDCylinderGroup + 1;
                 ++AdapterContext.ImportedData.Lookups.IDs.MaxIDCylinderGroup;
 
-                cylinderGroup.IDExternal = d.PID.ToString();
+                cylinderGroup.IDExternal = door.PID.ToString();
 
-                var cylinderGroupName1 = GetString(d.DoorName, DataModelSizes.Cylinders.Name);
-                var cylinderGroupName2 = GetString(d.DoorNo, DataModelSizes.Cylinders.Name);
+                var doorName = GetString(door.DoorName, DataModelSizes.Cylinders.Name);
+                var doorNumber = GetString(door.DoorNo, DataModelSizes.Cylinders.Name);
 
-                cylinderGroup.Name = cylinderGroupName1 != "" && cylinderGroupName2 != ""
-                    ? GetString(cylinderGroupName1 + " (" + cylinderGroupName2)
-                    : cylinderGroupName1 == ""
-                        ? cylinderGroupName2
-                        : cylinderGroupName1;
+                cylinderGroup.Name = doorName != "" && doorNumber != ""
+                    ? GetString(doorName + " (" + doorNumber)
+                    : doorName == ""
+                        ? doorNumber
+                        : doorName;
 
-                if (AdapterContext.ImportedData.Lookups.DictionaryDoorCylPositions.TryGetValue(new Tuple<int, int>(1, d.PID), out var position))
+                if (AdapterContext.ImportedData.Lookups.DictionaryDoorCylPositions.TryGetValue(new Tuple<int, int>(1, door.PID), out var position))
                 {
                     cylinderGroup.Position = position;
                 }
@@ -113,7 +113,7 @@ public class SGUFIA2BCylinderGroupsAdapter : SGUFIELSAdapterBase
                     cylinderGroup.Position = 1000000 + cylinderPosition;
                 }
                 
-                cylinderGroup.CylinderQty = d.Cylinders;
+                cylinderGroup.CylinderQty = door.Cylinders;
                 
                 // Discarded single-cylinder doors get logged by PID and consume neither an
                 // ID-independent position nor an AccessesIndex, but they do consume a group ID
@@ -122,7 +122,7 @@ public class SGUFIA2BCylinderGroupsAdapter : SGUFIELSAdapterBase
                 {
                     if (cylinderGroup.CylinderQty == 1)
                     {
-                        AdapterContext.ImportedData.Lookups.DictionaryPIDDiscardedDoors.Add(d.PID, d);
+                        AdapterContext.ImportedData.Lookups.DictionaryPIDDiscardedDoors.Add(door.PID, door);
                         continue;
                     }
                 }
@@ -133,7 +133,7 @@ public class SGUFIA2BCylinderGroupsAdapter : SGUFIELSAdapterBase
 
                 // The group is registered only after it is created, so the skip check above sees
                 // only groups that were actually stored.
-                AdapterContext.ImportedData.Lookups.DictionaryOldIDCylinderGroups.Add(d.PID, cylinderGroup);
+                AdapterContext.ImportedData.Lookups.DictionaryOldIDCylinderGroups.Add(door.PID, cylinderGroup);
                 
                 ++AdapterContext.ImportedCylinderGroups;
                 ++AdapterContext.Issues.ImportedCount;

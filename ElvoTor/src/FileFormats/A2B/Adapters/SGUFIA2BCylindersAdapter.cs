@@ -53,9 +53,9 @@ namespace ElvoTor.FileFormats.A2B.Adapters
             AdapterContext.ImportedData.Cylinders.Sort((c, o) => c.XBlock.CompareTo(o.XBlock));
 
             int count = AdapterContext.ImportedData.Cylinders.Count;
-            // aux is a separate copy, so removing skipped records from it never shifts the indices
+            // remainingCylinders is a separate copy, so removing skipped records from it never shifts the indices
             // that the loop reads from ImportedData.Cylinders.
-            var aux = new List<SGUFISectionCylinders_1_20>(AdapterContext.ImportedData.Cylinders);
+            var remainingCylinders = new List<SGUFISectionCylinders_1_20>(AdapterContext.ImportedData.Cylinders);
 
             // Set the task progress
             ProgressViewActions.SetProgressViewProgressBarData(ViewProgressTaskIDs.SaveA2B, 0, count, 0);
@@ -198,7 +198,7 @@ namespace ElvoTor.FileFormats.A2B.Adapters
                     {
                         // Some cylinders are undefined but linked to an issue
                         // We remove them from the list to later offline update them
-                        bool cylinderRemoved = aux.Remove(cylinder);
+                        bool cylinderRemoved = remainingCylinders.Remove(cylinder);
                         SkipElement(FileFormatsImportIssueElementType.Cylinder, c.Marking, c.ID.ToString(), FileFormatsImportIssueReason.WrongValue, LanguageManager["fileformats.a2b.wrongfcodeforelsimport"], cylinder.DeviceType.ToString());
 
                         continue;
@@ -226,7 +226,7 @@ namespace ElvoTor.FileFormats.A2B.Adapters
                     if (c.ProgrammedModeA != CLIQAPIProgrammingMode.Functional)
                     {
                         // Some cylinders are undefined but linked to an issue
-                        bool cylinderRemoved = aux.Remove(cylinder);
+                        bool cylinderRemoved = remainingCylinders.Remove(cylinder);
                         SkipElement(FileFormatsImportIssueElementType.Cylinder, c.Marking, c.ID.ToString(), FileFormatsImportIssueReason.WrongValue, LanguageManager["fileformats.a2b.programmingmodeprogrammedmechanichalmism"] + "fileformats.a2b.programmingmodeincomplete0", c.ProgrammedModeA.ToString());
 
                         continue;
@@ -248,7 +248,7 @@ namespace ElvoTor.FileFormats.A2B.Adapters
                     if (c.ProgrammedModeB != CLIQAPIProgrammingMode.Functional)
                     {
                         // Some cylinders are undefined but linked to an issue
-                        bool cylinderRemoved = aux.Remove(cylinder);
+                        bool cylinderRemoved = remainingCylinders.Remove(cylinder);
                         SkipElement(FileFormatsImportIssueElementType.Cylinder, c.Marking, c.ID.ToString(), FileFormatsImportIssueReason.WrongValue, LanguageManager["fileformats.a2b.programmingmodeprogrammedmechanichalmism"] + "fileformats.a2b.programmingmodeincomplete1", c.ProgrammedModeB.ToString());
 
                         continue;
@@ -280,7 +280,7 @@ namespace ElvoTor.FileFormats.A2B.Adapters
                 {
                     if (c.CLIQGroupA <= 0)
                     {
-                        bool cylinderRemoved = aux.Remove(cylinder);
+                        bool cylinderRemoved = remainingCylinders.Remove(cylinder);
                         SkipElement(FileFormatsImportIssueElementType.Cylinder, c.Marking, c.ID.ToString(), FileFormatsImportIssueReason.WrongValue, LanguageManager["fileformats.a2b.missingCLIQAgroup"] + "fileformats.a2b.programmingmodeincomplete0", c.CLIQGroupA.ToString());
                         continue;
                     }
@@ -294,7 +294,7 @@ namespace ElvoTor.FileFormats.A2B.Adapters
                 {
                     if (c.CLIQGroupB <= 0)
                     {
-                        bool cylinderRemoved = aux.Remove(cylinder);
+                        bool cylinderRemoved = remainingCylinders.Remove(cylinder);
                         SkipElement(FileFormatsImportIssueElementType.Cylinder, c.Marking, c.ID.ToString(), FileFormatsImportIssueReason.WrongValue, LanguageManager["fileformats.a2b.missingCLIQAgroup"] + "fileformats.a2b.programmingmodeincomplete1", c.CLIQGroupB.ToString());
 
 
@@ -311,7 +311,7 @@ namespace ElvoTor.FileFormats.A2B.Adapters
                 {
                     if (c.CLIQUIDA <= 0)
                     {
-                        bool cylinderRemoved = aux.Remove(cylinder);
+                        bool cylinderRemoved = remainingCylinders.Remove(cylinder);
                         SkipElement(FileFormatsImportIssueElementType.Cylinder, c.Marking, c.ID.ToString(), FileFormatsImportIssueReason.WrongValue, LanguageManager["fileformats.a2b.missingCLIQAid"] + "fileformats.a2b.programmingmodeincomplete0", c.CLIQUIDA.ToString());
 
 
@@ -327,7 +327,7 @@ namespace ElvoTor.FileFormats.A2B.Adapters
                 {
                     if (c.CLIQUIDB <= 0)
                     {
-                        bool cylinderRemoved = aux.Remove(cylinder);
+                        bool cylinderRemoved = remainingCylinders.Remove(cylinder);
                         SkipElement(FileFormatsImportIssueElementType.Cylinder, c.Marking, c.ID.ToString(), FileFormatsImportIssueReason.WrongValue, LanguageManager["fileformats.a2b.missingCLIQAid"] + "fileformats.a2b.programmingmodeincomplete1", c.CLIQUIDB.ToString());
 
 
@@ -365,28 +365,28 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 
 
                         // Cylinder options string transformation from SGUFI to CM
-                        var aux2 = new byte[8];
+                        var cOptionsBytes = new byte[8];
                         // SGUFI option values are shifted down by one, and both 0 and 32 become 0.
                         // Example: {0, 1, 2, 32} becomes {0, 0, 1, 0}. Only the first 8 bytes fit
-                        // in aux2, so a longer source array would overflow the index.
-                        for (int i2 = 0; i2 < cylinder.COptionsA.Length; i2++)
+                        // in cOptionsBytes, so a longer source array would overflow the index.
+                        for (int optionIndex = 0; optionIndex < cylinder.COptionsA.Length; optionIndex++)
                         {
-                            if (cylinder.COptionsA[i2] != 0)
+                            if (cylinder.COptionsA[optionIndex] != 0)
                             {
-                                if (cylinder.COptionsA[i2] == 32)
+                                if (cylinder.COptionsA[optionIndex] == 32)
                                 {
-                                    aux2[i2] = 0;
+                                    cOptionsBytes[optionIndex] = 0;
                                     continue;
                                 }
 
-                                aux2[i2] = (byte)(cylinder.COptionsA[i2] - 1);
+                                cOptionsBytes[optionIndex] = (byte)(cylinder.COptionsA[optionIndex] - 1);
                             }
                         }
 
 
                         // The COptionsString object already allocate last 3 bits as data by default, and when you create you give it the size of the data, which is 64 - 3 = 61 bits
                         // Since all the options are 1-2 bits data and no let 1, no issue will occur
-                        c.COptionsA = new CLIQAPICOptions(aux2);
+                        c.COptionsA = new CLIQAPICOptions(cOptionsBytes);
 
 
                         // Set the firmwareVersion
@@ -419,7 +419,7 @@ namespace ElvoTor.FileFormats.A2B.Adapters
                     else
                     {
                         // Some cylinders are undefined but linked to an issue
-                        bool cylinderRemoved = aux.Remove(cylinder);
+                        bool cylinderRemoved = remainingCylinders.Remove(cylinder);
                         // The issue shows the HW PID even when the lookup used the non-HW PID.
                         SkipElement(FileFormatsImportIssueElementType.Cylinder, c.Marking, c.ID.ToString(), FileFormatsImportIssueReason.CannotFindElectronicProduct, LanguageManager["fileformats.a2b.undefinedelectronicproduct"] + "fileformats.a2b.programmingmodeincomplete0", cylinder.PIDElecProductAHW.ToString());
 
@@ -459,27 +459,27 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 
 
                         // Cylinder options string transformation from SGUFI to CM
-                        var aux2 = new byte[8];
-                        for (int i2 = 0; i2 < cylinder.COptionsB.Length; i2++)
+                        var cOptionsBytes = new byte[8];
+                        for (int optionIndex = 0; optionIndex < cylinder.COptionsB.Length; optionIndex++)
                         {
-                            if (cylinder.COptionsB[i2] != 0)
+                            if (cylinder.COptionsB[optionIndex] != 0)
                             {
-                                if (cylinder.COptionsB[i2] == 32)
+                                if (cylinder.COptionsB[optionIndex] == 32)
                                 {
-                                    aux2[i2] = 0;
+                                    cOptionsBytes[optionIndex] = 0;
                                     continue;
                                 }
 
                                 // Same mapping as side A: 32 becomes 0, and any other nonzero
                                 // value is reduced by one.
-                                aux2[i2] = (byte)(cylinder.COptionsB[i2] - 1);
+                                cOptionsBytes[optionIndex] = (byte)(cylinder.COptionsB[optionIndex] - 1);
                             }
                         }
 
 
                         // The COptionsString object already allocate last 3 bits as data by default, and when you create you give it the size of the data, which is 64 - 3 = 61 bits
                         // Since all the options are 1-2 bits data and no let 1, no issue will occur
-                        c.COptionsB = new CLIQAPICOptions(aux2);
+                        c.COptionsB = new CLIQAPICOptions(cOptionsBytes);
 
 
                         // Set the firmwareVersion
@@ -508,7 +508,7 @@ namespace ElvoTor.FileFormats.A2B.Adapters
                     else
                     {
                         // Some cylinders are undefined but linked to an issue
-                        bool cylinderRemoved = aux.Remove(cylinder);
+                        bool cylinderRemoved = remainingCylinders.Remove(cylinder);
                         // The issue shows the HW PID for side B even when the lookup used the
                         // non-HW PID.
                         SkipElement(FileFormatsImportIssueElementType.Cylinder, c.Marking, c.ID.ToString(), FileFormatsImportIssueReason.CannotFindElectronicProduct, LanguageManager["fileformats.a2b.undefinedelectronicproduct"] + "fileformats.a2b.programmingmodeincomplete1", cylinder.PIDElecProductBHW.ToString());

@@ -174,29 +174,29 @@ namespace ElvoTor.FileFormats.A2B.Adapters
                                             }
                                             else
                                             {
-                                                int temp = 0;
+                                                int pid = 0;
                                                 electronicKey.FirmwareVersion = new FirmwareVersion();
                                                 // A product ID of 0, 999999999 or 999999998 is
                                                 // treated as absent, and the hardware product ID is
                                                 // used instead when it is positive.
                                                 if (sguElectronicKey.PIDElecProduct != 0 && sguElectronicKey.PIDElecProduct != 999999999 && sguElectronicKey.PIDElecProduct != 999999998)
                                                 {
-                                                    temp = sguElectronicKey.PIDElecProduct;
+                                                    pid = sguElectronicKey.PIDElecProduct;
                                                 }
                                                 else
                                                 {
                                                     if (sguElectronicKey.PIDElecProductHW > 0)
                                                     {
-                                                        temp = sguElectronicKey.PIDElecProductHW;
+                                                        pid = sguElectronicKey.PIDElecProductHW;
                                                     }
                                                 }
-                                                // temp stays 0 when neither ID is usable. The
+                                                // pid stays 0 when neither ID is usable. The
                                                 // product lookup is then skipped, the firmware keeps
                                                 // its default value and the key stays valid.
-                                                if (temp > 0)
+                                                if (pid > 0)
                                                 {
                                                     SGUFISectionElectronicProducts_1_20 sguElectronicProduct;
-                                                    if (AdapterContext.ImportedData.Lookups.DictionaryElectronicProducts.TryGetValue(temp, out sguElectronicProduct))
+                                                    if (AdapterContext.ImportedData.Lookups.DictionaryElectronicProducts.TryGetValue(pid, out sguElectronicProduct))
                                                     {
                                                         // LOALMaxSize is taken from the product only for
                                                         // dynamic keys. The schedule and LOT sizes are set
@@ -207,16 +207,16 @@ namespace ElvoTor.FileFormats.A2B.Adapters
                                                         }
                                                         electronicKey.ScheduleMaxSize = sguElectronicProduct.LSATBuf;
                                                         electronicKey.LOTMaxSize = sguElectronicProduct.LSLoak;
-                                                        // temp is reused here to hold the firmware ID of the
+                                                        // pid is reused here to hold the firmware ID of the
                                                         // product that was found.
-                                                        temp = sguElectronicProduct.PIDFirmware;
-                                                        if (temp > 0)
+                                                        pid = sguElectronicProduct.PIDFirmware;
+                                                        if (pid > 0)
                                                         {
                                                             SGUFISectionFirmwares_1_15 sguImportedDataFirmware;
                                                             // An unknown firmware ID gives version 0.0.0. A
                                                             // product with no firmware ID, zero or less, keeps
                                                             // the default-constructed FirmwareVersion instead.
-                                                            if (AdapterContext.ImportedData.Lookups.DictionaryFirmwares.TryGetValue(temp, out sguImportedDataFirmware))
+                                                            if (AdapterContext.ImportedData.Lookups.DictionaryFirmwares.TryGetValue(pid, out sguImportedDataFirmware))
                                                             {
                                                                 electronicKey.FirmwareVersion = new FirmwareVersion(sguImportedDataFirmware.MajorVersion, sguImportedDataFirmware.MinorVersion, sguImportedDataFirmware.VersionStamp);
                                                             }
@@ -233,7 +233,7 @@ namespace ElvoTor.FileFormats.A2B.Adapters
                                                         // lookup rejects the key. This is the only check
                                                         // before the schedule steps that clears
                                                         // validElectronicKey.
-                                                        SkipElement(FileFormatsImportIssueElementType.ElectronicKey, electronicKey.Marking, electronicKey.ID.ToString(), FileFormatsImportIssueReason.CannotFindElectronicProduct, LanguageManager[A2BUtils.ElectronicProductString], temp.ToString());
+                                                        SkipElement(FileFormatsImportIssueElementType.ElectronicKey, electronicKey.Marking, electronicKey.ID.ToString(), FileFormatsImportIssueReason.CannotFindElectronicProduct, LanguageManager[A2BUtils.ElectronicProductString], pid.ToString());
                                                         validElectronicKey = false;
                                                     }
                                                 }

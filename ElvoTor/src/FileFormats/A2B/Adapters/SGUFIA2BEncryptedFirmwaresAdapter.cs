@@ -141,9 +141,9 @@ public class SGUFIA2BEncryptedFirmwaresAdapter : SGUFIA2BAdapterBase
     /// <summary>
     /// Codes not listed here map to None, which the caller treats as unknown.
     /// </summary>
-    private EncryptedFirmwareType GetEncryptedFirmwareType(short s)
+    private EncryptedFirmwareType GetEncryptedFirmwareType(short typeCode)
     {
-        switch (s)
+        switch (typeCode)
 	    {
 		    case 16:
                 return EncryptedFirmwareType.Downloader;

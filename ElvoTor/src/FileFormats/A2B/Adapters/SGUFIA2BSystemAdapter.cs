@@ -135,9 +135,9 @@ namespace ElvoTor.FileFormats.A2B.Adapters
         /// Converts the numeric database encryption flag from the export into the system encryption
         /// mode.
         /// </summary>
-        private SystemEncryptionMode ConvertEncryptionModeNumberFromELS(short num)
+        private SystemEncryptionMode ConvertEncryptionModeNumberFromELS(short encryptionModeNumber)
         {
-            return num == 2 ? SystemEncryptionMode.AES : SystemEncryptionMode.DES;
+            return encryptionModeNumber == 2 ? SystemEncryptionMode.AES : SystemEncryptionMode.DES;
         }
 
         /// <summary>
