@@ -17,7 +17,7 @@ namespace ElvoTor.CLIQApi.Interfaces
         /// <param name="fCode">FCode of the Device</param>
         /// <param name="group">Group of the Device</param>
         /// <param name="keyID">Only for the System Key for Protocol 6 (in case of an exception you must rewrite the missing keys)</param>
-        /// <param name="cLIQAPIPDPort">Port: SystemKey or Key</param>
+        /// <param name="pdPort">Port: SystemKey or Key</param>
         /// <returns>GSID of the given File ID</returns>
         /// <exception cref="GroupSIDNotConvertableToFileIdIntegerException"></exception>
         /// <exception cref="GroupSIDLengthCheckFailedGroupSIDIsNullException"></exception>
@@ -29,7 +29,7 @@ namespace ElvoTor.CLIQApi.Interfaces
         /// <exception cref="GroupSIDLengthCheckFailedException"></exception>
         /// <exception cref="GroupSIDCheckDependableCheckException"></exception>
         ProtectedBytes GetGroupSID(int idSystem, CLIQAPIFCode fCode, int group, 
-            int keyID = -1, CLIQAPIPDPort cLIQAPIPDPort = CLIQAPIPDPort.SystemKey);
+            int keyID = -1, CLIQAPIPDPort pdPort = CLIQAPIPDPort.SystemKey);
         
         /// <summary>
         /// Returns the group key for the fCode and group pair.

@@ -39,7 +39,7 @@ namespace ElvoTor.CLIQApi.Parts
         /// Returns null when the system has no such group.
         /// </summary>
         public ProtectedBytes GetGroupSID(int idSystem, CLIQAPIFCode fCode, int group,
-            int keyID = -1, CLIQAPIPDPort cLIQAPIPDPort = CLIQAPIPDPort.SystemKey)
+            int keyID = -1, CLIQAPIPDPort pdPort = CLIQAPIPDPort.SystemKey)
         {
             CLIQAPIGroupInformation groupInformation = this.Transceiver.GetGroup(idSystem, fCode, group);
             if (groupInformation == null || groupInformation.SID == null)
@@ -48,7 +48,7 @@ namespace ElvoTor.CLIQApi.Parts
             }
 
             int idSystemKey = keyID == -1 ? this.CLIQApiSettings.IDAuthenticatedSystemKey : keyID;
-            return this.Decrypt(idSystem, idSystemKey, cLIQAPIPDPort, groupInformation.SID);
+            return this.Decrypt(idSystem, idSystemKey, pdPort, groupInformation.SID);
         }
 
         public ProtectedBytes GetKgr(int idSystem, CLIQAPIFCode fCode, int group)

@@ -115,22 +115,22 @@ namespace ElvoTor.FileFormats.XML
 				{
 					return false;
 				}
-				OperationCanceledException ex2 = ex.InnerException as OperationCanceledException;
-				if (ex2 != null)
+				OperationCanceledException operationCanceledException = ex.InnerException as OperationCanceledException;
+				if (operationCanceledException != null)
 				{
 					return false;
 				}
 			}
-			catch (CustomException ex3)
+			catch (CustomException ex)
 			{
-				LogManager.LogException(ex3);
+				LogManager.LogException(ex);
 				// Only this path shows an error dialog; a wrapped CustomException returns false
 				// without showing one.
-				MessageDialogManager.ShowError(ex3.ToUserText());
+				MessageDialogManager.ShowError(ex.ToUserText());
 			}
-			catch (Exception ex4)
+			catch (Exception ex)
 			{
-				LogManager.LogException(ex4);
+				LogManager.LogException(ex);
 			}
 			return false;
 		}
@@ -145,17 +145,17 @@ namespace ElvoTor.FileFormats.XML
 			FileStream fileStream = null;
 			try
 			{
-				XMLExportContext xMLExportContext = new XMLExportContext(idSystem);
-				memoryStream = xMLExportContext.GetXMLContent(memoryStream);
+				XMLExportContext exportContext = new XMLExportContext(idSystem);
+				memoryStream = exportContext.GetXMLContent(memoryStream);
 				memoryStream.Position = 0L;
-				byte[] array = memoryStream.ToArray();
+				byte[] xmlBytes = memoryStream.ToArray();
 				ProgressViewActions.SetProgressViewText(ElvoTor.UIModel.ViewProgressTasks.ViewProgressTaskIDs.ExportXML, LanguageManager["ElvoTor_Actions_ExportProgressView_Description_SaveSystem"], "");
 				// Cancellation is checked before the file is opened, so a cancelled export never
 				// truncates an existing file.
 				ProgressViewActions.CancelIfNeeded(ElvoTor.UIModel.ViewProgressTasks.ViewProgressTaskIDs.ExportXML);
 				// FileMode.Create overwrites any existing file at this path.
 				fileStream = new FileStream(filePath, FileMode.Create, FileAccess.Write);
-				fileStream.Write(array, 0, array.Length);
+				fileStream.Write(xmlBytes, 0, xmlBytes.Length);
 				ParameterManager.AddParameter(new ExportSystemResultParameter(completedOK: true));
 			}
 			catch (Exception ex)

@@ -89,28 +89,28 @@ namespace ElvoTor.FileFormats.XML
 			FileStream fileStream = null;
 			try
 			{
-				XMLImportContext xMLImportContext = new XMLImportContext();
+				XMLImportContext importContext = new XMLImportContext();
 				fileStream = new FileStream(filePath, FileMode.Open, FileAccess.Read);
 				// The whole file is read into memory in one call, and a short read is treated as
 				// an error.
-				byte[] array = new byte[fileStream.Length];
-				if (fileStream.Read(array, 0, (int)fileStream.Length) != fileStream.Length)
+				byte[] fileBytes = new byte[fileStream.Length];
+				if (fileStream.Read(fileBytes, 0, (int)fileStream.Length) != fileStream.Length)
 				{
 					throw new Exception("It wasn't possible to read the whole input file");
 				}
-				MemoryStream stream = new MemoryStream(array);
+				MemoryStream stream = new MemoryStream(fileBytes);
 				XmlSerializer xmlSerializer = new XmlSerializer(typeof(XMLExport));
 				// DTDs are prohibited and there is no resolver, so the file cannot pull in
 				// external entities or definitions.
 				XmlReaderSettings readerSettings = new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null };
 				using (XmlReader xmlReader = XmlReader.Create(stream, readerSettings))
 				{
-					xMLImportContext.Data = (XMLExport)xmlSerializer.Deserialize(xmlReader);
+					importContext.Data = (XMLExport)xmlSerializer.Deserialize(xmlReader);
 				}
 				// The mode is stored both on the importer and on the returned context for the
 				// adapters to use.
-				xMLImportContext.ImportMode = importMode;
-				return xMLImportContext;
+				importContext.ImportMode = importMode;
+				return importContext;
 			}
 			catch (Exception ex)
 			{

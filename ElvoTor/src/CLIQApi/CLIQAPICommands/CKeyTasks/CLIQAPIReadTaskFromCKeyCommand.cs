@@ -56,45 +56,45 @@ namespace ElvoTor.CLIQApi.CLIQAPICommands.CKeyTasks
         /// </summary>
         public CLIQAPIReadTaskFromCKeyResultInformation Send(CLIQAPIPDPort pdPort)
         {
-            CLIQAPIResponseCommand cLIQAPIResponseCommand = new CLIQAPIResponseCommand();
+            CLIQAPIResponseCommand responseCommand = new CLIQAPIResponseCommand();
             try
             {
-                CLIQAPIQueryCommand cLIQAPIQueryCommand = BuildQueryCommand(pdPort);
+                CLIQAPIQueryCommand queryCommand = BuildQueryCommand(pdPort);
 
                 LogManager.LogCommand("cmdReadTasksFromCKeyOneTask", false);
-                LogManager.LogCommand(cLIQAPIQueryCommand.ToString());
-                cLIQAPIResponseCommand = cLIQAPIQueryCommand.Send();
-                LogManager.LogCommand(cLIQAPIResponseCommand.ToString());
-                cLIQAPIResponseCommand.Result.ThrowException();
+                LogManager.LogCommand(queryCommand.ToString());
+                responseCommand = queryCommand.Send();
+                LogManager.LogCommand(responseCommand.ToString());
+                responseCommand.Result.ThrowException();
                 // With a null session key the response is used as received, without decryption.
                 if (SessionKey != null)
-                    cLIQAPIResponseCommand.Decrypt(SessionKey);
+                    responseCommand.Decrypt(SessionKey);
 
                 bool taskFlag = false;
                 // ThrowException has already passed, yet any acknowledgement other than Executed
                 // is still treated as a failure and ends as Error through the general catch.
-                if (cLIQAPIResponseCommand.ACK != CLIQAPIResponseACK.Executed)
+                if (responseCommand.ACK != CLIQAPIResponseACK.Executed)
                     throw new Exception("Unexpected error when reading task from ckey!");
-                LogManager.LogTechnical("Key Response: " + ((CLIQAPIResponseACK)cLIQAPIResponseCommand.DTA[0]).ToString() + " (0x" + cLIQAPIResponseCommand.DTA[0].ToString() + ")");
+                LogManager.LogTechnical("Key Response: " + ((CLIQAPIResponseACK)responseCommand.DTA[0]).ToString() + " (0x" + responseCommand.DTA[0].ToString() + ")");
 
                 // A status byte of 0x11 or 0x12 sets the task flag; any other value leaves it
                 // false, and the read still succeeds.
-                if (cLIQAPIResponseCommand.DTA[0] == 0x11)
+                if (responseCommand.DTA[0] == 0x11)
                     taskFlag = true;
-                if (cLIQAPIResponseCommand.DTA[0] == 0x12)
+                if (responseCommand.DTA[0] == 0x12)
                     taskFlag = true;
                 // Status 0x31 is reported as OutOfMemory even though the acknowledgement was
                 // Executed.
-                if (cLIQAPIResponseCommand.DTA[0] == 0x31)
+                if (responseCommand.DTA[0] == 0x31)
                     return new CLIQAPIReadTaskFromCKeyResultInformation(CLIQAPIReadTaskFromCKeyResult.OutOfMemory, false, null);
 
                 byte[] taskData = null;
                 // SLN counts the status byte, so task data is SLN minus one bytes copied from
                 // index 1. When SLN is 0 or 1 the task data is null, not an empty array.
-                if (cLIQAPIResponseCommand.SLN > 0x01)
+                if (responseCommand.SLN > 0x01)
                 {
-                    taskData = new byte[cLIQAPIResponseCommand.SLN - 1];
-                    Array.Copy(cLIQAPIResponseCommand.DTA, 0x01, taskData, 0, taskData.Length);
+                    taskData = new byte[responseCommand.SLN - 1];
+                    Array.Copy(responseCommand.DTA, 0x01, taskData, 0, taskData.Length);
                 }
                 return new CLIQAPIReadTaskFromCKeyResultInformation(CLIQAPIReadTaskFromCKeyResult.OK, taskFlag, taskData);
             }

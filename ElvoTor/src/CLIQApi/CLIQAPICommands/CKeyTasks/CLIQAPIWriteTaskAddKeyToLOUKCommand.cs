@@ -137,13 +137,13 @@ namespace ElvoTor.CLIQApi.CLIQAPICommands.CKeyTasks
         /// </summary>
         public void Send(CLIQAPIPDPort pdPort)
         {
-            CLIQAPIQueryCommand cLIQAPIQueryCommand = BuildQueryCommand(pdPort);
+            CLIQAPIQueryCommand queryCommand = BuildQueryCommand(pdPort);
 
             LogManager.LogCommand("cmdUpdateLOUKWrite", false);
-            LogManager.LogCommand(cLIQAPIQueryCommand.ToString());
-            CLIQAPIResponseCommand cLIQAPIResponseCommand = cLIQAPIQueryCommand.Send();
-            LogManager.LogCommand(cLIQAPIResponseCommand.ToString());
-            cLIQAPIResponseCommand.Result.ThrowException();
+            LogManager.LogCommand(queryCommand.ToString());
+            CLIQAPIResponseCommand responseCommand = queryCommand.Send();
+            LogManager.LogCommand(responseCommand.ToString());
+            responseCommand.Result.ThrowException();
         }
 
         /// <summary>

@@ -138,15 +138,15 @@ namespace ElvoTor.CLIQApi.CLIQAPICommands.CKeyTasks
         /// </summary>
         public void Send(CLIQAPIPDPort pdPort)
         {
-            CLIQAPIQueryCommand cLIQAPIQueryCommand = BuildQueryCommand(pdPort);
+            CLIQAPIQueryCommand queryCommand = BuildQueryCommand(pdPort);
 
             // The log label says LOAK read although the action is a delete; keep it unchanged if
             // logs are filtered on it.
             LogManager.LogCommand("cmdUpdateLOAKRead", false);
-            LogManager.LogCommand(cLIQAPIQueryCommand.ToString());
-            CLIQAPIResponseCommand cLIQAPIResponseCommand = cLIQAPIQueryCommand.Send();
-            LogManager.LogCommand(cLIQAPIResponseCommand.ToString());
-            cLIQAPIResponseCommand.Result.ThrowException();
+            LogManager.LogCommand(queryCommand.ToString());
+            CLIQAPIResponseCommand responseCommand = queryCommand.Send();
+            LogManager.LogCommand(responseCommand.ToString());
+            responseCommand.Result.ThrowException();
         }
 
         /// <summary>

@@ -557,7 +557,7 @@ namespace ElvoTor.FileFormats.XML.DataModel
         private void GenerateCylinders()
         {
             ICylindersService cylindersService = ServiceLocator.Current.GetService<ICylindersService>();
-            ICLIQCylinderGroupsService cLIQCylinderGroupsService = ServiceLocator.Current.GetService<ICLIQCylinderGroupsService>();
+            ICLIQCylinderGroupsService cliqCylinderGroupsService = ServiceLocator.Current.GetService<ICLIQCylinderGroupsService>();
 
             ObservableCollection<Cylinder> cylinders = cylindersService.GetCylindersBySystem(IDSystem);
             for (int i = 0; i < cylinders.Count; i++)
@@ -702,7 +702,7 @@ namespace ElvoTor.FileFormats.XML.DataModel
                             if (cylinder.IDCLIQCylinderGroupSideA != 0)
                             {
                                 xmlCylinderData.SideA.ElectronicPlug.CylinderGroupRef = new XMLCylinderGroupRef();
-                                xmlCylinderData.SideA.ElectronicPlug.CylinderGroupRef.Ref = cLIQCylinderGroupsService.GetCLIQCylinderGroupByID(cylinder.IDSystem, cylinder.IDCLIQCylinderGroupSideA).IDExternal;
+                                xmlCylinderData.SideA.ElectronicPlug.CylinderGroupRef.Ref = cliqCylinderGroupsService.GetCLIQCylinderGroupByID(cylinder.IDSystem, cylinder.IDCLIQCylinderGroupSideA).IDExternal;
                             }
 
                             // The firmware element is written only when a version was read (major
@@ -806,7 +806,7 @@ namespace ElvoTor.FileFormats.XML.DataModel
                             if (cylinder.IDCLIQCylinderGroupSideB != 0)
                             {
                                 xmlCylinderData.SideB.ElectronicPlug.CylinderGroupRef = new XMLCylinderGroupRef();
-                                xmlCylinderData.SideB.ElectronicPlug.CylinderGroupRef.Ref = cLIQCylinderGroupsService.GetCLIQCylinderGroupByID(cylinder.IDSystem, cylinder.IDCLIQCylinderGroupSideB).IDExternal;
+                                xmlCylinderData.SideB.ElectronicPlug.CylinderGroupRef.Ref = cliqCylinderGroupsService.GetCLIQCylinderGroupByID(cylinder.IDSystem, cylinder.IDCLIQCylinderGroupSideB).IDExternal;
                             }
 
                             if (cylinder.FirmwareVersionB.Major != 0)
@@ -2032,7 +2032,7 @@ namespace ElvoTor.FileFormats.XML.DataModel
         private void GenerateUnprogrammedCylinders()
         {
             ICylindersService cylindersService = ServiceLocator.Current.GetService<ICylindersService>();
-            ICLIQCylinderGroupsService cLIQCylinderGroupsService = ServiceLocator.Current.GetService<ICLIQCylinderGroupsService>();
+            ICLIQCylinderGroupsService cliqCylinderGroupsService = ServiceLocator.Current.GetService<ICLIQCylinderGroupsService>();
 
             ObservableCollection<Cylinder> cylinders = cylindersService.GetCylindersBySystem(IDSystem);
             for (int i = 0; i < cylinders.Count; i++)
@@ -2145,7 +2145,7 @@ namespace ElvoTor.FileFormats.XML.DataModel
                             if (cylinder.IDCLIQCylinderGroupSideA != 0)
                             {
                                 xmlCylinderData.SideA.ElectronicPlug.CylinderGroupRef = new XMLCylinderGroupRef();
-                                xmlCylinderData.SideA.ElectronicPlug.CylinderGroupRef.Ref = cLIQCylinderGroupsService.GetCLIQCylinderGroupByID(cylinder.IDSystem, cylinder.IDCLIQCylinderGroupSideA).IDExternal;
+                                xmlCylinderData.SideA.ElectronicPlug.CylinderGroupRef.Ref = cliqCylinderGroupsService.GetCLIQCylinderGroupByID(cylinder.IDSystem, cylinder.IDCLIQCylinderGroupSideA).IDExternal;
                             }
 
                             xmlCylinderData.SideA.ElectronicPlug.Firmware = new XMLCylinderFirmwareInformation();
@@ -2227,7 +2227,7 @@ namespace ElvoTor.FileFormats.XML.DataModel
                             if (cylinder.IDCLIQCylinderGroupSideB != 0)
                             {
                                 xmlCylinderData.SideB.ElectronicPlug.CylinderGroupRef = new XMLCylinderGroupRef();
-                                xmlCylinderData.SideB.ElectronicPlug.CylinderGroupRef.Ref = cLIQCylinderGroupsService.GetCLIQCylinderGroupByID(cylinder.IDSystem, cylinder.IDCLIQCylinderGroupSideB).IDExternal;
+                                xmlCylinderData.SideB.ElectronicPlug.CylinderGroupRef.Ref = cliqCylinderGroupsService.GetCLIQCylinderGroupByID(cylinder.IDSystem, cylinder.IDCLIQCylinderGroupSideB).IDExternal;
                             }
 
                             xmlCylinderData.SideB.ElectronicPlug.Firmware = new XMLCylinderFirmwareInformation();
@@ -2789,30 +2789,30 @@ namespace ElvoTor.FileFormats.XML.DataModel
         }
 
         /// <summary>
-        /// Null gives an empty string, and longer strings are cut to maxLenght characters. For
+        /// Null gives an empty string, and longer strings are cut to maxLength characters. For
         /// example, with 49 a 60-character name keeps its first 49.
         /// </summary>
-        private string SafeFirstSubString(string str, int maxLenght)
+        private string SafeFirstSubString(string value, int maxLength)
         {
-            if (str == null)
+            if (value == null)
             {
                 return "";
             }
 
-            if (str.Length <= maxLenght)
+            if (value.Length <= maxLength)
             {
-                return str;
+                return value;
             }
-            return str.Substring(0, maxLenght);
+            return value.Substring(0, maxLength);
         }
 
         /// <summary>
         /// The string must not be null. Trim is called on it before this, so a null would already
         /// have thrown there.
         /// </summary>
-        private string SafeSubString(string str, int maxLenght)
+        private string SafeSubString(string value, int maxLength)
         {
-            return str.Substring(0, Math.Min(str.Length, maxLenght));
+            return value.Substring(0, Math.Min(value.Length, maxLength));
         }
 
         private string SaftyEmail(string email)
