@@ -302,7 +302,7 @@ namespace ElvoTor.FileFormats.SGUFIEngine {
                 // Read all the cryptzone
                 byte[] cryptzone = sr.ReadFixedBytes(8);
                 string cryptstring = System.Text.Encoding.ASCII.GetString(cryptzone);
-                byte[] cryptstring2 = System.Text.Encoding.ASCII.GetBytes(cryptstring);
+                byte[] cryptstringBytes = System.Text.Encoding.ASCII.GetBytes(cryptstring);
 
                 // Read CRC
                 int crc = sr.ReadInteger();

@@ -62,11 +62,11 @@ namespace ElvoTor.FileFormats.SGUFIEngine.DataModel
                 {
                     pLen = SGUFIIntegerEncoder.DecodeInteger(data, pos);
                     pos += 4;
-                    byte[] aux = new byte[pLen];
-                    Array.Copy(data, pos, aux, 0, pLen);
+                    byte[] flagParameter = new byte[pLen];
+                    Array.Copy(data, pos, flagParameter, 0, pLen);
                     // Parameters are appended, so calling Parse twice on one instance accumulates
                     // entries from both calls.
-                    FlagParameters.Add(aux);
+                    FlagParameters.Add(flagParameter);
                     pos += pLen;
                 }
 

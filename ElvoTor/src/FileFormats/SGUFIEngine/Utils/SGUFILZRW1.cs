@@ -114,20 +114,20 @@ namespace ElvoTor.FileFormats.SGUFIEngine.Utils
                             SGUFIAppStrings.SGUFIStringExceptionMessageUnpackErr, null);
             }
             // The result is rewound so the caller can read it from the start.
-            long t1 = OutputStream.Seek(0, SeekOrigin.Begin);
+            long rewoundPosition = OutputStream.Seek(0, SeekOrigin.Begin);
         }
 
         private void ExtractLZRW1TrickyAlgorithm()
         {
-            ReadProc dde = new ReadProc(GetBlock);
-            WriteProc dde2 = new WriteProc(PutBlock);
-            byte[] b32 = new byte[4];
-            if (InputStream.Read(b32, 0, 4) != 4)
+            ReadProc readProc = new ReadProc(GetBlock);
+            WriteProc writeProc = new WriteProc(PutBlock);
+            byte[] fileSizeBytes = new byte[4];
+            if (InputStream.Read(fileSizeBytes, 0, 4) != 4)
             {
                 throw new SGUFITrickDecompressingException(
                     SGUFIAppStrings.SGUFIStringExceptionMessageInvalidFile, null);
             }
-            int fileSize = BitConverter.ToInt32(b32, 0);
+            int fileSize = BitConverter.ToInt32(fileSizeBytes, 0);
 
             _metaCompressionCurrentOffset += 4;
 
@@ -137,7 +137,7 @@ namespace ElvoTor.FileFormats.SGUFIEngine.Utils
             amountRead = 0;
             outIndex = 1;
             SGUFILZH LZH = new SGUFILZH();
-            LZH.LZHUnPack(fileSize, dde, dde2);
+            LZH.LZHUnPack(fileSize, readProc, writeProc);
             ushort actualBytes = 0;
             byte b = 0;
             // A zero-length call flushes the bytes still held in bufferOut so totalout counts

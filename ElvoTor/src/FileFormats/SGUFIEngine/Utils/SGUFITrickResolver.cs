@@ -209,37 +209,37 @@ namespace ElvoTor.FileFormats.SGUFIEngine.Utils
             //Full segments
             if (fullsegments > 0)
             {
-                byte[] array = new byte[segmentLength];
+                byte[] segment = new byte[segmentLength];
                 byte[] changedSegment = new byte[segmentLength];
 
                 for (int i = 1; i <= fullsegments; i++)
                 {
-                    Array.Copy(data, posArray, array, 0L, segmentLength);
+                    Array.Copy(data, posArray, segment, 0L, segmentLength);
 
                     for (int j = 0; j < segmentLength; j++)
                     {
-                        changedSegment[j] = recupTable[array[j]];
+                        changedSegment[j] = recupTable[segment[j]];
                     }
 
-                    long aux = posArray + segmentLength;
+                    long nextPosArray = posArray + segmentLength;
 
                     Array.Copy(changedSegment, 0, data, posArray, segmentLength);
 
-                    posArray = aux;
+                    posArray = nextPosArray;
                 }
             }
 
             //Remaining data
             if (remainingData > 0)
             {
-                byte[] array = new byte[remainingData];
+                byte[] segment = new byte[remainingData];
                 byte[] changedSegment = new byte[remainingData];
 
-                Array.Copy(data, posArray, array, 0L, remainingData);
+                Array.Copy(data, posArray, segment, 0L, remainingData);
 
                 for (int i = 0; i < remainingData; i++)
                 {
-                    changedSegment[i] = recupTable[array[i]];
+                    changedSegment[i] = recupTable[segment[i]];
                 }
 
                 Array.Copy(changedSegment, 0, data, posArray, remainingData);
