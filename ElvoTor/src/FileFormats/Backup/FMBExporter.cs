@@ -166,7 +166,7 @@ namespace ElvoTor.FileFormats.Backup
                 tb.Position = 0;
 
                 //Save to file
-                byte[] b = tb.ToArray();
+                byte[] backupBytes = tb.ToArray();
 
                 _progressViewActions.SetProgressViewText(ViewProgressTaskIDs.ExportBackup, _languageManager[LanguageConstants.Saving], "");
 
@@ -177,15 +177,15 @@ namespace ElvoTor.FileFormats.Backup
                 // FileMode.Create replaces any existing file. A cancel or failure after this point
                 // leaves a partial file.
                 fs = new FileStream(filePath, FileMode.Create, FileAccess.Write);
-                fs.Write(b, 0, b.Length);
+                fs.Write(backupBytes, 0, backupBytes.Length);
 
                 //Add all person photos
 
-                foreach (var s in fileData.Data.Systems.Systems)
+                foreach (var system in fileData.Data.Systems.Systems)
                 {
                     // Persons are fetched per system from the transceiver, one call for each
                     // system in the exported data.
-                    var pers = ServiceLocator.Current.GetService<IPersonsTransceiver>().GetPersonsBySystem(s.ID);
+                    var pers = ServiceLocator.Current.GetService<IPersonsTransceiver>().GetPersonsBySystem(system.ID);
 
                     XmlSerializer ser = new XmlSerializer(typeof(PersonPhoto));
 
@@ -193,7 +193,7 @@ namespace ElvoTor.FileFormats.Backup
                     {
                         PersonPhoto photo = new PersonPhoto
                         {
-                            MKS = s.SystemNumber,
+                            MKS = system.SystemNumber,
                             ID = pers[i].ID,
                             Photo = pers[i].Photo
                         };
@@ -204,11 +204,11 @@ namespace ElvoTor.FileFormats.Backup
                         {
                             MemoryTributary mms = new MemoryTributary();
                             ser.Serialize(mms, photo);
-                            var c = mms.ToArray();
-                            c = CBFEncrypt(c, password);
+                            var photoBytes = mms.ToArray();
+                            photoBytes = CBFEncrypt(photoBytes, password);
                             //Photos are preceded by 4 byte length value
-                            fs.Write(BitConverter.GetBytes(c.Length), 0, 4);
-                            fs.Write(c, 0, c.Length);
+                            fs.Write(BitConverter.GetBytes(photoBytes.Length), 0, 4);
+                            fs.Write(photoBytes, 0, photoBytes.Length);
                         }
                     }
                 }

@@ -169,7 +169,7 @@ namespace ElvoTor.FileFormats.Backup
                 tb.Position = 0;
 
                 //Saves to CLIQBackup file (.cbf)
-                byte[] b = tb.ToArray();
+                byte[] backupBytes = tb.ToArray();
 
                 _progressViewActions.SetProgressViewText(ViewProgressTaskIDs.ExportBackup, _languageManager[LanguageConstants.Saving], "");
 
@@ -180,7 +180,7 @@ namespace ElvoTor.FileFormats.Backup
                 // FileMode.Create replaces any existing file. After this point, a cancel or
                 // failure leaves a partial file behind.
                 fs = new FileStream(filePath, FileMode.Create, FileAccess.Write);
-                fs.Write(b, 0, b.Length);
+                fs.Write(backupBytes, 0, backupBytes.Length);
 
                 // Get all system persons/items with a photo from database
                 var pers = ServiceLocator.Current.GetService<IPersonsService>().GetPersonsBySystem(idSystem);
@@ -204,12 +204,12 @@ namespace ElvoTor.FileFormats.Backup
                     {
                         MemoryTributary mms = new MemoryTributary();
                         ser.Serialize(mms, photo);
-                        var c = mms.ToArray();
-                        c = CBFEncrypt(c);
+                        var photoBytes = mms.ToArray();
+                        photoBytes = CBFEncrypt(photoBytes);
                         // BitConverter writes in machine byte order, which is little-endian on x86
                         // and x64. For example, a 300-byte record is preceded by 2C 01 00 00.
-                        fs.Write(BitConverter.GetBytes(c.Length), 0, 4);
-                        fs.Write(c, 0, c.Length);
+                        fs.Write(BitConverter.GetBytes(photoBytes.Length), 0, 4);
+                        fs.Write(photoBytes, 0, photoBytes.Length);
                     }
                 }
 

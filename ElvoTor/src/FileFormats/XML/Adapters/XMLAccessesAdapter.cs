@@ -239,9 +239,9 @@ namespace ElvoTor.FileFormats.XML.Adapters {
 
 
       //CLIQCylinderGroups
-      int count2 = this.AdapterContext.DataLookups.ImportedCLIQCylinderGroupsXML.Count;
+      int cylinderGroupCount = this.AdapterContext.DataLookups.ImportedCLIQCylinderGroupsXML.Count;
       List<XMLCylinderGroup> cylindergroupsXML = this.AdapterContext.DataLookups.ImportedCLIQCylinderGroupsXML.Values.ToList();
-      for (int i = 0; i < count2; i++) {
+      for (int i = 0; i < cylinderGroupCount; i++) {
         XMLCylinderGroup cylinderGroupXML = cylindergroupsXML[i];
         bool foundCylinderGroup = this.AdapterContext.DataLookups.ImportedCLIQCylinderGroups.TryGetValue(cylinderGroupXML.ID, out CLIQCylinderGroup cylinderGroup);
 
@@ -1534,12 +1534,12 @@ namespace ElvoTor.FileFormats.XML.Adapters {
       List<Cylinder> cylinders = cylindersService.GetCylindersBySystem(this.AdapterContext.IDSystem).ToList();
 
       foreach (ElectronicKey systemElectronicKey in electronicKeys) {
-        Accesses accesses2 = accessesService.GetAccessesByID(this.AdapterContext.IDSystem, AccessesKeyType.ElectronicKey, systemElectronicKey.ID);
+        Accesses lostKeyAccesses = accessesService.GetAccessesByID(this.AdapterContext.IDSystem, AccessesKeyType.ElectronicKey, systemElectronicKey.ID);
         foreach (Cylinder systemCylinder in cylinders) {
           // The extended cylinder values are rebuilt into a list for every key and cylinder pair.
           // The cost therefore grows with lost keys × system cylinders × extended cylinders.
           if (this.AdapterContext.DataLookups.ExtendedCylinders.Values.ToList().Find(x => x.ID == systemCylinder.ID) != null) {
-            AccessTypes accessTypes = accesses2.GetAccess(systemCylinder.AccessesIndex);
+            AccessTypes accessTypes = lostKeyAccesses.GetAccess(systemCylinder.AccessesIndex);
             LockchartAccessesElectronicKeyForCylinderEditModeTransition lockchartAccessesElectronicKeyForCylinderEditModeTransition = new LockchartAccessesElectronicKeyForCylinderEditModeTransition();
             // Only lost keys that still hold an opening state (ON, ON_ON or OFF_ON) on a side get
             // a transition on that side. Sides holding OFF, OFF_OFF, ON_OFF, Disabled or None are
@@ -1645,8 +1645,8 @@ namespace ElvoTor.FileFormats.XML.Adapters {
             AccessTypes accessTypes = this.BuildKeyLineCylinderTypeAccessesTypes(cylinder);
 
             //Set Access on KeyLine
-            Accesses accesses2 = accessesService.GetAccessesByID(this.AdapterContext.IDSystem, AccessesKeyType.KeyLine, keyLine.ID);
-            if (accesses2.GetAccess(cylinder.AccessesIndex).IsEmpty()) {
+            Accesses storedAccesses = accessesService.GetAccessesByID(this.AdapterContext.IDSystem, AccessesKeyType.KeyLine, keyLine.ID);
+            if (storedAccesses.GetAccess(cylinder.AccessesIndex).IsEmpty()) {
               accesses.SetAccess(cylinder.AccessesIndex, accessTypes);
               if (updatedAccesses.IndexOf(accesses) == -1) {
                 updatedAccesses.Add(accesses);
@@ -1660,10 +1660,10 @@ namespace ElvoTor.FileFormats.XML.Adapters {
               KeyGroup keyGroup = keyGroups[j];
               if (keyGroup.IDKeyLine == keyLine.ID) {
                 Accesses keyGroupAccesses = accessesService.GetAccessesByID(this.AdapterContext.IDSystem, AccessesKeyType.KeyGroup, keyGroup.ID);
-                Accesses keyGroupAccesses2 = accessesService.GetAccessesByID(this.AdapterContext.IDSystem, AccessesKeyType.KeyGroup, keyGroup.ID);
+                Accesses storedKeyGroupAccesses = accessesService.GetAccessesByID(this.AdapterContext.IDSystem, AccessesKeyType.KeyGroup, keyGroup.ID);
                 // A key group cell is filled only when empty. Its electronic keys are still
                 // checked one by one, even when the group cell was already set.
-                if (keyGroupAccesses2.GetAccess(cylinder.AccessesIndex).IsEmpty()) {
+                if (storedKeyGroupAccesses.GetAccess(cylinder.AccessesIndex).IsEmpty()) {
                   keyGroupAccesses.SetAccess(cylinder.AccessesIndex, accessTypes);
                   if (updatedAccesses.IndexOf(keyGroupAccesses) == -1) {
                     updatedAccesses.Add(keyGroupAccesses);
@@ -1676,8 +1676,8 @@ namespace ElvoTor.FileFormats.XML.Adapters {
                   ElectronicKey electronicKey = electronicKeys[k];
                   if (electronicKey.IDKeyGroup == keyGroup.ID) {
                     Accesses electronicKeyAccesses = accessesService.GetAccessesByID(this.AdapterContext.IDSystem, AccessesKeyType.ElectronicKey, electronicKey.ID);
-                    Accesses electronicKeyAccesses2 = accessesService.GetAccessesByID(this.AdapterContext.IDSystem, AccessesKeyType.ElectronicKey, electronicKey.ID);
-                    if (electronicKeyAccesses2.GetAccess(cylinder.AccessesIndex).IsEmpty()) {
+                    Accesses storedElectronicKeyAccesses = accessesService.GetAccessesByID(this.AdapterContext.IDSystem, AccessesKeyType.ElectronicKey, electronicKey.ID);
+                    if (storedElectronicKeyAccesses.GetAccess(cylinder.AccessesIndex).IsEmpty()) {
                       // Dynamic keys get the mapped form. Example: key line default (OFF, OFF)
                       // becomes (OFF_OFF, OFF_OFF).
                       if (electronicKey.DeviceType == KeyDeviceType.DynamicKey) {

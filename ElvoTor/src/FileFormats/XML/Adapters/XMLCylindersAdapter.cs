@@ -928,7 +928,7 @@ namespace ElvoTor.FileFormats.XML.Adapters
 
         private void ProcessCylinderMechanicalElementTag(string tagData, string idExternal, ref int inventoryIndex)
         {
-            ISystemCountersService service = ServiceLocator.Current.GetService<ISystemCountersService>();
+            ISystemCountersService systemCountersService = ServiceLocator.Current.GetService<ISystemCountersService>();
             string[] tagDataList = tagData.Split(new char[] { ':' });
             if (tagDataList.Length < 3) return;
 
@@ -943,13 +943,13 @@ namespace ElvoTor.FileFormats.XML.Adapters
             logicalCylider.IDSystem = AdapterContext.IDSystem;
             // Each counter is read and then persisted at once. Without UpdateSystemCounters the
             // next GetNext call could hand out the same ID or accesses index.
-            logicalCylider.ID = service.GetNextIDCylinder(AdapterContext.IDSystem);
-            service.UpdateSystemCounters();
+            logicalCylider.ID = systemCountersService.GetNextIDCylinder(AdapterContext.IDSystem);
+            systemCountersService.UpdateSystemCounters();
             logicalCylider.IDExternal = idExternal + "_Mechanical:" + tagDataList[2];
             logicalCylider.Type = CylinderType.None;
             logicalCylider.Status = CylinderStatus.InStock;
-            logicalCylider.AccessesIndex = service.GetNextCylinderAccessesIndex(AdapterContext.IDSystem);
-            service.UpdateSystemCounters();
+            logicalCylider.AccessesIndex = systemCountersService.GetNextCylinderAccessesIndex(AdapterContext.IDSystem);
+            systemCountersService.UpdateSystemCounters();
             // This element takes the running insertion position shared with new cylinders in
             // Update. The ref increment keeps the next new item below it.
             logicalCylider.Position = inventoryIndex;

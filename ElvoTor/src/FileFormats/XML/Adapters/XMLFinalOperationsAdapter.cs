@@ -129,14 +129,14 @@ namespace ElvoTor.FileFormats.XML.Adapters
                 throw new SystemsImportingSystemTypeNotValidDatabaseException(null);
             }
 
-            ISystemsTransceiver service = ServiceLocator.Current.GetService<ISystemsTransceiver>();
+            ISystemsTransceiver systemsTransceiver = ServiceLocator.Current.GetService<ISystemsTransceiver>();
 
             // A first import always writes the type, because the stored system record has no
             // meaningful type yet.
             if (AdapterContext.ImportMode == XMLImportMode.FirstImport)
             {
                 AdapterContext.SystemData.Type = AdapterContext.SystemType;
-                service.UpdateSystem(AdapterContext.SystemData);
+                systemsTransceiver.UpdateSystem(AdapterContext.SystemData);
             }
 
             if (AdapterContext.ImportMode == XMLImportMode.Extension)
@@ -146,7 +146,7 @@ namespace ElvoTor.FileFormats.XML.Adapters
                 if (AdapterContext.SystemType != ProgramContext.Current.System.CurrentSystem.Type)
                 {
                     AdapterContext.SystemData.Type = AdapterContext.SystemType;
-                    service.UpdateSystem(AdapterContext.SystemData);
+                    systemsTransceiver.UpdateSystem(AdapterContext.SystemData);
                 }
             }
 
@@ -155,7 +155,7 @@ namespace ElvoTor.FileFormats.XML.Adapters
                 if (AdapterContext.SystemType != ProgramContext.Current.System.CurrentSystem.Type)
                 {
                     AdapterContext.SystemData.Type = AdapterContext.SystemType;
-                    service.UpdateSystem(AdapterContext.SystemData);
+                    systemsTransceiver.UpdateSystem(AdapterContext.SystemData);
                 }
             }
         }
@@ -174,14 +174,14 @@ namespace ElvoTor.FileFormats.XML.Adapters
             // The quantity dictionary supplies which IDs to update, while the imported key lines
             // supply the objects. An ID present only in the quantity lookup gives a null from
             // GetKeyLineByID.
-            List<int> keyLinesIDs2 = AdapterContext.DataLookups.KeyLineKeyGroupsQty.Keys.ToList();
+            List<int> keyGroupQtyKeyLineIDs = AdapterContext.DataLookups.KeyLineKeyGroupsQty.Keys.ToList();
             List<KeyLine> keyLinesKeyGroupsQty = AdapterContext.DataLookups.ImportedKeyLines.Values.ToList();
 
-            int keyLinesKeyGroupsQtyCount = keyLinesIDs2.Count;
+            int keyLinesKeyGroupsQtyCount = keyGroupQtyKeyLineIDs.Count;
 
             for (int i = 0; i < keyLinesKeyGroupsQtyCount; ++i)
             {
-                int currentID = keyLinesIDs2[i];
+                int currentID = keyGroupQtyKeyLineIDs[i];
                 // The discard is deliberate. The ID comes from this same dictionary's keys, so the
                 // lookup finds a value for every ID in the list.
                 _ = AdapterContext.DataLookups.KeyLineKeyGroupsQty.TryGetValue(currentID, out int currentKeyLineKeyGroupQty);
@@ -194,12 +194,12 @@ namespace ElvoTor.FileFormats.XML.Adapters
             //Update MechanicalKeyQty
             //***********************
 
-            List<int> keyLinesIDs4 = AdapterContext.DataLookups.KeyLineMechanicalKeysQty.Keys.ToList();
-            int keyLinesMechanicalKeysQtyCount = keyLinesIDs4.Count;
+            List<int> mechanicalKeyQtyKeyLineIDs = AdapterContext.DataLookups.KeyLineMechanicalKeysQty.Keys.ToList();
+            int keyLinesMechanicalKeysQtyCount = mechanicalKeyQtyKeyLineIDs.Count;
 
             for (int i = 0; i < keyLinesMechanicalKeysQtyCount; ++i)
             {
-                int currentID = keyLinesIDs4[i];
+                int currentID = mechanicalKeyQtyKeyLineIDs[i];
                 _ = AdapterContext.DataLookups.KeyLineMechanicalKeysQty.TryGetValue(currentID, out int currentKeyLineMechanicalKeyQty);
                 // Looks up the imported key lines again, not the database, so the object updated
                 // here is the same instance the group-quantity loop already saved. With both

@@ -46,7 +46,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 		/// </summary>
 		public void SaveData(MBContext context, int idSystem)
 		{
-			ICLIQAPITransceiver service = ServiceLocator.Current.GetService<ICLIQAPITransceiver>();
+			ICLIQAPITransceiver transceiver = ServiceLocator.Current.GetService<ICLIQAPITransceiver>();
 
 			var cryptoKey = HexadecimalUtils.HexadecimalToByteArray(this.CryptoKey);
 
@@ -62,7 +62,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 				protectedCryptoKey = new Utils.Security.ProtectedBytes(cryptoKey);
 			}
 
-			service.CreateCryptoKey(idSystem, this.IDFile, this.IDSystemKey, protectedCryptoKey);
+			transceiver.CreateCryptoKey(idSystem, this.IDFile, this.IDSystemKey, protectedCryptoKey);
 		}
 	}
 }

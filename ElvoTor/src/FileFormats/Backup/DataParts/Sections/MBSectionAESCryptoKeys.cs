@@ -28,9 +28,9 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 		/// </summary>
 		public void GetData(MBContext context, int idSystem)
 		{
-			ICLIQAPITransceiver service = ServiceLocator.Current.GetService<ICLIQAPITransceiver>();
+			ICLIQAPITransceiver transceiver = ServiceLocator.Current.GetService<ICLIQAPITransceiver>();
 
-			var cryptoKeys = service.GetCryptoKeysBySystem(idSystem);
+			var cryptoKeys = transceiver.GetCryptoKeysBySystem(idSystem);
 
 			int count = cryptoKeys.Count;
 

@@ -56,7 +56,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 		/// </summary>
 		public void SaveData(MBContext context, int idSystem)
 		{
-			ICLIQAPITransceiver service = ServiceLocator.Current.GetService<ICLIQAPITransceiver>();
+			ICLIQAPITransceiver transceiver = ServiceLocator.Current.GetService<ICLIQAPITransceiver>();
 
 			var sid = HexadecimalUtils.HexadecimalToByteArray(this.SID);
 
@@ -86,7 +86,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 				protectedKGR = new ProtectedBytes(kgr);
 			}
 
-			service.CreateGroup(idSystem, (CLIQAPIFCode)this.FCode, this.GR, protectedSID, protectedKGR);
+			transceiver.CreateGroup(idSystem, (CLIQAPIFCode)this.FCode, this.GR, protectedSID, protectedKGR);
 		}
 	}
 }

@@ -50,7 +50,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 		/// </summary>
 		public void SaveData(MBContext context, int idSystem)
 		{
-			ICLIQAPITransceiver service = ServiceLocator.Current.GetService<ICLIQAPITransceiver>();
+			ICLIQAPITransceiver transceiver = ServiceLocator.Current.GetService<ICLIQAPITransceiver>();
 
 			var keyModifier = HexadecimalUtils.HexadecimalToByteArray(this.KeyModifier);
 
@@ -82,7 +82,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 
 			// Created under the target system id argument; the stored IDSystem is not used on
 			// restore.
-			service.CreateRandomModifier(idSystem, this.IDFile, protectedKeyModifier, protectedMAC);
+			transceiver.CreateRandomModifier(idSystem, this.IDFile, protectedKeyModifier, protectedMAC);
 		}
 	}
 }

@@ -27,9 +27,9 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 		/// </summary>
 		public void GetData(MBContext context, int idSystem)
 		{
-			ICLIQAPITransceiver service = ServiceLocator.Current.GetService<ICLIQAPITransceiver>();
+			ICLIQAPITransceiver transceiver = ServiceLocator.Current.GetService<ICLIQAPITransceiver>();
 
-			var randomModifiers = service.GetRandomModifiersBySystem(idSystem);
+			var randomModifiers = transceiver.GetRandomModifiersBySystem(idSystem);
 
 			int count = randomModifiers.Count;
 

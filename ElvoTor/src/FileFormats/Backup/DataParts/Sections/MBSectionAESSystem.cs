@@ -65,7 +65,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 
 		public void SaveData(MBContext context, int idSystem)
         {
-			ICLIQAPITransceiver service = ServiceLocator.Current.GetService<ICLIQAPITransceiver>();
+			ICLIQAPITransceiver transceiver = ServiceLocator.Current.GetService<ICLIQAPITransceiver>();
 
 			var rawMKS = HexadecimalUtils.HexadecimalToByteArray(this.MKS);
 
@@ -83,7 +83,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 			// read it.
 			context.Header.AACode = (CLIQAPIAACompany)this.AACode;
 
-			service.CreateSystemInformation(idSystem, (CLIQAPIAACompany)this.AACode, this.MKS, (CLIQAPISystemType)this.Type, kdm, kdes, kcommonUpdateKey);
+			transceiver.CreateSystemInformation(idSystem, (CLIQAPIAACompany)this.AACode, this.MKS, (CLIQAPISystemType)this.Type, kdm, kdes, kcommonUpdateKey);
 		}
     }
 }
