@@ -20,7 +20,7 @@ namespace ElvoTor.DataModel
 
         string name = "";
 
-        int gR;
+        int gr;
 
         int accessesIndex;
 
@@ -71,11 +71,11 @@ namespace ElvoTor.DataModel
 
         public int GR
         {
-            get => gR;
+            get => gr;
             set
             {
-                if (gR == value) return;
-                gR = value;
+                if (gr == value) return;
+                gr = value;
                 Changed(MethodInfo.GetCurrentMethod().Name);
             }
         }

@@ -159,29 +159,29 @@ namespace ElvoTor.DataModel.Validators
 
 
 
-            System.Collections.ObjectModel.ObservableCollection<CylinderGroup> ret = ServiceLocator.Current.GetService<ICylinderGroupsService>().GetCylinderGroupsBySystem(ProgramContext.Current.System.CurrentSystem.ID);
+            System.Collections.ObjectModel.ObservableCollection<CylinderGroup> cylinderGroups = ServiceLocator.Current.GetService<ICylinderGroupsService>().GetCylinderGroupsBySystem(ProgramContext.Current.System.CurrentSystem.ID);
 
 
 
-            int n = 0;
+            int sameNameCount = 0;
 
 
 
-            for (int i = 0; i < ret.Count; i++)
+            for (int i = 0; i < cylinderGroups.Count; i++)
 
             {
 
-                if (ret[i].Name == value)
+                if (cylinderGroups[i].Name == value)
 
                 {
 
-                    n++;
+                    sameNameCount++;
 
 
 
                     // One match is allowed and only a second match fails. This lets a group that
                     // is already in the list keep its own name.
-                    if (n > 1)
+                    if (sameNameCount > 1)
 
                     {
 

@@ -35,12 +35,12 @@ namespace ElvoTor.DataModel.Validators
                 return new ElvoTor.DataModel.Validators.DataModel.CustomValidationResult();
             }
             // Title is optional. Only its length and characters are checked.
-            ElvoTor.DataModel.Validators.DataModel.CustomValidationResult c = ValidateMaxLength(value, ElvoTor.DataModel.Sizes.DataModelSizes.Persons.Title);
-            if (c.Validated)
+            ElvoTor.DataModel.Validators.DataModel.CustomValidationResult result = ValidateMaxLength(value, ElvoTor.DataModel.Sizes.DataModelSizes.Persons.Title);
+            if (result.Validated)
             {
-                c = ValidateNoSpecialCharacters(value);
+                result = ValidateNoSpecialCharacters(value);
             }
-            return c;
+            return result;
         }
         public ElvoTor.DataModel.Validators.DataModel.CustomValidationResult ValidateFirstName(string value)
         {
@@ -50,16 +50,16 @@ namespace ElvoTor.DataModel.Validators
             }
             // Mandatory runs first, so a missing value gets the mandatory message rather than a
             // length or character message.
-            ElvoTor.DataModel.Validators.DataModel.CustomValidationResult c = ValidateMandatory(value);
-            if (c.Validated)
+            ElvoTor.DataModel.Validators.DataModel.CustomValidationResult result = ValidateMandatory(value);
+            if (result.Validated)
             {
-                c = ValidateMaxLength(value, ElvoTor.DataModel.Sizes.DataModelSizes.Persons.FirstName);
+                result = ValidateMaxLength(value, ElvoTor.DataModel.Sizes.DataModelSizes.Persons.FirstName);
             }
-            if (c.Validated)
+            if (result.Validated)
             {
-                c = ValidateNoSpecialCharacters(value);
+                result = ValidateNoSpecialCharacters(value);
             }
-            return c;
+            return result;
         }
         public ElvoTor.DataModel.Validators.DataModel.CustomValidationResult ValidateMiddleName(string value)
         {
@@ -67,12 +67,12 @@ namespace ElvoTor.DataModel.Validators
             {
                 return new ElvoTor.DataModel.Validators.DataModel.CustomValidationResult();
             }
-            ElvoTor.DataModel.Validators.DataModel.CustomValidationResult c = ValidateMaxLength(value, ElvoTor.DataModel.Sizes.DataModelSizes.Persons.MiddleName);
-            if (c.Validated)
+            ElvoTor.DataModel.Validators.DataModel.CustomValidationResult result = ValidateMaxLength(value, ElvoTor.DataModel.Sizes.DataModelSizes.Persons.MiddleName);
+            if (result.Validated)
             {
-                c = ValidateNoSpecialCharacters(value);
+                result = ValidateNoSpecialCharacters(value);
             }
-            return c;
+            return result;
         }
         public ElvoTor.DataModel.Validators.DataModel.CustomValidationResult ValidateLastName(string value)
         {
@@ -80,16 +80,16 @@ namespace ElvoTor.DataModel.Validators
             {
                 return new ElvoTor.DataModel.Validators.DataModel.CustomValidationResult();
             }
-            ElvoTor.DataModel.Validators.DataModel.CustomValidationResult c = ValidateMandatory(value);
-            if (c.Validated)
+            ElvoTor.DataModel.Validators.DataModel.CustomValidationResult result = ValidateMandatory(value);
+            if (result.Validated)
             {
-                c = ValidateMaxLength(value, ElvoTor.DataModel.Sizes.DataModelSizes.Persons.LastName);
+                result = ValidateMaxLength(value, ElvoTor.DataModel.Sizes.DataModelSizes.Persons.LastName);
             }
-            if (c.Validated)
+            if (result.Validated)
             {
-                c = ValidateNoSpecialCharacters(value);
+                result = ValidateNoSpecialCharacters(value);
             }
-            return c;
+            return result;
         }
         public ElvoTor.DataModel.Validators.DataModel.CustomValidationResult ValidateSuffix(string value)
         {
@@ -102,12 +102,12 @@ namespace ElvoTor.DataModel.Validators
             {
                 return new ElvoTor.DataModel.Validators.DataModel.CustomValidationResult();
             }
-            ElvoTor.DataModel.Validators.DataModel.CustomValidationResult c = ValidateMaxLength(value, ElvoTor.DataModel.Sizes.DataModelSizes.Persons.Suffix);
-            if (c.Validated)
+            ElvoTor.DataModel.Validators.DataModel.CustomValidationResult result = ValidateMaxLength(value, ElvoTor.DataModel.Sizes.DataModelSizes.Persons.Suffix);
+            if (result.Validated)
             {
-                c = ValidateNoSpecialCharacters(value);
+                result = ValidateNoSpecialCharacters(value);
             }
-            return c;
+            return result;
         }
         public ElvoTor.DataModel.Validators.DataModel.CustomValidationResult ValidateNumber(string value, int idPerson)
         {
@@ -115,16 +115,16 @@ namespace ElvoTor.DataModel.Validators
             {
                 return new ElvoTor.DataModel.Validators.DataModel.CustomValidationResult();
             }
-            ElvoTor.DataModel.Validators.DataModel.CustomValidationResult c = ValidateMandatory(value);
-            if (c.Validated)
+            ElvoTor.DataModel.Validators.DataModel.CustomValidationResult result = ValidateMandatory(value);
+            if (result.Validated)
             {
-                c = ValidateMaxLength(value, ElvoTor.DataModel.Sizes.DataModelSizes.Persons.Number);
+                result = ValidateMaxLength(value, ElvoTor.DataModel.Sizes.DataModelSizes.Persons.Number);
             }
-            if (c.Validated)
+            if (result.Validated)
             {
-                c = ValidateNoSpecialCharacters(value);
+                result = ValidateNoSpecialCharacters(value);
             }
-            if (c.Validated)
+            if (result.Validated)
             {
                 // Uniqueness is checked against the current system's ID, so the same number may
                 // exist under a different system. The person's own ID is passed along with the
@@ -132,10 +132,10 @@ namespace ElvoTor.DataModel.Validators
                 // passed the local checks.
                 if (ElvoTor.Context.ProgramContext.Current.System.CurrentSystem != null && PersonsService.ExistsPersonNumber(ElvoTor.Context.ProgramContext.Current.System.CurrentSystem.ID, value, idPerson))
                 {
-                    c = new ElvoTor.DataModel.Validators.DataModel.CustomValidationResult(LanguageManager["PM096"]);
+                    result = new ElvoTor.DataModel.Validators.DataModel.CustomValidationResult(LanguageManager["PM096"]);
                 }
             }
-            return c;
+            return result;
         }
         public ElvoTor.DataModel.Validators.DataModel.CustomValidationResult ValidateCreationDateTime(System.Nullable<System.DateTime> creationValue, System.Nullable<System.DateTime> inValue, System.Nullable<System.DateTime> outValue)
         {
@@ -143,21 +143,21 @@ namespace ElvoTor.DataModel.Validators
             {
                 return new ElvoTor.DataModel.Validators.DataModel.CustomValidationResult();
             }
-            ElvoTor.DataModel.Validators.DataModel.CustomValidationResult c = ValidateMandatory(creationValue);
+            ElvoTor.DataModel.Validators.DataModel.CustomValidationResult result = ValidateMandatory(creationValue);
             // These locals are reused across both comparisons. Each comparison reassigns them
             // before use, so no value carries over between checks.
             System.Nullable<System.DateTime> nullable3;
-            System.DateTime dTime24;
+            System.DateTime notSetDateTime;
             System.Nullable<System.DateTime> nullable5;
-            if (c.Validated)
+            if (result.Validated)
             {
                 if (inValue.HasValue)
                 {
                     nullable3 = inValue;
-                    dTime24 = System.DateTime.MinValue;
+                    notSetDateTime = System.DateTime.MinValue;
                     // DateTime.MinValue counts as "not set", the same as null. The ordering check
                     // is skipped for it, so a MinValue in-time never raises PM097.
-                    if ((nullable3.HasValue ? (nullable3.GetValueOrDefault() != dTime24) : true))
+                    if ((nullable3.HasValue ? (nullable3.GetValueOrDefault() != notSetDateTime) : true))
                     {
                         nullable3 = creationValue;
                         nullable5 = inValue;
@@ -171,15 +171,15 @@ namespace ElvoTor.DataModel.Validators
                     }
                 }
             }
-            if (c.Validated)
+            if (result.Validated)
             {
                 if (outValue.HasValue)
                 {
                     nullable5 = outValue;
-                    dTime24 = System.DateTime.MinValue;
+                    notSetDateTime = System.DateTime.MinValue;
                     // A MinValue out-time is treated as absent, so a record without a check-out
                     // passes this comparison.
-                    if ((nullable5.HasValue ? (nullable5.GetValueOrDefault() != dTime24) : true))
+                    if ((nullable5.HasValue ? (nullable5.GetValueOrDefault() != notSetDateTime) : true))
                     {
                         nullable5 = creationValue;
                         nullable3 = outValue;
@@ -192,7 +192,7 @@ namespace ElvoTor.DataModel.Validators
                     }
                 }
             }
-            return c;
+            return result;
         }
         /// <summary>
         /// Address fields are limited by length only. Special characters are accepted here.
@@ -298,17 +298,17 @@ namespace ElvoTor.DataModel.Validators
                 return new ElvoTor.DataModel.Validators.DataModel.CustomValidationResult();
             }
             // The in-time is required here, unlike in the creation and out-time checks.
-            ElvoTor.DataModel.Validators.DataModel.CustomValidationResult c = ValidateMandatory(inValue);
+            ElvoTor.DataModel.Validators.DataModel.CustomValidationResult result = ValidateMandatory(inValue);
             System.Nullable<System.DateTime> nullable3;
-            System.DateTime dTime24;
+            System.DateTime notSetDateTime;
             System.Nullable<System.DateTime> nullable5;
-            if (c.Validated)
+            if (result.Validated)
             {
                 if (creationValue.HasValue)
                 {
                     nullable3 = creationValue;
-                    dTime24 = System.DateTime.MinValue;
-                    if ((nullable3.HasValue ? (nullable3.GetValueOrDefault() != dTime24) : true))
+                    notSetDateTime = System.DateTime.MinValue;
+                    if ((nullable3.HasValue ? (nullable3.GetValueOrDefault() != notSetDateTime) : true))
                     {
                         nullable3 = creationValue;
                         nullable5 = inValue;
@@ -319,7 +319,7 @@ namespace ElvoTor.DataModel.Validators
                     }
                 }
             }
-            if (c.Validated)
+            if (result.Validated)
             {
                 // With no out-time there is nothing more to compare. A passing result is returned
                 // at once, and the check-in itself has already been required above.
@@ -328,8 +328,8 @@ namespace ElvoTor.DataModel.Validators
                     return new ElvoTor.DataModel.Validators.DataModel.CustomValidationResult();
                 }
                 nullable5 = outValue;
-                dTime24 = System.DateTime.MinValue;
-                if ((nullable5.HasValue ? (nullable5.GetValueOrDefault() != dTime24) : true))
+                notSetDateTime = System.DateTime.MinValue;
+                if ((nullable5.HasValue ? (nullable5.GetValueOrDefault() != notSetDateTime) : true))
                 {
                     nullable5 = outValue;
                     nullable3 = inValue;
@@ -341,7 +341,7 @@ namespace ElvoTor.DataModel.Validators
                     }
                 }
             }
-            return c;
+            return result;
         }
         public ElvoTor.DataModel.Validators.DataModel.CustomValidationResult ValidateVisitorOutDateTime(System.Nullable<System.DateTime> creationValue, System.Nullable<System.DateTime> inValue, System.Nullable<System.DateTime> outValue)
         {
@@ -349,27 +349,27 @@ namespace ElvoTor.DataModel.Validators
             {
                 return new ElvoTor.DataModel.Validators.DataModel.CustomValidationResult();
             }
-            ElvoTor.DataModel.Validators.DataModel.CustomValidationResult c = new ElvoTor.DataModel.Validators.DataModel.CustomValidationResult();
+            ElvoTor.DataModel.Validators.DataModel.CustomValidationResult result = new ElvoTor.DataModel.Validators.DataModel.CustomValidationResult();
             // The out-time is optional. When it is null, no ordering rule applies and the result
             // passes.
             if (!outValue.HasValue)
             {
-                return c;
+                return result;
             }
             System.Nullable<System.DateTime> nullable3;
-            System.DateTime dTime24;
+            System.DateTime notSetDateTime;
             System.Nullable<System.DateTime> nullable5;
             if (creationValue.HasValue)
             {
                 nullable3 = creationValue;
-                dTime24 = System.DateTime.MinValue;
+                notSetDateTime = System.DateTime.MinValue;
                 // Creation and check-out must both be set to something other than MinValue before
                 // they are compared. If either is a placeholder, PM098 cannot arise here.
-                if ((nullable3.HasValue ? (nullable3.GetValueOrDefault() != dTime24) : true))
+                if ((nullable3.HasValue ? (nullable3.GetValueOrDefault() != notSetDateTime) : true))
                 {
                     nullable3 = outValue;
-                    dTime24 = System.DateTime.MinValue;
-                    if ((nullable3.HasValue ? (nullable3.GetValueOrDefault() != dTime24) : true))
+                    notSetDateTime = System.DateTime.MinValue;
+                    if ((nullable3.HasValue ? (nullable3.GetValueOrDefault() != notSetDateTime) : true))
                     {
                         nullable3 = creationValue;
                         nullable5 = outValue;
@@ -380,21 +380,21 @@ namespace ElvoTor.DataModel.Validators
                     }
                 }
             }
-            // c is still the default passing result at this point. The earlier failure returned
+            // The result is still the default passing one at this point. The earlier failure returned
             // directly, so this guard does not depend on it.
-            if (c.Validated)
+            if (result.Validated)
             {
                 if (inValue.HasValue)
                 {
                     nullable5 = inValue;
-                    dTime24 = System.DateTime.MinValue;
+                    notSetDateTime = System.DateTime.MinValue;
                     // Both the in-time and the out-time must be real values, not MinValue, before
                     // the PM099 comparison runs.
-                    if ((nullable5.HasValue ? (nullable5.GetValueOrDefault() != dTime24) : true))
+                    if ((nullable5.HasValue ? (nullable5.GetValueOrDefault() != notSetDateTime) : true))
                     {
                         nullable5 = outValue;
-                        dTime24 = System.DateTime.MinValue;
-                        if ((nullable5.HasValue ? (nullable5.GetValueOrDefault() != dTime24) : true))
+                        notSetDateTime = System.DateTime.MinValue;
+                        if ((nullable5.HasValue ? (nullable5.GetValueOrDefault() != notSetDateTime) : true))
                         {
                             nullable5 = outValue;
                             nullable3 = inValue;
@@ -406,7 +406,7 @@ namespace ElvoTor.DataModel.Validators
                     }
                 }
             }
-            return c;
+            return result;
         }
         public ElvoTor.DataModel.Validators.DataModel.CustomValidationResult ValidateEmail(string value)
         {
@@ -414,17 +414,17 @@ namespace ElvoTor.DataModel.Validators
             {
                 return new ElvoTor.DataModel.Validators.DataModel.CustomValidationResult();
             }
-            ElvoTor.DataModel.Validators.DataModel.CustomValidationResult c = ValidateMaxLength(value, ElvoTor.DataModel.Sizes.DataModelSizes.Persons.Email);
-            if (c.Validated)
+            ElvoTor.DataModel.Validators.DataModel.CustomValidationResult result = ValidateMaxLength(value, ElvoTor.DataModel.Sizes.DataModelSizes.Persons.Email);
+            if (result.Validated)
             {
                 // An empty or null e-mail is allowed. Only a non-empty value has to be a valid
                 // address.
                 if (!string.IsNullOrEmpty(value))
                 {
-                    c = ValidateEmailAddress(value);
+                    result = ValidateEmailAddress(value);
                 }
             }
-            return c;
+            return result;
         }
         public ElvoTor.DataModel.Validators.DataModel.CustomValidationResult ValidatePhone(string value)
         {
@@ -432,13 +432,13 @@ namespace ElvoTor.DataModel.Validators
             {
                 return new ElvoTor.DataModel.Validators.DataModel.CustomValidationResult();
             }
-            ElvoTor.DataModel.Validators.DataModel.CustomValidationResult c = ValidateMaxLength(value, ElvoTor.DataModel.Sizes.DataModelSizes.Persons.Phone);
-            if (c.Validated)
+            ElvoTor.DataModel.Validators.DataModel.CustomValidationResult result = ValidateMaxLength(value, ElvoTor.DataModel.Sizes.DataModelSizes.Persons.Phone);
+            if (result.Validated)
             {
                 // The phone format check runs only when the length check passed.
-                c = ValidatePhoneNumber(value);
+                result = ValidatePhoneNumber(value);
             }
-            return c;
+            return result;
         }
         public ElvoTor.DataModel.Validators.DataModel.CustomValidationResult ValidateWorkFax(string value)
         {
@@ -446,13 +446,13 @@ namespace ElvoTor.DataModel.Validators
             {
                 return new ElvoTor.DataModel.Validators.DataModel.CustomValidationResult();
             }
-            ElvoTor.DataModel.Validators.DataModel.CustomValidationResult c = ValidateMaxLength(value, ElvoTor.DataModel.Sizes.DataModelSizes.Persons.WorkFax);
-            if (c.Validated)
+            ElvoTor.DataModel.Validators.DataModel.CustomValidationResult result = ValidateMaxLength(value, ElvoTor.DataModel.Sizes.DataModelSizes.Persons.WorkFax);
+            if (result.Validated)
             {
                 // The fax format check runs only when the value fits the WorkFax size.
-                c = ValidateFax(value);
+                result = ValidateFax(value);
             }
-            return c;
+            return result;
         }
         /// <summary>
         /// value must not be null because its fields are read directly. mode decides how the
@@ -466,32 +466,32 @@ namespace ElvoTor.DataModel.Validators
             }
             // The order of these calls decides which message the user sees when several fields are
             // wrong. Only the first failure is reported. First name is checked before title.
-            ElvoTor.DataModel.Validators.DataModel.CustomValidationResult c = ValidateFirstName(value.FirstName);
-            if (c.Validated)
+            ElvoTor.DataModel.Validators.DataModel.CustomValidationResult result = ValidateFirstName(value.FirstName);
+            if (result.Validated)
             {
-                c = ValidateTitle(value.Title);
+                result = ValidateTitle(value.Title);
             }
-            if (c.Validated)
+            if (result.Validated)
             {
-                c = ValidateMiddleName(value.MiddleName);
+                result = ValidateMiddleName(value.MiddleName);
             }
-            if (c.Validated)
+            if (result.Validated)
             {
-                c = ValidateLastName(value.LastName);
+                result = ValidateLastName(value.LastName);
             }
-            if (c.Validated)
+            if (result.Validated)
             {
-                c = ValidateSuffix(value.Suffix);
+                result = ValidateSuffix(value.Suffix);
             }
             // During import the number is not checked at all. Mandatory, length, character and
             // uniqueness checks are all skipped.
-            if ((c.Validated && !ignoreNumberForImport))
+            if ((result.Validated && !ignoreNumberForImport))
             {
                 if (mode == ElvoTor.Types.UI.InformationCardMode.Create)
                 {
                     // In New mode the full number validation runs: mandatory, length, characters,
                     // then uniqueness.
-                    c = ValidateNumber(value.Number, value.ID);
+                    result = ValidateNumber(value.Number, value.ID);
                 }
                 else
                 {
@@ -502,82 +502,82 @@ namespace ElvoTor.DataModel.Validators
                     {
                         if (PersonsService.ExistsPersonNumber(ElvoTor.Context.ProgramContext.Current.System.CurrentSystem.ID, value.Number, value.ID))
                         {
-                            c = new ElvoTor.DataModel.Validators.DataModel.CustomValidationResult(LanguageManager["PM096"]);
+                            result = new ElvoTor.DataModel.Validators.DataModel.CustomValidationResult(LanguageManager["PM096"]);
                         }
                     }
                 }
             }
-            if (c.Validated)
+            if (result.Validated)
             {
                 // The three date checks overlap on the same pairs. Reordering them changes which
                 // of PM097, PM098 or PM099 is shown for the same record.
-                c = ValidateCreationDateTime(value.CreationDateTime, value.VisitorInDateTime, value.VisitorOutDateTime);
+                result = ValidateCreationDateTime(value.CreationDateTime, value.VisitorInDateTime, value.VisitorOutDateTime);
             }
-            if (c.Validated)
+            if (result.Validated)
             {
-                c = ValidateVisitorInDateTime(value.CreationDateTime, value.VisitorInDateTime, value.VisitorOutDateTime);
+                result = ValidateVisitorInDateTime(value.CreationDateTime, value.VisitorInDateTime, value.VisitorOutDateTime);
             }
-            if (c.Validated)
+            if (result.Validated)
             {
-                c = ValidateVisitorOutDateTime(value.CreationDateTime, value.VisitorInDateTime, value.VisitorOutDateTime);
+                result = ValidateVisitorOutDateTime(value.CreationDateTime, value.VisitorInDateTime, value.VisitorOutDateTime);
             }
-            if (c.Validated)
+            if (result.Validated)
             {
-                c = ValidateAddressStreet(value.AddressStreet);
+                result = ValidateAddressStreet(value.AddressStreet);
             }
-            if (c.Validated)
+            if (result.Validated)
             {
-                c = ValidateAddressCity(value.AddressCity);
+                result = ValidateAddressCity(value.AddressCity);
             }
-            if (c.Validated)
+            if (result.Validated)
             {
-                c = ValidateAddressZipCode(value.AddressZipCode);
+                result = ValidateAddressZipCode(value.AddressZipCode);
             }
-            if (c.Validated)
+            if (result.Validated)
             {
-                c = ValidateAddressState(value.AddressState);
+                result = ValidateAddressState(value.AddressState);
             }
-            if (c.Validated)
+            if (result.Validated)
             {
-                c = ValidateAddressCountry(value.AddressCountry);
+                result = ValidateAddressCountry(value.AddressCountry);
             }
-            if (c.Validated)
+            if (result.Validated)
             {
-                c = ValidateOrganization(value.Organization);
+                result = ValidateOrganization(value.Organization);
             }
-            if (c.Validated)
+            if (result.Validated)
             {
-                c = ValidateWorkPlace(value.WorkPlace);
+                result = ValidateWorkPlace(value.WorkPlace);
             }
-            if (c.Validated)
+            if (result.Validated)
             {
-                c = ValidateProfession(value.Profession);
+                result = ValidateProfession(value.Profession);
             }
-            if (c.Validated)
+            if (result.Validated)
             {
-                c = ValidateDepartment(value.Department);
+                result = ValidateDepartment(value.Department);
             }
-            if (c.Validated)
+            if (result.Validated)
             {
-                c = ValidateOffice(value.Office);
+                result = ValidateOffice(value.Office);
             }
-            if (c.Validated)
+            if (result.Validated)
             {
-                c = ValidateNotes(value.Notes);
+                result = ValidateNotes(value.Notes);
             }
-            if (c.Validated)
+            if (result.Validated)
             {
-                c = ValidatePhone(value.Phone);
+                result = ValidatePhone(value.Phone);
             }
-            if (c.Validated)
+            if (result.Validated)
             {
-                c = ValidateWorkFax(value.WorkFax);
+                result = ValidateWorkFax(value.WorkFax);
             }
-            if (c.Validated)
+            if (result.Validated)
             {
-                c = ValidateEmail(value.Email);
+                result = ValidateEmail(value.Email);
             }
-            return c;
+            return result;
         }
     }
 }
