@@ -117,7 +117,7 @@ namespace ElvoTor.RestUtils
             }
             catch (HttpRequestException httpex)
             {
-                string ex = httpex.GetType().ToString();
+                string exceptionType = httpex.GetType().ToString();
                 string msg = httpex.Message;
 
                 // Transport failures, timeouts and JSON parse errors all map to BadRequest.
@@ -126,7 +126,7 @@ namespace ElvoTor.RestUtils
             }
             catch (Exception e)
             {
-                string ex = e.GetType().ToString();
+                string exceptionType = e.GetType().ToString();
                 string msg = e.Message;
 
                 restResult = new RestResult<TResult>(HttpStatusCode.BadRequest, default(TResult));
@@ -198,14 +198,14 @@ namespace ElvoTor.RestUtils
             }
             catch (HttpRequestException httpex)
             {
-                string ex = httpex.GetType().ToString();
+                string exceptionType = httpex.GetType().ToString();
                 string msg = httpex.Message;
 
                 restResult = new RestResult<TResult>(HttpStatusCode.BadRequest, default(TResult));
             }
             catch (Exception e)
             {
-                string ex = e.GetType().ToString();
+                string exceptionType = e.GetType().ToString();
                 string msg = e.Message;
 
                 restResult = new RestResult<TResult>(HttpStatusCode.BadRequest, default(TResult));
@@ -277,14 +277,14 @@ namespace ElvoTor.RestUtils
             }
             catch (HttpRequestException httpex)
             {
-                string ex = httpex.GetType().ToString();
+                string exceptionType = httpex.GetType().ToString();
                 string msg = httpex.Message;
 
                 restResult = new RestResult<TResult>(HttpStatusCode.BadRequest, default(TResult));
             }
             catch (Exception e)
             {
-                string ex = e.GetType().ToString();
+                string exceptionType = e.GetType().ToString();
                 string msg = e.Message;
 
                 restResult = new RestResult<TResult>(HttpStatusCode.BadRequest, default(TResult));
@@ -359,7 +359,7 @@ namespace ElvoTor.RestUtils
             }
             catch (Exception e)
             {
-                string ex = e.GetType().ToString();
+                string exceptionType = e.GetType().ToString();
                 string msg = e.Message;
 
                 restResult = new RestResult<TResult>(HttpStatusCode.BadRequest, default(TResult));
@@ -470,7 +470,7 @@ namespace ElvoTor.RestUtils
             }
             catch (Exception e)
             {
-                string ex = e.GetType().ToString();
+                string exceptionType = e.GetType().ToString();
                 string msg = e.Message;
 
                 restResult = new RestResult<TResult>(HttpStatusCode.BadRequest, default(TResult));
@@ -591,7 +591,7 @@ namespace ElvoTor.RestUtils
             }
             catch (Exception e)
             {
-                string ex = e.GetType().ToString();
+                string exceptionType = e.GetType().ToString();
                 string msg = e.Message;
 
                 restResult = new RestResult<TResult>(HttpStatusCode.BadRequest, default(TResult));
@@ -671,7 +671,7 @@ namespace ElvoTor.RestUtils
             }
             catch (Exception e)
             {
-                string ex = e.GetType().ToString();
+                string exceptionType = e.GetType().ToString();
                 string msg = e.Message;
 
                 restResult = new RestResult<TResult>(HttpStatusCode.BadRequest, default(TResult));
@@ -743,7 +743,7 @@ namespace ElvoTor.RestUtils
             }
             catch (Exception e)
             {
-                string ex = e.GetType().ToString();
+                string exceptionType = e.GetType().ToString();
                 string msg = e.Message;
 
                 restResult = new RestResult<bool>(HttpStatusCode.BadRequest, false);
