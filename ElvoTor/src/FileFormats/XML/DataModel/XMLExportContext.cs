@@ -1287,75 +1287,75 @@ namespace ElvoTor.FileFormats.XML.DataModel
                         {
                             if (kKey.ScheduleMode == KeyScheduleMode.Standard)
                             {
-                                KeyStandardSchedule schedule1 = ((KeyStandardSchedule)kKey.ScheduleData);
+                                KeyStandardSchedule standardSchedule = ((KeyStandardSchedule)kKey.ScheduleData);
 
-                                if (schedule1.Sunday.Enabled)
+                                if (standardSchedule.Sunday.Enabled)
                                 {
                                     XMLTimeWindow xmlSlot = new XMLTimeWindow();
                                     xmlSlot.StartDay = XMLWeekDay.SUNDAY;
                                     xmlSlot.EndDay = XMLWeekDay.SUNDAY;
-                                    xmlSlot.StartTime = GetStrTime(schedule1.Sunday.FromTime);
-                                    xmlSlot.EndTime = GetStrTime(schedule1.Sunday.ToTime);
+                                    xmlSlot.StartTime = GetStrTime(standardSchedule.Sunday.FromTime);
+                                    xmlSlot.EndTime = GetStrTime(standardSchedule.Sunday.ToTime);
                                     keyData.UserKeyConfiguration.QuartzSettings.MultiWindowSchedule.TimeWindows.Add(xmlSlot);
                                 }
 
-                                if (schedule1.Monday.Enabled)
+                                if (standardSchedule.Monday.Enabled)
                                 {
                                     XMLTimeWindow xmlSlot = new XMLTimeWindow();
                                     xmlSlot.StartDay = XMLWeekDay.MONDAY;
                                     xmlSlot.EndDay = XMLWeekDay.MONDAY;
-                                    xmlSlot.StartTime = GetStrTime(schedule1.Monday.FromTime);
-                                    xmlSlot.EndTime = GetStrTime(schedule1.Monday.ToTime);
+                                    xmlSlot.StartTime = GetStrTime(standardSchedule.Monday.FromTime);
+                                    xmlSlot.EndTime = GetStrTime(standardSchedule.Monday.ToTime);
                                     keyData.UserKeyConfiguration.QuartzSettings.MultiWindowSchedule.TimeWindows.Add(xmlSlot);
                                 }
 
-                                if (schedule1.Tuesday.Enabled)
+                                if (standardSchedule.Tuesday.Enabled)
                                 {
                                     XMLTimeWindow xmlSlot = new XMLTimeWindow();
                                     xmlSlot.StartDay = XMLWeekDay.TUESDAY;
                                     xmlSlot.EndDay = XMLWeekDay.TUESDAY;
-                                    xmlSlot.StartTime = GetStrTime(schedule1.Tuesday.FromTime);
-                                    xmlSlot.EndTime = GetStrTime(schedule1.Tuesday.ToTime);
+                                    xmlSlot.StartTime = GetStrTime(standardSchedule.Tuesday.FromTime);
+                                    xmlSlot.EndTime = GetStrTime(standardSchedule.Tuesday.ToTime);
                                     keyData.UserKeyConfiguration.QuartzSettings.MultiWindowSchedule.TimeWindows.Add(xmlSlot);
                                 }
 
-                                if (schedule1.Wednesday.Enabled)
+                                if (standardSchedule.Wednesday.Enabled)
                                 {
                                     XMLTimeWindow xmlSlot = new XMLTimeWindow();
                                     xmlSlot.StartDay = XMLWeekDay.WEDNESDAY;
                                     xmlSlot.EndDay = XMLWeekDay.WEDNESDAY;
-                                    xmlSlot.StartTime = GetStrTime(schedule1.Wednesday.FromTime);
-                                    xmlSlot.EndTime = GetStrTime(schedule1.Wednesday.ToTime);
+                                    xmlSlot.StartTime = GetStrTime(standardSchedule.Wednesday.FromTime);
+                                    xmlSlot.EndTime = GetStrTime(standardSchedule.Wednesday.ToTime);
                                     keyData.UserKeyConfiguration.QuartzSettings.MultiWindowSchedule.TimeWindows.Add(xmlSlot);
                                 }
 
-                                if (schedule1.Thursday.Enabled)
+                                if (standardSchedule.Thursday.Enabled)
                                 {
                                     XMLTimeWindow xmlSlot = new XMLTimeWindow();
                                     xmlSlot.StartDay = XMLWeekDay.THURSDAY;
                                     xmlSlot.EndDay = XMLWeekDay.THURSDAY;
-                                    xmlSlot.StartTime = GetStrTime(schedule1.Thursday.FromTime);
-                                    xmlSlot.EndTime = GetStrTime(schedule1.Thursday.ToTime);
+                                    xmlSlot.StartTime = GetStrTime(standardSchedule.Thursday.FromTime);
+                                    xmlSlot.EndTime = GetStrTime(standardSchedule.Thursday.ToTime);
                                     keyData.UserKeyConfiguration.QuartzSettings.MultiWindowSchedule.TimeWindows.Add(xmlSlot);
                                 }
 
-                                if (schedule1.Friday.Enabled)
+                                if (standardSchedule.Friday.Enabled)
                                 {
                                     XMLTimeWindow xmlSlot = new XMLTimeWindow();
                                     xmlSlot.StartDay = XMLWeekDay.FRIDAY;
                                     xmlSlot.EndDay = XMLWeekDay.FRIDAY;
-                                    xmlSlot.StartTime = GetStrTime(schedule1.Friday.FromTime);
-                                    xmlSlot.EndTime = GetStrTime(schedule1.Friday.ToTime);
+                                    xmlSlot.StartTime = GetStrTime(standardSchedule.Friday.FromTime);
+                                    xmlSlot.EndTime = GetStrTime(standardSchedule.Friday.ToTime);
                                     keyData.UserKeyConfiguration.QuartzSettings.MultiWindowSchedule.TimeWindows.Add(xmlSlot);
                                 }
 
-                                if (schedule1.Saturday.Enabled)
+                                if (standardSchedule.Saturday.Enabled)
                                 {
                                     XMLTimeWindow xmlSlot = new XMLTimeWindow();
                                     xmlSlot.StartDay = XMLWeekDay.SATURDAY;
                                     xmlSlot.EndDay = XMLWeekDay.SATURDAY;
-                                    xmlSlot.StartTime = GetStrTime(schedule1.Saturday.FromTime);
-                                    xmlSlot.EndTime = GetStrTime(schedule1.Saturday.ToTime);
+                                    xmlSlot.StartTime = GetStrTime(standardSchedule.Saturday.FromTime);
+                                    xmlSlot.EndTime = GetStrTime(standardSchedule.Saturday.ToTime);
                                     keyData.UserKeyConfiguration.QuartzSettings.MultiWindowSchedule.TimeWindows.Add(xmlSlot);
                                 }
                             }
