@@ -504,13 +504,13 @@ namespace ElvoTor.FileFormats.SGUFIEngine.Utils
             //Resolve parametersInteger! (int pattern percentage)
             byte patternPercentage = noiseParams[0];
 
-            byte[] auxInt = new byte[4];
-            Array.Copy(noiseParams, 5, auxInt, 0, 4);
-            int intervalSize = SGUFIIntegerEncoder.DecodeInteger(auxInt, 0);
+            byte[] intBytes = new byte[4];
+            Array.Copy(noiseParams, 5, intBytes, 0, 4);
+            int intervalSize = SGUFIIntegerEncoder.DecodeInteger(intBytes, 0);
 
-            auxInt = new byte[4];
-            Array.Copy(noiseParams, 1, auxInt, 0, 4);
-            int intervals = SGUFIIntegerEncoder.DecodeInteger(auxInt, 0);
+            intBytes = new byte[4];
+            Array.Copy(noiseParams, 1, intBytes, 0, 4);
+            int intervals = SGUFIIntegerEncoder.DecodeInteger(intBytes, 0);
 
             long lastSegmentLength = data.Length % normalSegmentLength;
             int wholeSegments = intervals;

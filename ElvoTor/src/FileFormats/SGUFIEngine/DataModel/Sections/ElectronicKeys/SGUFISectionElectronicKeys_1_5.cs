@@ -45,7 +45,7 @@ public class SGUFISectionElectronicKeys_1_5 : SGUFISectionElectronicKeys_1_4
         // A count of zero or less runs no loop iterations and gives an empty collection.
         var count = reader.ReadInteger();
 
-        var ret = new SGUFISectionElectronicKeysTimeWindows_1_0();
+        var timeWindows = new SGUFISectionElectronicKeysTimeWindows_1_0();
 
         for (int i = 0; i < count; i++)
         {
@@ -60,9 +60,9 @@ public class SGUFISectionElectronicKeys_1_5 : SGUFISectionElectronicKeys_1_4
             timeWindow.StopDay = reader.ReadByte();
             timeWindow.StopTime = reader.ReadShort();
 
-            ret.TimeWindows.Add(timeWindow);
+            timeWindows.TimeWindows.Add(timeWindow);
         }
 
-        return ret;
+        return timeWindows;
     }
 }
