@@ -111,7 +111,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
 
         private byte[] GetKey()
         {
-            byte[] key = { 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0 };
+            byte[] key = { (byte)0, (byte)0, (byte)0, (byte)0, (byte)0, (byte)0, (byte)0, (byte)0, (byte)0, (byte)0, (byte)0, (byte)0, (byte)0, (byte)0, (byte)0, (byte)0 };
             return key;
         }
 
