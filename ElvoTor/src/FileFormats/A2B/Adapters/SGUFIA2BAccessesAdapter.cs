@@ -105,17 +105,7 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 						// as the final save below is skipped.
 						if (i == howManyCount - 1 && createAccesses && accesses != null)
 						{
-							ServiceLocator.Current.GetService<IAccessesTransceiver>().CreateAccesses(accesses);
-							foreach (var skippedRefCylinderGroup in refCylinderGroups)
-							{
-								accesses.SetAccess(skippedRefCylinderGroup.AccessesIndex, new AccessTypes(
-									AccessType.Disabled, AccessType.None
-								));
-							}
-							if (accesses.ID.KeyType == AccessesKeyType.KeyLine)
-							{
-								keyLinesWithAccessesMatrix.Add(accesses.ID.IDKey);
-							}
+							SaveLastAccesses();
 						}
 						continue;
 					}
@@ -348,29 +338,36 @@ namespace ElvoTor.FileFormats.A2B.Adapters
 				//final guardado multisistema
 				if (i == howManyCount - 1 && createAccesses)
 				{
-					ServiceLocator.Current.GetService<IAccessesTransceiver>().CreateAccesses(accesses);
-					int howManyCylinderGroups = refCylinderGroups.Count;
-
-					for (int j = 0; j < howManyCylinderGroups; j++)
-					{
-						var refCylinderGroup = refCylinderGroups[j];
-
-						// As in the boundary flush, the groups are disabled on the object after it
-						// has been passed to CreateAccesses.
-						accesses.SetAccess(refCylinderGroup.AccessesIndex, new AccessTypes(
-							AccessType.Disabled, AccessType.None
-						));
-					}
-
-					if (accesses.ID.KeyType == AccessesKeyType.KeyLine)
-					{
-						keyLinesWithAccessesMatrix.Add(accesses.ID.IDKey);
-					}
+					SaveLastAccesses();
 				}
 			}
 
 			// This runs after all file records, so the list contains every key line written above.
 			AddKeyLinesAccessesMatrixToAccessesListLOAL(keyLinesWithAccessesMatrix);
+
+			// Writes the key still being built after the last record, then disables the cylinder
+			// groups on it and records its key line.
+			void SaveLastAccesses()
+			{
+				ServiceLocator.Current.GetService<IAccessesTransceiver>().CreateAccesses(accesses);
+				int howManyCylinderGroups = refCylinderGroups.Count;
+
+				for (int j = 0; j < howManyCylinderGroups; j++)
+				{
+					var refCylinderGroup = refCylinderGroups[j];
+
+					// As in the boundary flush, the groups are disabled on the object after it
+					// has been passed to CreateAccesses.
+					accesses.SetAccess(refCylinderGroup.AccessesIndex, new AccessTypes(
+						AccessType.Disabled, AccessType.None
+					));
+				}
+
+				if (accesses.ID.KeyType == AccessesKeyType.KeyLine)
+				{
+					keyLinesWithAccessesMatrix.Add(accesses.ID.IDKey);
+				}
+			}
 		}
 
 		/// <summary>

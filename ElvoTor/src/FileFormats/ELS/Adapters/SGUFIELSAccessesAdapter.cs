@@ -76,16 +76,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                         // flush at the end of the loop is skipped.
                         if (i == accessesCount - 1 && process && currentAccesses != null)
                         {
-                            ServiceLocator.Current.GetService<IAccessesTransceiver>().CreateAccesses(currentAccesses);
-                            for (int j = 0; j < cylindersGroups.Count; j++)
-                            {
-                                currentAccesses.SetAccess(cylindersGroups[j].AccessesIndex, new AccessTypes(AccessType.Disabled, AccessType.None));
-                            }
-
-                            if (currentAccesses.ID.KeyType == AccessesKeyType.KeyLine)
-                            {
-                                thisAccessesUpdatedIDKeyLines.Add(currentAccesses.ID.IDKey);
-                            }
+                            SaveLastAccesses();
                         }
                         continue;
                     }
@@ -279,24 +270,31 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                 // skipped.
                 if (i == accessesCount - 1 && process)
                 {
-                    ServiceLocator.Current.GetService<IAccessesTransceiver>().CreateAccesses(currentAccesses);
-                    int g1cylinderGroupsCount = cylindersGroups.Count;
-                    for (int j = 0; j < g1cylinderGroupsCount; j++)
-                    {
-                        CylinderGroup cylinderGroup = cylindersGroups[j];
-                        currentAccesses.SetAccess(cylinderGroup.AccessesIndex, new AccessTypes(AccessType.Disabled, AccessType.None));
-                    }
-
-                    if (currentAccesses.ID.KeyType == AccessesKeyType.KeyLine)
-                    {
-                        thisAccessesUpdatedIDKeyLines.Add(currentAccesses.ID.IDKey);
-                    }
+                    SaveLastAccesses();
                 }
             }
 
             // This runs after all records are stored, so it can see which key lines already have
             // access rights.
             UpdateG1KeyLinesIfNeeded(thisAccessesUpdatedIDKeyLines);
+
+            // Writes the record still open after the last item, then disables the cylinder groups
+            // on it and records its key line.
+            void SaveLastAccesses()
+            {
+                ServiceLocator.Current.GetService<IAccessesTransceiver>().CreateAccesses(currentAccesses);
+                int g1cylinderGroupsCount = cylindersGroups.Count;
+                for (int j = 0; j < g1cylinderGroupsCount; j++)
+                {
+                    CylinderGroup cylinderGroup = cylindersGroups[j];
+                    currentAccesses.SetAccess(cylinderGroup.AccessesIndex, new AccessTypes(AccessType.Disabled, AccessType.None));
+                }
+
+                if (currentAccesses.ID.KeyType == AccessesKeyType.KeyLine)
+                {
+                    thisAccessesUpdatedIDKeyLines.Add(currentAccesses.ID.IDKey);
+                }
+            }
         }
 
         /// <summary>
@@ -349,27 +347,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                         // flush at the end of the loop is skipped.
                         if (i == accessesCount - 1 && process && currentAccesses != null)
                         {
-                            if (databaseAccesses == null)
-                            {
-                                if (accessesService.GetAccessesByID(AdapterContext.IDSystem, currentAccesses.ID.KeyType, currentAccesses.ID.IDKey) == null)
-                                {
-                                    accessesService.CreateAccesses(AdapterContext.IDSystem, currentAccesses.ID.KeyType, currentAccesses.ID.IDKey);
-                                    for (int j = 0; j < g1cylinderGroupsCount; j++)
-                                    {
-                                        currentAccesses.SetAccess(cylindersGroups[j].AccessesIndex, new AccessTypes(AccessType.Disabled, AccessType.None));
-                                    }
-                                }
-                                accessesService.UpdateAccesses(currentAccesses);
-                            }
-                            else
-                            {
-                                accessesService.UpdateAccesses(databaseAccesses);
-                            }
-
-                            if (currentAccesses.ID.KeyType == AccessesKeyType.KeyLine)
-                            {
-                                thisAccessesUpdatedIDKeyLines.Add(currentAccesses.ID.IDKey);
-                            }
+                            SaveLastAccesses();
                         }
                         continue;
                     }
@@ -618,28 +596,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                 // This flushes the last open record, as in Save.
                 if (i == accessesCount - 1 && process)
                 {
-                    if (databaseAccesses == null)
-                    {
-                        if (accessesService.GetAccessesByID(AdapterContext.IDSystem, currentAccesses.ID.KeyType, currentAccesses.ID.IDKey) == null)
-                        {
-                            var newAccesses = accessesService.CreateAccesses(AdapterContext.IDSystem, currentAccesses.ID.KeyType, currentAccesses.ID.IDKey);
-                            for (int j = 0; j < g1cylinderGroupsCount; j++)
-                            {
-                                CylinderGroup cylinderGroup = cylindersGroups[j];
-                                currentAccesses.SetAccess(cylinderGroup.AccessesIndex, new AccessTypes(AccessType.Disabled, AccessType.None));
-                            }
-                        }
-                        accessesService.UpdateAccesses(currentAccesses);
-                    }
-                    else
-                    {
-                        accessesService.UpdateAccesses(databaseAccesses);
-                    }
-
-                    if (currentAccesses.ID.KeyType == AccessesKeyType.KeyLine)
-                    {
-                        thisAccessesUpdatedIDKeyLines.Add(currentAccesses.ID.IDKey);
-                    }
+                    SaveLastAccesses();
                 }
 
                 // Some accesses are here already...
@@ -653,6 +610,34 @@ namespace ElvoTor.FileFormats.ELS.Adapters
             // This must run after all accesses are stored, because it reads them back from the
             // service.
             ProcessLockchartEditMode();
+
+            // Stores the record still open after the last item, creating it first when the
+            // database has none, and records its key line.
+            void SaveLastAccesses()
+            {
+                if (databaseAccesses == null)
+                {
+                    if (accessesService.GetAccessesByID(AdapterContext.IDSystem, currentAccesses.ID.KeyType, currentAccesses.ID.IDKey) == null)
+                    {
+                        var newAccesses = accessesService.CreateAccesses(AdapterContext.IDSystem, currentAccesses.ID.KeyType, currentAccesses.ID.IDKey);
+                        for (int j = 0; j < g1cylinderGroupsCount; j++)
+                        {
+                            CylinderGroup cylinderGroup = cylindersGroups[j];
+                            currentAccesses.SetAccess(cylinderGroup.AccessesIndex, new AccessTypes(AccessType.Disabled, AccessType.None));
+                        }
+                    }
+                    accessesService.UpdateAccesses(currentAccesses);
+                }
+                else
+                {
+                    accessesService.UpdateAccesses(databaseAccesses);
+                }
+
+                if (currentAccesses.ID.KeyType == AccessesKeyType.KeyLine)
+                {
+                    thisAccessesUpdatedIDKeyLines.Add(currentAccesses.ID.IDKey);
+                }
+            }
         }
 
         /// <summary>
