@@ -2259,7 +2259,6 @@ namespace ElvoTor.Actions
         /// </summary>
         private void DeleteCylinderJobsProcess(ObservableCollection<Job> summarizedJobs)
         {
-            ICylinderJobsService cylinderJobsService = ServiceLocator.Current.GetService<ICylinderJobsService>();
             JobRemover jobRemover = new JobRemover();
 
             try
@@ -2269,23 +2268,7 @@ namespace ElvoTor.Actions
                 ProgressViewActions.SetProgressViewBarMode(ViewProgressTaskIDs.DeleteCylinderJobs, true, false);
                 ProgressViewActions.SetProgressViewProgressBarData(ViewProgressTaskIDs.DeleteCylinderJobs, 0, numSummarizedJobs, 0);
 
-                List<Job> jobs = new List<Job>();
-                for (int i = 0; i < numSummarizedJobs; i++)
-                {
-                    Job job = summarizedJobs[i];
-                    // A row listed as NotAllowed for the authenticated C-key is skipped.
-                    if (job.Status == JobStatus.NotAllowed)
-                    {
-                        continue;
-                    }
-                    ObservableCollection<Job> allJobs = cylinderJobsService.GetPlannedJobsByCylinder(job.Cylinder, job.CylinderSide);
-
-                    int numAllJobs = allJobs.Count;
-                    for (int j = 0; j < numAllJobs; j++)
-                    {
-                        jobs.Add(allJobs[j]);
-                    }
-                }
+                List<Job> jobs = GetCylinderJobsToResendToLOT(summarizedJobs).ToList();
                 numSummarizedJobs = jobs.Count;
                 // Everything is removed inside one scope. An exception before Complete rolls back
                 // every removal and every access restore.
