@@ -243,10 +243,7 @@ namespace ElvoTor.Services
 				LoadingData = true;
                 ObservableCollection<Person> persons = Transceiver.GetPersonsBySystem(idSystem);
 				int number = persons.Count;
-				ClearEntities();
-				_personDictionary.Clear();
-				_personEmployees.Clear();
-				_personVisitors.Clear();
+				Reset(idSystem);
 				for (int i = 0; i < number; i++)
 				{
 					int chart = 1;
