@@ -139,30 +139,25 @@ namespace ElvoTor.Services
             ColumnsDataModel allColumns = GetAllColumnsByCollection(section);
             ObservableCollection<ColumnsInformation> lstVisibileColumns = new ObservableCollection<ColumnsInformation>();
             // try to get the collection from the cache, if not try to get it from the database and save it in the cache
-            if (_columnsForUsers.TryGetValue(section, out lstVisibileColumns))
+            if (!_columnsForUsers.TryGetValue(section, out lstVisibileColumns))
             {
-                foreach (ColumnsInformation info in allColumns.Fields)
+                // With nothing cached yet, the user's chosen columns are loaded and cached first.
+                lstVisibileColumns = GetColumnsByUser(section, idSystem, idUser).Fields;
+            }
+            foreach (ColumnsInformation info in allColumns.Fields)
+            {
+                // Contains relies on ColumnsInformation equality, so chosen entries must
+                // compare equal to the generator's entries to be filtered out.
+                if(lstVisibileColumns.Contains(info))
                 {
-                    // Contains relies on ColumnsInformation equality, so chosen entries must
-                    // compare equal to the generator's entries to be filtered out.
-                    if(lstVisibileColumns.Contains(info))
-                    {
-                        continue;
-                    }
-                    else
-                    {
-                        filteredModel.Fields.Add(info);
-                    }
+                    continue;
                 }
-                return filteredModel;
+                else
+                {
+                    filteredModel.Fields.Add(info);
+                }
             }
-            else
-            {
-                // With nothing cached yet, the user's chosen columns are loaded and cached first,
-                // then the available columns are filtered against them.
-                GetColumnsByUser(section, idSystem, idUser);
-                return GetAvailableColumnsByUser(section, idSystem, idUser);
-            }
+            return filteredModel;
         }
 
         /// <summary>
