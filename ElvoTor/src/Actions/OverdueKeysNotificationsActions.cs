@@ -158,7 +158,7 @@ namespace ElvoTor.Actions
                         continue;
 
                     // Check if it already has a notification
-                    if (this.OverdueKeysNotificationsService.GetOverdueKeyNotificationByID(idSystem, NotificationKeyType.MechanicalKey, mk.ID) != null)
+                    if (this.PersistedNotificationExists(idSystem, NotificationKeyType.MechanicalKey, mk.ID))
                         continue;
 
                     // Add new notification
@@ -196,7 +196,7 @@ namespace ElvoTor.Actions
                         continue;
 
                     // Check if it already has a notification
-                    if (this.OverdueKeysNotificationsService.GetOverdueKeyNotificationByID(idSystem, NotificationKeyType.ElectronicKey, ek.ID) != null)
+                    if (this.PersistedNotificationExists(idSystem, NotificationKeyType.ElectronicKey, ek.ID))
                         continue;
 
                     // Add new notification
@@ -232,7 +232,7 @@ namespace ElvoTor.Actions
                         continue;
 
                     // Check if it already has a notification
-                    if (this.OverdueKeysNotificationsService.GetOverdueKeyNotificationByID(idSystem, NotificationKeyType.CKey, ck.ID) != null)
+                    if (this.PersistedNotificationExists(idSystem, NotificationKeyType.CKey, ck.ID))
                         continue;
 
                     // Add new notification
@@ -362,6 +362,15 @@ namespace ElvoTor.Actions
 
 
         #region Privates
+
+        /// <summary>
+        /// Looks the notification up in the system given by the caller.
+        /// </summary>
+        private bool PersistedNotificationExists(int idSystem, NotificationKeyType keyType, int idKey)
+        {
+            OverdueKeyNotification notification = this.OverdueKeysNotificationsService.GetOverdueKeyNotificationByID(idSystem, keyType, idKey);
+            return notification != null;
+        }
 
         /// <summary>
         /// Maps a hand-out key type to the matching notification key type. Any other value maps to
