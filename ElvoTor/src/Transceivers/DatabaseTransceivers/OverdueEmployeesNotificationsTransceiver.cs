@@ -63,12 +63,13 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                         // Duplicates are found by a linear scan, which costs quadratic time in the
                         // row count. Employee is compared with ==, so the result depends on that
                         // type's equality.
-                        if (employeesNotificationList.Any(n => n.ID == employeesNotification.ID && n.Employee == employeesNotification.Employee))
+                        OverdueEmployeeNotification storedNotification = employeesNotificationList.FirstOrDefault(n => n.ID == employeesNotification.ID && n.Employee == employeesNotification.Employee);
+                        if (storedNotification != null)
                         {
                             // This opens a second connection while the reading one is still open.
                             // An error here aborts the whole read through the outer catch.
                             DeleteOverdueEmployeeNotification(employeesNotification);
-                            CreateOverdueEmployeeNotification(employeesNotificationList.First(n => n.ID == employeesNotification.ID && n.Employee == employeesNotification.Employee));
+                            CreateOverdueEmployeeNotification(storedNotification);
                             dr.NextRow();
                             continue;
                         }

@@ -62,13 +62,14 @@ namespace ElvoTor.Transceivers.DatabaseTransceivers
                         // Duplicates are detected with a linear scan of the list, so the cost
                         // grows with the square of the row count. Visitor is compared with ==, so
                         // the result depends on how that type defines equality.
-                        if (visitorsNotificationList.Any(n => n.ID == visitorsNotification.ID && n.Visitor == visitorsNotification.Visitor))
+                        OverdueVisitorNotification storedNotification = visitorsNotificationList.FirstOrDefault(n => n.ID == visitorsNotification.ID && n.Visitor == visitorsNotification.Visitor);
+                        if (storedNotification != null)
                         {
                             // This opens a second connection while the reading connection is still
                             // open. If it throws, the outer catch wraps the error and the whole
                             // read fails, even though part of the list was already built.
                             DeleteOverdueVisitorNotification(visitorsNotification);
-                            CreateOverdueVisitorNotification(visitorsNotificationList.First(n => n.ID == visitorsNotification.ID && n.Visitor == visitorsNotification.Visitor));
+                            CreateOverdueVisitorNotification(storedNotification);
                             dr.NextRow();
                             continue;
                         }
