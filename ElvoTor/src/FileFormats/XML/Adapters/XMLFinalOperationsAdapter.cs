@@ -602,10 +602,7 @@ namespace ElvoTor.FileFormats.XML.Adapters
                         HandIn handIn = CreateLostKeySubstituteHandIn(ckey);
 
                         ckey.IDUser = 0;
-                        if (handIn != null)
-                        {
-                            ckey.IDHandIn = handIn.ID;
-                        }
+                        ckey.IDHandIn = handIn.ID;
                     }
 
                     ckeysService.UpdateCKey(ckey);
