@@ -488,7 +488,8 @@ namespace ElvoTor.Managers.BackwardsStorage
 
             // A nested object that is not set, as a file of an older version leaves it, gives an
             // empty element.
-            if (parentProperty.GetValue(data) == null)
+            Object parentValue = parentProperty.GetValue(data);
+            if (parentValue == null)
             {
                 xmlWriter.WriteEndElement();
                 return;
@@ -498,15 +499,14 @@ namespace ElvoTor.Managers.BackwardsStorage
             {
                 if (isGenericListType(nestedProperty.PropertyType) && nestedProperty.PropertyType != typeof(string))
                 {
-                    // The parent's value is read again for each nested property rather than once.
-                    foreach (var element in (IEnumerable)nestedProperty.GetValue(parentProperty.GetValue(data)))
+                    foreach (var element in (IEnumerable)nestedProperty.GetValue(parentValue))
                     {
                         elsGenerateList(xmlWriter, element);
                     }
                 }
                 else
                 {
-                    elsGenerateDocumentSectionProperty(xmlWriter, nestedProperty, parentProperty.GetValue(data));
+                    elsGenerateDocumentSectionProperty(xmlWriter, nestedProperty, parentValue);
                 }
 
             }
