@@ -162,9 +162,7 @@ namespace ElvoTor.Managers.Fragments.DataModel
                     if (!keepAlive)
                     {
                         _AddPreviousFragment(_GetFragment(fragmentID), false);
-                        fragment = generator(fragmentType);
-                        ((ViewModelFragment)fragment.DataContext).DeferredConstructor();
-                        _UpdateFragmentWithMaximizedValues(fragment);
+                        fragment = _GenerateFragment(generator, fragmentType);
                     }
                     else
                     {
@@ -177,9 +175,7 @@ namespace ElvoTor.Managers.Fragments.DataModel
                 {
                     // New fragments are built, given their deferred setup and the current size
                     // limits, and cached only when keepAlive is set.
-                    fragment = generator(fragmentType);
-                    ((ViewModelFragment)fragment.DataContext).DeferredConstructor();
-                    _UpdateFragmentWithMaximizedValues(fragment);
+                    fragment = _GenerateFragment(generator, fragmentType);
                     if (keepAlive)
                     {
                         _AddPreviousFragment(fragment, keepAlive);
@@ -266,6 +262,17 @@ namespace ElvoTor.Managers.Fragments.DataModel
                     _AllocatedFragments.Add(fragment.FragmentID, fragment);
                 }
             }
+        }
+
+        /// <summary>
+        /// Builds a fragment and gives it its deferred setup and the current size limits.
+        /// </summary>
+        private Fragment _GenerateFragment(Func<FragmentType, Fragment> generator, FragmentType fragmentType)
+        {
+            Fragment fragment = generator(fragmentType);
+            ((ViewModelFragment)fragment.DataContext).DeferredConstructor();
+            _UpdateFragmentWithMaximizedValues(fragment);
+            return fragment;
         }
 
         private void _UpdateFragmentWithMaximizedValues(Fragment fragment)
