@@ -614,7 +614,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
                             {
                                 // An electronic key inherits its key group's value for this
                                 // cylinder.
-                                var ekAccess = accesses.Find(c => c.ID.IDKey == pIdKeyGroup && c.ID.KeyType == AccessesKeyType.KeyGroup).GetAccess(cyl.AccessesIndex);
+                                var ekAccess = keyGroupRow.GetAccess(cyl.AccessesIndex);
 
                                 // Dynamic keys translate the group's single value into the paired
                                 // form: ON becomes ON_ON and OFF becomes OFF_OFF. If the group
@@ -641,7 +641,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
                         {
                             if (pIdAccessType == AccessesKeyType.ElectronicKey && keyGroupRow != null)
                             {
-                                var ekAccess = accesses.Find(c => c.ID.IDKey == pIdKeyGroup && c.ID.KeyType == AccessesKeyType.KeyGroup).GetAccess(cyl.AccessesIndex);
+                                var ekAccess = keyGroupRow.GetAccess(cyl.AccessesIndex);
 
                                 if (pKeyDeviceType == KeyDeviceType.DynamicKey)
                                 {
@@ -664,7 +664,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
                         {
                             if (pIdAccessType == AccessesKeyType.ElectronicKey && keyGroupRow != null)
                             {
-                                var ekAccess = accesses.Find(c => c.ID.IDKey == pIdKeyGroup && c.ID.KeyType == AccessesKeyType.KeyGroup).GetAccess(cyl.AccessesIndex);
+                                var ekAccess = keyGroupRow.GetAccess(cyl.AccessesIndex);
 
                                 if (pKeyDeviceType == KeyDeviceType.DynamicKey)
                                 {
@@ -687,7 +687,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
                         {
                             if (pIdAccessType == AccessesKeyType.ElectronicKey && keyGroupRow != null)
                             {
-                                var ekAccess = accesses.Find(c => c.ID.IDKey == pIdKeyGroup && c.ID.KeyType == AccessesKeyType.KeyGroup).GetAccess(cyl.AccessesIndex);
+                                var ekAccess = keyGroupRow.GetAccess(cyl.AccessesIndex);
 
                                 if (pKeyDeviceType == KeyDeviceType.DynamicKey)
                                 {
@@ -710,7 +710,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
                         {
                             if (pIdAccessType == AccessesKeyType.ElectronicKey && keyGroupRow != null)
                             {
-                                var ekAccess = accesses.Find(c => c.ID.IDKey == pIdKeyGroup && c.ID.KeyType == AccessesKeyType.KeyGroup).GetAccess(cyl.AccessesIndex);
+                                var ekAccess = keyGroupRow.GetAccess(cyl.AccessesIndex);
 
                                 // Both halves of an EE cylinder are translated independently. A
                                 // half whose group value is neither ON nor OFF stays None. For
@@ -744,7 +744,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
                         {
                             if (pIdAccessType == AccessesKeyType.ElectronicKey && keyGroupRow != null)
                             {
-                                newAccess.SetAccess(cyl.AccessesIndex, accesses.Find(c => c.ID.IDKey == pIdKeyGroup && c.ID.KeyType == AccessesKeyType.KeyGroup).GetAccess(cyl.AccessesIndex));
+                                newAccess.SetAccess(cyl.AccessesIndex, keyGroupRow.GetAccess(cyl.AccessesIndex));
                                 break;
                             }
                             newAccess.SetAccess(cyl.AccessesIndex, new AccessTypes(AccessType.Disabled, AccessType.None));
@@ -757,7 +757,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
                         {
                             if (pIdAccessType == AccessesKeyType.ElectronicKey && keyGroupRow != null)
                             {
-                                newAccess.SetAccess(cyl.AccessesIndex, accesses.Find(c => c.ID.IDKey == pIdKeyGroup && c.ID.KeyType == AccessesKeyType.KeyGroup).GetAccess(cyl.AccessesIndex));
+                                newAccess.SetAccess(cyl.AccessesIndex, keyGroupRow.GetAccess(cyl.AccessesIndex));
                                 break;
                             }
                             newAccess.SetAccess(cyl.AccessesIndex, new AccessTypes(AccessType.None, AccessType.Disabled));
@@ -770,7 +770,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
                         {
                             if (pIdAccessType == AccessesKeyType.ElectronicKey && keyGroupRow != null)
                             {
-                                newAccess.SetAccess(cyl.AccessesIndex, accesses.Find(c => c.ID.IDKey == pIdKeyGroup && c.ID.KeyType == AccessesKeyType.KeyGroup).GetAccess(cyl.AccessesIndex));
+                                newAccess.SetAccess(cyl.AccessesIndex, keyGroupRow.GetAccess(cyl.AccessesIndex));
                                 break;
                             }
                             newAccess.SetAccess(cyl.AccessesIndex, new AccessTypes(AccessType.Disabled, AccessType.Disabled));
@@ -783,7 +783,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
                         {
                             if (pIdAccessType == AccessesKeyType.ElectronicKey && keyGroupRow != null)
                             {
-                                newAccess.SetAccess(cyl.AccessesIndex, accesses.Find(c => c.ID.IDKey == pIdKeyGroup && c.ID.KeyType == AccessesKeyType.KeyGroup).GetAccess(cyl.AccessesIndex));
+                                newAccess.SetAccess(cyl.AccessesIndex, keyGroupRow.GetAccess(cyl.AccessesIndex));
                                 break;
                             }
                             newAccess.SetAccess(cyl.AccessesIndex, new AccessTypes(AccessType.None, AccessType.None));
