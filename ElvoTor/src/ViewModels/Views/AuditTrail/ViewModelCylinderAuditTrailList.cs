@@ -318,12 +318,6 @@ public class ViewModelCylinderAuditTrailList : ViewModelBase
             // names, so it depends on the conversion returning exactly those strings.
             if (viewItem.ElementType == LanguageManager[ElvoTorStrings.AuditTrail.ElectronicKeyType])
             {
-                // This user lookup runs only when item.CKey is set, and its
-                // result is not used for the name.
-                User user = item.CKey is null ? null : ServiceLocator.Current.GetService<IUsersService>()
-                    .GetUserByID(ProgramContext.Current.System.CurrentSystem.ID, item.CKey.IDUser);
-     
-
                 Person personQualification = ServiceLocator.Current.GetService<IPersonsService>()
                     .GetPersonByID(ProgramContext.Current.System.CurrentSystem.ID, item.IDKeyHolder);
 
