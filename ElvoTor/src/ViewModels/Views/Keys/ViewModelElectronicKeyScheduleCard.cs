@@ -627,16 +627,16 @@ namespace ElvoTor.ViewModels.Views.Keys
                                 {
                                     if (string.IsNullOrEmpty(keyJobs[i].LinkedJobs) == false)
                                     {
+                                        // LinkedJobs holds job IDs separated by commas.
+                                        // Empty entries are skipped, but int.Parse throws on
+                                        // any entry that is not a number.
+                                        var jobsIDList = keyJobs[i].LinkedJobs.Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries);
+
                                         // Each comma-separated entry is compared with the ID text
                                         // as a whole.
-                                        if (keyJobs[i].LinkedJobs.Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries).Contains(jobPendingUpdateSchedule.ID.ToString()))
+                                        if (jobsIDList.Contains(jobPendingUpdateSchedule.ID.ToString()))
                                         {
                                             jobsIDToRemove.Add(keyJobs[i].ID);
-
-                                            // LinkedJobs holds job IDs separated by commas.
-                                            // Empty entries are skipped, but int.Parse throws on
-                                            // any entry that is not a number.
-                                            var jobsIDList = keyJobs[i].LinkedJobs.Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries);
 
                                             for (int x = 0; x < jobsIDList.Length; x++)
                                             {
