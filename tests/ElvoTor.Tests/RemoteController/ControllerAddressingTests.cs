@@ -27,18 +27,11 @@ namespace ElvoTor.Tests.RemoteController
                 var configuration = services.Fake<IConfigurationService>();
                 configuration.On["GetConfigurationAACode"] = args => new AACode();
                 configuration.On["GetConfiguration"] = args => new Configuration();
+                services.Undo(() => { RestCaller.URLBase = urlBase; ProgramContext.Current.System.CurrentSystem = system; });
                 ProgramContext.Current.System.CurrentSystem = new SystemData { ID = 2, SystemNumber = "S-2" };
-                try
-                {
-                    typeof(AppController).GetMethod("SetRemoteCertificates", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(new AppController(), null);
+                typeof(AppController).GetMethod("SetRemoteCertificates", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(new AppController(), null);
 
-                    Assert.Equal("http://10.1.2.3:51130/remote_controller", RestCaller.URLBase);
-                }
-                finally
-                {
-                    RestCaller.URLBase = urlBase;
-                    ProgramContext.Current.System.CurrentSystem = system;
-                }
+                Assert.Equal("http://10.1.2.3:51130/remote_controller", RestCaller.URLBase);
             }
         }
 

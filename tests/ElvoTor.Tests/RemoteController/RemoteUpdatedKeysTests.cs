@@ -37,18 +37,12 @@ namespace ElvoTor.Tests.RemoteController
                 services.Fake<IControllersService>().On["GetRemoteUpdatedKeys"] = args => Task.FromResult(new RestResult<List<KeyRemoteUpdatedInformation>>(HttpStatusCode.OK,
                     new List<KeyRemoteUpdatedInformation> { new KeyRemoteUpdatedInformation { Group = 9, UID = 90, UpdatedDateTime = at },
                         new KeyRemoteUpdatedInformation { Group = 3, UID = 30, UpdatedDateTime = at } }));
+                services.Undo(() => ProgramContext.Current.System.CurrentSystem = system);
                 ProgramContext.Current.System.CurrentSystem = new SystemData { ID = 2, SystemNumber = "S-2" };
-                try
-                {
-                    await new ControllerActions().GetRevalidatedAccessTokenKeysInformation();
+                await new ControllerActions().GetRevalidatedAccessTokenKeysInformation();
 
-                    Assert.Equal(at, known.LastRemoteUpdate);
-                    Assert.Same(known, keys.Calls.Single(c => c.MethodName == "UpdateElectronicKey").Args[0]);
-                }
-                finally
-                {
-                    ProgramContext.Current.System.CurrentSystem = system;
-                }
+                Assert.Equal(at, known.LastRemoteUpdate);
+                Assert.Same(known, keys.Calls.Single(c => c.MethodName == "UpdateElectronicKey").Args[0]);
             }
         }
     }

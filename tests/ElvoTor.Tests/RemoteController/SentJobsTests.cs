@@ -47,24 +47,17 @@ namespace ElvoTor.Tests.RemoteController
                     return Task.FromResult(new RestResult<bool>(HttpStatusCode.OK, true));
                 };
                 ExecutedJobsTests.ForgetFinderServices();
+                services.Undo(() => { ProgramContext.Current.System.CurrentSystem = system; ExecutedJobsTests.ForgetFinderServices(); });
                 ProgramContext.Current.System.CurrentSystem = new SystemData { ID = 2, SystemNumber = "S-2" };
-                try
-                {
-                    var send = typeof(ControllerActions).GetMethod("InternalSendJobsToControllerAsync", BindingFlags.NonPublic | BindingFlags.Instance);
-                    Assert.True(await (Task<bool>)send.Invoke(new ControllerActions(), new object[] { new ObservableCollection<Job>(jobs), false }));
+                var send = typeof(ControllerActions).GetMethod("InternalSendJobsToControllerAsync", BindingFlags.NonPublic | BindingFlags.Instance);
+                Assert.True(await (Task<bool>)send.Invoke(new ControllerActions(), new object[] { new ObservableCollection<Job>(jobs), false }));
 
-                    var request = Assert.Single(sent);
-                    Assert.Equal(41, Assert.Single(request).ID);
-                    Assert.Null(request[0].JobKey);
-                    Assert.Equal("41", request[0].LinkedJobs);
-                    Assert.Equal(JobStatus.SentToController, jobs[1].Status);
-                    Assert.Single(jobsService.Calls, c => c.MethodName == "UpdateDynamicJob" && ((Job)c.Args[0]).ID == 41);
-                }
-                finally
-                {
-                    ProgramContext.Current.System.CurrentSystem = system;
-                    ExecutedJobsTests.ForgetFinderServices();
-                }
+                var request = Assert.Single(sent);
+                Assert.Equal(41, Assert.Single(request).ID);
+                Assert.Null(request[0].JobKey);
+                Assert.Equal("41", request[0].LinkedJobs);
+                Assert.Equal(JobStatus.SentToController, jobs[1].Status);
+                Assert.Single(jobsService.Calls, c => c.MethodName == "UpdateDynamicJob" && ((Job)c.Args[0]).ID == 41);
             }
         }
     }

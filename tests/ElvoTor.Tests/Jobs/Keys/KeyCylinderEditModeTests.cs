@@ -35,15 +35,9 @@ namespace ElvoTor.Tests.Jobs.Keys
             using (var services = new Registered())
             {
                 ReplacementKeyAuthorizationsTests.AddJobServices(services, jobs, accesses.Object);
+                services.Undo(() => ProgramContext.Current.System.CurrentSystem = system);
                 ProgramContext.Current.System.CurrentSystem = new SystemData { ID = 1, SystemNumber = "S-1" };
-                try
-                {
-                    return new LockchartAccessesElectronicKeyForCylinderEditModeTransition().Transition(cylinder, key, LockchartAccessSide.Both, false);
-                }
-                finally
-                {
-                    ProgramContext.Current.System.CurrentSystem = system;
-                }
+                return new LockchartAccessesElectronicKeyForCylinderEditModeTransition().Transition(cylinder, key, LockchartAccessSide.Both, false);
             }
         }
 
