@@ -50,7 +50,8 @@ namespace ElvoTor.Fragments.Keys
 			ObservableCollection<KeyListItemAdapter> targetCollection;
 
 			// The previous state picks the next step in the cycle: None gives descending,
-			// Descending gives the original order, and anything else gives ascending.
+			// Descending gives ascending, and anything else gives the original order; the new
+			// state names the order shown.
 			if (e.OldSortingState == SortingState.Descending)
 			{
 				var sortedList = new List<KeyListItemAdapter>();
@@ -125,7 +126,7 @@ namespace ElvoTor.Fragments.Keys
 				}
 
 				source = sortedList;
-				e.NewSortingState = SortingState.None;
+				e.NewSortingState = SortingState.Ascending;
 			}
 			else if (e.OldSortingState == SortingState.None)
 			{
@@ -190,7 +191,7 @@ namespace ElvoTor.Fragments.Keys
 				}
 
 				source = sortedList;
-				e.NewSortingState = SortingState.Ascending;
+				e.NewSortingState = SortingState.Descending;
 			}
 			else
 			{
@@ -231,7 +232,7 @@ namespace ElvoTor.Fragments.Keys
 				}
 
 				source = sortedList;
-				e.NewSortingState = SortingState.Descending;
+				e.NewSortingState = SortingState.None;
 			}
 
 			// The grid's ItemsSource is moved in place rather than replaced, so the row objects
