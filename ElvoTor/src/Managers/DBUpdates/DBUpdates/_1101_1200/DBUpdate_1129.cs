@@ -21,9 +21,9 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
         {
             // @UseApproverKey defaults to NULL, and the UPDATE always assigns it. Any caller that
             // leaves it out therefore clears a flag set earlier for that system.
-            // @supportCylImpFromFile is written to the supportImportCylinders column, and
-            // @standardKeyAccessCardType is written to standardKeyAccessCard, so the parameter
-            // names do not match the column names. The masterKey parameters have no defaults here,
+            // @supportCylImpFromFile is written to the supportImportCylinders column, so that name
+            // does not match its column; @standardKeyAccessCardType is written to the column of
+            // the same name, as in the create procedure. The masterKey parameters have no defaults here,
             // so every caller must pass them. Only the row with a matching @ID changes; an unknown
             // ID updates nothing and raises no error. SET NOCOUNT ON means no row count is sent
             // back, so the returned affected-row figure cannot be used to tell whether a row
@@ -108,7 +108,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
                         ,[labelPrinterName] = @labelPrinterName
                         ,[enableCableAttachment] = @enableCableAttachment
                         ,[automatedMasterkeySystem] = @automatedMasterkeySystem
-                        ,[standardKeyAccessCard] = @standardKeyAccessCardType
+                        ,[standardKeyAccessCardType] = @standardKeyAccessCardType
                         ,[IKLPopUpMode] = @IKLPopUpMode
                         ,[AccCardMCN] = @AccCardMCN
                         ,[KeyFobMCN] = @KeyFobMCN
