@@ -23,7 +23,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
             // Every column is assigned on each call, including UseApproverKey, which defaults to
             // NULL. Leaving a parameter out therefore writes its default, not the stored value.
             // @supportCylImpFromFile maps to supportImportCylinders, and
-            // @standardKeyAccessCardType maps to standardKeyAccessCard. @masterKeyValue is
+            // @standardKeyAccessCardType to the column of its name. @masterKeyValue is
             // varchar(MAX) here, matching the create procedures, so a value saved at creation
             // also fits on update. The UPDATE changes only the row whose
             // ID equals @ID; a missing ID changes nothing and raises no error. With SET NOCOUNT
@@ -108,7 +108,7 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
                         ,[labelPrinterName] = @labelPrinterName
                         ,[enableCableAttachment] = @enableCableAttachment
                         ,[automatedMasterkeySystem] = @automatedMasterkeySystem
-                        ,[standardKeyAccessCard] = @standardKeyAccessCardType
+                        ,[standardKeyAccessCardType] = @standardKeyAccessCardType
                         ,[IKLPopUpMode] = @IKLPopUpMode
                         ,[AccCardMCN] = @AccCardMCN
                         ,[KeyFobMCN] = @KeyFobMCN
