@@ -58,17 +58,17 @@ public partial class FragmentCylinderList : CustomControls.Fragments.Fragment
             return;
         }
 
-        // Each click moves the header state one step, None to Ascending to Descending and back to
-        // None. The Descending state here means the original Position order, and the mode check
-        // below depends on that.
+        // Each click moves the header state one step, None to Descending to Ascending and back to
+        // None, and the state names the order shown. None means the original Position order, and
+        // the mode check below depends on that.
         if ((e.OldSortingState == Telerik.Windows.Controls.SortingState.Descending)) {
-            e.NewSortingState = Telerik.Windows.Controls.SortingState.None;
+            e.NewSortingState = Telerik.Windows.Controls.SortingState.Ascending;
             sourceItems = sourceItems.OrderBy(c => PadNumbers(c.GetType().GetProperty((e.Column as Telerik.Windows.Controls.GridViewDataColumn).GetDataMemberName()).GetValue(c, null).ToString()));
         } else if ((e.OldSortingState == Telerik.Windows.Controls.SortingState.None)) {
-            e.NewSortingState = Telerik.Windows.Controls.SortingState.Ascending;
+            e.NewSortingState = Telerik.Windows.Controls.SortingState.Descending;
             sourceItems = sourceItems.OrderByDescending(c => PadNumbers(c.GetType().GetProperty((e.Column as Telerik.Windows.Controls.GridViewDataColumn).GetDataMemberName()).GetValue(c, null).ToString()));
         } else {
-            e.NewSortingState = Telerik.Windows.Controls.SortingState.Descending;
+            e.NewSortingState = Telerik.Windows.Controls.SortingState.None;
             sourceItems = sourceItems.OrderBy(c => c.Position);
         }
 
@@ -110,15 +110,15 @@ public partial class FragmentCylinderList : CustomControls.Fragments.Fragment
 
         // visualize sorting symbol
         for (int i = 0, loopTo3 = RadGridView.Columns.Count; i < loopTo3; i++) {
-            // Mode is Ordered as soon as any column is not in Descending; for the clicked column
-            // its new state counts. Normal only when all are in Descending.
+            // Mode is Ordered as soon as any column is not in None; for the clicked column
+            // its new state counts. Normal only when all are in None.
             if (RadGridView.Columns[i].Header == e.Column.Header) {
-                if ((e.NewSortingState != Telerik.Windows.Controls.SortingState.Descending)) {
+                if ((e.NewSortingState != Telerik.Windows.Controls.SortingState.None)) {
                     (DataContext as ViewModelFragmentCylinderList).CylinderListColumnsMode = CylinderListDataMode.Ordered;
                     return;
                 }
             } else {
-                if ((RadGridView.Columns[i].SortingState != Telerik.Windows.Controls.SortingState.Descending)) {
+                if ((RadGridView.Columns[i].SortingState != Telerik.Windows.Controls.SortingState.None)) {
                     (DataContext as ViewModelFragmentCylinderList).CylinderListColumnsMode = CylinderListDataMode.Ordered;
                     return;
                 }

@@ -92,8 +92,8 @@ namespace ElvoTor.Views.Pickers
                 return;
             }
 
-            // Each state moves to the next on every click: Descending becomes None, None becomes
-            // Ascending, and anything else becomes Descending.
+            // Each state moves to the next on every click, naming the order shown: Descending
+            // becomes Ascending, None becomes Descending, and anything else becomes None.
             if (e.OldSortingState == SortingState.Descending)
             {
                 // Keeps the snapshot taken on an earlier pass and retakes it only when none exists
@@ -102,7 +102,7 @@ namespace ElvoTor.Views.Pickers
                 {
                     originalSortedCollection = new ObservableCollection<ElectronicKey>(sortedCollection);
                 }
-                e.NewSortingState = SortingState.None;
+                e.NewSortingState = SortingState.Ascending;
                 sortedCollection = sortedCollection.OrderBy(c =>
                 {
                     // The column's data member name is looked up by reflection on the runtime
@@ -124,7 +124,7 @@ namespace ElvoTor.Views.Pickers
             }
             else if (e.OldSortingState == SortingState.None)
             {
-                e.NewSortingState = SortingState.Ascending;
+                e.NewSortingState = SortingState.Descending;
                 sortedCollection = sortedCollection.OrderByDescending(c =>
                 {
                     string name = DataFieldDescriptorExtensions.GetDataMemberName(e.Column as GridViewDataColumn);
@@ -140,7 +140,7 @@ namespace ElvoTor.Views.Pickers
             }
             else
             {
-                e.NewSortingState = SortingState.Descending;
+                e.NewSortingState = SortingState.None;
                 sortedCollection = originalSortedCollection;
             }
             
@@ -170,7 +170,7 @@ namespace ElvoTor.Views.Pickers
                 {
                     originalSortedCollection2 = new ObservableCollection<ElectronicKey>(sortedCollection2);
                 }
-                e.NewSortingState = SortingState.None;
+                e.NewSortingState = SortingState.Ascending;
                 sortedCollection2 = sortedCollection2.OrderBy(c =>
                 {
                     string name = DataFieldDescriptorExtensions.GetDataMemberName(e.Column as GridViewDataColumn);
@@ -186,7 +186,7 @@ namespace ElvoTor.Views.Pickers
             }
             else if (e.OldSortingState == SortingState.None)
             {
-                e.NewSortingState = SortingState.Ascending;
+                e.NewSortingState = SortingState.Descending;
                 sortedCollection2 = sortedCollection2.OrderByDescending(c =>
                 {
                     string name = DataFieldDescriptorExtensions.GetDataMemberName(e.Column as GridViewDataColumn);
@@ -202,7 +202,7 @@ namespace ElvoTor.Views.Pickers
             }
             else
             {
-                e.NewSortingState = SortingState.Descending;
+                e.NewSortingState = SortingState.None;
                 sortedCollection2 = originalSortedCollection2;
             }
 
