@@ -1,17 +1,27 @@
 using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
 using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Text;
 using System.Threading;
+using ElvoTor.Actions.Interfaces;
+using ElvoTor.DataModel;
+using ElvoTor.DataModel.SubModel.Accesses;
 using ElvoTor.DataModel.SubModel.Schedules;
 using ElvoTor.FileFormats.Backup.DataParts;
 using ElvoTor.FileFormats.Backup.Types;
 using ElvoTor.FileFormats.Backup.DataParts.Sections;
 using ElvoTor.FileFormats.Backup;
+using ElvoTor.Managers.Languages.Interfaces;
 using ElvoTor.Managers.Locations.Interfaces;
 using ElvoTor.Managers.Logs.Interfaces;
+using ElvoTor.Services.Interfaces;
 using ElvoTor.Tests.CLIQ;
+using ElvoTor.Transceivers.Interfaces;
+using ElvoTor.Types.Accesses;
+using ElvoTor.Types.Cylinders;
 using ElvoTor.Types.Schedules;
 using ElvoTor.Utils.Arrays;
 using ElvoTor.Utils.Security;
@@ -134,6 +144,35 @@ namespace ElvoTor.Tests.Jobs.Data
             typeof(FMBImporter).GetMethod("RestoreSupervisorPasswordFiles", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(importer, null);
 
             Assert.Equal(before, File.ReadAllBytes(passwords));
+        }
+
+        [Fact]
+        public void ALockchartRepairGivesAKeyLineWithoutAccessesItsRowAndThenChecksItsKeyGroups()
+        {
+            // Key line 1 has no access row; its key group 10 may open cylinder 5 (index 1, E_).
+            var group = new Accesses { IDSystem = 1, ID = new AccessesID(AccessesKeyType.KeyGroup, 10) };
+            group.SetAccess(1, new AccessTypes(AccessType.ON, AccessType.None));
+            var stored = new List<Accesses> { group };
+            registered.Fake<IAccessesService>();
+            registered.Fake<IProgressViewActions>();
+            registered.Fake<ILanguageManager>().Answer = call => "{0} {1}";
+            registered.Fake<ICKeysTransceiver>();
+            registered.Fake<ICylinderGroupsTransceiver>().On["GetCylinderGroupsBySystem"] = a => new ObservableCollection<CylinderGroup>();
+            registered.Fake<IElectronicKeysTransceiver>().On["GetElectronicKeysBySystem"] = a => new ObservableCollection<ElectronicKey>();
+            registered.Fake<IKeyLinesTransceiver>().On["GetKeyLinesBySystem"] = a => new ObservableCollection<KeyLine> { new KeyLine { IDSystem = 1, ID = 1 } };
+            registered.Fake<IKeyGroupsTransceiver>().On["GetKeyGroupsBySystem"] = a => new ObservableCollection<KeyGroup> { new KeyGroup { IDSystem = 1, ID = 10, IDKeyLine = 1 } };
+            registered.Fake<ICylindersTransceiver>().On["GetCylindersBySystem"] = a => new ObservableCollection<Cylinder> { new Cylinder { IDSystem = 1, ID = 5, AccessesIndex = 1, Type = CylinderType.E_, Status = CylinderStatus.Installed } };
+            var accesses = registered.Fake<IAccessesTransceiver>();
+            accesses.On["GetAccessesBySystem"] = a => new ObservableCollection<Accesses>(stored);
+            accesses.On["CreateAccesses"] = a => { stored.Add((Accesses)a[0]); return null; };
+            accesses.On["DeleteAccesses"] = a => { stored.Remove((Accesses)a[0]); return null; };
+
+            new MBSectionAccesses().FixLockchartAccesses(1);
+
+            Accesses keyLine = Assert.Single(stored, x => x.ID.KeyType == AccessesKeyType.KeyLine && x.ID.IDKey == 1);
+            Assert.Equal(AccessType.OFF, keyLine.GetAccess(1).A);
+            Assert.Same(group, Assert.Single(stored, x => x.ID.KeyType == AccessesKeyType.KeyGroup));
+            Assert.Equal(AccessType.ON, group.GetAccess(1).A);
         }
     }
 }

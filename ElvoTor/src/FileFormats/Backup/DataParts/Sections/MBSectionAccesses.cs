@@ -188,6 +188,10 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
                 }
             }
 
+            // The key line pass above may have created or recreated key line rows, and each key
+            // group is checked against its key line row, so the list is reloaded here too.
+            accesseses = new List<Accesses>(accessesTransceiver.GetAccessesBySystem(idSystem));
+
             if (shortcut)
             {
                 viewProgressActions.SetProgressViewProgressBarData(ViewProgressTaskIDs.FixAccesses, 0, keyGroups.Count, 0);
