@@ -8,9 +8,11 @@ using System.Text;
 using System.Threading;
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.DataModel;
+using ElvoTor.DataModel.CylinderFirmwareUpgrade;
 using ElvoTor.DataModel.SubModel.Accesses;
 using ElvoTor.DataModel.SubModel.Schedules;
 using ElvoTor.FileFormats.Backup.DataParts;
+using ElvoTor.FileFormats.Backup.DataParts.Base;
 using ElvoTor.FileFormats.Backup.Types;
 using ElvoTor.FileFormats.Backup.DataParts.Sections;
 using ElvoTor.FileFormats.Backup;
@@ -173,6 +175,34 @@ namespace ElvoTor.Tests.Jobs.Data
             Assert.Equal(AccessType.OFF, keyLine.GetAccess(1).A);
             Assert.Same(group, Assert.Single(stored, x => x.ID.KeyType == AccessesKeyType.KeyGroup));
             Assert.Equal(AccessType.ON, group.GetAccess(1).A);
+        }
+
+        [Fact]
+        public void FirmwareUpgradeSessionItemsAreRestoredUnderTheSystemTheirSessionIsRestoredInto()
+        {
+            // The transceivers are kept once read; they are made to ask the registry again.
+            FieldInfo sessionsField = typeof(MBDataPart).GetField("_cylinderFirmwareUpgradeSessionsTransceiver", BindingFlags.NonPublic | BindingFlags.Static);
+            FieldInfo itemsField = typeof(MBDataPart).GetField("_cylinderFirmwareUpgradeSessionItemsTransceiver", BindingFlags.NonPublic | BindingFlags.Static);
+            sessionsField.SetValue(null, null);
+            itemsField.SetValue(null, null);
+            registered.Undo(() => { sessionsField.SetValue(null, null); itemsField.SetValue(null, null); });
+            var sessions = registered.Fake<ICylinderFirmwareUpgradeSessionsTransceiver>();
+            var items = registered.Fake<ICylinderFirmwareUpgradeSessionItemsTransceiver>();
+            items.On["CreateCylinderFirmwareUpgradeSessionItem"] = a => a[0];
+            // A session of system 3 with one item, restored as system 8.
+            var section = new MBSectionCylinderFirmwareUpgradeSessions();
+            var session = new MBSectionCylinderFirmwareUpgradeSession { IDSystem = 3, ID = 5 };
+            session.SessionItems.SessionItems.Add(new MBSectionCylinderFirmwareUpgradeSessionItem { IDSystem = 3, IDSession = 5, ID = 1, IDCylinder = 7 });
+            section.Sessions.Add(session);
+            var context = new MBContext { NewSystemID = 8 };
+
+            section.SaveData(context, context.NewSystemID);
+
+            var created = (CylinderFirmwareUpgradeSession)Assert.Single(sessions.Calls).Args[0];
+            var item = (CylinderFirmwareUpgradeSessionItem)Assert.Single(items.Calls).Args[0];
+            Assert.Equal(8, created.IDSystem);
+            Assert.Equal(created.IDSystem, item.IDSystem);
+            Assert.Equal(created.ID, item.IDSession);
         }
     }
 }

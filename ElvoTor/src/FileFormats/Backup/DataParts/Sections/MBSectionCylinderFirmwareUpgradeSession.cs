@@ -87,7 +87,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 			session.SessionDateTime = this.SessionDateTime;
 
 			// The session row is created before its items are restored. The items are saved with
-			// their own stored IDSystem and IDSession, not with the values set on this session.
+			// their own stored IDSession and under the context's NewSystemID, the system restored.
 			CylinderFirmwareUpgradeSessionsTransceiver.CreateCylinderFirmwareUpgradeSession(session);
 
 			this.SessionItems.SaveData(context, session);

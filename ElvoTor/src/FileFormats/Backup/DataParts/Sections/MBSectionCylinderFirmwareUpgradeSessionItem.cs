@@ -165,14 +165,14 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
 			this.FirmwareVersionStamp = sessionItem.FirmwareVersion.Stamp;
 		}
 		/// <summary>
-		/// Restores the item with the IDSystem it was backed up with, unlike the session, which
-		/// takes the target system id as a parameter. The created database row is not used
+		/// Restores the item under the system being restored, the context's NewSystemID, which is
+		/// also the one its session is saved under. The created database row is not used
 		/// afterwards.
 		/// </summary>
 		public void SaveData(MBContext context)
 		{
 			CylinderFirmwareUpgradeSessionItem sessionItem = new CylinderFirmwareUpgradeSessionItem();
-			sessionItem.IDSystem = this.IDSystem;
+			sessionItem.IDSystem = context.NewSystemID;
 			sessionItem.IDSession = this.IDSession;
 			sessionItem.ID = this.ID;
 			sessionItem.IDCylinder = this.IDCylinder;

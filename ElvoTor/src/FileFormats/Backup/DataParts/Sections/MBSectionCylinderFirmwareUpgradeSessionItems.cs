@@ -48,8 +48,8 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
             }
         }
         /// <summary>
-        /// The session argument is not used; each item restores with the IDSystem and IDSession it
-        /// carries.
+        /// The session argument is not used; each item restores with the IDSession it carries,
+        /// under the context's NewSystemID.
         /// </summary>
         public void SaveData(MBContext context, CylinderFirmwareUpgradeSession session)
         {
