@@ -182,12 +182,11 @@ namespace ElvoTor.Actions
                     }
 
                     #region Check credentials for electronic cylinders.
-                    // Credentials are always checked against side A here, even when the job below
-                    // targets side B on an ME or _E cylinder.
+                    // Credentials are checked against the side that gets the job below.
                     bool isCredentialCheckOk = this.CheckCKeyAccess(
                         ProgramContext.Current.Authentication.AuthenticatedCKey,
                         currentCylinder,
-                        LockchartAccessSide.A,
+                        side,
                         ignorepopup: false);
 
                     if (!isCredentialCheckOk)
