@@ -221,6 +221,17 @@ namespace ElvoTor.Actions
                     return;
                 }
 
+                //Authenticate with C-Key
+                if (Utils.DependencyInjection.ServiceLocator.Current.GetService<Interfaces.IAuthenticationActions>().AuthenticateIndirect(ElvoTor.CLIQApi.Types.CLIQAPIPDPort.Key, true) != CLIQApi.Types.CLIQAPIIndirectAuthenticationResult.Authenticated)
+                {
+                    return;
+                }
+
+                // This clears the whole LOAL list on the inserted key. The stored accesses and
+                // events below follow the key, so a cancelled authentication or a failed delete
+                // leaves them as they were.
+                CLIQAPI.Accesses.DeleteFullLOAL(CLIQApi.Types.CLIQAPIPDPort.Key);
+
                 var cylinders = Utils.DependencyInjection.ServiceLocator.Current.GetService<Services.Interfaces.ICylindersService>().GetCylindersBySystem(electronicKey.IDSystem);
                 Utils.Lockchart.LockchartAccessesTransitionManagerRemoveDynamic transitionManager = new Utils.Lockchart.LockchartAccessesTransitionManagerRemoveDynamic();
 
@@ -276,15 +287,6 @@ namespace ElvoTor.Actions
                     //Update Accesses
                     accessesService.UpdateAccesses(accesses);
                 }
-
-                //Authenticate with C-Key
-                if (Utils.DependencyInjection.ServiceLocator.Current.GetService<Interfaces.IAuthenticationActions>().AuthenticateIndirect(ElvoTor.CLIQApi.Types.CLIQAPIPDPort.Key, true) != CLIQApi.Types.CLIQAPIIndirectAuthenticationResult.Authenticated)
-                {
-                    return;
-                }
-
-                // This clears the whole LOAL list on the inserted key.
-                CLIQAPI.Accesses.DeleteFullLOAL(CLIQApi.Types.CLIQAPIPDPort.Key);
 
                 // After the delete, the list sizes are read back from the key. The stored key is
                 // saved only when one of the three maximum sizes differs. A failed read is ignored
