@@ -756,13 +756,11 @@ namespace ElvoTor.Actions
                     {
                         if (isQuartz)
                         {
-                            // When the key's current validity mode is Never, or the key does not
-                            // use a schedule, the schedule is not written. The comparison uses the
-                            // stored values from before the validity mode and UseSchedule are
-                            // replaced below.
-                            if (electronicKey.ValidityMode != KeyValidityMode.Never)
+                            // When the edited validity mode is Never, or the edited hand-out does
+                            // not use a schedule, the schedule is not written.
+                            if (keyValidityMode != KeyValidityMode.Never)
                             {
-                                if (electronicKey.UseSchedule)
+                                if (handOut.UseSchedule)
                                 {
                                     electronicKey.ScheduleMode = keyScheduleMode;
                                     CLIQAPIReadKeyListSizes QuartzReadDynamicKeyListSizesResult = ReadQuartzKeyScheduleAndLotProgrammingSize();

@@ -168,5 +168,26 @@ namespace ElvoTor.Tests.ViewModels
                 Assert.DoesNotContain(dialogs.Calls, c => c.MethodName == "ShowError");
             }
         }
+
+        // An inserted quartz key whose hand-out is edited to use a schedule and be valid gets the
+        // schedule it is edited to, though it had none and was never valid before.
+        [Fact]
+        public void AnInsertedKeysHandOutEditedToUseAScheduleStoresThatScheduleOnTheKey()
+        {
+            using (var services = KeyServices(out var dialogs, out _, out _, out _))
+            {
+                var key = new ElectronicKey { IDSystem = 1, ID = 6, Status = KeyStatus.HandedOut, DeviceType = KeyDeviceType.QuartzKey, ValidityMode = KeyValidityMode.Never };
+                services.Fake<IElectronicKeysService>().On["GetElectronicKeyByID"] = a => key;
+                services.Fake<ElvoTor.CLIQApi.Interfaces.ICLIQAPI>().On["get_Information"] = a => new Fake<ElvoTor.CLIQApi.Interfaces.ICLIQAPIInformation>
+                    { Answer = c => new ElvoTor.CLIQApi.Parts.DataModel.Commands.CLIQAPIReadKeyListSizes() }.Object;
+                var handOut = new HandOut { IDSystem = 1, ID = 21, KeyType = HandOutKeyType.ElectronicKey, IDKey = 6, PersonType = HandOutPersonType.Employee, IDPerson = 3, UseSchedule = true };
+                var schedule = new ElvoTor.DataModel.SubModel.Schedules.KeyStandardSchedule();
+
+                Assert.True(new HandOutActions().EditHandOutElectronicKey(handOut, KeyScheduleMode.Standard, schedule, KeyValidityMode.Always, null, null, true));
+                Assert.Equal(new object[] { KeyScheduleMode.Standard, true, KeyValidityMode.Always }, new object[] { key.ScheduleMode, key.UseSchedule, key.ValidityMode });
+                Assert.Same(schedule, key.ScheduleData);
+                Assert.DoesNotContain(dialogs.Calls, c => c.MethodName == "ShowError");
+            }
+        }
     }
 }
