@@ -70,6 +70,10 @@ namespace ElvoTor.CLIQApi.CLIQAPICommands.Information
             // as a parse exception through the index access below.
             response.Result.ThrowException();
 
+            // The device answers a query sent under the session key with its data encrypted under
+            // the same key, so the data is decrypted before Group and UID are read from it.
+            response.Decrypt(SessionKeyA2);
+
             try
             {
                 // Only Group and UID are taken from the reply; HolidayBan, Index and RightDate are
