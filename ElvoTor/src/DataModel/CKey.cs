@@ -1,4 +1,3 @@
-using ElvoTor.Commands.Updates;
 using ElvoTor.DataModel.Base;
 using ElvoTor.DataModel.Interfaces;
 using ElvoTor.DataModel.SubModel;
@@ -80,13 +79,8 @@ namespace ElvoTor.DataModel
                 }
 
                 _name = value;
-                // The field is set first, so the command sees the new name. Renaming a key with a
-                // known programming mode also runs an update command on it. While the mode is
-                // Unknown, only the notification is raised.
-                if (ProgrammedMode != CLIQAPIProgrammingMode.Unknown)
-                {
-                    new UpdateCKeyCommand().Execute(this);
-                }
+                // Only the notification is raised; the key is saved by whoever edits it, as the
+                // card does after AssignEntity and the list through its update command.
                 Changed("Name");
             }
         }
@@ -468,9 +462,7 @@ namespace ElvoTor.DataModel
 		/// <returns></returns>
 		public CKey CloneEntity()
         {
-            // ProgrammedMode is set after Name. While the new object's mode is still Unknown, the
-            // Name setter does not run the update command. ListSizes gets its own copy.
-            // FirmwareVersion is shared by reference with this key.
+            // ListSizes gets its own copy. FirmwareVersion is shared by reference with this key.
             return new CKey
             {
                 IDSystem = IDSystem,
@@ -505,9 +497,6 @@ namespace ElvoTor.DataModel
         {
             IDSystem = cKey.IDSystem;
             ID = cKey.ID;
-            // If this key already has a known ProgrammedMode and the name differs, the Name setter
-            // runs the update command here. That happens before ProgrammedMode is copied from
-            // cKey.
             Name = cKey.Name;
             Marking = cKey.Marking;
             IDUser = cKey.IDUser;
