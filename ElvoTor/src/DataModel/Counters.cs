@@ -23,6 +23,7 @@ namespace ElvoTor.DataModel
                 if (value == mNextEmployeeNumber)
                     return;
                 mNextEmployeeNumber = value;
+                Changed();
             }
         }
 
@@ -34,6 +35,7 @@ namespace ElvoTor.DataModel
                 if (value == mNextVisitorNumber)
                     return;
                 mNextVisitorNumber = value;
+                Changed();
             }
         }
 
