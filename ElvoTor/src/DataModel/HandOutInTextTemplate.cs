@@ -8,8 +8,8 @@ using System.Windows;
 namespace ElvoTor.DataModel
 {
     /// <summary>
-    /// Unlike the other entities, these setters raise no change notification, so bound views are
-    /// not told about edits.
+    /// A hand-out or hand-in text template. As in the other entities, a setter that changes its
+    /// value raises a change notification, so bound views and the Name validation are refreshed.
     /// </summary>
     public class HandOutInTextTemplate : IndexedEntity<int>
     {
@@ -38,6 +38,7 @@ namespace ElvoTor.DataModel
                 if (this.name != value)
                 {
                     this.name = value;                    
+                    this.Changed(nameof(Name));
                 }
             }
         }
@@ -54,6 +55,7 @@ namespace ElvoTor.DataModel
                 if (this.templateText != value)
                 {
                     this.templateText = value;                    
+                    this.Changed(nameof(TemplateText));
                 }
             }
         }
@@ -70,6 +72,7 @@ namespace ElvoTor.DataModel
                 if (this.templateType != value)
                 {
                     this.templateType = value;                    
+                    this.Changed(nameof(TemplateType));
                 }
             }
         }
