@@ -122,14 +122,14 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
                                   .Execute();
                     }
 
-                    // Key line entries are likewise written to the mechanical keys table.
+                    // Key line entries are written to the key lines table, matched on KeyLineId.
                     List<string> keyLineReferences = document.GetItemsField("KeyLineReference");
                     List<string> keyLineExternalNumbers = document.GetItemsField("KeyLineExternalNumber");
 
                     int nbKeyLines = keyLineReferences.Count;
                     for (int j = 0; j < nbKeyLines; ++j)
                     {
-                        connection.CreateQuery("UPDATE cylinders.MechanicalKeys SET ExternalNumber = @extNumber WHERE DocumentId = @docId AND KeyHolderId = @reference")
+                        connection.CreateQuery("UPDATE cylinders.KeyLines SET ExternalNumber = @extNumber WHERE DocumentId = @docId AND KeyLineId = @reference")
                                   .AddParameter("docId", DatabaseParameterFieldType.Integer, documentId)
                                   .AddParameter("extNumber", DatabaseParameterFieldType.String, keyLineExternalNumbers[j])
                                   .AddParameter("reference", DatabaseParameterFieldType.Integer, keyLineReferences[j])
