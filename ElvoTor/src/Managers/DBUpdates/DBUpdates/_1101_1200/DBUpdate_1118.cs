@@ -107,15 +107,15 @@ namespace ElvoTor.Managers.DBUpdates.DBUpdates._1101_1200
                                   .Execute();
                     }
 
-                    // Key group entries are written to the mechanical keys table, matched on
-                    // KeyHolderId.
+                    // Key group entries are written to the key groups table, matched on
+                    // KeyGroupId.
                     List<string> keyGroupReferences = document.GetItemsField("KeyGroupReference");
                     List<string> keyGroupExternalNumbers = document.GetItemsField("KeyGroupExternalNumber");
 
                     int nbKeyGroups = keyGroupReferences.Count;
                     for (int j = 0; j < nbKeyGroups; ++j)
                     {
-                        connection.CreateQuery("UPDATE cylinders.MechanicalKeys SET ExternalNumber = @extNumber WHERE DocumentId = @docId AND KeyHolderId = @reference")
+                        connection.CreateQuery("UPDATE cylinders.KeyGroups SET ExternalNumber = @extNumber WHERE DocumentId = @docId AND KeyGroupId = @reference")
                                   .AddParameter("docId", DatabaseParameterFieldType.Integer, documentId)
                                   .AddParameter("extNumber", DatabaseParameterFieldType.String, keyGroupExternalNumbers[j])
                                   .AddParameter("reference", DatabaseParameterFieldType.Integer, keyGroupReferences[j])
