@@ -20,6 +20,11 @@ namespace ElvoTor.Managers.Database.SQLServer
         /// </summary>
         private int index=0;
 
+        /// <summary>
+        /// The number of loaded rows that Fetch has moved the cursor onto so far.
+        /// </summary>
+        private int fetched=0;
+
         private List<Object[]> rows= new List<object[]>();
         private List<string> fieldNames= new List<string>();
 
@@ -180,17 +185,18 @@ namespace ElvoTor.Managers.Database.SQLServer
 
 
         /// <summary>
-        /// Advances the same cursor as NextRow, but only when the underlying reader yields another
-        /// record.
+        /// Moves the same cursor as NextRow onto the next loaded row that Fetch has not yet moved
+        /// onto, row 1 first, so a loop while Fetch returns true visits every row once.
         /// </summary>
         public bool Fetch()
         {
             try
             {
-                bool res=reader.Read();
+                bool res=fetched < rows.Count;
                 if (res)
                 { 
-                    index=index+1;
+                    fetched=fetched+1;
+                    index=fetched;
                 }
                 return res;
             }
