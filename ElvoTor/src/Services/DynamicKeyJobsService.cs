@@ -336,15 +336,20 @@ namespace ElvoTor.Services
 
         /// <summary>
         /// Order matters: the store is deleted first, so if it throws, the cache and counter are
-        /// left unchanged. The counter is always decremented, even for an automatic audit trail
-        /// read that was never counted.
+        /// left unchanged. The counter is decremented for every job except an audit trail read on
+        /// a key with automatic audit trail, which was never counted.
         /// </summary>
         public void DeleteJob(Job job)
         {
             LoadJobsIfNecessary(job.IDSystem);
             Transceiver.DeleteJob(job);
             RemoveEntity(job);
-            DecrementDyanmicKeyAuditTrailJobsCounter(job.ElectronicKey);
+
+            if (job.Reason != JobReason.ReadAuditTrail || !job.ElectronicKey.AutomaticAT)
+            {
+                DecrementDyanmicKeyAuditTrailJobsCounter(job.ElectronicKey);
+            }
+
             MessageManager.Process(new RefreshJobNotificationsMessage());
         }
 

@@ -20,8 +20,10 @@ using ElvoTor.Managers.Messages;
 using ElvoTor.Managers.Messages.Interfaces;
 using ElvoTor.Messages.Jobs;
 using ElvoTor.Messages.ScheduleTemplates;
+using ElvoTor.Services;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Tests.CLIQ;
+using ElvoTor.Transceivers.Interfaces;
 using ElvoTor.UIModel.CKeyTasks;
 using ElvoTor.Types.CKeyTasks;
 using ElvoTor.Types.EncryptedFirmwares;
@@ -228,6 +230,29 @@ namespace ElvoTor.Tests.Jobs.Remote
                     settings.ComPort = comPort;
                     settings.ComSpeed = comSpeed;
                 }
+            }
+        }
+
+        // An audit trail read of a key that reads its audit trail by itself is not counted, so
+        // deleting it leaves the key counted for its other job.
+        [Fact]
+        public void DeletingAnUncountedAutomaticAuditTrailReadKeepsTheKeyCountedForItsOtherJob()
+        {
+            var key = new ElectronicKey { IDSystem = 1, ID = 5, AutomaticAT = true };
+            var read = new Job { IDSystem = 1, ID = 1, ElementType = JobElement.DynamicKey, IDElement = 5, Type = JobType.AuditTrail, Reason = JobReason.ReadAuditTrail };
+            var grant = new Job { IDSystem = 1, ID = 2, ElementType = JobElement.DynamicKey, IDElement = 5, Type = JobType.Authorizations, Reason = JobReason.Reprogramming };
+            using (var services = new Registered())
+            {
+                RemoteController.ExecutedJobsTests.ForgetFinderServices();
+                services.Undo(RemoteController.ExecutedJobsTests.ForgetFinderServices);
+                services.Fake<IElectronicKeysService>().On["GetElectronicKeyByID"] = a => key;
+                services.Fake<IJobsTransceiver>().On["GetDynamicKeyJobsBySystem"] = a => new ObservableCollection<Job> { read, grant };
+                services.Fake<IMessageManager>();
+                var jobs = new DynamicKeyJobsService();
+                Assert.Equal(1, jobs.CountDynamicKeysWithJobs(1));
+
+                jobs.DeleteJob(read);
+                Assert.Equal(1, jobs.CountDynamicKeysWithJobs(1));
             }
         }
 
