@@ -106,6 +106,23 @@ namespace ElvoTor.Tests.Jobs.Remote
         }
 
         [Fact]
+        public void AnAuditTrailReadForSpecificDatesKeepsTheEventsFromTheFirstToTheLastDay()
+        {
+            using (var services = new Registered())
+            {
+                services.Fake<IElectronicKeysService>().Answer = call => new ElectronicKey { ID = 5, DeviceType = KeyDeviceType.QuartzKey };
+                services.Fake<IHandOutsService>().Answer = call => new ObservableCollection<HandOut>();
+                // A quartz key's events on 1 to 4 January 2000 (day words 1 to 4), at midnight.
+                byte[] data = Enumerable.Range(1, 4).SelectMany(day => new byte[] { 1, 9, 0, 1, 0, (byte)day, 0, 0, 0, 0, 2, 0 }).ToArray();
+                var filter = new JobExtraDataAuditTrailFilter(new DateTime(2000, 1, 2), new DateTime(2000, 1, 3));
+
+                var events = new JobProcessorReadCylinderAuditTrail().ParseCylinderAuditTrailEvents(1, 7, data, filter.Serialize(), LockchartAccessSide.A);
+
+                Assert.Equal(new[] { new DateTime(2000, 1, 2), new DateTime(2000, 1, 3) }, events.Select(e => e.DateTime));
+            }
+        }
+
+        [Fact]
         public void ACylinderJobIsPlannedUnderTheNextJobNumberAndAnnouncedAndOnlyPendingJobsCountAsPending()
         {
             using (var services = new Registered())

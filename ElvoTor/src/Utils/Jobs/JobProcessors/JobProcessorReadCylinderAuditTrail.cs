@@ -310,7 +310,7 @@ namespace ElvoTor.Utils.Jobs.JobProcessors
                     }
                     else
                     {
-                        if (cylinderAuditTrailItem.DateTime < jobExtraDataAuditTrailFilter.ToDate)
+                        if (cylinderAuditTrailItem.DateTime < jobExtraDataAuditTrailFilter.FromDate)
                         {
                             // Skipped events are still counted in numberOfEventsIn.
                             numberOfEventsIn++;
