@@ -33,6 +33,7 @@ using ElvoTor.Types.Keys;
 using ElvoTor.Types.Lockchart;
 using ElvoTor.Utils.DependencyInjection;
 using ElvoTor.Utils.Jobs.JobProcessors;
+using ElvoTor.Utils.Jobs.JobRemovers;
 using ElvoTor.Utils.Jobs.JobTaskGenerators;
 using Xunit;
 
@@ -76,6 +77,23 @@ namespace ElvoTor.Tests.Jobs.Remote
                 job.Reason = JobReason.UpdateValidity; // no processor for it
                 Assert.False(new JobProcessor().ProcessJob(job, 1, CLIQAPIPDPort.PD));
                 Assert.Single(Cylinders.Calls, c => c.MethodName == nameof(ICylindersService.UpdateCylinder));
+            }
+        }
+
+        [Fact]
+        public void RemovingTheLastOptionsSynchronisationOfACylinderClearsItsJobStatus()
+        {
+            using (var services = new Registered())
+            {
+                var cylinder = new Cylinder { IDSystem = 1, ID = 7, JobElementStatus = JobElementStatus.CylinderPlanned };
+                var job = CylinderJob(JobReason.SynchronizeCOptions, cylinder, new JobExtraDataSyncCOptions(new byte[8]));
+                services.Add(Cylinders.Object);
+                var jobs = services.Fake<ICylinderJobsService>();
+                services.Fake<ILOTJobsService>();
+
+                new JobRemover().RemoveCylinderJob(job);
+                Assert.Same(job, jobs.Calls.Single(c => c.MethodName == nameof(ICylinderJobsService.DeleteJob)).Args[0]);
+                Assert.Equal(JobElementStatus.None, cylinder.JobElementStatus);
             }
         }
 

@@ -3,7 +3,8 @@ using ElvoTor.Services.Interfaces;
 namespace ElvoTor.Utils.Jobs.JobRemovers
 {
     /// <summary>
-    /// Only deletes the job; the cylinder's job status is not recalculated here.
+    /// Synchronising the options stores no pending change, so only the job is deleted and the
+    /// cylinder status refreshed.
     /// </summary>
     public class JobRemoverSyncCOptions : JobRemoverBase
     {
@@ -12,6 +13,7 @@ namespace ElvoTor.Utils.Jobs.JobRemovers
             ElvoTor.DataModel.Cylinder cylinder = job.Cylinder;
 
             CylinderJobsService.DeleteJob(job);
+            ResetCylinderJobStatusIfNeeded(cylinder);
         }
     }
 }
