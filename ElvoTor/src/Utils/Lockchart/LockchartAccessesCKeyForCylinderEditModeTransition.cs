@@ -64,10 +64,10 @@ namespace ElvoTor.Utils.Lockchart
 
 					switch (sideAccessType)
 					{
-						// Switching off writes CKeyOFF; MasterCKeyON is not in this
-						// list, so on side A it stays as is.
+						// Switching off writes CKeyOFF, for a master access too.
 						case AccessType.SubMasterCKeyON:
 						case AccessType.NormalCKeyON:
+						case AccessType.MasterCKeyON:
 							{
 								accessTypes = AccessTypes.Get(AccessType.CKeyOFF);
 								break;
@@ -108,6 +108,7 @@ namespace ElvoTor.Utils.Lockchart
 							{
 								case AccessType.SubMasterCKeyON:
 								case AccessType.NormalCKeyON:
+								case AccessType.MasterCKeyON:
 									{
 										// The other side's value is carried over so only the
 										// chosen side changes.
@@ -147,7 +148,7 @@ namespace ElvoTor.Utils.Lockchart
 							{
 								case AccessType.SubMasterCKeyON:
 								case AccessType.NormalCKeyON:
-								// On side B a master access is also switched off, unlike side A.
+								// A master access is switched off too, as on side A.
 								case AccessType.MasterCKeyON:
 									{
 										accessTypes = AccessTypes.Get(accessTypes.A, AccessType.CKeyOFF);

@@ -5,6 +5,7 @@ using ElvoTor.DataModel;
 using ElvoTor.DataModel.SubModel.Accesses;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Types.Accesses;
+using ElvoTor.Types.CKeys;
 using ElvoTor.Types.Cylinders;
 using ElvoTor.Types.Jobs;
 using ElvoTor.Types.Keys;
@@ -56,6 +57,38 @@ namespace ElvoTor.Tests.Jobs.Keys
             Assert.Equal(AccessType.Minus_OFF, keyAccesses.GetAccessA(3));
             Assert.Empty(jobs);
             Assert.Equal(JobElementStatus.None, cylinder.JobElementStatus);
+        }
+
+        [Fact]
+        public void AMasterCKeysAccessIsSwitchedOffAndOnOnASingleCylinderAndOnEitherSideOfADoubleOne()
+        {
+            var cKeyAccesses = new Accesses();
+            var accesses = new Fake<IAccessesService>();
+            accesses.On["GetAccessesByID"] = a => cKeyAccesses;
+            var master = new CKey { IDSystem = 1, ID = 8, Type = CKeyType.Master };
+            SystemData system = ProgramContext.Current.System.CurrentSystem;
+            CKey authenticated = ProgramContext.Current.Authentication.AuthenticatedCKey;
+            using (var services = new Registered())
+            {
+                services.Add<IAccessesService>(accesses.Object);
+                services.Undo(() => { ProgramContext.Current.System.CurrentSystem = system; ProgramContext.Current.Authentication.AuthenticatedCKey = authenticated; });
+                ProgramContext.Current.System.CurrentSystem = new SystemData { ID = 1, SystemNumber = "S-1" };
+                ProgramContext.Current.Authentication.AuthenticatedCKey = new CKey { IDSystem = 1, ID = 1, Type = CKeyType.Master };
+                var single = new Cylinder { IDSystem = 1, ID = 7, Type = CylinderType.E_, AccessesIndex = 3 };
+                var twoSided = new Cylinder { IDSystem = 1, ID = 9, Type = CylinderType.EE, AccessesIndex = 4 };
+                cKeyAccesses.SetAccessA(3, AccessType.MasterCKeyON);
+                cKeyAccesses.SetAccess(4, new AccessTypes(AccessType.MasterCKeyON, AccessType.MasterCKeyON));
+
+                Assert.True(new LockchartAccessesCKeyForCylinderEditModeTransition().Transition(single, master, LockchartAccessSide.Both));
+                Assert.Equal(AccessType.CKeyOFF, cKeyAccesses.GetAccessA(3));
+                Assert.True(new LockchartAccessesCKeyForCylinderEditModeTransition().Transition(single, master, LockchartAccessSide.Both));
+                Assert.Equal(AccessType.MasterCKeyON, cKeyAccesses.GetAccessA(3));
+
+                Assert.True(new LockchartAccessesCKeyForCylinderEditModeTransition().Transition(twoSided, master, LockchartAccessSide.A));
+                Assert.Equal(new[] { AccessType.CKeyOFF, AccessType.MasterCKeyON }, new[] { cKeyAccesses.GetAccessA(4), cKeyAccesses.GetAccessB(4) });
+                Assert.True(new LockchartAccessesCKeyForCylinderEditModeTransition().Transition(twoSided, master, LockchartAccessSide.B));
+                Assert.Equal(new[] { AccessType.CKeyOFF, AccessType.CKeyOFF }, new[] { cKeyAccesses.GetAccessA(4), cKeyAccesses.GetAccessB(4) });
+            }
         }
     }
 }
