@@ -269,6 +269,7 @@ namespace ElvoTor.Managers.Reports.ReportBodies
                 {
                     this.keyUseSchedule = electronicKey.UseSchedule;
                     this.keyValidityMode = electronicKey.ValidityMode;
+                    this.keyDeviceType = electronicKey.DeviceType;
 
                     if (electronicKey.ValidityFrom.HasValue)
                     {
