@@ -35,7 +35,7 @@ public class PersonListColumnGenerator : ColumnGeneratorBase
             new(Columns.PersonList_Number, "Number", 100, LanguageManager["MD_UI_Column_Name_Number"], null, null, false, true, true, true),
             new(Columns.PersonList_Status, "Status", 100, LanguageManager["MD_UI_Column_Name_Status"], typeof(PersonStatusToStringConverter), null, true, true, false, true),
             new(Columns.PersonList_Phone, "Phone", 100, LanguageManager["MD_Managers_PersonList_PersonGrid_Phone"], null, null, true, true, false, true),
-            new(Columns.PersonList_WorkFax, "WorkPhone", 100, LanguageManager["MD_Managers_PersonList_PersonGrid_WorkFax"], null, null, true, true, false, true),
+            new(Columns.PersonList_WorkFax, "WorkFax", 100, LanguageManager["MD_Managers_PersonList_PersonGrid_WorkFax"], null, null, true, true, false, true),
             new(Columns.PersonList_Email, "Email", 200, LanguageManager["MD_Managers_PersonList_PersonGrid_Email"], null, null, true, true, false, true),
             new(Columns.PersonList_Organization, "Organization", 250, LanguageManager["MD_Managers_PersonList_PersonGrid_Organization"], null, null, true, true, false, true),
             new(Columns.PersonList_WorkPlace, "WorkPlace", 250, LanguageManager["MD_Managers_PersonList_PersonGrid_WorkPlace"], null, null, true, true, false, true),
@@ -51,9 +51,9 @@ public class PersonListColumnGenerator : ColumnGeneratorBase
             new(Columns.PersonList_AddressState, "AddressState", 250, LanguageManager["Md_Managers_PersonList_PersonGrid_AddressState"], null, null, true, true, false, true),
             new(Columns.PersonList_AddressCountry, "AddressCountry", 250, LanguageManager["Md_Managers_PersonList_PersonGrid_AddressCountry"], null, null, true, true, false, true),
             new(Columns.PersonList_Username, "Username", 150, LanguageManager["MD_UI_Column_Name_Username"], null, null, true, true, false, true),
-            new(Columns.PersonList_VisitorInDateTime, "InDateTime", 150, LanguageManager["MD_Views_OverdueVisitorListInformation_Grid_InDateTime"], typeof(DateTimeToStringConverter), IsVisible: false),
-            new(Columns.PersonList_VisitorOutDateTime, "OutDateTime", 150, LanguageManager["MD_Views_OverdueVisitorListInformation_Grid_OutDateTime"], typeof(DateTimeToStringConverter), IsVisible: false),
-            new(Columns.PersonList_PersonType, "PersonType", 100, LanguageManager["MD_UI_Column_Name_PersonType"], typeof(PersonTypeToStringConverter), IsVisible: false),
+            new(Columns.PersonList_VisitorInDateTime, "VisitorInDateTime", 150, LanguageManager["MD_Views_OverdueVisitorListInformation_Grid_InDateTime"], typeof(DateTimeToStringConverter), IsVisible: false),
+            new(Columns.PersonList_VisitorOutDateTime, "VisitorOutDateTime", 150, LanguageManager["MD_Views_OverdueVisitorListInformation_Grid_OutDateTime"], typeof(DateTimeToStringConverter), IsVisible: false),
+            new(Columns.PersonList_PersonType, "Type", 100, LanguageManager["MD_UI_Column_Name_PersonType"], typeof(PersonTypeToStringConverter), IsVisible: false),
             new(Columns.PersonList_KeyMarking, "KeyMarking", 150, LanguageManager["MD_UI_Column_Name_KeyMarking"], IsVisible: false),
         };
 
