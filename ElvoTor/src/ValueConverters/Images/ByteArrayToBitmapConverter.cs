@@ -47,8 +47,8 @@ namespace ElvoTor.ValueConverters.Images
 						// An empty array throws here and ends in the catch.
 						byte firstElement = image[0];
 						string firstElementToString = System.Text.Encoding.Default.GetString(new byte[] { firstElement });   //due to unsigned bytes and unicode conversions, we need to convert to default encoding for simple character
-                        string expression = "[!80|!170|!254|!255]";     //regular expression for the first character
-                        if (Regex.IsMatch(firstElementToString, expression))    //if it's in the expressions then
+                        string expression = "^(80|170|254|255)$";     //regular expression for the first byte's value
+                        if (Regex.IsMatch(firstElement.ToString(), expression))    //if it's in the expressions then
                         {
                             if (firstElementToString != CLIQConstants.CLIQMananger.ValueConverters.IMages.FF)   //if it's not 255 (0xFF)
                             {
