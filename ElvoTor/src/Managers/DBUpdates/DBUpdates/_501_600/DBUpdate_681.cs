@@ -113,7 +113,9 @@ BEGIN
 				fnActivatedCScan, fnUseAccessControllers,fnCurrentCulture, fcAnalysisDataAccessName,fnScheduleTypeID,fnFortnightID,
 				fbCheckForNewSoftwareOnStartUp,fnCloseSessionOnDownload, fnCheckCylindersOnCloseSession,
 			fnDefaultKeyTypeID, fnDefaultKeyValidityHours, fnCloseSessionOnDownloadCylinder, fcReaderPortName,
-			fnLocalSystemWidth, fnLocalSystemHeight, fnTalking)
+			fnLocalSystemWidth, fnLocalSystemHeight, fnTalking,
+			fnPollingEvents, fnPollingCylinderStatus, farHardwareOperationsConfig, fnXIAutomaticBackupsFolderTypeID,
+			foXIAutomaticBackupsOwnFolder, fnBackupsPermissionUserTypeID, fnCheckArchitecture)
 		VALUES (@fnConfigurationID, 	
 			@fnMasterTransponderID,
 			@fnCylinderPattern,
@@ -153,7 +155,14 @@ BEGIN
 			@fcReaderPortName,
 			@w,
 			@h,
-			@talk);
+			@talk,
+			@fnPollingEvents,
+			@fnPollingCylinderStatus,
+			@farHardwareOperationsConfig,
+			@fnXIAutomaticBackupsFolderTypeID,
+			@foXIAutomaticBackupsOwnFolder,
+			@fnBackupsPermissionUserTypeID,
+			@fnCheckArchitecture);
 
 	if @fnIsFirstTime = 1
 	begin
