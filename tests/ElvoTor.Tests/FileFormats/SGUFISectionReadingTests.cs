@@ -124,6 +124,21 @@ namespace ElvoTor.Tests.FileFormats
         }
 
         [Fact]
+        public void PreviewInfoReaderReadsTheLengthsOfItsTextsAndBytesBigEndian()
+        {
+            var reader = new CustomSGUFIPreviewInfoMemoryStreamReader(new byte[]
+            {
+                0, 0, 0, 5, (byte)'D', (byte)'o', (byte)'o', (byte)'r', (byte)'1',
+                0, 0, 0, 2, 7, 8,
+                1, 0, 0, 0, 1, 9
+            });
+
+            Assert.Equal("Door1", reader.ReadString());
+            Assert.Equal(new byte[] { 7, 8 }, reader.ReadBytes());
+            Assert.Equal(new byte[] { 9 }, reader.ReadImage());
+        }
+
+        [Fact]
         public void CatalogProductRecordsFollowOneAnotherEndingWithTheirStatus()
         {
             Action<BinaryWriter, string> text = (w, value) => { w.Write(value.Length); w.Write(Encoding.ASCII.GetBytes(value)); };

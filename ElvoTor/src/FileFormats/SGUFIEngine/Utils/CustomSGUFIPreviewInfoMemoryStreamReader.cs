@@ -15,7 +15,7 @@ namespace ElvoTor.FileFormats.SGUFIEngine.Utils
         /// Opis metody: Odczytuje integer
         /// </summary>
         /// <returns>Odczytany integer</returns>
-        public new int ReadInteger()
+        public override int ReadInteger()
         {
             byte[] data = new byte[4];
             int length = this.Read(data, 0, data.Length);
