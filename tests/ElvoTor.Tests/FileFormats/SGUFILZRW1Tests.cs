@@ -57,6 +57,29 @@ namespace ElvoTor.Tests.FileFormats
         }
 
         [Fact]
+        public void UnpackerBlocksOfSeveralBytesAreReadAndWrittenWhole()
+        {
+            // An LZH! stream that unpacks to nothing, followed by three more input bytes.
+            var packed = new MemoryStream();
+            var w = new BinaryWriter(packed);
+            w.Write(0x4C5A4821u); w.Write(0); w.Write(new byte[] { 1, 2, 3 });
+            var output = new MemoryTributary();
+            var lzrw1 = new SGUFILZRW1();
+            lzrw1.Decompress(new BinaryReader(new MemoryStream(packed.ToArray())), output);
+
+            byte[] read = new byte[3];
+            ushort actual = 0;
+            lzrw1.GetBlock(ref read[0], 3, ref actual);
+            Assert.Equal(3, actual);
+            Assert.Equal(new byte[] { 1, 2, 3 }, read);
+
+            byte[] written = { 4, 5, 6 };
+            lzrw1.PutBlock(ref written[0], 3, ref actual);
+            lzrw1.PutBlock(ref written[0], 0, ref actual);
+            Assert.Equal(written, output.ToArray());
+        }
+
+        [Fact]
         public void WrongTotalOrUnknownTagIsRefused()
         {
             Assert.Throws<SGUFITrickDecompressingException>(() => Unpack(Stream(BlockMagic, 6, Stored("hello"))));

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Runtime.CompilerServices;
 
 using ElvoTor.FileFormats.SGUFIEngine.Exceptions;
 using ElvoTor.Utils.Arrays;
@@ -154,8 +155,8 @@ namespace ElvoTor.FileFormats.SGUFIEngine.Utils
         public delegate void ReadProc(ref byte target, ushort noBytes, ref ushort actualBytes);
 
         /// <summary>
-        /// Supplies up to noBytes input bytes to the unpacker from bufferIn, refilling from the
-        /// stream when the request does not fit.
+        /// Supplies up to noBytes input bytes to the unpacker from bufferIn, into target and the
+        /// bytes that follow it, refilling from the stream when the request does not fit.
         /// </summary>
         public void GetBlock(ref byte target, ushort noBytes, ref ushort actualBytes)
         {
@@ -207,7 +208,10 @@ namespace ElvoTor.FileFormats.SGUFIEngine.Utils
 
                 byte[] buffer = new byte[noBytes];
                 Array.Copy(bufferIn, outStart - 1, buffer, 0, noBytes);
-                target = buffer[0];
+                for (int i = 0; i < noBytes; i++)
+                {
+                    Unsafe.Add(ref target, i) = buffer[i];
+                }
                 outStart = (ushort)(outStart + noBytes);
                 if (outStart > amountRead + 1)
                 {
@@ -232,8 +236,8 @@ namespace ElvoTor.FileFormats.SGUFIEngine.Utils
         public delegate void WriteProc(ref byte source, ushort noBytes, ref ushort actualBytes);
 
         /// <summary>
-        /// Collects output into bufferOut and writes it to the stream whenever the next chunk would
-        /// not fit.
+        /// Collects output, the noBytes bytes from source on, into bufferOut and writes it to the
+        /// stream whenever the next chunk would not fit.
         /// </summary>
         public void PutBlock(ref byte source, ushort noBytes, ref ushort actualBytes)
         {
@@ -253,7 +257,10 @@ namespace ElvoTor.FileFormats.SGUFIEngine.Utils
                 totalout = totalout + outposition;
                 outIndex = 1;
             }
-            buffer[0] = source;
+            for (int i = 0; i < noBytes; i++)
+            {
+                buffer[i] = Unsafe.Add(ref source, i);
+            }
             Array.Copy(buffer, 0, bufferOut, outIndex - 1, noBytes);
             outIndex = (ushort)(outIndex + noBytes);
             actualBytes = noBytes;
