@@ -1,5 +1,15 @@
+using System;
 using System.IO;
+using System.Reflection;
 using System.Xml.Serialization;
+using ElvoTor.CLIQApi.Parts.DataModel.Commands;
+using ElvoTor.DataModel;
+using ElvoTor.DataModel.SubModel.Accesses;
+using ElvoTor.FileFormats.DataModel;
+using ElvoTor.FileFormats.ELS.Adapters;
+using ElvoTor.FileFormats.ELS.AdapterUtils;
+using ElvoTor.FileFormats.ELS.Types;
+using ElvoTor.FileFormats.SGUFIEngine.DataModel;
 using ElvoTor.FileFormats.XML.Types;
 using ElvoTor.FileFormats.A2B;
 using ElvoTor.FileFormats.ELS;
@@ -7,6 +17,9 @@ using ElvoTor.FileFormats.XML;
 using ElvoTor.FileFormats.XML.Sections;
 using ElvoTor.Managers.Logs.Interfaces;
 using ElvoTor.Tests.CLIQ;
+using ElvoTor.Types.Accesses;
+using ElvoTor.Types.Cylinders;
+using ElvoTor.Types.Keys;
 using ElvoTor.Types.MigrateImportRestore;
 using Xunit;
 
@@ -58,6 +71,26 @@ namespace ElvoTor.Tests.Jobs.Data
                 Assert.Null(new ELSImporter().ParseSystemNumberFromFile(path));
                 Assert.Null(new A2BImporter().GetListOfSystemsInMigratonFile(path));
             }
+        }
+
+        [Fact]
+        public void ADynamicKeyOpeningTheElectronicSideOfAnMECylinderIsRevalidatedThroughTheTemporaryKeyWhenTheSystemProgrammedIt()
+        {
+            MethodInfo map = typeof(SGUFIELSAccessesAdapter).GetMethod("GetAccessesForElectronicKey", BindingFlags.NonPublic | BindingFlags.Instance);
+            var data = new SGUFIImportedData();
+            var adapter = new SGUFIELSAccessesAdapter(new SGUFIAdapterContext(data, new FileFormatsImportIssues(), 0, 0, new CLIQAPIElementIdentity(), 0));
+            var cylinder = new Cylinder { Type = CylinderType.ME };
+            var key = new ElectronicKey { DeviceType = KeyDeviceType.DynamicKey };
+            Func<SGUFIAccessType, (AccessType, AccessType)> mapped = code =>
+            {
+                var sides = (AccessTypes)map.Invoke(adapter, new object[] { cylinder, key, (byte)code, CylinderSide.None });
+                return (sides.A, sides.B);
+            };
+
+            Assert.Equal((AccessType.OFF, AccessType.ON_Minus), mapped(SGUFIAccessType.OFFON));
+            data.SystemCLIQInfo.TempKeyLOALProgrammed = true;
+            Assert.Equal((AccessType.ON, AccessType.ON_OFF), mapped(SGUFIAccessType.ONON));
+            Assert.Equal((AccessType.OFF, AccessType.ON_OFF), mapped(SGUFIAccessType.OFFON));
         }
 
         private static string ToXml<T>(T value)

@@ -1139,7 +1139,14 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                         case SGUFIAccessType.OFFON:
                             if (currentElectronicKey.DeviceType == KeyDeviceType.DynamicKey)
                             {
-                                return AccessTypes.Get(AccessType.OFF, AccessType.ON_Minus);
+                                if (keyTempProgrammed == false)
+                                {
+                                    return AccessTypes.Get(AccessType.OFF, AccessType.ON_Minus);
+                                }
+                                else
+                                {
+                                    return AccessTypes.Get(AccessType.OFF, AccessType.ON_OFF);
+                                }
                             }
                             else
                             {
