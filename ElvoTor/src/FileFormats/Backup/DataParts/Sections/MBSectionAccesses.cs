@@ -434,6 +434,7 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
                                 accessesList.Add(access);
                                 getAccessesResult.NextRow();
                             }
+                            getAccessesResult.Close();
 
                             linkedAccesses = accessesList.Find(x => x.ID.IDKey == cKey.ID && x.ID.KeyType == AccessesKeyType.CKey);
                             // If the row still cannot be found after it was created, this CKey is
