@@ -364,9 +364,8 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                 // The flag set at the start is cleared only after the search source is replaced
                 // and before the selection is assigned.
                 refreshingCylinderList = false;
-                // This throws when the filtered list is empty, because index stays 0 on an empty
-                // collection.
-                selectedHorizontalItem = horizontalItems[index];
+                // An empty filtered list leaves no item selected.
+                selectedHorizontalItem = horizontalItems.ElementAtOrDefault(index);
 
                 Changed(() => HorizontalItems);
             }
@@ -407,8 +406,8 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                 selectedCylinderIndex = index;
                 SearchContext2.SetSourceData(CylinderList);
                 refreshingCylinderList = false;
-                // Like the horizontal case, this fails if the filtered list is empty.
-                selectedVerticalItem = verticalItems[index];
+                // Like the horizontal case, an empty filtered list leaves no item selected.
+                selectedVerticalItem = verticalItems.ElementAtOrDefault(index);
                 Changed(() => VerticalItems);
             }
 
