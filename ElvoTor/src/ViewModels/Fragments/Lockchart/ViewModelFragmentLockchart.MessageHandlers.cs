@@ -175,18 +175,18 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                 for (int i = 0; i < verticalItems.Count; i++)
                     keyList.Add(verticalItems[i] as KeyListItemAdapter);
                 // Focus moves to the cylinder's group when that group is in the rebuilt list;
-                // otherwise it moves to the first item.
+                // otherwise it moves to the first item, or to none when the list is empty.
                 if (cylindersList.FirstOrDefault(d => d.ID.ID == message.Cylinder.IDCylinderGroup) != null)
                     selectedHorizontalItem = cylindersList.FirstOrDefault(d => d.ID.ID == message.Cylinder.IDCylinderGroup);
                 else
-                    selectedHorizontalItem = horizontalItems[0];
+                    selectedHorizontalItem = horizontalItems.FirstOrDefault();
 
                 // The key selected before the search is found again by ID. With no prior selection
-                // the first key is used, which throws if the key list is empty.
+                // the first key is used, or none when the key list is empty.
                 if (selectedKey != null)
                     selectedVerticalItem = keyList.FirstOrDefault(d => d.ID.ID == selectedKey.ID.ID);
                 else
-                    selectedVerticalItem = keyList[0];
+                    selectedVerticalItem = keyList.FirstOrDefault();
 
                 Changed(() => VerticalItems);
                 Changed(() => HorizontalItems);
@@ -211,11 +211,11 @@ namespace ElvoTor.ViewModels.Fragments.Lockchart
                 if (cylindersList.FirstOrDefault(d => d.ID.ID == message.Cylinder.IDCylinderGroup) != null)
                     selectedVerticalItem = cylindersList.FirstOrDefault(d => d.ID.ID == message.Cylinder.IDCylinderGroup);
                 else
-                    selectedVerticalItem = verticalItems[0];
+                    selectedVerticalItem = verticalItems.FirstOrDefault();
                 if (selectedKey != null)
                     selectedHorizontalItem = keyList.FirstOrDefault(d => d.ID.ID == selectedKey.ID.ID);
                 else
-                    selectedHorizontalItem = keyList[0];
+                    selectedHorizontalItem = keyList.FirstOrDefault();
                 Changed(() => HorizontalItems);
                 Changed(() => VerticalItems);
                 Changed(() => SelectedVerticalItem);
