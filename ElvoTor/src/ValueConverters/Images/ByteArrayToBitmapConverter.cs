@@ -1,6 +1,7 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Data;
@@ -52,12 +53,7 @@ namespace ElvoTor.ValueConverters.Images
                         {
                             if (firstElementToString != CLIQConstants.CLIQMananger.ValueConverters.IMages.FF)   //if it's not 255 (0xFF)
                             {
-                                // The bytes go through the system default code page and back with
-                                // the first character removed, so the rest of the data depends on
-                                // that code page mapping each byte one to one.
-                                string newUnicode = System.Text.Encoding.Default.GetString(image);     //get all the bytes to a default string
-                                newUnicode = newUnicode.Remove(0, 1);   //remove the first character
-                                image = System.Text.Encoding.Default.GetBytes(newUnicode);  //return a new, truncated byte array
+                                image = image.Skip(1).ToArray();  //return a new byte array without the first byte
                             }
 						}
 					}
