@@ -47,7 +47,7 @@ namespace ElvoTor.ValueConverters.Images
 					{
 						// An empty array throws here and ends in the catch.
 						byte firstElement = image[0];
-						string firstElementToString = System.Text.Encoding.Default.GetString(new byte[] { firstElement });   //due to unsigned bytes and unicode conversions, we need to convert to default encoding for simple character
+						string firstElementToString = firstElement.ToString("X2");   //the first byte as two hex digits, as the FF constant is written
                         string expression = "^(80|170|254|255)$";     //regular expression for the first byte's value
                         if (Regex.IsMatch(firstElement.ToString(), expression))    //if it's in the expressions then
                         {
