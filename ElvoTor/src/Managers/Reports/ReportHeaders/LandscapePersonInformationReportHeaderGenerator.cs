@@ -330,9 +330,9 @@ namespace ElvoTor.Managers.Reports.ReportHeaders
             countryTextBox.Location = new PointU(Unit.Cm(10), Unit.Cm(3.75));
             countryTextBox.Size = new SizeU(Unit.Cm(7), Unit.Cm(0.6));
 
-            // countryTextBox holds the person's e-mail address. It sits under the label set in
-            // subSystemTextBox.
-            countryTextBox.Value = this.person.Email;
+            // countryTextBox holds the person's company, the organization. It sits under the label
+            // set in subSystemTextBox.
+            countryTextBox.Value = this.person.Organization;
 
             countryTextBox.Style.Font.Size = Unit.Point(10);
             countryTextBox.Style.VerticalAlign = VerticalAlign.Middle;
