@@ -1,5 +1,8 @@
 using System.Reflection;
+using ElvoTor.Context;
 using ElvoTor.DataModel;
+using ElvoTor.Managers.Languages.Interfaces;
+using ElvoTor.Managers.Reports.DataModel;
 using ElvoTor.Managers.Reports.ReportHeaders;
 using Telerik.Reporting;
 using Xunit;
@@ -24,6 +27,23 @@ namespace ElvoTor.Tests.Managers.Reports
 
             var company = (TextBox)typeof(LandscapePersonInformationReportHeaderGenerator).GetField("countryTextBox", Private).GetValue(header);
             Assert.Equal("North Ltd", company.Value);
+        }
+
+        [Fact]
+        public void ThePortraitPageHeaderShowsEachLabelWithTheSystemNumberAndTheProject()
+        {
+            SystemData system = ProgramContext.Current.System.CurrentSystem;
+            using (var services = new Registered())
+            {
+                services.Undo(() => ProgramContext.Current.System.CurrentSystem = system);
+                ProgramContext.Current.System.CurrentSystem = new SystemData { ID = 1, SystemNumber = "S-1", Project = "North" };
+                services.Fake<ILanguageManager>().On["get_Item"] = a => "Label" + a[0];
+                var header = new PersonInformationReportHeaderGenerator();
+                typeof(PersonInformationReportHeaderGenerator).GetField("reportInformation_", Private).SetValue(header, new ReportInformation());
+
+                Assert.Equal("Label175: S-1", typeof(PersonInformationReportHeaderGenerator).GetMethod("GetPageInformation", Private).Invoke(header, null));
+                Assert.Equal("Label176: North", typeof(PersonInformationReportHeaderGenerator).GetMethod("GetSystemInformation", Private).Invoke(header, null));
+            }
         }
     }
 }

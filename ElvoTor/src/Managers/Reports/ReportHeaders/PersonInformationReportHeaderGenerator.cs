@@ -337,7 +337,7 @@ namespace ElvoTor.Managers.Reports.ReportHeaders
         /// </summary>
         private string GetPageInformation()
         {
-            return ServiceLocator.Current.GetService<ILanguageManager>()[175] + ":= Page + " + reportInformation_.HeaderInformation.SystemNumber;
+            return ServiceLocator.Current.GetService<ILanguageManager>()[175] + ": " + reportInformation_.HeaderInformation.SystemNumber;
         }
 
         /// <summary>
@@ -346,7 +346,7 @@ namespace ElvoTor.Managers.Reports.ReportHeaders
         /// </summary>
         private string GetSystemInformation()
         {
-            return ServiceLocator.Current.GetService<ILanguageManager>()[176] + ":= Page + " + reportInformation_.HeaderInformation.ProjectName;
+            return ServiceLocator.Current.GetService<ILanguageManager>()[176] + ": " + reportInformation_.HeaderInformation.ProjectName;
         }
         #endregion
     }
