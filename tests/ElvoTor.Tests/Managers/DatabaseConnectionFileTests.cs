@@ -1,6 +1,8 @@
+extern alias Installer;
 using System;
 using System.IO;
 using ElvoTor.Managers.Database.DataModel;
+using ElvoTor.Managers.Database.SQLServer;
 using ElvoTor.Managers.Locations.Interfaces;
 using Xunit;
 
@@ -45,6 +47,15 @@ namespace ElvoTor.Tests.Managers
 
             File.WriteAllText(Path.Combine(folder, "DBConnection.xml"), "<DatabaseConnectionFileData><ServerName>AAA</ServerName>");
             Assert.Null(file.LoadDatabaseConnectionFile());
+        }
+
+        // A connection string that is no list of key=value pairs tests as not connected, in the
+        // program and in the setup.
+        [Fact]
+        public void AMalformedConnectionStringTestsAsNotConnected()
+        {
+            Assert.False(SQLServerManager.TestConnection("Server"));
+            Assert.False(Installer::WPFInstaller.Managers.Installation.SQLServerManager.TestConnection("Server"));
         }
     }
 }

@@ -27,9 +27,9 @@ namespace WPFInstaller.Managers.Installation
         /// </summary>
         public static bool TestConnection(string con)
         {
-            var Connection = new SqlConnection(con);
             try
             {
+                var Connection = new SqlConnection(con);
                 Console.WriteLine();
                 Console.WriteLine(con);
                 Console.Write("Checando string de conexão DB ... ");

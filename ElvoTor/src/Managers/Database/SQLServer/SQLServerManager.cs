@@ -539,12 +539,12 @@ namespace ElvoTor.Managers.Database.SQLServer
 
 		public static bool TestConnection(string con)
 		{
-			// The connection is neither closed nor disposed here, so a successful test leaves an
-			// open pooled connection.
-			var connection = new SqlConnection(con);
-
 			try
 			{
+				// The connection is neither closed nor disposed here, so a successful test leaves an
+				// open pooled connection.
+				var connection = new SqlConnection(con);
+
 				Console.WriteLine();
 				Console.WriteLine(MaskPassword(con));
 				Console.Write("Iniciando Test Connection...");
