@@ -104,9 +104,9 @@ namespace ElvoTor.Managers.Database
         #region Public functions
 
         /// <summary>
-        /// Reports whether the server can be reached. If the master connection fails, it retries
-        /// with the default local server. If that succeeds, the saved information is rewritten to
-        /// use that server and persisted.
+        /// Reports whether the server can be reached. If the master connection fails, it retries,
+        /// with the default local server in place of the shared local name. If that succeeds, the
+        /// saved information is rewritten to use the server reached and persisted.
         /// </summary>
         public bool ExistsServer()
         {
@@ -129,8 +129,8 @@ namespace ElvoTor.Managers.Database
                     {
                         DatabaseConnectionInformation dbInfo = GetDatabaseConnectionInformation();
                         // The database name, user, password and port are copied from the current
-                        // information; only the server is replaced.
-                        DatabaseConnectionInformation dbInfoNewDatabase = new DatabaseConnectionInformation(DatabaseManagerResources.CONNECTION_DEFAULT_SERVER, dbInfo.DatabaseName.GetData(), dbInfo.Username.GetData(), dbInfo.Password.GetData(), dbInfo.Port.GetData());
+                        // information; the server is the one the fallback reached.
+                        DatabaseConnectionInformation dbInfoNewDatabase = new DatabaseConnectionInformation(dbInfo.ServerName.GetData() == SharedResources.SERVER_DB ? DatabaseManagerResources.CONNECTION_DEFAULT_SERVER : dbInfo.ServerName.GetData(), dbInfo.DatabaseName.GetData(), dbInfo.Username.GetData(), dbInfo.Password.GetData(), dbInfo.Port.GetData());
 
                         DatabaseConnectionInformation = dbInfoNewDatabase;
 
