@@ -789,11 +789,18 @@ namespace ElvoTor.Actions
                                 }
                             }
                         }
-                        // Unlike the hand-out path, a Revalidation mode is stored here exactly as
-                        // passed in.
-                        electronicKey.ValidityMode = keyValidityMode;
-                        electronicKey.ValidityFrom = validityFrom;
-                        electronicKey.ValidityTo = validityTo;
+                        // As in the hand-out path, a Revalidation mode leaves the key's validity
+                        // mode and dates unchanged and marks the key as revalidable.
+                        if (keyValidityMode != KeyValidityMode.Revalidation)
+                        {
+                            electronicKey.ValidityMode = keyValidityMode;
+                            electronicKey.ValidityFrom = validityFrom;
+                            electronicKey.ValidityTo = validityTo;
+                        }
+                        else
+                        {
+                            electronicKey.Revalidable = true;
+                        }
                         electronicKey.UseSchedule = handOut.UseSchedule;
                     }
 

@@ -189,5 +189,24 @@ namespace ElvoTor.Tests.ViewModels
                 Assert.DoesNotContain(dialogs.Calls, c => c.MethodName == "ShowError");
             }
         }
+
+        // An inserted key whose hand-out is edited to be revalidated keeps its validity and dates
+        // and becomes revalidable, as when it is handed out so.
+        [Fact]
+        public void AnInsertedKeysHandOutEditedToBeRevalidatedKeepsItsValidityAndBecomesRevalidable()
+        {
+            using (var services = KeyServices(out var dialogs, out _, out _, out _))
+            {
+                var from = new System.DateTime(2025, 3, 1);
+                var to = new System.DateTime(2025, 9, 1);
+                var key = new ElectronicKey { IDSystem = 1, ID = 6, Status = KeyStatus.HandedOut, ValidityMode = KeyValidityMode.FromTo, ValidityFrom = from, ValidityTo = to };
+                services.Fake<IElectronicKeysService>().On["GetElectronicKeyByID"] = a => key;
+                var handOut = new HandOut { IDSystem = 1, ID = 21, KeyType = HandOutKeyType.ElectronicKey, IDKey = 6, PersonType = HandOutPersonType.Employee, IDPerson = 3 };
+
+                Assert.True(new HandOutActions().EditHandOutElectronicKey(handOut, KeyScheduleMode.Standard, null, KeyValidityMode.Revalidation, null, null, true));
+                Assert.Equal(new object[] { KeyValidityMode.FromTo, from, to, true }, new object[] { key.ValidityMode, key.ValidityFrom, key.ValidityTo, key.Revalidable });
+                Assert.DoesNotContain(dialogs.Calls, c => c.MethodName == "ShowError");
+            }
+        }
     }
 }
