@@ -527,6 +527,7 @@ namespace ElvoTor.Actions {
         /// </summary>
         private void applyDynamicKeyAccessesChanges(ElectronicKey dynamicKey, bool deltaLoal) {
             bool canResetJobsElementStatus = false;
+            bool loalWritten = false;
             IConfigurationService configurationService = ServiceLocator.Current.GetService<IConfigurationService>();
             /// Communicate with KeyDM
             CLIQAPICommunicationTransaction cliqCommunicationTransaction;
@@ -787,6 +788,7 @@ namespace ElvoTor.Actions {
                                 lOALListItem.CylinderSide, EventAccessChangeType.SettingAccessProgrammed);
                         }
                     }
+                    loalWritten = true;
                     if (!deltaLoal) {
                         _progressViewActions.SetProgressViewBarMode(ViewProgressTaskIDs.ApplyDKChanges, true, true);
                         _progressViewActions.SetProgressViewText(ViewProgressTaskIDs.ApplyDKChanges, LanguageManager[1369773], ""); // "A finalizar alterações...");
@@ -801,9 +803,10 @@ namespace ElvoTor.Actions {
                         _progressViewActions.CloseViewProgress(ViewProgressTaskIDs.ApplyDKChanges);
                     }
                 } catch(Exception ex) {
-                    // Job cleanup and the conversion of pending accesses also run after a failure,
-                    // unless they already ran.
-                    if (!canResetJobsElementStatus) {
+                    // Job cleanup and the conversion of pending accesses also run after a failure
+                    // once the key holds its new list, unless they already ran; a failure before
+                    // that leaves the accesses pending.
+                    if (loalWritten && !canResetJobsElementStatus) {
                         bool result = deleteJobsFromKey(dynamicKey, deltaLoal);
                     }
                     MessageDialogManager.ShowError(LanguageManager[1324225]); // "Ocorreu um erro ao processar o pedido na Chave.\n Qualquer alterações aplicadas, serão anuladas. \nTente novamente.");

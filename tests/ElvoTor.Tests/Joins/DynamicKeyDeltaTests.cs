@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Runtime.Remoting.Messaging;
+using System.Transactions;
 using ElvoTor.Actions;
 using ElvoTor.Actions.Interfaces;
 using ElvoTor.CLIQApi.Interfaces;
@@ -11,8 +12,10 @@ using ElvoTor.Context;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.SubModel;
 using ElvoTor.DataModel.SubModel.Accesses;
+using ElvoTor.Managers.Database.Interfaces;
 using ElvoTor.Managers.Languages.Interfaces;
 using ElvoTor.Managers.Locations.Interfaces;
+using ElvoTor.Managers.MessageDialogs.Interfaces;
 using ElvoTor.Managers.Parameters.Interfaces;
 using ElvoTor.Services.Interfaces;
 using ElvoTor.Types.Accesses;
@@ -65,12 +68,37 @@ namespace ElvoTor.Tests.Joins
             Assert.Equal(new object[] { 5, 3 }, adds.Select(c => c.Args[4]));
         }
 
+        // A key whose add command fails keeps the cylinders granted to it pending, with their jobs,
+        // to be written again.
+        [Fact]
+        public void AFailedWriteLeavesTheGrantedAccessesPending()
+        {
+            var granted = new Accesses();
+            granted.SetAccess(1, new AccessTypes(AccessType.Plus_ON, AccessType.OFF_OFF));
+            var accesses = new Fake<ICLIQAPIAccesses>();
+            accesses.On["AddCylinderToDeltaLOAL"] = a => throw new InvalidOperationException(); // the key is pulled out
+            var jobs = new Fake<IDynamicKeyJobsService>();
+            Apply(granted, accesses, services =>
+            {
+                services.Add(jobs.Object).Fake<IDatabaseManager>().On["GenerateTransactionScope"] = a => new TransactionScope();
+                services.Fake<IMessageDialogManager>();
+            }, new Cylinder { ID = 1, AccessesIndex = 1, ProgrammedModeA = CLIQAPIProgrammingMode.Functional, CLIQGroupA = 3, CLIQUIDA = 7 });
+            Assert.Equal(AccessType.Plus_ON, granted.GetAccessA(1));
+            Assert.Empty(jobs.Calls);
+        }
+
         // Applies the accesses to a delta-capable dynamic key of system 4 and gives the add
         // commands sent to it.
         private static List<IMethodCallMessage> AddCommands(Accesses granted, params Cylinder[] cylinders)
         {
-            var key = new ElectronicKey { ID = 8, IDSystem = 4, FirmwareVersion = new FirmwareVersion(17, 0, 0) };
             var accesses = new Fake<ICLIQAPIAccesses>();
+            Apply(granted, accesses, services => { }, cylinders);
+            return accesses.Calls.Where(c => c.MethodName.StartsWith("AddCylinderToDeltaLOAL")).ToList();
+        }
+
+        private static void Apply(Accesses granted, Fake<ICLIQAPIAccesses> accesses, Action<Registered> more, params Cylinder[] cylinders)
+        {
+            var key = new ElectronicKey { ID = 8, IDSystem = 4, FirmwareVersion = new FirmwareVersion(17, 0, 0) };
             var api = new Fake<ICLIQAPI>();
             api.On["get_Accesses"] = a => accesses.Object;
             SystemData system = ProgramContext.Current.System.CurrentSystem;
@@ -90,6 +118,7 @@ namespace ElvoTor.Tests.Joins
                 services.Fake<IElectronicKeysService>();
                 services.Fake<IAccessesService>().On["GetAccessesByID"] = a => granted;
                 services.Fake<ICylindersService>().On["GetCylindersBySystem"] = a => new ObservableCollection<Cylinder>(cylinders);
+                more(services);
                 ProgramContext.Current.System.CurrentSystem = new SystemData { ID = 4, SystemNumber = "S-4" };
                 try
                 {
@@ -100,7 +129,6 @@ namespace ElvoTor.Tests.Joins
                     ProgramContext.Current.System.CurrentSystem = system;
                 }
             }
-            return accesses.Calls.Where(c => c.MethodName.StartsWith("AddCylinderToDeltaLOAL")).ToList();
         }
     }
 }
