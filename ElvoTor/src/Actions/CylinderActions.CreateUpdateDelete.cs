@@ -326,15 +326,24 @@ namespace ElvoTor.Actions
         /// <summary>
         /// Runs updateCylinder inside its own transaction. Within the shown code, only
         /// CreateCylinder passes true for isNewManually, and that call runs inside its own scope
-        /// rather than through this method.
+        /// rather than through this method. A failure rolls the transaction back and shows the
+        /// update error.
         /// </summary>
         public void UpdateCylinder(DataModel.Cylinder cylinder, bool isNewManually, bool statusChanged)
         {
-            using (var databaseTransaction = DatabaseManager.GenerateTransactionScope())
+            try
             {
-                updateCylinder(cylinder, isNewManually, statusChanged);
+                using (var databaseTransaction = DatabaseManager.GenerateTransactionScope())
+                {
+                    updateCylinder(cylinder, isNewManually, statusChanged);
 
-                databaseTransaction.Complete();
+                    databaseTransaction.Complete();
+                }
+            }
+            catch (Exception e)
+            {
+                LogManager.LogException(e);
+                MessageDialogManager.ShowError(LanguageManager[LanguageTags.Tag_Cylinders_Update_Error]);
             }
         }
 

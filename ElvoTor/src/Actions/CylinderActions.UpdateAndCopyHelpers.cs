@@ -65,8 +65,8 @@ namespace ElvoTor.Actions
         /// Takes a fast path when WasCylinderAssignedToCylinderGroup reports true: the cylinder is
         /// saved and an update message is sent. Otherwise the old group is looked up and a progress
         /// view is opened. A parameter and a lockchart message carry both the old and new group
-        /// IDs, and the update message is sent last. On any exception only the UpdateCylinder
-        /// progress view is closed. The error is not logged or rethrown.
+        /// IDs, and the update message is sent last. On any exception the UpdateCylinder progress
+        /// view is closed and the exception is rethrown to the caller.
         /// </summary>
         private void updateCylinder(Cylinder cylinder, bool refreshDeviceIfKeyIsInside = false, bool generateEvent = false)
         {
@@ -119,6 +119,7 @@ namespace ElvoTor.Actions
             catch (Exception ex)
             {
                 ProgressViewActions.CloseViewProgress(ViewProgressTaskIDs.UpdateCylinder);
+                throw;
             }
         }
         #endregion

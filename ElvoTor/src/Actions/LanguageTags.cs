@@ -15,6 +15,7 @@ namespace ElvoTor.Actions
         public const string Tag_Cylinders_MultiCreate_Confirmation = nameof(Tag_Cylinders_MultiCreate_Confirmation);
         public const string Tag_Cylinders_MultiCreate_Error = nameof(Tag_Cylinders_MultiCreate_Error);
         public const string Tag_Cylinders_MultiCreate_Executing = nameof(Tag_Cylinders_MultiCreate_Executing);
+        public const string Tag_Cylinders_Update_Error = nameof(Tag_Cylinders_Update_Error);
         public const string Tag_Logs_CreateManuallyCylinder_Description = nameof(Tag_Logs_CreateManuallyCylinder_Description);
         public const string Tag_Logs_DeleteManuallyCylinder_Description = nameof(Tag_Logs_DeleteManuallyCylinder_Description);
         public const string Tag_Logs_ReturnCylinder_Description = nameof(Tag_Logs_ReturnCylinder_Description);
