@@ -1,7 +1,9 @@
 using System;
+using System.Collections.ObjectModel;
 using System.IO;
 using System.Reflection;
 using System.Xml.Serialization;
+using ElvoTor.Actions.Interfaces;
 using ElvoTor.CLIQApi.Parts.DataModel.Commands;
 using ElvoTor.DataModel;
 using ElvoTor.DataModel.SubModel.Accesses;
@@ -10,13 +12,16 @@ using ElvoTor.FileFormats.ELS.Adapters;
 using ElvoTor.FileFormats.ELS.AdapterUtils;
 using ElvoTor.FileFormats.ELS.Types;
 using ElvoTor.FileFormats.SGUFIEngine.DataModel;
+using ElvoTor.FileFormats.SGUFIEngine.DataModel.Sections.MechanicalPositions;
 using ElvoTor.FileFormats.XML.Types;
 using ElvoTor.FileFormats.A2B;
 using ElvoTor.FileFormats.ELS;
 using ElvoTor.FileFormats.XML;
 using ElvoTor.FileFormats.XML.Sections;
 using ElvoTor.Managers.Logs.Interfaces;
+using ElvoTor.Services.Interfaces;
 using ElvoTor.Tests.CLIQ;
+using ElvoTor.Transceivers.Interfaces;
 using ElvoTor.Types.Accesses;
 using ElvoTor.Types.Cylinders;
 using ElvoTor.Types.Keys;
@@ -91,6 +96,33 @@ namespace ElvoTor.Tests.Jobs.Data
             data.SystemCLIQInfo.TempKeyLOALProgrammed = true;
             Assert.Equal((AccessType.ON, AccessType.ON_OFF), mapped(SGUFIAccessType.ONON));
             Assert.Equal((AccessType.OFF, AccessType.ON_OFF), mapped(SGUFIAccessType.OFFON));
+        }
+
+        [Fact]
+        public void AnUpdateOfASystemWithNoAccessesYetGivesAKeyLineWithSeveralMechanicalPositionsOneEmptyRecord()
+        {
+            var data = new SGUFIImportedData();
+            data.Lookups.IDs.IDKeyLines[7] = 70;
+            data.MechanicalPositions.Add(new SGUFISectionMechanicalPositions_1_6 { PID = 7 });
+            data.MechanicalPositions.Add(new SGUFISectionMechanicalPositions_1_6 { PID = 7 });
+            var adapter = new SGUFIELSAccessesAdapter(new SGUFIAdapterContext(data, new FileFormatsImportIssues(), 0, 0, new CLIQAPIElementIdentity(), 0) { IDSystem = 3 });
+            using (var services = new Registered())
+            {
+                services.Fake<IProgressViewActions>();
+                services.Fake<IKeyLinesService>();
+                services.Fake<IKeyGroupsService>();
+                services.Fake<IElectronicKeysService>().On["GetElectronicKeysBySystem"] = args => new ObservableCollection<ElectronicKey>();
+                services.Fake<ICylindersService>().On["GetCylindersBySystem"] = args => new ObservableCollection<Cylinder>();
+                services.Fake<ICylinderGroupsService>().On["GetCylinderGroupsBySystem"] = args => new ObservableCollection<CylinderGroup> { new CylinderGroup { AccessesIndex = 4 } };
+                services.Fake<IAccessesService>().On["GetAccessesBySystem"] = args => new ObservableCollection<Accesses>();
+                var transceiver = services.Fake<IAccessesTransceiver>();
+                transceiver.On["GetAccessesBySystem"] = args => new ObservableCollection<Accesses>();
+
+                adapter.Update();
+
+                var created = (Accesses)Assert.Single(transceiver.Calls, call => call.MethodName == "CreateAccesses").Args[0];
+                Assert.Equal((AccessesKeyType.KeyLine, 70, AccessType.Disabled), (created.ID.KeyType, created.ID.IDKey, created.GetAccessA(4)));
+            }
         }
 
         private static string ToXml<T>(T value)

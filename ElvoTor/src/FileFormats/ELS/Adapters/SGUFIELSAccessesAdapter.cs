@@ -325,9 +325,9 @@ namespace ElvoTor.FileFormats.ELS.Adapters
             var cylindersGroups = new ObservableCollection<CylinderGroup>(ServiceLocator.Current.GetService<ICylinderGroupsService>().GetCylinderGroupsBySystem(AdapterContext.IDSystem));
             int g1cylinderGroupsCount = cylindersGroups.Count;
             var accessesService = ServiceLocator.Current.GetService<IAccessesService>();
-            // This takes the FirstIndex of the system's first existing access record. It assumes
-            // at least one record exists; an empty list throws.
-            int emptyAccessesIndex = accessesService.GetAccessesBySystem(AdapterContext.IDSystem)[0].FirstIndex;
+            // This takes the FirstIndex of the system's first existing access record. A system
+            // with no records yet gives new records no window, as a new record has.
+            int emptyAccessesIndex = accessesService.GetAccessesBySystem(AdapterContext.IDSystem).FirstOrDefault()?.FirstIndex ?? new Accesses().FirstIndex;
 
             for (int i = 0; i < accessesCount; i++)
             {
@@ -1342,9 +1342,8 @@ namespace ElvoTor.FileFormats.ELS.Adapters
         {
             var observableCollection = new ObservableCollection<CylinderGroup>(ServiceLocator.Current.GetService<ICylinderGroupsService>().GetCylinderGroupsBySystem(AdapterContext.IDSystem));
             var transceiver = ServiceLocator.Current.GetService<IAccessesTransceiver>();
-            // This is a snapshot taken once. Records created inside this loop are not added to it,
-            // so repeated mechanical positions for one key line are deduplicated only through
-            // updatedKeyLines, which is not extended here.
+            // This is a snapshot taken once. Records created inside this loop are added to it, so
+            // repeated mechanical positions for one key line create one record.
             var currentTransceiverAccesses = new List<Accesses>(transceiver.GetAccessesBySystem(AdapterContext.IDSystem));
 
             int mechanicalPositionsCount = AdapterContext.ImportedData.MechanicalPositions.Count;
@@ -1379,6 +1378,7 @@ namespace ElvoTor.FileFormats.ELS.Adapters
                             // The record is created before the Disabled cells are set, the same
                             // order as in Save.
                             transceiver.CreateAccesses(newAccesses);
+                            currentTransceiverAccesses.Add(newAccesses);
 
                             int observableCollectionCount = observableCollection.Count;
                             for (int j = 0; j < observableCollectionCount; j++)
