@@ -130,6 +130,7 @@ namespace ElvoTor.Actions
                     var localValidityJobs = new List<Job>();
                     var localScheduleJobs = new List<Job>();
                     var localAuditTrailJobs = new List<Job>();
+                    var firstSentToControllerIndex = sentToController.Count;
                     for (int j = 0, jsonCount = pendingJobs.Count; j < jsonCount; j++)
                     {
                         var isAnAuthorization = false;
@@ -384,13 +385,13 @@ namespace ElvoTor.Actions
                         if (j + 1 == jsonCount)
                         {
                             // LinkedJobs is a comma-separated list: the representative job's ID
-                            // first, then the IDs in sentToController. For example, with realJob
-                            // 12 and sent jobs 15 and 18, the list is "12,15,18". sentToController
-                            // is shared across all keys, so the list also includes jobs gathered
-                            // for keys processed earlier in the batch.
+                            // first, then the IDs this key added to sentToController. For
+                            // example, with realJob 12 and sent jobs 15 and 18, the list is
+                            // "12,15,18". sentToController is shared across all keys, so the jobs
+                            // gathered for keys processed earlier in the batch are left out.
                             var id = realJob.ID;
                             var linkedJobsStr = id.ToString();
-                            for (int k = 0, linkedJobCount = sentToController.Count(); k < linkedJobCount; k++)
+                            for (int k = firstSentToControllerIndex, linkedJobCount = sentToController.Count(); k < linkedJobCount; k++)
                             {
                                 linkedJobsStr = linkedJobsStr + "," + sentToController[k].ID;
                             }

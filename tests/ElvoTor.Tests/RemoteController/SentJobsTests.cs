@@ -60,5 +60,41 @@ namespace ElvoTor.Tests.RemoteController
                 Assert.Single(jobsService.Calls, c => c.MethodName == "UpdateDynamicJob" && ((Job)c.Args[0]).ID == 41);
             }
         }
+
+        [Fact]
+        public async Task EachKeysJobSentInOneBatchLinksOnlyThatKeysJobs()
+        {
+            // Keys 15 and 16 each have two audit trail switches; the key's last one goes to the
+            // controller and links the other.
+            var jobs = new[] { 40, 41, 50, 51 }.Select(id => new Job { ID = id, IDSystem = 2, IDElement = id / 10 + 11, ElementType = JobElement.DynamicKey,
+                Type = JobType.AuditTrail, Reason = JobReason.SwitchAuditTrail, Status = JobStatus.Pending,
+                CreationDateTime = new System.DateTime(2026, 12, 1, 10, id % 10, 0) }).ToList();
+            var sent = new List<Job>();
+
+            SystemData system = ProgramContext.Current.System.CurrentSystem;
+            using (var services = new Registered())
+            {
+                services.Fake<ILanguageManager>().Answer = call => "{0}/{1}";
+                services.Fake<IMessageManager>();
+                services.Fake<IProgressViewActions>();
+                services.Fake<IConfigurationService>();
+                services.Fake<IElectronicKeysService>().On["GetElectronicKeyByID"] = args => new ElectronicKey { IDSystem = 2, ID = (int)args[1] };
+                services.Fake<IDynamicKeyJobsService>().On["GetKeyJobsNotInControllerByKey"] = args =>
+                    new ObservableCollection<Job>(jobs.Where(job => job.IDElement == ((ElectronicKey)args[0]).ID));
+                services.Fake<IControllersService>().On["SendJobsToController"] = args =>
+                {
+                    sent.AddRange((List<Job>)args[2]);
+                    return Task.FromResult(new RestResult<bool>(HttpStatusCode.OK, true));
+                };
+                ExecutedJobsTests.ForgetFinderServices();
+                services.Undo(() => { ProgramContext.Current.System.CurrentSystem = system; ExecutedJobsTests.ForgetFinderServices(); });
+                ProgramContext.Current.System.CurrentSystem = new SystemData { ID = 2, SystemNumber = "S-2" };
+                var send = typeof(ControllerActions).GetMethod("InternalSendJobsToControllerAsync", BindingFlags.NonPublic | BindingFlags.Instance);
+                Assert.True(await (Task<bool>)send.Invoke(new ControllerActions(), new object[] { new ObservableCollection<Job>(jobs), false }));
+
+                Assert.Equal(new[] { "41,40", "51,50" }, sent.Select(job => job.LinkedJobs));
+                Assert.All(jobs, job => Assert.Equal(JobStatus.SentToController, job.Status));
+            }
+        }
     }
 }
