@@ -424,7 +424,7 @@ namespace ElvoTor.Utils.UI
 									// unchanged cells cause no update.
 									if (!Convert.ToString(p.GetValue(item)).Equals(clipboardContent[i]))
 									{
-										item.GetType().GetProperty(gridCellName).SetValue(item, clipboardContent[i]);
+										item.GetType().GetProperty(gridCellName).SetValue(item, System.ComponentModel.TypeDescriptor.GetConverter(p.PropertyType).ConvertFromString(clipboardContent[i]));
 										UpdateEntityCommand.Execute(item);
 										break;
 									}
@@ -457,9 +457,9 @@ namespace ElvoTor.Utils.UI
 									{
 										if (!Convert.ToString(p.GetValue(((FrameworkElement)selectedCell).DataContext)).Equals(clipboardContent[i]))
 										{
-											// The value is assigned as a string, so the bound
-											// property must accept a string.
-											selectedCell.ParentRow.Item.GetType().GetProperty(selectedCell.DataColumn.DataMemberBinding.Path.Path).SetValue(selectedCell.ParentRow.Item, clipboardContent[i]);
+											// The text is converted to the bound property's type,
+											// as the copy wrote it out with Convert.ToString.
+											selectedCell.ParentRow.Item.GetType().GetProperty(selectedCell.DataColumn.DataMemberBinding.Path.Path).SetValue(selectedCell.ParentRow.Item, System.ComponentModel.TypeDescriptor.GetConverter(p.PropertyType).ConvertFromString(clipboardContent[i]));
 											UpdateEntityCommand.Execute(((FrameworkElement)selectedCell).DataContext);
 											break;
 										}
