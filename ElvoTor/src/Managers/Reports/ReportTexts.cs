@@ -18,7 +18,7 @@ namespace ElvoTor.Managers.Reports
         public static class LanguageKeys
         {
             public const string CKeyName = "CKeyName";
-            public const string CKeyType = "CKeyType";
+            public const string CKeyMarking = "CKeyMarking";
             public const string Date = "Date";
             public const string Email = "Email";
             public const string PersonID = "PersonID";

@@ -30,6 +30,22 @@ namespace ElvoTor.Tests.Managers.Reports
         }
 
         [Fact]
+        public void ThePersonAndCKeyHeaderShowsTheKeysMarkingUnderTheMarkingLabel()
+        {
+            using (var services = new Registered())
+            {
+                services.Fake<ILanguageManager>().On["get_Item"] = a => "Label " + a[0];
+                var header = new PersonAndCKeyInformationReportHeaderGenerator();
+                typeof(PersonAndCKeyInformationReportHeaderGenerator).GetField("_cKey", Private).SetValue(header, new CKey { Marking = "M-12" });
+
+                typeof(PersonAndCKeyInformationReportHeaderGenerator).GetMethod("GenerateReportHeaderCKeyInformation", Private).Invoke(header, null);
+
+                TextBox Box(string name) => (TextBox)typeof(PersonAndCKeyInformationReportHeaderGenerator).GetField(name, Private).GetValue(header);
+                Assert.Equal(("Label CKeyMarking", "M-12"), (Box("_cKeyTypeTitleTextBox").Value, Box("_cKeyTypeTextBox").Value));
+            }
+        }
+
+        [Fact]
         public void ThePortraitPageHeaderShowsEachLabelWithTheSystemNumberAndTheProject()
         {
             SystemData system = ProgramContext.Current.System.CurrentSystem;

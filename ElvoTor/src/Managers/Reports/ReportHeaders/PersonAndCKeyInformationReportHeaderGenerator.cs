@@ -650,7 +650,7 @@ namespace ElvoTor.Managers.Reports.ReportHeaders
             {
                 Location = new PointU(Unit.Cm(5), Unit.Cm(5.75)),
                 Size = new SizeU(Unit.Cm(5), Unit.Cm(0.6)),
-                Value = ServiceLocator.Current.GetService<ILanguageManager>()[LanguageIndexes.LanguageKeys.CKeyType],
+                Value = ServiceLocator.Current.GetService<ILanguageManager>()[LanguageIndexes.LanguageKeys.CKeyMarking],
                 Style =
                 {
                     Font =
@@ -662,7 +662,7 @@ namespace ElvoTor.Managers.Reports.ReportHeaders
                     TextAlign = HorizontalAlign.Left
                 }
             };
-            // This box shows the key's Marking under the key-type title.
+            // This box shows the key's Marking under the key-marking title.
             _cKeyTypeTextBox = new TextBox
             {
                 Location = new PointU(Unit.Cm(5), Unit.Cm(6.25)),
