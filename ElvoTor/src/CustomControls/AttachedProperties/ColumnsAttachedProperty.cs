@@ -13,6 +13,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Text;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Data;
 using System.Windows.Input;
@@ -25,13 +26,17 @@ namespace ElvoTor.CustomControls.AttachedProperties
     public class ColumnsAttachedProperty
     {
         /// <summary>
-        /// These flags are static, so every grid using this property shares them; a second grid
-        /// loading or reconfiguring changes what the first grid's handlers see.
+        /// The load flags of one grid. Each grid using this property keeps its own, so a second grid
+        /// loading or reconfiguring leaves what the first grid's handlers see as it is.
         /// </summary>
-        static bool firstTimeLoaded = false;
-        static bool firstTimeColumnsLoaded = false;
-        static bool generatingColumns = false;
-        static bool gridLoaded = false;
+        class GridFlags
+        {
+            public bool FirstTimeLoaded;
+            public bool FirstTimeColumnsLoaded;
+            public bool GeneratingColumns;
+            public bool GridLoaded;
+        }
+        static readonly ConditionalWeakTable<RadGridView, GridFlags> gridFlags = new ConditionalWeakTable<RadGridView, GridFlags>();
 
         public static readonly DependencyProperty ColumnsProperty =
             DependencyProperty.RegisterAttached("Columns", typeof(ColumnsDataModel), typeof(ColumnsAttachedProperty), new PropertyMetadata(ColumnsChanged));
@@ -82,17 +87,18 @@ namespace ElvoTor.CustomControls.AttachedProperties
             // once data arrives instead of on an empty grid.
             grid.DataLoaded -= Grid_DataLoaded;
 
-            generatingColumns = false;
-            gridLoaded = true;
-            firstTimeLoaded = true;
+            var flags = gridFlags.GetOrCreateValue(grid);
+            flags.GeneratingColumns = false;
+            flags.GridLoaded = true;
+            flags.FirstTimeLoaded = true;
 
             // With no ItemsSource the grid counts as not loaded, which keeps GridColumn_Loaded
             // from sizing columns until Grid_DataLoaded sets both flags again.
             if (grid.ItemsSource == null)
             {
                 grid.DataLoaded += Grid_DataLoaded;
-                gridLoaded = false;
-                firstTimeLoaded = false;
+                flags.GridLoaded = false;
+                flags.FirstTimeLoaded = false;
                 return;
             }
 
@@ -107,12 +113,13 @@ namespace ElvoTor.CustomControls.AttachedProperties
 
             var columnData = (ColumnsDataModel)grid.GetValue(ColumnsProperty);
 
-            if (firstTimeLoaded)
+            var flags = gridFlags.GetOrCreateValue(grid);
+            if (flags.FirstTimeLoaded)
             {
                 SetupColumnsWidth(grid, columnData);
             }
 
-            firstTimeColumnsLoaded = true;
+            flags.FirstTimeColumnsLoaded = true;
         }
 
         private static void Grid_ColumnReordering(object sender, ColumnReorderingEventArgs e)
@@ -246,12 +253,13 @@ namespace ElvoTor.CustomControls.AttachedProperties
         private static void ConfigureGrid(RadGridView grid, ColumnsDataModel dataColumn, int viewModelId)
         {
             grid.Columns.Clear();
+            var flags = gridFlags.GetOrCreateValue(grid);
             var nCol = dataColumn.GetNumFields();
             for (int i = 1; i <= nCol; i++)
             {
                 // Only the last column gets a Loaded handler, so widths are set once after the
                 // whole row of columns exists rather than once per column.
-                if (i == nCol) generatingColumns = true;
+                if (i == nCol) flags.GeneratingColumns = true;
                 var field = GenerateColumn(dataColumn.GetFieldInfo(i), dataColumn.FieldsAfected, grid, viewModelId);
                 // The column whose header equals the language-select text is left unsortable; the
                 // others in the listed sections are made sortable.
@@ -266,7 +274,7 @@ namespace ElvoTor.CustomControls.AttachedProperties
 
                 grid.Columns.Add(field);
 
-                if (generatingColumns && gridLoaded)
+                if (flags.GeneratingColumns && flags.GridLoaded)
                 {
                     field.Loaded += GridColumn_Loaded;
                 }
@@ -300,27 +308,29 @@ namespace ElvoTor.CustomControls.AttachedProperties
 
         /// <summary>
         /// Column widths are set here only on the first full load; all four flags must be set, and
-        /// gridLoaded is cleared afterwards so later rebuilds skip this step.
+        /// GridLoaded is cleared afterwards so later rebuilds skip this step.
         /// </summary>
         private static void GridColumn_Loaded(object sender, RoutedEventArgs e)
         {
-            if (!firstTimeColumnsLoaded)
-                return;
-
-            if (!generatingColumns)
-                return;
-
-            if (!gridLoaded)
-                return;
-
-            if (!firstTimeLoaded)
-                return;
-
             var column = sender as GridViewDataColumn;
+            var grid = column.DataControl as RadGridView;
+            var flags = gridFlags.GetOrCreateValue(grid);
+
+            if (!flags.FirstTimeColumnsLoaded)
+                return;
+
+            if (!flags.GeneratingColumns)
+                return;
+
+            if (!flags.GridLoaded)
+                return;
+
+            if (!flags.FirstTimeLoaded)
+                return;
+
             // The handler detaches itself so the same column does not resize the grid again if it
             // is loaded again.
             column.Loaded -= GridColumn_Loaded;
-            var grid = column.DataControl as RadGridView;
 
             var columns = (ColumnsDataModel)grid.GetValue(ColumnsProperty);
             if (columns == null)
@@ -328,7 +338,7 @@ namespace ElvoTor.CustomControls.AttachedProperties
 
             SetupColumnsWidth(grid, columns);
 
-            gridLoaded = false;
+            flags.GridLoaded = false;
         }
 
         private static void SetupColumnsWidth(RadGridView grid, ColumnsDataModel fields)
@@ -355,12 +365,14 @@ namespace ElvoTor.CustomControls.AttachedProperties
 
         private static void Grid_DataLoaded(object sender, EventArgs e)
         {
-            firstTimeLoaded = true;
-            gridLoaded = true;
             var grid = sender as RadGridView;
 
             if (grid == null)
                 return;
+
+            var flags = gridFlags.GetOrCreateValue(grid);
+            flags.FirstTimeLoaded = true;
+            flags.GridLoaded = true;
 
             var column = (ColumnsDataModel)grid.GetValue(ColumnsProperty);
 
