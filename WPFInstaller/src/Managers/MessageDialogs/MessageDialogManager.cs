@@ -92,8 +92,8 @@ namespace WPFInstaller.Managers.MessageDialogs
             // This read follows Invoke, so the result lookup happens after the dialog code has
             // run.
             var result = ParameterManager.GetParameter<MessageDialogResultParameter>(id);
-            // An Empty result is reported as Cancel, so callers of this method never receive
-            // Empty.
+            // A Closed result is reported as Cancel, so callers of this method never receive
+            // Closed.
             return result.ResultButton == MessageDialogButtonType.Closed
                 ? MessageDialogButtonType.Cancel
                 : result.ResultButton;
@@ -146,7 +146,7 @@ namespace WPFInstaller.Managers.MessageDialogs
 
             Application.Current.Dispatcher.Invoke(new Action(() => ShowMessageDialog(id)));
             var result = ParameterManager.GetParameter<MessageDialogResultParameter>(id);
-            // Here Empty falls back to No rather than Cancel.
+            // Here Closed falls back to No rather than Cancel.
             return result.ResultButton == MessageDialogButtonType.Closed
                 ? MessageDialogButtonType.No
                 : result.ResultButton;
@@ -161,7 +161,7 @@ namespace WPFInstaller.Managers.MessageDialogs
 
             Application.Current.Dispatcher.Invoke(new Action(() => ShowMessageDialog(id)));
             var result = ParameterManager.GetParameter<MessageDialogResultParameter>(id);
-            // Empty maps to No even though Cancel is among the offered buttons.
+            // Closed maps to No even though Cancel is among the offered buttons.
             return result.ResultButton == MessageDialogButtonType.Closed
                 ? MessageDialogButtonType.No
                 : result.ResultButton;

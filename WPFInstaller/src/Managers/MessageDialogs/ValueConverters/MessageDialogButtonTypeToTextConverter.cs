@@ -6,7 +6,7 @@ using WPFInstaller.Managers.MessageDialogs.Types;
 namespace WPFInstaller.Managers.MessageDialogs.ValueConverters
 {
     /// <summary>
-    /// Supplies button captions for binding. Values without a case, such as Empty or Closed, give
+    /// Supplies button captions for binding. Values without a case, such as Closed, give
     /// an empty caption. A null value throws on the unboxing cast, and a value of another type
     /// throws InvalidCastException.
     /// </summary>
