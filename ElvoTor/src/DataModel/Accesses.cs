@@ -15,7 +15,7 @@ namespace ElvoTor.DataModel
         /// <summary>
         /// Marks a table with no window yet. While FirstIndex holds it, every read returns empty.
         /// </summary>
-        const int DummyIndex = 999999999;
+        public const int DummyIndex = 999999999;
 
         public Accesses()
         {

@@ -326,8 +326,8 @@ namespace ElvoTor.FileFormats.ELS.Adapters
             int g1cylinderGroupsCount = cylindersGroups.Count;
             var accessesService = ServiceLocator.Current.GetService<IAccessesService>();
             // This takes the FirstIndex of the system's first existing access record. A system
-            // with no records yet gives new records no window, as a new record has.
-            int emptyAccessesIndex = accessesService.GetAccessesBySystem(AdapterContext.IDSystem).FirstOrDefault()?.FirstIndex ?? new Accesses().FirstIndex;
+            // with no records yet gives new records no window.
+            int emptyAccessesIndex = accessesService.GetAccessesBySystem(AdapterContext.IDSystem).FirstOrDefault()?.FirstIndex ?? Accesses.DummyIndex;
 
             for (int i = 0; i < accessesCount; i++)
             {

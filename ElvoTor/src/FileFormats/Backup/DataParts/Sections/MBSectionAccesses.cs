@@ -410,12 +410,12 @@ namespace ElvoTor.FileFormats.Backup.DataParts.Sections
                         {
                             // The new row is created with an empty data array and takes the
                             // FirstIndex of the first loaded access row. With no access row in the
-                            // system yet, it gets no window, as a new record has.
+                            // system yet, it gets no window.
                             var createAccesses = databaseConnection.CreateCommand(StoredProcedureNames.Accesses.CreateAccesses);
                             var createAccessesSystem = createAccesses.AddParameter("@id_system", DatabaseParameterFieldType.Integer, idSystem);
                             var createAccessesID = createAccesses.AddParameter("@id_cylinder", DatabaseParameterFieldType.Integer, cKey.ID);
                             var createAccessesType = createAccesses.AddParameter("@id_type", DatabaseParameterFieldType.Byte, AccessesKeyType.CKey);
-                            var createAccessesIndex = createAccesses.AddParameter("@first_index", DatabaseParameterFieldType.Integer, accessesList.FirstOrDefault()?.FirstIndex ?? new Accesses().FirstIndex);
+                            var createAccessesIndex = createAccesses.AddParameter("@first_index", DatabaseParameterFieldType.Integer, accessesList.FirstOrDefault()?.FirstIndex ?? ElvoTor.DataModel.Accesses.DummyIndex);
                             var createAccessesData = createAccesses.AddParameter("@access_data", DatabaseParameterFieldType.ByteArray, new byte[] { });
 
                             int createResult = createAccesses.Execute();
