@@ -25,32 +25,13 @@ namespace ElvoTor.Tests.RemoteController
         {
             // Both jobs of key 15 are in the batch; neither carries a command for the controller's
             // programming device, so no session is opened for the key.
-            var key = new ElectronicKey { IDSystem = 2, ID = 15 };
             var jobs = new[] { 40, 41 }.Select(id => new Job { ID = id, IDSystem = 2, IDElement = 15, ElementType = JobElement.DynamicKey,
                 Type = JobType.Authorizations, Reason = JobReason.AddElectronicKeyPermission, Status = JobStatus.Pending,
                 CreationDateTime = new System.DateTime(2026, 12, 1, 10, id - 40, 0) }).ToList();
-            var sent = new List<List<Job>>();
 
-            SystemData system = ProgramContext.Current.System.CurrentSystem;
             using (var services = new Registered())
             {
-                services.Fake<ILanguageManager>().Answer = call => "{0}/{1}";
-                services.Fake<IMessageManager>();
-                services.Fake<IProgressViewActions>();
-                services.Fake<IConfigurationService>();
-                services.Fake<IElectronicKeysService>().On["GetElectronicKeyByID"] = args => key;
-                var jobsService = services.Fake<IDynamicKeyJobsService>();
-                jobsService.On["GetKeyJobsNotInControllerByKey"] = args => new ObservableCollection<Job>(jobs);
-                services.Fake<IControllersService>().On["SendJobsToController"] = args =>
-                {
-                    sent.Add(((List<Job>)args[2]).ToList());
-                    return Task.FromResult(new RestResult<bool>(HttpStatusCode.OK, true));
-                };
-                ExecutedJobsTests.ForgetFinderServices();
-                services.Undo(() => { ProgramContext.Current.System.CurrentSystem = system; ExecutedJobsTests.ForgetFinderServices(); });
-                ProgramContext.Current.System.CurrentSystem = new SystemData { ID = 2, SystemNumber = "S-2" };
-                var send = typeof(ControllerActions).GetMethod("InternalSendJobsToControllerAsync", BindingFlags.NonPublic | BindingFlags.Instance);
-                Assert.True(await (Task<bool>)send.Invoke(new ControllerActions(), new object[] { new ObservableCollection<Job>(jobs), false }));
+                var (sent, jobsService) = await Send(services, jobs);
 
                 var request = Assert.Single(sent);
                 Assert.Equal(41, Assert.Single(request).ID);
@@ -69,32 +50,41 @@ namespace ElvoTor.Tests.RemoteController
             var jobs = new[] { 40, 41, 50, 51 }.Select(id => new Job { ID = id, IDSystem = 2, IDElement = id / 10 + 11, ElementType = JobElement.DynamicKey,
                 Type = JobType.AuditTrail, Reason = JobReason.SwitchAuditTrail, Status = JobStatus.Pending,
                 CreationDateTime = new System.DateTime(2026, 12, 1, 10, id % 10, 0) }).ToList();
-            var sent = new List<Job>();
 
-            SystemData system = ProgramContext.Current.System.CurrentSystem;
             using (var services = new Registered())
             {
-                services.Fake<ILanguageManager>().Answer = call => "{0}/{1}";
-                services.Fake<IMessageManager>();
-                services.Fake<IProgressViewActions>();
-                services.Fake<IConfigurationService>();
-                services.Fake<IElectronicKeysService>().On["GetElectronicKeyByID"] = args => new ElectronicKey { IDSystem = 2, ID = (int)args[1] };
-                services.Fake<IDynamicKeyJobsService>().On["GetKeyJobsNotInControllerByKey"] = args =>
-                    new ObservableCollection<Job>(jobs.Where(job => job.IDElement == ((ElectronicKey)args[0]).ID));
-                services.Fake<IControllersService>().On["SendJobsToController"] = args =>
-                {
-                    sent.AddRange((List<Job>)args[2]);
-                    return Task.FromResult(new RestResult<bool>(HttpStatusCode.OK, true));
-                };
-                ExecutedJobsTests.ForgetFinderServices();
-                services.Undo(() => { ProgramContext.Current.System.CurrentSystem = system; ExecutedJobsTests.ForgetFinderServices(); });
-                ProgramContext.Current.System.CurrentSystem = new SystemData { ID = 2, SystemNumber = "S-2" };
-                var send = typeof(ControllerActions).GetMethod("InternalSendJobsToControllerAsync", BindingFlags.NonPublic | BindingFlags.Instance);
-                Assert.True(await (Task<bool>)send.Invoke(new ControllerActions(), new object[] { new ObservableCollection<Job>(jobs), false }));
+                var (sent, _) = await Send(services, jobs);
 
-                Assert.Equal(new[] { "41,40", "51,50" }, sent.Select(job => job.LinkedJobs));
+                Assert.Equal(new[] { "41,40", "51,50" }, Assert.Single(sent).Select(job => job.LinkedJobs));
                 Assert.All(jobs, job => Assert.Equal(JobStatus.SentToController, job.Status));
             }
+        }
+
+        // Sends the batch as the program does on system 2, each key's pending jobs being the
+        // batch's jobs for it; gives back the requests the controller accepted and the jobs service.
+        private static async Task<(List<List<Job>>, Fake<IDynamicKeyJobsService>)> Send(Registered services, List<Job> jobs)
+        {
+            var sent = new List<List<Job>>();
+            services.Fake<ILanguageManager>().Answer = call => "{0}/{1}";
+            services.Fake<IMessageManager>();
+            services.Fake<IProgressViewActions>();
+            services.Fake<IConfigurationService>();
+            services.Fake<IElectronicKeysService>().On["GetElectronicKeyByID"] = args => new ElectronicKey { IDSystem = 2, ID = (int)args[1] };
+            var jobsService = services.Fake<IDynamicKeyJobsService>();
+            jobsService.On["GetKeyJobsNotInControllerByKey"] = args =>
+                new ObservableCollection<Job>(jobs.Where(job => job.IDElement == ((ElectronicKey)args[0]).ID));
+            services.Fake<IControllersService>().On["SendJobsToController"] = args =>
+            {
+                sent.Add(((List<Job>)args[2]).ToList());
+                return Task.FromResult(new RestResult<bool>(HttpStatusCode.OK, true));
+            };
+            SystemData system = ProgramContext.Current.System.CurrentSystem;
+            ExecutedJobsTests.ForgetFinderServices();
+            services.Undo(() => { ProgramContext.Current.System.CurrentSystem = system; ExecutedJobsTests.ForgetFinderServices(); });
+            ProgramContext.Current.System.CurrentSystem = new SystemData { ID = 2, SystemNumber = "S-2" };
+            var send = typeof(ControllerActions).GetMethod("InternalSendJobsToControllerAsync", BindingFlags.NonPublic | BindingFlags.Instance);
+            Assert.True(await (Task<bool>)send.Invoke(new ControllerActions(), new object[] { new ObservableCollection<Job>(jobs), false }));
+            return (sent, jobsService);
         }
     }
 }
